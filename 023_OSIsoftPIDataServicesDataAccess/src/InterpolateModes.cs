@@ -1,0 +1,21 @@
+namespace OSIsoft.PIDataServices.DataAccess
+{
+	using System;
+
+	/// <summary>
+	/// Interpolate mode.
+	/// </summary>
+	[Flags]
+	public enum InterpolateModes
+	{
+		/// <summary>
+		/// Unspecified mode.
+		/// </summary>
+		None = 0,
+
+		/// <summary>
+		/// Cursor interpolate mode.
+		/// </summary>
+		CursorInterpolate = 2
+	}
+}

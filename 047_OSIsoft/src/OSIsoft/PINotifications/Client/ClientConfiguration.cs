@@ -1,0 +1,7 @@
+namespace OSIsoft.PINotifications.Client
+{
+    class ClientConfiguration
+    {
+        public string HostName { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace OSIsoft.AF.Time.TimeRule
+{
+    public interface ITimeZoneProvider
+    {
+        TimeZoneInfo Current { get; }
+    }
+}

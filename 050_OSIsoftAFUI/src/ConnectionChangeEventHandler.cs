@@ -1,0 +1,10 @@
+using OSIsoft.AF.UI;
+
+namespace OSIsoft.AF.UI;
+
+/// <summary>
+/// Represents the method that will handle a ConnectionChanged event in the AF UI.
+/// </summary>
+/// <param name="sender">The object to handle.</param>
+/// <param name="e">An object containing the event data.</param>
+public delegate void ConnectionChangeEventHandler(object sender, SelectionChangeEventArgs e);

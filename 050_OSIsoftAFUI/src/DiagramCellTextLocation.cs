@@ -1,0 +1,14 @@
+using System;
+
+namespace OSIsoft.AF.UI;
+
+[Serializable]
+internal enum DiagramCellTextLocation
+{
+	/// <summary>
+	/// Marked Serializable, so a stored value depends on this order; Center is 0 and the default.
+	/// </summary>
+	Center,
+	Right,
+	Left
+}

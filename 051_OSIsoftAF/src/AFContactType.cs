@@ -1,0 +1,18 @@
+namespace OSIsoft.AF;
+
+/// <summary>
+/// Defines the type of contact when sending a notification.
+/// </summary>
+public enum AFContactType
+{
+    /// <summary>
+    /// The notification should be sent to a user.
+    /// </summary>
+    User = 0,
+
+    /// <summary>
+    /// The notification should be sent to a AF group. All users in the group
+    /// will receive the notification.
+    /// </summary>
+    Group = 1,
+}

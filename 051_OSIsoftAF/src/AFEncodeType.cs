@@ -1,0 +1,46 @@
+using System;
+
+namespace OSIsoft.AF;
+
+/// <summary>
+/// Specifies how to encode strings in AF equations.
+/// </summary>
+public enum AFEncodeType
+{
+    /// <summary>
+    /// Always encode object names as object IDs. Object IDs are more precise,
+    /// but they are not human-readable.
+    /// </summary>
+    ID,
+
+    /// <summary>
+    /// Always encode object names as object names. Object names are human-readable,
+    /// but they may not be unique, especially for elements and attributes.
+    /// </summary>
+    Name,
+
+    /// <summary>
+    /// Encode object names with IDs, but name the object if possible, like '--type name (id)--'.
+    /// </summary>
+    IDThenName,
+
+    /// <summary>
+    /// Encode object names with names, but include IDs if needed, like '--type name (id)--'.
+    /// </summary>
+    NameThenID,
+
+    /// <summary>
+    /// Encode object names as object short names.
+    /// </summary>
+    ShortName,
+
+    /// <summary>
+    /// Encode object names as object long names.
+    /// </summary>
+    LongName,
+
+    /// <summary>
+    /// Encode object names as object friendly names.
+    /// </summary>
+    FriendlyName,
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace OSIsoft.AF.Analysis;
+
+/// <summary>
+/// Values are numbered explicitly and 6 is shared with AFAnalysisOutputType.EventFrame.
+/// </summary>
+public enum AFAnalysisInputType
+{
+    None = 0,
+    SingleValue = 1,
+    Attribute = 2,
+    Target = 3,
+    MultipleValues = 4,
+    Data = 5,
+    EventFrame = 6,
+}

@@ -1,0 +1,16 @@
+using System.ComponentModel;
+
+namespace OSIsoft.AF.Analysis;
+
+[TypeConverter(typeof(AFEnumConverter))]
+public enum AFStatus : byte
+{
+    /// <summary>
+    /// None is 255, so the states before it start at 0.
+    /// </summary>
+    None = 255,
+    NotReady = 0,
+    Disabled = 1,
+    Enabled = 2,
+    Error = 3,
+}

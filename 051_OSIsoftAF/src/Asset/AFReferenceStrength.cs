@@ -1,0 +1,14 @@
+using System.ComponentModel;
+
+namespace OSIsoft.AF.Asset;
+
+/// <summary>
+/// Byte-sized; Strong is 0, the default value.
+/// </summary>
+[TypeConverter(typeof(AFEnumConverter))]
+public enum AFReferenceStrength : byte
+{
+    Strong,
+    Weak,
+    Composition,
+}

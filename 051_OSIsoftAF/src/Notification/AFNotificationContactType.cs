@@ -1,0 +1,24 @@
+using System.ComponentModel;
+
+namespace OSIsoft.AF.Notification
+{
+   /// <summary>
+   /// Contact recipient types.
+   /// </summary>
+   [TypeConverter( typeof( AFEnumConverter ) )]
+   public enum AFNotificationContactType : byte
+   {
+      /// <summary>
+      /// A single individual.
+      /// </summary>
+      Individual = 0x0,
+      /// <summary>
+      /// A group of individuals.
+      /// </summary>
+      Group = 0x1,
+      /// <summary>
+      /// A notification escalation.
+      /// </summary>
+      Escalation = 0x2
+   }
+}

@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using OSIsoft.AF.Asset;
+using OSIsoft.AF.Diagnostics;
+using OSIsoft.PI.Net;
+
+namespace OSIsoft.AF.PI
+{
+    // This class will process the raw values for recorded Values
+    // using the PagingConfiguration information any boundary handling
+    // for interpolate start time will take place as well as truncation of the 
+    // values to page size. AFValues per point are set as PI 2 or PI 3 point or
+    // AFAttribute depending on the initiating PIPointList
+    internal sealed class PIReverseValuesPage : PIPageProcessor<IReadOnlyCollection<AFValue>, AFValues>
+    {
+        #region Constructor
+        internal PIReverseValuesPage(BulkArchiveQuery<IReadOnlyCollection<AFValue>> archiveQuery,
+             List<PIPoint> pointList, PIPagingConfiguration config)
+            : base(archiveQuery, pointList, config)
+        {
+            this.InitializeProcessPagesTask();
+        }
+        #endregion
+
+        #region Internal methods
+        // Code executed on a background thread.  The PI SDK data method gets a page
+        // of data based from the PI Server. For each PI 2 point, it will convert
+        // the values into an AFValues object and add it to the ResultQueue
+        internal override void ProcessPages()
+        {
+            // Each collection maps to the next point in PointList, and the index is never reset
+            // between batches, so the collection count must match the point count.
+            int ptIndex = 0;                    // Index to the PI Pts and ResultSets
+
+            while (!this.ArchiveQuery.QueryFinished &&
+                !this.CancellationTokenSource.IsCancellationRequested)
+            {
+                foreach (var values in PIMDAHelper.ArchiveQueryGetChunk(this.ArchiveQuery, this.PagingConfig.MaximumRetries))
+                {
+                    PIMDAHelper.ArchiveQueryPageItemsCountTrace(values);
+                    var resultValues = new AFValues(values.Count);
+
+                    foreach (AFValue resultValue in values)
+                    {
+                        resultValues.Add(resultValue);
+                    }
+
+                    // results back are from points in order (interleaved)
+                    resultValues.SetPIPoint(this.PointList[ptIndex], true);
+
+                    // Only the order of values within this point's collection is reversed; points
+                    // still arrive in PointList order.
+                    resultValues.Reverse();
+                    this.ResultQueue.Add(resultValues);
+                    ptIndex++;
+                }
+            }
+
+            using (var trace = AFETWTrace.TraceRegionWithDelayStart(AFETWTraceLevel.Informational, AFETWTraceKeywords.Data))
+            {
+                if (trace.IsTraced)
+                {
+                    trace.Write("PIReverseValuesPage.ProcessPages ResultQueue.CompleteAdding");
+                }
+
+                // Reached after normal completion and after cancellation. It lets the consumer's
+                // enumeration end when no error occurred.
+                this.ResultQueue.CompleteAdding();
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,57 @@
+using System.ComponentModel;
+
+namespace OSIsoft.AF;
+
+/// <summary>
+/// Feature identifiers. There is no Flags attribute, and values such as 3, 5, 6, 7, 9, 10 and 11
+/// overlap the bits of 1, 2, 4 and 8, so compare members for equality.
+/// </summary>
+[TypeConverter(typeof(AFEnumConverter))]
+public enum PISystemFeatures
+{
+    None = 0,
+    Analysis = 1,
+    Notification = 2,
+    NotificationTemplate = 4,
+    EventFrame = 8,
+    HighAvailability = 16,
+    FindElementsByAttribute = 32,
+    /// <summary>
+    /// 7 equals Analysis | Notification | NotificationTemplate as bits, so a bitwise test on it
+    /// would also match those features.
+    /// </summary>
+    OwnerSecurity = 7,
+    ExternallyLinkedTable = 64,
+    ExternallyLinkedTableWithSecurity = 128,
+    ExternallyLinkedTableWithNonImpersonatedUser = 256,
+    TableTimeColumn = 2048,
+    EndTimeSearch = 1024,
+    NoSandbox = 4096,
+    TableConnection = 16384,
+    TableParameters = 32768,
+    InProgressSearch = 65536,
+    EFAttributeValueCapture = 131072,
+    SecurityIdentity = 262144,
+    HiddenAndExcludedAttributes = 524288,
+    CollectiveMembersUseCertificates = 512,
+    Transfer = 2097152,
+    EnablePropagationOfTargetDeletion = 8192,
+    ModelAnalysis = 8388608,
+    Model = 4194304,
+    ModifyAttributeDescription = 3,
+    QuerySearchAttribute = 6,
+    QuerySearchValueByPath = 9,
+    AdminFunctionality = 11,
+    BaseTemplateOnly = 10,
+    UomGroup = 5,
+    /// <summary>
+    /// High single bits, 0x01000000 up to 0x40000000.
+    /// </summary>
+    AttributeTrait = 0x20000000,
+    QuerySearch = 0x04000000,
+    Versioning = 0x01000000,
+    UomCaseSensitive = 0x02000000,
+    QuerySearchAnalysis = 0x40000000,
+    NotificationRule = 0x10000000,
+    EventFrameAcknowledgement = 0x08000000,
+}

@@ -1,0 +1,294 @@
+namespace OSIsoft.AF.Service {
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Runtime.Serialization.DataContractAttribute(Name="dcSecurityIdentity", Namespace="http://schemas.datacontract.org/2004/07/OSIsoft.AF.Service")]
+    internal class dcSecurityIdentity : IdcObjectData, IdcTransactableHeader, IdcObjectHeader, IdcCheckOutInfoHeader, IdcSecurityHeader, System.Runtime.Serialization.IExtensibleDataObject {
+        
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        private string CheckOutMachineNameField;
+        
+        private System.DateTime CheckOutTimeField;
+        
+        private string CheckOutUserNameField;
+        
+        private System.DateTime CreationDateField;
+        
+        private string DescriptionField;
+        
+        private bool EnabledField;
+        
+        private System.Guid IDField;
+        
+        private bool IsCheckedOutToMeField;
+        
+        private bool IsSystemDefinedField;
+        
+        private System.DateTime ModifiedDateField;
+        
+        private string NameField;
+        
+        private int RevisionNumberField;
+        
+        private int SecurityField;
+        
+        private long SecurityDescriptorIDField;
+        
+        private int SecurityOwnerField;
+
+        IdcObjectHeader IdcObjectData.Header
+        {
+            get { return this; }
+        }
+
+        AFIdentity IdcObjectHeader.AFIdentity
+        {
+            get { return AFIdentity.SecurityIdentity; }
+        }
+
+        System.Guid IdcObjectHeader.UniqueID
+        {
+            get { return this.ID; }
+            set { this.ID = value; }
+        }
+
+        string IdcObjectHeader.Name
+        {
+            get { return this.Name; }
+            set { this.Name = value; }
+        }
+
+        bool IdcCheckOutInfoHeader.IsCheckedOutToMe
+        {
+            get { return this.IsCheckedOutToMe; }
+            set { this.IsCheckedOutToMe = value; }
+        }
+        
+        string IdcCheckOutInfoHeader.CheckOutUserName
+        {
+            get { return this.CheckOutUserName; }
+            set { this.CheckOutUserName = value; }
+        }
+        
+        string IdcCheckOutInfoHeader.CheckOutMachineName
+        {
+            get { return this.CheckOutMachineName; }
+            set { this.CheckOutMachineName = value; }
+        }
+        
+        System.DateTime IdcCheckOutInfoHeader.CheckOutTime
+        {
+            get { return this.CheckOutTime; }
+            set { this.CheckOutTime = value; }
+        }
+        
+        System.DateTime IdcCheckOutInfoHeader.ModifyDate
+        {
+            get { return this.ModifiedDate; }
+            set { this.ModifiedDate = value; }
+        }
+        
+        int IdcCheckOutInfoHeader.RevisionNumber
+        {
+            get { return this.RevisionNumber; }
+            set { this.RevisionNumber = value; }
+        }
+        
+        System.DateTime IdcTransactableHeader.CreationDate
+        {
+            get { return this.CreationDate; }
+            set { this.CreationDate = value; }
+        }
+        
+        bool IdcTransactableHeader.IsSystemDefined
+        {
+            get { return this.IsSystemDefined; }
+            set { this.IsSystemDefined = value; }
+        }
+        
+        dcSecurityRights IdcSecurityHeader.Security
+        {
+            get { return (dcSecurityRights)this.Security; }
+            set { this.Security = (byte)((int)value); }
+        }
+        
+        long IdcSecurityHeader.SecurityDescriptorID
+        {
+            get { return this.SecurityDescriptorID; }
+            set { this.SecurityDescriptorID = value; }
+        }
+        
+        string IdcSecurityHeader.AccessControlList
+        {
+            get { return string.Empty; }
+            set {  }
+        }
+        
+        int IdcSecurityHeader.SecurityOwnerId
+        {
+            get { return this.SecurityOwner; }
+            set { this.SecurityOwner = value; }
+        }
+        
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        internal string CheckOutMachineName {
+            get {
+                return this.CheckOutMachineNameField;
+            }
+            set {
+                this.CheckOutMachineNameField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        internal System.DateTime CheckOutTime {
+            get {
+                return this.CheckOutTimeField;
+            }
+            set {
+                this.CheckOutTimeField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        internal string CheckOutUserName {
+            get {
+                return this.CheckOutUserNameField;
+            }
+            set {
+                this.CheckOutUserNameField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        internal System.DateTime CreationDate {
+            get {
+                return this.CreationDateField;
+            }
+            set {
+                this.CreationDateField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        internal string Description {
+            get {
+                return this.DescriptionField;
+            }
+            set {
+                this.DescriptionField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        internal bool Enabled {
+            get {
+                return this.EnabledField;
+            }
+            set {
+                this.EnabledField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal System.Guid ID {
+            get {
+                return this.IDField;
+            }
+            set {
+                this.IDField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        internal bool IsCheckedOutToMe {
+            get {
+                return this.IsCheckedOutToMeField;
+            }
+            set {
+                this.IsCheckedOutToMeField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        internal bool IsSystemDefined {
+            get {
+                return this.IsSystemDefinedField;
+            }
+            set {
+                this.IsSystemDefinedField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        internal System.DateTime ModifiedDate {
+            get {
+                return this.ModifiedDateField;
+            }
+            set {
+                this.ModifiedDateField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal string Name {
+            get {
+                return this.NameField;
+            }
+            set {
+                this.NameField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        internal int RevisionNumber {
+            get {
+                return this.RevisionNumberField;
+            }
+            set {
+                this.RevisionNumberField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal int Security {
+            get {
+                return this.SecurityField;
+            }
+            set {
+                this.SecurityField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal long SecurityDescriptorID {
+            get {
+                return this.SecurityDescriptorIDField;
+            }
+            set {
+                this.SecurityDescriptorIDField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
+        internal int SecurityOwner {
+            get {
+                return this.SecurityOwnerField;
+            }
+            set {
+                this.SecurityOwnerField = value;
+            }
+        }
+    }
+}

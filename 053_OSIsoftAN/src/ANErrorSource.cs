@@ -1,0 +1,28 @@
+namespace OSIsoft.AN
+{
+    /// <summary>
+    /// Identifies where the analysis error came from.
+    /// </summary>
+    public enum ANErrorSource
+    {
+        /// <summary>
+        /// The origin of the error is unknown.
+        /// </summary>
+        Unknown,
+
+        /// <summary>
+        /// The error came from the Analysis Service.
+        /// </summary>
+        AnalysisService,
+
+        /// <summary>
+        /// The error came from an analysis rule.
+        /// </summary>
+        AnalysisRule,
+
+        /// <summary>
+        /// The error came from a time rule.
+        /// </summary>
+        TimeRule
+    }
+}

@@ -1,0 +1,10 @@
+using System.Runtime.InteropServices;
+
+namespace PBSymLib
+{
+  /// <summary>
+  /// X and Y arrive as 32-bit ints, matching Click on EValue.
+  /// </summary>
+  [ComVisible(false)]
+  public delegate void EValue_ClickEventHandler([In] int lvarX, [In] int lvarY);
+}

@@ -1,0 +1,101 @@
+using System;
+
+namespace OSIsoft.PI.Diagnostics
+{
+    /// <summary>
+    /// Enumarates Trace analysis server(Event log) supported severity values.
+    /// </summary>
+    public enum TraceSeverity
+    {
+        /// <summary>
+        /// Only write critical exceptions
+        /// </summary>
+        Critical = 1,
+
+        /// <summary>
+        /// Only write All errors and critical exceptions
+        /// </summary>
+        Error = 2,
+
+        /// <summary>
+        /// Only write All warnings, errors and critical exceptions
+        /// </summary>
+        Warning = 3,
+
+        /// <summary>
+        /// Only write All information, warnings, errors and critical exceptions
+        /// </summary>
+        Information = 4,
+
+        /// <summary>
+        /// Only write All (verbose), information, warnings, errors and critical exceptions
+        /// </summary>
+        Verbose = 5
+    }
+    // TraceSeverity
+
+    /// <summary> 
+    /// The type of a traced operation.
+    /// </summary>
+    internal enum OperationType
+    {
+        /// <summary>
+        /// Event Read : SearchResult iteration
+        /// </summary>
+        EventsRead,
+        /// <summary>
+        /// Event Write : PIPoint.UpdateValue
+        /// </summary>
+        EventsWrite,
+        /// <summary>
+        /// Requesting PIPoint with the specific GUID
+        /// </summary>
+        Point,
+        /// <summary>
+        /// Requesting PIPoint with the specific GUID and name
+        /// </summary>
+        Metadata,
+        /// <summary>
+        /// Registering a buffer
+        /// </summary>
+        UpdateRegistration,
+        /// <summary>
+        /// Unregistering a buffer
+        /// </summary>
+        UpdateUnregistration,
+        /// <summary>
+        /// Requesting an update from a buffer for time series data
+        /// </summary>
+        GetUpdate
+    } // OperationType
+
+    /// <summary>
+    /// Wrapper interface for status object.
+    /// </summary>
+    internal interface IStatus
+    {
+        /// <summary>
+        /// Indicates severity of analysis trace to client.
+        /// </summary>
+        /// <value>See TraceSeverity.</value>
+        TraceSeverity Severity { get; }
+    } // IStatus
+
+    /// <summary>
+    /// Wrapper interface for trace context.
+    /// </summary>
+    internal interface ITraceContext
+    {
+        /// <summary>
+        /// Operation type of tracing context.
+        /// </summary>
+        /// <value>See <see cref="OperationType"/>.</value>
+        OperationType Type { get; }
+
+        /// <summary>
+        /// Key data of tracing context.
+        /// </summary>
+        /// <value>String representation of key data.</value>
+        string Key { get; }
+    } // ITraceContext
+}

@@ -1,0 +1,9 @@
+namespace OSIsoft.PI.Net
+{
+	public enum BulkChunkMode
+	{
+		TagCount,
+		TagEventCount,
+		ChunkEventCount
+	}
+}

@@ -1,0 +1,22 @@
+using OSIsoft.AF.Asset;
+
+namespace OSIsoft.PINotifications.Formatting.UI
+{
+    /// <summary>
+    /// Adapts AFFile to IServerFile and forwards Upload to it.
+    /// </summary>
+    public class AFFileWrapper : IServerFile
+    {
+        private readonly AFFile _file;
+
+        public AFFileWrapper(AFFile file)
+        {
+            _file = file;
+        }
+
+        public void Upload(string fileName)
+        {
+            _file.Upload(fileName);
+        }
+    }
+}

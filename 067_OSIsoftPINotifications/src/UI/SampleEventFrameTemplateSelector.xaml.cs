@@ -1,0 +1,20 @@
+using OSIsoft.PINotifications.Client;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace OSIsoft.PINotifications.UI
+{
+    /// <summary>
+    /// Interaction logic for SampleEventFrameTemplateSelector.xaml
+    /// </summary>
+    public partial class SampleEventFrameTemplateSelector : UserControl
+    {
+        /// <summary>
+        /// All behaviour is declared in the XAML; this constructor only loads it.
+        /// </summary>
+        public SampleEventFrameTemplateSelector()
+        {
+            InitializeComponent();
+        }
+    }
+}
