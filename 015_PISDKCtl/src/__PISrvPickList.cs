@@ -40,6 +40,10 @@ namespace PISDKCtl
 		[DispId(1745027078)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void set_ConnectionPreference([MarshalAs(UnmanagedType.BStr), In, Out] ref string value);
+		public virtual extern event __PISrvPickList_ClickEventHandler Click;
+		public virtual extern event __PISrvPickList_KeyDownEventHandler KeyDown;
+		public virtual extern event __PISrvPickList_KeyPressEventHandler KeyPress;
+		public virtual extern event __PISrvPickList_KeyUpEventHandler KeyUp;
 
 	}
 

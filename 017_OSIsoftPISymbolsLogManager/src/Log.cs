@@ -81,15 +81,32 @@ namespace OSIsoft.PISymbols.LogManager
         /// </summary>
         public static bool CheckRealApplication()
         {
-            // Both the application and its dispatcher must exist; in a unit test neither does, so
-            // the thread check is relaxed.
-            if (System.Windows.Application.Current != null &&
-                System.Windows.Application.Current.Dispatcher != null)
+            try
             {
-                _IsRealApplication = true;
+                if (HasWpfApplication())
+                {
+                    _IsRealApplication = true;
+                }
+            }
+            catch (FileNotFoundException)
+            {
+                // Without PresentationFramework (as under Mono) there is no WPF application.
             }
 
             return _IsRealApplication;
+        }
+
+        /// <summary>
+        /// Kept apart so that a missing PresentationFramework fails when this method is compiled,
+        /// inside the try of CheckRealApplication.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static bool HasWpfApplication()
+        {
+            // Both the application and its dispatcher must exist; in a unit test neither does, so
+            // the thread check is relaxed.
+            return System.Windows.Application.Current != null &&
+                System.Windows.Application.Current.Dispatcher != null;
         }
 
         /// <summary>
@@ -393,6 +410,16 @@ namespace OSIsoft.PISymbols.LogManager
 
             Assembly assembly = callingObj.GetType().Assembly;
             AddLogEntry(assembly, source, logId, severity, details, clearErrState, args);
+        }
+
+        /// <summary>
+        /// The version without a clear state: the entry is cleared on update, as with the
+        /// description overload above.
+        /// </summary>
+        public static void AddLogEntry(object callingObj, string source, string logId, ErrorSeverity severity,
+            Dictionary<string, object> details)
+        {
+            AddLogEntry(callingObj, source, logId, severity, details, ClearEntryStates.ClearOnUpdate);
         }
 
         [Obsolete("Not implemented", true)]

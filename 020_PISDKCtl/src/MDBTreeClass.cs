@@ -12,6 +12,11 @@ namespace PISDKCtl
     [ComImport, ClassInterface(ClassInterfaceType.None), Guid("A50024E8-14B9-4C27-97AD-6900744224BD"), TypeLibType(TypeLibTypeFlags.FControl), ComSourceInterfaces("PISDKCtl.__MDBTree\0\0")]
     public class MDBTreeClass : _MDBTree, MDBTree, __MDBTree_Event
     {
+        public virtual extern event __MDBTree_dataModifiedEventEventHandler dataModifiedEvent;
+        public virtual extern event __MDBTree_dblClickEventEventHandler dblClickEvent;
+        public virtual extern event __MDBTree_dragEndEventEventHandler dragEndEvent;
+        public virtual extern event __MDBTree_dragStartEventEventHandler dragStartEvent;
+        public virtual extern event __MDBTree_errorEventEventHandler errorEvent;
         /// <summary>
         /// Dispatch IDs must match the control's type library, since the runtime binds each member
         /// by DispId rather than by name or declaration order.

@@ -135,7 +135,7 @@ namespace OSIsoft.PIDataServices.DataAccess
             {
                 // Only the bits under the Category mask are returned, and the other flags are
                 // ignored.
-                return (ColumnCategory)(this.ValueFlags & ColumnValueFlags.Category);
+                return (ColumnCategory)(this.ValueFlags & ColumnValueFlags.CategoryMask);
             }
 
             set
@@ -143,7 +143,7 @@ namespace OSIsoft.PIDataServices.DataAccess
                 // Only the Category bits are cleared before the new value is OR-ed in, so the
                 // Limits, Scalable and NoUnits bits survive. A value with bits outside the mask
                 // would set those other flags too.
-                this.ValueFlags = (this.ValueFlags & ~ColumnValueFlags.Category)
+                this.ValueFlags = (this.ValueFlags & ~ColumnValueFlags.CategoryMask)
                                     | (ColumnValueFlags)value;
             }
         }
@@ -157,14 +157,14 @@ namespace OSIsoft.PIDataServices.DataAccess
             get
             {
                 // Only the bits under the Limit mask are returned.
-                return (ColumnLimits)(this.ValueFlags & ColumnValueFlags.Limit);
+                return (ColumnLimits)(this.ValueFlags & ColumnValueFlags.LimitsMask);
             }
 
             set
             {
                 // Only the Limit bits are cleared first, so the other flags survive. Bits of the
                 // value outside that mask would set other flags.
-                this.ValueFlags = (this.ValueFlags & ~ColumnValueFlags.Limit)
+                this.ValueFlags = (this.ValueFlags & ~ColumnValueFlags.LimitsMask)
                                     | (ColumnValueFlags)value;
             }
         }

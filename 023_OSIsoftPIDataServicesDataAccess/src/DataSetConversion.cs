@@ -739,7 +739,7 @@ namespace OSIsoft.PIDataServices.DataAccess
                                 }
                             }
 
-                            if (column.Category == DataReferenceCategory.State && column.ColumnType == DataType.Digital && !valueTable.Columns.Contains("StringValue"))
+                            if (column.Category == ColumnCategory.Value && column.ColumnType == DataType.Digital && !valueTable.Columns.Contains("StringValue"))
                             {
                                 dc = new DataColumn();
                                 dc.ColumnName = "StringValue";
@@ -903,7 +903,7 @@ namespace OSIsoft.PIDataServices.DataAccess
                                                 }
                                             }
 
-                                            if (column.Category == DataReferenceCategory.State && column.ColumnType == DataType.Digital)
+                                            if (column.Category == ColumnCategory.Value && column.ColumnType == DataType.Digital)
                                             {
                                                 var stateMap = State.CreateDictionary(column.States);
                                                 string stateString;
@@ -1605,7 +1605,7 @@ namespace OSIsoft.PIDataServices.DataAccess
                         valueColumn.AllowDBNull = true;
                         tableColumns.Add(valueColumn);
                     }
-                    else if (column.Category == DataReferenceCategory.State && column.ColumnType == DataType.Digital)
+                    else if (column.Category == ColumnCategory.Value && column.ColumnType == DataType.Digital)
                     {
                         var stateMap = State.CreateDictionary(column.States);
                         ret = new DigitalColumnInfo(column.PropertyColumn, valueColumn.ColumnName, stateMap);

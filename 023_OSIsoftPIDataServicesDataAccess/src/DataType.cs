@@ -58,6 +58,11 @@ namespace OSIsoft.PIDataServices.DataAccess
 		/// <summary>
 		/// TimeSpan.
 		/// </summary>
-		TimeSpan = 10
+		TimeSpan = 10,
+
+		/// <summary>
+		/// Data saver trace: its events carry no value column.
+		/// </summary>
+		DataSaver = 11
 	}
 }

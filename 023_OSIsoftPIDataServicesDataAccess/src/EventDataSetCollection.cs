@@ -136,7 +136,7 @@ namespace OSIsoft.PIDataServices.DataAccess {
                             if( emptyColumns ) {
                                 // Add all value columns in the definition
                                 foreach( var column in traceSet.Columns ) {
-                                    if( column.Category == ColumnCategory.Normal ) {
+                                    if( column.Category == ColumnCategory.Value ) {
                                         // Only this branch needs a unique name, because with no
                                         // requested columns two trace sets in one group can offer
                                         // the same column name.
@@ -182,7 +182,7 @@ namespace OSIsoft.PIDataServices.DataAccess {
                             // initialized with a null column.
                             if( columnType != DataType.DataSaver ) {
                                 foreach( var column in traceSet.Columns ) {
-                                    if( column.Category == ColumnCategory.Normal ) {
+                                    if( column.Category == ColumnCategory.Value ) {
                                         valueColumn = column;
                                         break;
                                     }

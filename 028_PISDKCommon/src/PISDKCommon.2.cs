@@ -285,6 +285,12 @@ namespace PISDKCommon {
     [ComImport()]
     public class PIErrorsClass : _PIErrors, PIErrors, System.Collections.IEnumerable {
         
+        [DispId(1)]
+        public virtual extern int Count { [DispId(1)] get; }
+        
+        [DispId(0)]
+        public virtual extern PIError this[[In()] int Index] { [DispId(0)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+        
         /// <summary>
         /// The signature is duplicated from _PIErrors.Add. If either one drifts, calls through the
         /// class and calls through the interface no longer agree.
@@ -317,6 +323,7 @@ namespace PISDKCommon {
         public virtual extern System.Collections.IEnumerator GetEnumerator();
     }
     
+#if !PISDK_STANDIN // the stand-in's PIAsynchStatusClass and PIGlobalRestorerClass (stubs/PISDK) are built in place of these [ComImport] shells
     /// <summary>
     /// This is a runtime-callable wrapper for the status object that also raises events.
     /// </summary>
@@ -419,4 +426,5 @@ namespace PISDKCommon {
         [return: MarshalAs(UnmanagedType.Interface)]
         public virtual extern PISDKCommon.NamedValues RestoreServers([In()] [MarshalAs(UnmanagedType.BStr)] string persistenceData, [MarshalAs(UnmanagedType.Interface)] out PISDKCommon.PIErrors hErrors, [In()] [MarshalAs(UnmanagedType.Interface)] PISDKCommon.NamedValues pnvsContext = null);
     }
+#endif
 }

@@ -108,6 +108,10 @@ namespace PISDKCommon
     [ComImport, Guid("A6CCC641-5F6C-11D4-BDF9-00C04F779EB2"), ClassInterface(ClassInterfaceType.None), DefaultMember("Value")]
     public class NamedValue2Class : INamedValue2, NamedValue2, IRefresh, ISlimFast
     {
+        [DispId(0)]
+        public virtual extern object Value { [return: MarshalAs(UnmanagedType.Struct)] get; [param: In, MarshalAs(UnmanagedType.Struct)] set; }
+        [DispId(1)]
+        public virtual extern string Name { [return: MarshalAs(UnmanagedType.BStr)] get; }
         [DispId(100)]
         public virtual extern void Rename([In, MarshalAs(UnmanagedType.BStr)] string NewName);
         /// <summary>
@@ -120,6 +124,7 @@ namespace PISDKCommon
         public virtual extern void SlimFast([In] int Reserved = 0);
     }
 
+#if !PISDK_STANDIN // the stand-in's NamedValuesClass (stubs/PISDK) is built in place of this [ComImport] shell
     /// <summary>
     /// Collection coclass with its own class ID. Its DispIds start at 2, separate from the MT
     /// numbering used in MTNVSClass.
@@ -192,4 +197,5 @@ namespace PISDKCommon
         public virtual extern void SlimFast([In] int Reserved = 0);
         public virtual extern void Traverse([In] IntPtr pCallback, [In] IntPtr pPassThru = default(IntPtr), [In] pitrStyleFlags Style = pitrStyleFlags.pitrNoOptions);
     }
+#endif
 }

@@ -143,7 +143,7 @@ namespace PISDKCommon
 		
 		public void Dispose()
 		{
-			Finalize(); 
+			typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
 			GC.SuppressFinalize(this);
 		}
 		 

@@ -322,14 +322,14 @@ namespace OSIsoft.AF.UI
                 case OSIsoft.AF.AFIdentity.EventFrame:
                     if (EventFrameCriteria != null)
                         if (category != null)
-                            EventFrameCriteria.Category = OSIsoft.AF.AFHelper.GetName(category);
+                            EventFrameCriteria.Category = OSIsoft.AF.UI.AFHelper.GetName(category);
                         else
                             EventFrameCriteria.Category = string.Empty;
                     break;
                 case OSIsoft.AF.AFIdentity.Element:
                     if (ElementCriteria != null)
                         if (category != null)
-                            ElementCriteria.Category = OSIsoft.AF.AFHelper.GetName(category);
+                            ElementCriteria.Category = OSIsoft.AF.UI.AFHelper.GetName(category);
                         else
                             ElementCriteria.Category = string.Empty;
                     break;
@@ -371,14 +371,14 @@ namespace OSIsoft.AF.UI
                 case OSIsoft.AF.AFIdentity.EventFrame:
                     if (EventFrameCriteria != null)
                         if (template != null)
-                            EventFrameCriteria.TemplateName = OSIsoft.AF.AFHelper.GetName(template);
+                            EventFrameCriteria.TemplateName = OSIsoft.AF.UI.AFHelper.GetName(template);
                         else
                             EventFrameCriteria.TemplateName = string.Empty;
                     break;
                 case OSIsoft.AF.AFIdentity.Element:
                     if (ElementCriteria != null)
                         if (template != null)
-                            ElementCriteria.Template = OSIsoft.AF.AFHelper.GetName(template);
+                            ElementCriteria.Template = OSIsoft.AF.UI.AFHelper.GetName(template);
                         else
                             ElementCriteria.Template = string.Empty;
                     break;

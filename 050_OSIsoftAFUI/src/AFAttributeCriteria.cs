@@ -210,7 +210,7 @@ namespace OSIsoft.AF.UI
 		/// directly. Otherwise the category is looked up by name in the given database, so an
 		/// object from another database is never returned.
 		/// </summary>
-		private global::OSIsoft.AF.Asset.AFCategory GetElementCategory(AFDatabase database)
+		private AFCategory GetElementCategory(AFDatabase database)
 		{
 			if (database == null)
 			{
@@ -271,7 +271,7 @@ namespace OSIsoft.AF.UI
 		/// The attribute category is always resolved by name in the given database. The result is
 		/// null when no category name is set.
 		/// </summary>
-		private global::OSIsoft.AF.Asset.AFCategory GetAttributeCategory(AFDatabase database)
+		private AFCategory GetAttributeCategory(AFDatabase database)
 		{
 			if (database == null)
 			{

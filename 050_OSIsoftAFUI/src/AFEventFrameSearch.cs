@@ -212,12 +212,12 @@ namespace OSIsoft.AF.UI
 
                 // Settings in the newer format win; the older event frame subkey is checked only
                 // when none in the newer format are found.
-                if (OSIsoft.AF.UI.Utility.UserSettings.NewVersionPersisted(name, mAFEventFrameCriteria))
+                if (OSIsoft.AF.UI.UserSettings.NewVersionPersisted(name, mAFEventFrameCriteria))
                 {
                     return true;
                 }
 
-                return OSIsoft.AF.UI.Utility.UserSettings.EventFrameSubKeyExists(name);
+                return OSIsoft.AF.UI.UserSettings.EventFrameSubKeyExists(name);
             }
         }
 
@@ -227,13 +227,13 @@ namespace OSIsoft.AF.UI
 
             // Deletes from whichever format is present, newer first, then lets the base class
             // remove its own settings.
-            if (mAFEventFrameCriteria != null && OSIsoft.AF.UI.Utility.UserSettings.NewVersionPersisted(name, mAFEventFrameCriteria))
+            if (mAFEventFrameCriteria != null && OSIsoft.AF.UI.UserSettings.NewVersionPersisted(name, mAFEventFrameCriteria))
             {
-                OSIsoft.AF.UI.Utility.UserSettings.DeleteClassKey(name, mAFEventFrameCriteria);
+                OSIsoft.AF.UI.UserSettings.DeleteClassKey(name, mAFEventFrameCriteria);
             }
-            else if (OSIsoft.AF.UI.Utility.UserSettings.EventFrameCriteriaExists(name))
+            else if (OSIsoft.AF.UI.UserSettings.EventFrameCriteriaExists(name))
             {
-                OSIsoft.AF.UI.Utility.UserSettings.DeleteEventFrameCriteria(name);
+                OSIsoft.AF.UI.UserSettings.DeleteEventFrameCriteria(name);
             }
 
             base.DeletePersistedData();
@@ -257,17 +257,17 @@ namespace OSIsoft.AF.UI
                 return;
             }
 
-            if (OSIsoft.AF.UI.Utility.UserSettings.NewVersionPersisted(name, mAFEventFrameCriteria))
+            if (OSIsoft.AF.UI.UserSettings.NewVersionPersisted(name, mAFEventFrameCriteria))
             {
                 mAFEventFrameCriteria.RestoreCriteria(name);
             }
             else
             {
-                if(OSIsoft.AF.UI.Utility.UserSettings.EventFrameSubKeyExists(name))
+                if(OSIsoft.AF.UI.UserSettings.EventFrameSubKeyExists(name))
                 {
                     // The older format reader may replace the criteria object itself, which is why
                     // the field is passed by reference.
-                    OSIsoft.AF.UI.Utility.UserSettings.GetEventFrameCriteria(name, ref mAFEventFrameCriteria);
+                    OSIsoft.AF.UI.UserSettings.GetEventFrameCriteria(name, ref mAFEventFrameCriteria);
                 }
             }
         }
@@ -284,7 +284,7 @@ namespace OSIsoft.AF.UI
                 string name = GetPersistName();
                 // Any settings in the older format are removed before saving, so a later load does
                 // not come across stale criteria under the same name.
-                OSIsoft.AF.UI.Utility.UserSettings.DeleteEventFrameCriteria(name);
+                OSIsoft.AF.UI.UserSettings.DeleteEventFrameCriteria(name);
                 mAFEventFrameCriteria.SaveCriteria(name);
                 base.PersistCriteria();
             }

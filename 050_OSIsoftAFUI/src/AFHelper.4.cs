@@ -136,7 +136,7 @@ namespace OSIsoft.AF.UI
                         break;
 
                     case AFIdentity.CollectiveMember:
-                        retVal = (afobject as Collective.AFCollectiveMember).Collective.Members;
+                        retVal = (afobject as OSIsoft.AF.Collective.AFCollectiveMember).Collective.Members;
                         break;
 
                     case AFIdentity.Connection:
@@ -822,7 +822,7 @@ namespace OSIsoft.AF.UI
             if ((afobject is Analysis.AFResult) || (afobject is Analysis.AFAdjustment))
                 return false;
 
-            if (afobject is Collective.AFCollectiveMember)
+            if (afobject is OSIsoft.AF.Collective.AFCollectiveMember)
                 return false;
 
             // Not renamable

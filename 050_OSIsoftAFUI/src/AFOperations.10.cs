@@ -147,18 +147,18 @@ namespace OSIsoft.AF.UI
                 return true;
             }
 
-            AFSecurity.AFSecurityIdentity identity = afobject as AFSecurity.AFSecurityIdentity;
+            AFSecurityIdentity identity = afobject as AFSecurityIdentity;
             if (identity != null)
             {
-                AFSecurity.AFSecurityIdentity.DeleteSecurityIdentities(identity.PISystem, new List<Guid>() { identity.ID });
+                AFSecurityIdentity.DeleteSecurityIdentities(identity.PISystem, new List<Guid>() { identity.ID });
                 identity.PISystem.Refresh();
                 return true;
             }
 
-            AFSecurity.AFSecurityMapping mapping = afobject as AFSecurity.AFSecurityMapping;
+            AFSecurityMapping mapping = afobject as AFSecurityMapping;
             if (mapping != null)
             {
-                AFSecurity.AFSecurityMapping.DeleteSecurityMappings(mapping.PISystem, new List<Guid>() { mapping.ID });
+                AFSecurityMapping.DeleteSecurityMappings(mapping.PISystem, new List<Guid>() { mapping.ID });
                 mapping.PISystem.Refresh();
                 return true;
             }
@@ -299,18 +299,18 @@ namespace OSIsoft.AF.UI
                 return true;
             }
 
-            AFSecurity.AFSecurityIdentity identity = list[0] as AFSecurity.AFSecurityIdentity;
+            AFSecurityIdentity identity = list[0] as AFSecurityIdentity;
             if (identity != null)
             {
-                AFSecurity.AFSecurityIdentity.DeleteSecurityIdentities(identity.PISystem, list.OfType<AFSecurity.AFSecurityIdentity>().Select(o => o.ID).ToList());
+                AFSecurityIdentity.DeleteSecurityIdentities(identity.PISystem, list.OfType<AFSecurityIdentity>().Select(o => o.ID).ToList());
                 identity.PISystem.Refresh();
                 return true;
             }
 
-            AFSecurity.AFSecurityMapping mapping = list[0] as AFSecurity.AFSecurityMapping;
+            AFSecurityMapping mapping = list[0] as AFSecurityMapping;
             if (mapping != null)
             {
-                AFSecurity.AFSecurityMapping.DeleteSecurityMappings(mapping.PISystem, list.OfType<AFSecurity.AFSecurityMapping>().Select(o => o.ID).ToList());
+                AFSecurityMapping.DeleteSecurityMappings(mapping.PISystem, list.OfType<AFSecurityMapping>().Select(o => o.ID).ToList());
                 mapping.PISystem.Refresh();
                 return true;
             }

@@ -294,7 +294,7 @@ namespace OSIsoft.AF.UI
                 EventAFElementSearch = newElementSearch;
                 if (EventAFElementSearch != null)
                 {
-                    EventAFElementSearch.SearchUpdated += new OSIsoft.AF.Search.AFSearchBase.SearchUpdatedEventHandler(AFElementSearch_SearchUpdated);
+                    EventAFElementSearch.SearchUpdated += new OSIsoft.AF.UI.AFSearchBase.SearchUpdatedEventHandler(AFElementSearch_SearchUpdated);
                 }
             }
         }
@@ -326,7 +326,7 @@ namespace OSIsoft.AF.UI
                 {
                     // A new delegate instance over the same method still removes the earlier
                     // subscription, since delegates compare by target and method.
-                    EventAFElementSearch.SearchUpdated -= new OSIsoft.AF.Search.AFSearchBase.SearchUpdatedEventHandler(AFElementSearch_SearchUpdated);
+                    EventAFElementSearch.SearchUpdated -= new OSIsoft.AF.UI.AFSearchBase.SearchUpdatedEventHandler(AFElementSearch_SearchUpdated);
                     EventAFElementSearch = null;
                 }
             }

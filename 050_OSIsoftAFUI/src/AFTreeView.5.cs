@@ -170,7 +170,7 @@ namespace OSIsoft.AF.UI
 			object o = this.AFSelection;
 			// Pending edits on the selection are applied first, so the identity is read from its
 			// current state.
-			OSIsoft.AF.AFOperations.ApplyChanges(o);
+			OSIsoft.AF.UI.AFOperations.ApplyChanges(o);
 			AFIdentity identity = AFHelper.GetIdentity(o);
 			// A search node takes its insert command from the kind of object it contains, not from
 			// the search itself.
@@ -247,7 +247,7 @@ namespace OSIsoft.AF.UI
 				}
 
 				object o = this.AFSelection;
-				OSIsoft.AF.AFOperations.ApplyChanges(o);
+				OSIsoft.AF.UI.AFOperations.ApplyChanges(o);
 				// New elements and models go under the selected element when there is one.
 				// Otherwise they go into the root Elements collection of the selection's database,
 				// falling back to the tree root's database. If no database is found, nothing

@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
+using System.Collections.Generic;
+using System.Windows.Forms;
 
 namespace OSIsoft.AF.UI
 {
@@ -220,5 +222,9 @@ namespace OSIsoft.AF.UI
 		}
 
 		protected bool mCancel;
+	}
+
+	public class AFViewControl : AFBaseUserControl
+	{
 	}
 }

@@ -667,7 +667,7 @@ namespace OSIsoft.AF.UI
             this.btnCancel = new System.Windows.Forms.Button();
             this.btnOK = new System.Windows.Forms.Button();
             this.labelValue = new System.Windows.Forms.Label();
-            this.valueValue = new OSIsoft.AF.UI.Controls.AFValueTypedCell();
+            this.valueValue = new OSIsoft.AF.UI.AFValueTypedCell();
             this.errorProvider = new System.Windows.Forms.ErrorProvider(this.components);
             this.groupBox1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.errorProvider)).BeginInit();

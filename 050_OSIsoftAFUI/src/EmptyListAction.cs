@@ -968,7 +968,7 @@ namespace OSIsoft.AF.UI
         /// </summary>
         public static string GetAnnotationsSecurityText(object afobject)
         {
-            return string.Format(OSIsoft.AF.UI.Properties.NonTranslatable.FMT_EmptyLinkWithDescription, OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_Annotations, string.Format(OSIsoft.AF.UI.Properties.Resources.DESCRIPTION_Annotations, OSIsoft.AF.AFHelper.GetIdentityString(afobject)));
+            return string.Format(OSIsoft.AF.UI.Properties.NonTranslatable.FMT_EmptyLinkWithDescription, OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_Annotations, string.Format(OSIsoft.AF.UI.Properties.Resources.DESCRIPTION_Annotations, OSIsoft.AF.UI.AFHelper.GetIdentityString(afobject)));
         }
 
 

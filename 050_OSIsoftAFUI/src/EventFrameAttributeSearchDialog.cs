@@ -2373,7 +2373,7 @@ namespace OSIsoft.AF.UI
             base.OnHelpRequested(hevent);
             if (hevent.Handled)
                 return;
-            OSIsoft.AF.AFHelp.ShowHelpTopic("AF.chm", "GUID-00373F12-02A7-47BB-B0E6-0E4DCC7B418B.html");
+            AFHelp.ShowHelpTopic("AF.chm", "GUID-00373F12-02A7-47BB-B0E6-0E4DCC7B418B.html");
             hevent.Handled = true;
         }
 

@@ -146,13 +146,6 @@ namespace OSIsoft.AF
 			return this.SetMyName(header?.Name, false, false, true);
 		}
 
-		internal enum UpdateObjectAction
-		{
-			None,
-			SetIsDeleted,
-			ClearCachedPermissions
-		}
-
 		/// <summary>
 		/// Tolerance for older servers: a modify date must exceed the cached one by more than 0.5
 		/// s, e.g. 10.3 s against 10.0 s is ignored, 10.6 s is not.

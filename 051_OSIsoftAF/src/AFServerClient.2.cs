@@ -1,3 +1,4 @@
+namespace OSIsoft.AF.Service;
 internal partial class AFServerClient : System.ServiceModel.ClientBase<IAFServer>, IAFServer {
     /// <summary>
     /// Every member of this class hands its arguments unchanged to the channel taken from

@@ -1,3 +1,4 @@
+namespace OSIsoft.AF.Service;
 internal partial class AFServerClient : System.ServiceModel.ClientBase<IAFServer>, IAFServer {
     public OSIsoft.AF.Service.dcAnalysisTemplateHeader[] GetAnalysisTemplateHeaders(out OSIsoft.AF.Service.dcServerError err, int clientVersion, OSIsoft.AF.Service.dcObjectIdentity[] objectIDs) {
         return base.Channel.GetAnalysisTemplateHeaders(out err, clientVersion, objectIDs);

@@ -1,7 +1,7 @@
 using System;
 using OSIsoft.AF.Service;
 using System.ServiceModel;
-
+namespace OSIsoft.AF.Service;
 
 internal partial class AFServerClient : System.ServiceModel.ClientBase<IAFServer>, IAFServer {
     

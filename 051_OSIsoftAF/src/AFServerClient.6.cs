@@ -1,7 +1,7 @@
 using OSIsoft.AF.Service;
 using System;
 using System.ServiceModel;
-namespace OSIsoft.AF
+namespace OSIsoft.AF.Service
 {
     internal partial class AFServerClient : ClientBase<IAFServer>, IAFServer
     {

@@ -1,3 +1,4 @@
+namespace OSIsoft.AF.Service;
 internal partial class AFServerClient : System.ServiceModel.ClientBase<IAFServer>, IAFServer {
     
     /// <summary>

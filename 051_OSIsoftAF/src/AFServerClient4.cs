@@ -1,3 +1,4 @@
+namespace OSIsoft.AF.Service;
 [System.Diagnostics.DebuggerStepThrough()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 internal partial class AFServerClient : System.ServiceModel.ClientBase<IAFServer>, IAFServer {

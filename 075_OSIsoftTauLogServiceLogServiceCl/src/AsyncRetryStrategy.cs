@@ -6,5 +6,5 @@ using OSIsoft.Tau.LogService.LogServiceClient.Rules;
 
 namespace OSIsoft.Tau.LogService.LogServiceClient
 {
-    public enum AsyncRetryStrategy { Backoff, FixedInterval };
+    public enum AsyncRetryStrategy { BackoffInterval, FixedInterval };
 }

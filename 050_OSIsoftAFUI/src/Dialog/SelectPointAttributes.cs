@@ -487,7 +487,7 @@ namespace OSIsoft.AF.UI.Dialog
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SelectPointAttributes));
             this.labelPIServers = new OSIsoft.AF.UI.AFLabel();
-            this.multiSelectPIServerCtrl = new OSIsoft.AF.UI.Dialog.MultiSelectPIServerCtrl();
+            this.multiSelectPIServerCtrl = new OSIsoft.AF.UI.MultiSelectPIServerCtrl();
             this.labelPointClass = new OSIsoft.AF.UI.AFLabel();
             this.cmbPointClass = new OSIsoft.AF.UI.AFComboBox();
             this.afListView = new OSIsoft.AF.UI.AFListView();

@@ -696,16 +696,16 @@ namespace OSIsoft.AF.UI.PropertyPage
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AFGeneralEnumerationValuePage));
-            this.txtDescription = new OSIsoft.AF.UI.PropertyPage.AFTextBoxCtrl();
-            this.txtName = new OSIsoft.AF.UI.PropertyPage.AFTextBoxCtrl();
+            this.txtDescription = new OSIsoft.AF.UI.AFTextBoxCtrl();
+            this.txtName = new OSIsoft.AF.UI.AFTextBoxCtrl();
             this.label2 = new System.Windows.Forms.Label();
             this.label1 = new System.Windows.Forms.Label();
             this.txtEnumerationSet = new System.Windows.Forms.TextBox();
             this.label3 = new System.Windows.Forms.Label();
             this.label4 = new System.Windows.Forms.Label();
-            this.numValue = new OSIsoft.AF.UI.PropertyPage.AFNumericUpDown();
+            this.numValue = new OSIsoft.AF.UI.AFNumericUpDown();
             this.label5 = new System.Windows.Forms.Label();
-            this.cmbParent = new OSIsoft.AF.UI.PropertyPage.AFEnumDropDown();
+            this.cmbParent = new OSIsoft.AF.UI.AFEnumDropDown();
             ((System.ComponentModel.ISupportInitialize)(this.numValue)).BeginInit();
             this.SuspendLayout();
             // 

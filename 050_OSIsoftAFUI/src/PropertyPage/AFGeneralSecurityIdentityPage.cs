@@ -458,8 +458,8 @@ namespace OSIsoft.AF.UI.PropertyPage
 		private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AFGeneralSecurityIdentityPage));
-            this.txtDescription = new OSIsoft.AF.UI.PropertyPage.AFTextBoxCtrl();
-            this.txtName = new OSIsoft.AF.UI.PropertyPage.AFTextBoxCtrl();
+            this.txtDescription = new OSIsoft.AF.UI.AFTextBoxCtrl();
+            this.txtName = new OSIsoft.AF.UI.AFTextBoxCtrl();
             this.label2 = new System.Windows.Forms.Label();
             this.label1 = new System.Windows.Forms.Label();
             this.chkIsEnabled = new System.Windows.Forms.CheckBox();

@@ -1187,19 +1187,19 @@ namespace OSIsoft.AF.UI.PropertyPage
 		{
 			this.components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AFGetValueTimeOptions));
-			this.radioUseQueryDate = new OSIsoft.AF.UI.UIControl.AFRadioButton();
-			this.radioTime = new OSIsoft.AF.UI.UIControl.AFRadioButton();
-			this.radioTimeRange = new OSIsoft.AF.UI.UIControl.AFRadioButton();
-			this.afDateTimePickerTime = new OSIsoft.AF.UI.UIControl.AFDateTimePickerCtrl();
-			this.labelStart = new OSIsoft.AF.UI.UIControl.AFLabel();
-			this.afDateTimePickerStart = new OSIsoft.AF.UI.UIControl.AFDateTimePickerCtrl();
-			this.afDateTimePickerEnd = new OSIsoft.AF.UI.UIControl.AFDateTimePickerCtrl();
-			this.labelEnd = new OSIsoft.AF.UI.UIControl.AFLabel();
-			this.afDateTimePickerQueryDate = new OSIsoft.AF.UI.UIControl.AFDateTimePickerCtrl();
-			this.labelInfo = new OSIsoft.AF.UI.UIControl.AFLabel();
-			this.btnSetAsDefault = new OSIsoft.AF.UI.UIControl.AFButton();
+			this.radioUseQueryDate = new OSIsoft.AF.UI.AFRadioButton();
+			this.radioTime = new OSIsoft.AF.UI.AFRadioButton();
+			this.radioTimeRange = new OSIsoft.AF.UI.AFRadioButton();
+			this.afDateTimePickerTime = new OSIsoft.AF.UI.AFDateTimePickerCtrl();
+			this.labelStart = new OSIsoft.AF.UI.AFLabel();
+			this.afDateTimePickerStart = new OSIsoft.AF.UI.AFDateTimePickerCtrl();
+			this.afDateTimePickerEnd = new OSIsoft.AF.UI.AFDateTimePickerCtrl();
+			this.labelEnd = new OSIsoft.AF.UI.AFLabel();
+			this.afDateTimePickerQueryDate = new OSIsoft.AF.UI.AFDateTimePickerCtrl();
+			this.labelInfo = new OSIsoft.AF.UI.AFLabel();
+			this.btnSetAsDefault = new OSIsoft.AF.UI.AFButton();
 			this.toolTip = new System.Windows.Forms.ToolTip(this.components);
-			this.btnRestoreDefault = new OSIsoft.AF.UI.UIControl.AFButton();
+			this.btnRestoreDefault = new OSIsoft.AF.UI.AFButton();
 			this.SuspendLayout();
 			// 
 			// radioUseQueryDate

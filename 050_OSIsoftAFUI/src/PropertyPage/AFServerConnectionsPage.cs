@@ -59,7 +59,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 			// Servers at 2.10.5 or later are sorted on the server through ColumnClick, so local
 			// sorting is turned off for them. Older servers let the list view sort only the rows
 			// already fetched.
-			listConnections.AllowSorting = !AF.AFHelper.PISystemVersionIsMinimum(system, new Version(2, 10, 5));
+			listConnections.AllowSorting = !OSIsoft.AF.UI.AFHelper.PISystemVersionIsMinimum(system, new Version(2, 10, 5));
 			// The port column compares as numbers, so 9 sorts before 10000 rather than after it as
 			// text would.
 			listConnections.AddNumericSortColumn(2);
@@ -81,14 +81,14 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 			listConnections.ClipboardRequested += new System.EventHandler<OSIsoft.AF.UI.AFListView.ClipboardEventArgs>(listConnections_ClipboardRequested);
 
-			if (AF.AFHelper.PISystemVersionIsMinimum(system, new Version(2, 10, 5)))
+			if (OSIsoft.AF.UI.AFHelper.PISystemVersionIsMinimum(system, new Version(2, 10, 5)))
 			{
 				this.listConnections.ColumnClick += new ColumnClickEventHandler(listResults_ColumnClick);
 			}
 
 			// Page size is fixed here and reused both as the fetch size and as the threshold for
 			// enabling Next.
-			this.pageSize = AF.AFHelper.MaximumPageCount(null);
+			this.pageSize = OSIsoft.AF.UI.AFHelper.MaximumPageCount(null);
 
 			this.RefreshToolTip = new ToolTip();
 			this.RefreshToolTip.SetToolTip(btnRefresh, String.Format(CultureInfo.CurrentCulture, Properties.Resources.TOOLTIP_Refresh));
@@ -510,7 +510,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 				// call the GetSessions API on the PISystem with the correct parameters
 				// depending on PISystem's version
-				if (!AF.AFHelper.PISystemVersionIsMinimum(system, new Version(2, 10, 5)))
+				if (!OSIsoft.AF.UI.AFHelper.PISystemVersionIsMinimum(system, new Version(2, 10, 5)))
 				{
 					// The offset is the page index times the page size. For example, page 2 with a
 					// page size of 100 starts at session 200.
@@ -565,7 +565,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 				// Older servers cannot sort by field, so the current page is always shown newest
 				// start time first.
-				if (!AF.AFHelper.PISystemVersionIsMinimum(system, new Version(2, 10, 5)))
+				if (!OSIsoft.AF.UI.AFHelper.PISystemVersionIsMinimum(system, new Version(2, 10, 5)))
 				{
 					// do a manual sorting
 					ListViewColumnSorter sorter = new ListViewColumnSorter();

@@ -1218,7 +1218,7 @@ namespace OSIsoft.AF.Collective
 			}
 
 			OSIsoft.AF.Service.dcServerError serverError;
-			using (AFServerClient client = AFSerialProxy.CreateProxy(member.Protocol, member.Host, member.Port, member.AccountName, member.TimeOut, Int32.MaxValue, null))
+			using (OSIsoft.AF.Service.IAFServerChannel client = AFSerialProxy.CreateProxy(member.Protocol, member.Host, member.Port, member.AccountName, member.TimeOut, Int32.MaxValue, null))
 			{
 				client.Open();
 

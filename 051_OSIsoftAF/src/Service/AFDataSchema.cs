@@ -497,9 +497,9 @@ namespace OSIsoft.AF.Service {
             }
         }
         
-        OSIsoft.AF.Service.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity {
+        OSIsoft.AF.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity {
             get {
-                return OSIsoft.AF.Service.AFIdentity.ElementTemplate;
+                return OSIsoft.AF.AFIdentity.ElementTemplate;
             }
         }
         
@@ -985,9 +985,9 @@ namespace OSIsoft.AF.Service {
             }
         }
         
-        OSIsoft.AF.Service.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity {
+        OSIsoft.AF.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity {
             get {
-                return OSIsoft.AF.Service.AFIdentity.AttributeTemplate;
+                return OSIsoft.AF.AFIdentity.AttributeTemplate;
             }
         }
         
@@ -1119,9 +1119,9 @@ namespace OSIsoft.AF.Service {
             }
         }
         
-        OSIsoft.AF.Service.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity {
+        OSIsoft.AF.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity {
             get {
-                return OSIsoft.AF.Service.AFIdentity.CategoryAttribute;
+                return OSIsoft.AF.AFIdentity.CategoryAttribute;
             }
         }
         

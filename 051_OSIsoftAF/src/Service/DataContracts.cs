@@ -78,7 +78,7 @@ namespace OSIsoft.AF.Service {
             }
         }
 
-        public OSIsoft.AF.Asset.AFIdentity AFIdentity
+        public OSIsoft.AF.AFIdentity AFIdentity
         {
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             get { return AFSerialize.DCTopObjectToAFIdentity((int)this.Type); }
@@ -103,19 +103,19 @@ namespace OSIsoft.AF.Service {
             }
         }
 
-        internal dcObjectIdentity(OSIsoft.AF.Asset.AFIdentity identity, System.Guid id) 
+        internal dcObjectIdentity(OSIsoft.AF.AFIdentity identity, System.Guid id) 
             : this(identity, id, string.Empty)
         { }
 
-        internal dcObjectIdentity(OSIsoft.AF.Asset.AFIdentity identity, System.Guid id, string name) 
+        internal dcObjectIdentity(OSIsoft.AF.AFIdentity identity, System.Guid id, string name) 
             : this(identity, id, name, System.Guid.Empty)
         { }
     
-        internal dcObjectIdentity(OSIsoft.AF.Asset.AFIdentity identity, System.Guid id, string name, System.Guid versionID)
+        internal dcObjectIdentity(OSIsoft.AF.AFIdentity identity, System.Guid id, string name, System.Guid versionID)
             : this(Guid.Empty, identity, id, name, versionID)
         { }
 
-        internal dcObjectIdentity(System.Guid databaseID, OSIsoft.AF.Asset.AFIdentity identity, System.Guid id, string name, System.Guid versionID)
+        internal dcObjectIdentity(System.Guid databaseID, OSIsoft.AF.AFIdentity identity, System.Guid id, string name, System.Guid versionID)
             : this(databaseID, AFSerialize.AFIdentityToDCTopObjects(identity), id, name, versionID)
         { }
 
@@ -283,13 +283,13 @@ namespace OSIsoft.AF.Service {
         /// Gets the categories as a list of category objects.
         /// </summary>
         /// <value>The categories as a list of category objects.</value>
-        internal System.Collections.Generic.List<OSIsoft.AF.Asset.AFCategory> CategoriesStringList
+        internal System.Collections.Generic.List<OSIsoft.AF.AFCategory> CategoriesStringList
         {
             get
             {
                 if (_categoriesStringList == null)
                 {
-                    _categoriesStringList = new System.Collections.Generic.List<OSIsoft.AF.Asset.AFCategory>();
+                    _categoriesStringList = new System.Collections.Generic.List<OSIsoft.AF.AFCategory>();
                 }
                 return _categoriesStringList;
             }
@@ -302,7 +302,7 @@ namespace OSIsoft.AF.Service {
         private System.Collections.Generic.Dictionary<Guid, dcFile> _fileDict;
         private System.Collections.Generic.List<dcExtendedProperty> _extendedPropertyList;
         private System.Collections.Generic.List<dcCategoryReference> _categoriesTableList;
-        private System.Collections.Generic.List<OSIsoft.AF.Asset.AFCategory> _categoriesStringList;
+        private System.Collections.Generic.List<OSIsoft.AF.AFCategory> _categoriesStringList;
 
         #endregion
     }
@@ -767,9 +767,9 @@ namespace OSIsoft.AF.Service {
             }
         }
 
-        OSIsoft.AF.Asset.AFIdentity IdcObjectHeader.AFIdentity
+        OSIsoft.AF.AFIdentity IdcObjectHeader.AFIdentity
         {
-            get { return OSIsoft.AF.Asset.AFIdentity.Table; }
+            get { return OSIsoft.AF.AFIdentity.Table; }
         }
         System.Guid IdcObjectHeader.UniqueID
         {
@@ -912,9 +912,9 @@ namespace OSIsoft.AF.Service {
             }
         }
 
-        OSIsoft.AF.Asset.AFIdentity IdcObjectHeader.AFIdentity
+        OSIsoft.AF.AFIdentity IdcObjectHeader.AFIdentity
         {
-            get { return OSIsoft.AF.Asset.AFIdentity.CategoryElement; }
+            get { return OSIsoft.AF.AFIdentity.CategoryElement; }
         }
         System.Guid IdcObjectHeader.UniqueID
         {
@@ -1045,9 +1045,9 @@ namespace OSIsoft.AF.Service {
             get { return this; }
         }
 
-        OSIsoft.AF.Asset.AFIdentity IdcObjectHeader.AFIdentity
+        OSIsoft.AF.AFIdentity IdcObjectHeader.AFIdentity
         {
-            get { return OSIsoft.AF.Asset.AFIdentity.Unknown; }
+            get { return OSIsoft.AF.AFIdentity.Unknown; }
         }
         System.Guid IdcObjectHeader.UniqueID
         {
@@ -1240,15 +1240,15 @@ namespace OSIsoft.AF.Service {
             }
         }
 
-        public OSIsoft.AF.Asset.AFIdentity OwnerAFIdentity
+        public OSIsoft.AF.AFIdentity OwnerAFIdentity
         {
             get { return AFSerialize.DCTopObjectToAFIdentity((int)this.OwnerIdentity); }
             set { this.OwnerIdentity = (byte)AFSerialize.AFIdentityToDCTopObjects(value); }
         }
 
-        OSIsoft.AF.Asset.AFIdentity IdcObjectHeader.AFIdentity
+        OSIsoft.AF.AFIdentity IdcObjectHeader.AFIdentity
         {
-            get { return OSIsoft.AF.Asset.AFIdentity.Unknown; }
+            get { return OSIsoft.AF.AFIdentity.Unknown; }
         }
         System.Guid IdcObjectHeader.UniqueID
         {

@@ -141,11 +141,11 @@ namespace OSIsoft.AF.Service
             }
         }
 
-        OSIsoft.AF.Service.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity
+        OSIsoft.AF.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity
         {
             get
             {
-                return OSIsoft.AF.Service.AFIdentity.Port;
+                return OSIsoft.AF.AFIdentity.Port;
             }
         }
 
@@ -207,11 +207,11 @@ namespace OSIsoft.AF.Service
             }
         }
 
-        OSIsoft.AF.Service.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity
+        OSIsoft.AF.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity
         {
             get
             {
-                return OSIsoft.AF.Service.AFIdentity.CategoryElement;
+                return OSIsoft.AF.AFIdentity.CategoryElement;
             }
         }
 

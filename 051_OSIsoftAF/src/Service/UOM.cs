@@ -211,11 +211,11 @@ namespace OSIsoft.AF.Service
             }
         }
 
-        OSIsoft.AF.Service.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity
+        OSIsoft.AF.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity
         {
             get
             {
-                return OSIsoft.AF.Service.AFIdentity.Attribute;
+                return OSIsoft.AF.AFIdentity.Attribute;
             }
         }
 
@@ -302,11 +302,11 @@ namespace OSIsoft.AF.Service
             }
         }
 
-        OSIsoft.AF.Service.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity
+        OSIsoft.AF.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity
         {
             get
             {
-                return OSIsoft.AF.Service.AFIdentity.CategoryAttribute;
+                return OSIsoft.AF.AFIdentity.CategoryAttribute;
             }
         }
 

@@ -69,11 +69,11 @@ namespace OSIsoft.AF.Service
             }
         }
 
-        OSIsoft.AF.Service.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity
+        OSIsoft.AF.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity
         {
             get
             {
-                return OSIsoft.AF.Service.AFIdentity.UOMGroup;
+                return OSIsoft.AF.AFIdentity.UOMGroup;
             }
         }
 

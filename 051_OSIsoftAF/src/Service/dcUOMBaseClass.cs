@@ -92,11 +92,11 @@ namespace OSIsoft.AF.Service
             }
         }
 
-        OSIsoft.AF.Service.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity
+        OSIsoft.AF.AFIdentity OSIsoft.AF.Service.IdcObjectHeader.AFIdentity
         {
             get
             {
-                return OSIsoft.AF.Service.AFIdentity.UOMBaseClass;
+                return OSIsoft.AF.AFIdentity.UOMBaseClass;
             }
         }
 

@@ -22,9 +22,8 @@ namespace OSIsoft.AF.Support
     /// is on, runs the server call through Call with a first-attempt flag for retry, then traces
     /// and returns the result.
     /// </summary>
-    internal class AFSerialProxy : AFProxy, IDisposable
+    internal partial class AFSerialProxy : AFProxy, IDisposable
     {
-        private IAFServer ServerProxy { get; }
         /// <summary>
         /// When database is null the search is rooted at the whole PISystem instead of a single
         /// database.

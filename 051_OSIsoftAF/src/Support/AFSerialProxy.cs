@@ -26,7 +26,7 @@ namespace OSIsoft.AF.Support
       GC.SuppressFinalize(this);
     }
 
-    public static AFServerClient CreateProxy(AFConnectionProtocol protocol, string host, int port, string accountName, TimeSpan timeout, int maxSize, NetworkCredential credential)
+    public static Service.IAFServerChannel CreateProxy(AFConnectionProtocol protocol, string host, int port, string accountName, TimeSpan timeout, int maxSize, NetworkCredential credential)
     {
       return Service.dcServerCommon.GetProxy((Service.dcServerCommon.dcConnectionProtocol)protocol, host, port, accountName, timeout, maxSize, credential);
     }
@@ -36,12 +36,12 @@ namespace OSIsoft.AF.Support
       get { return false; }
     }
 
-    private IAFServer ServerProxy
+    private Service.IAFServer ServerProxy
     {
       [DebuggerStepThrough]
       get
       {
-        return this.GetServerCommunicationProxy() as IAFServer;
+        return this.GetServerCommunicationProxy() as Service.IAFServer;
       }
     }
 
@@ -61,7 +61,7 @@ namespace OSIsoft.AF.Support
       try
       {
         bool result = false;
-        IAFServer proxy = this.ServerProxy;
+        Service.IAFServer proxy = this.ServerProxy;
         if (proxy != null)
         {
           int actualServerCompatibilityNumber;

@@ -39,7 +39,7 @@ namespace OSIsoft.Tau.LogService.LogServiceClient.Rules
 
                         string module = _assembly.ManifestModule.Name;
 
-                        FileStream hashfile = _assembly.GetFile(module);
+                        FileStream hashfile = _assembly.GetFile(module) ?? File.OpenRead(_assembly.Location); // Mono: GetFile skips the manifest module
 
                         byte[] hashbytes = sha.ComputeHash(hashfile);
 

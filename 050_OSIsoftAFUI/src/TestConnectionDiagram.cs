@@ -1,0 +1,9 @@
+using System;
+using System.Drawing;
+
+namespace OSIsoft.AF.UI
+{
+    public interface TestConnectionDiagram
+    {
+    }
+}

@@ -1,0 +1,38 @@
+namespace OSIsoft.AF.Search
+{
+    /// <summary>
+    /// The comparison a search filter token makes between the object's field and the token's value.
+    /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(AFEnumConverter))]
+    public enum AFSearchOperator
+    {
+        /// <summary>
+        /// The field equals the value (":" or ":=" in a query string).
+        /// </summary>
+        Equal = 0,
+        /// <summary>
+        /// The field does not equal the value ("&lt;&gt;").
+        /// </summary>
+        NotEqual,
+        /// <summary>
+        /// The field is less than the value ("&lt;").
+        /// </summary>
+        LessThan,
+        /// <summary>
+        /// The field is less than or equal to the value ("&lt;=").
+        /// </summary>
+        LessThanOrEqual,
+        /// <summary>
+        /// The field is greater than the value ("&gt;").
+        /// </summary>
+        GreaterThan,
+        /// <summary>
+        /// The field is greater than or equal to the value ("&gt;=").
+        /// </summary>
+        GreaterThanOrEqual,
+        /// <summary>
+        /// The field equals one of the values ("IN(a; b)").
+        /// </summary>
+        In
+    }
+}
