@@ -10,7 +10,7 @@ namespace PISDK {
     [System.Runtime.InteropServices.Guid("E4C14B6D-6F39-4071-BD4D-A366285C0262")]
     [System.Runtime.InteropServices.TypeLibType((short)4288)]
     [System.Reflection.DefaultMember("Count")]
-    public interface IEventPipe2 : PISDK.EventPipe {
+    public interface IEventPipe2 : global::PISDK.EventPipe {
         
         /// <summary>
         /// DispId 0 is the dispatch default value. Together with DefaultMember("Count"), it makes
@@ -77,7 +77,7 @@ namespace PISDK {
         }
         
         [System.Runtime.InteropServices.DispId(5)]
-        PISDK.EventPipeEvents Events {
+        global::PISDK.EventPipeEvents Events {
             [System.Runtime.InteropServices.DispId(5)]
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
@@ -91,7 +91,7 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispId(6)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
-        PISDK.PIEventObject Take();
+        global::PISDK.PIEventObject Take();
         
         /// <summary>
         /// If Index is left out, DefaultParameterValue(1) passes 1, not 0.
@@ -99,7 +99,7 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispId(7)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
-        PISDK.PIEventObject Peek([System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.Optional()] [System.Runtime.InteropServices.DefaultParameterValue(1)] int Index);
+        global::PISDK.PIEventObject Peek([System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.Optional()] [System.Runtime.InteropServices.DefaultParameterValue(1)] int Index);
         
         /// <summary>
         /// The result is a SAFEARRAY marshaled to System.Array rather than to a typed array, so the
@@ -141,7 +141,7 @@ namespace PISDK {
         }
         
         [System.Runtime.InteropServices.DispId(102)]
-        PISDK.EventPipeTypeConstants PipeType {
+        global::PISDK.EventPipeTypeConstants PipeType {
             [System.Runtime.InteropServices.DispId(102)]
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             get;
@@ -226,7 +226,7 @@ namespace PISDK {
     [System.Reflection.DefaultMember("Count")]
     [System.Runtime.InteropServices.Guid("30011E3B-E94C-4696-9590-48A9C8356C70")]
     [System.Runtime.InteropServices.TypeLibType((short)4288)]
-    public interface IEventPipe3 : PISDK.IEventPipe2 {
+    public interface IEventPipe3 : global::PISDK.IEventPipe2 {
         
         /// <summary>
         /// Count keeps DispId 0 here as well, so it stays the default member that this interface's
@@ -287,7 +287,7 @@ namespace PISDK {
         }
         
         [System.Runtime.InteropServices.DispId(5)]
-        new PISDK.EventPipeEvents Events {
+        new global::PISDK.EventPipeEvents Events {
             [System.Runtime.InteropServices.DispId(5)]
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
@@ -297,12 +297,12 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispId(6)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
-        new PISDK.PIEventObject Take();
+        new global::PISDK.PIEventObject Take();
         
         [System.Runtime.InteropServices.DispId(7)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
-        new PISDK.PIEventObject Peek([System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.Optional()] [System.Runtime.InteropServices.DefaultParameterValue(1)] int Index);
+        new global::PISDK.PIEventObject Peek([System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.Optional()] [System.Runtime.InteropServices.DefaultParameterValue(1)] int Index);
         
         [System.Runtime.InteropServices.DispId(8)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
@@ -326,7 +326,7 @@ namespace PISDK {
         }
         
         [System.Runtime.InteropServices.DispId(102)]
-        new PISDK.EventPipeTypeConstants PipeType {
+        new global::PISDK.EventPipeTypeConstants PipeType {
             [System.Runtime.InteropServices.DispId(102)]
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             get;
@@ -412,7 +412,7 @@ namespace PISDK {
         /// IUnknown-only interface only its slot position matters.
         /// </summary>
         [System.Runtime.InteropServices.DispId(1)]
-        PISDK.EventPipe EventPipe {
+        global::PISDK.EventPipe EventPipe {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
             get;

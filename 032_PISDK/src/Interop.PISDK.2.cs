@@ -19,7 +19,7 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispIdAttribute(1)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        new PISDK.PITransferRecord Add(
+        new global::PISDK.PITransferRecord Add(
                     [System.Runtime.InteropServices.InAttribute()]
                     [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IUnknown)] object pSource, 
                     [System.Runtime.InteropServices.InAttribute()]
@@ -38,12 +38,12 @@ namespace PISDK {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         new void Remove(
                         [System.Runtime.InteropServices.InAttribute()]
-                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] PISDK.PITransferRecord pTransferRecord);
+                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] global::PISDK.PITransferRecord pTransferRecord);
         
         [System.Runtime.InteropServices.DispIdAttribute(3)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        new PISDK.PITransferRecordList PITransferRecordSearch(
+        new global::PISDK.PITransferRecordList PITransferRecordSearch(
                     [System.Runtime.InteropServices.InAttribute()]
                     [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object varSearchStartTime, 
                     [System.Runtime.InteropServices.InAttribute()]
@@ -86,9 +86,9 @@ namespace PISDK {
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object varSearchEndTime, 
                         [System.Runtime.InteropServices.OutAttribute()]
-                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] out PISDK.PITransferRecordList hSourceList, 
+                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] out global::PISDK.PITransferRecordList hSourceList, 
                         [System.Runtime.InteropServices.OutAttribute()]
-                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] out PISDK.PITransferRecordList hDestinationList, 
+                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] out global::PISDK.PITransferRecordList hDestinationList, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.OptionalAttribute()]
                         [System.Runtime.InteropServices.DefaultParameterValueAttribute(null)]
@@ -102,7 +102,7 @@ namespace PISDK {
         /// still has to keep this position, because slot order is what native calls use.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(5)]
-        PISDK.PIBatchDB Database {
+        global::PISDK.PIBatchDB Database {
             [System.Runtime.InteropServices.DispIdAttribute(5)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
@@ -110,7 +110,7 @@ namespace PISDK {
         }
         
         [System.Runtime.InteropServices.DispIdAttribute(6)]
-        PISDK.Server Server {
+        global::PISDK.Server Server {
             [System.Runtime.InteropServices.DispIdAttribute(6)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
@@ -124,7 +124,7 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispIdAttribute(7)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        new PISDK.PITransferRecordList Search(
+        new global::PISDK.PITransferRecordList Search(
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrQuery, 
                         [System.Runtime.InteropServices.InAttribute()]
@@ -133,7 +133,7 @@ namespace PISDK {
                         [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] PISDKCommon.PIAsynchStatus pAsynchStatus);
         
         [System.Runtime.InteropServices.DispIdAttribute(8)]
-        PISDK.EventPipe EventPipe {
+        global::PISDK.EventPipe EventPipe {
             [System.Runtime.InteropServices.DispIdAttribute(8)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
@@ -144,7 +144,7 @@ namespace PISDK {
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         new string AttributeName(
-                        [System.Runtime.InteropServices.InAttribute()] PISDK.ModuleBatchDBAttributeConstants mbaType);
+                        [System.Runtime.InteropServices.InAttribute()] global::PISDK.ModuleBatchDBAttributeConstants mbaType);
         
         /// <summary>
         /// DispId 101 starts the members that are not in the base interface, so they occupy the
@@ -154,7 +154,7 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispIdAttribute(101)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        PISDK.PITransferRecord AddWithGUID(
+        global::PISDK.PITransferRecord AddWithGUID(
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IUnknown)] object pSource, 
                         [System.Runtime.InteropServices.InAttribute()]
@@ -237,7 +237,7 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispIdAttribute(4)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        new PISDK.PIValue Clone();
+        new global::PISDK.PIValue Clone();
         
         /// <summary>
         /// DispId 10 leaves a gap after 4 in the dispatch ids. The vtable still follows declaration
@@ -246,9 +246,9 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispIdAttribute(10)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        new PISDK.PointValue MakePointValue(
+        new global::PISDK.PointValue MakePointValue(
                         [System.Runtime.InteropServices.InAttribute()]
-                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] PISDK.PIPoint pPIPoint);
+                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] global::PISDK.PIPoint pPIPoint);
     }
 
 
@@ -308,14 +308,14 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispIdAttribute(4)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        new PISDK.PIValue Clone();
+        new global::PISDK.PIValue Clone();
         
         [System.Runtime.InteropServices.DispIdAttribute(10)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        new PISDK.PointValue MakePointValue(
+        new global::PISDK.PointValue MakePointValue(
                         [System.Runtime.InteropServices.InAttribute()]
-                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] PISDK.PIPoint pPIPoint);
+                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] global::PISDK.PIPoint pPIPoint);
         
         /// <summary>
         /// DispId 20 is the only member added beyond IPIValue2. When Name is omitted it is passed
@@ -419,7 +419,7 @@ namespace PISDK {
         /// out of range are decided by the server, not by this binding.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(0)]
-        PISDK.PIValue this[
+        global::PISDK.PIValue this[
                     [System.Runtime.InteropServices.InAttribute()] int key] {
             [System.Runtime.InteropServices.DispIdAttribute(0)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
@@ -441,7 +441,7 @@ namespace PISDK {
         new System.Collections.IEnumerator GetEnumerator();
         
         [System.Runtime.InteropServices.DispIdAttribute(2)]
-        PISDK.DirectionConstants Direction {
+        global::PISDK.DirectionConstants Direction {
             [System.Runtime.InteropServices.DispIdAttribute(2)]
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             get;
@@ -479,7 +479,7 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispIdAttribute(5)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        new PISDK.PIValue Add(
+        new global::PISDK.PIValue Add(
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object TimeStamp, 
                         [System.Runtime.InteropServices.InAttribute()]
@@ -490,15 +490,15 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispIdAttribute(6)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        new PISDK.PIValues ApplyFilter(
-                        [System.Runtime.InteropServices.InAttribute()] PISDK.ConditionalConstants condition, 
+        new global::PISDK.PIValues ApplyFilter(
+                        [System.Runtime.InteropServices.InAttribute()] global::PISDK.ConditionalConstants condition, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object Value, 
-                        [System.Runtime.InteropServices.InAttribute()] PISDK.SampleTypeConstants SampleType, 
-                        [System.Runtime.InteropServices.InAttribute()] PISDK.FilteredViewConstants FilterFlag, 
+                        [System.Runtime.InteropServices.InAttribute()] global::PISDK.SampleTypeConstants SampleType, 
+                        [System.Runtime.InteropServices.InAttribute()] global::PISDK.FilteredViewConstants FilterFlag, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.OptionalAttribute()]
-                        [System.Runtime.InteropServices.DefaultParameterValueAttribute(PISDK.DuplicateConstants.dcDupsOK)] PISDK.DuplicateConstants Duplicates, 
+                        [System.Runtime.InteropServices.DefaultParameterValueAttribute(global::PISDK.DuplicateConstants.dcDupsOK)] global::PISDK.DuplicateConstants Duplicates, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.OptionalAttribute()]
                         [System.Runtime.InteropServices.DefaultParameterValueAttribute(null)]
@@ -507,9 +507,9 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispIdAttribute(7)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        new PISDK.PIValue Copy(
+        new global::PISDK.PIValue Copy(
                         [System.Runtime.InteropServices.InAttribute()]
-                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] PISDK.PIValue pvSource, 
+                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] global::PISDK.PIValue pvSource, 
                         [System.Runtime.InteropServices.InAttribute()] bool bReplaceDuplicates);
         
         /// <summary>
@@ -522,7 +522,7 @@ namespace PISDK {
         int CountInCondition(
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object Value, 
-                        [System.Runtime.InteropServices.InAttribute()] PISDK.ConditionalConstants ccCond, 
+                        [System.Runtime.InteropServices.InAttribute()] global::PISDK.ConditionalConstants ccCond, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.OptionalAttribute()]
                         [System.Runtime.InteropServices.DefaultParameterValueAttribute(null)]
@@ -538,7 +538,7 @@ namespace PISDK {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         new void Merge(
                         [System.Runtime.InteropServices.InAttribute()]
-                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] PISDK.PIValues pvsSource, 
+                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] global::PISDK.PIValues pvsSource, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.OptionalAttribute()]
                         [System.Runtime.InteropServices.DefaultParameterValueAttribute(true)] bool ReplaceDuplicates);
@@ -546,15 +546,15 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispIdAttribute(11)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        new PISDK.PIValue Summary(
+        new global::PISDK.PIValue Summary(
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object StartTime, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object EndTime, 
-                        [System.Runtime.InteropServices.InAttribute()] PISDK.ArchiveSummaryTypeConstants SummaryType, 
+                        [System.Runtime.InteropServices.InAttribute()] global::PISDK.ArchiveSummaryTypeConstants SummaryType, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.OptionalAttribute()]
-                        [System.Runtime.InteropServices.DefaultParameterValueAttribute(PISDK.CalculationBasisConstants.cbTimeWeighted)] PISDK.CalculationBasisConstants CalcType, 
+                        [System.Runtime.InteropServices.DefaultParameterValueAttribute(global::PISDK.CalculationBasisConstants.cbTimeWeighted)] global::PISDK.CalculationBasisConstants CalcType, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.OptionalAttribute()]
                         [System.Runtime.InteropServices.DefaultParameterValueAttribute(null)]
@@ -563,10 +563,10 @@ namespace PISDK {
         [System.Runtime.InteropServices.DispIdAttribute(12)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         new double TimeInCondition(
-                        [System.Runtime.InteropServices.InAttribute()] PISDK.ConditionalConstants condition, 
+                        [System.Runtime.InteropServices.InAttribute()] global::PISDK.ConditionalConstants condition, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object Value, 
-                        [System.Runtime.InteropServices.InAttribute()] PISDK.SampleTypeConstants SampleType, 
+                        [System.Runtime.InteropServices.InAttribute()] global::PISDK.SampleTypeConstants SampleType, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.OptionalAttribute()]
                         [System.Runtime.InteropServices.DefaultParameterValueAttribute(null)]
@@ -584,7 +584,7 @@ namespace PISDK {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         new void Insert(
                         [System.Runtime.InteropServices.InAttribute()]
-                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] PISDK.PIValue newValue);
+                        [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] global::PISDK.PIValue newValue);
         
         /// <summary>
         /// DispId 51 starts the members added beyond _PIValues. All three arrays are allocated by
@@ -616,10 +616,10 @@ namespace PISDK {
                         [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object EndTime, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object SummaryDuration, 
-                        [System.Runtime.InteropServices.InAttribute()] PISDK.ArchiveSummariesTypeConstants SummaryType, 
+                        [System.Runtime.InteropServices.InAttribute()] global::PISDK.ArchiveSummariesTypeConstants SummaryType, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.OptionalAttribute()]
-                        [System.Runtime.InteropServices.DefaultParameterValueAttribute(PISDK.CalculationBasisConstants.cbTimeWeighted)] PISDK.CalculationBasisConstants CalcType, 
+                        [System.Runtime.InteropServices.DefaultParameterValueAttribute(global::PISDK.CalculationBasisConstants.cbTimeWeighted)] global::PISDK.CalculationBasisConstants CalcType, 
                         [System.Runtime.InteropServices.InAttribute()]
                         [System.Runtime.InteropServices.OptionalAttribute()]
                         [System.Runtime.InteropServices.DefaultParameterValueAttribute(null)]

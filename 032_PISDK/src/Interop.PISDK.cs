@@ -12,7 +12,7 @@ namespace PISDK
     ///</summary>
     [ClassInterface(ClassInterfaceType.None)]
     [TypeLibType(TypeLibTypeFlags.FHidden)]
-    sealed public class _DServerEvents_SinkHelper : PISDK._DServerEvents
+    sealed public class _DServerEvents_SinkHelper : global::PISDK._DServerEvents
     {
         ///<summary>
         ///The OnOpenDelegate specifies the module that will handle the Open event in the sink..
@@ -91,7 +91,7 @@ namespace PISDK
     ///all the COM semantics for advising and unadvising new sinks to this object. The object is thread
     ///safe.
     ///</summary>
-    sealed internal partial class _DServerEvents_EventProvider : PISDK._DServerEvents_Event, System.IDisposable
+    sealed internal partial class _DServerEvents_EventProvider : global::PISDK._DServerEvents_Event, System.IDisposable
     {
         #region Private Members
         /// <summary>
@@ -469,7 +469,7 @@ namespace PISDK
     ///</summary>
     [ClassInterface(ClassInterfaceType.None)]
     [TypeLibType(TypeLibTypeFlags.FHidden)]
-    sealed public class _DEventPipeEvents_SinkHelper : PISDK._DEventPipeEvents
+    sealed public class _DEventPipeEvents_SinkHelper : global::PISDK._DEventPipeEvents
     {
         ///<summary>
         ///The OnOverflowDelegate specifies the module that will handle the Overflow event in the sink..
@@ -492,7 +492,7 @@ namespace PISDK
         /// pPoint and cause are passed to the delegate unchanged. With no delegate set, the notice
         /// is dropped.
         /// </summary>
-        public void OnOverflow(object pPoint, PISDK.OverflowCauseConstants cause)
+        public void OnOverflow(object pPoint, global::PISDK.OverflowCauseConstants cause)
         {
             if (m_OnOverflowDelegate != null)
             {
@@ -532,7 +532,7 @@ namespace PISDK
     ///all the COM semantics for advising and unadvising new sinks to this object. The object is thread
     ///safe.
     ///</summary>
-    sealed internal partial class _DEventPipeEvents_EventProvider : PISDK._DEventPipeEvents_Event, System.IDisposable
+    sealed internal partial class _DEventPipeEvents_EventProvider : global::PISDK._DEventPipeEvents_Event, System.IDisposable
     {
         #region Private Members
         private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
@@ -773,7 +773,7 @@ namespace PISDK
     ///</summary>
     [ClassInterface(ClassInterfaceType.None)]
     [TypeLibType(TypeLibTypeFlags.FHidden)]
-    sealed public class _DPIPointsEvents_SinkHelper : PISDK._DPIPointsEvents
+    sealed public class _DPIPointsEvents_SinkHelper : global::PISDK._DPIPointsEvents
     {
         ///<summary>
         ///The m_dwCookie is the cookie associated with the sink/COM object. This value
@@ -794,7 +794,7 @@ namespace PISDK
     ///all the COM semantics for advising and unadvising new sinks to this object. The object is thread
     ///safe.
     ///</summary>
-    sealed internal partial class _DPIPointsEvents_EventProvider : PISDK._DPIPointsEvents_Event, System.IDisposable
+    sealed internal partial class _DPIPointsEvents_EventProvider : global::PISDK._DPIPointsEvents_Event, System.IDisposable
     {
         #region Private Members
         private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
@@ -844,7 +844,7 @@ namespace PISDK
     ///</summary>
     [ClassInterface(ClassInterfaceType.None)]
     [TypeLibType(TypeLibTypeFlags.FHidden)]
-    sealed public class _DPIUserEvents_SinkHelper : PISDK._DPIUserEvents
+    sealed public class _DPIUserEvents_SinkHelper : global::PISDK._DPIUserEvents
     {
         ///<summary>
         ///The m_dwCookie is the cookie associated with the sink/COM object. This value
@@ -865,7 +865,7 @@ namespace PISDK
     ///all the COM semantics for advising and unadvising new sinks to this object. The object is thread
     ///safe.
     ///</summary>
-    sealed internal partial class _DPIUserEvents_EventProvider : PISDK._DPIUserEvents_Event, System.IDisposable
+    sealed internal partial class _DPIUserEvents_EventProvider : global::PISDK._DPIUserEvents_Event, System.IDisposable
     {
         #region Private Members
         private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
@@ -911,7 +911,7 @@ namespace PISDK
     ///</summary>
     [ClassInterface(ClassInterfaceType.None)]
     [TypeLibType(TypeLibTypeFlags.FHidden)]
-    sealed public class _DPIContextsEvents_SinkHelper : PISDK._DPIContextsEvents
+    sealed public class _DPIContextsEvents_SinkHelper : global::PISDK._DPIContextsEvents
     {
         ///<summary>
         ///The m_dwCookie is the cookie associated with the sink/COM object. This value
@@ -932,7 +932,7 @@ namespace PISDK
     ///all the COM semantics for advising and unadvising new sinks to this object. The object is thread
     ///safe.
     ///</summary>
-    sealed internal partial class _DPIContextsEvents_EventProvider : PISDK._DPIContextsEvents_Event, System.IDisposable
+    sealed internal partial class _DPIContextsEvents_EventProvider : global::PISDK._DPIContextsEvents_Event, System.IDisposable
     {
         #region Private Members
         private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
@@ -978,7 +978,7 @@ namespace PISDK
     ///</summary>
     [ClassInterface(ClassInterfaceType.None)]
     [TypeLibType(TypeLibTypeFlags.FHidden)]
-    sealed public class _DServerAvailabilityEvents_SinkHelper : PISDK._DServerAvailabilityEvents
+    sealed public class _DServerAvailabilityEvents_SinkHelper : global::PISDK._DServerAvailabilityEvents
     {
         ///<summary>
         ///The OnAvailabilityChangeDelegate specifies the module that will handle the AvailabilityChange event in the sink..
@@ -996,7 +996,7 @@ namespace PISDK
         /// pServer is handed to the delegate as received. With no delegate set, the change is
         /// dropped.
         /// </summary>
-        public void OnAvailabilityChange(PISDK.Server pServer)
+        public void OnAvailabilityChange(global::PISDK.Server pServer)
         {
             if (m_OnAvailabilityChangeDelegate != null)
             {
@@ -1022,7 +1022,7 @@ namespace PISDK
     ///all the COM semantics for advising and unadvising new sinks to this object. The object is thread
     ///safe.
     ///</summary>
-    sealed internal partial class _DServerAvailabilityEvents_EventProvider : PISDK._DServerAvailabilityEvents_Event, System.IDisposable
+    sealed internal partial class _DServerAvailabilityEvents_EventProvider : global::PISDK._DServerAvailabilityEvents_Event, System.IDisposable
     {
         #region Private Members
         private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
@@ -1168,7 +1168,7 @@ namespace PISDK
     ///</summary>
     [ClassInterface(ClassInterfaceType.None)]
     [TypeLibType(TypeLibTypeFlags.FHidden)]
-    sealed public class _DStateSetEvents_SinkHelper : PISDK._DStateSetEvents
+    sealed public class _DStateSetEvents_SinkHelper : global::PISDK._DStateSetEvents
     {
         ///<summary>
         ///The m_dwCookie is the cookie associated with the sink/COM object. This value
@@ -1189,7 +1189,7 @@ namespace PISDK
     ///all the COM semantics for advising and unadvising new sinks to this object. The object is thread
     ///safe.
     ///</summary>
-    sealed internal partial class _DStateSetEvents_EventProvider : PISDK._DStateSetEvents_Event, System.IDisposable
+    sealed internal partial class _DStateSetEvents_EventProvider : global::PISDK._DStateSetEvents_Event, System.IDisposable
     {
         #region Private Members
         private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
@@ -1231,7 +1231,7 @@ namespace PISDK
     ///</summary>
     [ClassInterface(ClassInterfaceType.None)]
     [TypeLibType(TypeLibTypeFlags.FHidden)]
-    sealed public class _DPointListEvents_SinkHelper : PISDK._DPointListEvents
+    sealed public class _DPointListEvents_SinkHelper : global::PISDK._DPointListEvents
     {
         ///<summary>
         ///The m_dwCookie is the cookie associated with the sink/COM object. This value
@@ -1252,7 +1252,7 @@ namespace PISDK
     ///all the COM semantics for advising and unadvising new sinks to this object. The object is thread
     ///safe.
     ///</summary>
-    sealed internal partial class _DPointListEvents_EventProvider : PISDK._DPointListEvents_Event, System.IDisposable
+    sealed internal partial class _DPointListEvents_EventProvider : global::PISDK._DPointListEvents_Event, System.IDisposable
     {
         #region Private Members
         private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
@@ -1294,7 +1294,7 @@ namespace PISDK
     ///</summary>
     [ClassInterface(ClassInterfaceType.None)]
     [TypeLibType(TypeLibTypeFlags.FHidden)]
-    sealed public class _DAttributeSetsEvents_SinkHelper : PISDK._DAttributeSetsEvents
+    sealed public class _DAttributeSetsEvents_SinkHelper : global::PISDK._DAttributeSetsEvents
     {
         ///<summary>
         ///The m_dwCookie is the cookie associated with the sink/COM object. This value
@@ -1315,7 +1315,7 @@ namespace PISDK
     ///all the COM semantics for advising and unadvising new sinks to this object. The object is thread
     ///safe.
     ///</summary>
-    sealed internal partial class _DAttributeSetsEvents_EventProvider : PISDK._DAttributeSetsEvents_Event, System.IDisposable
+    sealed internal partial class _DAttributeSetsEvents_EventProvider : global::PISDK._DAttributeSetsEvents_Event, System.IDisposable
     {
         #region Private Members
         private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
@@ -1357,7 +1357,7 @@ namespace PISDK
     ///</summary>
     [ClassInterface(ClassInterfaceType.None)]
     [TypeLibType(TypeLibTypeFlags.FHidden)]
-    sealed public class _DPointAttributesEvents_SinkHelper : PISDK._DPointAttributesEvents
+    sealed public class _DPointAttributesEvents_SinkHelper : global::PISDK._DPointAttributesEvents
     {
         ///<summary>
         ///The m_dwCookie is the cookie associated with the sink/COM object. This value

@@ -105,12 +105,12 @@ namespace PISDK
                         [System.Runtime.InteropServices.In()] 
                         double dblEnd, 
                         [System.Runtime.InteropServices.In()] 
-                        PISDK.BoundaryTypeConstants BoundaryType, 
+                        global::PISDK.BoundaryTypeConstants BoundaryType, 
                         [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr), 
                         System.Runtime.InteropServices.In()] 
                         string filterExp, 
                         [System.Runtime.InteropServices.In()] 
-                        PISDK.FilteredViewConstants ShowFiltered, 
+                        global::PISDK.FilteredViewConstants ShowFiltered, 
                         [System.Runtime.InteropServices.Out()] 
                         out System.Array saValues, 
                         [System.Runtime.InteropServices.Out()] 
@@ -124,7 +124,7 @@ namespace PISDK
                         [System.Runtime.InteropServices.In()] 
                         double dblTimeStamp, 
                         [System.Runtime.InteropServices.In()] 
-                        PISDK.RetrievalTypeConstants RetrievalType, 
+                        global::PISDK.RetrievalTypeConstants RetrievalType, 
                         [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface), 
                         System.Runtime.InteropServices.Out()] 
                         out PIValue pvArcValue);
@@ -135,9 +135,9 @@ namespace PISDK
                     [System.Runtime.InteropServices.In()] 
                     double EndTime, 
                     [System.Runtime.InteropServices.In()] 
-                    PISDK.ArchiveSummaryTypeConstants SummaryType, 
+                    global::PISDK.ArchiveSummaryTypeConstants SummaryType, 
                     [System.Runtime.InteropServices.In()] 
-                    PISDK.CalculationBasisConstants CalcType, 
+                    global::PISDK.CalculationBasisConstants CalcType, 
                     [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface), 
                     System.Runtime.InteropServices.Out()] 
                     out PIValue pvSummary);
@@ -152,7 +152,7 @@ namespace PISDK
                     [System.Runtime.InteropServices.In()] 
                     double EndTime, 
                     [System.Runtime.InteropServices.In()] 
-                    PISDK.ArchiveSummaryTypeConstants SummaryType, 
+                    global::PISDK.ArchiveSummaryTypeConstants SummaryType, 
                     [System.Runtime.InteropServices.In()] 
                     double Period, 
                     [System.Runtime.InteropServices.In()] 
@@ -176,7 +176,7 @@ namespace PISDK
                     System.Runtime.InteropServices.Out()] 
                     out string className, 
                     [System.Runtime.InteropServices.Out()] 
-                    out PISDK.PointTypeConstants ptType, 
+                    out global::PISDK.PointTypeConstants ptType, 
                     [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr), 
                     System.Runtime.InteropServices.Out()] 
                     out string tagname);

@@ -11,7 +11,7 @@ namespace OSIsoft.PI.Net
     /// <summary>
     /// Wraps metadata and subsystem information for a given RPC invocation.
     /// </summary>
-    internal class OperationContext : ITraceContext
+    public partial class OperationContext : ITraceContext
     {
         /********************************************************************/
         /**                                                                 */

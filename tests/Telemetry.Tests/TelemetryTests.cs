@@ -183,6 +183,13 @@ namespace Telemetry.Tests
             }
         }
 
+        [Fact]
+        public void LogEventRefusesAnEmptyTenantWithItsResourceText()
+        {
+            var ex = Assert.Throws<ArgumentException>(() => new LogEvent { TenantId = string.Empty });
+            Assert.StartsWith("The property cannot be null or empty.", ex.Message);
+        }
+
         private static Ruleset RulesetFor(string rule, byte[] hash)
         {
             return new Ruleset

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 
-namespace OSIsoft.AF.Security
+namespace OSIsoft.AF
 {
     /// <summary>
     /// Represents a list of basic AF Security Rights.
@@ -29,7 +29,15 @@ namespace OSIsoft.AF.Security
         /// <summary>
         /// No special rights.
         /// </summary>
-        None = 0
+        None = 0,
+        /// <summary>
+        /// Nothing is known yet: the next permission check asks the securable parent again.
+        /// </summary>
+        Unknown = None,
+        /// <summary>
+        /// Execute, ReadData and WriteData.
+        /// </summary>
+        All = Execute | ReadData | WriteData
     }
 
     internal static class AFBasicSecurityRightsExtension

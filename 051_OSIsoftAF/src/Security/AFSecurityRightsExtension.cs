@@ -4,7 +4,7 @@ using System.Security.Principal;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.Time;
 
-namespace OSIsoft.AF.Security
+namespace OSIsoft.AF
 {
     /// <summary>
     /// Provides methods for checking the flags of <see cref="AFSecurityRights"/>.

@@ -28,7 +28,7 @@ namespace OSIsoft.AF.Service
         int Order { get; set; }
     }
 
-    internal interface IdcPathHeader
+    internal interface IdcPathHeader : IdcObjectHeader
     {
         string Path { get; set; }
         AFIdentity Identity { get; }
@@ -58,7 +58,7 @@ namespace OSIsoft.AF.Service
         int SecurityOwnerId { get; set; }
     }
 
-    internal interface IdcVersionHeader
+    internal interface IdcVersionHeader : IdcObjectHeader
     {
         Guid VersionID { get; set; }
         string Comment { get; set; }
@@ -83,7 +83,7 @@ namespace OSIsoft.AF.Service
         dcCategoryType TypeOfCategory { get; set; }
     }
 
-    internal interface IdcBaseElementHeader
+    internal interface IdcBaseElementHeader : IdcObjectHeader
     {
         string Description { get; set; }
         Guid DatabaseID { get; set; }
@@ -108,12 +108,12 @@ namespace OSIsoft.AF.Service
         bool IsRoot { get; set; }
     }
 
-    internal interface IdcEventFrame
+    internal interface IdcEventFrame : IdcBaseElement
     {
         IdcEventFrameHeader EventFrameHeader { get; }
     }
 
-    internal interface IdcElement
+    internal interface IdcElement : IdcBaseElement
     {
         dcElementHeader ElementHeader { get; }
         dcTypedElementReference[] Elements { get; set; }
@@ -132,7 +132,7 @@ namespace OSIsoft.AF.Service
         bool HasExtendedProperties { get; }
     }
 
-    internal interface IdcBaseElement
+    internal interface IdcBaseElement : IdcObjectData, IdcAFFileData, IdcExtendedProperties
     {
         IdcBaseElementHeader BaseElementHeader { get; }
 

@@ -1373,7 +1373,7 @@ namespace OSIsoft.AF.Service
 
         private string ObjectNameField;
 
-        private byte ObjectTypeField;
+        private dcObjectType ObjectTypeField;
 
         private int OperationField;
 
@@ -1381,13 +1381,13 @@ namespace OSIsoft.AF.Service
 
         private string OtherObjectNameField;
 
-        private byte OtherObjectTypeField;
+        private dcObjectType OtherObjectTypeField;
 
         private string ProcedureField;
 
         private long[] SecurityIdField;
 
-        private byte SubObjectTypeField;
+        private dcObjectType SubObjectTypeField;
 
         private int TotalCountField;
 
@@ -1484,7 +1484,7 @@ namespace OSIsoft.AF.Service
         }
 
         [System.Runtime.Serialization.DataMemberAttribute()]
-        internal byte ObjectType
+        internal dcObjectType ObjectType
         {
             get
             {
@@ -1536,7 +1536,7 @@ namespace OSIsoft.AF.Service
         }
 
         [System.Runtime.Serialization.DataMemberAttribute()]
-        internal byte OtherObjectType
+        internal dcObjectType OtherObjectType
         {
             get
             {
@@ -1575,7 +1575,7 @@ namespace OSIsoft.AF.Service
         }
 
         [System.Runtime.Serialization.DataMemberAttribute()]
-        internal byte SubObjectType
+        internal dcObjectType SubObjectType
         {
             get
             {

@@ -241,6 +241,10 @@ namespace OSIsoft.AF.Support
         public int MaxCount { get; private set; }
     }
 }
+#if PISDK_TYPED_WRAPPERS
+// PIGlobalRestorer and the typed PIValueWrapper need the COM interop assemblies (PISDK,
+// PISDKCommon, PITimeServer) at compile time; no build here has them. The late-bound
+// OSIsoft.AF.PI.PIValueWrapper (src/PI/PIValueWrapper.cs) does the same work without them.
 namespace OSIsoft.AF
 {
     using OSIsoft.AF.Support;
@@ -535,6 +539,7 @@ namespace OSIsoft.AF.Asset
         private object _theObject;
     }
 }
+#endif
 namespace OSIsoft.AF.Support
 {
     using System;

@@ -37,7 +37,7 @@ namespace OSIsoft.PI.Diagnostics
     /// <summary> 
     /// The type of a traced operation.
     /// </summary>
-    internal enum OperationType
+    public enum OperationType
     {
         /// <summary>
         /// Event Read : SearchResult iteration
@@ -66,7 +66,63 @@ namespace OSIsoft.PI.Diagnostics
         /// <summary>
         /// Requesting an update from a buffer for time series data
         /// </summary>
-        GetUpdate
+        GetUpdate,
+        /// <summary>
+        /// Reading data or definitions
+        /// </summary>
+        Read,
+        /// <summary>
+        /// Writing data
+        /// </summary>
+        Write,
+        /// <summary>
+        /// Creating, editing or deleting definitions
+        /// </summary>
+        Create,
+        /// <summary>
+        /// Controlling a subsystem (cache, archive shift, backup)
+        /// </summary>
+        Control,
+        /// <summary>
+        /// Requesting statistics or lists
+        /// </summary>
+        GetStatistics,
+        /// <summary>
+        /// Signing up for updates
+        /// </summary>
+        Subscribe,
+        /// <summary>
+        /// Cancelling an update sign-up
+        /// </summary>
+        Unsubscribe,
+        /// <summary>
+        /// A stateless request over HTTP
+        /// </summary>
+        Http,
+        /// <summary>
+        /// A stateless request that posts data over HTTP
+        /// </summary>
+        HttpPost,
+        /// <summary>
+        /// A request on a session that keeps no state between calls
+        /// </summary>
+        Statless,
+        /// <summary>
+        /// A request on a session that keeps state between calls
+        /// </summary>
+        Stateful,
+        /// <summary>
+        /// A request over a web socket that keeps state
+        /// </summary>
+        WebSocket,
+        /// <summary>
+        /// A request over a web socket that keeps no state
+        /// </summary>
+        WebSocketStateless,
+        /// <summary>
+        /// A web-socket request that may be redirected to another node
+        /// </summary>
+        WebSocketWithRedirect
     } // OperationType
 
     /// <summary>
