@@ -37,7 +37,7 @@ namespace PISDK
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall), DispId(6)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        PIValues ApplyFilter([In] ConditionalConstants condition, [In, MarshalAs(UnmanagedType.Struct)] object Value, [In] SampleTypeConstants SampleType, [In] FilteredViewConstants FilterFlag, [In] DuplicateConstants Duplicates = DuplicateConstants.dcDupsOK, [In, Optional, MarshalAs(UnmanagedType.Interface)] PIAsynchStatus asynchStatus);
+        PIValues ApplyFilter([In] ConditionalConstants condition, [In, MarshalAs(UnmanagedType.Struct)] object Value, [In] SampleTypeConstants SampleType, [In] FilteredViewConstants FilterFlag, [In] DuplicateConstants Duplicates = DuplicateConstants.dcDupsOK, [In, MarshalAs(UnmanagedType.Interface)] PIAsynchStatus asynchStatus = null);
         [return: MarshalAs(UnmanagedType.Interface)]
         [MethodImpl(MethodImplOptions.InternalCall), DispId(7)]
         PIValue Copy([In, MarshalAs(UnmanagedType.Interface)] PIValue pvSource, [In] bool bReplaceDuplicates);
@@ -55,7 +55,7 @@ namespace PISDK
         /// </summary>
         [return: MarshalAs(UnmanagedType.Interface)]
         [MethodImpl(MethodImplOptions.InternalCall), DispId(11)]
-        PIValue Summary([In, MarshalAs(UnmanagedType.Struct)] object StartTime, [In, MarshalAs(UnmanagedType.Struct)] object EndTime, [In] ArchiveSummaryTypeConstants SummaryType, [In] CalculationBasisConstants CalcType = CalculationBasisConstants.cbTimeWeighted, [In, Optional, MarshalAs(UnmanagedType.Interface)] PIAsynchStatus asynchStatus);
+        PIValue Summary([In, MarshalAs(UnmanagedType.Struct)] object StartTime, [In, MarshalAs(UnmanagedType.Struct)] object EndTime, [In] ArchiveSummaryTypeConstants SummaryType, [In] CalculationBasisConstants CalcType = CalculationBasisConstants.cbTimeWeighted, [In, MarshalAs(UnmanagedType.Interface)] PIAsynchStatus asynchStatus = null);
         [DispId(12), MethodImpl(MethodImplOptions.InternalCall)]
         double TimeInCondition([In] ConditionalConstants condition, [In, MarshalAs(UnmanagedType.Struct)] object Value, [In] SampleTypeConstants SampleType, [In, Optional, MarshalAs(UnmanagedType.Interface)] PIAsynchStatus asynchStatus);
         /// <summary>

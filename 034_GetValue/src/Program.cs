@@ -1,5 +1,4 @@
 using System;
-using System.DirectoryServices.ActiveDirectory;
 using System.Threading;
 using InStep.eDNA.EzDNAApiNet;
 
@@ -55,7 +54,7 @@ namespace GetValue
                 return processName;
 
             if (!processName.Contains("\\"))
-                return string.Format("{0}@{1}", processName, Domain.GetCurrentDomain());
+                return string.Format("{0}@{1}", processName, Environment.UserDomainName);
 
             var userDetails = processName.Split('\\');
             return userDetails[1] + "@" + userDetails[0];

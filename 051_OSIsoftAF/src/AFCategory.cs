@@ -1,5 +1,4 @@
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.WindowsSecurity;
 using System;
 using System.Collections;
 using System.Collections.Generic;

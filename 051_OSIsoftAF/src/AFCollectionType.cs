@@ -43,4 +43,27 @@ internal enum AFCollectionType
     /// </summary>
     NoAutoCheckOutUserDefinedRefCollection = NoAutoCheckOutUserDefined | RefCollection,
     AutoAddObjectManagerServerCollection = AutoAddObjectManager | ServerCollection,
+
+    /// <summary>
+    /// Names the callers give the lists of objects they find or load; such a list belongs to no
+    /// parent and does not check anything out when it changes.
+    /// </summary>
+    Default = NoAutoCheckOutUserDefined,
+    AnalysisByDatabase = NoAutoCheckOutUserDefined,
+    CategoriesGeneric = NoAutoCheckOutUserDefined,
+    Many = NoAutoCheckOutUserDefined,
+    NamedList = NoAutoCheckOutUserDefined,
+    Query = NoAutoCheckOutUserDefined,
+    SecurityMappings = NoAutoCheckOutUserDefined,
+    Versioned = NoAutoCheckOutUserDefined,
+
+    /// <summary>
+    /// A list whose items are loaded completely; no flag of its own.
+    /// </summary>
+    FullyLoaded = None,
+
+    /// <summary>
+    /// No collection type.
+    /// </summary>
+    Invalid = None,
 }

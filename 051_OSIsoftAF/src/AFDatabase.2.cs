@@ -7,7 +7,6 @@ using System.ServiceModel;
 using System.Threading;
 
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Event;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.UnitsOfMeasure;

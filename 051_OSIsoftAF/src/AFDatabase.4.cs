@@ -19,7 +19,6 @@ using OSIsoft.AF.Service;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Asset.GenericTypes;
 using PSC = OSIsoft.AF.Support.AFProcessChangesList.ProcessMode;
 
 namespace OSIsoft.AF

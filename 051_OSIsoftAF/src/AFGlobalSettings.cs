@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Diagnostics;
-using PISystems;
 
 namespace OSIsoft.AF
 {

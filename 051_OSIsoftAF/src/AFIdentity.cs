@@ -599,4 +599,44 @@ public enum AFIdentity
     /// Set of unit of measure groups.
     /// </summary>
     UOMGroups = 221,
+
+    /// <summary>
+    /// Every kind of child object (used when a lookup is not limited to one identity).
+    /// </summary>
+    All = 222,
+
+    /// <summary>
+    /// The results of an element search.
+    /// </summary>
+    SearchResult = 223,
+
+    /// <summary>
+    /// The results of an event frame search.
+    /// </summary>
+    EventFrameSearchResult = 224,
+
+    /// <summary>
+    /// A notification rule subscriber defined on a notification rule template.
+    /// </summary>
+    NotificationRuleSubscriberTemplate = 225,
+
+    /// <summary>
+    /// No identity: the same value as <see cref="Unknown"/>.
+    /// </summary>
+    None = Unknown,
+
+    /// <summary>
+    /// An identity that could not be read: the same value as <see cref="Unknown"/>.
+    /// </summary>
+    Invalid = Unknown,
+
+    /// <summary>
+    /// An identity not worked out yet: the same value as <see cref="Unknown"/>.
+    /// </summary>
+    Undefined = Unknown,
+
+    /// <summary>
+    /// An extended property; extended properties report <see cref="Unknown"/> as their identity.
+    /// </summary>
+    ExtendedProperty = Unknown,
 }

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.ServiceModel;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Modeling;
 using AFService = OSIsoft.AF.Service;

@@ -689,6 +689,15 @@ namespace OSIsoft.AF
 			return result;
 		}
 
+		/// <summary>
+		/// The form the notification classes call: checks this object out (client side only when
+		/// <paramref name="clientOnly"/> is set).
+		/// </summary>
+		internal AFCollectionMode AutoCheckOut(bool clientOnly, bool setDirty = false)
+		{
+			return AutoCheckOut(null, clientOnly, setDirty);
+		}
+
 		internal AFCollectionMode AutoCheckOut(AFObject subObject = null, bool clientOnly = false, bool setDirty = false, bool raiseEvents = true, bool checkIsLocked = true)
 		{
 			if (checkIsLocked)

@@ -14,11 +14,8 @@ using OSIsoft.AF.PI;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UnitsOfMeasure;
 using System.Runtime.Serialization;
-using OSIsoft.AF.Calculation;
 using System.Security.Permissions;
-using OSIsoft.AF.Eventing;
 using OSIsoft.AF.Properties;
-using OSIsoft.AF.Table;
 
 namespace OSIsoft.AF
 {

@@ -220,7 +220,7 @@ namespace OSIsoft.AF
                         {
                             foreach (AFSecurityEntry securityEntry in securable.Security.GetSecurityEntries())
                             {
-                                AFIdentity cloneIdentity = securityEntry.Identity;
+                                AFSecurityIdentity cloneIdentity = securityEntry.Identity;
 
                                 if (cloneIdentity != null)
                                 {

@@ -10,7 +10,6 @@ using OSIsoft.AF.Support;
 using OSIsoft.AF.Service;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.Time.Implementation;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Notification;

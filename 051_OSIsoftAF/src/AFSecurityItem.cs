@@ -106,4 +106,18 @@ public enum AFSecurityItem
     /// A transfer object.
     /// </summary>
     Transfer = 45,
+
+    /// <summary>
+    /// The object's own security: the same value as <see cref="Default"/>.
+    /// </summary>
+    Object = Default,
+
+    /// <inheritdoc cref="Object"/>
+    Self = Default,
+
+    /// <inheritdoc cref="Object"/>
+    Untyped = Default,
+
+    /// <inheritdoc cref="Object"/>
+    None = Default,
 }

@@ -7,16 +7,11 @@ using OSIsoft.AF.Support;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Search;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Analysis;
-using OSIsoft.AF.UOM;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.Event;
-using OSIsoft.AF.Collections;
-using OSIsoft.AF.Timing;
 
 namespace OSIsoft.AF
 {

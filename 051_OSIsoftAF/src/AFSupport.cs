@@ -1,6 +1,5 @@
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Common;
 using OSIsoft.AF.Properties;
 
 using System;
@@ -47,7 +46,7 @@ namespace OSIsoft.AF
 		/// </summary>
 		/// <param name="theString">The string.</param>
 		[DebuggerStepThrough]
-		internal static string TrimString(string theString)
+		internal static string TrimString(this string theString)
 		{
 			if (theString == null)
 				return null;
@@ -572,7 +571,7 @@ namespace OSIsoft.AF
 		/// <param name="rhs"></param>
 		/// <param name="ignoreCase"></param>
 		[DebuggerStepThrough]
-		internal static bool StringCompare(string lhs, string rhs, bool ignoreCase = true)
+		internal static bool StringCompare(this string lhs, string rhs, bool ignoreCase = true)
 		{
 			// - Trim whitespace (should only happen to PIAnnotatedStates coming from API).
 			// - Converting empty strings to null.
@@ -1054,7 +1053,7 @@ namespace OSIsoft.AF
 
 		//-----------------------------------------------------------------------
 
-		internal static string FormatString(string format, params object[] args)
+		internal static string FormatString(this string format, params object[] args)
 		{
 			if (string.IsNullOrEmpty(format) || args == null || args.Length == 0)
 				return format;

@@ -29,5 +29,10 @@ namespace OSIsoft.AF
         /// in the Data Access application configuration file.
         /// </summary>
         RequireSignedTrustedProvider,
+
+        /// <summary>
+        /// No level was chosen; plug-ins are then loaded as with <see cref="RequireSigned"/>.
+        /// </summary>
+        Default = None,
     }
 }

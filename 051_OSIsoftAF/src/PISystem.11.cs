@@ -12,7 +12,6 @@ using OSIsoft.AF.Modeling;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.Properties;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Data;

@@ -9,7 +9,6 @@ using System.Security.Principal;
 using System.Threading;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Property;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Time;
 using ServiceObject = OSIsoft.AF.Service;

@@ -1,5 +1,4 @@
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.ConfigurationModel;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Support;
@@ -7,7 +6,6 @@ using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Time;
 using OSIsoft.PI.Net;
-using OSIsoft.PI.Net.ConnectionPools;
 using System;
 using System.Globalization;
 using System.Xml;
@@ -15,7 +13,6 @@ using D = System.DateTime;
 using Microsoft.VisualBasic.FileIO;
 using System.IO;
 using OSIsoft.AF.Data;
-using OSIsoft.AF.Notifications;
 
 namespace OSIsoft.AF
 {
@@ -461,7 +458,7 @@ namespace OSIsoft.AF
                                         coll.Identity != AFIdentity.Invalid
                                             &&
                                         // "Unknown" will cause problems for concrete subtypes of AFCollection because the Identity to Type lookup will fail.
-                                        identity != AFIdentity.Unknown.ToString() &&
+                                        identity != nameof(AFIdentity.Unknown) &&
                                         identity != AFIdentity.NamedCollectionList.ToString() &&
                                         coll.Identity.ToString() != identity &&
                                         coll.ItemIdentity.ToString() != identity &&

@@ -21,7 +21,6 @@ using OSIsoft.AF.Modeling;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.Search;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Support;
 using OSIsoft.PI.Net;
 using System.Diagnostics.CodeAnalysis;

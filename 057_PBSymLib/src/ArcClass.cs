@@ -1050,5 +1050,16 @@ namespace PBSymLib
         extern IDualMultiState IDualSymbol_v2_3.CreateMultiState([In, MarshalAs(UnmanagedType.BStr)] string TagName);
         [MethodImpl(MethodImplOptions.InternalCall)]
         extern bool IDualSymbol_v2_3.Flip([In] pbFlipType FlipType);
+
+        public virtual extern event EArc_ClickEventHandler Click;
+        public virtual extern event EArc_BeforeRightClickEventHandler BeforeRightClick;
+        public virtual extern event EArc_BeforeDoubleClickEventHandler BeforeDoubleClick;
+        public virtual extern event EArc_MoveEventHandler Move;
+        public virtual extern event EArc_BeforeDeleteEventHandler BeforeDelete;
+        public virtual extern event EArc_StateChangedEventHandler StateChanged;
+        public virtual extern event EArc_MouseOverEventHandler MouseOver;
+        public virtual extern event EArc_MouseOutEventHandler MouseOut;
+        public virtual extern event EArc_ToolTipTextEventHandler ToolTipText;
+        public virtual extern event EArc_TimeRangeChangeEventHandler TimeRangeChange;
     }
 }

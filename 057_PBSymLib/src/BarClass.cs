@@ -420,5 +420,18 @@ namespace PBSymLib
         extern bool IDualSymbol_v2_0.SetName([In, MarshalAs(UnmanagedType.BStr)] string lpszName);
         [MethodImpl(MethodImplOptions.InternalCall)]
         extern bool IDualSymbol_v2_0.SetTimeRange([In, MarshalAs(UnmanagedType.BStr)] string lpszStartTime, [In, MarshalAs(UnmanagedType.BStr)] string lpszEndTime);
+
+        public virtual extern event EBar_ClickEventHandler Click;
+        public virtual extern event EBar_BeforeRightClickEventHandler BeforeRightClick;
+        public virtual extern event EBar_BeforeDoubleClickEventHandler BeforeDoubleClick;
+        public virtual extern event EBar_MoveEventHandler Move;
+        public virtual extern event EBar_BeforeDeleteEventHandler BeforeDelete;
+        public virtual extern event EBar_StateChangedEventHandler StateChanged;
+        public virtual extern event EBar_MouseOverEventHandler MouseOver;
+        public virtual extern event EBar_MouseOutEventHandler MouseOut;
+        public virtual extern event EBar_ToolTipTextEventHandler ToolTipText;
+        public virtual extern event EBar_TimeRangeChangeEventHandler TimeRangeChange;
+        public virtual extern event EBar_DataUpdateEventHandler DataUpdate;
+        public virtual extern event EBar_TimeRangeChangeUTCEventHandler TimeRangeChangeUTC;
     }
 }

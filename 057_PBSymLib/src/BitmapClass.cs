@@ -879,5 +879,14 @@ namespace PBSymLib
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		extern bool IDualSymbol_v2_3.Flip([In] pbFlipType FlipType);
+
+		public virtual extern event EBitmap_ClickEventHandler Click;
+		public virtual extern event EBitmap_BeforeRightClickEventHandler BeforeRightClick;
+		public virtual extern event EBitmap_BeforeDoubleClickEventHandler BeforeDoubleClick;
+		public virtual extern event EBitmap_MoveEventHandler Move;
+		public virtual extern event EBitmap_BeforeDeleteEventHandler BeforeDelete;
+		public virtual extern event EBitmap_MouseOverEventHandler MouseOver;
+		public virtual extern event EBitmap_MouseOutEventHandler MouseOut;
+		public virtual extern event EBitmap_ToolTipTextEventHandler ToolTipText;
 	}
 }

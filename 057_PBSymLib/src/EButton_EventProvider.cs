@@ -640,7 +640,7 @@ internal sealed partial class EButton_EventProvider : EButton_Event, IDisposable
 	} //CTOR
 	#region IDisposable Members
 	public void Dispose() {
-		this.Finalize();
+		this.Cleanup();
 		System.GC.SuppressFinalize(this);
 	}
 	#endregion

@@ -126,4 +126,13 @@ namespace PBSymLib
 
 	[ComVisible(false)]
 	public delegate void EButton_MouseOutEventHandler();
+
+	[ComVisible(false)]
+	public delegate void EButton_ToolTipTextEventHandler(
+		[MarshalAs(UnmanagedType.BStr)] ref System.String ToolTip);
+
+	[ComVisible(false)]
+	public delegate void EButton_TimeRangeChangeEventHandler(
+		[MarshalAs(UnmanagedType.BStr)] System.String StartTime,
+		[MarshalAs(UnmanagedType.BStr)] System.String EndTime);
 }

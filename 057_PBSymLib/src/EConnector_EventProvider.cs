@@ -709,12 +709,12 @@ namespace PBSymLib
         }
 
         /// <summary>
-        /// After the direct call to Finalize, SuppressFinalize keeps the finalizer from running a
+        /// After the direct call to Cleanup, SuppressFinalize keeps the finalizer from running a
         /// second time for this object.
         /// </summary>
         public void Dispose()
         {
-            Finalize();
+            Cleanup();
             System.GC.SuppressFinalize(this);
         }
         

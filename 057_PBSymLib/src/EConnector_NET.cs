@@ -124,4 +124,13 @@ namespace PBSymLib
 
 	[ComVisible(false)]
 	public delegate void EConnector_MouseOutEventHandler();
+
+	[ComVisible(false)]
+	public delegate void EConnector_ToolTipTextEventHandler(
+		[MarshalAs(UnmanagedType.BStr)] ref System.String ToolTip);
+
+	[ComVisible(false)]
+	public delegate void EConnector_TimeRangeChangeEventHandler(
+		[MarshalAs(UnmanagedType.BStr)] System.String StartTime,
+		[MarshalAs(UnmanagedType.BStr)] System.String EndTime);
 }

@@ -8,7 +8,7 @@ namespace PBSymLib {
     /// calls every registered sink separately. The connection point is looked up on the first add
     /// and released when the last sink is removed.
     /// </summary>
-    internal sealed class EEllipse_EventProvider : EEllipse_Event, System.IDisposable {
+    internal sealed partial class EEllipse_EventProvider : EEllipse_Event, System.IDisposable {
         /// <summary>
         /// A weak reference, so this provider does not keep the symbol's COM object alive by
         /// itself.

@@ -123,4 +123,13 @@ namespace PBSymLib
 
 	[ComVisible(false)]
 	public delegate void EEllipse_MouseOutEventHandler();
+
+	[ComVisible(false)]
+	public delegate void EEllipse_ToolTipTextEventHandler(
+		[MarshalAs(UnmanagedType.BStr)] ref System.String ToolTip);
+
+	[ComVisible(false)]
+	public delegate void EEllipse_TimeRangeChangeEventHandler(
+		[MarshalAs(UnmanagedType.BStr)] System.String StartTime,
+		[MarshalAs(UnmanagedType.BStr)] System.String EndTime);
 }

@@ -123,4 +123,13 @@ namespace PBSymLib
 
 	[ComVisible(false)]
 	public delegate void ELine_MouseOutEventHandler();
+
+	[ComVisible(false)]
+	public delegate void ELine_ToolTipTextEventHandler(
+		[MarshalAs(UnmanagedType.BStr)] ref System.String ToolTip);
+
+	[ComVisible(false)]
+	public delegate void ELine_TimeRangeChangeEventHandler(
+		[MarshalAs(UnmanagedType.BStr)] System.String StartTime,
+		[MarshalAs(UnmanagedType.BStr)] System.String EndTime);
 }

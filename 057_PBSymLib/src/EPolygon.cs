@@ -76,4 +76,8 @@ namespace PBSymLib
     public delegate void EPolygon_MoveEventHandler();
     [ComVisible(false)]
     public delegate void EPolygon_StateChangedEventHandler([In, Out] ref bool bCancelDefault);
+    [ComVisible(false)]
+    public delegate void EPolygon_ToolTipTextEventHandler([In, Out, MarshalAs(UnmanagedType.BStr)] ref string ToolTip);
+    [ComVisible(false)]
+    public delegate void EPolygon_TimeRangeChangeEventHandler([In, MarshalAs(UnmanagedType.BStr)] string StartTime, [In, MarshalAs(UnmanagedType.BStr)] string EndTime);
 }

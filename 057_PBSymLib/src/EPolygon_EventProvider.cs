@@ -12,7 +12,7 @@ namespace PBSymLib
 	/// sink advised on the element's connection point, and all add and remove calls lock on this
 	/// instance.
 	/// </summary>
-	internal sealed class EPolygon_EventProvider : EPolygon_Event, IDisposable
+	internal sealed partial class EPolygon_EventProvider : EPolygon_Event, IDisposable
 	{
 		/// <summary>
 		/// Held weakly so that subscribing does not keep the element alive; Init needs the element
@@ -711,7 +711,7 @@ namespace PBSymLib
 		/// </summary>
 		public void Dispose()
 		{
-			Finalize();
+			Cleanup();
 			GC.SuppressFinalize(this);
 		}
 	}

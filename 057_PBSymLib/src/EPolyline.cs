@@ -75,4 +75,8 @@ namespace PBSymLib
     public delegate void EPolyline_MoveEventHandler();
     [ComVisible(false)]
     public delegate void EPolyline_StateChangedEventHandler([In, Out] ref bool bCancelDefault);
+    [ComVisible(false)]
+    public delegate void EPolyline_ToolTipTextEventHandler([In, Out, MarshalAs(UnmanagedType.BStr)] ref string ToolTip);
+    [ComVisible(false)]
+    public delegate void EPolyline_TimeRangeChangeEventHandler([In, MarshalAs(UnmanagedType.BStr)] string StartTime, [In, MarshalAs(UnmanagedType.BStr)] string EndTime);
 }

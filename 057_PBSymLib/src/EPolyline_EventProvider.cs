@@ -659,9 +659,9 @@ namespace PBSymLib
         }
 
         public void Dispose() {
-            // GC.SuppressFinalize after the direct Finalize call keeps the runtime from calling
+            // GC.SuppressFinalize after the direct Cleanup call keeps the runtime from calling
             // Finalize again for this object.
-            Finalize(); GC.SuppressFinalize(this);
+            Cleanup(); GC.SuppressFinalize(this);
         }
 
     }

@@ -76,4 +76,8 @@ namespace PBSymLib
     public delegate void ERectangle_MoveEventHandler();
     [ComVisible(false)]
     public delegate void ERectangle_StateChangedEventHandler([In, Out] ref bool bCancelDefault);
+    [ComVisible(false)]
+    public delegate void ERectangle_ToolTipTextEventHandler([In, Out, MarshalAs(UnmanagedType.BStr)] ref string ToolTip);
+    [ComVisible(false)]
+    public delegate void ERectangle_TimeRangeChangeEventHandler([In, MarshalAs(UnmanagedType.BStr)] string StartTime, [In, MarshalAs(UnmanagedType.BStr)] string EndTime);
 }

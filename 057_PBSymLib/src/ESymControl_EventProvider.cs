@@ -36,7 +36,7 @@ namespace PBSymLib
         /// </summary>
         public void Dispose()
         {
-            this.Finalize();
+            this.Cleanup();
             GC.SuppressFinalize(this);
         }
     }

@@ -69,4 +69,8 @@ namespace PBSymLib
     public delegate void ETBSymbol_MoveEventHandler();
     [ComVisible(false)]
     public delegate void ETBSymbol_StateChangedEventHandler([In, Out] ref bool bCancelDefault);
+    [ComVisible(false)]
+    public delegate void ETBSymbol_ToolTipTextEventHandler([In, Out, MarshalAs(UnmanagedType.BStr)] ref string ToolTip);
+    [ComVisible(false)]
+    public delegate void ETBSymbol_TimeRangeChangeEventHandler([In, MarshalAs(UnmanagedType.BStr)] string StartTime, [In, MarshalAs(UnmanagedType.BStr)] string EndTime);
 }

@@ -761,7 +761,7 @@ namespace PBSymLib
         public void Dispose()
         {
             // The cleanup runs first, on the caller's thread.
-            Finalize();
+            Cleanup();
             // Once cleanup has run, finalization is suppressed so the runtime does not queue this
             // object for a second pass.
             GC.SuppressFinalize(this);

@@ -55,12 +55,12 @@ namespace PBSymLib
                     this.Init();
                 }
                 // The helper, not this provider, is the sink handed to Advise. The cast below
-                // requires it to implement EValue_Event.
+                // requires it to implement EValue.
                 EValue_SinkHelper helper = new EValue_SinkHelper();
                 int corCookie = 0;
                 // Advise runs before the helper is stored. If it throws, nothing is added and the
                 // list is unchanged.
-                this.m_ConnectionPoint.Advise((EValue_Event) helper, out corCookie);
+                this.m_ConnectionPoint.Advise((EValue) helper, out corCookie);
                 // Unadvise needs this cookie later. Without it the sink could not be detached.
                 helper.m_dwCookie = corCookie;
                 helper.m_ClickDelegate = A_1;
@@ -125,7 +125,7 @@ namespace PBSymLib
                 }
                 EValue_SinkHelper helper = new EValue_SinkHelper();
                 int corCookie = 0;
-                this.m_ConnectionPoint.Advise((EValue_Event) helper, out corCookie);
+                this.m_ConnectionPoint.Advise((EValue) helper, out corCookie);
                 helper.m_dwCookie = corCookie;
                 helper.m_BeforeRightClickDelegate = A_1;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -176,7 +176,7 @@ namespace PBSymLib
                 }
                 EValue_SinkHelper helper = new EValue_SinkHelper();
                 int corCookie = 0;
-                this.m_ConnectionPoint.Advise((EValue_Event) helper, out corCookie);
+                this.m_ConnectionPoint.Advise((EValue) helper, out corCookie);
                 helper.m_dwCookie = corCookie;
                 helper.m_BeforeDoubleClickDelegate = A_1;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -226,7 +226,7 @@ namespace PBSymLib
                 }
                 EValue_SinkHelper helper = new EValue_SinkHelper();
                 int corCookie = 0;
-                this.m_ConnectionPoint.Advise((EValue_Event) helper, out corCookie);
+                this.m_ConnectionPoint.Advise((EValue) helper, out corCookie);
                 helper.m_dwCookie = corCookie;
                 helper.m_MoveDelegate = A_1;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -276,7 +276,7 @@ namespace PBSymLib
                 }
                 EValue_SinkHelper helper = new EValue_SinkHelper();
                 int corCookie = 0;
-                this.m_ConnectionPoint.Advise((EValue_Event) helper, out corCookie);
+                this.m_ConnectionPoint.Advise((EValue) helper, out corCookie);
                 helper.m_dwCookie = corCookie;
                 helper.m_BeforeDeleteDelegate = A_1;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -326,7 +326,7 @@ namespace PBSymLib
                 }
                 EValue_SinkHelper helper = new EValue_SinkHelper();
                 int corCookie = 0;
-                this.m_ConnectionPoint.Advise((EValue_Event) helper, out corCookie);
+                this.m_ConnectionPoint.Advise((EValue) helper, out corCookie);
                 helper.m_dwCookie = corCookie;
                 helper.m_StateChangedDelegate = A_1;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -376,7 +376,7 @@ namespace PBSymLib
                 }
                 EValue_SinkHelper helper = new EValue_SinkHelper();
                 int corCookie = 0;
-                this.m_ConnectionPoint.Advise((EValue_Event) helper, out corCookie);
+                this.m_ConnectionPoint.Advise((EValue) helper, out corCookie);
                 helper.m_dwCookie = corCookie;
                 helper.m_MouseOverDelegate = A_1;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -426,7 +426,7 @@ namespace PBSymLib
                 }
                 EValue_SinkHelper helper = new EValue_SinkHelper();
                 int corCookie = 0;
-                this.m_ConnectionPoint.Advise((EValue_Event) helper, out corCookie);
+                this.m_ConnectionPoint.Advise((EValue) helper, out corCookie);
                 helper.m_dwCookie = corCookie;
                 helper.m_MouseOutDelegate = A_1;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -476,7 +476,7 @@ namespace PBSymLib
                 }
                 EValue_SinkHelper helper = new EValue_SinkHelper();
                 int corCookie = 0;
-                this.m_ConnectionPoint.Advise((EValue_Event) helper, out corCookie);
+                this.m_ConnectionPoint.Advise((EValue) helper, out corCookie);
                 helper.m_dwCookie = corCookie;
                 helper.m_ToolTipTextDelegate = A_1;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -527,7 +527,7 @@ namespace PBSymLib
                 }
                 EValue_SinkHelper helper = new EValue_SinkHelper();
                 int corCookie = 0;
-                this.m_ConnectionPoint.Advise((EValue_Event) helper, out corCookie);
+                this.m_ConnectionPoint.Advise((EValue) helper, out corCookie);
                 helper.m_dwCookie = corCookie;
                 helper.m_TimeRangeChangeDelegate = A_1;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -577,7 +577,7 @@ namespace PBSymLib
                 }
                 EValue_SinkHelper helper = new EValue_SinkHelper();
                 int corCookie = 0;
-                this.m_ConnectionPoint.Advise((EValue_Event) helper, out corCookie);
+                this.m_ConnectionPoint.Advise((EValue) helper, out corCookie);
                 helper.m_dwCookie = corCookie;
                 helper.m_DataUpdateDelegate = A_1;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -627,7 +627,7 @@ namespace PBSymLib
                 }
                 EValue_SinkHelper helper = new EValue_SinkHelper();
                 int corCookie = 0;
-                this.m_ConnectionPoint.Advise((EValue_Event) helper, out corCookie);
+                this.m_ConnectionPoint.Advise((EValue) helper, out corCookie);
                 helper.m_dwCookie = corCookie;
                 helper.m_TimeRangeChangeUTCDelegate = A_1;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -682,7 +682,7 @@ namespace PBSymLib
         /// </summary>
         public void Dispose()
         {
-            this.Finalize();
+            this.Cleanup();
             GC.SuppressFinalize(this);
         }
     }

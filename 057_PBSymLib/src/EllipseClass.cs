@@ -1188,5 +1188,16 @@ namespace PBSymLib
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		extern bool IDualSymbol_v2_3.Flip(
 			[In] pbFlipType FlipType);
+
+		public virtual extern event EEllipse_ClickEventHandler Click;
+		public virtual extern event EEllipse_BeforeRightClickEventHandler BeforeRightClick;
+		public virtual extern event EEllipse_BeforeDoubleClickEventHandler BeforeDoubleClick;
+		public virtual extern event EEllipse_MoveEventHandler Move;
+		public virtual extern event EEllipse_BeforeDeleteEventHandler BeforeDelete;
+		public virtual extern event EEllipse_StateChangedEventHandler StateChanged;
+		public virtual extern event EEllipse_MouseOverEventHandler MouseOver;
+		public virtual extern event EEllipse_MouseOutEventHandler MouseOut;
+		public virtual extern event EEllipse_ToolTipTextEventHandler ToolTipText;
+		public virtual extern event EEllipse_TimeRangeChangeEventHandler TimeRangeChange;
 	}
 }

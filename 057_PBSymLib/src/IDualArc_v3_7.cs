@@ -15,36 +15,36 @@ namespace PBSymLib
         /// Colours are carried as 32-bit integers; the encoding is decided by the COM server, not
         /// by this declaration.
         /// </summary>
-        [DispId(0x10001), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10001)]
         int BackgroundColor { get; set; }
-        [DispId(0x10002), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10002)]
         int FillColor { get; set; }
-        [DispId(0x10003), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10003)]
         int LineColor { get; set; }
-        [DispId(0x10004), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10004)]
         IDualLineStyle LineStyle { [return: MarshalAs(UnmanagedType.Interface)] get; }
-        [DispId(0x10005), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10005)]
         IDualApplication Application { [return: MarshalAs(UnmanagedType.Interface)] get; }
-        [DispId(0x10006), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10006)]
         object Container { [return: MarshalAs(UnmanagedType.IDispatch)] get; }
-        [DispId(0x10007), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10007)]
         string EndTime { [return: MarshalAs(UnmanagedType.BStr)] get; }
-        [DispId(0x10008), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10008)]
         IDualFont Font { [return: MarshalAs(UnmanagedType.Interface)] get; }
         /// <summary>
         /// Name can be set here or through SetName; SetName additionally reports success as a bool.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x10009)]
+        [DispId(0x10009)]
         string Name { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In, MarshalAs(UnmanagedType.BStr)]set; }
-        [DispId(0x1000a), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x1000a)]
         object Parent { [return: MarshalAs(UnmanagedType.IDispatch)] get; }
-        [DispId(0x1000b), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x1000b)]
         int PtCount { get; }
-        [DispId(0x1000c), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x1000c)]
         string StartTime { [return: MarshalAs(UnmanagedType.BStr)] get; }
-        [DispId(0x1000d), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x1000d)]
         int Type { get; }
-        [DispId(0x1000e), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x1000e)]
         bool IsMultiState { get; }
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x1000f)]
         bool GetCapability([In] int lCapabilityID);
@@ -68,15 +68,15 @@ namespace PBSymLib
         /// properties; changing them breaks late-bound callers that look members up by these
         /// numbers.
         /// </summary>
-        [DispId(-2147397625), TypeLibFunc((short) 0x40), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
-        short _xTop { get; set; }
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short) 0x40), DispId(-2147397624)]
-        short _xLeft { get; set; }
-        [DispId(-2147397623), TypeLibFunc((short) 0x40), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
-        short _xHeight { get; set; }
-        [TypeLibFunc((short) 0x40), DispId(-2147397616), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
-        short _xWidth { get; set; }
-        [DispId(-2147397628), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(-2147397625)]
+        short _xTop { [TypeLibFunc((short) 0x40)] get; [TypeLibFunc((short) 0x40)] set; }
+        [DispId(-2147397624)]
+        short _xLeft { [TypeLibFunc((short) 0x40)] get; [TypeLibFunc((short) 0x40)] set; }
+        [DispId(-2147397623)]
+        short _xHeight { [TypeLibFunc((short) 0x40)] get; [TypeLibFunc((short) 0x40)] set; }
+        [DispId(-2147397616)]
+        short _xWidth { [TypeLibFunc((short) 0x40)] get; [TypeLibFunc((short) 0x40)] set; }
+        [DispId(-2147397628)]
         bool Selected { get; set; }
         [DispId(0x10014), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [return: MarshalAs(UnmanagedType.Interface)]
@@ -99,13 +99,13 @@ namespace PBSymLib
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x10018)]
         [return: MarshalAs(UnmanagedType.Struct)]
         object GetValue([MarshalAs(UnmanagedType.Struct)] out object vrDate, [MarshalAs(UnmanagedType.Struct)] out object vrStatus);
-        [DispId(0x10019), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10019)]
         short Rotation { get; set; }
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(-2147397626)]
+        [DispId(-2147397626)]
         bool Visible { get; set; }
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(-2147397627)]
+        [DispId(-2147397627)]
         bool Enabled { get; set; }
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x1001a)]
+        [DispId(0x1001a)]
         bool EnableScript { get; set; }
         /// <summary>
         /// Makes a multi-state object bound to the named tag; GetMultiState reads the one already
@@ -119,34 +119,34 @@ namespace PBSymLib
         /// <summary>
         /// Angles are 16-bit, so values must fit between -32768 and 32767.
         /// </summary>
-        [DispId(1), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(1)]
         short StartAngle { get; set; }
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(2)]
+        [DispId(2)]
         short EndAngle { get; set; }
-        [DispId(3), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(3)]
         Endpoints Endpoints { [return: MarshalAs(UnmanagedType.Interface)] get; }
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x1001d)]
+        [DispId(0x1001d)]
         string TypeModifier { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In, MarshalAs(UnmanagedType.BStr)]set; }
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x1001e)]
+        [DispId(0x1001e)]
         IDualNamedValues NamedValues { [return: MarshalAs(UnmanagedType.Interface)] get; }
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x1001f)]
+        [DispId(0x1001f)]
         IDualLayers Layers { [return: MarshalAs(UnmanagedType.Interface)] get; }
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x10020)]
+        [DispId(0x10020)]
         IDualConnectionPoints ConnectionPoints { [return: MarshalAs(UnmanagedType.Interface)] get; }
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x10021)]
+        [DispId(0x10021)]
         bool IsAttachedToConnector { get; }
-        [DispId(0x10022), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10022)]
         bool IsConnected { get; }
         [DispId(0x10023), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [return: MarshalAs(UnmanagedType.Interface)]
         IDualConnectors GetConnectors();
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x10024)]
+        [DispId(0x10024)]
         IDualSymbolAttachments SymbolAttachments { [return: MarshalAs(UnmanagedType.Interface)] get; }
-        [DispId(0x10025), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10025)]
         bool IsAttachedToSymbol { get; }
-        [DispId(0x10026), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10026)]
         IDualSymbol AttachedToSymbol { [return: MarshalAs(UnmanagedType.Interface)] get; }
-        [DispId(0x10027), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x10027)]
         IDualSymbol AttachedToConnector { [return: MarshalAs(UnmanagedType.Interface)] get; }
         /// <summary>
         /// Returned as raw IUnknown, so the caller must query for a concrete interface before using
@@ -159,13 +159,13 @@ namespace PBSymLib
         /// Declared last so the vtable slots of all earlier members keep their positions; inserting
         /// members above this point shifts every later slot.
         /// </summary>
-        [DispId(-2147397632), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(-2147397632)]
         int Top { get; set; }
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(-2147397631)]
+        [DispId(-2147397631)]
         int Left { get; set; }
-        [DispId(-2147397630), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(-2147397630)]
         int Height { get; set; }
-        [DispId(-2147397629), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(-2147397629)]
         int Width { get; set; }
     }
 }

@@ -10,19 +10,19 @@ namespace PBSymLib
     [ComImport, Guid("B867735B-96BE-4B6B-A647-783AEE0AD5AC"), TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IDualAttachment
     {
-        [DispId(1), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(1)]
         IDualApplication Application { [return: MarshalAs(UnmanagedType.Interface)] get; }
-        [DispId(2), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(2)]
         IDualAttachments Parent { [return: MarshalAs(UnmanagedType.Interface)] get; }
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(3)]
+        [DispId(3)]
         IDualSymbol Symbol { [return: MarshalAs(UnmanagedType.Interface)] get; }
         /// <summary>
         /// Paired with AttachmentPlacement, which picks how the symbol sits relative to this line
         /// position.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(4)]
+        [DispId(4)]
         int AttachmentLinePosition { get; set; }
-        [DispId(5), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(5)]
         pbAttachmentPosition AttachmentPlacement { get; set; }
     }
 }

@@ -271,5 +271,16 @@ namespace PBSymLib {
         extern IDualMultiState IDualSymbol_v2_3.CreateMultiState([System.Runtime.InteropServices.In] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string TagName);
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         extern bool IDualSymbol_v2_3.Flip([System.Runtime.InteropServices.In] pbFlipType FlipType);
+
+        public virtual extern event ELine_ClickEventHandler Click;
+        public virtual extern event ELine_BeforeRightClickEventHandler BeforeRightClick;
+        public virtual extern event ELine_BeforeDoubleClickEventHandler BeforeDoubleClick;
+        public virtual extern event ELine_MoveEventHandler Move;
+        public virtual extern event ELine_BeforeDeleteEventHandler BeforeDelete;
+        public virtual extern event ELine_StateChangedEventHandler StateChanged;
+        public virtual extern event ELine_MouseOverEventHandler MouseOver;
+        public virtual extern event ELine_MouseOutEventHandler MouseOut;
+        public virtual extern event ELine_ToolTipTextEventHandler ToolTipText;
+        public virtual extern event ELine_TimeRangeChangeEventHandler TimeRangeChange;
     }
 }

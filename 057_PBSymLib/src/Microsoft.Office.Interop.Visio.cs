@@ -562,5 +562,15 @@ namespace PBSymLib
             get;
         }
 
+        public virtual extern event EConnector_ClickEventHandler Click;
+        public virtual extern event EConnector_BeforeRightClickEventHandler BeforeRightClick;
+        public virtual extern event EConnector_BeforeDoubleClickEventHandler BeforeDoubleClick;
+        public virtual extern event EConnector_MoveEventHandler Move;
+        public virtual extern event EConnector_BeforeDeleteEventHandler BeforeDelete;
+        public virtual extern event EConnector_StateChangedEventHandler StateChanged;
+        public virtual extern event EConnector_MouseOverEventHandler MouseOver;
+        public virtual extern event EConnector_MouseOutEventHandler MouseOut;
+        public virtual extern event EConnector_ToolTipTextEventHandler ToolTipText;
+        public virtual extern event EConnector_TimeRangeChangeEventHandler TimeRangeChange;
     }
 }

@@ -289,5 +289,16 @@ namespace PBSymLib {
         extern IDualMultiState IDualSymbol_v2_3.CreateMultiState([In, MarshalAs(UnmanagedType.BStr)] string TagName);
         [MethodImpl(MethodImplOptions.InternalCall)]
         extern bool IDualSymbol_v2_3.Flip([In] pbFlipType FlipType);
+
+        public virtual extern event EPolygon_ClickEventHandler Click;
+        public virtual extern event EPolygon_BeforeRightClickEventHandler BeforeRightClick;
+        public virtual extern event EPolygon_BeforeDoubleClickEventHandler BeforeDoubleClick;
+        public virtual extern event EPolygon_MoveEventHandler Move;
+        public virtual extern event EPolygon_BeforeDeleteEventHandler BeforeDelete;
+        public virtual extern event EPolygon_StateChangedEventHandler StateChanged;
+        public virtual extern event EPolygon_MouseOverEventHandler MouseOver;
+        public virtual extern event EPolygon_MouseOutEventHandler MouseOut;
+        public virtual extern event EPolygon_ToolTipTextEventHandler ToolTipText;
+        public virtual extern event EPolygon_TimeRangeChangeEventHandler TimeRangeChange;
     }
 }

@@ -625,5 +625,16 @@ namespace PBSymLib
 		extern IDualMultiState IDualSymbol_v2_3.CreateMultiState([In, MarshalAs(UnmanagedType.BStr)] string TagName);
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		extern bool IDualSymbol_v2_3.Flip([In] pbFlipType FlipType);
+
+		public virtual extern event EPolyline_ClickEventHandler Click;
+		public virtual extern event EPolyline_BeforeRightClickEventHandler BeforeRightClick;
+		public virtual extern event EPolyline_BeforeDoubleClickEventHandler BeforeDoubleClick;
+		public virtual extern event EPolyline_MoveEventHandler Move;
+		public virtual extern event EPolyline_BeforeDeleteEventHandler BeforeDelete;
+		public virtual extern event EPolyline_StateChangedEventHandler StateChanged;
+		public virtual extern event EPolyline_MouseOverEventHandler MouseOver;
+		public virtual extern event EPolyline_MouseOutEventHandler MouseOut;
+		public virtual extern event EPolyline_ToolTipTextEventHandler ToolTipText;
+		public virtual extern event EPolyline_TimeRangeChangeEventHandler TimeRangeChange;
 	}
 }

@@ -401,5 +401,16 @@ namespace PBSymLib
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall)]
         extern bool IDualSymbol_v2_3.Flip([In] pbFlipType FlipType);
+
+        public virtual extern event ERectangle_ClickEventHandler Click;
+        public virtual extern event ERectangle_BeforeRightClickEventHandler BeforeRightClick;
+        public virtual extern event ERectangle_BeforeDoubleClickEventHandler BeforeDoubleClick;
+        public virtual extern event ERectangle_MoveEventHandler Move;
+        public virtual extern event ERectangle_BeforeDeleteEventHandler BeforeDelete;
+        public virtual extern event ERectangle_StateChangedEventHandler StateChanged;
+        public virtual extern event ERectangle_MouseOverEventHandler MouseOver;
+        public virtual extern event ERectangle_MouseOutEventHandler MouseOut;
+        public virtual extern event ERectangle_ToolTipTextEventHandler ToolTipText;
+        public virtual extern event ERectangle_TimeRangeChangeEventHandler TimeRangeChange;
     }
 }

@@ -362,6 +362,17 @@ namespace PBSymLib
         [return: MarshalAs(UnmanagedType.Interface)]
         extern IDualMultiState IDualSymbol_v2_3.CreateMultiState([In][MarshalAs(UnmanagedType.BStr)] string TagName);
         extern bool IDualSymbol_v2_3.Flip([In] pbFlipType FlipType);
+
+        public virtual extern event ETBSymbol_ClickEventHandler Click;
+        public virtual extern event ETBSymbol_BeforeRightClickEventHandler BeforeRightClick;
+        public virtual extern event ETBSymbol_BeforeDoubleClickEventHandler BeforeDoubleClick;
+        public virtual extern event ETBSymbol_MoveEventHandler Move;
+        public virtual extern event ETBSymbol_BeforeDeleteEventHandler BeforeDelete;
+        public virtual extern event ETBSymbol_StateChangedEventHandler StateChanged;
+        public virtual extern event ETBSymbol_MouseOverEventHandler MouseOver;
+        public virtual extern event ETBSymbol_MouseOutEventHandler MouseOut;
+        public virtual extern event ETBSymbol_ToolTipTextEventHandler ToolTipText;
+        public virtual extern event ETBSymbol_TimeRangeChangeEventHandler TimeRangeChange;
     }
 
 }

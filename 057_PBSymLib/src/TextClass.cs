@@ -209,5 +209,16 @@ public class TextClass : IDualText, IDualText_v3_015, IDualText_v2_3, Text, ETex
     extern bool IDualSymbol_v2_0.SetName([In, MarshalAs(UnmanagedType.BStr)] string lpszName);
     [MethodImpl(MethodImplOptions.InternalCall)]
     extern bool IDualSymbol_v2_0.SetTimeRange([In, MarshalAs(UnmanagedType.BStr)] string lpszStartTime, [In, MarshalAs(UnmanagedType.BStr)] string lpszEndTime);
+
+    public virtual extern event EText_ClickEventHandler Click;
+    public virtual extern event EText_BeforeRightClickEventHandler BeforeRightClick;
+    public virtual extern event EText_BeforeDoubleClickEventHandler BeforeDoubleClick;
+    public virtual extern event EText_MoveEventHandler Move;
+    public virtual extern event EText_BeforeDeleteEventHandler BeforeDelete;
+    public virtual extern event EText_StateChangedEventHandler StateChanged;
+    public virtual extern event EText_MouseOverEventHandler MouseOver;
+    public virtual extern event EText_MouseOutEventHandler MouseOut;
+    public virtual extern event EText_ToolTipTextEventHandler ToolTipText;
+    public virtual extern event EText_TimeRangeChangeEventHandler TimeRangeChange;
 }
 }

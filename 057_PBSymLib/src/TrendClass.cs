@@ -3470,5 +3470,22 @@ namespace PBSymLib {
 
         [MethodImpl(MethodImplOptions.InternalCall)]
         extern bool IDualSymbol_v2_0.SetTimeRange([In] [MarshalAs(UnmanagedType.BStr)] string lpszStartTime, [In] [MarshalAs(UnmanagedType.BStr)] string lpszEndTime);
+
+        public virtual extern event ETrend_ClickEventHandler Click;
+        public virtual extern event ETrend_BeforeRightClickEventHandler BeforeRightClick;
+        public virtual extern event ETrend_BeforeDoubleClickEventHandler BeforeDoubleClick;
+        public virtual extern event ETrend_MoveEventHandler Move;
+        public virtual extern event ETrend_BeforeDeleteEventHandler BeforeDelete;
+        public virtual extern event ETrend_DataUpdateEventHandler DataUpdate;
+        public virtual extern event ETrend_DataRefreshEventHandler DataRefresh;
+        public virtual extern event ETrend_DropCursorEventHandler DropCursor;
+        public virtual extern event ETrend_TimeRangeChangeEventHandler TimeRangeChange;
+        public virtual extern event ETrend_ZoomEventHandler Zoom;
+        public virtual extern event ETrend_MouseOverEventHandler MouseOver;
+        public virtual extern event ETrend_MouseOutEventHandler MouseOut;
+        public virtual extern event ETrend_ToolTipTextEventHandler ToolTipText;
+        public virtual extern event ETrend_DropCursorUTCEventHandler DropCursorUTC;
+        public virtual extern event ETrend_TimeRangeChangeUTCEventHandler TimeRangeChangeUTC;
+        public virtual extern event ETrend_CursorRemovedEventHandler CursorRemoved;
     }
 }

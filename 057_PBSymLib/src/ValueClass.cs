@@ -1291,5 +1291,18 @@ namespace PBSymLib
             [MethodImpl(MethodImplOptions.InternalCall)]
             get;
         }
+
+        public virtual extern event EValue_ClickEventHandler Click;
+        public virtual extern event EValue_BeforeRightClickEventHandler BeforeRightClick;
+        public virtual extern event EValue_BeforeDoubleClickEventHandler BeforeDoubleClick;
+        public virtual extern event EValue_MoveEventHandler Move;
+        public virtual extern event EValue_BeforeDeleteEventHandler BeforeDelete;
+        public virtual extern event EValue_StateChangedEventHandler StateChanged;
+        public virtual extern event EValue_MouseOverEventHandler MouseOver;
+        public virtual extern event EValue_MouseOutEventHandler MouseOut;
+        public virtual extern event EValue_ToolTipTextEventHandler ToolTipText;
+        public virtual extern event EValue_TimeRangeChangeEventHandler TimeRangeChange;
+        public virtual extern event EValue_DataUpdateEventHandler DataUpdate;
+        public virtual extern event EValue_TimeRangeChangeUTCEventHandler TimeRangeChangeUTC;
     }
 }

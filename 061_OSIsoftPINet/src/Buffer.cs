@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using OSIsoft.PI.Configuration;
 using OSIsoft.PI.Diagnostics;
-using OSIsoft.PI.Native;
 using OSIsoft.PI.Net.BufferConfiguration;
 using Resources = OSIsoft.PI.Resources;
 

@@ -166,6 +166,7 @@ namespace OSIsoft.PI.Net
 			_description = null;
 		}
 
+#if NATIVE_STATUS // C++/CLI build only: PIstatus and PInvoke are native types of that generation
 		unsafe internal PIStatus(PIstatus* status)
 		{
 			_type = PIStatusType.Unknown;
@@ -173,6 +174,8 @@ namespace OSIsoft.PI.Net
 			_objectType = PIObjectType.Unknown;
 			_description = null;
 		}
+#endif
+
 
 		/// <summary>Constructs a status from a PI error code.</summary>
 		public PIStatus(int code)
@@ -209,10 +212,10 @@ namespace OSIsoft.PI.Net
             if (Type > PIStatusType.Warning)
             {
                 string message = ToString();
-                // The offset from ConnectionError picks the exception, so this switch relies on
-                // the order of PIStatusType; for example ConnectionError+3 gives an
+                // The offset from Disconnected picks the exception, so this switch relies on
+                // the order of PIStatusType; for example Disconnected+3 gives an
                 // object-not-found exception.
-                switch (((int)Type) - (int)PIStatusType.ConnectionError)
+                switch (((int)Type) - (int)PIStatusType.Disconnected)
                 {
                     case 0:
                         {

@@ -228,7 +228,7 @@ namespace OSIsoft.AF.Analysis
                 }
 
                 // Null entries are dropped and duplicate IDs removed, so the service gets each
-                // analysis once. Both DeleteExistingData modes map to Overwrite, and only
+                // analysis once. Both DeleteExistingData modes map to DeleteArchiveData, and only
                 // DeleteExistingDataCalculateDependents sets recalculateDependent.
                 QueueAnalysesForRecalculationResponse response = client.QueueAnalysesForRecalculation(
                     analyses
@@ -236,7 +236,7 @@ namespace OSIsoft.AF.Analysis
                         .Select(a => a.ID)
                         .Distinct(),
                     timeRange,
-                    mode == CalculationMode.FillDataGaps ? ANRecalculationMode.Gap : ANRecalculationMode.Overwrite,
+                    mode == CalculationMode.FillDataGaps ? ANRecalculationMode.NoArchiveData : ANRecalculationMode.DeleteArchiveData,
                     recalculateDependent: (mode == CalculationMode.DeleteExistingDataCalculateDependents)
                     );
 

@@ -10,7 +10,6 @@ using System.Linq;
 
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Compare;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Support;

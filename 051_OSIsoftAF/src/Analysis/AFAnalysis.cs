@@ -14,7 +14,6 @@ using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Service;
 using System.Linq;
 using OSIsoft.AF.Search;
-using OSIsoft.AF.Query;
 
 namespace OSIsoft.AF.Analysis
 {

@@ -111,13 +111,13 @@ namespace OSIsoft.AF.Asset
 				MyParentCollection = null;
 		}
 
-		internal AFElement(AFIdentity identity, IdcBaseElementHeader header)
+		internal AFElement(AFIdentity identity, Service.IdcBaseElementHeader header)
 			: base(header)
 		{
 			this._identity = identity;
 		}
 
-		internal override void Initialize(AFElementTemplate template, IdcBaseElement data, AFVersion version, AFBaseElement target, bool inLoad)
+		internal override void Initialize(AFElementTemplate template, Service.IdcBaseElement data, AFVersion version, AFBaseElement target, bool inLoad)
 		{
 			// The transactable, security and version helpers must exist before base
 			// initialization, which may use them.
@@ -128,7 +128,7 @@ namespace OSIsoft.AF.Asset
 			base.Initialize(template, data, version, target, inLoad);
 		}
 
-		internal override void Finalize(AFElementTemplate template, AFObject parent, IdcBaseElement data, AFVersion version, AFBaseElement target, bool inLoad, bool expandName)
+		internal override void Finalize(AFElementTemplate template, AFObject parent, Service.IdcBaseElement data, AFVersion version, AFBaseElement target, bool inLoad, bool expandName)
 		{
 			base.Finalize(template, parent, data, version, target, inLoad, expandName);
 			// Notifications are created from the template only after base finalization, once

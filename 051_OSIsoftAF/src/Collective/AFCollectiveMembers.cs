@@ -5,8 +5,6 @@ using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
-using OSIsoft.AF.Security;
-using OSIsoft.AF.Support.PlatformServices;
 using OSIsoft.AF.Search;
 
 #region Service

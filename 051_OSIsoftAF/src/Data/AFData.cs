@@ -110,7 +110,7 @@ namespace OSIsoft.AF.Data
 			if (this.CacheEnabled)
 			{
 				AFValues values = _timeseriesCache.GetAllCachedEvents();
-				values.SetAttribute(this.Attribute, copySecurity: false);
+				values.SetAttribute(this.Attribute, false);
 				return values;
 			}
 			else
@@ -1070,7 +1070,7 @@ namespace OSIsoft.AF.Data
 			if (times.Count == 0)
 			{
 				AFValues emptyValues = new AFValues();
-				emptyValues.SetAttribute(this.Attribute, copySecurity: false);
+				emptyValues.SetAttribute(this.Attribute, false);
 				return caller.Wrap(emptyValues);
 			}
 
@@ -4014,7 +4014,7 @@ namespace OSIsoft.AF.Data
 		internal static AFValues PackageValueInList(AFValue value)
 		{
 			AFValues values = new AFValues(1) { value };
-			values.SetAttribute(value.Attribute, copySecurity: false);
+			values.SetAttribute(value.Attribute, false);
 			return values;
 		}
 		#endregion

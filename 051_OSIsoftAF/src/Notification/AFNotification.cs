@@ -1,7 +1,6 @@
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Search;
 using System;
@@ -2228,7 +2227,7 @@ namespace OSIsoft.AF.Notification
 			// duplicate names resolve to the first one alphabetically.
 			if (pathToken.NameIsPreferred && !String.IsNullOrEmpty(pathToken.Name))
 			{   //Search for Item By preferred name
-				AFNamedCollectionList<AFNotification> results = database.FindNotifications(pathToken.Name, AFSearchField.Name, AFSortField.Name, AFSortOrder.Ascending, 1);
+				AFNamedCollectionList<AFNotification> results = FindNotifications(database, pathToken.Name, AFSearchField.Name, AFSortField.Name, AFSortOrder.Ascending, 1);
 				if (results.Count > 0)
 				{
 					return results[0];
@@ -2252,7 +2251,7 @@ namespace OSIsoft.AF.Notification
 
 			if (!pathToken.NameIsPreferred && !String.IsNullOrEmpty(pathToken.Name))
 			{   //Search for Item By non-preferred name
-				AFNamedCollectionList<AFNotification> results = database.FindNotifications(pathToken.Name, AFSearchField.Name, AFSortField.Name, AFSortOrder.Ascending, 1);
+				AFNamedCollectionList<AFNotification> results = FindNotifications(database, pathToken.Name, AFSearchField.Name, AFSortField.Name, AFSortOrder.Ascending, 1);
 				if (results.Count > 0)
 				{
 					return results[0];
@@ -2313,16 +2312,16 @@ namespace OSIsoft.AF.Notification
 				switch (filter.Type)
 				{
 					case AFPathFilterType.Name:
-						items = database.FindNotifications(filter.Expression, AFSearchField.Name, AFSortField.Name, pathToken.SortOrder, filter.SearchCount);
+						items = FindNotifications(database, filter.Expression, AFSearchField.Name, AFSortField.Name, pathToken.SortOrder, filter.SearchCount);
 						break;
 
 					case AFPathFilterType.Index:
 						//filter.Expression is null
-						items = database.FindNotifications(string.Empty, AFSearchField.Name, AFSortField.Name, pathToken.SortOrder, filter.SearchCount);
+						items = FindNotifications(database, string.Empty, AFSearchField.Name, AFSortField.Name, pathToken.SortOrder, filter.SearchCount);
 						break;
 
 					case AFPathFilterType.Description:
-						items = database.FindNotifications(filter.Expression, AFSearchField.Description, AFSortField.Name, pathToken.SortOrder, filter.SearchCount);
+						items = FindNotifications(database, filter.Expression, AFSearchField.Description, AFSortField.Name, pathToken.SortOrder, filter.SearchCount);
 						break;
 
 					case AFPathFilterType.Category:
@@ -2332,7 +2331,7 @@ namespace OSIsoft.AF.Notification
 							foundItems = null;
 							return null;
 						}
-						items = database.FindNotifications(cat.Name, AFSearchField.Categories, AFSortField.Name, pathToken.SortOrder, filter.SearchCount);
+						items = FindNotifications(database, cat.Name, AFSearchField.Categories, AFSortField.Name, pathToken.SortOrder, filter.SearchCount);
 						break;
 
 					case AFPathFilterType.Template:
@@ -2342,7 +2341,7 @@ namespace OSIsoft.AF.Notification
 							foundItems = null;
 							return null;
 						}
-						items = database.FindNotifications(elemTemplate.Name, AFSearchField.Template, AFSortField.Name, pathToken.SortOrder, filter.SearchCount);
+						items = FindNotifications(database, elemTemplate.Name, AFSearchField.Template, AFSortField.Name, pathToken.SortOrder, filter.SearchCount);
 						break;
 
 					default:
@@ -2787,12 +2786,12 @@ namespace OSIsoft.AF.Notification
 						else
 						{
 							IList<AFAnalysis> results;
-							using (AFAnalysisSearch search = new AFAnalysisSearch(Database, string.Empty,
+							using (AFAnalysisSearch search = new AFAnalysisSearch(Database, string.Empty, new AFSearchTokenBase[] {
 								new AFSearchFilterToken(AFSearchFilter.Name, attr, AFSearchOperator.Equal),
 								new AFSearchFilterToken(AFSearchFilter.Sandbox, bool.TrueString, AFSearchOperator.Equal),
 								new AFSearchFilterToken(AFSearchFilter.SortField, AFSortField.Name.ToString(), AFSearchOperator.Equal),
 								new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal)
-							))
+							}))
 							{
 								// At most two results are fetched, which is enough to tell a
 								// unique match from an ambiguous one.

@@ -15,7 +15,6 @@ using OSIsoft.AF.Time;
 using OSIsoft.AF.Service;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Search;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Notification;
 using p = OSIsoft.AF.Properties;
 using pnt = OSIsoft.AF.Properties.NonTranslatable;

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Security;
-using OSIsoft.AF.Services;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Support;
 using OSData = OSIsoft.AF.Service;

@@ -318,7 +318,7 @@ namespace OSIsoft.AF.Notification {
       try {
         // The check-out happens before the content is created, and the mode it returns is passed
         // to AddItem.
-        AFCollectionMode autoCheckinMode = AutoCheckOut( inUserGesture: true );
+        AFCollectionMode autoCheckinMode = AutoCheckOut( true, false );
 
         // The content takes the attribute's name and is bound to it by Initialize before it is
         // added.
@@ -352,7 +352,7 @@ namespace OSIsoft.AF.Notification {
 
       bool raiseEvents = InitEventItems();
       try {
-        AFCollectionMode autoCheckinMode = AutoCheckOut( inUserGesture: true );
+        AFCollectionMode autoCheckinMode = AutoCheckOut( true, false );
 
         var newContent = new AFNotificationContent( this, id, name: attributeTemplate.Name );
         newContent.Initialize( attributeTemplate );

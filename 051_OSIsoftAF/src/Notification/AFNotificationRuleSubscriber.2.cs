@@ -1,7 +1,6 @@
 using System;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Data;

@@ -4,7 +4,6 @@ using OSIsoft.AF.Time;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.PI;

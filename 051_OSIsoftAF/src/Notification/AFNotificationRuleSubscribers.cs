@@ -2,7 +2,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UnitsOfMeasure;
-using OSIsoft.EE;
 using OSIsoft.PI.Net;
 using System;
 using System.Collections.Generic;

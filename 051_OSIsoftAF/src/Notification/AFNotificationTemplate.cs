@@ -6,7 +6,6 @@ using System.Xml;
 
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Message;
 using OSIsoft.AF.Service;
 using OSIsoft.AF.Support;
 

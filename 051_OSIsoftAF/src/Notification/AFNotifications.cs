@@ -69,7 +69,7 @@ namespace OSIsoft.AF.Notification {
       // throws.
       bool raiseEvents = InitEventItems();
       try {
-        AFCollectionMode autoCheckinMode = AutoCheckOut( inUserGesture: true );
+        AFCollectionMode autoCheckinMode = AutoCheckOut( true, false );
         // Created with no template or target, at the collection's version query date, then added
         // with the mode returned by the check-out.
         AFNotification newNotification = AFBaseElement.Create(
@@ -157,7 +157,7 @@ namespace OSIsoft.AF.Notification {
       AFNotification newNotification = null;
       bool raiseEvents = InitEventItems();
       try {
-        AFCollectionMode autoCheckinMode = AutoCheckOut( inUserGesture: true );
+        AFCollectionMode autoCheckinMode = AutoCheckOut( true, false );
 
         newNotification = AFBaseElement.Create<AFNotification>( Database, NewGuid(), name, template, (AFBaseElement)null, target, false );
         AddItem( newNotification, autoCheckinMode );

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 
 using OSIsoft.AF.PI;
-using OSIsoft.AF.User;
 
 namespace OSIsoft.AF.Notification
 {

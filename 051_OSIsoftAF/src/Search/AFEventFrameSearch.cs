@@ -7,9 +7,7 @@ using OSIsoft.AF.Analysis;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Support;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Service;
-using OSIsoft.AF.Asset.Internal;
 
 namespace OSIsoft.AF.Search
 {

@@ -167,7 +167,7 @@ namespace OSIsoft.AF.Service
         bool HasPorts { get; }
     }
 
-    internal interface IdcValue
+    internal interface IdcValue : IdcAFValueValue
     {
         DateTime TimeStamp { get; set; }
         Guid UOMID { get; set; }
@@ -184,7 +184,7 @@ namespace OSIsoft.AF.Service
         string ValueString { get; set; }
     }
 
-    internal interface IdcNotificationObjectData
+    internal interface IdcNotificationObjectData : IdcObjectData
     {
         dcNotificationContact[] NotificationContacts { get; }
         List<dcNotificationContact> NotificationContactList { get; }

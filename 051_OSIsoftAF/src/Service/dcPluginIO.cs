@@ -8,7 +8,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Notification;
-using OSIsoft.PI.Support.Configuration;
 
 namespace OSIsoft.AF.Service
 {

@@ -300,12 +300,16 @@ namespace OSIsoft.AF
         }
 
         /// <summary>
-        /// Gets whether the collection can be changed. The collection of a deleted owner cannot.
+        /// Gets whether the collection can be changed. A collection set read-only, such as the child
+        /// templates of a trait, cannot, nor can the collection of a deleted owner.
         /// </summary>
         public bool IsReadOnly
         {
-            get { return IsDeleted; }
+            get { return _isReadOnly || IsDeleted; }
+            internal set { _isReadOnly = value; }
         }
+
+        private bool _isReadOnly;
 
         /// <summary>
         /// Access to the collection is not synchronized by the caller's lock.
@@ -894,7 +898,7 @@ namespace OSIsoft.AF
         /// <param name="raiseEvents">True to raise change events for items that changed.</param>
         /// <param name="headers">The server headers.</param>
         /// <returns>The loaded page.</returns>
-        internal IAFCollectionPage<T> Load(int page, int duplicateCount, bool fullReload, bool complete, bool raiseEvents, OSIsoft.AF.Service.IdcObjectHeader[] headers)
+        internal IAFCollectionPage<T> Load(int page, int duplicateCount, bool fullReload, bool complete, bool raiseEvents, IList<OSIsoft.AF.Service.IdcObjectHeader> headers)
         {
             IAFPagedCollection<T> paged = PagedStorage;
             AFCollectionMode mode = AFCollectionMode.InLoad | AFCollectionMode.Loaded;
@@ -1031,7 +1035,7 @@ namespace OSIsoft.AF
         /// created, and removed when no header lists them any more.
         /// </summary>
         /// <returns>True if anything changed.</returns>
-        internal bool Load(OSIsoft.AF.Service.IdcObjectData data, OSIsoft.AF.Service.IdcObjectHeader[] headers, AFCollectionMode mode)
+        internal bool Load(OSIsoft.AF.Service.IdcObjectData data, IList<OSIsoft.AF.Service.IdcObjectHeader> headers, AFCollectionMode mode)
         {
             bool changed = false;
             bool raiseEvents = mode.IsFlagSet(AFCollectionMode.RaiseEvents);
@@ -1093,6 +1097,42 @@ namespace OSIsoft.AF
                 SetLastCollUpdate();
             }
             return changed;
+        }
+
+        /// <summary>
+        /// Brings a collection of a hierarchy (attributes, attribute templates) in step with the
+        /// headers under one parent. The records of the whole hierarchy are grouped by parent ID
+        /// into dict the first time; later calls for the children only look their group up.
+        /// </summary>
+        internal bool Load(OSIsoft.AF.Service.IdcObjectData data, IEnumerable headers, IDictionary<Guid, List<OSIsoft.AF.Service.IdcParentIDHeader>> dict, Guid parentID, AFCollectionMode mode)
+        {
+            if (dict != null && dict.Count == 0 && headers != null)
+            {
+                foreach (object header in headers)
+                {
+                    if (header is OSIsoft.AF.Service.IdcParentIDHeader child)
+                    {
+                        if (!dict.TryGetValue(child.ParentID, out List<OSIsoft.AF.Service.IdcParentIDHeader> group))
+                            dict[child.ParentID] = group = new List<OSIsoft.AF.Service.IdcParentIDHeader>();
+                        group.Add(child);
+                    }
+                }
+            }
+
+            IEnumerable members;
+            if (dict != null && dict.Count > 0)
+                members = dict.TryGetValue(parentID, out List<OSIsoft.AF.Service.IdcParentIDHeader> group) ? (IEnumerable)group : ArrayHelper<OSIsoft.AF.Service.IdcObjectHeader>.Empty;
+            else if (headers != null)
+                members = headers.OfType<OSIsoft.AF.Service.IdcParentIDHeader>().Where(h => h.ParentID == parentID);
+            else
+                members = ArrayHelper<OSIsoft.AF.Service.IdcObjectHeader>.Empty;
+
+            return Load(data, members.OfType<OSIsoft.AF.Service.IdcObjectHeader>().ToArray(), mode);
+        }
+
+        internal bool Load(OSIsoft.AF.Service.IdcObjectData data, IDictionary<Guid, List<OSIsoft.AF.Service.IdcParentIDHeader>> dict, Guid parentID, AFCollectionMode mode)
+        {
+            return Load(data, null, dict, parentID, mode);
         }
 
         /// <summary>
@@ -1645,6 +1685,14 @@ namespace OSIsoft.AF
                     return item;
             }
             return null;
+        }
+
+        /// <summary>
+        /// Gets an item by ID; the third argument is there for symmetry with the lookup by name.
+        /// </summary>
+        internal T GetItemTyped(Guid id, bool returnDeletedItems, bool handlePathInName, bool inLoad)
+        {
+            return GetItem(id, returnDeletedItems, inLoad) as T;
         }
 
         internal static T FindItemInCollection(AFCollection<T> collection, ref AFPathToken pathToken, AFObject relativeFrom, bool handlePathInName)

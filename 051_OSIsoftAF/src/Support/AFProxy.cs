@@ -18,6 +18,9 @@ namespace OSIsoft.AF.Support
 {
     abstract internal class AFProxy
     {
+        /// <summary>The client version that every call to the server sends.</summary>
+        internal const int ProxyCompatibilityLevel = 210000090;
+
         readonly private object _lock = new object();
 
         private bool _disconnectPending;
@@ -680,5 +683,14 @@ namespace OSIsoft.AF.Support
             }
             return exception;
         }
+    }
+
+    /// <summary>The positions in the compatibility numbers that GetSystemVersions returns.</summary>
+    internal enum AFCompatibilityVersion
+    {
+        Version = 0,
+        ServerFeatureS = 2,
+        ServerSignatureS = 3,
+        ServerFeature2S = 4,
     }
 }

@@ -480,7 +480,7 @@ namespace OSIsoft.AF.Support
                 {
                     if (!connected)
                     {
-                        proxy?.Dispose();
+                        ((IDisposable)proxy)?.Dispose();
                     }
                 }
             }
@@ -548,7 +548,7 @@ namespace OSIsoft.AF.Support
                 {
                     if (!connected)
                     {
-                        proxy?.Dispose();
+                        ((IDisposable)proxy)?.Dispose();
                     }
                 }
             }
@@ -766,7 +766,7 @@ namespace OSIsoft.AF.Support
                     }
                     else
                     {
-                        PISystem.Collective.UpdateData(serverCollective, serverCollective.Header, true);
+                        PISystem.Collective.UpdateData(serverCollective, serverCollective.Header, true, false);
                     }
                 }
                 else if (PISystem.Collective != null)

@@ -6,13 +6,11 @@ using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Support;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.Notification;
-using OSIsoft.AF.Search.Filters;
 using OSIsoft.AF.Properties;
 
 namespace OSIsoft.AF.Support
@@ -186,5 +184,11 @@ namespace OSIsoft.AF.Support
 				}
 			}
 		}
+	}
+
+	internal enum AFProxyPoolType
+	{
+		Serial,
+		Streamed,
 	}
 }

@@ -2,16 +2,13 @@ using System;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.Asset.AssetSecurity;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.EventFrame.Search;
 using OSIsoft.AF.Properties;
 using SR = OSIsoft.AF.Properties.Resources;
-using D2C = OSIsoft.AF.Service.dcObjectIdentity.Convert;
 using SC = OSIsoft.AF.Service;
 using OSIsoft.AF.UnitsOfMeasure;
 
@@ -687,7 +684,7 @@ namespace OSIsoft.AF.Support
                 retVal = this.ServerProxy.SearchTotalCount(out err,
                     AFProxy.ProxyCompatibilityLevel,
                     identity, options,
-                    AFSerialize.AFIdentityToDCIdentity(type), searchTokens);
+                    (byte)AFSerialize.AFIdentityToDCIdentity(type), searchTokens);
                 base.PISystem.CheckServerError(err, firstAttempt);
             });
 

@@ -1,7 +1,6 @@
 using System;
 using System.Security.Principal;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Event;
 
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Diagnostics;

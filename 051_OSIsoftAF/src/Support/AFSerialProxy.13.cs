@@ -5,7 +5,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Configuration;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.EventFrame;
@@ -14,7 +13,6 @@ using OSIsoft.AF.Service;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Search;
-using OSIsoft.PI.Net.Service;
 
 // Disable warning about inconsistency in XML documentation.
 #pragma warning disable 1570

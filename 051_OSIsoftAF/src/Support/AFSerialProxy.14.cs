@@ -5,9 +5,7 @@ using OSIsoft.AF.Data;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Support.Preferences;
 using OSIsoft.AF.Search;
-using OSIsoft.AF.Audit;
 using OSIsoft.AF.EventFrame;
 using Service = OSIsoft.AF.Service;
 

@@ -6,7 +6,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Collective;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Security;
 using System.Linq;
 
 using OSIsoft.AF.Service;

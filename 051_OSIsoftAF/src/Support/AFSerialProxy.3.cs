@@ -35,7 +35,7 @@ namespace OSIsoft.AF.Support
     {
         internal void EnableUomCaseSensitivity(bool enable)
         {
-            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, enforceOnTrackingInstance: true);
+            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, throwOnError: true);
 
             if (AFETWTrace.IsServerEnabled)
             { AFETWTrace.Write(NonTranslatable.ETW_ENABLE_UOMCASESENSITIVITY, enable); }
@@ -63,7 +63,7 @@ namespace OSIsoft.AF.Support
 
         internal void RebuildPathCache()
         {
-            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, enforceOnTrackingInstance: true);
+            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, throwOnError: true);
 
             if (AFETWTrace.IsServerEnabled)
             { AFETWTrace.Write(NonTranslatable.ETW_REBUILDPATHCACHE); }
@@ -81,7 +81,7 @@ namespace OSIsoft.AF.Support
 
         internal void Reindex()
         {
-            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, enforceOnTrackingInstance: true);
+            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, throwOnError: true);
 
             if (AFETWTrace.IsServerEnabled)
             { AFETWTrace.Write(NonTranslatable.ETW_REINDEX); }
@@ -99,7 +99,7 @@ namespace OSIsoft.AF.Support
 
         internal void SetFileOptions(IList<string> allowedFileExtensionList, int maxFileLength)
         {
-            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, enforceOnTrackingInstance: true);
+            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, throwOnError: true);
 
             string allowedFileExtensions = null;
             if (allowedFileExtensionList?.Count > 0)
@@ -142,7 +142,7 @@ namespace OSIsoft.AF.Support
 
         internal Guid SetID(Guid newId)
         {
-            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, enforceOnTrackingInstance: true);
+            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, throwOnError: true);
 
             if (AFETWTrace.IsServerEnabled)
             { AFETWTrace.Write(NonTranslatable.ETW_SETID, newId); }
@@ -164,7 +164,7 @@ namespace OSIsoft.AF.Support
 
         internal void SetPlugInVerifyLevel(AFVerifySignatureLevel level)
         {
-            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, enforceOnTrackingInstance: true);
+            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, throwOnError: true);
 
             if (AFETWTrace.IsServerEnabled)
             { AFETWTrace.Write(NonTranslatable.ETW_SETPLUGINVERIFYLEVEL, level); }
@@ -186,7 +186,7 @@ namespace OSIsoft.AF.Support
 
         internal void AddTrustedProvider(string provider)
         {
-            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, enforceOnTrackingInstance: true);
+            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, throwOnError: true);
 
             if (AFETWTrace.IsServerEnabled)
             { AFETWTrace.Write(NonTranslatable.ETW_ADD_TRUSTEDPROVIDER, provider); }
@@ -204,7 +204,7 @@ namespace OSIsoft.AF.Support
 
         internal void RemoveTrustedProvider(string provider)
         {
-            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, enforceOnTrackingInstance: true);
+            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, throwOnError: true);
 
             if (AFETWTrace.IsServerEnabled)
             { AFETWTrace.Write(NonTranslatable.ETW_REMOVE_TRUSTEDPROVIDER, provider); }
@@ -222,7 +222,7 @@ namespace OSIsoft.AF.Support
 
         internal IList<string> GetTrustedProviders()
         {
-            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, enforceOnTrackingInstance: true);
+            ProxyManager.CheckFeatureSupported(this, PISystemFeatures.AdminFunctionality, throwOnError: true);
 
             if (AFETWTrace.IsServerEnabled)
             { AFETWTrace.Write(NonTranslatable.ETW_GETTRUSTEDPROVIDERS); }
@@ -425,7 +425,7 @@ namespace OSIsoft.AF.Support
             // When analyses are not supported this returns null with fullUpdate true and
             // lastUpdateTime set to DateTime.MinValue instead of throwing, so list callers can
             // treat it as an empty full refresh.
-            if (!CheckAnalysesSupported(throwException: false))
+            if (!CheckAnalysesSupported(throwOnError: false))
             {
                 fullUpdate = true;
                 lastUpdateTime = DateTime.MinValue;

@@ -20,7 +20,7 @@ namespace OSIsoft.AF.Support
 			var queryOptions = new dcQueryOptions(startIndex, sortField, sortOrder, maxCount, returnTotalCount);
 			if (AFETWTrace.IsServerEnabled)
 			{
-				AFETWTrace.Write(NonTranslatable.ETW_FINDANALYSES_BYGROUPID, groupID, queryOptions, rootIdentity.Format());
+				AFETWTrace.Write(NonTranslatable.ETW_FINDANALYSES_BYGROUPID, groupID, queryOptions, AFETWTrace.Format(rootIdentity));
 			}
 
 			// The server takes an array of group IDs; the single ID is wrapped as a one-element
@@ -255,7 +255,7 @@ namespace OSIsoft.AF.Support
 
 			if (AFETWTrace.IsServerEnabled)
 			{
-				AFETWTrace.Write(NonTranslatable.ETW_SETSTATUSON, newStatus, oldStatus, objIdentity.Format());
+				AFETWTrace.Write(NonTranslatable.ETW_SETSTATUSON, newStatus, oldStatus, AFETWTrace.Format(objIdentity));
 			}
 
 			dcServerError err = null;
@@ -286,7 +286,7 @@ namespace OSIsoft.AF.Support
 
 			if (AFETWTrace.IsServerEnabled)
 			{
-				AFETWTrace.Write(NonTranslatable.ETW_SETSTATUSONNOTIFICATIONRULES, newStatus, oldStatus, objIdentity.Format());
+				AFETWTrace.Write(NonTranslatable.ETW_SETSTATUSONNOTIFICATIONRULES, newStatus, oldStatus, AFETWTrace.Format(objIdentity));
 			}
 
 			dcServerError err = null;
@@ -307,7 +307,7 @@ namespace OSIsoft.AF.Support
 			var machineName   = Environment.MachineName;
 			if (AFETWTrace.IsServerEnabled)
 			{
-				AFETWTrace.Write(NonTranslatable.ETW_GETANALYSISTEMPLATE, checkOut, objIdentity.Format());
+				AFETWTrace.Write(NonTranslatable.ETW_GETANALYSISTEMPLATE, checkOut, AFETWTrace.Format(objIdentity));
 			}
 
 			dcServerError err = null;
@@ -410,8 +410,8 @@ namespace OSIsoft.AF.Support
 
 			// Security IDs and the modify date both come from the error object of the final
 			// attempt.
-			securityIds = this.SetSecurityIds(err);
-			modifyDate = this.SetModifyDate(err);
+			securityIds = SetSecurityIds(err);
+			modifyDate = SetModifyDate(err);
 
 			if (AFETWTrace.IsServerEnabled)
 			{
@@ -458,8 +458,8 @@ namespace OSIsoft.AF.Support
 				});
 			}
 
-			securityIds = this.SetSecurityIds(err);
-			modifyDate = this.SetModifyDate(err);
+			securityIds = SetSecurityIds(err);
+			modifyDate = SetModifyDate(err);
 
 			if (AFETWTrace.IsServerEnabled)
 			{
@@ -518,7 +518,7 @@ namespace OSIsoft.AF.Support
 			var queryOptions = new dcQueryOptions(sortField, sortOrder, maxCount);
 			if (AFETWTrace.IsServerEnabled)
 			{
-				AFETWTrace.Write(NonTranslatable.ETW_GETANALYSISTEMPLATELIST, sinceDate, queryOptions, parentIdentity.Format());
+				AFETWTrace.Write(NonTranslatable.ETW_GETANALYSISTEMPLATELIST, sinceDate, queryOptions, AFETWTrace.Format(parentIdentity));
 			}
 
 			dcAnalysisTemplateHeader[] retVal = null;
@@ -550,7 +550,7 @@ namespace OSIsoft.AF.Support
 			var queryOptions = new dcQueryOptions(sortField, sortOrder, maxCount);
 			if (AFETWTrace.IsServerEnabled)
 			{
-				AFETWTrace.Write(NonTranslatable.ETW_FINDANALYSISTEMPLATES, query, field, queryOptions, rootIdentity.Format());
+				AFETWTrace.Write(NonTranslatable.ETW_FINDANALYSISTEMPLATES, query, field, queryOptions, AFETWTrace.Format(rootIdentity));
 			}
 
 			dcAnalysisTemplateHeader[] retVal = null;

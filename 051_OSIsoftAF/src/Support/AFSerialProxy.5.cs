@@ -146,7 +146,7 @@ namespace OSIsoft.AF.Support
             }
             if (AFETWTrace.IsServerEnabled)
             {
-                totalCount = AFProxy.WriteSetTotalCount(dcServerError, dcAttributeIDArray, NonTranslatable.ETW_FINDELEMENTATTRIBUTES_RETURN, new object[0]);
+                totalCount = WriteSetTotalCount(dcServerError, dcAttributeIDArray, NonTranslatable.ETW_FINDELEMENTATTRIBUTES_RETURN, new object[0]);
             }
             else
             {
@@ -154,7 +154,7 @@ namespace OSIsoft.AF.Support
                 // 2200000; the traced path goes through WriteSetTotalCount, which takes no such
                 // value, so the two branches need not yield the same totalCount for the same
                 // reply.
-                totalCount = AFProxy.SetTotalCount(dcServerError, dcAttributeIDArray, 2200000);
+                totalCount = SetTotalCount(dcServerError, dcAttributeIDArray, 2200000);
             }
             return dcAttributeIDArray;
         }
@@ -501,8 +501,8 @@ namespace OSIsoft.AF.Support
             // The security IDs and modify date come from the server error object, not from the
             // returned array, so dcServerError has to be captured outside the lambda for these two
             // reads.
-            securityIds = AFProxy.SetSecurityIds(dcServerError);
-            modifyDate = AFProxy.SetModifyDate(dcServerError);
+            securityIds = SetSecurityIds(dcServerError);
+            modifyDate = SetModifyDate(dcServerError);
             if (AFETWTrace.IsServerEnabled)
             {
                 AFETWTrace.WriteSecurityRightsArray(numArray, securityIds, NonTranslatable.ETW_APPLYCHANGES_CASE_RETURN, new object[0]);

@@ -40,10 +40,10 @@ namespace OSIsoft.AF.Support
         {
             if (AFETWTrace.IsServerEnabled)
             {
-                // Copying into object[] locals lets the typed arrays go to the tracing call
+                // Copying into an object[] local lets the typed array go to the tracing call
                 // through array covariance. No elements are copied.
-                object[] p1 = changes; object[] p2 = deletedIdentities;
-                AFETWTrace.WriteObjectArrays(p1, p2, NonTranslatable.ETW_CHECKIN_CASE);
+                object[] p1 = changes;
+                AFETWTrace.WriteObjectArrays(p1, deletedIdentities, NonTranslatable.ETW_CHECKIN_CASE);
             }
 
             dcServerError err = null;

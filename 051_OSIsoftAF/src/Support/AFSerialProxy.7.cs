@@ -4,7 +4,6 @@ using System.Linq;
 using System.ServiceModel;
 using OSIsoft.AF.Service;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Diagnostics.Data;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Asset;

@@ -1,11 +1,9 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Common;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Properties;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.Util;
 using OSIsoft.AF.Support;
 using PI = OSIsoft.AF;
 using PIModel = OSIsoft.AF.Asset;

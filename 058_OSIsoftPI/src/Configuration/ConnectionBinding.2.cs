@@ -39,7 +39,7 @@ namespace OSIsoft.PI.Configuration
         ///     The type of connection behavior used when connecting to the PI Data Archive.
         /// </summary>
         [DataMember(Order = 1)]
-        public PINetBindingBehaviorType BehaviorType
+        public BindingBehaviorType BehaviorType
         {
             get { return _behavior; }
             set { _behavior = value; }
@@ -68,7 +68,7 @@ namespace OSIsoft.PI.Configuration
         #region Attributes and Operations
 
         private List<PISecurityMode> _modes;
-        private PINetBindingBehaviorType _behavior;
+        private BindingBehaviorType _behavior;
         private string _customBehaviorName;
 
         #endregion //Attributes and Operations
@@ -80,7 +80,7 @@ namespace OSIsoft.PI.Configuration
         public PICollectiveBinding()
             : base()
         {
-            _settings = new PIRoleSettingsList();
+            _settings = new RoleSettingsList();
         }
 
         /// <summary>
@@ -91,14 +91,14 @@ namespace OSIsoft.PI.Configuration
         {
             for (var i = 0; i < service.Roles.Count; i++)
             {
-                var setting = new PIRoleSettings();
+                var setting = new RoleSettings();
                 setting.Uid = service.Roles.Values[i].Uid;
                 _settings.Add(setting);
             }
         }
 
         [DataMember(Order = 0)]
-        public PIRoleSettingsList RoleSettings
+        public RoleSettingsList RoleSettings
         {
             get { return _settings; }
             set { _settings = value; }
@@ -122,7 +122,7 @@ namespace OSIsoft.PI.Configuration
             other._settings.Clear();
             foreach (var item in _settings)
             {
-                var setting = new PIRoleSettings();
+                var setting = new RoleSettings();
                 item.Value.CopyTo(setting);
                 setting.Uid = item.Value.Uid;
                 other._settings.Add(setting);
@@ -131,7 +131,7 @@ namespace OSIsoft.PI.Configuration
 
         #region Attributes and Operations
 
-        private PIRoleSettingsList _settings;
+        private RoleSettingsList _settings;
 
         #endregion //Attributes and Operations
     }
@@ -141,7 +141,7 @@ namespace OSIsoft.PI.Configuration
     /// member.
     /// </summary>
     [DataContract(IsReference = true)]
-    public class PIRoleSettings : BaseEntity, IEquatable<PIRoleSettings>
+    public class RoleSettings : BaseEntity, IEquatable<RoleSettings>
     {
         [DataMember(Order = 0)]
         public int Priority
@@ -194,7 +194,7 @@ namespace OSIsoft.PI.Configuration
             }
         }
 
-        public void CopyTo(PIRoleSettings other)
+        public void CopyTo(RoleSettings other)
         {
             if (_binding == null)
             {
@@ -214,7 +214,7 @@ namespace OSIsoft.PI.Configuration
             other._priority = _priority;
         }
 
-        public bool Equals(PIRoleSettings other)
+        public bool Equals(RoleSettings other)
         {
             if (other == null)
             {
@@ -238,14 +238,14 @@ namespace OSIsoft.PI.Configuration
         #endregion //Attributes and Operations
     }
 
-    [CollectionDataContract(ItemName = "PIRoleSettingsKeyPair")]
+    [CollectionDataContract(ItemName = "RoleSettingsKeyPair")]
     [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-    public class PIRoleSettingsList : BaseEntityList<PIRoleSettings>
+    public class RoleSettingsList : BaseEntityList<RoleSettings>
     {
         /// <summary>
         /// Member ids are matched case-insensitively, the same as in IsCurrentRole.
         /// </summary>
-        public PIRoleSettingsList()
+        public RoleSettingsList()
             : base(StringComparer.InvariantCultureIgnoreCase) { }
     }
 

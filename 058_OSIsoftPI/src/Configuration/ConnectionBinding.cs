@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
 
@@ -24,6 +25,10 @@ namespace OSIsoft.PI.Configuration
 
         private TimeSpan _operationTimeout = DefaultOperationTimeout;
 
+        private List<PISecurityMode> _securityModes = new List<PISecurityMode>();
+
+        private RoleSettingsList _roleSettings;
+
 
         /// <summary>
         /// Gives the binding an empty Uid rather than null, because the Uid setter lowercases its
@@ -32,6 +37,70 @@ namespace OSIsoft.PI.Configuration
         public ConnectionBinding()
         {
             Uid = string.Empty;
+        }
+
+        /// <summary>
+        /// A binding for the members of a service: one role setting per role.
+        /// </summary>
+        public ConnectionBinding(ServiceEntity service)
+            : this()
+        {
+            _roleSettings = new RoleSettingsList();
+            foreach (var role in service.Roles.Values)
+            {
+                _roleSettings.Add(new RoleSettings { Uid = role.Uid });
+            }
+        }
+
+        /// <summary>
+        /// The security modes tried, in order, when the connection opens.
+        /// </summary>
+        [DataMember(Order = 2)]
+        public List<PISecurityMode> SecurityModes
+        {
+            get { return _securityModes; }
+            set { _securityModes = value; }
+        }
+
+        /// <summary>
+        /// How the connection behaves when its server is lost.
+        /// </summary>
+        [DataMember(Order = 3)]
+        public BindingBehaviorType BindingBehaviorType { get; set; }
+
+        /// <summary>
+        /// The settings of each member of a collective, keyed by the member's role; empty for a
+        /// single server.
+        /// </summary>
+        [DataMember(Order = 4)]
+        public RoleSettingsList RoleSettings
+        {
+            get { return _roleSettings ?? (_roleSettings = new RoleSettingsList()); }
+            set { _roleSettings = value; }
+        }
+
+        /// <summary>
+        /// True when the binding holds settings for the members of a collective.
+        /// </summary>
+        public bool IsCollective
+        {
+            get { return _roleSettings != null && _roleSettings.Count > 0; }
+        }
+
+        /// <summary>
+        /// A copy of this binding for the members of a service, with the given behavior.
+        /// </summary>
+        public ConnectionBinding Promote(ServiceEntity service, BindingBehaviorType behaviorType)
+        {
+            var promoted = new ConnectionBinding(service)
+            {
+                Uid = Uid,
+                Name = Name,
+                BindingBehaviorType = behaviorType,
+                SecurityModes = _securityModes == null ? null : new List<PISecurityMode>(_securityModes)
+            };
+            CopyTo(promoted);
+            return promoted;
         }
 
         [DataMember(Order = 0)]

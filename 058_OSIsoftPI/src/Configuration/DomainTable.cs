@@ -153,7 +153,7 @@ namespace OSIsoft.PI.Configuration
     }
 
     [ExcludeFromCodeCoverage]
-    public class RoleEntity : BaseEntity, IEquatable<RoleEntity>
+    public partial class RoleEntity : BaseEntity, IEquatable<RoleEntity>
     {
         #region Properties
 

@@ -3,7 +3,7 @@ namespace OSIsoft.PI.Configuration
     /// <summary>
     /// Type of server
     /// </summary>
-    public enum PIServerServiceEntityType
+    public enum ServiceEntityType
     {
         /// <summary>
         /// Standalone server.
@@ -12,13 +12,29 @@ namespace OSIsoft.PI.Configuration
         /// <summary>
         /// Collective server.
         /// </summary>
-        Collective
-    } // PIServerServiceEntityType
+        Collective,
+        /// <summary>
+        /// A service that stands for one of several servers, bound by priority.
+        /// </summary>
+        Logical,
+        /// <summary>
+        /// A data archive server whose kind is not known yet.
+        /// </summary>
+        ArchiveServer,
+        /// <summary>
+        /// Standalone server.
+        /// </summary>
+        Single = Standalone,
+        /// <summary>
+        /// Standalone server.
+        /// </summary>
+        Independent = Standalone
+    } // ServiceEntityType
 
     /// <summary>
     /// Type of server role
     /// </summary>
-    public enum PIServerRoleEntityType
+    public enum RoleEntityType
     {
         /// <summary>
         /// Role is unspecified during pimgmt role entity creation.
@@ -31,7 +47,22 @@ namespace OSIsoft.PI.Configuration
         /// <summary>
         /// Secondary server.
         /// </summary>
-        Secondary
-
-    } // PIServerRoleEntityType
+        Secondary,
+        /// <summary>
+        /// A member that is joining or leaving the collective.
+        /// </summary>
+        Transient,
+        /// <summary>
+        /// No collective role: the server stands alone.
+        /// </summary>
+        None = UnSpecified,
+        /// <summary>
+        /// No collective role: the server stands alone.
+        /// </summary>
+        Standalone = UnSpecified,
+        /// <summary>
+        /// No collective role: the server stands alone.
+        /// </summary>
+        Normal = UnSpecified
+    } // RoleEntityType
 }

@@ -14,7 +14,7 @@ namespace OSIsoft.PI.Diagnostics
         {
             // Reading the static field forces the provider type's static initialization, so the
             // shared trace instance exists before any trace call is made.
-            PITraceProvider create = PITraceProvider.m_provider;
+            EventProviderVersionTwo create = PITraceProvider.m_provider;
         }
 
         #region IPITrace Members
@@ -29,11 +29,11 @@ namespace OSIsoft.PI.Diagnostics
             return PITraceProvider.TraceAssert(methodName, message);
         }
 
-        public bool TraceConnectionResponse(string hostName, int port, string credential, string principal, OSIsoft.PI.Configuration.IStatus status)
+        public bool TraceConnectionResponse(string hostName, int port, string credential, string principal, OSIsoft.PI.Diagnostics.IStatus status)
         {
             // Only an error response records the credential that was tried; any other severity
             // records just the principal name, formatted as "Principal: name".
-            string principalCredential = status.Severity == Configuration.TraceSeverity.Error ? credential : (string.Format("Principal: {0}", principal));
+            string principalCredential = status.Severity == TraceSeverity.Error ? credential : (string.Format("Principal: {0}", principal));
             // The combined credential or principal string is passed on in place of the separate
             // credential and principal values.
             return PITraceProvider.TraceConnectionResponse(hostName, port, principalCredential, status);
@@ -54,7 +54,7 @@ namespace OSIsoft.PI.Diagnostics
             return PITraceProvider.TraceDirectoryProviderException(ex);
         }
 
-        public bool TraceDisconnectionResponse(string hostName, int port, string userName, OSIsoft.PI.Configuration.IStatus status)
+        public bool TraceDisconnectionResponse(string hostName, int port, string userName, OSIsoft.PI.Diagnostics.IStatus status)
         {
             return PITraceProvider.TraceDisconnectionResponse(hostName, port, userName, status);
         }
@@ -68,7 +68,7 @@ namespace OSIsoft.PI.Diagnostics
         /// The handle and status reach the provider in the opposite order from this method's
         /// parameters.
         /// </summary>
-        public bool TraceOperationResponse(OSIsoft.PI.Diagnostics.ITraceContext context, string serverName, string userName, ushort handle, OSIsoft.PI.Configuration.IStatus status)
+        public bool TraceOperationResponse(OSIsoft.PI.Diagnostics.ITraceContext context, string serverName, string userName, ushort handle, OSIsoft.PI.Diagnostics.IStatus status)
         {
             return PITraceProvider.TraceOperationResponse(context, serverName, userName, status, handle);
         }
@@ -98,7 +98,7 @@ namespace OSIsoft.PI.Diagnostics
             return PITraceProvider.TracePISDKRegExecutionRequest(methodName, message);
         }
 
-        public bool TraceBufferRegistrationResponse(string bufferID, OSIsoft.PI.Configuration.IStatus status)
+        public bool TraceBufferRegistrationResponse(string bufferID, OSIsoft.PI.Diagnostics.IStatus status)
         {
             return PITraceProvider.TraceBufferRegistrationResponse(bufferID, status);
         }
@@ -108,7 +108,7 @@ namespace OSIsoft.PI.Diagnostics
             return PITraceProvider.TraceBufferRegistrationRequest(bufferID, message);
         }
 
-        public bool TraceBufferUnregistrationResponse(string bufferID, OSIsoft.PI.Configuration.IStatus status)
+        public bool TraceBufferUnregistrationResponse(string bufferID, OSIsoft.PI.Diagnostics.IStatus status)
         {
             return PITraceProvider.TraceBufferUnregistrationResponse(bufferID, status);
         }

@@ -29,6 +29,16 @@ namespace PITimeServer
             get { return Zone.Id; }
         }
 
+        public string StandardShortName
+        {
+            get { return Zone.StandardName; }
+        }
+
+        public int Bias
+        {
+            get { return -(int)Zone.BaseUtcOffset.TotalMinutes; }
+        }
+
         internal static System.TimeZoneInfo ZoneOf(PITimeZoneInfo info)
         {
             PITimeZoneInfoClass known = info as PITimeZoneInfoClass;

@@ -22,6 +22,20 @@ namespace PITimeServer
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
+        [DispId(2)]
+        string StandardShortName
+        {
+            [DispId(2)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
+        /// <summary>Minutes to add to local standard time to get UTC.</summary>
+        [DispId(3)]
+        int Bias
+        {
+            [DispId(3)]
+            get;
+        }
     }
 
     [ComImport]

@@ -4,7 +4,7 @@ namespace OSIsoft.AN.WCF {
     using System.ServiceModel;
     using System.Runtime.Serialization;
     using OSIsoft.AN;
-    using OSIsoft.AN.PipeLine;
+    using OSIsoft.AN.Service;
     
     /// <summary>
     /// Defines a contract for starting a recalculation.

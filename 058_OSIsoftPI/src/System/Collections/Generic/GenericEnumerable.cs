@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using OSIsoft.PI.Collections;
 
 namespace System.Collections.Generic
 {

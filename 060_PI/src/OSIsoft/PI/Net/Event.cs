@@ -1,6 +1,4 @@
 using OSIsoft.PI.Net.ServiceOperations;
-using OSIsoft.PI.Net.Utility;
-using OSIsoft.PI.OSAccess;
 using OSIsoft.PI.Resources;
 using System;
 using System.Collections;

@@ -1,5 +1,4 @@
 using OSIsoft.PI.Net.ServiceOperations;
-using OSIsoft.PI.OSAccess;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

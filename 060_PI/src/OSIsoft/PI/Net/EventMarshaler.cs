@@ -1,5 +1,3 @@
-using OSIsoft.PI.Net.Utility;
-using OSIsoft.PI.OSAccess;
 using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;

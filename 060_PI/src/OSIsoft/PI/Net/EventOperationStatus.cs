@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using OSIsoft.PI.Diagnostics;
-using OSIsoft.PI.Net.Control.Operations;
-using OSIsoft.PI.Response;
 using OSIsoft.PI.Resources;
 
 namespace OSIsoft.PI.Net

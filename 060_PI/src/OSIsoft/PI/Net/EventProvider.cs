@@ -1,5 +1,5 @@
 using OSIsoft.PI.Net.ServiceOperations;
-using OSIsoft.PI.Net.Wire;
+using OSIsoft.PI.Net.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using OSIsoft.PI.Net.Infrastructure.Lists;
 
 namespace OSIsoft.PI.Net
 {

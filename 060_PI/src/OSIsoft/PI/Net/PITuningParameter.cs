@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using OSIsoft.PI.Diagnostics;
 using OSIsoft.PI.Net.ServiceOperations;
-using OSIsoft.PI.Net.ServiceOperations.Diagnostics;
-using OSIsoft.PI.Net.ServiceOperations.Diagnostics.Payloads;
 using OSIsoft.PI.Resources;
 
 namespace OSIsoft.PI.Net

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using OSIsoft.PI.Diagnostics;
 using OSIsoft.PI.Net.ServiceOperations;
-using OSIsoft.PI.Net.ServiceOperations.Diagnostics;
-using OSIsoft.PI.Net.ServiceOperations.Diagnostics.Payloads;
 
 namespace OSIsoft.PI.Net
 {

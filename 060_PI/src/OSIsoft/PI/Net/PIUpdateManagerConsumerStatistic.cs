@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using OSIsoft.PI.Net.ServiceOperations;
-using OSIsoft.PI.Net.ServiceOperations.Diagnostics;
-using OSIsoft.PI.Net.ServiceOperations.Diagnostics.Payloads;
 
 namespace OSIsoft.PI.Net
 {

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using OSIsoft.PI.Collections;
 using OSIsoft.PI.Configuration;
-using OSIsoft.PI.ErrorHandling;
 using OSIsoft.PI.Resources;
-using OSIsoft.PI.Services.SDK;
-using ThrowHelper = OSIsoft.PI.ErrorHandling.ThrowHelper;
 using System.Threading.Tasks;
 
 namespace OSIsoft.PI.Net

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using OSIsoft.PI.Utilities;
 
 namespace OSIsoft.PI.Net
 {

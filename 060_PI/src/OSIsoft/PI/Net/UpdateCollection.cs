@@ -4,7 +4,6 @@ namespace OSIsoft.PI.Net
 {
     using System;
     using OSIsoft.PI.Net.UnsafeNativeMethods;
-    using OSIsoft.PI.Utilities;
 
     /// <summary>
     /// Represents the container of updated events from the server.

@@ -12,7 +12,6 @@ namespace OSIsoft.PI.Net
     using OSIsoft.PI.Net.ServiceOperations;
     using OSIsoft.PI.Net.UnsafeNativeMethods;
     using OSIsoft.PI.Resources;
-    using OSIsoft.PI.Utilities;
 
     /// <summary>
     /// Represent the PI service client side update receiver.

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Security;
 
-using OSIsoft.PI.Infrastructure.Contracts;
 
 namespace OSIsoft.PI.Net
 {

@@ -3,6 +3,7 @@ namespace OSIsoft.PI.Net
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
+	using OSIsoft.PI.Collections;
 	using System.Runtime.InteropServices;
 	
 	/// <summary>Read-only collection of update events held in native buffers.</summary>

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Reflection;
 
 using OSIsoft.PI.Diagnostics;
-using OSIsoft.Data;
-using OSIsoft.PI.Net.Control.Operations;
 using OSIsoft.PI.Resources;
 
 namespace OSIsoft.PI.Net

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Security;
 using OSIsoft.PI.Configuration;
-using OSIsoft.PI.Net.Annotations;
 
 namespace OSIsoft.PI.Net.UnsafeNativeMethods
 {

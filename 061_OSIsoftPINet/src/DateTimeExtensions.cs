@@ -1,0 +1,23 @@
+using System;
+
+namespace OSIsoft.PI.Net
+{
+    public static partial class DateTimeExtensions
+    {
+        // Methods
+        public static DateTime ToLegacyPITimePrecision(this DateTime time)
+        {
+            // The kind is captured before conversion, because the rounding works in UTC.
+            DateTimeKind kind = time.Kind;
+            DateTime time3 = DateTimeExtensions.ToLegacyPITimePrecisionInUTC(time);
+            time = time3;
+            // Only Local input is converted back to local time. Utc and Unspecified input both get
+            // the UTC result.
+            if (kind == DateTimeKind.Local)
+            {
+                return time.ToLocalTime();
+            }
+            return time3;
+        }
+    }
+}

@@ -1,0 +1,189 @@
+// Stand-in for the COM client library (PISDK) and the data archive servers it talks to: the small
+// archive the stand-in keeps on this machine. Under one directory (setting PISDK_STANDIN_DIR, else
+// "PISDK" under the user's local application data) it keeps servers.xml, the known servers and which
+// is the default (at first only this machine), and per server <name>.xml with its points, their
+// attributes and recorded values, and its module database, plus <name>.log, its message log, and
+// pisdk.log, the library's own log.
+namespace PISDK
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.IO;
+    using System.Linq;
+    using System.Runtime.InteropServices;
+    using System.Xml.Linq;
+
+    internal static class Archive
+    {
+        internal const string DirectorySetting = "PISDK_STANDIN_DIR";
+
+        private static readonly object Lock = new object();
+
+        internal static string Root
+        {
+            get
+            {
+                string dir = Environment.GetEnvironmentVariable(DirectorySetting);
+                if (string.IsNullOrEmpty(dir))
+                    dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PISDK");
+                Directory.CreateDirectory(dir);
+                return dir;
+            }
+        }
+
+        /// <summary>The known servers: name, then the attributes kept for it.</summary>
+        internal static XDocument LoadServers()
+        {
+            lock (Lock)
+            {
+                string file = Path.Combine(Root, "servers.xml");
+                if (File.Exists(file))
+                    return XDocument.Load(file);
+                string here = Environment.MachineName;
+                return new XDocument(new XElement("servers", new XAttribute("default", here),
+                    new XElement("server", new XAttribute("name", here), new XAttribute("path", here), new XAttribute("id", Guid.NewGuid().ToString()))));
+            }
+        }
+
+        internal static void SaveServers(XDocument servers)
+        {
+            lock (Lock)
+            {
+                XElement root = servers.Root;
+                root.SetAttributeValue("changes", (int)(root.Attribute("changes") ?? new XAttribute("changes", 0)) + 1);
+                servers.Save(Path.Combine(Root, "servers.xml"));
+            }
+        }
+
+        /// <summary>How often the known servers were changed (it only grows).</summary>
+        internal static int ServerChanges
+        {
+            get { return (int)(LoadServers().Root.Attribute("changes") ?? new XAttribute("changes", 0)); }
+        }
+
+        internal static XDocument LoadServer(string name)
+        {
+            lock (Lock)
+            {
+                string file = ServerFile(name);
+                return File.Exists(file) ? XDocument.Load(file) : new XDocument(new XElement("archive", new XElement("points"), new XElement("modules")));
+            }
+        }
+
+        internal static void SaveServer(string name, XDocument archive)
+        {
+            lock (Lock)
+            {
+                archive.Save(ServerFile(name));
+            }
+        }
+
+        internal static string ServerFile(string name)
+        {
+            return Path.Combine(Root, SafeName(name) + ".xml");
+        }
+
+        internal static string LogFile(string server)
+        {
+            return Path.Combine(Root, server == null ? "pisdk.log" : SafeName(server) + ".log");
+        }
+
+        internal static void AppendLog(string server, string line)
+        {
+            lock (Lock)
+            {
+                File.AppendAllText(LogFile(server), line + Environment.NewLine);
+            }
+        }
+
+        internal static string[] ReadLog(string server)
+        {
+            lock (Lock)
+            {
+                string file = LogFile(server);
+                return File.Exists(file) ? File.ReadAllLines(file) : new string[0];
+            }
+        }
+
+        private static string SafeName(string name)
+        {
+            foreach (char c in Path.GetInvalidFileNameChars())
+                name = name.Replace(c, '_');
+            return name.ToLowerInvariant();
+        }
+
+        /// <summary>A value as the archive writes it: its kind, then its text.</summary>
+        internal static string WriteValue(object value)
+        {
+            if (value == null)
+                return "n:";
+            DigitalState state = value as DigitalState;
+            if (state != null)
+                return "ds:" + state.Code.ToString(CultureInfo.InvariantCulture) + ":" + state.Name;
+            if (value is string)
+                return "s:" + value;
+            if (value is int || value is short || value is long)
+                return "i:" + Convert.ToInt64(value).ToString(CultureInfo.InvariantCulture);
+            return "d:" + Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture);
+        }
+
+        internal static object ReadValue(string text)
+        {
+            int colon = text.IndexOf(':');
+            string kind = text.Substring(0, colon), rest = text.Substring(colon + 1);
+            switch (kind)
+            {
+                case "s": return rest;
+                case "i": return (int)long.Parse(rest, CultureInfo.InvariantCulture);
+                case "d": return double.Parse(rest, CultureInfo.InvariantCulture);
+                case "ds":
+                    int sep = rest.IndexOf(':');
+                    return new DigitalStateItem(rest.Substring(sep + 1), int.Parse(rest.Substring(0, sep), CultureInfo.InvariantCulture));
+                default: return null;
+            }
+        }
+
+        internal static COMException NotFound(string what)
+        {
+            return new COMException(what + " not found", unchecked((int)0x8002802B));
+        }
+
+        internal static COMException Invalid(string what)
+        {
+            return new COMException(what, unchecked((int)0x80070057));
+        }
+    }
+
+    /// <summary>Turns the time arguments the library takes (a PITime, a time string, a DateTime, seconds) into UTC seconds.</summary>
+    internal static class Times
+    {
+        internal static double Seconds(object time)
+        {
+            PITimeServer.PITime pitime = time as PITimeServer.PITime;
+            if (pitime != null)
+                return pitime.UTCSeconds;
+            string text = time as string;
+            if (text != null)
+                return new PITimeServer.PITimeFormatClass { InputString = text }.UTCSeconds;
+            if (time is DateTime)
+            {
+                DateTime date = (DateTime)time;
+                return (date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+            }
+            if (time == null)
+                throw Archive.Invalid("A time is required");
+            return Convert.ToDouble(time, CultureInfo.InvariantCulture);
+        }
+
+        internal static PITimeServer.PITime Time(double seconds)
+        {
+            return new PITimeServer.PITimeClass { UTCSeconds = seconds };
+        }
+
+        internal static double Now
+        {
+            get { return (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds; }
+        }
+    }
+}

@@ -1,0 +1,289 @@
+// Stand-in for the COM client library (PISDK): the library object callers create (PISDK.PISDK /
+// PISDKClass), the known servers and their aliases, the library's constants, options and log, and
+// the restorer of the persistence strings its objects give out. See Archive.cs for what it keeps.
+namespace PISDK
+{
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Runtime.InteropServices;
+    using System.Xml.Linq;
+    using PISDKCommon;
+
+    [ClassInterface(ClassInterfaceType.None)]
+    public class PISDKClass : IPISDK2, IPIAppIdentity, IPISDKOptions, IPIRestorer
+    {
+        private readonly ServersObject _servers = new ServersObject();
+
+        public Servers Servers
+        {
+            get { return _servers; }
+        }
+
+        public MessageLog MessageLog
+        {
+            get { return new MessageLogObject(null); }
+        }
+
+        public PIConstants PIConstants
+        {
+            get { return new PIConstantsObject(); }
+        }
+
+        public string SDKVersion
+        {
+            get { return typeof(PISDKClass).Assembly.GetName().Version.ToString(); }
+        }
+
+        /// <summary>The name the library's log gives this program.</summary>
+        public string Identifier { get; set; }
+
+        public object GetMDBObject(string PathName, object QueryDate)
+        {
+            return RestoreObject("PISDK:Module:" + PathName, null);
+        }
+
+        public NamedValues GetAuthenticationOptions()
+        {
+            return Options("authentication");
+        }
+
+        public NamedValues GetDirectoryOptions()
+        {
+            return Options("directory");
+        }
+
+        public NamedValues GetEnvironmentOptions()
+        {
+            return Options("environment");
+        }
+
+        public PIErrors SetEnvironmentOptions(NamedValues Options, bool Persist = false)
+        {
+            XDocument servers = Archive.LoadServers();
+            XElement options = Section(servers, "environment");
+            foreach (NamedValue option in Options)
+                options.SetAttributeValue(option.Name, Archive.WriteValue(option.Value));
+            Archive.SaveServers(servers);
+            return new PIErrorList();
+        }
+
+        public object RestoreObject(string persistenceData, NamedValues pnvsContext)
+        {
+            string[] parts = persistenceData.Split(new[] { ':' }, 3);
+            if (parts.Length < 3 || parts[0] != "PISDK")
+                throw Archive.Invalid("Not a persistence string of this library: " + persistenceData);
+            switch (parts[1])
+            {
+                case "Annotations":
+                    return PIAnnotationsClass.FromPersisted(parts[2]);
+                case "Point":
+                case "Module":
+                    string path = parts[2].TrimStart('\\');
+                    int slash = path.IndexOf('\\');
+                    if (slash < 0)
+                        throw Archive.Invalid("Not a path: " + parts[2]);
+                    ServerObject server = (ServerObject)_servers[path.Substring(0, slash)];
+                    if (parts[1] == "Point")
+                        return server.PIPoints[path.Substring(slash + 1)];
+                    return ((ModuleDBObject)server.PIModuleDB).FindPath(path.Substring(slash + 1));
+                default:
+                    throw Archive.Invalid("Not a persistence string of this library: " + persistenceData);
+            }
+        }
+
+        public void RestoreServers(string persistenceData, PIErrors pErrors, NamedValues pnvsContext, NamedValues pServers)
+        {
+            object server = _servers[persistenceData.Split(':').Last().TrimStart('\\').Split('\\')[0]];
+            pServers.Add(((Server)server).Name, ref server);
+        }
+
+        private static NamedValues Options(string section)
+        {
+            NamedValues values = new NamedValuesClass();
+            foreach (XAttribute option in Section(Archive.LoadServers(), section).Attributes())
+            {
+                object value = Archive.ReadValue(option.Value);
+                values.Add(option.Name.LocalName, ref value);
+            }
+            return values;
+        }
+
+        private static XElement Section(XDocument servers, string name)
+        {
+            XElement section = servers.Root.Element(name);
+            if (section == null)
+                servers.Root.Add(section = new XElement(name));
+            return section;
+        }
+    }
+
+    /// <summary>The known servers, kept in the archive's servers.xml.</summary>
+    [ClassInterface(ClassInterfaceType.None)]
+    internal sealed class ServersObject : Servers
+    {
+        /// <summary>One object per server for the life of the library object, as open connections belong to it.</summary>
+        private readonly Dictionary<string, ServerObject> _open = new Dictionary<string, ServerObject>(StringComparer.OrdinalIgnoreCase);
+
+        public Server DefaultServer
+        {
+            get { return this[(string)Archive.LoadServers().Root.Attribute("default")]; }
+            set
+            {
+                XDocument servers = Archive.LoadServers();
+                servers.Root.SetAttributeValue("default", Find(servers, value.Name).Attribute("name").Value);
+                Archive.SaveServers(servers);
+            }
+        }
+
+        public Server this[object Index]
+        {
+            get
+            {
+                XDocument servers = Archive.LoadServers();
+                XElement entry = Index is string ? Find(servers, (string)Index) : servers.Root.Elements("server").ElementAtOrDefault(Convert.ToInt32(Index) - 1);
+                if (entry == null)
+                    throw Archive.NotFound("Server " + Index + " in the known servers table");
+                string name = entry.Attribute("name").Value;
+                ServerObject server;
+                if (!_open.TryGetValue(name, out server))
+                    _open[name] = server = new ServerObject(this, name);
+                return server;
+            }
+        }
+
+        public int Count
+        {
+            get { return Archive.LoadServers().Root.Elements("server").Count(); }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return Archive.LoadServers().Root.Elements("server").Select(s => this[s.Attribute("name").Value]).ToList().GetEnumerator();
+        }
+
+        public Server Add(string Name, NamedValues nvOptions, string ConnectionType, bool Confirmed)
+        {
+            XDocument servers = Archive.LoadServers();
+            if (Find(servers, Name) != null)
+                throw Archive.Invalid("Server " + Name + " is already in the known servers table");
+            servers.Root.Add(new XElement("server", new XAttribute("name", Name), new XAttribute("path", Name), new XAttribute("id", Guid.NewGuid().ToString()),
+                new XAttribute("connectiontype", ConnectionType ?? "")));
+            Archive.SaveServers(servers);
+            return this[Name];
+        }
+
+        public void Remove(string Name)
+        {
+            XDocument servers = Archive.LoadServers();
+            XElement entry = Find(servers, Name);
+            if (entry == null)
+                throw Archive.NotFound("Server " + Name + " in the known servers table");
+            entry.Remove();
+            Archive.SaveServers(servers);
+            _open.Remove(Name);
+        }
+
+        public Aliases Aliases
+        {
+            get { return new AliasesObject("alias"); }
+        }
+
+        public Aliases PathAliases
+        {
+            get { return new AliasesObject("pathalias"); }
+        }
+
+        /// <summary>The entry of a server, by its name or one of its aliases.</summary>
+        internal static XElement Find(XDocument servers, string name)
+        {
+            XElement alias = servers.Root.Elements("alias").Concat(servers.Root.Elements("pathalias"))
+                .FirstOrDefault(a => string.Equals((string)a.Attribute("name"), name, StringComparison.OrdinalIgnoreCase));
+            if (alias != null)
+                name = (string)alias.Attribute("server");
+            return servers.Root.Elements("server").FirstOrDefault(s => string.Equals((string)s.Attribute("name"), name, StringComparison.OrdinalIgnoreCase));
+        }
+    }
+
+    /// <summary>Other names of known servers (server aliases, or path aliases).</summary>
+    [ClassInterface(ClassInterfaceType.None)]
+    internal sealed class AliasesObject : Aliases
+    {
+        private readonly string _kind;
+
+        internal AliasesObject(string kind)
+        {
+            _kind = kind;
+        }
+
+        public void Add(string Alias, string ServerName)
+        {
+            XDocument servers = Archive.LoadServers();
+            if (ServersObject.Find(servers, ServerName) == null)
+                throw Archive.NotFound("Server " + ServerName + " in the known servers table");
+            servers.Root.Add(new XElement(_kind, new XAttribute("name", Alias), new XAttribute("server", ServerName)));
+            Archive.SaveServers(servers);
+        }
+
+        public void Remove(string Name)
+        {
+            XDocument servers = Archive.LoadServers();
+            servers.Root.Elements(_kind).Where(a => (string)a.Attribute("name") == Name).Remove();
+            Archive.SaveServers(servers);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return Archive.LoadServers().Root.Elements(_kind).Select(a => (string)a.Attribute("name")).ToList().GetEnumerator();
+        }
+    }
+
+    /// <summary>The enums of this library by name, each as its names in the order of their values.</summary>
+    [ClassInterface(ClassInterfaceType.None)]
+    internal sealed class PIConstantsObject : PIConstants
+    {
+        public PIConstant this[object Index]
+        {
+            get
+            {
+                Type type = typeof(PISDKClass).Assembly.GetType("PISDK." + Index);
+                if (type == null || !type.IsEnum)
+                    throw Archive.NotFound("Constant " + Index);
+                return new PIConstantObject(type);
+            }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return typeof(PISDKClass).Assembly.GetExportedTypes().Where(t => t.IsEnum).Select(t => (PIConstant)new PIConstantObject(t)).ToList().GetEnumerator();
+        }
+    }
+
+    [ClassInterface(ClassInterfaceType.None)]
+    internal sealed class PIConstantObject : PIConstant
+    {
+        private readonly Type _type;
+
+        internal PIConstantObject(Type type)
+        {
+            _type = type;
+        }
+
+        public string Name
+        {
+            get { return _type.Name; }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            NamedValues values = new NamedValuesClass();
+            foreach (object value in Enum.GetValues(_type).Cast<object>().Distinct().OrderBy(v => Convert.ToInt64(v)))
+            {
+                object number = Convert.ToInt32(value);
+                values.Add(Enum.GetName(_type, value), ref number);
+            }
+            return values.GetEnumerator();
+        }
+    }
+}
