@@ -449,7 +449,7 @@ namespace OSIsoft.AF
         }
 
         /// <summary />
-        internal virtual void AddSubObjectChangedEvent(AFChangeAction action, AFIdentity identity, Guid id, Guid parentID, bool setDirty)
+        internal virtual void AddSubObjectChangedEvent(AFChangeAction action, AFIdentity identity, Guid id, Guid parentID, bool setDirty = false)
         {
             // The search for the transacted parent is passed false; when none is found the event
             // is dropped.

@@ -941,7 +941,7 @@ namespace OSIsoft.AF
             }
         }
 
-        internal override void AddSubObjectChangedEvent(AFChangeAction action, AFIdentity identity, Guid id, Guid parentID, bool setDirty)
+        internal override void AddSubObjectChangedEvent(AFChangeAction action, AFIdentity identity, Guid id, Guid parentID, bool setDirty = false)
         {
             if (!EventQueue.EventsEnabled)
                 return;

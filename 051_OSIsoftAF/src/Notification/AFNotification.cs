@@ -2012,7 +2012,7 @@ namespace OSIsoft.AF.Notification
 		{
 			if (AFTransactable != null)
 			{
-				AFTransactable.AddSubObjectChangedEvent(AFChangeAction.SubObjectValueChange, Identity, ID, Guid.Empty);
+				AFTransactable.AddSubObjectChangedEvent(AFChangeAction.SubObjectValueChange, Identity, ID, Guid.Empty, false);
 			}
 		}
 		#endregion
@@ -3913,7 +3913,7 @@ namespace OSIsoft.AF.Notification
 						}
 						if (contactIds.Count > 0)
 						{
-							AFNotificationContactTemplate.LoadReferencedObjects(system, contactIds, objList, expDeps: null, collElem: null, list: null, refreshOnly: false);
+							AFNotificationContactTemplate.LoadReferencedObjects(system, contactIds, objList, refreshOnly: false);
 						}
 						if (createdList && objList.Count > 0)
 						{

@@ -31,8 +31,9 @@ namespace OSIsoft.AF.Search
         /// </summary>
         GreaterThanOrEqual,
         /// <summary>
-        /// The field equals one of the values ("IN(a; b)").
+        /// The field equals one of the values ("IN(a; b)"). Values 6 and 7 are the wildcard
+        /// comparisons that string evaluation still handles by number.
         /// </summary>
-        In
+        In = 8
     }
 }

@@ -45,6 +45,22 @@ namespace OSIsoft.PI.Configuration
             set { _serviceTable = value; }
         }
 
+        /// <summary>
+        /// Adds a service with its roles and their hosts; entries with the same Uid are replaced.
+        /// </summary>
+        public void AddService(ServiceEntity service)
+        {
+            _serviceTable.Add(service);
+            foreach (var role in service.Roles.Values)
+            {
+                _roleTable.Add(role);
+                if (role.Host != null && !string.IsNullOrEmpty(role.Host.Uid))
+                {
+                    _hostTable.Add(role.Host);
+                }
+            }
+        }
+
         #region Attributes and Operations
 
         private HostList _hostTable;

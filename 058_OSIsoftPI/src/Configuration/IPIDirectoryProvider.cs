@@ -104,13 +104,13 @@ namespace OSIsoft.PI.Configuration
         #endregion
 
         /// <summary>
-        /// Gets the specific PIDirectoryTable.
+        /// Gets the domain table: the services, their roles and hosts.
         /// </summary>
-        /// <typeparam name="T">Type of PIDirectoryTable to get.</typeparam>
-        /// <param name="type">Directory table enum type to get.</param>
-        /// <returns>
-        /// The <see cref="PIDirectoryTable"/> for the type of given generic.
-        /// </returns>
-        T GetTable<T>(TableType type) where T : BaseTable;
+        DomainTable GetDomainTable();
+
+        /// <summary>
+        /// The known connections and the default one.
+        /// </summary>
+        IConnectionTable GetConnectionTable();
     } // IPIDirectoryProvider
 }
