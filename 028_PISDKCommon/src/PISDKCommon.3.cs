@@ -153,8 +153,9 @@ namespace PISDKCommon {
     [TypeLibType(4288)]
     [Guid("1C5512A9-9D87-41AE-8272-5083D0106D04")]
     public interface IPIAsynchStatus2 : _PIAsynchStatus {
+        /// <summary>The handle of an event set when the call completes, as wide as a handle is.</summary>
         [DispId(9)]
-        int CallCompleteEvent {
+        long CallCompleteEvent {
             [DispId(9)]
             get;
         }

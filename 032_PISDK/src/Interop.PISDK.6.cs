@@ -114,6 +114,24 @@ namespace PISDK {
             [DispId(4)]
             get;
         }
+        [DispId(5)]
+        int Timeout {
+            [DispId(5)]
+            get;
+            [DispId(5)]
+            [param: In]
+            set;
+        }
+        [DispId(6)]
+        int ConnectTimeout {
+            [DispId(6)]
+            get;
+            [DispId(6)]
+            [param: In]
+            set;
+        }
+        [DispId(7)]
+        PIPoint GetPoint([In, MarshalAs(UnmanagedType.BStr)] string PathName);
     }
 
     [ComImport()]
@@ -147,7 +165,7 @@ namespace PISDK {
             get;
         }
         [DispId(3)]
-        Server Add([In, MarshalAs(UnmanagedType.BStr)] string Name, [In, Optional, MarshalAs(UnmanagedType.Interface)] PISDKCommon.NamedValues nvOptions, [In, Optional, MarshalAs(UnmanagedType.BStr)] string ConnectionType, [In, Optional] bool Confirmed);
+        Server Add([In, MarshalAs(UnmanagedType.BStr)] string Name, [In, Optional, DefaultParameterValue(""), MarshalAs(UnmanagedType.BStr)] string ConnectionString, [In, Optional, MarshalAs(UnmanagedType.BStr)] string ConnectionType, [In, Optional] bool Confirmed);
         [DispId(4)]
         void Remove([In, MarshalAs(UnmanagedType.BStr)] string Name);
         [DispId(5)]
@@ -1619,7 +1637,7 @@ namespace PISDK {
     [Guid("5B606B4C-F17A-43ED-8E4F-F6A02458550E")]
     public interface IServerConnect {
         [DispId(1)]
-        void Open_s([In, Out, MarshalAs(UnmanagedType.BStr)] ref string ConnectionString);
+        void Open_s([In, Out] ref Array ConnectionBytes);
         [DispId(2)]
         string DisplayUser {
             [DispId(2)]

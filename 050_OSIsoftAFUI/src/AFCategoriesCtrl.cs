@@ -203,7 +203,7 @@ namespace OSIsoft.AF.UI
                 return categories;
             }
 
-            OSIsoft.AF.StringList list = CategoriesListDlg.GetItemsList(text);
+            OSIsoft.AF.UI.StringList list = CategoriesListDlg.GetItemsList(text);
             if (list == null || list.Count <= 0)
             {
                 return categories;
@@ -613,7 +613,7 @@ namespace OSIsoft.AF.UI
                 return;
             }
 
-            OSIsoft.AF.StringList categoryList = CategoriesListDlg.GetItemsList(EditedObjectString);
+            OSIsoft.AF.UI.StringList categoryList = CategoriesListDlg.GetItemsList(EditedObjectString);
 
             AFCategories categories = GetDatabaseCategories();
             if (categories == null)
@@ -621,7 +621,7 @@ namespace OSIsoft.AF.UI
                 return;
             }
 
-            OSIsoft.AF.StringList removed = AddedCategories(categoryList, categories);
+            OSIsoft.AF.UI.StringList removed = AddedCategories(categoryList, categories);
 
             if (removed != null && removed.Count > 0)
             {
@@ -657,7 +657,7 @@ namespace OSIsoft.AF.UI
 
             bool bInternallyUpdated = false;
 
-            OSIsoft.AF.StringList categoryList = CategoriesListDlg.GetItemsList(EditedObjectString);
+            OSIsoft.AF.UI.StringList categoryList = CategoriesListDlg.GetItemsList(EditedObjectString);
 
             AFCategories categories = GetDatabaseCategories();
             if (categories == null)
@@ -673,7 +673,7 @@ namespace OSIsoft.AF.UI
             {
                 // Categories that were in the edited string but are absent from the current list
                 // are passed as removals, so they are taken off every selected object.
-                OSIsoft.AF.StringList deletedCategories = CategoriesListDlg.DeletedItems(EditedObjectString, newCategoryList);
+                OSIsoft.AF.UI.StringList deletedCategories = CategoriesListDlg.DeletedItems(EditedObjectString, newCategoryList);
 
                 bInternallyUpdated = UpdateCategories(categoryList, deletedCategories, categoryList, true);
 
@@ -689,7 +689,7 @@ namespace OSIsoft.AF.UI
                 // With an invalid identity nothing is attempted and the method returns false.
                 if (CategoriesListDlg.ValidCategoryIdentity(CategoryIdentity))
                 {
-                    OSIsoft.AF.StringList removed = AddedCategories(categoryList, categories);
+                    OSIsoft.AF.UI.StringList removed = AddedCategories(categoryList, categories);
 
                     bool bWarnBeforeAdding, bInternallyUpdatedInternal;
 
@@ -701,7 +701,7 @@ namespace OSIsoft.AF.UI
                     {
                         if (removed != null && removed.Count > 0)
                         {
-                            OSIsoft.AF.StringList resetList = CategoriesListDlg.RemoveFromList(categoryList, removed);
+                            OSIsoft.AF.UI.StringList resetList = CategoriesListDlg.RemoveFromList(categoryList, removed);
                             textField.Text = CategoriesListDlg.GetCategoryItems(resetList);
                         }
                     }
@@ -749,8 +749,8 @@ namespace OSIsoft.AF.UI
         /// <param name="added">The list of all categories being added.</param>
         /// <param name="bWarnBeforeAdding">Whether the user is warned before adding.</param>
         /// <returns>True if the categories were updated.</returns>
-        protected bool UpdateCategories(OSIsoft.AF.StringList newCategories, OSIsoft.AF.StringList removed,
-            OSIsoft.AF.StringList added, bool bWarnBeforeAdding)
+        protected bool UpdateCategories(OSIsoft.AF.UI.StringList newCategories, OSIsoft.AF.UI.StringList removed,
+            OSIsoft.AF.UI.StringList added, bool bWarnBeforeAdding)
         {
             string strName = null;
             bool bRet = false;

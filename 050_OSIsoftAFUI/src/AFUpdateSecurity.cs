@@ -551,8 +551,8 @@ namespace OSIsoft.AF.UI
                         mAccessProperties.SetGenericMapping(genericMapping);
                         // Default for an editable dialog. The branches below either replace these
                         // flags or add to them.
-                        System.UInt32 siObject = (System.UInt32)(SIObjectInfoFlags.EditOwner | SIObjectInfoFlags.Advanced |
-                                                              SIObjectInfoFlags.EditEffective | SIObjectInfoFlags.NoAdditionalPermission);
+                        System.UInt32 siObject = (System.UInt32)(SIObjectInfoFlags.SIEditOwner | SIObjectInfoFlags.SIAdvanced |
+                                                              SIObjectInfoFlags.SIEditEffective | SIObjectInfoFlags.SINoAdditionalPermission);
 
                         bool bAdmin = (objectIdentity == OSIsoft.AF.UI.AFIdentity.Server);
                         // Without admin rights on the securable, or for the server itself, the
@@ -560,8 +560,8 @@ namespace OSIsoft.AF.UI
                         // read-only with the owner locked.
                         if (!Securable.Security.HasAdmin || bAdmin)
                         {
-                            siObject = (System.UInt32)(SIObjectInfoFlags.ReadOnly | SIObjectInfoFlags.Advanced |
-                                                              SIObjectInfoFlags.OwnerReadOnly | SIObjectInfoFlags.NoAdditionalPermission);
+                            siObject = (System.UInt32)(SIObjectInfoFlags.SIReadonly | SIObjectInfoFlags.SIAdvanced |
+                                                              SIObjectInfoFlags.SIOwnerReadonly | SIObjectInfoFlags.SINoAdditionalPermission);
                         }
                         else
                         {
@@ -569,15 +569,15 @@ namespace OSIsoft.AF.UI
                             // returns, while GeneralSecurity below is given objectIdentity.
                             if (ShowApplyToChildren(objectToShow))
                             {
-                                siObject |= (System.UInt32)(SIObjectInfoFlags.Container | SIObjectInfoFlags.ResetDaclTree | SIObjectInfoFlags.NoAclProtect);
+                                siObject |= (System.UInt32)(SIObjectInfoFlags.SIContainer | SIObjectInfoFlags.SIResetDaclTree | SIObjectInfoFlags.SINoAclProtect);
                             }
                             else
                             {
-                                siObject |= (System.UInt32)(SIObjectInfoFlags.NoAclProtect | SIObjectInfoFlags.ResetDaclTree);
+                                siObject |= (System.UInt32)(SIObjectInfoFlags.SINoAclProtect | SIObjectInfoFlags.SIResetDaclTree);
                             }
                         }
                         // Added in both branches above, so the read-only dialog carries it too.
-                        siObject |= (System.UInt32)SIObjectInfoFlags.NoTreeApply;
+                        siObject |= (System.UInt32)SIObjectInfoFlags.SINoTreeApply;
                         mAccessProperties.SetSIObjectInfoFlags(siObject);
                         string strServer = OSIsoft.AF.UI.AFHelper.GetFQDN(OSIsoft.AF.UI.AFHelper.GetPISystem(afobject));
                         // An empty FQDN leaves the editor's server name unset.
@@ -602,7 +602,7 @@ namespace OSIsoft.AF.UI
                         ACLDialogResult result = mAccessProperties.EditSecurity(hwnd);
                         // Only Saved writes back here. Any other result leaves the stored
                         // descriptor as it is, apart from anything the apply event already saved.
-                        if (result == ACLDialogResult.Saved)
+                        if (result == ACLDialogResult.OK)
                         {
                             SDDL = mAccessProperties.GetSDDLForm();
                             // Children are only updated when ItemSet is true, whatever the user

@@ -13,7 +13,11 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// An object attached to a list dialog that follows the selection of the dialog.
+    /// </summary>
     public interface IAFListDialogAttachment
     {
+        void SelectionChanged(AFListDlg dialog, object selection);
     }
 }

@@ -13,7 +13,12 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// An add-in loaded by the tree view from the plug-in folder; it is initialized with the tree and closed with it.
+    /// </summary>
     public interface IAFTreeViewAddIn
     {
+        void Initialize(AFTreeView treeView);
+        void Close(AFTreeView treeView);
     }
 }

@@ -13,7 +13,13 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// A control that edits the text of a search, such as the advanced search control.
+    /// </summary>
     public interface IAdvancedSearchControl
     {
+        string SearchString { get; }
+        int SelectionStart { get; set; }
+        int SelectionLength { get; set; }
     }
 }

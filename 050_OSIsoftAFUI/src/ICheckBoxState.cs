@@ -13,7 +13,11 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// A grid cell that draws a check box in a state of its own.
+    /// </summary>
     public interface ICheckBoxState
     {
+        System.Windows.Forms.VisualStyles.CheckBoxState CheckBoxState { get; }
     }
 }

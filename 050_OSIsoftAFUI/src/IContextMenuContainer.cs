@@ -13,7 +13,11 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// A control whose context menu events are attached when the menu opens and detached when it closes.
+    /// </summary>
     public interface IContextMenuContainer
     {
+        void EventArming(ContextMenuStrip strip, bool bArmEvents, bool bClearItems);
     }
 }

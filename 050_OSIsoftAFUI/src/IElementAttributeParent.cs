@@ -13,7 +13,11 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// A search whose results show attribute columns.
+    /// </summary>
     public interface IElementAttributeParent
     {
+        OSIsoft.AF.UI.PropertyPage.ElementAttributeColumnList GetAttributeColumnList();
     }
 }

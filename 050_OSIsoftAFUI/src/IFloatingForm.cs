@@ -13,7 +13,14 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// A small window that floats over a grid, such as the preview of a cell value.
+    /// </summary>
     public interface IFloatingForm
     {
+        bool IsVisible { get; }
+        void HideFloatingForm();
+        void SetToolTip(string text);
+        void Show(AFGridViewBase owner, Rectangle floatingFormRectangle);
     }
 }

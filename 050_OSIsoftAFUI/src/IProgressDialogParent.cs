@@ -13,7 +13,11 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// The owner of a progress dialog, asked for the question shown when work stops with an error.
+    /// </summary>
     public interface IProgressDialogParent
     {
+        string GetContinueMessage(string resultText);
     }
 }

@@ -13,7 +13,12 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// A window hosting a trend that attributes can be plotted on.
+    /// </summary>
     public interface ITrendHost
     {
+        AFDatabase GetCurrentDatabase();
+        void PlotAttribute(AFAttribute attribute, bool newTrace);
     }
 }

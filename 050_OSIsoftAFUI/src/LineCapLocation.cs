@@ -13,7 +13,13 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// The end of a connection line that gets the arrow cap.
+    /// </summary>
     public enum LineCapLocation
     {
+        None,
+        Start,
+        End,
     }
 }

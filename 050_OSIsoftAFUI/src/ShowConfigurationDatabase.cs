@@ -13,7 +13,13 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// Whether database pickers list the configuration database: never, always, or for administrators only.
+    /// </summary>
     public enum ShowConfigurationDatabase
     {
+        Hide,
+        Show,
+        AdminOnly,
     }
 }

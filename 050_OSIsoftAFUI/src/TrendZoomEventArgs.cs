@@ -13,7 +13,21 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// Raised by a trend when the user zooms to another time range.
+    /// </summary>
     public class TrendZoomEventArgs : EventArgs
     {
+        public TrendZoomEventArgs(AFTime startTime, AFTime endTime)
+        {
+            StartTime = startTime;
+            EndTime = endTime;
+        }
+
+        /// <summary>Start of the time range zoomed to.</summary>
+        public AFTime StartTime { get; private set; }
+
+        /// <summary>End of the time range zoomed to.</summary>
+        public AFTime EndTime { get; private set; }
     }
 }

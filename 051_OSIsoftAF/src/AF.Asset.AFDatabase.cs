@@ -53,7 +53,7 @@ namespace OSIsoft.AF
             }
             else
             {
-                newObject.ExpandAndValidateName(collection, newObject.Name, true);
+                newObject.ExpandAndValidateName<T>(collection, newObject.Name, true);
             }
 			
 			// The database must be set before the object is registered and tracked below.
@@ -72,7 +72,7 @@ namespace OSIsoft.AF
 			// force a version so versionable objects get a new id (sandbox only)
 			if (newObject is IAFVersionable)
 			{
-				(newObject as IAFVersionable).AFVersion.Update(PISystem);
+				newObject.AFVersion.Update(PISystem);
 			}
 		}
 

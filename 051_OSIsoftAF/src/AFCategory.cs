@@ -1049,7 +1049,7 @@ namespace OSIsoft.AF
                 }
                 // A null queryDate resolves to the latest data.
                 AFTime time = AFTime.ResolveQueryDate(queryDate);
-                AFNamedCollectionList<AFCategory> result = new AFNamedCollectionList<AFCategory>(AFIdentity.CategoryElement, AFCollectionType.CategoriesGeneric, system, data, time);
+                AFNamedCollectionList<AFCategory> result = new AFNamedCollectionList<AFCategory>(AFIdentity.CategoryElement, AFCollectionType.CategoriesGeneric, system, (OSIsoft.AF.Service.IdcObjectData[])data, time);
                 Diagnostics.AFCache.SponsorCreated(result);
                 return result;
             }

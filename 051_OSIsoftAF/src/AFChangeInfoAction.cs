@@ -21,5 +21,8 @@ namespace OSIsoft.AF
         /// The object was updated and the sub-sub-objects may have also been changed by the user.
         /// </summary>
         Updated = 2,
+
+        /// <summary>The item was renamed.</summary>
+        Rename = 3,
     }
 }

@@ -30,5 +30,15 @@ public enum AFCheckedOutMode
     /// Retrieve only items that are checked out in the current thread.
     /// Equivalent to ObjectsCheckedOutToMe for ASP.NET applications.
     /// </summary>
-    ObjectsCheckedOutThisThread
+    ObjectsCheckedOutThisThread,
+
+    /// <summary>
+    /// Retrieve items without checking who has them checked out.
+    /// </summary>
+    NotChecked,
+
+    /// <summary>
+    /// Retrieve all items, and always include those checked out to the current user.
+    /// </summary>
+    ForceIncludeMyCheckedOut
 }

@@ -767,7 +767,7 @@ namespace OSIsoft.AF
 				else
 				{
 					return AFObject.CurrentCultureFormat (
-					  PI.Properties.Resources.FMT_PATH_In1,
+					  Properties.Resources.FMT_PATH_In1,
 					  parentPathName);
 				}
 			}

@@ -23,5 +23,12 @@ namespace OSIsoft.AF
         /// </summary>
         RaiseChangeEvent = 0x100,
         ObjectManagerAdded = 0x200,
+
+        /// <summary>Names the callers use: removing only the relationship (RemoveRelationship) or an
+        /// item of an array (Array) is a plain removal; an iterative template removal is a
+        /// template removal.</summary>
+        RemoveRelationship = None,
+        Array = None,
+        IterativeDefinedByTemplate = DefinedByTemplate,
     }
 }

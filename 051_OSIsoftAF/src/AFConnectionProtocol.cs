@@ -7,4 +7,7 @@ public enum AFConnectionProtocol
 {
     Tcp,
     NamedPipe,
+
+    /// <summary>The protocol is not known.</summary>
+    Unknown,
 }

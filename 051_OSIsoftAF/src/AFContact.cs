@@ -417,7 +417,7 @@ namespace OSIsoft.AF
                         dataList = proxy.GetContacts(ids.ToArray<Guid>(), true);
                     }
                     AFTime time = AFTime.ResolveQueryDate(queryDate);
-                    AFNamedCollectionList<AFContact> objList = new AFNamedCollectionList<AFContact>(AFIdentity.Contact, AFCollectionType.RefCollection, system, dataList, time);
+                    AFNamedCollectionList<AFContact> objList = new AFNamedCollectionList<AFContact>(AFIdentity.Contact, AFCollectionType.RefCollection, system, (OSIsoft.AF.Service.IdcObjectData[])dataList, time);
                     AFCache.SponsorCreated(objList);
                     return objList;
                 }
@@ -1103,7 +1103,7 @@ namespace OSIsoft.AF
                 CheckDefinedByActiveDirectory();
                 CheckDeletePermission();
                 AutoCheckOut();
-                DeleteItem(PISystem, true);
+                DeleteItem(PISystem, true, false, true, true);
                 CheckIn();
             }
             finally
@@ -1430,7 +1430,7 @@ namespace OSIsoft.AF
                             if (this.IsNew == false || !String.IsNullOrEmpty(strValue))
                             {
                                 Exception ex = new ArgumentException(AFSupport.FormatString(ERR_IMPORT_CONTACTTYPE_READONLY, Name));
-                                importInfo.RaiseProgressEvent(this, ex);
+                                importInfo.RaiseProgressEvent(this, ex, true);
                             }
                         }
                     }
@@ -1517,7 +1517,7 @@ namespace OSIsoft.AF
                 // whether to keep going. All other exceptions are rethrown.
                 if (AFImportInfo.IsCatchableException(ex))
                 {
-                    if (importInfo.RaiseProgressEvent(this, ex)) return;
+                    if (importInfo.RaiseProgressEvent(this, ex, true)) return;
                 }
                 else
                 {
@@ -1544,7 +1544,7 @@ namespace OSIsoft.AF
                 {
                     if (AFImportInfo.IsCatchableException(ex))
                     {
-                        if (importInfo.RaiseProgressEvent(this, ex)) return;
+                        if (importInfo.RaiseProgressEvent(this, ex, true)) return;
                     }
                     else
                     {

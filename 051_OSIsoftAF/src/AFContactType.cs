@@ -15,4 +15,9 @@ public enum AFContactType
     /// will receive the notification.
     /// </summary>
     Group = 1,
+
+    /// <summary>An ordinary (individual) contact: the same value as <see cref="User"/>.</summary>
+    Normal = User,
+    /// <inheritdoc cref="Normal"/>
+    Individual = User,
 }

@@ -310,7 +310,7 @@ namespace OSIsoft.AF
                                 if (item is AFEventFrame && ((AFEventFrame)item).IsTemporary)
                                 {
                                     throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_CANNOT_APPLY_TEMPOBJECT,
-                                        (item.FriendlyName(shortenName: true, useDoubleQuotes: false))));
+                                        (item.FriendlyName())));
                                 }
                                 if (deleteInfo != null)
                                 {
@@ -382,7 +382,7 @@ namespace OSIsoft.AF
                                 if (item is AFEventFrame && ((AFEventFrame)item).IsTemporary)
                                 {
                                     throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_CANNOT_APPLY_TEMPOBJECT,
-                                        (item.FriendlyName(shortenName: true, useDoubleQuotes: false))));
+                                        (item.FriendlyName())));
                                 }
                                 if (deleteInfo != null)
                                 {
@@ -615,7 +615,7 @@ namespace OSIsoft.AF
                                 if (item is AFEventFrame && ((AFEventFrame)item).IsTemporary)
                                 {
                                     throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_CANNOT_APPLY_TEMPOBJECT,
-                                        (item.FriendlyName(shortenName: true, useDoubleQuotes: false))));
+                                        (item.FriendlyName())));
                                 }
                                 if (deleteInfo != null)
                                 {

@@ -144,7 +144,7 @@ namespace OSIsoft.AF
                 // own local state after the server undo.
                 foreach (AFObject obj in _state.GetModifiedObjectArray(true))
                 {
-					obj.AfterUndoCheckOut(true, true, force);
+					obj.AfterUndoCheckOut(true, true, force, null);
 				}
 
 				// Now that we have reversed our locally changed objects, we can tell the object manager to
@@ -249,7 +249,7 @@ namespace OSIsoft.AF
 
 						if (obj == null)
 						{
-							obj = AFObject.FindObjectByID(PISystem, info.AFIdentity, info.ID, info.VersionID, QueryDate);
+							obj = AFObject.FindObjectByID(PISystem, info.AFIdentity, info.ID, info.VersionID, QueryDate, false);
 						}
 
 						if (obj == null)
@@ -301,11 +301,11 @@ namespace OSIsoft.AF
 
 								if (analysis != null)
 								{
-									ignoreObject = analysis.GetNotification(loadNotification: true) != null;
+									ignoreObject = analysis.GetNotification(false) != null;
 								}
 								else if (analysisTemplate != null)
 								{
-									ignoreObject = analysisTemplate.GetNotificationTemplate(loadNotificationTemplate: true) != null;
+									ignoreObject = analysisTemplate.GetNotificationTemplate(false) != null;
 								}
 							}
 
@@ -829,7 +829,7 @@ namespace OSIsoft.AF
 				}
 			}
 
-			AFNamedCollectionList<AFTransfer> transfers = AFTransfer.FindTransfers(this, searchMode, startTime, endTime, null, sourceElement, destinationElement, null, null);
+			AFNamedCollectionList<AFTransfer> transfers = AFTransfer.FindTransfers(this, searchMode, startTime, endTime, null, sourceElement, destinationElement, null, null, AFSortField.StartTime, AFSortOrder.Ascending, int.MaxValue);
 			if (transfers == null)
 				return null;
 			return new AFTransfers(this, transfers);

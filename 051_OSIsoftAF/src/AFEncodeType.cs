@@ -43,4 +43,11 @@ public enum AFEncodeType
     /// Encode object names as object friendly names.
     /// </summary>
     FriendlyName,
+
+    /// <summary>The ID alone: the same value as <see cref="ID"/>.</summary>
+    IDOnly = ID,
+    /// <summary>The form used for directory (Active Directory) paths.</summary>
+    ActiveDirectory,
+    /// <summary>No encoding chosen.</summary>
+    None,
 }

@@ -66,4 +66,7 @@ public enum AFPathFilterType
     /// by the argument string.
     /// </summary>
     Trait,
+
+    /// <summary>No filter.</summary>
+    None,
 }

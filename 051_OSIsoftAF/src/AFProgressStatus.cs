@@ -37,5 +37,8 @@ public enum AFProgressStatus
     /// The operation failed, and continuing with the operation
     /// could leave the system errors.
     /// </summary>
-    PromptForContinue
+    PromptForContinue,
+
+    /// <summary>The operation is starting.</summary>
+    Starting,
 }

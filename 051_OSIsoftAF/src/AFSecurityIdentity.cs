@@ -911,7 +911,7 @@ namespace OSIsoft.AF
                     AFIdentity.SecurityIdentity,
                     AFCollectionType.NoAutoCheckOutUserDefined,
                     system,
-                    identities,
+                    (OSIsoft.AF.Service.IdcObjectData[])identities,
                     actualQueryDate);
 
                 // Results are registered with the cache before being returned.

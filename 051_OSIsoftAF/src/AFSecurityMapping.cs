@@ -1025,7 +1025,7 @@ namespace OSIsoft.AF
 			        data = proxy.GetSecurityMappings(ids.ToArray(), true);
               
 			    AFTime time = AFTime.ResolveQueryDate(queryDate);
-			    val = new AFNamedCollectionList<AFSecurityMapping>(AFIdentity.SecurityMapping, AFCollectionType.SecurityMappings, system, data, time);
+			    val = new AFNamedCollectionList<AFSecurityMapping>(AFIdentity.SecurityMapping, AFCollectionType.SecurityMappings, system, (OSIsoft.AF.Service.IdcObjectData[])data, time);
 
                 // Add to temporary cache to ensure objects aren't cleaned up while caller is accessing.
                 AFCache.SponsorCreated(val);      

@@ -14,4 +14,6 @@ public enum AFSessionSortField : byte
     ClientPort,
     UserName,
     AuthenticationType,
+    /// <summary>Sessions are sorted by their identifier.</summary>
+    Id,
 }

@@ -33,4 +33,7 @@ public enum AFSortField : byte
     /// The sort field is the ending time of the event.
     /// </summary>
     EndTime,
+
+    /// <summary>Sort by path.</summary>
+    Path,
 }

@@ -427,7 +427,7 @@ namespace OSIsoft.AF
                                                 // key is reported as object-not-found, with the
                                                 // row's path for context.
                                                 if ((importObj as AFDeliveryFormat).Properties.ContainsKey(parentName))
-                                                    ((importObj as AFDeliveryFormat).ExportProperty(exportInfo, parentName));
+                                                    (importObj as AFDeliveryFormat).ExportProperty(exportInfo, parentName);
                                                 else // Name of DeliveryFormatProperty would be its key name and used to identify it at export/import time.
                                                 {
                                                     canceled = importInfo.RaiseProgressEvent(this, new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_IMPORT_OBJECT_NOT_FOUND, parentName, parentPath)),

@@ -796,7 +796,7 @@ namespace OSIsoft.AF
             // null-conditional call.
             if (processChangedObjects)
             {
-                Manager.FindObject(this, identity, id)?.AfterUndoCheckOut(false, false, force);
+                Manager.FindObject(this, identity, id)?.AfterUndoCheckOut(false, false, force, null);
             }
         }
 

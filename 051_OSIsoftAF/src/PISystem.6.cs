@@ -504,7 +504,7 @@ namespace OSIsoft.AF
 
                         try
                         {
-                            ProxyManager.Connect(null, true, AFServerConnectionOption.PromptOnError, owner, credential, preference);
+                            ProxyManager.Connect(null, true, AFProxyManager.DefaultNumRetries, owner, credential, preference);
                         }
                         finally
                         {

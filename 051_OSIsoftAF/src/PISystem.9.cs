@@ -981,7 +981,7 @@ namespace OSIsoft.AF
                         }
                         else
                         {
-                            o.AfterUndoCheckOut(haveDB, true, isAllObjects);
+                            o.AfterUndoCheckOut(haveDB, true, isAllObjects, null);
                         }
                     }
                 }

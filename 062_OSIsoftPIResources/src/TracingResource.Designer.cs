@@ -1840,5 +1840,29 @@ namespace OSIsoft.PI.Resources {
                 return ResourceManager.GetString("Values", resourceCulture);
             }
         }
+        
+        internal static string BufferDestructor {
+            get {
+                return ResourceManager.GetString("BufferDestructor", resourceCulture);
+            }
+        }
+        
+        internal static string BufferDestructorMsg {
+            get {
+                return ResourceManager.GetString("BufferDestructorMsg", resourceCulture);
+            }
+        }
+        
+        internal static string GItem {
+            get {
+                return ResourceManager.GetString("GItem", resourceCulture);
+            }
+        }
+        
+        internal static string RegKeyIndex {
+            get {
+                return ResourceManager.GetString("RegKeyIndex", resourceCulture);
+            }
+        }
     }
 }

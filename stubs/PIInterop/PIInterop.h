@@ -11,7 +11,7 @@
  *  the point type codes: Null 0, Int16 6, Int32 8, Float16 11, Float32 12, Float64 13, Digital 101,
  *  Blob 102, Timestamp 104, String 105.
  *  StreamAttribute (PIvarianttable_GetStreamAttributeKeyByIndex): 1-based position of the native
- *  attribute name in 060's StreamAttributes list (pointid = 1 ... future = 61), 0 for any other key.
+ *  attribute name in 060's StreamAttributes list (pointid = 1 ... future = 59), 0 for any other key.
  *  PIStatusType (PIstatus_GetPIStatusType): 061 Enums.cs order (Information 1, Warning 2, Error 3, ...).
  *  Authentication type out of SessionManager_CreateSession: 1 trust, 2 explicit login, 3 Windows (SSPI).
  *  SummariesType flags: Total 1, Average 2, Minimum 4, Maximum 8, Range 16, StdDev 32,
@@ -164,7 +164,7 @@ i64 now_ticks(void);
 const char *status_text(int code);
 
 /* store.c */
-#define NATTR 61
+#define NATTR 59
 extern const char *attr_names[NATTR];
 extern const int attr_types[NATTR];
 int attr_index(const char *name);
@@ -197,6 +197,11 @@ int store_rename_stateset(const char *newname, const char *oldname);
 int store_stateset_id(const char *name);
 int store_check_login(const char *user, const char *password);
 int wildmatch(const char *pat, const char *s);
+
+/* entry points used inside the library */
+typedef struct { int n, cap; u32 *v; } u32arr;
+int PIuint32array_AddValue(u32arr *a, u32 x);
+int PIevent_GetCurrentValueMode(void);
 
 /* ops.c */
 int ops_execute(void *package, int session);

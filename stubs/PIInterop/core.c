@@ -539,7 +539,6 @@ API int PIvariantarray_AddVariant(varr *a, var *v) { va_add(a, v ? var_copy(v) :
 
 /* ---------------------------------------------------------------- number and string arrays */
 
-typedef struct { int n, cap; u32 *v; } u32arr;
 typedef struct { int n, cap; uint16_t *v; } u16arr;
 
 API u32arr *PIuint32array_Construct(void) { return xmalloc(sizeof(u32arr)); }

@@ -55,7 +55,7 @@ int attr_index(const char *name)
 /* ---------------------------------------------------------------- paths and locking */
 
 static pthread_mutex_t store_mutex = PTHREAD_RECURSIVE_MUTEX_INITIALIZER_NP;
-static char server_dir[4096];
+static char server_dir[4096 + 520];
 static int lock_fd = -1, lock_depth;
 
 static void mkdirs(const char *path)
@@ -373,8 +373,10 @@ static int set_attrs(point *p, vtab *def, vtab *errors, const char *name)
     for (int i = 0; i < def->n; i++) {
         const char *key = def->keys[i];
         int a = attr_index(key);
-        if (a == 0 || a == 1 || a == 38 || a == 39 || a == 40 || a == 41) continue;  /* kept by the server */
-        if (a == 6) {                                                                  /* newtag renames */
+        const char *an = a >= 0 ? attr_names[a] : "";
+        if (!strcmp(an, "pointid") || !strcmp(an, "recno") || !strcmp(an, "creationdate") || !strcmp(an, "creator") ||
+            !strcmp(an, "changedate") || !strcmp(an, "changer")) continue;            /* kept by the server */
+        if (!strcmp(an, "newtag")) {                                                   /* renames the point */
             const char *nt = var_as_cstr(def->vals[i]);
             if (!nt || !*nt) { vt_put(perr, key, v_status(ST_BADARG)); bad = 1; continue; }
             pointlist all = store_points();
@@ -387,7 +389,7 @@ static int set_attrs(point *p, vtab *def, vtab *errors, const char *name)
         }
         var *v = a >= 0 ? coerce_attr(attr_types[a], def->vals[i]) : var_copy(def->vals[i]);
         if (!v) { vt_put(perr, key, v_status(ST_WRONGTYPE)); bad = 1; continue; }
-        if (a == 15 && v->u.s.n && store_stateset_id(v->u.s.p) < 0) {               /* digitalset must exist */
+        if (!strcmp(an, "digitalset") && v->u.s.n && store_stateset_id(v->u.s.p) < 0) {   /* the set must exist */
             var_free(v); vt_put(perr, key, v_status(ST_SETNOTFOUND)); bad = 1; continue;
         }
         vt_put(p->attrs, a >= 0 ? attr_names[a] : key, v);
@@ -639,13 +641,16 @@ static void free_sets(sset *s, int n)
 static const char *system_states[] = { "Bad Input", "Calc Failed", "No Data", "Pt Created", "Shutdown" };
 static const int system_codes[] = { 211, 246, 248, 251, 254 };
 
+/* a set's names only: { name: id }; with its states: { "0": state, "1": state, ... } */
 static vtab *set_table(int id, const char *name, varr *states, int infoonly)
 {
     vtab *t = vt_new();
-    vt_put(t, "setid", v_int32(id));
-    vt_put(t, "name", v_str(name));
-    vt_put(t, "count", v_int32(states ? states->n : 0));
-    if (!infoonly && states) vt_put(t, "states", v_array(va_copy(states)));
+    if (infoonly) { vt_put(t, name, v_int32(id)); return t; }
+    for (int i = 0; states && i < states->n; i++) {
+        char key[16];
+        snprintf(key, sizeof key, "%d", i);
+        vt_put(t, key, var_copy(states->items[i]));
+    }
     return t;
 }
 

@@ -13,7 +13,20 @@ using OSIsoft.AF.UI;
 
 namespace OSIsoft.AF.UI.Search
 {
+    /// <summary>
+    /// Time ranges offered ready-made in the search dialogs; NoneNoCustomMapping marks a range that matches none of them.
+    /// </summary>
     public enum PreCannedTime
     {
+        NoneNoCustomMapping,
+        CurrentSettings,
+        Anytime,
+        Today,
+        Yesterday,
+        PastEightHours,
+        PastDay,
+        PastWeek,
+        PastMonth,
+        PastYear,
     }
 }

@@ -14,7 +14,12 @@ using OSIsoft.AF.UI;
 
 namespace OSIsoft.AF.UI.WPF
 {
+    /// <summary>
+    /// How much of an analysis rule the editor shows.
+    /// </summary>
     public enum AFEditorViewMode
     {
+        Full,
+        Compact,
     }
 }

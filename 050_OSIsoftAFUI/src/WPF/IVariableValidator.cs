@@ -14,7 +14,12 @@ using OSIsoft.AF.UI;
 
 namespace OSIsoft.AF.UI.WPF
 {
+    /// <summary>
+    /// Checks the attribute mapped to a variable of an analysis.
+    /// </summary>
     public interface IVariableValidator
     {
+        System.Windows.Controls.ValidationResult Validate(VariableViewModel variableViewModel, IAFAttribute attribute);
+        void RefreshValidations();
     }
 }

@@ -17,4 +17,13 @@ public enum AFAnalysisError
     FailedToLoadInputDataReferences,
     FailedToLoadAnalysisRule,
     InputIsExcluded,
+
+    /// <summary>A required input is not resolved.</summary>
+    ResolutionRequired = FailedToResolveRequiredInputVariable,
+    /// <summary>An input or output resolved to an attribute whose data reference could not be loaded.</summary>
+    ResolutionFailedOnDataReference = FailedToLoadDataReference,
+    /// <summary>Further inputs' data references could not be loaded.</summary>
+    ResolutionFailedOnAdditionalDataReference = FailedToLoadInputDataReferences,
+    /// <summary>An output resolved to an attribute that cannot take its values.</summary>
+    OutputNotCompatible = IncompatibleAttribute,
 }

@@ -96,6 +96,18 @@ namespace OSIsoft.AF.Analysis
             Initialize(0, severity, false, null);
         }
 
+        /// <summary>
+        /// Initializes a new instance for a configuration problem of <paramref name="analysisRule"/>:
+        /// the error code is <paramref name="error"/>, the message is <paramref name="message"/>
+        /// formatted with <paramref name="args"/>, and the source names the rule.
+        /// </summary>
+        internal AFAnalysisException(AFAnalysisError error, AFAnalysisRule analysisRule, bool isSdkError, string message, params string[] args)
+            : base(AFSupport.FormatString(message, args))
+        {
+            Initialize((int)error, AFAnalysisErrorSeverity.Error, isSdkError, args);
+            Source = analysisRule?.Name;
+        }
+
         private void Initialize(int errorCode, AFAnalysisErrorSeverity severity, bool isSDKError, string[] args)
         {
 			ErrorCode = errorCode;

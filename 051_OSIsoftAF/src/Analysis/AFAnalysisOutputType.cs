@@ -9,4 +9,12 @@ public enum AFAnalysisOutputType
     SingleValue = 1,
     EventFrame = 6,
     ScheduleEvaluation = 7,
+    /// <summary>
+    /// The output is written to an attribute (the same number as AFAnalysisInputType.Attribute).
+    /// </summary>
+    Attribute = 2,
+    /// <summary>
+    /// The output is a value of any type, kept as it is.
+    /// </summary>
+    Value = 8,
 }

@@ -7,6 +7,7 @@ using System.Linq;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Search;
+using AFAnalysisExceptionKind = OSIsoft.AF.Analysis.AFAnalysisError;
 
 namespace OSIsoft.AF.Analysis
 {

@@ -9,4 +9,7 @@ public enum AFAttributeVariableType
     OptionalInput,
     Output,
     Intermediate,
+
+    /// <summary>An input that must be resolved: the same value as <see cref="Input"/>.</summary>
+    RequiredInput = Input,
 }

@@ -13,4 +13,7 @@ public enum AFPriority : byte
     Normal,
     BelowNormal,
     Low,
+
+    /// <summary>No priority set.</summary>
+    None,
 }

@@ -289,7 +289,7 @@ namespace OSIsoft.AF.Analysis
                 return null;
 
             // search None is not supported
-            if (filter.Type == AFSearchMode.None)
+            if (filter.Type == AFPathFilterType.None)
             {
                 throw new NotSupportedException(AFSupport.FormatString(Resources.ERR_UNSUPPORTED_PATH_FILTER, filter.Type, this.Identity));
             }

@@ -370,7 +370,7 @@ namespace OSIsoft.AF.Notification
             // A null parent collection gets past ValidateName but then throws on the duplicate
             // check. Renaming a format that is not in a collection fails.
             AFDeliveryFormats parentCollection = ParentCollection<AFDeliveryFormats>();
-            ValidateName(parentCollection, newName, "name");
+            ValidateName<AFDeliveryFormat>(parentCollection, newName, "name");
             // Duplicates are checked per delivery channel, so the same name can exist under
             // different channels.
             parentCollection.CheckForDuplicateName(DeliveryChannelPlugIn, newName);

@@ -17,6 +17,11 @@ namespace OSIsoft.AF.Notification
 		/// <summary>
 		/// Notification triggers whenever any of the attributes fires an event.
 		/// </summary>
-		Any = 0x0002
+		Any = 0x0002,
+
+		/// <summary>The option a new notification rule gets: the same value as <see cref="HighestSeverity"/>.</summary>
+		ByEvent = HighestSeverity,
+		/// <inheritdoc cref="ByEvent"/>
+		ResendEveryScanUntilResolved = HighestSeverity,
 	}
 }

@@ -710,7 +710,7 @@ namespace OSIsoft.AF.Notification
                         // these events get raised when the event list is processed
                         co.AFTransactable.AddChangedEvent(AFChangeAction.Delete, Guid.Empty);
                         // deleting the items raises their own type of change event
-                        co.DeleteItem(system, false, true, true);
+                        co.DeleteItem(system, false, true, true, false);
                     }
                 }
             }
@@ -1526,7 +1526,7 @@ namespace OSIsoft.AF.Notification
 
         override protected void ValidateNameInParentCollection(String newName)
         {
-            ValidateName(ParentCollection<AFNotificationContactTemplates>(), newName, "name");
+            ValidateName<AFNotificationContactTemplate>(ParentCollection<AFNotificationContactTemplates>(), newName, "name");
         }
 
         internal override String GetEncodedName(AFEncodeType encodeType, bool inLoad)
@@ -1542,7 +1542,7 @@ namespace OSIsoft.AF.Notification
 
         internal override bool AddToCollection(AFCollection parentCollection)
         {
-            ExpandAndValidateName(parentCollection, Name, !IsDefinedByActiveDirectory);
+            ExpandAndValidateName<AFNotificationContactTemplate>(parentCollection, Name, !IsDefinedByActiveDirectory);
             return base.AddToCollection(parentCollection);
         }
 
@@ -1798,7 +1798,7 @@ namespace OSIsoft.AF.Notification
                         var exception = new ArgumentException(AFSupport.FormatString(p.Resources.ERR_IMPORT_CONTACTTYPE_ENUM_NOT_RECOGNIZED, nodeValue, FriendlyName()), argumentException);
                         // If the progress handler asks to stop, the rest of the row is not
                         // applied. Otherwise import continues with the contact type unchanged.
-                        if (importInfo.RaiseProgressEvent(this, exception))
+                        if (importInfo.RaiseProgressEvent(this, exception, true))
                         {
                             return;
                         }
@@ -1841,7 +1841,7 @@ namespace OSIsoft.AF.Notification
                                 if (hasProblem)
                                 {
                                     var exception = new InvalidOperationException(AFSupport.FormatString(p.Resources.ERR_IMPORT_CANNOT_CHANGE_CONTACT, Name));
-                                    importInfo.RaiseProgressEvent(this, exception);
+                                    importInfo.RaiseProgressEvent(this, exception, true);
                                     return;
                                 }
                             }
@@ -1901,7 +1901,7 @@ namespace OSIsoft.AF.Notification
                         if (plugin == null)
                         {
                             var exception = new InvalidOperationException(AFSupport.FormatString(p.Resources.ERR_IMPORT_DELIVERYCHANNEL_NOT_FOUND, nodeValue, FriendlyName()));
-                            if (importInfo.RaiseProgressEvent(this, exception))
+                            if (importInfo.RaiseProgressEvent(this, exception, true))
                             {
                                 return;
                             }
@@ -1933,7 +1933,7 @@ namespace OSIsoft.AF.Notification
                 // all others are rethrown.
                 if (AFImportInfo.IsCatchableException(ex))
                 {
-                    if (importInfo.RaiseProgressEvent(this, ex))
+                    if (importInfo.RaiseProgressEvent(this, ex, true))
                     {
                         return;
                     }
@@ -1989,7 +1989,7 @@ namespace OSIsoft.AF.Notification
             {
                 if (AFImportInfo.IsCatchableException(exception))
                 {
-                    if (importInfo.RaiseProgressEvent(this, exception))
+                    if (importInfo.RaiseProgressEvent(this, exception, true))
                     {
                         return null;
                     }
@@ -2061,7 +2061,7 @@ namespace OSIsoft.AF.Notification
                 {
                     if (AFImportInfo.IsCatchableException(exception))
                     {
-                        if (importInfo.RaiseProgressEvent(this, exception))
+                        if (importInfo.RaiseProgressEvent(this, exception, true))
                         {
                             return;
                         }
@@ -2614,7 +2614,7 @@ namespace OSIsoft.AF.Notification
                             AFNotificationContact child = notificationContacts[index];
                             if (!matchedContact.Equals(child))
                             {
-                                notificationContacts.MoveItem(index, matchedContact);
+                                notificationContacts.Swap(index, notificationContacts.IndexOf(matchedContact));
                             }
                         }
                         index++;
@@ -2626,7 +2626,7 @@ namespace OSIsoft.AF.Notification
                 {
                     foreach (AFNotificationContact child in templateMap.Values)
                     {
-                        notificationContacts.RemoveTemplateItem(child);
+                        notificationContacts.RemoveTemplateItem(child, true);
                     }
                 }
             }

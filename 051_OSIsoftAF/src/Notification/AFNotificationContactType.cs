@@ -19,6 +19,9 @@ namespace OSIsoft.AF.Notification
       /// <summary>
       /// A notification escalation.
       /// </summary>
-      Escalation = 0x2
-   }
+      Escalation = 0x2,
+
+      /// <summary>The same value as <see cref="Individual"/>.</summary>
+      IndividualContact = Individual,
+    }
 }

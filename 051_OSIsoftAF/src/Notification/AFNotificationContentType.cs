@@ -59,6 +59,9 @@ namespace OSIsoft.AF.Notification
       /// <summary>
       /// Selects the default standard behavior.
       /// </summary>
-      Standard = 1 << 11
-   } // enum
+      Standard = 1 << 11,
+
+      /// <summary>Content defined by the user.</summary>
+      User = 1 << 12,
+} // enum
 }

@@ -2094,7 +2094,7 @@ namespace OSIsoft.AF.Notification
         /// <exception cref="AFException">NewName already exists.</exception>
         protected override void ValidateNameInParentCollection(string newName)
         {
-            ValidateName(ParentCollection<AFNotificationRules>(), newName, "name");
+            ValidateName<AFNotificationRule>(ParentCollection<AFNotificationRules>(), newName, "name");
         }
 
         /// <summary>
@@ -2624,7 +2624,7 @@ namespace OSIsoft.AF.Notification
         {
             // The name is expanded and validated against the new parent, so a duplicate is
             // rejected before the rule is added.
-            this.ExpandAndValidateName(parentCollection, this.Name, true);
+            this.ExpandAndValidateName<AFNotificationRule>(parentCollection, this.Name, true);
 
             // Call the base to notify the collection that we have been added.
             return base.AddToCollection(parentCollection);

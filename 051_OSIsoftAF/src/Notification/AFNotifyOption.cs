@@ -17,6 +17,9 @@ namespace OSIsoft.AF.Notification
 		/// <summary>
 		/// Notify when an event frame starts and ends.
 		/// </summary>
-		EventStartAndEnd = 0x0002
+		EventStartAndEnd = 0x0002,
+
+		/// <summary>The option a new subscriber gets: the same value as <see cref="EventStart"/>.</summary>
+		Default = EventStart,
 	}
 }

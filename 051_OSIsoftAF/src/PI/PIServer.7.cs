@@ -449,6 +449,8 @@ namespace OSIsoft.AF.PI
                         supports.SetValue(VersionExtensions.SupportTimeSeriesUpdates(Channel.ServerVersion, out version), i);
                         break;
                     case PIServerFeature.DeleteRange:
+                    case PIServerFeature.DataArchive_ReplaceRange:
+                        // Replacing a range is a range delete followed by the new events.
                         // Range delete needs the connected server's version to support it. In a
                         // collective, the combined collective flag then decides.
                         if (VersionExtensions.SupportRangeDeleteEvent(Channel.ServerVersion, out version))

@@ -212,7 +212,7 @@ namespace OSIsoft.AF.Search
             switch (token.Filter)
             {
                 case AFSearchFilter.Category:
-                    if (!AFAnalysisSearch.EvaluateCategory(token, AFIdentity.CategoryAnalysis, item.CategoriesString))
+                    if (!EvaluateCategory(token, AFIdentity.CategoryAnalysis, item.CategoriesString))
                     {
                         flag = false;
                         break;
@@ -244,7 +244,7 @@ namespace OSIsoft.AF.Search
                     else
                         break;
                 case AFSearchFilter.GroupID:
-                    if (!AFAnalysisSearch.EvaluateShort(token, item.GroupID))
+                    if (!EvaluateShort(token, item.GroupID))
                     {
                         flag = false;
                         break;
@@ -276,7 +276,7 @@ namespace OSIsoft.AF.Search
                     else
                         break;
                 case AFSearchFilter.OwnerName:
-                    if (!AFSearch.EvaluateUser(token, item.AFSecurity.OwnerName))
+                    if (!EvaluateUser(token, item.AFSecurity.OwnerName))
                     {
                         flag = false;
                         break;

@@ -547,22 +547,22 @@ namespace OSIsoft.AF.Search
             switch (token.AFObjectField)
             {
                 case AFObjectField.Categories:
-                    return NonNullString(atHeader.CategoriesString);
+                    return AFObject.NonNullString(atHeader.CategoriesString);
                 case AFObjectField.CreationDate:
                     // The header has no creation date, so AFTime.MinValue stands in.
                     return AFTime.MinValue;
                 case AFObjectField.Description:
-                    return NonNullString(atHeader.Description);
+                    return AFObject.NonNullString(atHeader.Description);
                 case AFObjectField.ID:
                     return atHeader.ID;
                 case AFObjectField.ModifyDate:
                     return new AFTime(atHeader.ModifiedDate);
                 case AFObjectField.Name:
-                    return NonNullString(atHeader.Name);
+                    return AFObject.NonNullString(atHeader.Name);
                 case AFObjectField.Target:
                     // The target name is looked up on the client from the header's TargetID, at
                     // this search's query date; an unknown id gives an empty string.
-                    return NonNullString(AFElementTemplate.FindElementTemplate(PISystem, atHeader.TargetID, QueryDate)?.Name);
+                    return AFObject.NonNullString(AFElementTemplate.FindElementTemplate(PISystem, atHeader.TargetID, QueryDate)?.Name);
                 case AFObjectField.TargetID:
                     return atHeader.TargetID;
             }
@@ -575,6 +575,11 @@ namespace OSIsoft.AF.Search
 namespace OSIsoft.AF.Search
 #pragma warning restore SA1201
 {
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using OSIsoft.AF.Analysis;
+
     public partial class AFAnalysisTemplateSearch
     {
         /// <summary>

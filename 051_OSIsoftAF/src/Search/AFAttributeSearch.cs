@@ -542,7 +542,7 @@ namespace OSIsoft.AF.Search
 				if (_parentIdentity == AFIdentity.Undefined)
 				{
 					// Check for Element and EventFrame
-					var tokenType = TokenCollection.FindFirstSearchTokenOfFilter<AFSearchTokenBase>(AFSearchFilter.Element, AFSearchFilter.EventFrame)?.Filter ?? AFSearchFilter.None;
+					var tokenType = TokenCollection.FindFirstSearchTokenOfFilter<AFSearchTokenBase>(new[] { AFSearchFilter.Element, AFSearchFilter.EventFrame })?.Filter ?? AFSearchFilter.None;
 
 					switch (tokenType)
 					{

@@ -321,12 +321,12 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.Name:
                     // Name, Description and TemplateName comparisons ignore case and allow
                     // wildcards. A case with no template passes a null name to the comparison.
-                    if (!EvaluateString(exactCase: false, compareOperator: token.Operator, a: item.Name, b: token.Value, wildcards: true))
+                    if (!EvaluateString(false, token.Operator, item.Name, token.Value, true))
                         isMatch = false;
                     break;
 
                 case AFSearchFilter.Description:
-                    if (!EvaluateString(exactCase: false, compareOperator: token.Operator, a: item.Description, b: token.Value, wildcards: true))
+                    if (!EvaluateString(false, token.Operator, item.Description, token.Value, true))
                         isMatch = false;
                     break;
 
@@ -373,7 +373,7 @@ namespace OSIsoft.AF.Search
                     break;
 
                 case AFSearchFilter.TemplateName:
-                    if (!EvaluateString(exactCase: false, compareOperator: token.Operator, a: item.Template?.Name, b: token.Value, wildcards: true))
+                    if (!EvaluateString(false, token.Operator, item.Template?.Name, token.Value, true))
                         isMatch = false;
                     break;
 

@@ -146,6 +146,15 @@ namespace OSIsoft.AF.Search
         {
         }
 
+        /// <summary>
+        /// A search that only evaluates <paramref name="valueQueries"/> against elements loaded by
+        /// the caller.
+        /// </summary>
+        internal AFElementSearch(in AFDatabase database, in IList<AFAttributeValueQuery> valueQueries)
+            : base(database?.PISystem, database, valueQueries)
+        {
+        }
+
         internal AFElementSearch(in PISystem system, in AFDatabase database, in IList<AFSearchTokenBase> tokens, ref Dictionary<Guid, AFSearch> searches)
             : base(in system, in database, in tokens, ref searches)
         {
@@ -373,7 +382,7 @@ namespace OSIsoft.AF.Search
                         result = false;
                     break;
                 case AFSearchFilter.OwnerName:
-                    if (!AFSearch.EvaluateUser(token, item.AFSecurity.OwnerName))
+                    if (!EvaluateUser(token, item.AFSecurity.OwnerName))
                         result = false;
                     break;
                 case AFSearchFilter.Parent:

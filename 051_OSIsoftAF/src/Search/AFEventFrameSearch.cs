@@ -306,6 +306,14 @@ namespace OSIsoft.AF.Search
             : base(database, name, tokens)
         { }
 
+        /// <summary>
+        /// A search that only evaluates <paramref name="valueQueries"/> against event frames loaded
+        /// by the caller.
+        /// </summary>
+        internal AFEventFrameSearch(in AFDatabase database, in IList<AFAttributeValueQuery> valueQueries)
+            : base(database?.PISystem, database, valueQueries)
+        { }
+
         //internal methods are needed in order to pass in PISystem and Database
         internal AFEventFrameSearch(in PISystem system, in AFDatabase database, in IList<AFSearchTokenBase> tokens, ref Dictionary<Guid, AFSearch> searches)
             : base(in system, in database, in tokens, ref searches)
@@ -533,7 +541,7 @@ namespace OSIsoft.AF.Search
                     // chain yield null. That element then counts as a match only when the token
                     // value is empty, so an empty template filter accepts referenced elements that
                     // have no template.
-                    if (!EvaluateObjects(token, AFIdentity.ElementTemplate, item.ReferencedElements, (l, r) =>
+                    if (!EvaluateObjects<AFElement, AFElementTemplate>(token, AFIdentity.ElementTemplate, item.ReferencedElements, (l, r) =>
                     {
                         // this code doesn't consider PreferEarlyVersions DB setting, so will use latest version of templates only
                         return r?.Template?.IsTypeOf(l) is bool b ? b : string.IsNullOrEmpty(token.Value);
@@ -1062,7 +1070,7 @@ namespace OSIsoft.AF.Search
             using (var search = new AFEventFrameSearch(in database, in drValueQuery))
             {
                 search.FullyLoadItems(items);
-                invalid = search.GetInvalidEvaluatedItemIds(in queryTime, in items);
+                invalid = search.GetInvalidEvaluatedItemIds(in queryTime, items);
             }
 
             // Removal is by ID after the search is disposed, so the collection is not changed

@@ -247,7 +247,7 @@ namespace OSIsoft.AF.Search
 						match = false;
 					break;
 				case AFSearchFilter.CreationDate:
-					if (!EvaluateTime(token, item.CreationDate, AFTime.MaxValue))
+					if (!EvaluateTime(token, item.AFTransactable.CreationDate, AFTime.MaxValue))
 						match = false;
 					break;
 				case AFSearchFilter.Description:
@@ -263,7 +263,7 @@ namespace OSIsoft.AF.Search
 						match = false;
 					break;
 				case AFSearchFilter.ModifyDate:
-					if (!EvaluateTime(token, item.ModifyDate, AFTime.MaxValue))
+					if (!EvaluateTime(token, item.AFTransactable.ModifyDate, AFTime.MaxValue))
 						match = false;
 					break;
 				case AFSearchFilter.Name:
@@ -408,7 +408,7 @@ namespace OSIsoft.AF.Search
 			{
 				// Full scan: every template on the system is fetched, and each one is checked with
 				// IsMatch against all tokens.
-				using (var proxy = PISystem.GetProxy(dataOnly: false))
+				using (var proxy = PISystem.GetProxy(false))
 				{
 					data = proxy.GetNotificationContactTemplateList(PISystem, DateTime.MinValue, sortField, sortOrder, pageSize, out bool dummy, out DateTime dummy2);
 				}

@@ -52,6 +52,14 @@ namespace OSIsoft.AF.Search
             : base(AFObject.TypeToIdentity(typeof(T)), system, database, tokens, ref searches)
         { }
 
+        private protected AFSearch(AFDatabase database, string name, IList<AFSearchTokenBase> tokens)
+            : base(AFObject.TypeToIdentity(typeof(T)), database?.PISystem, database, name, tokens)
+        { }
+
+        private protected AFSearch(PISystem system, string name, IList<AFSearchTokenBase> tokens)
+            : base(AFObject.TypeToIdentity(typeof(T)), system, null, name, tokens)
+        { }
+
 #pragma warning disable 618
         private protected AFSearch(in PISystem system, in AFDatabase database, in IList<AFAttributeValueQuery> valueQueries)
             : base(AFObject.TypeToIdentity(typeof(T)), system, database, valueQueries)

@@ -42,6 +42,15 @@ namespace OSIsoft.AF.Search
         /// <param name="searchOperator">The <see cref="AFSearchOperator"/> that specifies the type of the search.</param>
         /// <param name="validateValues">if set to <c>true</c> validate the search values.</param>
         /// <param name="allowValueFilter">Allow value filter when creating this search filter</param>
+        /// <summary>
+        /// A filter token without values, for a token that holds nested tokens instead.
+        /// </summary>
+        internal AFSearchFilterToken(AFSearchFilter filter)
+            : base(filter)
+        {
+            Operator = AFSearchOperator.Equal;
+        }
+
         internal AFSearchFilterToken(AFSearchFilter filter, string[] values, AFSearchOperator searchOperator,
                                     bool validateValues = true, bool allowValueFilter = false)
             : base(filter)

@@ -89,6 +89,31 @@ namespace OSIsoft.AF.Search
         #endregion
 
         /// <summary>
+        /// Copies a base token into the structure: a query token keeps its filter and nested
+        /// tokens, a value token its path, operator, values and type, a filter token its filter,
+        /// operator and values. An expression token (And/Or) has no such form.
+        /// </summary>
+        internal AFSearchToken(AFSearchTokenBase token)
+        {
+            switch (token)
+            {
+                case AFSearchQueryToken query:
+                    this = new AFSearchToken(query.Filter, AFSearchOperator.Equal, null, String.Empty, String.Empty, query.TokenCollection.Select(t => new AFSearchToken(t)).ToList());
+                    break;
+                case AFSearchValueToken value:
+                    string valueType = value.ValueType == AFSearchValueType.EnumerationSet ? value.ValueTypeQualifier
+                        : value.ValueType == AFSearchValueType.None ? String.Empty : value.ValueType.ToString();
+                    this = new AFSearchToken(AFSearchFilter.Value, value.Operator, value.Values, valueType, value.Path, null);
+                    break;
+                case AFSearchFilterToken filter:
+                    this = new AFSearchToken(filter.Filter, filter.Operator, filter.Values, String.Empty, null, null);
+                    break;
+                default:
+                    throw new NotSupportedException(AFSupport.FormatString(OSIsoft.AF.Properties.Resources.ERR_SEARCH_INVALID_TOKEN_JOIN, token));
+            }
+        }
+
+        /// <summary>
         /// Every public constructor funnels here. Nested-token constructors pass String.Empty for
         /// the path, and the non-Value constructors pass String.Empty for the type hint.
         /// </summary>

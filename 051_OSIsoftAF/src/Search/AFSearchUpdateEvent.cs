@@ -6,7 +6,7 @@ namespace OSIsoft.AF.Search
     /// Event raised when an update occurs to a subscribed search.
     /// </summary>
     /// <typeparam name="T">Type of item found by the search.</typeparam>
-    public class AFSearchUpdateEvent<T>
+    public class AFSearchUpdateEvent<T> where T : AFObject
     {
         /// <summary>
         /// Subscribed search.

@@ -15,6 +15,11 @@ namespace OSIsoft.AF.Search
         PISystem PISystem { get; }
 
         /// <summary>
+        /// The search's tokens.
+        /// </summary>
+        IList<AFSearchToken> Tokens { get; }
+
+        /// <summary>
         /// Returns the objects that match the search, starting at <paramref name="startIndex"/>.
         /// </summary>
         IEnumerable<T> FindObjects(int startIndex = 0, bool fullLoad = false, int pageSize = 0);

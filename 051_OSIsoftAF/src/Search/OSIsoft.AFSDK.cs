@@ -145,6 +145,41 @@ namespace OSIsoft.AF.Search {
         /// The ref parameter only hands in the shared dictionary. The field then refers to that
         /// same instance, so a search registered by any member is visible to all.
         /// </summary>
+        /// <summary>
+        /// Change notifications forwarded by SubscribedSearches to the searches subscribed to
+        /// changes. A search keeps no matches of its own between calls, so it has nothing to
+        /// update unless a derived search overrides these.
+        /// </summary>
+        internal virtual void Observe(System.Collections.Generic.IEnumerable<AFChangeInfo> changeInfos) {
+        }
+        internal virtual void Observe(OSIsoft.AF.Service.dcObjectChange[] changes) {
+        }
+        internal virtual void ProcessUnchangedItems() {
+        }
+        internal virtual void OnChangesCompleted() {
+        }
+        /// <summary>
+        /// A search whose only tokens are one Value filter per query of
+        /// <paramref name="valueQueries"/>; each token is evaluated with its query.
+        /// </summary>
+        private protected AFSearch(AFIdentity identity, in PISystem system, in AFDatabase database, in System.Collections.Generic.IList<OSIsoft.AF.Asset.AFAttributeValueQuery> valueQueries)
+            : this(identity, in system, in database, string.Empty, CreateValueTokens(valueQueries, out System.Collections.Generic.Dictionary<System.Guid, OSIsoft.AF.Asset.AFAttributeValueQuery> queries)) {
+            ValueQueries = queries;
+            _hasValueQuery = queries.Count > 0;
+        }
+        private static System.Collections.Generic.IList<AFSearchTokenBase> CreateValueTokens(System.Collections.Generic.IList<OSIsoft.AF.Asset.AFAttributeValueQuery> valueQueries, out System.Collections.Generic.Dictionary<System.Guid, OSIsoft.AF.Asset.AFAttributeValueQuery> queries) {
+            queries = new System.Collections.Generic.Dictionary<System.Guid, OSIsoft.AF.Asset.AFAttributeValueQuery>();
+            System.Collections.Generic.List<AFSearchTokenBase> tokens = new System.Collections.Generic.List<AFSearchTokenBase>();
+            if (valueQueries != null) {
+                foreach (OSIsoft.AF.Asset.AFAttributeValueQuery query in valueQueries) {
+                    string path = query.AttributePath ?? ("|" + query.AttributeTemplate?.Name);
+                    AFSearchValueToken token = new AFSearchValueToken(path, System.Convert.ToString(query.AttributeValue, System.Globalization.CultureInfo.InvariantCulture), query.Operator);
+                    tokens.Add(token);
+                    queries[token.TokenID] = query;
+                }
+            }
+            return tokens;
+        }
         private protected AFSearch(AFIdentity identity, in PISystem system, in AFDatabase database, in System.Collections.Generic.IList<AFSearchTokenBase> tokens, ref System.Collections.Generic.Dictionary<System.Guid, AFSearch> searches) : this(identity, in system, in database, string.Empty, in tokens) {
             Searches = searches;
         }

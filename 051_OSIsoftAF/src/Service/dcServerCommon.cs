@@ -66,6 +66,13 @@ namespace OSIsoft.AF.Service
         /// </summary>
         internal static IAFServerChannel GetProxy(dcConnectionProtocol protocol, string host, int port, string accountName, TimeSpan timeout, int maxSize, NetworkCredential credential)
         {
+            // AF_SERVER_STANDIN names the assembly (or its file) of an in-process stand-in for the server.
+            string standIn = Environment.GetEnvironmentVariable("AF_SERVER_STANDIN");
+            if (!string.IsNullOrEmpty(standIn))
+            {
+                System.Reflection.Assembly assembly = File.Exists(standIn) ? System.Reflection.Assembly.LoadFrom(standIn) : System.Reflection.Assembly.Load(standIn);
+                return (IAFServerChannel)assembly.GetType("AFServerStandIn.StandInChannel", true).GetMethod("Create").Invoke(null, new object[] { host });
+            }
             EndpointAddress address = GetProxyAddress(false, protocol, host, port, accountName);
             AFServerClient proxy = new AFServerClient(GetProxyBinding(false, protocol, timeout, maxSize), address);
             proxy.ChannelFactory.Credentials.Windows.AllowedImpersonationLevel = TokenImpersonationLevel.Impersonation;

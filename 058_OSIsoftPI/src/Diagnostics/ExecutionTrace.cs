@@ -6,7 +6,7 @@ namespace OSIsoft.PI.Diagnostics
     /// <summary>
     /// Encapsulates PINet execution trace functionality.
     /// </summary>
-    internal static class ExecutionTrace
+    internal static partial class ExecutionTrace
     {
         // -----------------------
         // Fields

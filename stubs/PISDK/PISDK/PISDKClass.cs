@@ -36,6 +36,26 @@ namespace PISDK
             get { return typeof(PISDKClass).Assembly.GetName().Version.ToString(); }
         }
 
+        /// <summary>The data access timeout (seconds) servers get unless they set their own.</summary>
+        public int Timeout
+        {
+            get { return (int?)Archive.LoadServers().Root.Attribute("timeout") ?? 60; }
+            set { SetSetting("timeout", value); }
+        }
+
+        /// <summary>The connection timeout (seconds) servers get unless they set their own.</summary>
+        public int ConnectTimeout
+        {
+            get { return (int?)Archive.LoadServers().Root.Attribute("connecttimeout") ?? 10; }
+            set { SetSetting("connecttimeout", value); }
+        }
+
+        /// <summary>The point at a path "\\server\tag".</summary>
+        public PIPoint GetPoint(string PathName)
+        {
+            return (PIPoint)RestoreObject("PISDK:Point:" + PathName, null);
+        }
+
         /// <summary>The name the library's log gives this program.</summary>
         public string Identifier { get; set; }
 
@@ -97,6 +117,13 @@ namespace PISDK
         {
             object server = _servers[persistenceData.Split(':').Last().TrimStart('\\').Split('\\')[0]];
             pServers.Add(((Server)server).Name, ref server);
+        }
+
+        private static void SetSetting(string name, int value)
+        {
+            XDocument servers = Archive.LoadServers();
+            servers.Root.SetAttributeValue(name, value);
+            Archive.SaveServers(servers);
         }
 
         private static NamedValues Options(string section)
@@ -163,13 +190,23 @@ namespace PISDK
             return Archive.LoadServers().Root.Elements("server").Select(s => this[s.Attribute("name").Value]).ToList().GetEnumerator();
         }
 
-        public Server Add(string Name, NamedValues nvOptions, string ConnectionType, bool Confirmed)
+        /// <summary>Adds a known server; the connection string may give its default user ("UID=") and port ("port=").</summary>
+        public Server Add(string Name, string ConnectionString, string ConnectionType, bool Confirmed)
         {
             XDocument servers = Archive.LoadServers();
             if (Find(servers, Name) != null)
                 throw Archive.Invalid("Server " + Name + " is already in the known servers table");
-            servers.Root.Add(new XElement("server", new XAttribute("name", Name), new XAttribute("path", Name), new XAttribute("id", Guid.NewGuid().ToString()),
-                new XAttribute("connectiontype", ConnectionType ?? "")));
+            XElement entry = new XElement("server", new XAttribute("name", Name), new XAttribute("path", Name), new XAttribute("id", Guid.NewGuid().ToString()),
+                new XAttribute("connectiontype", ConnectionType ?? ""));
+            foreach (string part in (ConnectionString ?? "").Split(';'))
+            {
+                string[] pair = part.Split(new[] { '=' }, 2);
+                if (pair.Length == 2 && pair[0].Trim().Equals("UID", StringComparison.OrdinalIgnoreCase))
+                    entry.SetAttributeValue("user", pair[1].Trim());
+                else if (pair.Length == 2 && pair[0].Trim().Equals("port", StringComparison.OrdinalIgnoreCase))
+                    entry.SetAttributeValue("port", int.Parse(pair[1].Trim(), System.Globalization.CultureInfo.InvariantCulture));
+            }
+            servers.Root.Add(entry);
             Archive.SaveServers(servers);
             return this[Name];
         }

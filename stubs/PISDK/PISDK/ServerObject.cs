@@ -126,13 +126,13 @@ namespace PISDK
 
         public int Timeout
         {
-            get { return (int?)Entry.Attribute("timeout") ?? 60; }
+            get { return (int?)Entry.Attribute("timeout") ?? new PISDKClass().Timeout; }
             set { SetEntry("timeout", value.ToString(CultureInfo.InvariantCulture)); }
         }
 
         public int ConnectTimeout
         {
-            get { return (int?)Entry.Attribute("connecttimeout") ?? 10; }
+            get { return (int?)Entry.Attribute("connecttimeout") ?? new PISDKClass().ConnectTimeout; }
             set { SetEntry("connecttimeout", value.ToString(CultureInfo.InvariantCulture)); }
         }
 
@@ -188,9 +188,10 @@ namespace PISDK
         }
 
         // IServerConnect
-        public void Open_s(ref string ConnectionString)
+        /// <summary>Opens with a connection string given as its UTF-16 bytes.</summary>
+        public void Open_s(ref Array ConnectionBytes)
         {
-            Open(ConnectionString);
+            Open(System.Text.Encoding.Unicode.GetString((byte[])ConnectionBytes));
         }
 
         public string DisplayUser

@@ -18,9 +18,9 @@ namespace PISDKCommon
 
         public object Result { get; private set; }
 
-        public int CallCompleteEvent
+        public long CallCompleteEvent
         {
-            get { return _complete.SafeWaitHandle.DangerousGetHandle().ToInt32(); }
+            get { return _complete.SafeWaitHandle.DangerousGetHandle().ToInt64(); }
         }
 
         public void Cancel()

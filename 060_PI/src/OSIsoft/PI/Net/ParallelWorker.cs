@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using OSIsoft.PI.Net.Base;
-using OSIsoft.PI.Net.Diagnostics;
 using System.IO.MemoryMappedFiles;
 
 namespace OSIsoft.PI.Net

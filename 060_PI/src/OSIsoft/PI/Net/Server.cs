@@ -379,7 +379,7 @@ namespace OSIsoft.PI.Net
             if (!handle.Channel.ServerVersion.SupportHighAvailability(out minimumRequiredVersion))
             {
                 throw new PIVersionNotSupportedException(
-                    Resources.ServerConfigurationChangeNotSupported, minimumRequiredVersion);
+                    Resources.Localizable.ServerConfigurationChangeNotSupported, minimumRequiredVersion);
             }
 
             using (var transaction = new VariantTableTable()) // this will contain only 1 table: <serverName> table

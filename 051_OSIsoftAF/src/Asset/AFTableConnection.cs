@@ -1,0 +1,6 @@
+namespace OSIsoft.AF.Asset
+{
+    public sealed partial class AFTableConnection : AFObject, IAFNamedObject
+    {
+    }
+}

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The asset server stand-in (stubs/AFServer) implements the internal contract IAFServer in-process.
+[assembly: InternalsVisibleTo("AFServerStandIn")]
