@@ -5,7 +5,6 @@ using OSIsoft.AF.PI;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UI;
 using OSIsoft.AF.UI.Search;
-using OSIsoft.AF.UI.ValueEntry;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -13,8 +13,6 @@ namespace OSIsoft.AF.UI
 	using OSIsoft.AF.EventFrame;
 	using OSIsoft.AF.Time;
 	using OSIsoft.AF.UI.Search;
-	using OSIsoft.AF.UI.Modeling;
-	using OSIsoft.AF.UI.Diagnostics;
 
 
 	public partial class AFAdvancedSearchCtrl : AFBaseUserControl, ICriteriaPanel

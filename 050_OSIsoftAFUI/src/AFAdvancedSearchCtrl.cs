@@ -14,7 +14,6 @@ using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.UI.Properties;
-using OSIsoft.AFTrend;
 
 namespace OSIsoft.AF.UI
 {

@@ -12,8 +12,6 @@ using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.Search;
-using OSIsoft.AF.UI.Internal;
-using OSIsoft.AF.UI.FormClasses;
 using OSIsoft.AF.UI.Properties;
 
 namespace OSIsoft.AF.UI

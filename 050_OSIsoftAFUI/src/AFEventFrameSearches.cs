@@ -5,7 +5,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.UI.PropertyPage;
 using OSIsoft.AF.UI.Search;
-using OSIsoft.AF.UI.Utility;
 
 namespace OSIsoft.AF.UI
 {

@@ -16,11 +16,9 @@ using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.UI.Controls.CardView;
 using OSIsoft.AF.UI.Properties;
 using OSIsoft.AF.UI.PropertyPage;
 using OSIsoft.AF.UnitsOfMeasure;
-using OSIsoft.AF.UI.TaskDialog;
 
 namespace OSIsoft.AF.UI
 {

@@ -4,7 +4,6 @@ using OSIsoft.AF.Data;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Modeling;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.UI.Dialogs;
 using System;
 using System.Collections;
 using System.Collections.Specialized;

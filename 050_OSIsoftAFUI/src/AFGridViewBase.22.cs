@@ -18,7 +18,6 @@ using System.Windows.Forms.VisualStyles;
 using OSIsoft.AF.EventFrame;
 using System.Security.AccessControl;
 using System.Security.Principal;
-using OSIsoft.AF.Notifications;
 using System.Threading;
 
 namespace OSIsoft.AF.UI

@@ -13,7 +13,6 @@ using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Modeling;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.Search;
-using OSIsoft.AF.UI.Util;
 using System.ComponentModel;
 using OSIsoft.AF.PI;
 using System.Drawing;

@@ -11,10 +11,8 @@ using System.Windows.Forms;
 
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Collections;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Documents;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Modeling;

@@ -17,7 +17,6 @@ using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.PlugIn;
 
 namespace OSIsoft.AF.UI
 {

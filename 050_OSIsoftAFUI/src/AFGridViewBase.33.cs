@@ -10,7 +10,6 @@ using System.Windows.Forms.ComponentModel;
 using System.Windows.Forms.Design;
 using System.Linq;
 using OSIsoft.AF;
-using OSIsoft.AF.UI.Global;
 
 namespace OSIsoft.AF.UI
 {

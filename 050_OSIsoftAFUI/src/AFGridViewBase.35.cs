@@ -1,7 +1,6 @@
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
-using OSIsoft.AF.Support.Text;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UI;
 using System;

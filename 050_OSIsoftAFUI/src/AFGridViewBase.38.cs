@@ -14,7 +14,6 @@ using OSIsoft.AF;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.UI.Drawing;
 
 
 namespace OSIsoft.AF.UI

@@ -16,7 +16,6 @@ using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.UI;
 using OSIsoft.AF.UI.Properties;
 using OSIsoft.AF.UI.PropertyPage;
-using OSIsoft.AF.TimeSeries;
 using System.Linq;
 using System.Windows.Automation.Provider;
 

@@ -15,7 +15,6 @@ using OSIsoft.AF.Data;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Site;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UI;
 using OSIsoft.AF.PI;

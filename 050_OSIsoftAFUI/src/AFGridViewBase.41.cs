@@ -27,36 +27,8 @@ namespace OSIsoft.AF.UI
     {
         #region Construction and disposal
 
-        protected const Int32 kiDefaultColumnWidth = 90;
-        /// <summary>
-        /// Expansion state of category group rows, keyed by the category ID from GetCategoryID. It
-        /// is static, so it is shared by all instances and survives a refresh.
-        /// </summary>
-        static Dictionary<string, bool> mCategoryGroupRowExpansionState;
-
-        private HScrollBar scrHorizontal;
-        private VScrollBar scrVertical;
-        private AFDropDownButtonCtrl afDropDownAttributeValueColumns;
-        protected AFGridViewRows mRows;
-        protected AFGridViewRows mGroupRows;
-        protected DataGridViewCellStyle mDataGridViewColumnStyle;
-        protected DataGridViewCellStyle mDataGridViewRowStyle;
-        protected DataGridViewCellStyle mDataGridViewCellStyle;
-        protected DataGridViewCellStyle mDataGridViewGroupRowStyle;
-        protected DataGridViewCellStyle mDataGridViewPageRowStyle;
-
-        // Differences between NameValueCollection and HybridDictionary
-        //
-        // NameValueCollection allows duplicates and has a case-insensitive comparer.
-        // HybridDictionary has a case-sensitive comparer.
-        protected HybridDictionary mViewableColumns;
 
 
-        /// <summary>
-        /// Derived grids override this to report that their rows are grouped. Category state is
-        /// restored only when this is true.
-        /// </summary>
-        virtual protected bool GroupingIsSet => false;
 
 
         /// <summary>
@@ -94,34 +66,10 @@ namespace OSIsoft.AF.UI
         /// </summary>
         public bool RowHeaderVisible { get; set; }
 
-        /// <summary>
-        /// Gets our column collection
-        /// </summary>
-        public AFGridViewColumns Columns { get { return mViewableColumns[8] as AFGridViewColumns; } }
-
-        /// <summary>
-        /// Gets our row count
-        /// </summary>
-        public int RowCount { get { return mRows.Count; } }
-
-        /// <summary>
-        /// Gets our column count
-        /// </summary>
-        public int ColumnCount { get { return Columns.Count; } }
-
-        /// <summary>
-        /// Set whenever a scroll position or scrollbar visibility change alters what UI Automation
-        /// clients can see.
-        /// </summary>
-        protected bool AutomationStructureInvalidatedChange { get; set; }
 
         #endregion
 
         #region Category Row Grouping and Row Expansion State
-        /// <summary>
-        /// True only while RestoreCategoryGroupState is toggling rows.
-        /// </summary>
-        private bool RestoringOpenState { get; set; }
 
         /// <summary>
         /// If list is grouped by category, check the state of category rows and restore the open state as before refresh.

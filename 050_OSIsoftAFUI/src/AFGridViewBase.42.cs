@@ -11,13 +11,11 @@ using System.Diagnostics;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Time;
 using System.ComponentModel;
-using OSIsoft.AF.Asset.AnalysisManagement;
 using System.Security;
 using System.Security.Principal;
 using System.Windows.Automation;
 using System.Windows.Automation.Provider;
 using System.Security.AccessControl;
-using OSIsoft.AF.PE;
 using OSIsoft.AF.Search;
 
 namespace OSIsoft.AF.UI

@@ -11,7 +11,6 @@ namespace OSIsoft.AF.UI
 	using OSIsoft.AF.Data;
 	using OSIsoft.AF.Search;
 	using OSIsoft.AF.Analysis;
-	using OSIsoft.AF.Table;
 	using System.Data;
 	using System.Data.OleDb;
 	using System.ComponentModel;

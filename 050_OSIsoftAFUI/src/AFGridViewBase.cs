@@ -1037,13 +1037,6 @@ namespace OSIsoft.AF.UI
 
         #endregion
 
-        protected class AFGridViewBaseControlAccessibleObject : AFDesignerGridDefaultAccessibleObject
-        {
-            public AFGridViewBaseControlAccessibleObject(AFGridViewBase owner) : base(owner)
-            {
-
-            }
-        }
 
         #region AFGridViewBase Properties and Methods
 

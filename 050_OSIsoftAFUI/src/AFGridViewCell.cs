@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.UI.Common;
 using OSIsoft.AF.UI.Properties;
-using OSIsoft.AFTrend;
 
 namespace OSIsoft.AF.UI;
 

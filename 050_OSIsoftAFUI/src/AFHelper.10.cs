@@ -7,7 +7,6 @@ using OSIsoft.AF.Notification;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UI.Dialog;
-using OSIsoft.AF.UI.Explorer;
 using OSIsoft.AF.UI.Properties;
 using OSIsoft.AF.UI.Search;
 using System;

@@ -12,7 +12,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Modeling;
 using OSIsoft.AF.Notification;
-using OSIsoft.AF.Table;
 using OSIsoft.AF.Time;
 
 namespace OSIsoft.AF.UI

@@ -21,9 +21,6 @@ using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.UI;
 using OSIsoft.AF.UI.AFExplorer;
-using OSIsoft.AF.UI.Dialogs;
-using OSIsoft.AF.UI.Extensions;
-using OSIsoft.AF.UI.Controls.EventFrame;
 
 namespace OSIsoft.AF.UI
 {

@@ -13,7 +13,7 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
-    public class AFMenuDropDown : ComboBox
+    public class AFMenuDropDown : AFComboBox
     {
     }
 }

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using Microsoft.CSharp;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.Analysis;
-using OSIsoft.AF.Collection;
 using OSIsoft.AF.Data;
 using AFSecurity = OSIsoft.AF.Security;
 using OSIsoft.AF.PI;

@@ -16,7 +16,6 @@ using OSIsoft.AF.Search;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Support;
 
-using OSIsoft.AF.UI.Dialogs;
 using OSIsoft.AF.UI.Properties;
 
 namespace OSIsoft.AF.UI

@@ -2,7 +2,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.UI;
-using OSIsoft.AF.UI.ObjectTracking;
 using OSIsoft.AF.UI.PropertyPage;
 using OSIsoft.AF.UI.Search;
 using OSIsoft.AF.UI.Win32;

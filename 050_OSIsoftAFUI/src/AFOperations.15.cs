@@ -12,16 +12,11 @@ using OSIsoft.AF.PI;
 using OSIsoft.AF.UI.Win32;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Security;
-using OSIsoft.AF.Searching;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Diagnostics.Tracing;
-using OSIsoft.AF.UI.TabPageController;
 using OSIsoft.AF.UI.PropertyPage;
 using OSIsoft.AF.UI.Dialog;
-using OSIsoft.AF.UI.Common.Dialog;
 using OSIsoft.AF.UI.Collective;
 using OSIsoft.AF.Collective;
-using OSIsoft.AF.Configuration;
 
 
 namespace OSIsoft.AF.UI

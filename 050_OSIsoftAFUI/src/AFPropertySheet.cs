@@ -6,15 +6,12 @@ using System.Globalization;
 using OSIsoft.AF.UI.Properties;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.DataReferences;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Support;
-using OSIsoft.AF.ModuleSupport;
 using System.Security;
 using OSIsoft.AF.Search;
-using OSIsoft.AF.Collections;
 
 namespace OSIsoft.AF.UI
 {

@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows.Forms;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Visualization;
 using System.Resources;
 using OSIsoft.AF.UI.Properties;
 

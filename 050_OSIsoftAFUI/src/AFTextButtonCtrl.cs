@@ -18,7 +18,6 @@ using OSIsoft.AF.Time;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Modeling;
-using OSIsoft.AF.Scripting;
 using OSIsoft.AF.Notification;
 
 namespace OSIsoft.AF.UI

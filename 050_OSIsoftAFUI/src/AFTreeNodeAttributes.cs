@@ -1,19 +1,21 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Diagnostics;
-using System.Drawing;
 using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Time;
+using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
-    public class AFTreeNodeAttributes : AFTreeNodeCollection
+    /// <summary>
+    /// Tree node of the attributes of an element or event frame.
+    /// </summary>
+    internal class AFTreeNodeAttributes : AFTreeNodeCollection
     {
+        internal AFTreeNodeAttributes(AFTreeView treeview, TreeNode parentNode, AFCollection afobject, object afcontext, object affilter)
+            : base(treeview, parentNode, afobject, afcontext, affilter, true)
+        {
+        }
     }
 }

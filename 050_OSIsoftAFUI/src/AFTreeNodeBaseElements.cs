@@ -1,19 +1,23 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Diagnostics;
-using System.Drawing;
 using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Time;
+using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
-    public class AFTreeNodeBaseElements : AFTreeNodeCollection
+    /// <summary>
+    /// Tree node of a collection of elements and event frames; the name, when given, replaces the collection text.
+    /// </summary>
+    internal class AFTreeNodeBaseElements : AFTreeNodeCollection
     {
+        internal AFTreeNodeBaseElements(AFTreeView treeview, TreeNode parentNode, AFBaseElements afobject, object afcontext, object affilter, string name)
+            : base(treeview, parentNode, afobject, afcontext, affilter, true)
+        {
+            if (!string.IsNullOrEmpty(name))
+                Text = name;
+        }
     }
 }

@@ -1,19 +1,41 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Diagnostics;
-using System.Drawing;
 using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Time;
+using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
-    public class AFTreeNodeBaseSearchCollection : AFTreeNode
+    /// <summary>
+    /// Tree node of a folder of saved searches; its children are the searches.
+    /// </summary>
+    internal class AFTreeNodeBaseSearchCollection : AFTreeNode
     {
+        internal AFTreeNodeBaseSearchCollection(AFTreeView treeview, TreeNode parentNode, AFBaseSearches afobject, bool addToTree)
+            : base(treeview, parentNode, afobject, null, null)
+        {
+            Text = afobject == null ? string.Empty : AFHelper.GetName(afobject);
+            Nodes.Add(new DummyNode());
+            if (addToTree)
+            {
+                TreeNodeCollection nodes = AFTreeNode.GetNodes(treeview, parentNode);
+                if (nodes != null)
+                    nodes.Add(this);
+            }
+        }
+
+        internal AFBaseSearches BaseSearches
+        {
+            get { return mAFObject as AFBaseSearches; }
+        }
+
+        protected override void InternalLoad()
+        {
+            if (BaseSearches != null)
+                foreach (object search in BaseSearches)
+                    AFTreeView.Create(this, search);
+        }
     }
 }

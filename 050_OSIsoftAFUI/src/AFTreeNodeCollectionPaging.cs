@@ -1,19 +1,34 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Diagnostics;
-using System.Drawing;
 using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Time;
+using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
-    public class AFTreeNodeCollectionPaging : AFTreeNode
+    /// <summary>
+    /// Tree node that pages a long collection backward or forward when it is chosen.
+    /// </summary>
+    internal class AFTreeNodeCollectionPaging : AFTreeNode
     {
+        internal AFTreeNodeCollectionPaging(AFTreeView treeview, TreeNode parentNode, CollectionPagingNode afobject)
+            : base(treeview, parentNode, afobject, null, null)
+        {
+            Text = afobject == null ? string.Empty : AFHelper.GetName(afobject);
+            TreeNodeCollection nodes = AFTreeNode.GetNodes(treeview, parentNode);
+            if (nodes != null)
+                nodes.Add(this);
+        }
+
+        internal CollectionPagingNode PagingNode
+        {
+            get { return mAFObject as CollectionPagingNode; }
+        }
+
+        protected override void InternalLoad()
+        {
+        }
     }
 }

@@ -3,10 +3,8 @@ using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.COM;
 using System.ComponentModel;
 using OSIsoft.AF.Modeling;
-using OSIsoft.AF.UI.Resources;
 using OSIsoft.AF.Search;
 
 namespace OSIsoft.AF.UI

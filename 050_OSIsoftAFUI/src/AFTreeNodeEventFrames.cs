@@ -1,19 +1,21 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Diagnostics;
-using System.Drawing;
 using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Time;
+using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
-    public class AFTreeNodeEventFrames : AFTreeNodeCollection
+    /// <summary>
+    /// Tree node of a list of event frames.
+    /// </summary>
+    internal class AFTreeNodeEventFrames : AFTreeNodeCollection
     {
+        internal AFTreeNodeEventFrames(AFTreeView treeview, TreeNode parentNode, AFNamedCollectionList<AFEventFrame> afobject, object afcontext)
+            : base(treeview, parentNode, afobject, afcontext, null, true)
+        {
+        }
     }
 }

@@ -1,19 +1,34 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Diagnostics;
-using System.Drawing;
 using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Time;
+using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
-    public class AFTreeNodePIPointSearch : AFTreeNode
+    /// <summary>
+    /// Tree node of a saved PI point search; its results are shown in the list.
+    /// </summary>
+    internal class AFTreeNodePIPointSearch : AFTreeNode
     {
+        internal AFTreeNodePIPointSearch(AFTreeView treeview, TreeNode parentNode, PIPointSearch afobject)
+            : base(treeview, parentNode, afobject, null, null)
+        {
+            Text = afobject == null ? string.Empty : AFHelper.GetName(afobject);
+            TreeNodeCollection nodes = AFTreeNode.GetNodes(treeview, parentNode);
+            if (nodes != null)
+                nodes.Add(this);
+        }
+
+        internal PIPointSearch PIPointSearch
+        {
+            get { return mAFObject as PIPointSearch; }
+        }
+
+        protected override void InternalLoad()
+        {
+        }
     }
 }

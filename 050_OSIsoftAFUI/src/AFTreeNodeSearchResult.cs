@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Analysis;
-using OSIsoft.AF.COM;
-using OSIsoft.AF.UI.Resources;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Search;
 

@@ -9,7 +9,6 @@ using OSIsoft.AF.PI;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.UnitsOfMeasure;  
 using OSIsoft.AF.Modeling;
-using OSIsoft.AF.UI.Util;
 
 namespace OSIsoft.AF.UI
 {

@@ -47,11 +47,6 @@ namespace OSIsoft.AF.UI
       #endregion Private Classes
 
 
-      /// <summary>
-      /// Get the user selected filter
-      /// </summary>
-      [Browsable(false)]
-      public object AFFilter { get; }
 
       /// <summary>
       /// Only the parent search uses caseSearch. Inside that level, the first node with CaseSearch

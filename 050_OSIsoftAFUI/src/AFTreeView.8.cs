@@ -6,11 +6,9 @@ using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
-using OSIsoft.AF.Diagnostic;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.UI;
-using OSIsoft.AF.UI.Dialogs;
 
 namespace OSIsoft.AF.UI
 {

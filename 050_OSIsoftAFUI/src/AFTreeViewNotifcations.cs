@@ -2,10 +2,8 @@ using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Analysis;
-using OSIsoft.AF.COM;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Notification;
-using OSIsoft.AF.UI.Resources;
 
 namespace OSIsoft.AF.UI
 {

@@ -3,7 +3,6 @@ namespace OSIsoft.AF.UI
     using OSIsoft.AF;
     using OSIsoft.AF.Asset;
     using OSIsoft.AF.Data;
-    using OSIsoft.AF.Net;
     using OSIsoft.AF.Search;
     using OSIsoft.AF.Time;
     using OSIsoft.AF.UI.Properties;

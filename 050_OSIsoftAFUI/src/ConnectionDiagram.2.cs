@@ -5,11 +5,8 @@ using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Modeling;
-using OSIsoft.AF.UI.Toolbox;
-using OSIsoft.AF.UI.Navigation;
 using System.Drawing.Drawing2D;
 using System.Windows.Automation.Provider;
-using OSIsoft.AF.UI.Diagram;
 
 
 namespace OSIsoft.AF.UI

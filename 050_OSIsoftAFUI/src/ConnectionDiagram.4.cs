@@ -15,8 +15,6 @@ namespace OSIsoft.AF.UI
 
 	internal partial class ConnectionDiagram : AFBaseEventControl, TestConnectionDiagram, IRawElementProviderFragmentRoot, IRawElementProviderFragment, ISelectionProvider
 	{
-		private delegate Rectangle GetScreenBoundsDelegate(DiagramCell cell);
-
 		public delegate void SelectionChangeEventHandler(object sender, SelectionChangeEventArgs e);
 
 		#region Private IAutomationProvider members

@@ -8,7 +8,6 @@ using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Modeling;
-using OSIsoft.AF.UI.ControlViewVersions;
 
 namespace OSIsoft.AF.UI
 {

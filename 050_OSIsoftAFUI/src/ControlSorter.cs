@@ -1,19 +1,45 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Diagnostics;
-using System.Drawing;
 using System.Windows.Forms;
-using OSIsoft.AF;
-using OSIsoft.AF.Asset;
-using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Time;
-using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
-    public class ControlSorter
+    /// <summary>
+    /// Sorts controls by where they stand: top to bottom, then left to right (by tab index when asked,
+    /// for controls on the same row).
+    /// </summary>
+    public class ControlSorter : IComparer<Control>, IComparer
     {
+        private readonly SortOrder mSortOrder;
+        private readonly bool mUseTabIndex;
+
+        public ControlSorter(bool useTabIndex)
+            : this(SortOrder.Ascending, useTabIndex)
+        {
+        }
+
+        public ControlSorter(SortOrder sortOrder, bool useTabIndex)
+        {
+            mSortOrder = sortOrder;
+            mUseTabIndex = useTabIndex;
+        }
+
+        public int Compare(Control x, Control y)
+        {
+            if (x == null || y == null)
+                return x == null ? (y == null ? 0 : -1) : 1;
+            int result = x.Top.CompareTo(y.Top);
+            if (result == 0 && mUseTabIndex)
+                result = x.TabIndex.CompareTo(y.TabIndex);
+            if (result == 0)
+                result = x.Left.CompareTo(y.Left);
+            return mSortOrder == SortOrder.Descending ? -result : result;
+        }
+
+        public int Compare(object x, object y)
+        {
+            return Compare(x as Control, y as Control);
+        }
     }
 }

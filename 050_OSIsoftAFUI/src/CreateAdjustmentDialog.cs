@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Analysis;
-using OSIsoft.AF.UI.Controls;
 using OSIsoft.AF.UI.PropertyPage;
 
 namespace OSIsoft.AF.UI

@@ -4,7 +4,6 @@ using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Time;
-using OSIsoft.AFTrend;
 
 namespace OSIsoft.AF.UI;
 

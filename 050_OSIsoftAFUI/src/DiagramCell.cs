@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Media;
 using OSIsoft.AF.Modeling;
-using OSIsoft.AF.ImplTypes;
 
 namespace OSIsoft.AF.UI
 {

@@ -13,7 +13,7 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
-    public class DiagramCells : List<DiagramCell>
+    internal class DiagramCells : List<DiagramCell>
     {
     }
 }

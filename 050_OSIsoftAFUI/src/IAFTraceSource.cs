@@ -13,7 +13,12 @@ using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
+    /// <summary>
+    /// Receives the trace messages an AFTraceListener picks up, for example to show the log of a case run.
+    /// </summary>
     public interface IAFTraceSource
     {
+        void WriteLine(TraceEventType eventType, string text);
+        void WriteLine(string text);
     }
 }

@@ -501,17 +501,8 @@ namespace OSIsoft.AF.UI
 
 		#endregion	// TextLocations
 
-		public delegate void EnterKeyPressedEventHandler(object sender, CancelEventArgs e);
-		public delegate void IncludeChildrenChangedEventHandler(object sender, EventArgs e);
-		public delegate void ButtonClickedEventHandler(object sender, EventArgs e);
-		public delegate void CriteriaVisibilityChangedEventHandler(object sender, EventArgs e);
-		public delegate void SearchChangedEventHandler(object sender, EventArgs e);
-		public delegate void SearchClearedEventHandler(object sender, EventArgs e);
-		public delegate void SearchColumnChangedEventHandler(object sender, EventArgs e);
-		public delegate void AFTextSearchOptionChangedEventHandler(object sender, EventArgs e);
 		private delegate void SetQueryDelegate(string query);
 		private delegate string GetQueryDelegate();
-        private delegate void UpdatePointDataDelegate(List<string> classes, List<string> attributes);
 
 		private void InitializeComponent()
 		{

@@ -1,6 +1,5 @@
 using System;
 using OSIsoft.AF.Modeling;
-using OSIsoft.AF.ImplTypes;
 
 namespace OSIsoft.AF.UI
 {

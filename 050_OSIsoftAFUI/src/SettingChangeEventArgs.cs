@@ -8,7 +8,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.UI.Common;
 using OSIsoft.AF.UI.Properties;
 
 namespace OSIsoft.AF.UI;

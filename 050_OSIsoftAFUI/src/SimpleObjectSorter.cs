@@ -1,19 +1,23 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Diagnostics;
-using System.Drawing;
 using System.Windows.Forms;
-using OSIsoft.AF;
-using OSIsoft.AF.Asset;
-using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Time;
-using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {
-    public class SimpleObjectSorter
+    /// <summary>Sorts objects by their text (<see cref="object.ToString"/>), not their AF name.</summary>
+    public class SimpleObjectSorter : IComparer, IComparer<object>
     {
+        private readonly bool mUseNumericSort;
+
+        public SimpleObjectSorter(bool useNumericSort)
+        {
+            mUseNumericSort = useNumericSort;
+        }
+
+        public int Compare(object x, object y)
+        {
+            return SimpleSorter.CompareNames(x == null ? null : x.ToString(), y == null ? null : y.ToString(), mUseNumericSort);
+        }
     }
 }

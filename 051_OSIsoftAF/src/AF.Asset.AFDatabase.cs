@@ -183,7 +183,7 @@ namespace OSIsoft.AF
 			_state.AddElementsWithAutoCreatedObjects(changesList, template);
 		}
 
-		internal HashSet<Guid> GetElementsWithAutoCreatedObjects(IEnumerable<Type> types)
+		internal HashSet<Guid> GetElementsWithAutoCreatedObjects(params Type[] types)
 		{
 			return _state.GetElementsWithAutoCreatedObjects(types, this);
 		}

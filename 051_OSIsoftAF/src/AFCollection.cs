@@ -569,6 +569,13 @@ namespace OSIsoft.AF
 			return ParentObject.FindTransactedParentObject (searchPlugInParents);
 		}
 
+		/// <summary>
+		/// Finds the item (or items, with <paramref name="returnFoundItems"/>) of this collection
+		/// that <paramref name="pathToken"/> names; AFCollection&lt;T&gt; implements it with its
+		/// FindItemsInCollection.
+		/// </summary>
+		internal abstract AFObject FindObjectInCollection(ref AFPathToken pathToken, AFObject relativeFrom, bool handlePathInName, bool returnFoundItems, out IList<AFObject> foundItems);
+
 		internal virtual AFObject FindSecurableParentObject (bool searchPlugInParents)
 		{
 			if (ParentObject == null)

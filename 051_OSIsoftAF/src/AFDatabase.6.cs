@@ -98,7 +98,7 @@ namespace OSIsoft.AF
 							{
 								// don't bother saving, ImportNodeUpdate above saved it
 								a.AnalysisRule.ReconcileOutputMappings(
-									importInfo.AnalysisAttributeMapMode, a.Target);
+									importInfo.AnalysisAttributeMapMode, a.Target as AFObject);
 							}
 						}
 

@@ -808,7 +808,7 @@ namespace OSIsoft.AF
 
             // Only save and check-in modes send changes; any other mode returns false with nothing
             // applied.
-            if (mode == AFProcessChangesList.ProcessMode.SaveChanges || mode == AFProcessChangesList.ProcessMode.CheckIn)
+            if (mode == AFProcessChangesList.ProcessMode.ApplyChanges || mode == AFProcessChangesList.ProcessMode.CheckIn)
             {
                 result = ProcessDatabaseApplyCheckInChanges(mode, checkedOutMode, objList, appliedList, elementsWithAutoCreatedObjects, out refreshRequired);
             }

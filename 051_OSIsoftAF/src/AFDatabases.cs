@@ -218,7 +218,7 @@ namespace OSIsoft.AF
                 }
                 if (!AFCollection.IsInLoadMode(mode))
                 {
-                    CheckDeletePermission(item);
+                    item.CheckDeletePermission();
                 }
 
                 if (AFCollection.IsRaiseEventsMode(mode))

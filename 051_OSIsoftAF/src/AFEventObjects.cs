@@ -73,17 +73,17 @@ namespace OSIsoft.AF
         // The AFCase check must come before the AFTransactable branch, and a PISystem without
         // changed args raises a connection change instead.
         if (sender is AFCase && eventArgs is AFCaseEventArgs)
-          (sender as AFCase).RaiseAfter(eventArgs as AFCaseEventArgs);
+          (sender as AFCase).RaiseAfter(null, eventArgs as AFCaseEventArgs);
         else if (sender is AFTransactable)
-          (sender as AFTransactable).RaiseChanged(eventArgs as AFChangedEventArgs);
+          (sender as AFTransactable).RaiseChanged(null, eventArgs as AFChangedEventArgs);
         else if (sender is AFDatabase)
-          (sender as AFDatabase).RaiseChanged(eventArgs as AFChangedEventArgs);
+          (sender as AFDatabase).RaiseChanged(null, eventArgs as AFChangedEventArgs);
         else if (sender is PISystem && eventArgs is AFChangedEventArgs)
-          (sender as PISystem).RaiseChanged(eventArgs as AFChangedEventArgs);
+          (sender as PISystem).RaiseChanged(null, eventArgs as AFChangedEventArgs);
         else if (sender is PISystem)
-          (sender as PISystem).RaiseConnectChanged();
+          (sender as PISystem).RaiseConnectChanged(null);
         else if (sender is AFCollective)
-          (sender as AFCollective).RaiseChanged(eventArgs as AFChangedEventArgs);
+          (sender as AFCollective).RaiseChanged(null, eventArgs as AFChangedEventArgs);
       }
       catch
       {

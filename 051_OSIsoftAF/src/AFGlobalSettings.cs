@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Diagnostics;
+using static OSIsoft.AF.PISystems;
 
 namespace OSIsoft.AF
 {

@@ -276,7 +276,7 @@ namespace OSIsoft.AF
 			// checked and the collection is loaded before the server deletes the library.
 			if (!AFCollection.IsInLoadMode(mode))
 			{
-				CheckDeletePermission(item);
+				item.CheckDeletePermission();
 				this.Load(ref mode);
 				AFLibrary.RemoteRemoveLibrary(this.PISystem, item.ID, item.Name);
 			}

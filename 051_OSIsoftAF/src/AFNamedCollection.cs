@@ -98,7 +98,7 @@ namespace OSIsoft.AF
 		/// <param name="name">Specify the optional name of a search anchor to be used when retrieving the page</param>
 		/// <param name="listPage">Returns the collection page that contains the result</param>
 		/// <returns>The total number of items in the collection. A negative value implies failure</returns>
-		internal virtual int LoadPage(string name, out OSIsoft.AF.Support.IAFCollectionPage<T> listPage)
+		internal virtual int LoadPage(string name, out IAFCollectionPage<T> listPage)
 		{
 			// The out value must be set on every path. Callers test only the return value, and a
 			// negative result means no page was loaded.
@@ -151,7 +151,7 @@ namespace OSIsoft.AF
 		{
 			// Trimming first means "  A " and "A" find the same item. A null or blank name returns
 			// null instead of throwing.
-			name = OSIsoft.AF.Support.AFSupport.TrimString(name);
+			name = AFSupport.TrimString(name);
 
 			if (string.IsNullOrEmpty(name))
 				return null;
@@ -198,7 +198,7 @@ namespace OSIsoft.AF
 				// Paging
 				if (!inLoad && IsPaged)
 				{
-					OSIsoft.AF.Support.IAFCollectionPage<T> page;
+					IAFCollectionPage<T> page;
 					// A page is requested only when the name is already a key, possibly with a
 					// stale entry, or when paging is active. This avoids a server round trip for
 					// every unknown name.
@@ -413,7 +413,7 @@ namespace OSIsoft.AF
 			// Enumeration values inherit blocked characters from the enumeration set
 			if (id == AFIdentity.EnumerationSet) id = AFIdentity.EnumerationValue;
 
-			char[] blockedCharacters = OSIsoft.AF.Asset.AFNameSubstitution.GetBlockedCharacters(id);
+			char[] blockedCharacters = AFNameSubstitution.GetBlockedCharacters(id);
 			string reason;
 			// Character rules are checked before the duplicate check. A name with a blocked
 			// character fails with ArgumentException rather than a duplicate error.
@@ -443,12 +443,12 @@ namespace OSIsoft.AF
 					// Matching uses the name index key. A duplicate throws a non-retryable error,
 					// because retrying cannot succeed.
 					if (TryGetItem(name, false, out item))
-						throw new InvalidOperationException(OSIsoft.AF.Support.AFSupport.FormatString(Properties.Resources.ERR_ALREADY_EXISTS, name)).SetNotRetryable();
+						throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_ALREADY_EXISTS, name)).SetNotRetryable();
 				}
 				else if (ContainsItem(name, false))
 				{
 					// The error is marked not retryable because the same name will collide again.
-					throw new InvalidOperationException(OSIsoft.AF.Support.AFSupport.FormatString(Properties.Resources.ERR_ALREADY_EXISTS, name)).SetNotRetryable();
+					throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_ALREADY_EXISTS, name)).SetNotRetryable();
 				}
 			}
 		}

@@ -736,7 +736,15 @@ namespace OSIsoft.AF
 
             // A path that cannot be parsed gives no tokens rather than an error, so the result is
             // just empty.
-            var tokens = AFPathToken.ParsePath(path, relativeFrom, throwOnError: false, defaultIdentity: AFIdentity.Attribute) ?? ArrayHelper<AFPathToken>.EmptyList;
+            IList<AFPathToken> tokens;
+            try
+            {
+                tokens = AFPathToken.ParsePath(path, relativeFrom, false, AFIdentity.Attribute) ?? ArrayHelper<AFPathToken>.EmptyList;
+            }
+            catch (ArgumentException)
+            {
+                tokens = ArrayHelper<AFPathToken>.EmptyList;
+            }
             // Distinct is applied because filter objects and path objects can yield the same
             // object more than once.
             return GetReferencedObjectsImpl(tokens, relativeFrom, AFExcludedOption.FindExcluded).Distinct();

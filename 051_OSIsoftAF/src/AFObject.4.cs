@@ -422,7 +422,7 @@ namespace OSIsoft.AF
 
             if (clearChildren)
             {
-                UpdateObjectAndChildren(UpdateObjectAction.ClearCachedPermissions, updateParent: false);
+                UpdateObjectAndChildren(UpdateObjectAction.ClearCachedPermissions);
             }
         }
 

@@ -234,7 +234,7 @@ namespace OSIsoft.AF
 			return null;
 		}
 
-		internal string FullPathName(AFEncodeType encodeType, AFObject relativeTo, bool inLoad, bool checkInverseRelativity)
+		internal string FullPathName(AFEncodeType encodeType, AFObject relativeTo, bool inLoad = false, bool checkInverseRelativity = true)
 		{
 			return FullPathName(encodeType, relativeTo, inLoad, checkInverseRelativity, null);
 		}
@@ -788,6 +788,60 @@ namespace OSIsoft.AF
 				}
 			}
 			return found;
+		}
+
+		/// <summary>
+		/// Finds the child (or children, with <paramref name="returnFoundItems"/>) that
+		/// <paramref name="pathToken"/> names: attributes and attribute templates through
+		/// FindChildAttributes, anything else in the child collection of this object whose
+		/// identity or item identity is the token's identity.
+		/// </summary>
+		internal virtual AFObject FindChildObjects(ref AFPathToken pathToken, bool handlePathInName, bool returnFoundItems, out IList<AFObject> foundItems, IDictionary nodeValues = null, AFExcludedOption excludedOption = AFExcludedOption.UseGlobalSetting)
+		{
+			switch (pathToken.Identity)
+			{
+				case AFIdentity.Attribute:
+				case AFIdentity.Attributes:
+				case AFIdentity.AttributeTemplate:
+				case AFIdentity.AttributeTemplates:
+					return FindChildAttributes(ref pathToken, handlePathInName, returnFoundItems, excludedOption, out foundItems);
+			}
+
+			AFCollection collection = GetChildCollection(pathToken.Identity);
+			if (collection == null)
+			{
+				foundItems = null;
+				return null;
+			}
+			return collection.FindObjectInCollection(ref pathToken, this, handlePathInName, returnFoundItems, out foundItems);
+		}
+
+		private static readonly System.Collections.Concurrent.ConcurrentDictionary<KeyValuePair<Type, AFIdentity>, System.Reflection.PropertyInfo> _childCollectionProperties =
+			new System.Collections.Concurrent.ConcurrentDictionary<KeyValuePair<Type, AFIdentity>, System.Reflection.PropertyInfo>();
+
+		/// <summary>
+		/// The child collection of this object that holds objects of <paramref name="identity"/>
+		/// (or is that collection itself); null when this kind of object has none.
+		/// </summary>
+		internal AFCollection GetChildCollection(AFIdentity identity)
+		{
+			var key = new KeyValuePair<Type, AFIdentity>(GetType(), identity);
+			System.Reflection.PropertyInfo property = _childCollectionProperties.GetOrAdd(key, k =>
+			{
+				const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+				foreach (System.Reflection.PropertyInfo candidate in k.Key.GetProperties(flags))
+				{
+					if (candidate.GetIndexParameters().Length != 0 || !typeof(AFCollection).IsAssignableFrom(candidate.PropertyType) || candidate.PropertyType.IsAbstract)
+						continue;
+					AFIdentity collectionIdentity = AFObject.TypeToIdentity(candidate.PropertyType);
+					if (collectionIdentity == AFIdentity.Unknown)
+						continue;
+					if (collectionIdentity == k.Value || AFCollection.GetItemIdentity(collectionIdentity) == k.Value)
+						return candidate;
+				}
+				return null;
+			});
+			return property?.GetValue(this) as AFCollection;
 		}
 
 		internal AFObject FindChildObject(AFIdentity childIdentity, string childName, Guid childID, bool preferName = false, bool handlePathInName = false, IDictionary nodeValues = null)

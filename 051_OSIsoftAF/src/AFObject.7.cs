@@ -293,7 +293,7 @@ namespace OSIsoft.AF
                     // If this contact template (that contains the child contact template) doesn't contains the resolved reference, add it.
                     if (!foundNotificationContactTemplate)
                     {
-                        currentTemplate.NotificationContactTemplates.AddItem(resolvedReference);
+                        currentTemplate.NotificationContactTemplates.AddItem(resolvedReference, AFCollectionMode.None);
                     }
 
                     // Report the status to the UI

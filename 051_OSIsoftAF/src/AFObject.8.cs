@@ -1104,7 +1104,7 @@ namespace OSIsoft.AF
                     if (this is AFNotification && thisObject is AFAnalysis)
                     {
                         // For CSV very important, for other types of import it just makes the update clearer, doesn't hurt, avoids exceptions in future updates where it throws error referring to the reference types
-                        ImportAddReference(importInfo, thisObject);
+                        ImportAddReference(importInfo, thisObject, null);
 
                         if (ImportAddObjectToApply(importInfo, this))
                         {

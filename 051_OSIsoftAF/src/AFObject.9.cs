@@ -659,7 +659,7 @@ namespace OSIsoft.AF
                     return AFAnalysisTemplates.CreateLoadItem(system, database, parentCollection, data, header,
                         collectionType, queryDate);
                 case AFIdentity.Attribute:
-                    return AFAttributes.CreateLoadItem(parentCollection, data, header, collectionType);
+                    return AFAttributes.CreateLoadItem(parentCollection, data, header, collectionType, (parentCollection as AFAttributes)?.Element);
                 case AFIdentity.AttributeTemplate:
                     return AFAttributeTemplates.CreateLoadItem(parentCollection, data, header, collectionType);
                 case AFIdentity.Case:

@@ -105,14 +105,14 @@ namespace OSIsoft.AF
         internal IAFObjectContext ObjectContext { get; private set; }
 
         /// <summary>
-        /// Objects without a name keep this default. The getter returns null and the setter ignores
-        /// the value, so callers must allow for a null name.
+        /// Objects without a name keep this default. The getter returns the default (empty) name and
+        /// the setter ignores the value.
         /// </summary>
         internal virtual AFName StorageForName
         {
             get
             {
-                return null;
+                return default;
             }
 
             set
@@ -283,7 +283,7 @@ namespace OSIsoft.AF
                     {
                         throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_CONTROL_CHARACTER_NOT_ALLOWED_IN_STRING,
                                                                            newValue,
-                                                                           this.GetPath(AFEncodeType.FriendlyName)));
+                                                                           this.GetPath(AFEncodeType.FriendlyName, null)));
                     }
                 }
             }

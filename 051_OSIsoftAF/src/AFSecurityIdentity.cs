@@ -417,7 +417,7 @@ namespace OSIsoft.AF
             // relies on it.
             StorageForName = AFName.Create(this, name, skipNameValidation);
 
-            _transactable = new AFTransactable(this, inLoad);
+            _transactable = new AFTransactable(this, inLoad, false);
             _security = new AFSecurity(this);
 
             // A new identity that is not being loaded is checked out right away. Any name conflict
@@ -715,7 +715,7 @@ namespace OSIsoft.AF
         /// </summary>
         public void Refresh()
         {
-            _transactable.Refresh();
+            _transactable.Refresh(false, false);
         }
 
         internal bool IsLoaded
@@ -1222,7 +1222,7 @@ namespace OSIsoft.AF
                 if (Description != value)
                 {
                     // Validated before any check-out, so bad input leaves the object untouched.
-                    AFObject.ValidateDescription(value);
+                    ValidateDescription(value);
 
                     bool eventItemsAdded = InitEventItems();
 

@@ -156,7 +156,7 @@ namespace OSIsoft.AF
             {
                 // Undoing a check-out rejects local changes; otherwise the server's check-out
                 // state is merged with them.
-                UpdateCheckOutInfo(undoCheckOut ? AFDatabase.UpdateAction.RejectChanges : AFDatabase.UpdateAction.Merge);
+                UpdateCheckOutInfo(undoCheckOut ? AFDatabase.UpdateAction.UndoSystemCheckOut : AFDatabase.UpdateAction.None);
             }
         }
 

@@ -590,7 +590,7 @@ namespace OSIsoft.AF
 
                 // Security identities are held only weakly. If that object has already been
                 // collected, there is nothing to reset.
-                AFSecurityIdentities identities = AFWeakReference<AFSecurityIdentities>.GetTarget(_securityIdentities, throwOnDeleted: false);
+                AFSecurityIdentities identities = AFWeakReference<AFSecurityIdentities>.GetTarget(_securityIdentities, false);
                 if (identities != null)
                 {
                     identities.ResetLastCollUpdate();
@@ -985,11 +985,12 @@ namespace OSIsoft.AF
             if (uncommittedChangesArray.Length != 0)
                 uncommittedChanges.CopyTo(uncommittedChangesArray, 0);
             ServiceObject.dcObjectChange[] changedItems;
+            bool databaseChanged;
 
             using (AFSerialProxy proxy = system.GetProxy(false))
             {
                 changedItems = proxy.FindChangesRID(parent, findType, searchSandBox, maxCount, sinceID, sinceDate, sinceSandboxID, out lastUpdateID,
-                                                    out lastUpdateTime, out lastSandboxUpdateID, out bool databaseChanged, ref uncommittedChangesArray, ref dbCookies, 
+                                                    out lastUpdateTime, out lastSandboxUpdateID, out databaseChanged, ref uncommittedChangesArray, ref dbCookies, 
                                                     loadedObjects, fullSearch, cookieOnly, systemRefresh);
             }
 

@@ -431,7 +431,7 @@ namespace OSIsoft.AF
                     if (disposing)
                     {
                         DisconnectInternal();
-                        ProxyManager.Dispose();
+                        ((IDisposable)ProxyManager).Dispose();
                     }
                 }
                 catch { } // Should not expose  to the user, since Class destructors are called by the runtime and not the user

@@ -728,7 +728,7 @@ namespace OSIsoft.AF
             AFDatabase targetDB,
             PIImportMode importMode,
             CultureInfo culture,
-            Stream csvStream,
+            System.IO.Stream csvStream,
             EventHandler<AFProgressEventArgs> handler)
         {
             // The parser is built on the caller's stream and handed to the parser overload to

@@ -245,7 +245,7 @@ namespace OSIsoft.AF
                                             {
                                                 // Ignore the failure if the Guid cannot be parsed.
                                             }
-                                            AFObject importParent = this.FindImportParent(targetDB, parentPath, parentGuid, importIdentity,
+                                            AFObject importParent = FindImportParent(targetDB, parentPath, parentGuid, importIdentity,
                                                 name, identity, out isGuidFromParentIdColumn);
                                             if (importParent != null)
                                             {

@@ -68,7 +68,7 @@ namespace OSIsoft.AF
         /// Alias keys ignore case, like system names. A taken alias returns false when ignoreErrors
         /// is set and throws otherwise.
         /// </summary>
-        internal bool AddAlias(string aliasName, PISystem system, bool ignoreErrors)
+        internal bool AddAlias(string aliasName, PISystem system, bool ignoreErrors = false)
         {
             PISystem existing;
             if (_aliasCollection.TryGetValue(aliasName, out existing))

@@ -6,6 +6,7 @@ using System.Reflection;
 
 using System.Windows.Forms;
 
+using OSIsoft;
 using OSIsoft.AF;
 
 using OSIsoft.AF.UI;

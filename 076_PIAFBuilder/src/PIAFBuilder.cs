@@ -29,7 +29,8 @@ namespace PIAFBuilder
         Refresh                = 0x0080,
         SelectAllRows          = 0x0100,
         DeselectAllRows        = 0x0200,
-        ResetToTemplate        = 0x0400
+        ResetToTemplate        = 0x0400,
+        EditPIAFSettings       = 0x0800
     }
     /// <summary>
     /// Values start at 1, so a default zero value matches no named option.

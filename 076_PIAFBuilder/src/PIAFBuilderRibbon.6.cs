@@ -263,7 +263,7 @@ namespace PIAFBuilder
             Thread.CurrentThread.CurrentUICulture.ClearCachedData();
 
             Excel.Worksheet s = Globals.ThisAddIn.ActiveWorksheet;
-            if (s != null && this.WorksheetOperationsAllowed())
+            if (s != null && WorksheetOperationsAllowed())
             {
                 //Refresh
                 try

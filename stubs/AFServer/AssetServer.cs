@@ -11,11 +11,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using OSIsoft.AF;
 using OSIsoft.AF.Service;
 
 namespace AFServerStandIn
 {
-    public sealed partial class AssetServer
+    internal sealed partial class AssetServer
     {
         private static readonly ConcurrentDictionary<string, AssetServer> Servers = new ConcurrentDictionary<string, AssetServer>(StringComparer.OrdinalIgnoreCase);
 
@@ -256,16 +257,20 @@ namespace AFServerStandIn
             if (OwnedBy(o, machine))
                 return;
             if (o.IsCheckedOut)
-            {
-                Exception e = Fail(dcErrorNumber.CheckedOutToAnotherUser, o.Kind, o.ID, NameOf(o.Pending ?? o.Committed));
-                ((ServerErrorException)e).Error.LockedByUser = o.CheckOutUser + " (" + o.CheckOutMachine + ")";
-                throw e;
-            }
+                throw Locked(o);
             o.CheckOutUser = UserName;
             o.CheckOutMachine = machine ?? Environment.MachineName;
             o.CheckOutTime = DateTime.UtcNow;
             o.Pending = o.Committed == null ? null : DataCopy.Clone(o.Committed);
             o.PendingDelete = false;
+        }
+
+        /// <summary>The error for an object checked out to another user, or to the caller on another machine.</summary>
+        private static Exception Locked(StoredObject o)
+        {
+            var e = (ServerErrorException)Fail(dcErrorNumber.CheckedOutToAnotherUser, o.Kind, o.ID, NameOf(o.Pending ?? o.Committed));
+            e.Error.LockedByUser = o.CheckOutUser + " (" + o.CheckOutMachine + ")";
+            return e;
         }
 
         private static void ReleaseCheckOut(StoredObject o)
@@ -297,7 +302,7 @@ namespace AFServerStandIn
             }
             o.Revision++;
             o.ModifyDate = now;
-            Changed(data, o, isNew ? dcChangeType.Added : dcChangeType.Updated);
+            Changed(data, o, isNew ? AFChangeInfoAction.Added : AFChangeInfoAction.Updated);
         }
 
         private void RemoveObject(StoreData data, StoredObject o)
@@ -305,12 +310,12 @@ namespace AFServerStandIn
             data.Remove(o);
             if (o.Committed == null)
                 return;
-            Changed(data, o, dcChangeType.Deleted);
+            Changed(data, o, AFChangeInfoAction.Removed);
             if (o.Kind == dcTopObjects.Element)
                 ForgetElement(data, o.ID);
         }
 
-        private static void Changed(StoreData data, StoredObject o, dcChangeType action)
+        private static void Changed(StoreData data, StoredObject o, AFChangeInfoAction action)
         {
             o.ModifyID = ++data.LastChangeID;
             data.Changes.Add(new ChangeRecord
@@ -323,6 +328,8 @@ namespace AFServerStandIn
                 ParentID = Get<Guid>(HeaderOf(o.Committed), "OwnerID"),
                 Action = action,
             });
+            if (data.Changes.Count > KeptChanges)
+                data.Changes.RemoveRange(0, data.Changes.Count - KeptChanges);
         }
 
         /// <summary>
@@ -331,39 +338,47 @@ namespace AFServerStandIn
         /// each sub-table the change carries replaces the stored one (element references are merged by their row
         /// state). Returns the caller's rights on each changed object.
         /// </summary>
-        private int[] Save<T>(out dcServerError err, dcTopObjects kind, T[] changed, dcObjectIdentity[] deleted, string machine, bool checkIn) where T : class
+        private int[] Save<T>(out dcServerError err, dcTopObjects kind, T[] changed, dcObjectIdentity[] deleted, string machine, bool checkIn,
+            Action<StoreData, T, string> check = null) where T : class
         {
-            return Run(out err, true, (data, reply) =>
+            return Run(out err, true, (data, reply) => SaveAll(data, reply, kind, changed, deleted, machine, checkIn, check));
+        }
+
+        private int[] SaveAll<T>(StoreData data, dcServerError reply, dcTopObjects kind, T[] changed, dcObjectIdentity[] deleted, string machine, bool checkIn,
+            Action<StoreData, T, string> check) where T : class
+        {
+            var touched = new List<StoredObject>();
+            var rights = new List<int>();
+            var securityIds = new List<long>();
+            foreach (T change in changed ?? new T[0])
             {
-                var touched = new List<StoredObject>();
-                var rights = new List<int>();
-                foreach (T change in changed ?? new T[0])
-                {
-                    if (change == null)
-                        continue;
-                    StoredObject o = SaveOne(data, kind, change, machine);
-                    touched.Add(o);
-                    rights.Add(AllRights);
-                }
-                foreach (dcObjectIdentity identity in deleted ?? new dcObjectIdentity[0])
-                {
-                    if (identity == null)
-                        continue;
-                    StoredObject o = Find(data, StoreKind(kind) == dcTopObjects.Category ? (dcTopObjects)identity.Type : kind, identity.ID, identity.Name, identity.DatabaseID, machine);
-                    if (o == null || Visible(o, machine) == null)
-                        throw Fail(dcErrorNumber.ObjectDoesNotExistOnDelete, kind, identity.ID, identity.Name);
-                    CheckOut(o, machine);
-                    o.PendingDelete = true;
-                    touched.Add(o);
-                }
-                if (checkIn)
-                {
-                    foreach (StoredObject o in touched)
-                        Commit(data, o);
-                }
-                reply.ModifyDate = DateTime.UtcNow;
-                return rights.ToArray();
-            });
+                if (change == null)
+                    continue;
+                check?.Invoke(data, change, machine);
+                StoredObject o = SaveOne(data, kind, change, machine);
+                touched.Add(o);
+                rights.Add(AllRights);
+                securityIds.Add(DescriptorOf(data, new dcObjectIdentity(o.Kind, o.ID), 0));
+            }
+            foreach (dcObjectIdentity identity in deleted ?? new dcObjectIdentity[0])
+            {
+                if (identity == null)
+                    continue;
+                StoredObject o = Find(data, StoreKind(kind) == dcTopObjects.Category ? (dcTopObjects)identity.Type : kind, identity.ID, identity.Name, identity.DatabaseID, machine);
+                if (o == null || Visible(o, machine) == null)
+                    throw Fail(dcErrorNumber.ObjectDoesNotExistOnDelete, kind, identity.ID, identity.Name);
+                CheckOut(o, machine);
+                o.PendingDelete = true;
+                touched.Add(o);
+            }
+            if (checkIn)
+            {
+                foreach (StoredObject o in touched)
+                    Commit(data, o);
+            }
+            reply.ModifyDate = DateTime.UtcNow;
+            reply.SecurityId = securityIds.ToArray();
+            return rights.ToArray();
         }
 
         private StoredObject SaveOne(StoreData data, dcTopObjects kind, object change, string machine)
@@ -481,9 +496,7 @@ namespace AFServerStandIn
         {
             return Run(out err, checkOut, (data, reply) =>
             {
-                StoredObject o = Find(data, identity == null ? kind : (dcTopObjects)identity.Type == dcTopObjects.Unknown ? kind : (dcTopObjects)identity.Type, identity?.ID ?? Guid.Empty, identity?.Name, identity?.DatabaseID ?? Guid.Empty, machine);
-                if (o == null || StoreKind(o.Kind) != StoreKind(kind) && StoreKind(kind) != dcTopObjects.Category)
-                    o = identity == null ? null : Find(data, kind, identity.ID, identity.Name, identity.DatabaseID, machine);
+                StoredObject o = Find(data, kind, identity?.ID ?? Guid.Empty, identity?.Name, identity?.DatabaseID ?? Guid.Empty, machine);
                 object view = Visible(o, machine);
                 if (view == null)
                     return null;

@@ -16,10 +16,22 @@ namespace AFServerStandIn
         private static readonly ConcurrentDictionary<Type, DataContractSerializer> Serializers = new ConcurrentDictionary<Type, DataContractSerializer>();
 
         /// <summary>Every data contract of the service, for members typed object.</summary>
-        internal static readonly Type[] KnownTypes = typeof(dcServerError).Assembly.GetTypes()
+        internal static readonly Type[] KnownTypes = LoadableTypes()
             .Where(t => t.Namespace == typeof(dcServerError).Namespace && !t.IsGenericTypeDefinition
                 && (t.IsClass || t.IsEnum) && t.IsDefined(typeof(DataContractAttribute), false))
             .ToArray();
+
+        private static IEnumerable<Type> LoadableTypes()
+        {
+            try
+            {
+                return typeof(dcServerError).Assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
+        }
 
         internal static DataContractSerializer SerializerFor(Type type)
         {

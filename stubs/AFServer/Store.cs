@@ -48,21 +48,33 @@ namespace AFServerStandIn
         [DataMember] public Guid ObjectID;
         [DataMember] public Guid DatabaseID;
         [DataMember] public Guid ParentID;
-        [DataMember] public dcChangeType Action;
+        [DataMember] public OSIsoft.AF.AFChangeInfoAction Action;
     }
 
     [DataContract(Namespace = "urn:AFServerStandIn")]
     internal sealed class StoreData
     {
         [DataMember] public dcSystem System;
-        [DataMember] public dcUOMDatabase UOMDatabase;
         [DataMember] public List<StoredObject> Objects = new List<StoredObject>();
         [DataMember] public List<dcAssembly> Assemblies = new List<dcAssembly>();
+        [DataMember] public List<dcSecurityDescriptor> SecurityDescriptors = new List<dcSecurityDescriptor>();
+        /// <summary>The descriptor ID of an object's security item ("objectID:item"), where it is not the default.</summary>
+        [DataMember] public Dictionary<string, long> ObjectSecurity = new Dictionary<string, long>();
         [DataMember] public List<ChangeRecord> Changes = new List<ChangeRecord>();
         [DataMember] public long LastChangeID;
         [DataMember] public long NextKey;
 
         private Dictionary<Guid, List<StoredObject>> _index;
+
+        [OnDeserialized]
+        private void Loaded(StreamingContext context)
+        {
+            Objects = Objects ?? new List<StoredObject>();
+            Assemblies = Assemblies ?? new List<dcAssembly>();
+            SecurityDescriptors = SecurityDescriptors ?? new List<dcSecurityDescriptor>();
+            ObjectSecurity = ObjectSecurity ?? new Dictionary<string, long>();
+            Changes = Changes ?? new List<ChangeRecord>();
+        }
 
         /// <summary>The objects with an ID (the system-wide ones and those of every database).</summary>
         public IEnumerable<StoredObject> WithID(Guid id)

@@ -37,6 +37,15 @@
  *     summary type number, each table holding VariantArrays "starttime", "endtime" (Timestamp),
  *     "value" (Double, or Status for a failed interval), "percentgood" (Double), "time1", "time2"
  *     (Timestamp of the minimum/maximum).
+ *   - Archive event queries: a count of 0 means no limit; call mode 64 = events of a range (+1 with one
+ *     event outside each end; start after end reads backwards), 8 = count interpolated events,
+ *     4 = at the given times, +16 leave out / +32 mark ("Filtered", state 255 of set 0) what fails the
+ *     filter. For OperationPackage_GetPlotValues the count is the interval count and the call mode
+ *     the most events returned (as 060's ServiceOperation.GetPlotValues packs them).
+ *   - Digital state sets: GetStateSets answers { name: { name: id } } with info only, else
+ *     { name: { "0": state, "1": state, ... } }; CreateOrEditStateSets takes the same state tables
+ *     (or a "states" VariantArray) and answers { name: { name: id or Status } }. System states
+ *     (set 0): 211 Bad Input, 246 Calc Failed, 248 No Data, 251 Pt Created, 254 Shutdown, 255 Filtered.
  *   - Time queries (TimeQuery_*): "query" String "time", "coarsetime" or "timezone"; the answer is the
  *     first entry of the result table (Timestamp), or for "timezone" the entries PItzinfo_GetFromVT reads.
  */

@@ -476,11 +476,12 @@ static int cmp_time(const void *a, const void *b)
     return x->t < y->t ? -1 : x->t > y->t;
 }
 
-/* plot values: for each of "mode" intervals the first, last, lowest and highest events and every
-   state, plus the values at both ends; at most maxcount events */
+/* plot values: for each of the intervals (the query's count) the first, last, lowest and highest
+   events and every state, plus the values at both ends; at most as many events as the query's mode
+   field holds (060's ServiceOperation.GetPlotValues packs them so) */
 static void plot(aquery *q, evlist *out)
 {
-    int intervals = q->mode > 0 ? q->mode : 1;
+    int intervals = q->maxcount > 0 ? q->maxcount : 1;
     i64 lo = q->start < q->end ? q->start : q->end, hi = q->start < q->end ? q->end : q->start;
     evlist *l = events_of(q->pointid);
     evlist tmp = { 0, 0, NULL };
@@ -505,7 +506,7 @@ static void plot(aquery *q, evlist *out)
     }
     interpolate(q->pointid, hi, &e); ev_add(&tmp, &e); pvalue_clear(&e.v);
     qsort(tmp.e, (size_t)tmp.n, sizeof(pevent), cmp_time);
-    int limit = q->maxcount > 0 && tmp.n > q->maxcount ? q->maxcount : tmp.n;
+    int limit = q->mode > 0 && tmp.n > q->mode ? q->mode : tmp.n;
     for (int i = 0; i < limit; i++) ev_add(out, &tmp.e[i]);
     ev_free(&tmp);
 }

@@ -638,8 +638,8 @@ static void free_sets(sset *s, int n)
 }
 
 /* the system set (id 0) holds the states the archive itself reports */
-static const char *system_states[] = { "Bad Input", "Calc Failed", "No Data", "Pt Created", "Shutdown" };
-static const int system_codes[] = { 211, 246, 248, 251, 254 };
+static const char *system_states[] = { "Bad Input", "Calc Failed", "No Data", "Pt Created", "Shutdown", "Filtered" };
+static const int system_codes[] = { 211, 246, 248, 251, 254, 255 };
 
 /* a set's names only: { name: id }; with its states: { "0": state, "1": state, ... } */
 static vtab *set_table(int id, const char *name, varr *states, int infoonly)

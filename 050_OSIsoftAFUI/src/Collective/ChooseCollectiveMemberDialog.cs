@@ -9,7 +9,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Collective;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.PI;
-using OSIsoft.AF.UI.Controls;
 
 namespace OSIsoft.AF.UI.Collective
 {

@@ -13,7 +13,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.UI;
-using OSIsoft.AF.UI.Filters;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.Modeling;
 

@@ -15,7 +15,6 @@ using OSIsoft.AF.Modeling;
 using OSIsoft.AF.Notification;
 
 using OSIsoft.AF.Time;
-using OSIsoft.AF.UI.Common;
 
 #endregion
 

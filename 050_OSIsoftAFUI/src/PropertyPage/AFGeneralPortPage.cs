@@ -10,7 +10,6 @@ using OSIsoft.AF.Notification;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.UI;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.Diagnostic;
 
 namespace OSIsoft.AF.UI.PropertyPage
 {

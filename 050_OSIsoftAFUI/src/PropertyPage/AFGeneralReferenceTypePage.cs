@@ -19,9 +19,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 
             // afCategories space
             afCategories.CategoryIdentity = AFIdentity.ReferenceType;
-            afCategories.Commit += new AFBaseUserControl.CommitEventHandler(afCategories_Commit);
+            afCategories.Commit += new CommitEventHandler(afCategories_Commit);
             afCategories.Validating += new CancelEventHandler(afCategories_Validating);
-            afCategories.CancelEdit += new AFBaseUserControl.CancelEditEventHandler(categories_CancelEdit);
+            afCategories.CancelEdit += new CancelEditEventHandler(categories_CancelEdit);
             afCategories.DialogButtonPressed += new AFBaseUserControl.DialogButtonPressedEventHandler(categories_DialogButtonPressed);
             afCategories.DialogButtonPressing += new AFBaseUserControl.DialogButtonPressingEventHandler(categories_DialogButtonPressing);
             afCategories.CategoryIdentity = AFIdentity.ReferenceType;
@@ -29,33 +29,33 @@ namespace OSIsoft.AF.UI.PropertyPage
 
             // txtName space
             txtName.Validating += new CancelEventHandler(txtName_Validating);
-            txtName.Commit += new AFBaseUserControl.CommitEventHandler(txtName_Commit);
-            txtName.CancelEdit += new AFBaseUserControl.CancelEditEventHandler(txtName_CancelEdit);
+            txtName.Commit += new CommitEventHandler(txtName_Commit);
+            txtName.CancelEdit += new CancelEditEventHandler(txtName_CancelEdit);
 
             // cmbReferenceStrength space
             cmbReferenceStrength.Validating += new CancelEventHandler(cmbReferenceStrength_Validating);
-            cmbReferenceStrength.Commit += new AFBaseUserControl.CommitEventHandler(cmbReferenceStrength_Commit);
-            cmbReferenceStrength.CancelEdit += new AFBaseUserControl.CancelEditEventHandler(cmbReferenceStrength_CancelEdit);
+            cmbReferenceStrength.Commit += new CommitEventHandler(cmbReferenceStrength_Commit);
+            cmbReferenceStrength.CancelEdit += new CancelEditEventHandler(cmbReferenceStrength_CancelEdit);
 
             // txtChildName space
             txtChildName.Validating += new CancelEventHandler(txtChildName_Validating);
-            txtChildName.Commit += new AFBaseUserControl.CommitEventHandler(txtChildName_Commit);
-            txtChildName.CancelEdit += new AFBaseUserControl.CancelEditEventHandler(txtChildName_CancelEdit);
+            txtChildName.Commit += new CommitEventHandler(txtChildName_Commit);
+            txtChildName.CancelEdit += new CancelEditEventHandler(txtChildName_CancelEdit);
 
             // txtParentName space
             txtParentName.Validating += new CancelEventHandler(txtParentName_Validating);
-            txtParentName.Commit += new AFBaseUserControl.CommitEventHandler(txtParentName_Commit);
-            txtParentName.CancelEdit += new AFBaseUserControl.CancelEditEventHandler(txtParentName_CancelEdit);
+            txtParentName.Commit += new CommitEventHandler(txtParentName_Commit);
+            txtParentName.CancelEdit += new CancelEditEventHandler(txtParentName_CancelEdit);
 
             // cmbAllowedParentElementTemplate
             cmbAllowedParentElementTemplate.Validating += new CancelEventHandler(cmbAllowedParentElementTemplate_Validating);
-            cmbAllowedParentElementTemplate.Commit += new AFBaseUserControl.CommitEventHandler(cmbAllowedParentElementTemplate_Commit);
-            cmbAllowedParentElementTemplate.CancelEdit += new AFBaseUserControl.CancelEditEventHandler(cmbAllowedParentElementTemplate_CancelEdit);
+            cmbAllowedParentElementTemplate.Commit += new CommitEventHandler(cmbAllowedParentElementTemplate_Commit);
+            cmbAllowedParentElementTemplate.CancelEdit += new CancelEditEventHandler(cmbAllowedParentElementTemplate_CancelEdit);
 
             // cmbAllowedChildElementTemplate
             cmbAllowedChildElementTemplate.Validating += new CancelEventHandler(cmbAllowedChildElementTemplate_Validating);
-            cmbAllowedChildElementTemplate.Commit += new AFBaseUserControl.CommitEventHandler(cmbAllowedChildElementTemplate_Commit);
-            cmbAllowedChildElementTemplate.CancelEdit += new AFBaseUserControl.CancelEditEventHandler(cmbAllowedChildElementTemplate_CancelEdit);
+            cmbAllowedChildElementTemplate.Commit += new CommitEventHandler(cmbAllowedChildElementTemplate_Commit);
+            cmbAllowedChildElementTemplate.CancelEdit += new CancelEditEventHandler(cmbAllowedChildElementTemplate_CancelEdit);
 
             SetUpdateImmediately();
 

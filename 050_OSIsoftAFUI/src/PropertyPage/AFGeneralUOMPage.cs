@@ -12,7 +12,6 @@ namespace OSIsoft.AF.UI.PropertyPage
     using System.Windows.Forms;
     using OSIsoft.AF;
     using OSIsoft.AF.Data;
-    using OSIsoft.AF.Event;
     using OSIsoft.AF.Search;
     using OSIsoft.AF.UnitsOfMeasure;
     using OSIsoft.AF.UI.Properties;

@@ -9,7 +9,6 @@ namespace OSIsoft.AF.UI.PropertyPage
 	using OSIsoft.AF.Asset;
 	using OSIsoft.AF.Time;
 	using OSIsoft.AF.UI.Properties;
-	using OSIsoft.AF.UI.UIControl;
 
 	/// <summary>
 	/// Property page to manage time range options to be used in the GetValue Dialog in PI System Explorer.

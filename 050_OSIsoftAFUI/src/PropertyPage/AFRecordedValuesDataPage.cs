@@ -9,7 +9,6 @@ using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.UI.Controls;
 using OSIsoft.AF.UnitsOfMeasure;
 
 namespace OSIsoft.AF.UI.PropertyPage

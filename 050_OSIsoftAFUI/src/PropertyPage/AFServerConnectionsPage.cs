@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.UI.Common;
 
 namespace OSIsoft.AF.UI.PropertyPage
 {

@@ -3,7 +3,6 @@ using OSIsoft.AF.Data;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UnitsOfMeasure;
-using OSIsoft.AF.UI.Util;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -10,7 +10,6 @@ using System.Globalization;
 using OSIsoft.AF;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.UI.PropertyPage;
-using OSIsoft.AF.Table;
 using OSIsoft.AF.UI;
 
 namespace OSIsoft.AF.UI.PropertyPage

@@ -345,10 +345,15 @@ namespace OSIsoft.AF.Analysis
     internal sealed partial class AFAnalysisRuleExplicitInputDefinition : AFAnalysisRuleInputDefinition
     {
         /// <summary>
-        /// Nothing in the shown code sets this field, so resolution returns whatever value it
-        /// holds.
+        /// The item given when the input was created; resolution returns it as it is.
         /// </summary>
         private readonly object _mappedItem;
+
+        public AFAnalysisRuleExplicitInputDefinition(object input, AFAnalysisInputType inputType, string displayName, string description, bool isOptional)
+            : base(null, inputType, displayName, description, isOptional)
+        {
+            _mappedItem = input;
+        }
 
         public override bool IsMappingConfigurable
         {

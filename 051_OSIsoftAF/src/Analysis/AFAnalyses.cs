@@ -137,7 +137,7 @@ namespace OSIsoft.AF.Analysis
             // then marks the load time.
             if (this.ParentObject is AFElement parent)
             {
-                IAFCollectionPage<AFAnalysis> newItems = parent.LoadAnalyses(force: false, sort: null);
+                IAFCollectionPage<AFAnalysis> newItems = parent.LoadAnalyses(false);
                 LastRemoteUpdateTime = DateTime.UtcNow;
                 return newItems;
             }

@@ -16,8 +16,6 @@ using System.Security.AccessControl;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
-using TransportContexts = OSIsoft.PI.Net.TransportContexts;
-using TransportSecurity = OSIsoft.AF.Support.TransportSecurity;
 
 namespace OSIsoft.AF.Analysis
 {
@@ -200,7 +198,7 @@ namespace OSIsoft.AF.Analysis
 
                         // Initialization must run after the template field, time rule and analysis
                         // rule have been reset.
-                        InitializeFromTemplate(value);
+                        InitializeFromTemplate(value, null);
 
                         AddChangedEvent(AFChangeAction.Refresh);
                     }
@@ -398,11 +396,11 @@ namespace OSIsoft.AF.Analysis
 
                     AFTime dateTime = AFTime.ResolveQueryDate(queryDate);
                     var analyses = new AFNamedCollectionList<AFAnalysis>(
-                        identity: AFIdentity.Analysis,
-                        collectionType: AFCollectionType.NoAutoCheckOutUserDefined,
-                        source: system,
-                        list: results,
-                        queryDate: dateTime);
+                        AFIdentity.Analysis,
+                        AFCollectionType.NoAutoCheckOutUserDefined,
+                        system,
+                        (IdcObjectData[])results,
+                        dateTime);
                     AFCache.SponsorCreated(analyses);
 
                     return analyses;

@@ -51,7 +51,6 @@ namespace OSIsoft.AF.Analysis
             }
 
             AFDatabase database = relativeFrom.MyDatabase;
-            MatchType matchingType = MatchType.NotMatch;
             IList<AFAnalysis> items = null;
 
             // Name-or-ID tokens take the single-item lookup; filter tokens search within the

@@ -138,7 +138,7 @@ namespace OSIsoft.AF.Analysis
 
 			var existingValueExport = exportInfo.DefaultValues;
 
-			var csvColumns = (exportInfo.UseCSV) ? this.CsvColumnDictionary : null;
+			var csvColumns = (exportInfo.UseCSV) ? CsvColumnDictionary : null;
 
 			// Write CSV leading columns
 			if (exportInfo.UseCSV)
@@ -505,7 +505,7 @@ namespace OSIsoft.AF.Analysis
 			{
 				Name = newName;
 
-				StringDictionary csvColumns = (importInfo.UseCSV) ? this.CsvColumnDictionary : null;
+				StringDictionary csvColumns = (importInfo.UseCSV) ? CsvColumnDictionary : null;
 
 				// Description
 				string propertyValue = nodeValues[AFCsvColumn.GetColumnName(csvColumns, "Description")] as string;

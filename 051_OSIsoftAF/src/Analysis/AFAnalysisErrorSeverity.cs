@@ -9,4 +9,6 @@ public enum AFAnalysisErrorSeverity
     Warning,
     Information,
     Suspension,
+    /// <summary>The same value as <see cref="Error"/>.</summary>
+    Severe = Error,
 }

@@ -108,6 +108,18 @@ namespace OSIsoft.AF.Analysis
             Source = analysisRule?.Name;
         }
 
+        /// <summary>
+        /// Initializes a new instance with <paramref name="severity"/> for a problem of
+        /// <paramref name="analysisRule"/>: the message is <paramref name="message"/> formatted with
+        /// <paramref name="args"/>, and the source names the rule.
+        /// </summary>
+        internal AFAnalysisException(AFAnalysisErrorSeverity severity, AFAnalysisRule analysisRule, bool isSdkError, string message, params string[] args)
+            : base(AFSupport.FormatString(message, args))
+        {
+            Initialize(0, severity, isSdkError, args);
+            Source = analysisRule?.Name;
+        }
+
         private void Initialize(int errorCode, AFAnalysisErrorSeverity severity, bool isSDKError, string[] args)
         {
 			ErrorCode = errorCode;

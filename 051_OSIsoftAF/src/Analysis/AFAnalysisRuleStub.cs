@@ -5,6 +5,7 @@ using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Properties;
+using ExceptionSeverity = OSIsoft.AF.Analysis.AFAnalysisErrorSeverity;
 
 namespace OSIsoft.AF.Analysis
 {

@@ -155,7 +155,7 @@ namespace OSIsoft.AF.Analysis
                         Properties.Resources.MSG_UNKNOWN,
                         AFSupport.FormatString(Properties.Resources.ERR_UNKNOWN_PLUGIN, ar.PlugInID));
 
-                    instance.Initialize(parentCollection, analysisTemplate: template, analysis: analysis, plugIn: plugIn, parent: null, id: ar.ID, configString: ar.ConfigString);
+                    instance.Initialize(parentCollection, template, analysis, plugIn, null, ar.ID, ar.ConfigString);
 
                 }
 

@@ -1399,11 +1399,11 @@ namespace OSIsoft.AF.Analysis
             Load();
             // The cached list is held by a weak reference, so it is rebuilt when collected or
             // cleared.
-            AFCollectionList<AFAdjustment> allAdj = AFWeakReference<AFCollectionList<AFAdjustment>>.GetTarget(_allAdjustments);
+            AFCollectionList<AFAdjustment> allAdj = AFWeakReference<AFCollectionList<AFAdjustment>>.GetTarget(_allAdjustments, true);
             if (allAdj == null)
             {
                 allAdj = RegetAdjustments();
-                _allAdjustments = new AFWeakReference<AFCollectionList<AFAdjustment>>(allAdj);
+                _allAdjustments = new AFWeakReference<AFCollectionList<AFAdjustment>>(allAdj, true);
             }
             return allAdj;
         }
@@ -1469,7 +1469,7 @@ namespace OSIsoft.AF.Analysis
         {
             // When no list is cached there is nothing to update; the next rebuild will include the
             // item.
-            AFCollectionList<AFAdjustment> allAdj = AFWeakReference<AFCollectionList<AFAdjustment>>.GetTarget(_allAdjustments);
+            AFCollectionList<AFAdjustment> allAdj = AFWeakReference<AFCollectionList<AFAdjustment>>.GetTarget(_allAdjustments, true);
             if (allAdj != null)
                 allAdj.Add(newItem);
         }

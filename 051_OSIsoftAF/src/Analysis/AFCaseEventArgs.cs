@@ -143,22 +143,22 @@ namespace OSIsoft.AF.Analysis
 		/// Used when queuing events: returns Equal only for another AFCaseEventArgs with the same
 		/// ID and Action.
 		/// </summary>
-		internal override OSIsoft.AF.Support.AFEventItemCompareAction Compare(AFEventArgs other)
+		internal override AFEventItemCompareAction Compare(AFEventArgs other)
 		{
 			if (other == null)
-				return OSIsoft.AF.Support.AFEventItemCompareAction.NotEqual;
+				return AFEventItemCompareAction.NotEqual;
 
 			// Other argument types with a non-empty ID are rejected here before the type check.
 			if (!this.ID.Equals(other.ID))
-				return OSIsoft.AF.Support.AFEventItemCompareAction.NotEqual;
+				return AFEventItemCompareAction.NotEqual;
 
 			var otherArgs = other as AFCaseEventArgs;
 			// Calls the overloaded ==, which treats null correctly because of the object cast in
 			// the operator.
 			if (otherArgs == default(AFCaseEventArgs))
-				return OSIsoft.AF.Support.AFEventItemCompareAction.NotEqual;
+				return AFEventItemCompareAction.NotEqual;
 
-			return this.Action.Equals(otherArgs.Action) ? OSIsoft.AF.Support.AFEventItemCompareAction.Equal : OSIsoft.AF.Support.AFEventItemCompareAction.NotEqual;
+			return this.Action.Equals(otherArgs.Action) ? AFEventItemCompareAction.Equal : AFEventItemCompareAction.NotEqual;
 		}
 	}
 }

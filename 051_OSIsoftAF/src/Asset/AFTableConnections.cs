@@ -1,6 +1,5 @@
 using OSIsoft.AF.Service;
 using OSIsoft.AF.Support;
-using OSIsoft.AF.Table;
 using OSIsoft.AF.Time;
 using System;
 using System.Collections.Generic;
@@ -44,7 +43,7 @@ namespace OSIsoft.AF.Asset
             bool raiseEventsOk = InitEventItems();
             try
             {
-                AFCollectionMode mode = AutoCheckOut(true);
+                AFCollectionMode mode = AutoCheckOut(true, false);
 
                 AFTableConnection item = AFTableConnection.Create(this, id, name);
                 AddItem(item, mode, null);

@@ -1851,6 +1851,14 @@ namespace OSIsoft.AF.Asset
       this._timestamp = new AFTime(timestampInTicks);
     }
 
+    /// <summary>
+    /// A value of no attribute or point made from a measurement (aggregate results).
+    /// </summary>
+    internal AFValue(AFTime timestamp, AFMeasurement measurement)
+      : this(timestamp, measurement, null)
+    {
+    }
+
     internal AFValue(AFTime timestamp, AFMeasurement measurement, object attributeOrPIPoint)
     {
       if (measurement == null)

@@ -413,7 +413,7 @@ namespace OSIsoft.AF.Collective
 				// A disconnected system skips the server step and only saves the local
 				// configuration; the dirty flag is cleared either way.
 				if (updateChanges)	// if something may have been updated....
-					AFConfigSettings.Save(PISystem, AFChangeInfoAction.Updated, raiseEvent: false, now: true);
+					AFConfigSettings.Save(PISystem, AFChangeInfoAction.Updated);
 
 				ClearDirty();
 			}
@@ -478,7 +478,7 @@ namespace OSIsoft.AF.Collective
 					// Free up the collective in the PISystem
 					PISystem.Collective = null;
 
-					AFConfigSettings.Save(PISystem, AFChangeInfoAction.Updated, raiseEvent: false, now: true);
+					AFConfigSettings.Save(PISystem, AFChangeInfoAction.Updated);
 				}
 			}
 			finally
@@ -1331,7 +1331,7 @@ namespace OSIsoft.AF.Collective
 			{
 				try
 				{
-					AFConfigSettings.Save(PISystem, AFChangeInfoAction.Updated, raiseEvent: false, now: true);
+					AFConfigSettings.Save(PISystem, AFChangeInfoAction.Updated);
 				}
 				catch (Exception ex)
 				{

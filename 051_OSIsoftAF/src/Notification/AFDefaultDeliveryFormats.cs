@@ -114,7 +114,7 @@ namespace OSIsoft.AF.Notification
 						deliveryFormats = Owner as AFNotificationRuleTemplate != null ? ((AFNotificationRuleTemplate)Owner).GetAllDeliveryFormats(null) : null;
 
 					// Re-load _items with what is needed (as GUIDs)
-					this._innerList.ClearItems(dispose: true);
+					this._innerList.ClearItems(true);
 					// A null formatIds, or an owner that offers no formats, leaves the list
 					// cleared.
 					if (deliveryFormats != null && formatIds != null)

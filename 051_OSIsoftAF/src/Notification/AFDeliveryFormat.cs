@@ -469,7 +469,7 @@ namespace OSIsoft.AF.Notification
                         coll.AddItemInternal(deliveryFormat, AFCollectionMode.InLoad);
                     }
                     // Initialize format by calling method on channel
-                    deliveryChannelPlugIn.CallMethod(initDeliveryFormatMethod, deliveryFormat);
+                    deliveryChannelPlugIn.CallMethod(initDeliveryFormatMethod, new object[] { deliveryFormat });
                     // This is set again because the callback might have changed the flag.
                     deliveryFormat.IsDefinedByDeliveryChannel = true;
                     

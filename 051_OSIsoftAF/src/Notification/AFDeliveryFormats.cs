@@ -314,7 +314,7 @@ namespace OSIsoft.AF.Notification
 
             if (inLoadMode == false && this.IsUserDefined == false)
             {
-                CheckWritePermission();
+                ParentObject?.CheckWritePermission();
                 if (item.IsDefinedByTemplate)
                 {
                     // Cannot MetaRemove an element template item.

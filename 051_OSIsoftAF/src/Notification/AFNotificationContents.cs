@@ -322,7 +322,7 @@ namespace OSIsoft.AF.Notification {
 
         // The content takes the attribute's name and is bound to it by Initialize before it is
         // added.
-        var newContent = new AFNotificationContent( this, id, name: attribute.Name );
+        var newContent = new AFNotificationContent( this, id, attribute.Name, false );
         newContent.Initialize( attribute );
         AddItem( newContent, autoCheckinMode );
 
@@ -354,7 +354,7 @@ namespace OSIsoft.AF.Notification {
       try {
         AFCollectionMode autoCheckinMode = AutoCheckOut( true, false );
 
-        var newContent = new AFNotificationContent( this, id, name: attributeTemplate.Name );
+        var newContent = new AFNotificationContent( this, id, attributeTemplate.Name, false );
         newContent.Initialize( attributeTemplate );
         AddItem( newContent, autoCheckinMode );
 
@@ -541,7 +541,7 @@ namespace OSIsoft.AF.Notification {
             if ( !inUnload && !IsUserDefined && ParentObject != null ) {
               // Normally the parent of this collection should raise this event. Contents are allowed to be directly added to the AFRefTABLE,
               // thus bypassing the parent. So this event can be raised by the AFRefTable in this special case.
-              ParentObject.AddSubObjectChangedEvent( AFChangeAction.SubObjectRefresh, ItemIdentity, Guid.Empty, ParentObject.ID, notifyPIModuleDB: !inUnload );
+              ParentObject.AddSubObjectChangedEvent( AFChangeAction.SubObjectRefresh, ItemIdentity, Guid.Empty, ParentObject.ID );
             }
           } finally {
             RaiseEventItems( raiseEvents );
@@ -581,7 +581,7 @@ namespace OSIsoft.AF.Notification {
             if ( notifyChange ) {
               // Normally the parent of this collection should raise this event. Contents are allowed to be directly added to the AFRefTABLE,
               // thus bypassing the parent. So this event can be raised by the AFRefTable in this special case.
-              ParentObject.AddSubObjectChangedEvent( AFChangeAction.SubObjectRefresh, ItemIdentity, Guid.Empty, ParentObject.ID, notifyPIModuleDB: !inUnload );
+              ParentObject.AddSubObjectChangedEvent( AFChangeAction.SubObjectRefresh, ItemIdentity, Guid.Empty, ParentObject.ID );
             }
           } finally {
             RaiseEventItems( raiseEvents );

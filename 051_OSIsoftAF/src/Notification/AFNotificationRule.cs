@@ -418,7 +418,7 @@ namespace OSIsoft.AF.Notification
                     // The returned collection is built directly from the fetched data at the
                     // resolved query date. Rules the server does not return are simply absent from
                     // it.
-                    AFNamedCollectionList<AFNotificationRule> returnData = new AFNamedCollectionList<AFNotificationRule>((AFIdentity)AFServerCommon.RootIdentity.NotificationRootTAGS, (AFCollectionType)AFServerCommon.CollectionType.NotificationRuleRef, system, changesList, systemResolvedTime);
+                    AFNamedCollectionList<AFNotificationRule> returnData = new AFNamedCollectionList<AFNotificationRule>(AFIdentity.NotificationRule, AFCollectionType.NoAutoCheckOutUserDefined, system, (IdcObjectData[])changesList, systemResolvedTime);
 
                     AFCache.SponsorCreated(returnData);
 
@@ -3187,7 +3187,7 @@ namespace OSIsoft.AF.Notification
                 }
 
                 // Batch load all the element parents
-                AFElement.LoadParents(targets);
+                AFElement.LoadParents(targets, 10, false);
 
                 // Register all the targets of the notification rules since we skip the normal code pathways
                 foreach (AFNotificationRule notif in notificationRules)
@@ -3570,7 +3570,7 @@ namespace OSIsoft.AF.Notification
                     // used.
                     if ((lastDatabase != null) && (queryDate < AFTime.MaxValue))
                     {
-                        lastDatabase = lastDatabase.FindDatabase(queryDate);
+                        lastDatabase = lastDatabase.FindDatabase(queryDate, false);
                     }
 
                     if (lastDatabase != null)
@@ -4506,7 +4506,7 @@ namespace OSIsoft.AF.Notification
                     // Find it by ID in order to inherit name changes
                     if (current == null)
                     {
-                        _subscribers.InsertItem(null, i, new AFNotificationRuleSubscriber(_subscribers, template), AFCollectionMode.InLoad, null);
+                        _subscribers.InsertItem(null, i, new AFNotificationRuleSubscriber(_subscribers, template), (int)AFCollectionMode.InLoad, null);
                     }
                     else
                     {

@@ -186,7 +186,7 @@ namespace OSIsoft.AF.Notification
 									subheaders.Add(id, new OSIsoft.AF.Service.dcNotificationRuleSubscriber() { ConfigString = "", ContactTemplateID = sub.ID, EscalationTimeout = -1, ID = id, MaximumRetries = -1, NotifyOption = (short)AFNotifyOption.Default, Order = idx, ParentSubscriberID = ID, RetryInterval = -1 });
 								}
 							}
-							if (_subscribers.Load(data, subheaders.Values.OrderBy(c => c.Order), addMode))
+							if (_subscribers.Load(data, subheaders.Values.OrderBy(c => c.Order).Cast<OSIsoft.AF.Service.IdcObjectHeader>().ToList(), addMode))
 							{
 								SetBool(ref bUpdate);
 							}

@@ -189,7 +189,9 @@ namespace OSIsoft.AF.Notification
             else
             {
                 var items = GetItems(ref mode);
-                items.SwapItems(firstIndex, secondIndex);
+                var first = items[firstIndex];
+                items[firstIndex] = items[secondIndex];
+                items[secondIndex] = first;
             }
         }
 
@@ -217,7 +219,7 @@ namespace OSIsoft.AF.Notification
         {
             // Only subscribers already loaded are visited, so reading contact templates never
             // triggers a server fetch.
-            foreach (var subscriber in GetLoadedObjectsEnumerator())
+            foreach (var subscriber in GetLoadedObjectsEnumerable())
             {
                 changesList.AddReferenceIfNew(subscriber.ContactTemplate);
             }
@@ -258,7 +260,7 @@ namespace OSIsoft.AF.Notification
                 if (item != null && !IsUserDefined)
                 {
                     // Not allowed to add new subscriber to an individual contact
-                    if (Parent != null && Parent.ContactType == AFContactType.Individual)
+                    if (Parent != null && Parent.ContactType == AFNotificationContactType.Individual)
                     {
                         throw new InvalidOperationException(AFSupport.FormatString(OSIsoftAFResources.ERR_ADDING_CHILD_TO_INDIVIDUAL_CONTACT, item.FriendlyName(), Parent.FriendlyName()));
                     }
@@ -464,12 +466,12 @@ namespace OSIsoft.AF.Notification
             bool fSomethingChanged = false;
             // The refresh recurses into each subscriber's nested collection, and it reports true
             // if any level changed.
-            foreach (var item in GetLoadedObjectsEnumerator())
+            foreach (var item in GetLoadedObjectsEnumerable())
             {
                 if (item.UpdateDeliveryChannel())
-                    SetBool(ref fSomethingChanged);
+                    AFObject.SetBool(ref fSomethingChanged);
                 if (item.Subscribers.UpdateDeliveryChannel())
-                    SetBool(ref fSomethingChanged);
+                    AFObject.SetBool(ref fSomethingChanged);
             }
             return fSomethingChanged;
         }

@@ -122,7 +122,7 @@ namespace OSIsoft.AF.Notification
 			if (target != null && target.Database != null)
 				MyDatabase = target.Database;
 
-			_transactable = new AFTransactable(this, inLoad);
+			_transactable = new AFTransactable(this, inLoad, false);
 			_security = new AFSecurity(this);
 			_createEnabled = createEnabled;
 
@@ -865,7 +865,7 @@ namespace OSIsoft.AF.Notification
 		/// </summary>
 		public void Refresh()
 		{
-			_transactable.Refresh();
+			_transactable.Refresh(false, false);
 		}
 
 		/// <summary>
@@ -1896,7 +1896,7 @@ namespace OSIsoft.AF.Notification
 										// For a historical query date the matching database
 										// version is used, not the current one.
 										if (database != null && queryDate < AFTime.MaxValue)
-											database = database.FindDatabase(queryDate);
+											database = database.FindDatabase(queryDate, false);
 										if (database != null)
 											database.NotificationRuleCategories.LoadIfNeeded();
 									}
@@ -2867,7 +2867,7 @@ namespace OSIsoft.AF.Notification
 
 				// sort the subscribers
 				if (_subscribers.Load(data,
-					updatedTemplate.ParentSubscribers.Values.OrderBy(s => s.Order),
+					updatedTemplate.ParentSubscribers.Values.OrderBy(s => s.Order).Cast<OSIsoft.AF.Service.IdcObjectHeader>().ToList(),
 					mode))
 				{
 					AFObject.SetBool(ref hasChange);

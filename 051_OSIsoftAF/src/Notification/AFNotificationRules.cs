@@ -86,7 +86,7 @@ namespace OSIsoft.AF.Notification
 			// anything is checked out or created, so a bad argument leaves the collection
 			// unchanged.
 			name = ExpandAndValidateName(name, nameof(name), true);
-			VerifyDatabaseParameter(nameof(template), Database, template, true);
+			AFObject.VerifyDatabaseParameter(nameof(template), Database, template, true);
 			bool raiseEvents = InitEventItems();
 			try
 			{

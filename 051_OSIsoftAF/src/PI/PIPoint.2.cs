@@ -209,7 +209,7 @@ namespace OSIsoft.AF.PI
             {
                 try
                 {
-                    return Stream.Type;
+                    return (PIPointType)Stream.Type;
                 }
                 catch (Exception ex)
                 {
@@ -1171,6 +1171,22 @@ namespace OSIsoft.AF.PI
             // The collection is replaced with the converted values; conversion problems come back
             // in errors instead of being thrown.
             _tblMasterMappings.ConvertAttributeValues(this, attributeValues, out _attributeValues, out errors, true, false);
+        }
+
+        /// <summary>
+        /// Takes attribute values a bulk read of a point list returned for this point: all of them
+        /// replace the loaded ones, named ones are merged into them.
+        /// </summary>
+        internal void LoadAttributesFromList(IDictionary<string, object> attributeValues, bool allAttributes, out List<Exception> errors)
+        {
+            lock (LockObject)
+            {
+                if (allAttributes)
+                    SetAttributesInternal(attributeValues, out errors);
+                else
+                    MergeAttributesInternal(attributeValues, out errors);
+                _isUsingSharedDictionary = true;
+            }
         }
 
         internal void MergeAttributesInternal(IDictionary<string, object> attributeValues, out List<Exception> errors)

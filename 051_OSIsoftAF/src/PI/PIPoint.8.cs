@@ -232,7 +232,7 @@ namespace OSIsoft.AF.PI
         /// an array whose order matches that string. Stream attributes never enter the array; they
         /// are set on the point itself.
         /// </summary>
-        private class MasterDictionary
+        internal class MasterDictionary
         {
             /// <summary>
             /// These attributes are set on the point. All other attribute names go into the

@@ -76,6 +76,13 @@ namespace OSIsoft.AF.Service
     [DataContract(Name = "dcTableParameter", Namespace = "http://schemas.datacontract.org/2004/07/OSIsoft.AF.Service")]
     internal class dcTableParameter : dcExtensibleData
     {
+        /// <summary>The parameter as the select command names it, with its '@'.</summary>
+        [DataMember]
+        internal string Name { get; set; }
+
+        /// <summary>The value as invariant text (times in ISO 8601), or null.</summary>
+        [DataMember(EmitDefaultValue = false)]
+        internal string Value { get; set; }
     }
 
     [DataContract(Name = "dcAnalysisTarget", Namespace = "http://schemas.datacontract.org/2004/07/OSIsoft.AF.Service")]

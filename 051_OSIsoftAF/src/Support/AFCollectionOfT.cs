@@ -1035,6 +1035,16 @@ namespace OSIsoft.AF
         /// created, and removed when no header lists them any more.
         /// </summary>
         /// <returns>True if anything changed.</returns>
+        internal bool Load(OSIsoft.AF.Service.IdcObjectData data, IEnumerable headers, AFCollectionMode mode)
+        {
+            // Owners pass their typed header arrays (for example dcCategoryReference[]) as a
+            // plain sequence; a null sequence means an empty collection.
+            IList<OSIsoft.AF.Service.IdcObjectHeader> list = headers as IList<OSIsoft.AF.Service.IdcObjectHeader>;
+            if (list == null && headers != null)
+                list = headers.Cast<OSIsoft.AF.Service.IdcObjectHeader>().ToList();
+            return Load(data, list, mode);
+        }
+
         internal bool Load(OSIsoft.AF.Service.IdcObjectData data, IList<OSIsoft.AF.Service.IdcObjectHeader> headers, AFCollectionMode mode)
         {
             bool changed = false;
@@ -1698,6 +1708,44 @@ namespace OSIsoft.AF
         internal static T FindItemInCollection(AFCollection<T> collection, ref AFPathToken pathToken, AFObject relativeFrom, bool handlePathInName)
         {
             return collection?.FindItemInCollection(ref pathToken, relativeFrom, handlePathInName);
+        }
+
+        /// <summary>
+        /// Finds the item a path token names, or with filters ("[@Name=*]", "[2]", ...) the items
+        /// that pass every filter in turn. Returns the first item found; with
+        /// <paramref name="returnFoundItems"/>, <paramref name="foundItems"/> gets all of them.
+        /// </summary>
+        internal T FindItemsInCollection(ref AFPathToken pathToken, AFObject relativeFrom, bool handlePathInName, bool returnFoundItems, out IList<AFObject> foundItems)
+        {
+            foundItems = null;
+            if (pathToken.IsNameOrID)
+            {
+                T item = FindItemInCollection(ref pathToken, relativeFrom, handlePathInName);
+                if (returnFoundItems && item != null)
+                    foundItems = new List<AFObject> { item };
+                return item;
+            }
+
+            IList<T> items = ToArray(true).Where(i => i != null && !i.IsDeleted).ToList();
+            foreach (AFPathFilter filter in pathToken.Filters)
+            {
+                items = FindItemsInCollection(items, ref pathToken, filter, returnFoundItems, relativeFrom);
+                if (items == null || items.Count == 0)
+                    break;
+            }
+
+            if (items == null || items.Count == 0)
+                return null;
+
+            items = pathToken.GetSortedList(items);
+            if (returnFoundItems)
+                foundItems = items.Cast<AFObject>().ToList();
+            return items[0];
+        }
+
+        internal override AFObject FindObjectInCollection(ref AFPathToken pathToken, AFObject relativeFrom, bool handlePathInName, bool returnFoundItems, out IList<AFObject> foundItems)
+        {
+            return FindItemsInCollection(ref pathToken, relativeFrom, handlePathInName, returnFoundItems, out foundItems);
         }
 
         /// <summary>

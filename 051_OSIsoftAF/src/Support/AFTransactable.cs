@@ -977,6 +977,14 @@ namespace OSIsoft.AF.Support
     }
 
     /// <summary>
+    /// Undoes the check out without a context object; see <see cref="UndoCheckOut(bool, object)"/>.
+    /// </summary>
+    public void UndoCheckOut(bool force)
+    {
+      UndoCheckOut(force, null);
+    }
+
+    /// <summary>
     /// Undoes the check out with obtaining a lock on the server.
     /// If the object was dirty and force was not set, an InvalidOperation exception will result.
     /// </summary>

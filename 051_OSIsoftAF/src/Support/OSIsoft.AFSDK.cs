@@ -38,12 +38,12 @@ namespace OSIsoft.AF.Support
         private Semaphore _poolLock;
         private int _poolCount;
         private bool isDisposed;
-        private Queue<AFSerialProxy> _pool = new Queue<AFSerialProxy>(PISystem.ProxyPoolSize);
+        private Queue<AFSerialProxy> _pool = new Queue<AFSerialProxy>(AFGlobalSettings.PISystemProxyPoolSize);
 
         public AFProxyPool(AFProxyManager proxyManager)
         {
             this.ProxyManager = proxyManager;
-            this.Size = PISystem.ProxyPoolSize;
+            this.Size = AFGlobalSettings.PISystemProxyPoolSize;
             this._poolLock = new Semaphore(this.Size, this.Size);
             this._poolCount = this.Size;
         }
@@ -140,7 +140,7 @@ namespace OSIsoft.AF.Support
                     }
                     else
                     {
-                        proxy.Disconnect();
+                        proxy.Disconnect(AFGlobalSettings.PISystemProxyDisconnectTimeout);
                     }
                 }
                 catch
@@ -163,10 +163,10 @@ namespace OSIsoft.AF.Support
                 // When the configured pool size has changed, the old semaphore is closed and a
                 // fresh one is created at full count, so outstanding slots from the old size are
                 // simply dropped.
-                if (this.Size != PISystem.ProxyPoolSize)
+                if (this.Size != AFGlobalSettings.PISystemProxyPoolSize)
                 {
                     this.ClosePoolLock();
-                    this.Size = PISystem.ProxyPoolSize;
+                    this.Size = AFGlobalSettings.PISystemProxyPoolSize;
                     this._poolLock = new Semaphore(this.Size, this.Size);
                 }
                 else
@@ -190,7 +190,7 @@ namespace OSIsoft.AF.Support
             {
                 foreach (AFSerialProxy proxy in proxyArray)
                 {
-                    proxy.Disconnect();
+                    proxy.Disconnect(AFGlobalSettings.PISystemProxyDisconnectTimeout);
                 }
             }
         }

@@ -159,6 +159,12 @@ namespace PIAFBuilder.Properties {
             }
         }
         
+        internal static string COL_HDG_PIPointList {
+            get {
+                return ResourceManager.GetString("COL_HDG_PIPointList", resourceCulture);
+            }
+        }
+        
         internal static string COL_HDG_Tag {
             get {
                 return ResourceManager.GetString("COL_HDG_Tag", resourceCulture);

@@ -28,6 +28,14 @@ namespace OSIsoft.AF.Data.Aggregate
         IFactory<PartitionObserver<TItem, TValue>> ToObserverFactory<TItem, TValue>(ObjectField<TValue> field, IFactory<FieldsObserver<TItem>> fieldsObserverFactory);
     }
 
+    /// <summary>
+    /// A partitioning whose partitions are identified by values of <typeparamref name="TPartition"/>
+    /// (a group value, or the <see cref="AFRange{T}"/> of a bin).
+    /// </summary>
+    interface IAggregatePartitioning<TPartition> : IAggregatePartitioning
+    {
+    }
+
     interface IPartitioningObserver<TPartition>
     {
         PartitionedResult<TPartition> ExtractResult();

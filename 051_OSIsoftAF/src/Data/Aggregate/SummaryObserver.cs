@@ -181,7 +181,7 @@ namespace OSIsoft.AF.Data.Aggregate
             var result = new Dictionary<AFSummaryTypes, AFValue>();
             // Each type's flag is handled separately, and all of them share the timestamp
             // AFTime.MinValue.
-            AFSummaryTypes[] individualSummaries = AFSummaryTypesHelper.GetIndividualSummaries(summaryTypes);
+            AFSummaryTypes[] individualSummaries = System.Linq.Enumerable.ToArray(AFSummaryTypesHelper.GetIndividualSummaries(summaryTypes));
             foreach (AFSummaryTypes summary in individualSummaries)
                 result[summary] = ExtractSingleSummary(summary, summarizer, weightUom, AFTime.MinValue);
 

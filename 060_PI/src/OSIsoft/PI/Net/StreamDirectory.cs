@@ -44,7 +44,7 @@ namespace OSIsoft.PI.Net
         /// <param name="pointSource">point source to match; cannot be null or empty</param>
         /// <param name="blockSize">the requested number of streams to be part of each block</param>
         /// <returns>Streams matching the tag pattern</returns>
-        public static IEnumerable<Task<IEnumerable<Stream>>> FindStreamsAsync(ClientChannel channel, string tagPattern, string pointSource = Nonlocalizable.Wildcard, int blockSize = DefaultBlockSize)
+        public static IEnumerable<Task<IEnumerable<Stream>>> FindStreamsAsync(ClientChannel channel, string tagPattern, string pointSource = "*", int blockSize = DefaultBlockSize)
         {
             // This method is an iterator, so these argument checks run on the first MoveNext, not
             // when the method is called. A null argument surfaces only when the caller starts
@@ -983,7 +983,7 @@ namespace OSIsoft.PI.Net
         /// <param name="blockSize">the requested number of streams to be part of each block</param>
         /// <returns>Streams matching the tag pattern</returns>
         /// <exception cref="OSIsoft.PI.Net.QueryJobException">.Is thrown at read time.</exception>
-        public static IEnumerable<Stream> FindStreams(ClientChannel channel, string tagPattern, string pointSource = Nonlocalizable.Wildcard, int blockSize = DefaultBlockSize)
+        public static IEnumerable<Stream> FindStreams(ClientChannel channel, string tagPattern, string pointSource = "*", int blockSize = DefaultBlockSize)
         {
             if( channel == null )
                 throw new ArgumentNullException("channel");

@@ -1,0 +1,88 @@
+// Example host of the spreadsheet add-in 076: does what the spreadsheet program and its add-in runtime
+// do for it, and no more. It creates the in-memory workbook (stubs/Office), fills it from a CSV file if
+// one is given, creates ThisAddIn and its ribbon, clicks the ribbon controls named on the command line
+// and prints the sheet as CSV.
+//   AddInHost [--sheet in.csv] Control[/Item] ...
+//   e.g. AddInHost AFServerMenu/myhost AFDBMenu/Plant ImportAllElementsBtn
+// "Menu/Item" opens a dynamic menu and clicks its item with that label.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Office.Tools.Excel;
+using Microsoft.Office.Tools.Ribbon;
+using OfficeStandIn;
+
+static class Program
+{
+    [STAThread]
+    static int Main(string[] args)
+    {
+        SheetApplication excel = new SheetApplication();
+        SheetWorksheet sheet = (SheetWorksheet)excel.ActiveSheet;
+        List<string> clicks = new List<string>(args);
+        int sheetArg = clicks.IndexOf("--sheet");
+        if (sheetArg >= 0)
+        {
+            string[] lines = File.ReadAllLines(clicks[sheetArg + 1]);
+            for (int row = 0; row < lines.Length; row++)
+            {
+                string[] cells = lines[row].Split(',');
+                for (int col = 0; col < cells.Length; col++)
+                    if (cells[col].Length > 0)
+                        sheet[row + 1, col + 1] = cells[col];
+            }
+            clicks.RemoveRange(sheetArg, 2);
+        }
+
+        PIAFBuilder.ThisAddIn addIn = new PIAFBuilder.ThisAddIn(new ApplicationFactory(excel), null);
+        addIn.Start();
+        List<RibbonControl> controls = addIn.Ribbons.SelectMany(r => r.Tabs).SelectMany(t => t.Groups).SelectMany(Flatten).ToList();
+        foreach (string click in clicks)
+        {
+            string[] path = click.Split('/');
+            RibbonControl control = controls.FirstOrDefault(c => c.Name == path[0]);
+            if (control == null)
+            {
+                Console.Error.WriteLine("No ribbon control " + path[0]);
+                return 1;
+            }
+            if (path.Length > 1 && control is RibbonMenu menu)
+            {
+                menu.PerformItemsLoading();
+                control = menu.Items.FirstOrDefault(i => string.Equals(i.Label, path[1], StringComparison.OrdinalIgnoreCase));
+                if (control == null)
+                {
+                    Console.Error.WriteLine(path[0] + " has no item " + path[1]);
+                    return 1;
+                }
+            }
+            control.PerformClick();
+        }
+
+        PrintSheet(sheet);
+        addIn.Stop();
+        return 0;
+    }
+
+    static IEnumerable<RibbonControl> Flatten(RibbonControl control)
+    {
+        yield return control;
+        IEnumerable<RibbonControl> items = (control as RibbonGroup)?.Items ?? (control as RibbonMenu)?.Items ?? Enumerable.Empty<RibbonControl>();
+        foreach (RibbonControl item in items.ToList())
+            foreach (RibbonControl inner in Flatten(item))
+                yield return inner;
+    }
+
+    static void PrintSheet(SheetWorksheet sheet)
+    {
+        Microsoft.Office.Interop.Excel.Range used = sheet.UsedRange;
+        for (int row = used.Row; row < used.Row + used.Rows.Count; row++)
+        {
+            List<string> cells = new List<string>();
+            for (int col = 1; col < used.Column + used.Columns.Count; col++)
+                cells.Add(Convert.ToString(sheet[row, col]));
+            Console.WriteLine(string.Join(",", cells));
+        }
+    }
+}

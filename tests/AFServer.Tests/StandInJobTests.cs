@@ -1,0 +1,89 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using OSIsoft.AF;
+using OSIsoft.AF.Asset;
+using Xunit;
+
+namespace AFServer.Tests
+{
+    /// <summary>
+    /// The core library's jobs against an asset server served by the stand-in (AF_SERVER_STANDIN), each test with
+    /// a server of its own name and a store folder of its own.
+    /// </summary>
+    public sealed class StandInJobTests : IDisposable
+    {
+        private readonly string _host = "standin-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "afserver-tests");
+
+        public StandInJobTests()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+        }
+
+        public void Dispose()
+        {
+            new PISystems().Remove(_host);
+            Directory.Delete(Path.Combine(_data, _host), true);
+        }
+
+        private PISystem Connect()
+        {
+            var systems = new PISystems();
+            PISystem system = systems[_host] ?? systems.Add(_host);
+            system.Connect();
+            return system;
+        }
+
+        /// <summary>Checks in a database with a template "Pump" (attribute template "Flow", double) and an
+        /// element "P-101" from it whose Flow holds the given value.</summary>
+        internal static void CreatePump(PISystem system, string database, double flow)
+        {
+            AFDatabase db = system.Databases.Add(database);
+            AFElementTemplate template = db.ElementTemplates.Add("Pump");
+            AFAttributeTemplate flowTemplate = template.AttributeTemplates.Add("Flow");
+            flowTemplate.Type = typeof(double);
+            AFElement pump = db.Elements.Add("P-101", template);
+            pump.Attributes["Flow"].SetValue(new AFValue(flow));
+            db.CheckIn();
+        }
+
+        internal static double ReadFlow(PISystem system, string database)
+        {
+            AFElement pump = system.Databases[database].Elements["P-101"];
+            Assert.Equal("Pump", pump.Template.Name);
+            return Convert.ToDouble(pump.Attributes["Flow"].GetValue().Value);
+        }
+
+        [Fact]
+        public void CheckedInElementFromTemplate_ReadsBackThroughAnotherPISystems()
+        {
+            CreatePump(Connect(), "Plant", 12.5);
+
+            Assert.Equal(12.5, ReadFlow(Connect(), "Plant"));
+        }
+
+        [Fact]
+        public void CheckedInElement_ReadsBackInAnotherProcess()
+        {
+            CreatePump(Connect(), "Plant", 7.25);
+
+            string exe = typeof(StandInJobTests).Assembly.Location;
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + _host + " Plant")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            using (Process reader = Process.Start(start))
+            {
+                string output = reader.StandardOutput.ReadToEnd();
+                string error = reader.StandardError.ReadToEnd();
+                reader.WaitForExit();
+                Assert.True(reader.ExitCode == 0, output + error);
+                Assert.Equal("Flow = 7.25", output.Trim());
+            }
+        }
+    }
+}
