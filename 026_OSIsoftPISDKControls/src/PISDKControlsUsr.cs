@@ -371,6 +371,170 @@ namespace OSIsoft.PISDK.Controls
             return retVal;
         }
         /// <summary>
+        /// Returns a display type name and fills the name, the value and whether the value is
+        /// editable. theObj must not be null because GetType runs outside the try. An exception
+        /// while reading a property keeps the values gathered so far.
+        /// </summary>
+        public static string getObjectInfo(object theObj, global::PITimeServer.PITimeZoneInfo tzInfo, out string objName, out string objValue, out bool valueIsEditable)
+        {
+            string typeName = "Object";
+            objValue = objName = "";
+            valueIsEditable = false;
+            string fullTypeName = theObj.GetType().FullName;
+
+            try
+            {
+                // COM wrappers all share this runtime type name, so the SDK type is found by
+                // testing interfaces.
+                if (fullTypeName.Equals("System.__ComObject"))
+                {
+                    if (theObj is global::PISDK.DigitalState)
+                    {
+                        global::PISDK.DigitalState state = (global::PISDK.DigitalState)theObj;
+                        objName = state.Name;
+                        typeName = "DigitalState";
+                        objValue = state.Code.ToString();
+                    }
+                    else if (theObj is global::PISDK.PIAlias)
+                    {
+                        global::PISDK.PIAlias alias = (global::PISDK.PIAlias)theObj;
+                        objName = alias.Name;
+                        typeName = "PIAlias";
+                        objValue = alias.DataSource.Name;
+                    }
+                    else if (theObj is global::PISDK.PIBatch)
+                    {
+                        global::PISDK.PIBatch batch = (global::PISDK.PIBatch)theObj;
+                        objName = batch.BatchID;
+                        objValue = batch.EndTime.LocalDate.ToString();
+                        typeName = "PIBatch";
+                    }
+                    else if (theObj is global::PISDK.PICampaign)
+                    {
+                        global::PISDK.PICampaign campaign = (global::PISDK.PICampaign)theObj;
+                        objName = (string)campaign.UniqueID;
+                        typeName = "PICampaign";
+                        objValue = campaign.EndTime.LocalDate.ToString();
+                    }
+                    else if (theObj is global::PISDK.PIHeading)
+                    {
+                        global::PISDK.PIHeading heading = (global::PISDK.PIHeading)theObj;
+                        objName = heading.Name;
+                        typeName = "PIHeading";
+                        objValue = heading.Level.ToString();
+                    }
+                    else if (theObj is global::PISDK.PIHeadingSet)
+                    {
+                        objName = ((global::PISDK.PIHeadingSet)theObj).Name;
+                        typeName = "PIHeadingSet";
+                    }
+                    else if (theObj is global::PISDK.PIModule)
+                    {
+                        objName = ((global::PISDK.PIModule)theObj).Name;
+                        typeName = "PIModule";
+                    }
+                    else if (theObj is global::PISDK.PIPoint)
+                    {
+                        objName = ((global::PISDK.PIPoint)theObj).Name;
+                        typeName = "PIPoint";
+                    }
+                    else if (theObj is global::PISDK.PIProperty)
+                    {
+                        global::PISDK.PIProperty property = (global::PISDK.PIProperty)theObj;
+                        objName = property.Name;
+                        objValue = property.Value.ToString();
+                        typeName = "PIProperty";
+                    }
+                    else if (theObj is global::PITimeServer.PITime)
+                    {
+                        objValue = ((global::PITimeServer.PITime)theObj).LocalDate.ToString();
+                        typeName = "PITime";
+                        valueIsEditable = true;
+                    }
+                    else if (theObj is global::PISDK.PIUnitBatch)
+                    {
+                        objValue = ((global::PISDK.PIUnitBatch)theObj).EndTime.LocalDate.ToString();
+                        typeName = "PIUnitBatch";
+                    }
+                    else if (theObj is global::PISDK.PIValue)
+                    {
+                        objValue = ((global::PISDK.PIValue)theObj).Value.ToString();
+                        typeName = "PIValue";
+                    }
+                    else if (theObj is global::PISDK.Server)
+                    {
+                        objName = ((global::PISDK.Server)theObj).Name;
+                        typeName = "Server";
+                    }
+                    else
+                    {
+                        typeName = "Unrecognized Type";
+                    }
+                }
+                else if (theObj is Array)
+                {
+                    typeName = "Array";
+                    Array array = (Array)theObj;
+                    Type elementType = array.GetType().GetElementType();
+                    // A double[5] shows as "Double[5]".
+                    objValue = elementType.Name + "[" + array.Length.ToString() + "]";
+                }
+                else
+                {
+                    typeName = theObj.GetType().Name;
+                    objValue = theObj.ToString();
+                    // Only these types are editable. Int16 and Int32 are renamed to the "Short"
+                    // and "Long" names used in TypeNameArray, while Int64 keeps "Int64" and is not
+                    // editable.
+                    if (theObj is string || theObj is bool || theObj is short || theObj is int || theObj is byte || theObj is float || theObj is double || theObj is DateTime)
+                    {
+                        if (typeName.Equals("Int16"))
+                        {
+                            typeName = "Short";
+                        }
+                        else if (typeName.Equals("Int32"))
+                        {
+                            typeName = "Long";
+                        }
+                        valueIsEditable = true;
+                    }
+                }
+            }
+            catch (Exception) { }
+
+            return typeName;
+        }
+
+        /// <summary>
+        /// The server of a name as the controls hold it: a server name, a path "\\server\tag" (its
+        /// server part) or "collective\member" (the collective). A disconnected server is logged in.
+        /// Null when the server is not known or does not connect.
+        /// </summary>
+        public static global::PISDK.Server openServerByName(global::PISDK.PISDKClass piSDK, string servername)
+        {
+            try
+            {
+                string name = servername;
+                if (name.StartsWith("\\\\"))
+                {
+                    name = name.Substring(2);
+                    if (name.IndexOf('\\') >= 0)
+                        name = name.Substring(0, name.IndexOf('\\'));
+                }
+                if (isMemberServer(name))
+                    name = name.Substring(0, name.LastIndexOf('\\'));
+                global::PISDK.Server srv = piSDK.Servers[name];
+                if (!srv.Connected)
+                    srv = new Connections().Login(srv);
+                return srv;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
         /// 返回指定PISERVER名称
         /// </summary>
         /// <param name="serv"></param>
@@ -385,7 +549,7 @@ namespace OSIsoft.PISDK.Controls
                 global::PISDK.IPICollective comm = (global::PISDK.IPICollective)serv;
                 // Only members opened with the pisdkCWithNameMember connection type get the
                 // "CollectiveName\ServerName" form, which isMemberServer recognises.
-                if (comm.IsCollectiveMember && comm.CollectiveConnectionType == global::PISDK.pisdkCollectiveConnectionType.pisdkCWithNameMember)
+                if (comm.IsCollectiveMember && comm.CollectiveConnectionType == global::PISDK.pisdkCollectiveConnectionType.cctMember) // pisdkCWithNameMember in this interop's names
                 {
                     retVal = comm.CollectiveName + "\\" + serv.Name;
                 }
@@ -603,6 +767,7 @@ namespace OSIsoft.PISDK.Controls
         public string SelectedServerName
         {
             get { return srvPickList.SelectedServerName; }
+            set { srvPickList.SelectedServerName = value; }
         }
 
         /// <summary>

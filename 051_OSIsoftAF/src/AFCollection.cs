@@ -407,9 +407,10 @@ namespace OSIsoft.AF
 		}
 
 		// Set Full/Reference Mode
-		internal static AFCollectionMode SetFullMode (int mode)
+		internal static int SetFullMode (int mode)
 		{
-			return SetFullMode ((AFCollectionMode) mode);
+			// The int form answers callers that carry the mode as an int.
+			return (int) SetFullMode ((AFCollectionMode) mode);
 		}
 
 		internal static AFCollectionMode SetFullMode (AFCollectionMode mode)
@@ -418,9 +419,10 @@ namespace OSIsoft.AF
 			return (mode & ~AFCollectionMode.Reference) | AFCollectionMode.Full;
 		}
 
-		internal static AFCollectionMode SetReferenceMode (int mode)
+		internal static int SetReferenceMode (int mode)
 		{
-			return SetReferenceMode ((AFCollectionMode) mode);
+			// The int form answers callers that carry the mode as an int.
+			return (int) SetReferenceMode ((AFCollectionMode) mode);
 		}
 
 		internal static AFCollectionMode SetReferenceMode (AFCollectionMode mode)

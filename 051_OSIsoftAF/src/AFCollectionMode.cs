@@ -30,5 +30,13 @@ namespace OSIsoft.AF
         RemoveRelationship = None,
         Array = None,
         IterativeDefinedByTemplate = DefinedByTemplate,
+
+        /// <summary>No flag: a normal, non-load operation (Default); an insert or removal made while
+        /// a case collects its elements or transfers (FlagDependents, recorded on the mode only); a
+        /// change coming from a class list of units, which the database list handles as a load so it
+        /// does not route the change back (UserDefined).</summary>
+        Default = None,
+        FlagDependents = 0x400,
+        UserDefined = InLoad,
     }
 }

@@ -1,4 +1,4 @@
-namespace OSIsoft.AF.UI.Search
+namespace OSIsoft.AF.UI
 {
 	/// <summary>
 	/// 07/21/2008: R3.5.0 new class to logically separate  Element Search objects            

@@ -6,7 +6,7 @@ using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Search;
 
-namespace OSIsoft.AF.UI.Search
+namespace OSIsoft.AF.UI
 {
     /// <summary>
     /// Holds the menu items and identity tied to one search.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Service;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Analysis;

@@ -379,6 +379,12 @@ namespace OSIsoft.AF.Asset
         /// <summary>
         /// Whether a value written to the attribute waits to be saved with its element.
         /// </summary>
+        /// <summary>The value type of the attribute as the server stores it.</summary>
+        internal byte[] SerializedType => AttributeStorage.GetSerializedType(this);
+
+        /// <summary>The type qualifier (such as an enumeration set) as the server stores it.</summary>
+        internal byte[] SerializedTypeQualifier => AttributeStorage.GetSerializedTypeQualifier(this);
+
         internal bool IsQueuedWriteValue
         {
             get { return _element?.IsQueuedWriteValue ?? false; }
@@ -665,10 +671,19 @@ namespace OSIsoft.AF.Asset
         /// </summary>
         public AFValue GetValue(UOM desiredUOM)
         {
+            return GetValue(desiredUOM, null);
+        }
+
+        /// <summary>
+        /// Gets the current value (for an event frame's attribute, over its time range) with the
+        /// data of a provider, such as the inputs of a calculation being evaluated.
+        /// </summary>
+        internal AFValue GetValue(UOM desiredUOM, AFDataProvider dataProvider)
+        {
             Q.SingleValueQuery query = (_element is AFEventFrame eventFrame)
                 ? new Q.EventFrameContextQuery(eventFrame.TimeRange)
                 : Q.NoTimeContextQuery.ErrorAtNow;
-            return ExecuteQuery(query, desiredUOM, null);
+            return ExecuteQuery(query, desiredUOM, dataProvider);
         }
 
         /// <summary>
@@ -706,7 +721,12 @@ namespace OSIsoft.AF.Asset
         /// </summary>
         public AFValue GetValue(AFTimeRange timeRange, UOM desiredUOM)
         {
-            return ExecuteQuery(new Q.TimeRangeContextQuery(timeRange), desiredUOM, null);
+            return GetValue(timeRange, desiredUOM, null);
+        }
+
+        internal AFValue GetValue(AFTimeRange timeRange, UOM desiredUOM, AFDataProvider dataProvider)
+        {
+            return ExecuteQuery(new Q.TimeRangeContextQuery(timeRange), desiredUOM, dataProvider);
         }
 
         /// <summary>
@@ -1070,7 +1090,16 @@ namespace OSIsoft.AF.Asset
         /// </summary>
         internal bool NeedToUpdateCapturedValue(AFValue value)
         {
-            if (value == null || DataReference == null || !(_element is AFEventFrame eventFrame) || !eventFrame.AreValuesCaptured)
+            return NeedToUpdateCapturedValue(_element as AFEventFrame, value);
+        }
+
+        /// <summary>
+        /// Whether the value belongs in the captured value of the attribute in the given event
+        /// frame (the attribute's own one when read for a write through its data).
+        /// </summary>
+        internal bool NeedToUpdateCapturedValue(AFEventFrame eventFrame, AFValue value)
+        {
+            if (value == null || DataReference == null || eventFrame == null || !eventFrame.AreValuesCaptured)
                 return false;
             AFTime end = eventFrame.EndTime;
             return value.Timestamp >= eventFrame.StartTime && (end == AFTime.MaxValue || value.Timestamp <= end);

@@ -8,6 +8,8 @@ using OSIsoft.AF.Data;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.Time;
+using OSIsoft.AF.EventFrame;
+using OSIsoft.AF.UnitsOfMeasure;
 using Q = OSIsoft.AF.Data.Query;
 
 namespace OSIsoft.AF.Asset
@@ -92,6 +94,31 @@ namespace OSIsoft.AF.Asset
             if (caseContext == null)
                 throw new ArgumentNullException(nameof(caseContext));
             return GetValues(new Q.CaseContextQuery(caseContext));
+        }
+
+        /// <summary>
+        /// Gets the value of each attribute in its own context (the time range of its event
+        /// frame, otherwise the current value) with the data of a provider, such as the values of
+        /// an event frame being captured.
+        /// </summary>
+        internal AFValues GetValue(AFDataProvider dataProvider)
+        {
+            AFAttribute[] attributes = ToArray();
+            AFEventFrame eventFrame = attributes.Length > 0 ? attributes[0]?.Element as AFEventFrame : null;
+            bool oneEventFrame = eventFrame != null && attributes.All(a => a != null && ReferenceEquals(a.Element, eventFrame));
+            if (oneEventFrame || attributes.All(a => a == null || !(a.Element is AFEventFrame)))
+            {
+                Q.SingleValueQuery query = oneEventFrame
+                    ? new Q.EventFrameContextQuery(eventFrame.TimeRange)
+                    : Q.NoTimeContextQuery.ErrorAtNow;
+                return ToValues(((Data.IExecutableDataQuery<AFValue>)query).ExecuteWithVisitor(attributes, dataProvider ?? AFDataProvider.Current));
+            }
+
+            // Attributes of several event frames each take their own frame's range.
+            var values = new AFValue[attributes.Length];
+            for (int i = 0; i < attributes.Length; i++)
+                values[i] = attributes[i]?.GetValue((UOM)null, dataProvider);
+            return ToValues(values);
         }
 
         private AFValues GetValues(Q.SingleValueQuery query)

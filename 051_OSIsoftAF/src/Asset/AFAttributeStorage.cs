@@ -10,7 +10,6 @@ using OSF = OSIsoft.AF;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.PI;
-using OSIsoft.AF.Notifications;
 
 namespace OSIsoft.AF.Asset
 {

@@ -12,7 +12,6 @@ using OSIsoft.AF.Time;
 using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Support;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Modeling;
 namespace OSIsoft.AF.Asset
 {

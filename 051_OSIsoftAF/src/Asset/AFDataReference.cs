@@ -383,7 +383,7 @@ namespace OSIsoft.AF.Asset
         /// Finds an attribute by a path relative to this data reference's attribute, as used in
         /// configuration strings: "|Child", ".." or "\\Element|Attribute".
         /// </summary>
-        protected AFAttribute GetAttribute(string path)
+        protected internal AFAttribute GetAttribute(string path)
         {
             if (string.IsNullOrEmpty(path) || _attribute == null)
                 return null;
@@ -394,7 +394,7 @@ namespace OSIsoft.AF.Asset
         /// <summary>
         /// Finds an attribute template by a path relative to this data reference's template.
         /// </summary>
-        protected AFAttributeTemplate GetAttributeTemplate(string path)
+        protected internal AFAttributeTemplate GetAttributeTemplate(string path)
         {
             if (string.IsNullOrEmpty(path) || _template == null)
                 return null;
@@ -665,6 +665,11 @@ namespace OSIsoft.AF.Asset
         public virtual UOM UOM
         {
             get { return null; }
+            set
+            {
+                // A data reference whose unit can be configured overrides the setter.
+                throw new NotSupportedException(AFSupport.FormatString(Properties.Resources.ERR_CANNOT_SET_TO_NULL, nameof(UOM)));
+            }
         }
 
         /// <summary>
@@ -754,7 +759,7 @@ namespace OSIsoft.AF.Asset
         /// <param name="timeContext">An <see cref="AFTime"/>, an <see cref="AFTimeRange"/>, or null for the current value.</param>
         /// <param name="inputAttributes">The inputs of <see cref="GetInputs"/>, or null.</param>
         /// <param name="inputValues">The values of the inputs, in the same order.</param>
-        public virtual AFValue GetValue(object context, object timeContext, AFAttributeList inputAttributes, AFValues inputValues)
+        public virtual AFValue GetValue(object context, object timeContext, AFAttributeList inputAttributes, AFValues inputValues = null)
         {
             throw CreateNotSupportedError(AFDataReferenceMethod.GetValue);
         }
@@ -1173,13 +1178,13 @@ namespace OSIsoft.AF.Asset
         }
 
         /// <summary>Asynchronous <see cref="UpdateValues(AFValues, AFUpdateOption, AFBufferOption)"/>.</summary>
-        public virtual Task<AFErrors<AFValue>> UpdateValuesAsync(AFValues values, AFUpdateOption updateOption, AFBufferOption bufferOption, CancellationToken cancellationToken)
+        public virtual Task<AFErrors<AFValue>> UpdateValuesAsync(AFValues values, AFUpdateOption updateOption, AFBufferOption bufferOption, CancellationToken cancellationToken = default(CancellationToken))
         {
             return RunAsync(() => UpdateValues(values, updateOption, bufferOption), cancellationToken);
         }
 
         /// <summary>Asynchronous <see cref="ReplaceValues(AFTimeRange, AFValues, AFBufferOption)"/>.</summary>
-        public virtual Task<AFErrors<AFValue>> ReplaceValuesAsync(AFTimeRange timeRange, AFValues values, AFBufferOption bufferOption, CancellationToken cancellationToken)
+        public virtual Task<AFErrors<AFValue>> ReplaceValuesAsync(AFTimeRange timeRange, AFValues values, AFBufferOption bufferOption, CancellationToken cancellationToken = default(CancellationToken))
         {
             return RunAsync(() => ReplaceValues(timeRange, values, bufferOption), cancellationToken);
         }

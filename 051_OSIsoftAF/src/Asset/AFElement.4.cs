@@ -38,7 +38,7 @@ namespace OSIsoft.AF.Asset
             if (firstElem == null)   // FxCop
                 throw new ArgumentNullException("elements[0]");
             if (firstElem.Database == null)
-                throw new ArgumentException(Support.AFSupport.FormatString(Properties.Resources.ERR_MUST_ADD_TO_COLLECTION, firstElem.FriendlyName(true, false)), "elements");
+                throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_MUST_ADD_TO_COLLECTION, firstElem.FriendlyName(true, false)), "elements");
             Debug.Assert(firstElem.AFTransactable.System != null);
             PISystem system = firstElem.PISystem;
             AFObject.CheckNullOrDeleted("system", system);
@@ -186,7 +186,7 @@ namespace OSIsoft.AF.Asset
             if (firstElem == null)   // FxCop
                 throw new ArgumentNullException("elements[0]");
             if (firstElem.Database == null)
-                throw new ArgumentException(Support.AFSupport.FormatString(Properties.Resources.ERR_MUST_ADD_TO_COLLECTION, firstElem.FriendlyName(true, false)), "elements");
+                throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_MUST_ADD_TO_COLLECTION, firstElem.FriendlyName(true, false)), "elements");
             Debug.Assert(firstElem.AFTransactable.System != null);
             PISystem system = firstElem.PISystem;
             AFObject.CheckNullOrDeleted("system", system);
@@ -408,13 +408,13 @@ namespace OSIsoft.AF.Asset
                     // A composition parent cannot be moved by assigning Parent; this throws before
                     // anything is checked out.
                     if (ParentStrength == AFReferenceStrength.Composition)
-                        throw new ArgumentException(Support.AFSupport.FormatString(Properties.Resources.ERR_SETPARENT_COMPOSITIONREF, value, this, Parent));
+                        throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_SETPARENT_COMPOSITIONREF, value, this, Parent));
 
                     if (value == null)
                     {
                         // Clearing the parent is allowed only when the element is already a root.
                         if (!GetIsRoot(false))
-                            throw new ArgumentException(Support.AFSupport.FormatString(Properties.Resources.ERR_SETPARENT_NOTROOT, this));
+                            throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_SETPARENT_NOTROOT, this));
                     }
                     else
                     {
@@ -434,11 +434,11 @@ namespace OSIsoft.AF.Asset
                             }
                         }
                         if (strongRef == null)
-                            throw new ArgumentException(Support.AFSupport.FormatString(Properties.Resources.ERR_SETPARENT_INVALID, value, this));
+                            throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_SETPARENT_INVALID, value, this));
                         // A parent that is linked only by weak references cannot become the
                         // Parent.
                         if (strongRef.Strength == AFReferenceStrength.Weak)
-                            throw new ArgumentException(Support.AFSupport.FormatString(Properties.Resources.ERR_SETPARENT_WEAKREF, value, this));
+                            throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_SETPARENT_WEAKREF, value, this));
                     }
 
                     // Events collected during the checkout and relink are raised in finally, so
@@ -673,7 +673,7 @@ namespace OSIsoft.AF.Asset
                 // A child may have only one composition parent. Making this link composition
                 // throws if the child already has a composition parent other than this element.
                 if (newRefType.Strength == AFReferenceStrength.Composition && child.ParentStrength == AFReferenceStrength.Composition && child.ParentID != this.ID && child.Parent != null)
-                    throw new ArgumentException(Support.AFSupport.FormatString(Properties.Resources.ERR_DUPLICATE_COMPOSITION_REFERENCE, child, this.FriendlyName(true, false), child.Parent.FriendlyName(true, false)));
+                    throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_DUPLICATE_COMPOSITION_REFERENCE, child, this.FriendlyName(true, false), child.Parent.FriendlyName(true, false)));
             }
 
             bool raiseEvents = InitEventItems();
@@ -719,19 +719,19 @@ namespace OSIsoft.AF.Asset
         {
             if (this.PISystem == null)
             {
-                throw new InvalidOperationException(Support.AFSupport.FormatString(Properties.Resources.ERR_CONVERT_WITH_NO_AFSYSTEM, Identity, this));
+                throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_CONVERT_WITH_NO_AFSYSTEM, Identity, this));
             }
 
             // Conversion needs a saved, single-version object on the server, so new objects and
             // objects with several versions are refused before any changes are made.
             if (IsNew)
             {
-                throw new InvalidOperationException(Support.AFSupport.FormatString(Properties.Resources.ERR_NEW_OBJECT_NOT_SAVED, FriendlyName(true, false)));
+                throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_NEW_OBJECT_NOT_SAVED, FriendlyName(true, false)));
             }
 
             if (Version.HasMultipleVersions)
             {
-                throw new InvalidOperationException(Support.AFSupport.FormatString(Properties.Resources.ERR_CANNOT_CONVERT_TOO_MANY_VERSIONS, FriendlyName(true, false)));
+                throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_CANNOT_CONVERT_TOO_MANY_VERSIONS, FriendlyName(true, false)));
             }
 
             AFIdentity newIdentity;

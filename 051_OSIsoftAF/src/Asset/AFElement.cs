@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Notification;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Time;
 

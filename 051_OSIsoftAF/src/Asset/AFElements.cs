@@ -795,7 +795,7 @@ namespace OSIsoft.AF.Asset
 
             if (PISystem != null && references != null)
             {
-                int mode = AFCollectionMode.InLoad | AFCollectionMode.Loaded;
+                int mode = (int)(AFCollectionMode.InLoad | AFCollectionMode.Loaded);
                 SetCount(references.Length);
                 int dupCount = 0;
 
@@ -825,7 +825,7 @@ namespace OSIsoft.AF.Asset
 
             if (PISystem != null && references != null)
             {
-                int mode = AFCollectionMode.InLoad | AFCollectionMode.Loaded;
+                int mode = (int)(AFCollectionMode.InLoad | AFCollectionMode.Loaded);
                 {
                     SetCount(references.Length);
                     // load elements
@@ -1256,7 +1256,7 @@ namespace OSIsoft.AF.Asset
                 catch
                 {
                     AFCollectionMode removeMode = AFCollection.AddRaiseEventsAndInLoad(AFCollectionMode.Full, AFCollection.IsRaiseEventsMode(mode), AFCollection.IsInLoadMode(mode));
-                    base.RemoveItem(-1, item, removeMode);
+                    base.RemoveItem(-1, item, (int)removeMode);
                     throw;
                 }
             }

@@ -12,7 +12,6 @@ using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Notifications;
 
 namespace OSIsoft.AF.Asset
 {

@@ -14,7 +14,6 @@ using OSIsoft.AF.Time;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.UnitsOfMeasure;
-using OSIsoft.AF.Reflection;
 
 using System.Linq;
 
@@ -1669,7 +1668,7 @@ namespace OSIsoft.AF.Asset
 		internal override bool AddToCollection(AFCollection parentCollection)
 		{
 			// Validate name only if necessary
-			ExpandAndValidateName(parentCollection, Name, true);
+			ExpandAndValidateName<AFReferenceType>(parentCollection, Name, true);
 
 			return base.AddToCollection(parentCollection);
 		}

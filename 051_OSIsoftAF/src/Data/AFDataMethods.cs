@@ -92,6 +92,14 @@ namespace OSIsoft.AF.Data
       /// <summary>
       /// Replaces a range.
       /// </summary>
-      ReplaceRange = 0x08000000
+      ReplaceRange = 0x08000000,
+      /// <summary>
+      /// Replaces the values of a time range with new values (delete and write in one call).
+      /// </summary>
+      ReplaceValues = 0x10000000,
+      /// <summary>
+      /// Supports values of any type, not only numeric ones.
+      /// </summary>
+      AnyType = 0x20000000
    }
 }

@@ -8,7 +8,6 @@ using OSIsoft.AF.Time;
 using OSIsoft.AF.Support;
 
 using RR = OSIsoft.AF.Properties.NonTranslatable;
-using OSIsoft.AF.Asset.DataReference;
 
 namespace OSIsoft.AF.Data
 {

@@ -1751,7 +1751,7 @@ namespace OSIsoft.AF.Data
         /// </summary>
         private static AFValue EvaluateAttribute(AFAttribute attribute, OutputAttributeInfo rootOutputInfo, AFTime evaluationTime)
         {
-            var query = new SingleTimeContextQuery(evaluationTime);
+            var query = new Query.SingleTimeContextQuery(evaluationTime);
             try
             {
                 return InputAnalyzer.ExecuteWithVisitor(query, attribute, rootOutputInfo);

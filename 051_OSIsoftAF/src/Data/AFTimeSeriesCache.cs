@@ -477,7 +477,7 @@ namespace OSIsoft.AF.Data
 		{
 			// Interpolation of a non-stepped attribute goes through the interpolation path. Other
 			// modes read recorded values.
-			if (Step == false && mode == AFRetrievalMode.InterpolatedValues)
+			if (Step == false && mode == AFRetrievalMode.Interpolated)
 				return TryInterpolateValueInternal(requestedTime, out value);
 
 			if (_minIndex == -1)

@@ -144,9 +144,21 @@ namespace OSIsoft.AF.Data
       /// </summary>
       After = 7,
       /// <summary>
+      /// Interpolated at the time.
+      /// </summary>
+      Interpolated = 3,
+      /// <summary>
       /// Exactly at the time.
       /// </summary>
-      Exact = 4
+      Exact = 4,
+      /// <summary>
+      /// The current value, whatever the time.
+      /// </summary>
+      Current = 5,
+      /// <summary>
+      /// The value the data reference's own retrieval settings give for the time.
+      /// </summary>
+      ByTime = 8
    }
 
    /// <summary>

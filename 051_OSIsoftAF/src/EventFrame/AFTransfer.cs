@@ -14,7 +14,6 @@ using OSIsoft.AF.Modeling;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.Unmanaged;
 
 namespace OSIsoft.AF.EventFrame
 {

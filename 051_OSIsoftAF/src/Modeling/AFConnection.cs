@@ -8,7 +8,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Search;

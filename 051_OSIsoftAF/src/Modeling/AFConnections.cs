@@ -10,7 +10,6 @@ using OSIsoft.AF.Service;
 using AF = OSIsoft.AF;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Data;
-using OSIsoft.AF.Events;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Properties;
 

@@ -11,7 +11,6 @@ using OSIsoft.AF.Time;
 using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Analysis;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.PI;
 
 namespace OSIsoft.AF.Modeling

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using AF = OSIsoft.AF;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Data;
-using OSIsoft.AF.Events;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Properties;
 

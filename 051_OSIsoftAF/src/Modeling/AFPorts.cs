@@ -4,7 +4,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Properties;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Notification;
 using afservice = OSIsoft.AF.Service;

@@ -85,17 +85,18 @@ namespace OSIsoft.AF.PI
     }
 
     /// <summary>
-    /// The kind of a <see cref="PIIdentity"/>.
+    /// The kind of a <see cref="PIIdentity"/>. The numbers are those of the PI Data Archive
+    /// (<see cref="OSIsoft.PI.Net.IdentityType"/>).
     /// </summary>
     [TypeConverter(typeof(AFEnumConverter))]
     public enum PIIdentityType
     {
-        /// <summary>A PI user (explicit login allowed).</summary>
-        PIUser = 1,
-        /// <summary>A PI group.</summary>
-        PIGroup = 2,
         /// <summary>A PI identity (the default kind).</summary>
-        PIIdentity = 3,
+        PIIdentity = 1,
+        /// <summary>A PI user (explicit login allowed).</summary>
+        PIUser = 2,
+        /// <summary>A PI group.</summary>
+        PIGroup = 3,
     }
 
     /// <summary>

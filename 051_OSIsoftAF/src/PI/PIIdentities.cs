@@ -597,7 +597,7 @@ namespace OSIsoft.AF.PI
 
 			try
 			{
-				switch (piId.IdentityType)
+				switch ((IdentityType)piId.IdentityType)
 				{
 					case IdentityType.User:
 						// The user is created with an empty password; a password is set later

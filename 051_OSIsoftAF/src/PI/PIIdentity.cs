@@ -40,7 +40,7 @@ namespace OSIsoft.AF.PI
             _allowExplicitLogin = identity.AllowExplicitLogin;
             _allowMappings = identity.AllowMappings;
             _allowTrusts = identity.AllowTrusts;
-            IdentityType = identity.IdentityType;
+            IdentityType = (PIIdentityType)identity.IdentityType;
 
             IsDirty = false;
             IsDeleted = false;
@@ -400,7 +400,7 @@ namespace OSIsoft.AF.PI
             piId.AllowMappings = identity.AllowMappings;
             piId.AllowTrusts = identity.AllowTrusts;
             // IdentityType has no change check and sets no dirty flag.
-            piId.IdentityType = identity.IdentityType;
+            piId.IdentityType = (PIIdentityType)identity.IdentityType;
         }
 
         #region IComparable Members

@@ -263,11 +263,11 @@ namespace OSIsoft.AF.PI
             if (BulkPayloadPercentThreshold != null)
             {
                 // The cast cannot throw because the value was checked for null just above.
-                cfg = new BulkQueryConfiguration(this.PageType, this.PageSize, false, (int)BulkPayloadPercentThreshold);
+                cfg = new BulkQueryConfiguration((BulkChunkMode)(int)this.PageType, this.PageSize, false, (int)BulkPayloadPercentThreshold);
             }
             else
             {
-                cfg = new BulkQueryConfiguration(this.PageType, this.PageSize);
+                cfg = new BulkQueryConfiguration((BulkChunkMode)(int)this.PageType, this.PageSize);
             }
 
             // Timeouts are copied only when set, so otherwise the BulkQueryConfiguration keeps its

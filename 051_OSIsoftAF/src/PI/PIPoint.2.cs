@@ -12,7 +12,6 @@ using OSIsoft.AF.Search;
 using OSIsoft.AF.Support;
 using OSIsoft.PI.Net;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.Selectors;
 using Microsoft.CSharp;
 using Microsoft.VisualBasic;
 

@@ -21,7 +21,6 @@ using StreamEvent = OSIsoft.PI.Net.Event;
 using StreamQuery = OSIsoft.PI.Net.StreamQuery;
 using StreamAttributeIdentifier = OSIsoft.PI.Net.StreamAttributeIdentifier;
 using PIRelationalOperator = OSIsoft.PI.Net.PIRelationalOperator;
-using OSIsoft.AF.UOM;
 
 namespace OSIsoft.AF.PI
 {

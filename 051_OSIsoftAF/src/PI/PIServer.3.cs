@@ -7,12 +7,9 @@ using System.Security.Principal;
 
 using OSIsoft.PI.Net;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Archive;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.UnitsOfMeasure;
-using OSIsoft.AF.Reflection;
 using OSIsoft.AF.Time;
 using PIConfig = OSIsoft.PI.Configuration;
 
@@ -289,7 +286,7 @@ namespace OSIsoft.AF.PI
 			}
 			set
 			{
-				bool restoreThreadEvents = OSIsoft.AF.EventQueue.InitEventItems();
+				bool restoreThreadEvents = EventQueue.InitEventItems();
 				try
 				{
 					// synchronize access to the object
@@ -339,7 +336,7 @@ namespace OSIsoft.AF.PI
 			}
 			set
 			{
-				bool restoreThreadEvents = OSIsoft.AF.EventQueue.InitEventItems();
+				bool restoreThreadEvents = EventQueue.InitEventItems();
 				try
 				{
 					// synchronize access to the object

@@ -6,7 +6,6 @@ using OSIsoft.AF.Data;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Time;
 using OSIsoft.PI.Net;
-using OSIsoft.AF.Threading;
 
 namespace OSIsoft.AF.PI
 {

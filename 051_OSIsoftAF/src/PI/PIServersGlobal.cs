@@ -16,11 +16,7 @@ using OSIsoft.AF.Search;
 using OSIsoft.AF.Support;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Security;
-using OSIsoft.AF.Validation;
 using OSIsoft.AF.Modeling;
-using OSIsoft.AF.Automation;
-using OSIsoft.AF.Module;
 using OSIsoft.AF.Properties;
 using OSIsoft.PI.Configuration;
 

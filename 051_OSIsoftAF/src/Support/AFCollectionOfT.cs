@@ -381,6 +381,19 @@ namespace OSIsoft.AF
         }
 
         /// <summary>
+        /// Tests whether the collection holds the item; with <paramref name="inLoad"/> only the
+        /// items already loaded are searched.
+        /// </summary>
+        internal bool ContainsItem(T item, bool inLoad)
+        {
+            if (item == null)
+                return false;
+            if (!AllowDuplicateIDs)
+                return ReferenceEquals(GetItem(item.ID, true, inLoad), item);
+            return IndexOf(item) >= 0;
+        }
+
+        /// <summary>
         /// Returns the index of the item, or -1 when the collection does not hold it.
         /// </summary>
         public int IndexOf(T item)

@@ -4,7 +4,6 @@ using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Analysis;
-using OSIsoft.AF.UOM;
 
 namespace OSIsoft.AF.Support
 {

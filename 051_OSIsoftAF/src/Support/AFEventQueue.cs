@@ -8,7 +8,7 @@ namespace OSIsoft.AF.Support
     /// raises them once it is done, merging repeats of the same event. Outside such a batch an event
     /// is raised at once. Each thread has a batch of its own.
     /// </summary>
-    internal sealed class AFEventQueue
+    internal sealed class AFEventQueue : IDisposable
     {
         private sealed class Batch
         {
@@ -104,6 +104,15 @@ namespace OSIsoft.AF.Support
                 current.Next = null;
                 current.RaiseEvent();
             }
+        }
+    
+        /// <summary>
+        /// Releases the per-thread batches; the queue raises no more events.
+        /// </summary>
+        public void Dispose()
+        {
+            EventsEnabled = false;
+            _batch.Dispose();
         }
     }
 }

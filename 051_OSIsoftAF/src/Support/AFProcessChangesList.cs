@@ -6,7 +6,6 @@ using System.Text;
 
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.MessageLog;
 using OSIsoft.AF.Properties;
 using OSIsoft.AF.Search;
 

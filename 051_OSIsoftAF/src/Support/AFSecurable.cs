@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Security;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Support;
-using OSIsoft.AF.Windows;
 using OSIsoft.AF.Service;
 
 namespace OSIsoft.AF.Support

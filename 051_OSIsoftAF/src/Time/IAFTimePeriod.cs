@@ -14,5 +14,10 @@ namespace OSIsoft.AF.Time
         /// Gets the end of the period; <see cref="AFTime.MaxValue"/> while it is open.
         /// </summary>
         AFTime EndTime { get; }
+
+        /// <summary>
+        /// Gets the period as a time range from <see cref="StartTime"/> to <see cref="EndTime"/>.
+        /// </summary>
+        AFTimeRange TimeRange { get; }
     }
 }

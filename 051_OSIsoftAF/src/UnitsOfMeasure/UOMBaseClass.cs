@@ -11,7 +11,6 @@ namespace OSIsoft.AF.UnitsOfMeasure
     using OSIsoft.AF.Properties;
     using OSIsoft.AF.Support;
     using OSIsoft.AF.Search;
-    using OSIsoft.AF.Security;
     using OSIsoft.AF.Time;
 
     using OSI = OSIsoft.AF;

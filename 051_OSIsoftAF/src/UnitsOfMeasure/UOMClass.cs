@@ -12,7 +12,6 @@ namespace OSIsoft.AF.UnitsOfMeasure
     using OSIsoft.AF;
     using OSIsoft.AF.Asset;
     using OSIsoft.AF.Properties;
-    using OSIsoft.AF.Security;
     using OSIsoft.AF.Support;
     using OSIsoft.AF.Time;
 

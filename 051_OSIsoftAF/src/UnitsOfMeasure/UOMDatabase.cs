@@ -14,7 +14,6 @@ using System.Globalization;
 using OSIsoft.AF.Service;
 using System.Security.Principal;
 using OSIsoft.AF.EventFrame;
-using OSIsoft.AF.Configuration;
 
 namespace OSIsoft.AF.UnitsOfMeasure
 {

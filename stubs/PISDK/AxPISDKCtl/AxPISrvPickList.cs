@@ -68,9 +68,15 @@ namespace AxPISDKCtl
             set { _servers.SelectedItem = value == null ? null : Fill(value.Name); }
         }
 
+        /// <summary>The name of the server picked; setting a name that is not a known server keeps the pick.</summary>
         public string SelectedServerName
         {
             get { return (string)_servers.SelectedItem ?? ""; }
+            set
+            {
+                string kept = SelectedServerName;
+                _servers.SelectedItem = Fill(value ?? "") ?? (_servers.Items.Contains(kept) ? kept : null);
+            }
         }
 
         public bool ConnectOnSelect { get; set; }

@@ -39,7 +39,7 @@ namespace PISDK
 
     /// <summary>A list of values, ordered as added, numbered from 1.</summary>
     [ClassInterface(ClassInterfaceType.None)]
-    public class PIValuesClass : PIValues
+    public class PIValuesClass : PIValues, IPIValues2
     {
         private readonly List<PIValue> _values;
 
@@ -146,6 +146,44 @@ namespace PISDK
         public double TimeInCondition(ConditionalConstants condition, object Value, SampleTypeConstants SampleType, PIAsynchStatus asynchStatus)
         {
             throw new NotSupportedException("The PISDK stand-in does not filter values");
+        }
+
+        /// <summary>The values, their times (UTC seconds) and their flags (1 annotated, 2 questionable, 4 substituted), from index 0.</summary>
+        public void GetValueArrays(out Array Values, out Array Times, out Array Flags)
+        {
+            Values = _values.Select(v => v.Value).ToArray();
+            Times = _values.Select(v => v.TimeStamp.UTCSeconds).ToArray();
+            Flags = _values.Select(v => (Attribute(v, "Annotations") != null ? 1 : 0) | (IsSet(v, "Questionable") ? 2 : 0) | (IsSet(v, "Substituted") ? 4 : 0)).ToArray();
+        }
+
+        /// <summary>The annotations of value <paramref name="key"/> (from 1), kept in its value attribute "Annotations".</summary>
+        public object GetItemAnnotation(int key)
+        {
+            return Attribute(this[key], "Annotations");
+        }
+
+        public NamedValues Summaries(object StartTime, object EndTime, object SummaryDuration, ArchiveSummariesTypeConstants SummaryType,
+            CalculationBasisConstants CalcType = CalculationBasisConstants.cbTimeWeighted, PIAsynchStatus asynchStatus = null)
+        {
+            throw new NotSupportedException("The PISDK stand-in does not summarize values");
+        }
+
+        private static object Attribute(PIValue value, string name)
+        {
+            if (value.ValueAttributes == null)
+                return null;
+            foreach (NamedValue attribute in value.ValueAttributes)
+            {
+                if (attribute.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
+                    return attribute.Value;
+            }
+            return null;
+        }
+
+        private static bool IsSet(PIValue value, string name)
+        {
+            object flag = Attribute(value, name);
+            return flag != null && Convert.ToBoolean(flag, CultureInfo.InvariantCulture);
         }
 
         private void CheckWritable()

@@ -10,7 +10,12 @@ namespace OSIsoft.PI.Net
         /// <summary>
         /// Data call to post events
         /// </summary>
-        PostEvents = 1
+        PostEvents = 1,
+
+        /// <summary>
+        /// The name callers of the older buffer API use for posting events.
+        /// </summary>
+        Send = PostEvents
     }
 
     /// <summary>

@@ -77,6 +77,11 @@ namespace OSIsoft.PI.Net
 
         public int Count => Convert.ToInt32(PIuint32array.GetCount(Pointer));
 
+        /// <summary>
+        /// A new wrapper that owns the native array from now on; this one lets go of it.
+        /// </summary>
+        public Int32Array TransferOwnership() => new Int32Array(MovePointer());
+
         public int this[int index]
         {
             get { return unchecked((int)PIuint32array.GetValue(Pointer, index)); }
