@@ -161,12 +161,12 @@ namespace OSIsoft.AF.UI
             get { return Application.RenderWithVisualStyles; }
         }
 
-        protected static bool ShiftOn
+        protected bool ShiftOn
         {
             get { return (ModifierKeys & Keys.Shift) == Keys.Shift; }
         }
 
-        protected static bool ControlOn
+        protected bool ControlOn
         {
             get { return (ModifierKeys & Keys.Control) == Keys.Control; }
         }
@@ -431,7 +431,7 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>The key without Shift and Control (and Alt when asked).</summary>
-        protected static Keys StripModifierKeys(Keys keyData, bool stripAlt = false)
+        protected internal static Keys StripModifierKeys(Keys keyData, bool stripAlt = false)
         {
             Keys strip = Keys.Shift | Keys.Control;
             if (stripAlt)
@@ -450,7 +450,7 @@ namespace OSIsoft.AF.UI
                 Invalidate(invalidateChildren);
         }
 
-        protected void InvalidateAll()
+        protected virtual void InvalidateAll()
         {
             SafeInvalidate(true);
         }

@@ -15,7 +15,7 @@ namespace OSIsoft.AF.UI
     /// once (<see cref="UpdateImmediately"/>, as in the explorer) or when <see cref="Save"/> is called (as
     /// in a property sheet with OK and Apply).
     /// </summary>
-    public class AFPropertyPage : AFBaseUserControl
+    public partial class AFPropertyPage : AFBaseEventControl
     {
         protected object mAFObject;
         protected object mAFContext;
@@ -27,7 +27,6 @@ namespace OSIsoft.AF.UI
         /// <summary>The control that gets the focus back when writing its value failed.</summary>
         protected Control mSetFocusControl;
 
-        private readonly List<IAFChangedEvent> mObjectEvents = new List<IAFChangedEvent>();
         private readonly List<Control> mNoCheckOutControls = new List<Control>();
         private bool mUpdateImmediately = true;
 
@@ -220,31 +219,9 @@ namespace OSIsoft.AF.UI
 
         #region filling
 
-        /// <summary>Fills the controls from the object.</summary>
-        protected virtual void FillInFields()
-        {
-        }
-
         /// <summary>Empties the controls when there is no valid object.</summary>
         protected virtual void ClearFields()
         {
-        }
-
-        protected override void ReinitializeAll()
-        {
-            base.ReinitializeAll();
-            FillInFields();
-        }
-
-        /// <summary>Reloads the page on the UI thread.</summary>
-        protected void ReintializeAllInvoke()
-        {
-            if (IsDisposed)
-                return;
-            if (InvokeRequired)
-                BeginInvoke(new MethodInvoker(ReinitializeAll));
-            else
-                ReinitializeAll();
         }
 
         protected override void LoadUpdate()
@@ -258,37 +235,12 @@ namespace OSIsoft.AF.UI
 
         #region change events of the object
 
-        /// <summary>Follows the changes of the object, so the page shows them.</summary>
-        protected void AddObjectEvent(object afobject)
-        {
-            IAFChangedEvent changed = afobject as IAFChangedEvent;
-            if (changed == null || mObjectEvents.Contains(changed))
-                return;
-            changed.Changed += object_Changed;
-            mObjectEvents.Add(changed);
-        }
-
-        /// <summary>Stops following the changes of all objects.</summary>
-        protected void RemoveAllAFEvents()
-        {
-            foreach (IAFChangedEvent changed in mObjectEvents)
-                changed.Changed -= object_Changed;
-            mObjectEvents.Clear();
-        }
-
         /// <summary>A followed object changed: the page is reloaded on the UI thread unless it is writing itself.</summary>
-        protected virtual void object_Changed(object sender, AFChangedEventArgs e)
+        protected override void object_Changed(object sender, AFChangedEventArgs e)
         {
             if (CommittingChanges || Initializing)
                 return;
-            SetPostProcessEvent();
-        }
-
-        protected override void ExecutePostProcessEvent()
-        {
-            base.ExecutePostProcessEvent();
-            if (!IsDirty)
-                FillInFields();
+            base.object_Changed(sender, e);
         }
 
         #endregion
@@ -404,13 +356,6 @@ namespace OSIsoft.AF.UI
                 return false;
             AFHelp.ShowHelpTopic(string.IsNullOrEmpty(HelpFile) ? "AF.chm" : HelpFile, HelpTopic);
             return true;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-                RemoveAllAFEvents();
-            base.Dispose(disposing);
         }
     }
 }

@@ -63,7 +63,7 @@ namespace OSIsoft.PISDK.Controls
 					{
 						// If the server cannot be opened, the off icon is shown and the dummy
 						// child is removed, so the node no longer offers to expand.
-						this.ImageIndex =  this.SelectedImageIndex = MDBNodeImages.IMG_SERVER_OFF;
+						this.ImageIndex =  this.SelectedImageIndex = (int)MDBNodeImages.IMG_SERVERDISC;
 						this.Nodes.Clear();
 						return;
 
@@ -71,7 +71,7 @@ namespace OSIsoft.PISDK.Controls
 					// sdkModule holds the Server only briefly and is swapped for its module
 					// database before anything else uses it.
 					sdkModule = ((Server)sdkModule).PIModuleDB;
-					this.ImageIndex =  this.SelectedImageIndex = MDBNodeImages.IMG_SERVER_ON;
+					this.ImageIndex =  this.SelectedImageIndex = (int)MDBNodeImages.IMG_SERVER;
 					//refresh the UID structure with new mdbobject
 					treeInstance.getUIDMap().removeItem(this);
 					treeInstance.getUIDMap().add(sdkModule, this, false);
@@ -168,13 +168,13 @@ namespace OSIsoft.PISDK.Controls
 				{
 					if (MyServer.Connected)
 					{
-						if (this.ImageIndex != MDBNodeImages.IMG_SERVER_ON)
-							this.ImageIndex = this.SelectedImageIndex = MDBNodeImages.IMG_SERVER_ON;
+						if (this.ImageIndex != (int)MDBNodeImages.IMG_SERVER)
+							this.ImageIndex = this.SelectedImageIndex = (int)MDBNodeImages.IMG_SERVER;
 					}
 					else
 					{
-						if (this.ImageIndex != MDBNodeImages.IMG_SERVER_OFF)
-							this.ImageIndex = this.SelectedImageIndex = MDBNodeImages.IMG_SERVER_OFF;
+						if (this.ImageIndex != (int)MDBNodeImages.IMG_SERVERDISC)
+							this.ImageIndex = this.SelectedImageIndex = (int)MDBNodeImages.IMG_SERVERDISC;
 					}
 				}
 				catch(Exception)

@@ -17,7 +17,7 @@ namespace OSIsoft.PISDK.Controls
     /// <summary>
     /// Summary description for ModuleDB.
     /// </summary>
-    class ModuleDB : IModuleDB
+    partial class ModuleDB : IModuleDB
     {
         MDBTreeNet theControl;
 
@@ -1210,7 +1210,7 @@ namespace OSIsoft.PISDK.Controls
                 // the form "collective\\member".
                 IPICollective coll = (IPICollective)serv;
                 if (coll.IsCollectiveMember &&
-                    coll.CollectiveConnectionType == pisdkCollectiveConnectionType.pisdkCollectiveConnectionType_Main)
+                    coll.CollectiveConnectionType == pisdkCollectiveConnectionType.cctMember)
                 {
                     servName = coll.CollectiveName + "\\" + serv.Name;
                 }

@@ -3,8 +3,7 @@ using System.Windows.Forms;
 using System.Collections;
 using PISDKCommon;
 using PISDK;
-using OSIsoft.SMT.Controls.Security;
-using OSIsoft.PISDKDlg;
+using PISDKDlg;
 using PITimeServer;
 
 namespace OSIsoft.PISDK.Controls

@@ -9,7 +9,6 @@ using PISDK;
 using Microsoft.Win32;
 using PITimeServer;
 using PISDKCommon;
-using OSIsoft.PISDK.Controls.Security;
 
 namespace OSIsoft.PISDK.Controls
 {
@@ -477,7 +476,7 @@ namespace OSIsoft.PISDK.Controls
         Description("Get the Server for the object"),
         DefaultValue((string)null)
         ]
-        public virtual PISDK.Server MyServer
+        public virtual global::PISDK.Server MyServer
         {
             get
             {

@@ -5,8 +5,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using PISDKCommon;
 using PISDK;
-using OSIsoft.SMT.Controls.Security;
-using OSIsoft.PISDKDlg;
+using PISDKDlg;
 using PITimeServer;
 
 namespace OSIsoft.PISDK.Controls

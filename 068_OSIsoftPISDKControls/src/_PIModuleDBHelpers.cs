@@ -94,7 +94,7 @@ namespace OSIsoft.PISDK.Controls
 					if (serv.IsCollectiveMember) {
 						PISDK.CollectiveMemberList list = serv.ListMembers();
 						foreach (PISDK.CollectiveMember sMember in list) {
-							if (sMember.NodeType == PISDK.pisdkCollectiveNodeType.pisdkCollectiveNodeLocalService) {
+							if (sMember.NodeType == PISDK.pisdkCollectiveNodeType.cntPrimary) {
 								ret = sMember.Name;
 								break;
 							}

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Reflection;
 using PISDK;
-using OSIsoft.PISDKCommon;
+using PISDKCommon;
 
 namespace OSIsoft.PISDK.Controls
 {
@@ -104,7 +104,7 @@ namespace OSIsoft.PISDK.Controls
             // piAnnEdit
             // 
             resources.ApplyResources(this.piAnnEdit, "piAnnEdit");
-            this.piAnnEdit.MergeConstants = PISDK.DataMergeConstants.mcEnableOverwriteEvents | PISDK.DataMergeConstants.mcEnableReplaceDuplicates;
+            this.piAnnEdit.MergeConstants = global::PISDK.DataMergeConstants.mcEnableOverwriteEvents | global::PISDK.DataMergeConstants.mcEnableReplaceDuplicates;
             this.piAnnEdit.Name = "piAnnEdit";
             this.piAnnEdit.errorEvent += new OSIsoft.PISDK.Controls.ErrEventHandler(this.piAnnEdit_errorEvent);
             // 

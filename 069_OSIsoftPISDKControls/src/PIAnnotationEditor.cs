@@ -721,6 +721,12 @@ namespace OSIsoft.PISDK.Controls
 		public PIValue CurrentValue
 		{
 			get {return piValue;}
+			set
+			{
+				piValue = value;
+				if(!isLoading && piValue != null)
+					updPIValueData();
+			}
 		}
 
 		/// <summary>

@@ -2500,8 +2500,8 @@ namespace OSIsoft.PISDK.Controls
                     IPICollective coll = (IPICollective)tmpSrv;
                     if (coll.IsCollectiveMember && tmpSrv.Connected)
                     {
-                        if ((coll.CollectiveConnectionType == pisdkCollectiveConnectionType.cctDirect & isMember) ||
-                            (coll.CollectiveConnectionType != pisdkCollectiveConnectionType.cctDirect && !isMember))
+                        if ((coll.CollectiveConnectionType == pisdkCollectiveConnectionType.cctMember & isMember) ||
+                            (coll.CollectiveConnectionType != pisdkCollectiveConnectionType.cctMember && !isMember))
                         {
                             tmpSrv.Close();
                         }
@@ -4233,15 +4233,15 @@ namespace OSIsoft.PISDK.Controls
             // other statuses, a pending refresh request cancels the running call.
             switch (csc)
             {
-                case CallStatusConstants.csCompleteWithError:
-                case CallStatusConstants.csCompleteWithSuccess:
-                case CallStatusConstants.csCompleteWithWarning:
-                case CallStatusConstants.csTerminated:
-                case CallStatusConstants.csCompleteWithCriticalError:
+                case CallStatusConstants.csFailedToComplete:
+                case CallStatusConstants.csComplete:
+                case CallStatusConstants.csCompleteWithErrors:
+                case CallStatusConstants.csCancelComplete:
+                case CallStatusConstants.csCancelCompleteWithErrors:
                     //Allow update only if requested to by this instance
                     this.piValues = null;
-                    if (csc == CallStatusConstants.csCompleteWithSuccess ||
-                        csc == CallStatusConstants.csCompleteWithWarning)
+                    if (csc == CallStatusConstants.csComplete ||
+                        csc == CallStatusConstants.csCompleteWithErrors)
                     {
                         this.piValues = (PIValues)this.piAsynchStatus.Result;
                     }
@@ -4272,12 +4272,12 @@ namespace OSIsoft.PISDK.Controls
             System.Threading.Thread.CurrentThread.Priority = System.Threading.ThreadPriority.BelowNormal;
             try
             {
-                if (csc == CallStatusConstants.csCompleteWithSuccess ||
-                    csc == CallStatusConstants.csCompleteWithWarning)
+                if (csc == CallStatusConstants.csComplete ||
+                    csc == CallStatusConstants.csCompleteWithErrors)
                 {
                     // A warning result is still shown, but it is reported to the host as an
                     // aborted retrieval.
-                    if (csc == CallStatusConstants.csCompleteWithWarning)
+                    if (csc == CallStatusConstants.csCompleteWithErrors)
                         retCode = RetrievalCompletionType.Completion_Abort;
                     if (this.piValues != null)
                     {
@@ -4429,17 +4429,17 @@ namespace OSIsoft.PISDK.Controls
             {
                 // A call still running is cancelled at the server. Its completion callback then
                 // marks the retrieval as aborted.
-                if (this.piAsynchStatus.Status == CallStatusConstants.csRunning ||
-                    this.piAsynchStatus.Status == CallStatusConstants.csPaused ||
-                    this.piAsynchStatus.Status == CallStatusConstants.csStarted)
+                if (this.piAsynchStatus.Status == CallStatusConstants.csInProgress ||
+                    this.piAsynchStatus.Status == CallStatusConstants.csInProgressWithErrors ||
+                    this.piAsynchStatus.Status == CallStatusConstants.csInitial)
                 {
                     this.smRetrievingMsg.Visible = false;
                     this.piAsynchStatus.Cancel();
                     this.isLoading = false;
                     asynchCallAborted = true; 
                 }
-                else if (this.piAsynchStatus.Status == CallStatusConstants.csCompleteWithSuccess ||
-                        this.piAsynchStatus.Status == CallStatusConstants.csCompleteWithWarning)
+                else if (this.piAsynchStatus.Status == CallStatusConstants.csComplete ||
+                        this.piAsynchStatus.Status == CallStatusConstants.csCompleteWithErrors)
                 {	
                     if (this.eventList.RowCount < this.piValues.Count)
                     {
@@ -4591,7 +4591,7 @@ namespace OSIsoft.PISDK.Controls
 
                 // The synchronous result is passed through the same worker path as an asynchronous
                 // success, so the chunked loading and completion handling are shared.
-                uiUpdateWorker.RunWorkerAsync(CallStatusConstants.csCompleteWithSuccess);
+                uiUpdateWorker.RunWorkerAsync(CallStatusConstants.csComplete);
             }
             catch (Exception ex)
             {

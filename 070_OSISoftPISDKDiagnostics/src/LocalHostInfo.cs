@@ -23,7 +23,7 @@ namespace OSISoft.PISDKDiagnostics
         {
         }
 
-        public LocalHostInfo(OSIsoft.PISDK.PISDK piSDK)
+        public LocalHostInfo(PISDK.PISDK piSDK)
         {
             glbProps = IPGlobalProperties.GetIPGlobalProperties();
             cmInfo = new ComputerInfo();
@@ -213,7 +213,8 @@ namespace OSISoft.PISDKDiagnostics
             this.ISO_Name = thisCulture.ThreeLetterISOLanguageName;
             this.LCID = thisCulture.LCID;
             // This is the system locale, which can differ from the user's LCID above.
-            this.SystemLCID = GetSystemDefaultLCID();
+            // Left 0 where kernel32 does not answer (Mono).
+            try { this.SystemLCID = GetSystemDefaultLCID(); } catch (Exception) { }
 
             this.DateTimeFormat = new DatetimeFrmt(thisCulture);
             this.NumberFormat = new NumberFormat(thisCulture);

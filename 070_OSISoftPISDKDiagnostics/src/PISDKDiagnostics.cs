@@ -450,7 +450,7 @@ namespace OSISoft.PISDKDiagnostics
                 //By setting XmlWriterSettings, we can control whether to indent or not, and how to indent.
                 settings.Indent = true;
                 settings.IndentChars = ("   ");
-                System.Xml.XmlWriter w = System.Xml.XmlWriter.Create(homeDir + @"\ProcModuleDiags.xml", settings);
+                System.Xml.XmlWriter w = System.Xml.XmlWriter.Create(Path.Combine(homeDir, "ProcModuleDiags.xml"), settings);
                 xmlDocProcInfo.WriteContentTo(w);
                 w.Flush();
                 w.Close();
@@ -567,7 +567,7 @@ namespace OSISoft.PISDKDiagnostics
             string extInfo = isX32 ? "_x32" : "";
             if (saveToDisk)
             {
-                w = System.Xml.XmlWriter.Create(saveDir + "\\InstalledProducts" + extInfo + ".xml", settings);
+                w = System.Xml.XmlWriter.Create(Path.Combine(saveDir, "InstalledProducts" + extInfo + ".xml"), settings);
                 xmlDocFileInfo.WriteContentTo(w);
                 w.Flush();
                 w.Close();
@@ -613,12 +613,12 @@ namespace OSISoft.PISDKDiagnostics
                 // Client file info from the 64-bit home goes into the Win64 subfolder, and the
                 // 32-bit home writes to the root. Both use the same file name, so keeping them
                 // apart avoids an overwrite.
-                saveDir += isX32 ? "" : @"\Win64";
+                saveDir = isX32 ? saveDir : Path.Combine(saveDir, "Win64");
             }
 
             if (saveToDisk)
             {
-                w = System.Xml.XmlWriter.Create(saveDir + "\\FileInfo" + extInfo + ".xml", settings);
+                w = System.Xml.XmlWriter.Create(Path.Combine(saveDir, "FileInfo" + extInfo + ".xml"), settings);
                 xmlDocFileInfo.WriteContentTo(w);
                 w.Flush();
                 w.Close();
@@ -692,7 +692,7 @@ namespace OSISoft.PISDKDiagnostics
 
                     // At most 10000 messages are returned per server, and per call for the SDK
                     // log, so a wide time range can be cut short without any sign in the output.
-                    LogMessagesEx mlogMsgs = msgLog.List2(timewrap.LocalDate, timewrapEnd.LocalDate, 10000, "*", "*", -1, pisdkSeverityLevel.pisdkSeverityLevelAll, null, null, 0);
+                    LogMessagesEx mlogMsgs = msgLog.List2(timewrap.LocalDate, timewrapEnd.LocalDate, 10000, "*", "*", -1, pisdkSeverityLevel.slNoSeverity, null, null, 0);
                     totMsgCount += mlogMsgs.Count;
                     foreach (LogMessage2 log in mlogMsgs)
                     {
@@ -712,7 +712,7 @@ namespace OSISoft.PISDKDiagnostics
                         msgStruct.MessageID = log.ID;
                         msgStruct.Category = log.Category;
                         msgStruct.Priority = log.Priority;
-                        msgStruct.MessageSeverity = log.Severity;
+                        msgStruct.MessageSeverity = (FriendlySeverity)log.Severity;
                         msgStruct.ProcessName = log.ProgramName;
                         msgStruct.OriginatingHost = log.OriginatingHost;
                         msgStruct.OriginatingOSUser = log.OriginatingOSUser;
@@ -745,7 +745,7 @@ namespace OSISoft.PISDKDiagnostics
 
             if (saveToDisk)
             {
-                w = System.Xml.XmlWriter.Create(homeDirName + @"\ServerLogs.xml", settings);
+                w = System.Xml.XmlWriter.Create(Path.Combine(homeDirName, "ServerLogs.xml"), settings);
                 xmlDocPISrvLogs.WriteContentTo(w);
                 w.Flush();
                 w.Close();
@@ -761,7 +761,7 @@ namespace OSISoft.PISDKDiagnostics
             timewrap.InputString = startTimeText;
             timewrapEnd.InputString = endTimeText;
 
-            LogMessagesEx mlogMsgs = msgLog.List2(timewrap.LocalDate, timewrapEnd.LocalDate, 10000, "*", "*", -1, pisdkSeverityLevel.pisdkSeverityLevelAll, null, null, 0);
+            LogMessagesEx mlogMsgs = msgLog.List2(timewrap.LocalDate, timewrapEnd.LocalDate, 10000, "*", "*", -1, pisdkSeverityLevel.slNoSeverity, null, null, 0);
 
             Stream outStream = new MemoryStream();
 
@@ -785,7 +785,7 @@ namespace OSISoft.PISDKDiagnostics
                 msgStruct.MessageID = log.ID;
                 msgStruct.Category = log.Category;
                 msgStruct.Priority = log.Priority;
-                msgStruct.MessageSeverity = log.Severity;
+                msgStruct.MessageSeverity = (FriendlySeverity)log.Severity;
                 msgStruct.ProcessName = log.ProgramName;
                 msgStruct.OriginatingHost = log.OriginatingHost;
                 msgStruct.OriginatingOSUser = log.OriginatingOSUser;
@@ -814,7 +814,7 @@ namespace OSISoft.PISDKDiagnostics
 
             if (saveToDisk)
             {
-                w = System.Xml.XmlWriter.Create(homeDirName + @"\PISDKLogs.xml", settings);
+                w = System.Xml.XmlWriter.Create(Path.Combine(homeDirName, "PISDKLogs.xml"), settings);
                 xmlDocPISDKLog.WriteContentTo(w);
                 w.Flush();
                 w.Close();
@@ -915,7 +915,7 @@ namespace OSISoft.PISDKDiagnostics
 
             if (saveToDisk)
             {
-                w = System.Xml.XmlWriter.Create(homeDirName + @"\EventLogs.xml", settings);
+                w = System.Xml.XmlWriter.Create(Path.Combine(homeDirName, "EventLogs.xml"), settings);
                 xmlDocEvlogs.WriteContentTo(w);
                 w.Flush();
                 w.Close();
@@ -1089,7 +1089,7 @@ namespace OSISoft.PISDKDiagnostics
 
             if (saveToFile)
             {
-                System.Xml.XmlWriter w = System.Xml.XmlWriter.Create(homeDirName + @"\HostInfo.xml", settings);
+                System.Xml.XmlWriter w = System.Xml.XmlWriter.Create(Path.Combine(homeDirName, "HostInfo.xml"), settings);
                 xmlDocHostInfo.WriteContentTo(w);
                 w.Flush();
                 w.Close();
@@ -1124,7 +1124,7 @@ namespace OSISoft.PISDKDiagnostics
 
             if (saveToFile)
             {
-                System.Xml.XmlWriter w = System.Xml.XmlWriter.Create(homeDirName + @"\NetworkStats.xml", settings);
+                System.Xml.XmlWriter w = System.Xml.XmlWriter.Create(Path.Combine(homeDirName, "NetworkStats.xml"), settings);
                 xmlDocNetStats.WriteContentTo(w);
                 w.Flush();
                 w.Close();
@@ -1201,7 +1201,7 @@ namespace OSISoft.PISDKDiagnostics
             //End of:PISrvDiags
             if (saveToFile)
             {
-                System.Xml.XmlWriter w = System.Xml.XmlWriter.Create(homeDirName + @"\PISrvDiags.xml", settings);
+                System.Xml.XmlWriter w = System.Xml.XmlWriter.Create(Path.Combine(homeDirName, "PISrvDiags.xml"), settings);
                 xmlDocPISrvDiag.WriteContentTo(w);
                 w.Flush();
                 w.Close();
@@ -1392,7 +1392,7 @@ namespace OSISoft.PISDKDiagnostics
             //Only write out a copy if desired.
             if (saveToFile)
             {
-                System.Xml.XmlWriter w = System.Xml.XmlWriter.Create(homeDirName + @"\PIServices.xml", settings);
+                System.Xml.XmlWriter w = System.Xml.XmlWriter.Create(Path.Combine(homeDirName, "PIServices.xml"), settings);
                 xmlDocPISrvcs.WriteContentTo(w);
                 w.Flush();
                 w.Close();

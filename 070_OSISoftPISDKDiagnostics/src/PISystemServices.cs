@@ -59,7 +59,9 @@ namespace OSISoft.PISDKDiagnostics
         /// <param name="isX32">Whther it is 32bit or 64bit application.</param>
         public PISystemServices(String homeDir, bool isX32)
         {
-            ServiceController[] allServices = System.ServiceProcess.ServiceController.GetServices();
+            // Where the service control manager can't be asked (Mono), no service is listed.
+            ServiceController[] allServices = new ServiceController[0];
+            try { allServices = System.ServiceProcess.ServiceController.GetServices(); } catch (NotImplementedException) { }
 
             string PIHOME = "";
             string PIHOME64 = "";

@@ -243,6 +243,55 @@ namespace AFServerStandIn
             return headers;
         }
 
+        /// <summary>The children of several elements at once: their headers, and each element's references.</summary>
+        public dcElementHeader[] LoadElementReferences(out dcReferenceInformation[] elementReferences, out dcServerError err, int clientVersion, Guid[] elementVersions, DateTime queryTime)
+        {
+            var references = new List<dcReferenceInformation>();
+            dcElementHeader[] headers = Run(out err, false, (data, reply) =>
+            {
+                var children = new Dictionary<Guid, dcElementHeader>();
+                foreach (Guid id in elementVersions ?? new Guid[0])
+                {
+                    var element = Visible(FindByID(data, dcTopObjects.Element, id, Guid.Empty), null) as dcElement;
+                    if (element == null)
+                        continue;
+                    references.Add(new dcReferenceInformation { VersionID = id, ElementReferences = DataCopy.Clone(element.Elements) ?? new dcTypedElementReference[0] });
+                    foreach (var child in Children(data, new dcObjectIdentity(element.Header.DatabaseID, dcTopObjects.Element, id, null), Guid.Empty, null))
+                        children[child.Key.ID] = ElementHeader(child.Key, null);
+                }
+                return children.Values.ToArray();
+            });
+            elementReferences = references.ToArray();
+            return headers;
+        }
+
+        /// <summary>The values, data references and overrides that elements hold for the given attribute templates
+        /// (all of the elements' own when none are given).</summary>
+        public dcAttributeInformation[] LoadElementAttributes(out dcServerError err, int clientVersion, Guid[] elementVersions, Guid[] attributeTemplates)
+        {
+            return Run(out err, false, (data, reply) =>
+            {
+                var result = new List<dcAttributeInformation>();
+                foreach (Guid id in elementVersions ?? new Guid[0])
+                {
+                    var element = Visible(FindByID(data, dcTopObjects.Element, id, Guid.Empty), null) as dcElement;
+                    if (element == null)
+                        continue;
+                    var wanted = new HashSet<Guid>((attributeTemplates ?? new Guid[0]).Select(t => OSIsoft.AF.Support.AFGuid.GenerateAttributeID(id, t)));
+                    Func<Guid, bool> keep = a => wanted.Count == 0 || wanted.Contains(a);
+                    result.Add(new dcAttributeInformation
+                    {
+                        VersionID = id,
+                        AttributeValues = DataCopy.Clone((element.AttributeValues ?? new dcAttributeValue[0]).Where(v => keep(v.UniqueID)).ToArray()),
+                        DataReferences = DataCopy.Clone((element.DataReferences ?? new dcDataReference[0]).Where(r => keep(r.UniqueID)).ToArray()),
+                        AttributeOverrides = DataCopy.Clone((element.AttributeOverrides ?? new dcAttributeOverride[0])
+                            .Where(o => wanted.Count == 0 || (attributeTemplates ?? new Guid[0]).Contains(o.AttributeTemplateID)).ToArray()),
+                    });
+                }
+                return result.ToArray();
+            });
+        }
+
         #endregion
 
         #region References and paths

@@ -53,6 +53,49 @@ namespace OSIsoft.AF.Asset
         }
 
         /// <summary>
+        /// Creates the list of the attributes a search of a database found, in the order found. The
+        /// owners (elements, else event frames) are read in one call; attributes that no longer
+        /// exist are left out.
+        /// </summary>
+        internal AFAttributeList(AFDatabase database, Service.dcAttributeID[] headers)
+            : this()
+        {
+            if (database == null || headers == null || headers.Length == 0)
+                return;
+
+            PISystem system = database.PISystem;
+            AFTime queryDate = database.QueryDate;
+            var ownerIds = new List<Guid>();
+            foreach (Service.dcAttributeID header in headers)
+            {
+                if (header != null && !ownerIds.Contains(header.ElementID))
+                    ownerIds.Add(header.ElementID);
+            }
+
+            var owners = new Dictionary<Guid, AFBaseElement>();
+            foreach (AFElement element in AFElement.LoadElements(system, ownerIds.ToArray(), queryDate))
+            {
+                if (element != null)
+                    owners[element.ID] = element;
+            }
+            foreach (Guid id in ownerIds)
+            {
+                if (!owners.ContainsKey(id) &&
+                    AFObject.FindObjectInDatabaseByID(database, AFIdentity.EventFrame, id, Guid.Empty, queryDate, false) is AFBaseElement eventFrame)
+                    owners[id] = eventFrame;
+            }
+
+            foreach (Service.dcAttributeID header in headers)
+            {
+                if (header == null || !owners.TryGetValue(header.ElementID, out AFBaseElement owner))
+                    continue;
+                AFAttribute attribute = AFAttribute.FindAttribute(owner, header.ID);
+                if (attribute != null)
+                    Add(attribute);
+            }
+        }
+
+        /// <summary>
         /// Gets the object that reads and writes the data of all the attributes at once.
         /// </summary>
         public AFListData Data

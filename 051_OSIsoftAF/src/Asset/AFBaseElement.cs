@@ -1136,7 +1136,7 @@ namespace OSIsoft.AF.Asset
 				if (this.DefaultUndirectedPort != value)
 				{
 					// Verify the new port value
-					if (null == value || value.Type == AFPortType.None)
+					if (null == value || value.Type == AFPortType.Undirected)
 					{
 						bool wasEventing = this.InitEventItems();
 						try
@@ -3857,7 +3857,7 @@ namespace OSIsoft.AF.Asset
 				return this.DefaultOutputPort;
 			}
 
-			if (portType == AFPortType.None)
+			if (portType == AFPortType.Undirected)
 			{
 				return this.DefaultUndirectedPort;
 			}

@@ -52,7 +52,13 @@ namespace OSIsoft.AF.Asset
       /// <summary>
       /// Annotated
       /// </summary>
-      Annotated = 0x8000
+      Annotated = 0x8000,
+
+      /// <summary>
+      /// The value was just written by this client and not read back from its source; an
+      /// interpolated value never carries it.
+      /// </summary>
+      IsNew = 0x4000
    }
 
    /// <summary>

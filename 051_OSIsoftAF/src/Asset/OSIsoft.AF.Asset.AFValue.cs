@@ -2391,6 +2391,11 @@ namespace OSIsoft.AF.Asset
     /// <summary>
     /// Gets or sets the value.
     /// </summary>
+    /// <summary>
+    /// The value as the measurement holds it (<see cref="Value"/>), for internal callers.
+    /// </summary>
+    internal object ObjectValue => _measurement.ObjectValue;
+
     public object Value
     {
       [DebuggerStepThrough]

@@ -204,7 +204,7 @@ namespace OSIsoft.AF.Data
 					unsubscribeAction = _directDataStream.ValidateChangedStream(updateInfo.Stream, updateInfo.StreamData);
 				}
 
-				if (unsubscribeAction != DataPipeUpdateAction.None)
+				if (unsubscribeAction != DataPipeUpdateAction.Unchanged)
 				{
 					switch (unsubscribeAction)
 					{

@@ -114,7 +114,12 @@ namespace OSIsoft.AF.Data
       /// <summary>
       /// End of stream.
       /// </summary>
-      EndOfStream = 2
+      EndOfStream = 2,
+      /// <summary>
+      /// Events are delivered in time order only: an event at or before the end of the last
+      /// retrieval is dropped, so no event arrives out of order.
+      /// </summary>
+      ForwardOnly = 3
    }
 
    /// <summary>

@@ -23,7 +23,9 @@ namespace OSIsoft.AF.Data
       Unspecified = 0,
       AttributeDeleted = 1,
       CircularReference = 2,
-      DataMethodNotSupported = 3
+      DataMethodNotSupported = 3,
+      /// <summary>The attribute is excluded; it gives an error value instead of data.</summary>
+      AttributeExcluded = 4
    }
 
    internal enum DataPipeOperation

@@ -12,6 +12,12 @@ namespace OSIsoft.AF.Data
     {
         public abstract object TimeContext { get; }
 
+        /// <summary>
+        /// True when the query has no time context (current values): a data reference then picks
+        /// its own, such as the time range of an event frame.
+        /// </summary>
+        public bool IsTimeContextUnspecified => TimeContext == null;
+
         [SuppressMessage("Microsoft.Security", "CA2122:DoNotIndirectlyExposeMethodsWithLinkDemands")]
         public abstract bool TryGetCachedValueForAttribute(
             AFAttribute attribute, AFDataProvider inputProvider, out AFValue value);

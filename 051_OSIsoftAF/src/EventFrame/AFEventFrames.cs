@@ -831,7 +831,7 @@ namespace OSIsoft.AF.EventFrame
             try
             {
                 AFCollectionMode mode = AutoCheckOut(true, false);
-                item = AFBaseElement.Create(AFIdentity.EventFrame, this, id, name, template, analysis, QueryDate, Guid.Empty, AFReferenceStrength.Default, parentIsTemporary, mode) as AFEventFrame;
+                item = AFBaseElement.Create(AFIdentity.EventFrame, this, id, name, template, analysis, QueryDate, Guid.Empty, AFReferenceStrength.Strong, parentIsTemporary, mode) as AFEventFrame;
 
                 AddItem(item, mode, refType);      // alerts happen in AddItem which calls base.InsertItem
 

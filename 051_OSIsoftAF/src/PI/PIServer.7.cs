@@ -236,7 +236,7 @@ namespace OSIsoft.AF.PI
                 }
                 else if (intervalDefinitions.Count > 1)
                 {
-                    var sampleTimes = intervalDefinitions.IntervalDefinitionsToTimestamps();
+                    var sampleTimes = AFData.IntervalDefinitionsToTimestamps(intervalDefinitions);
                     values = CalculateAtTimes(expression, sampleTimes);
                     if (reverseOrder)
                         values.Reverse();
@@ -355,7 +355,7 @@ namespace OSIsoft.AF.PI
                 bool reverseOrder = timeRange.StartTime > timeRange.EndTime;
 
                 var intervalTimes =
-                   calculationInterval.GetEvenTimeIntervalDefinitions(timeRange).IntervalDefinitionsToTimestamps();
+                   AFData.IntervalDefinitionsToTimestamps(calculationInterval.GetEvenTimeIntervalDefinitions(timeRange));
                 TimeSpan minSampleInMilliseconds = MinSampleInterval.ToTimeSpan();
 
                 int intervalCount = 1;

@@ -381,6 +381,15 @@ namespace OSIsoft.AF
         }
 
         /// <summary>
+        /// Gets an item by ID among the items already loaded, without reading from the server.
+        /// </summary>
+        internal bool TryGetLoadedItem(Guid id, bool returnDeletedItems, out T item)
+        {
+            item = GetItem(id, returnDeletedItems, true) as T;
+            return item != null;
+        }
+
+        /// <summary>
         /// Tests whether the collection holds the item; with <paramref name="inLoad"/> only the
         /// items already loaded are searched.
         /// </summary>

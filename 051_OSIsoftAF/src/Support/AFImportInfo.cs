@@ -57,6 +57,14 @@ namespace OSIsoft.AF.Support
       set { _mode = value; }
     }
 
+    /// <summary>The mode bit of keeping the unique IDs the file gives (cleared for a paste
+    /// into another system).</summary>
+    internal const PIImportMode PreserveUniqueID = PIImportMode.PreserveUniqueIDs;
+
+    /// <summary>The mode of placing objects at the paths the file gives. This version has no
+    /// such mode, so it has no bits and clearing it changes nothing.</summary>
+    internal const PIImportMode SetPath = (PIImportMode)0;
+
     public Version SchemaVersion
     {
       get { return _schemaVersion; }
@@ -717,7 +725,7 @@ namespace OSIsoft.AF.Support
         nl = xmlex.LineNumber;
         np = xmlex.LinePosition;
       }
-      else if (this.Reader != null && this.Reader is XmlTextReader && this.Reader.HasLineInfo())
+      else if (this.Reader != null && this.Reader is XmlTextReader && ((XmlTextReader)this.Reader).HasLineInfo())
       {
         XmlTextReader r = _reader as XmlTextReader;
         nl = r.LineNumber;
@@ -782,7 +790,7 @@ namespace OSIsoft.AF.Support
           else
             message = AFSupport.FormatString(OSIsoft.AF.Properties.Resources.ERR_IMPORT_ERROR_AT_AND_NEAR, lineNumber, linePosition, this.Reader.Name, ex.Message);
         }
-        else if (this.Reader != null && this.Reader is XmlTextReader && this.Reader.HasLineInfo())
+        else if (this.Reader != null && this.Reader is XmlTextReader && ((XmlTextReader)this.Reader).HasLineInfo())
         {
           if (String.IsNullOrEmpty(_reader.Name))
             message = AFSupport.FormatString(OSIsoft.AF.Properties.Resources.ERR_IMPORT_ERROR_AT, lineNumber, linePosition, ex.Message);
@@ -807,7 +815,7 @@ namespace OSIsoft.AF.Support
           else
             message = AFSupport.FormatString(OSIsoft.AF.Properties.Resources.ERR_IMPORT_ERROR_AT_AND_NEAR_WHILE_PROCESSING, lineNumber, linePosition, this.Reader.Name, name, ex.Message);
         }
-        else if (this.Reader != null && this.Reader is XmlTextReader && this.Reader.HasLineInfo())
+        else if (this.Reader != null && this.Reader is XmlTextReader && ((XmlTextReader)this.Reader).HasLineInfo())
         {
           if (String.IsNullOrEmpty(_reader.Name))
             message = AFSupport.FormatString(OSIsoft.AF.Properties.Resources.ERR_IMPORT_ERROR_AT_WHILE_PROCESSING, lineNumber, linePosition, name, ex.Message);

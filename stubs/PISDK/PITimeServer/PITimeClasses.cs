@@ -95,8 +95,10 @@ namespace PITimeServer
             get { return _inputString; }
             set
             {
-                UTCSeconds = ToSeconds(TimeSyntax.Parse(value, NowUtc(), NowUtc(), Zone));
-                _inputString = value;
+                // null clears the text (a dynamic time then keeps its last or reference time); "" is no time.
+                if (value != null)
+                    UTCSeconds = ToSeconds(TimeSyntax.Parse(value, NowUtc(), NowUtc(), Zone));
+                _inputString = value ?? "";
             }
         }
 
@@ -137,7 +139,7 @@ namespace PITimeServer
             get
             {
                 if (string.IsNullOrEmpty(InputString))
-                    return base.UTCSeconds;
+                    return ReferenceTime != null ? ReferenceTime.UTCSeconds : base.UTCSeconds;
                 DateTime reference = ReferenceTime != null ? Epoch.AddSeconds(ReferenceTime.UTCSeconds) : NowUtc();
                 return ToSeconds(TimeSyntax.Parse(InputString, NowUtc(), reference, Zone));
             }

@@ -359,7 +359,7 @@ namespace OSIsoft.AF.Data.Query
             {
                 // Values before the start time are dropped only for Inside and StartTime modes,
                 // and only when bInside is set.
-                if (AFData.EndPointProcessMode.Inside == mode || AFData.EndPointProcessMode.StartTime == mode)
+                if (AFData.EndPointProcessMode.Both == mode || AFData.EndPointProcessMode.StartTime == mode)
                 {
                     AFTime st = endpoints.StartTime;
 
@@ -383,7 +383,7 @@ namespace OSIsoft.AF.Data.Query
                 }
             }
 
-            if (AFData.EndPointProcessMode.Inside == mode || AFData.EndPointProcessMode.EndTime == mode)
+            if (AFData.EndPointProcessMode.Both == mode || AFData.EndPointProcessMode.EndTime == mode)
             {
                 int i = outTimes.Count - 1;
                 AFTime et = endpoints.EndTime;

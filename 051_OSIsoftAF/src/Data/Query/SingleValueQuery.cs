@@ -35,7 +35,7 @@ namespace OSIsoft.AF.Data.Query
             if (errorType == DataErrorType.AttributeDeleted)
                 return ErrorValuePackager.CreateAttributeDeletedErrorValue(attribute, AFTime.MinValue);
             if (errorType == DataErrorType.AttributeExcluded)
-                return new AFValue(attribute, error, ContextlessErrorsAtDefaultTimestamp ? attribute?.DefaultTimestamp ?? AFTime.MaxValue : ErrorTimeStamp, uom: null, valueStatus: AFValueStatus.Bad);
+                return new AFValue(attribute, error, ContextlessErrorsAtDefaultTimestamp ? attribute?.DefaultTimestamp ?? AFTime.MaxValue : ErrorTimeStamp, uom: null, status: AFValueStatus.Bad);
             return PackageError(attribute, error);
         }
         public abstract AFTime? ExplicitTimeStamp { get; }

@@ -9,7 +9,7 @@ namespace OSIsoft.PI.Net
         /// Waits for the reply of an asynchronous operation; on error the result the operation was
         /// to fill is disposed and the operation's exception is thrown.
         /// </summary>
-        public static async Task AwaitAndThrowIfError(this AsyncOperationHandle handle, IDisposable result)
+        public static async Task AwaitAndThrowIfError<T>(this AsyncOperationHandle handle, T result) where T : IDisposable
         {
             if (handle.IsAwaitable)
             {

@@ -101,6 +101,23 @@ namespace OSIsoft.PI.Net
             }
         }
 
+        /// <summary>
+        /// Removes the first occurrence of the value; the native array is rebuilt without it.
+        /// </summary>
+        public bool Remove(int value)
+        {
+            var values = this.ToList();
+            if (!values.Remove(value))
+            {
+                return false;
+            }
+            var old = MovePointer();
+            Pointer = PIuint32array.Construct();
+            PIuint32array.Destruct(old);
+            AddRange(values);
+            return true;
+        }
+
         public IEnumerator<int> GetEnumerator()
         {
             for (int i = 0; i < Count; i++)
@@ -270,5 +287,31 @@ namespace OSIsoft.PI.Net
         }
 
         protected override void Destruct(IntPtr pointer) => PIvaluetable.Delete(pointer);
+    }
+}
+
+namespace OSIsoft.PI.Net
+{
+    /// <summary>
+    /// Where a paged read (points, messages) continues; the server moves it with every block.
+    /// </summary>
+    internal sealed class Bookmark : NativeHandle
+    {
+        public Bookmark()
+            : base(PIbookmark.Construct())
+        {
+        }
+
+        /// <summary>
+        /// True while the server has more blocks to send.
+        /// </summary>
+        public bool Continue => PIbookmark.Continue(Pointer);
+
+        /// <summary>
+        /// Starts the read over.
+        /// </summary>
+        public void Reset() => PIbookmark.Reset(Pointer);
+
+        protected override void Destruct(IntPtr pointer) => PIbookmark.Delete(pointer);
     }
 }

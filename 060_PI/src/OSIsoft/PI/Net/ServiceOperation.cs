@@ -1,4 +1,5 @@
 using System;
+using OSIsoft.PI.Net.Core;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
