@@ -274,6 +274,7 @@ namespace PISDKCommon {
         new System.Collections.IEnumerator GetEnumerator();
     }
     
+#if !PISDK_STANDIN // the stand-in's PIErrorsClass, PIAsynchStatusClass and PIGlobalRestorerClass (stubs/PISDK) are built in place of these [ComImport] shells
     /// <summary>
     /// This is a runtime-callable wrapper class. Each extern member has no body in C#, and the CLR
     /// forwards each call to the COM object created from this CLSID. The members must mirror the
@@ -323,7 +324,6 @@ namespace PISDKCommon {
         public virtual extern System.Collections.IEnumerator GetEnumerator();
     }
     
-#if !PISDK_STANDIN // the stand-in's PIAsynchStatusClass and PIGlobalRestorerClass (stubs/PISDK) are built in place of these [ComImport] shells
     /// <summary>
     /// This is a runtime-callable wrapper for the status object that also raises events.
     /// </summary>

@@ -20,6 +20,19 @@ namespace OSIsoft.PISDKControls
         #endregion
 
         #region Event handlers
+        /// <summary>
+        /// Starts with the first connection type (and its port) chosen, and OK disabled until a
+        /// server name is typed.
+        /// </summary>
+        private void AddServerDlg_Load(object sender, EventArgs e)
+        {
+            if (this.connTypeCmb.Items.Count > 0)
+            {
+                this.connTypeCmb.SelectedIndex = 0;
+            }
+            this.fqdnTxt_TextChanged(sender, e);
+        }
+
         private void connTypeCmb_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Item i of the connection type list selects item i of the port list, so both lists

@@ -168,6 +168,30 @@ namespace OSIsoft.PISDKControls
             this.populateServersDGV(true);
         }
 
+        /// <summary>
+        /// Lists the members of the collective, each with its member type and whether it is one of
+        /// the stored buffered servers; clearRows drops the rows listed before.
+        /// </summary>
+        private void populateServersDGV(bool clearRows)
+        {
+            if (clearRows)
+            {
+                this.serversDGV.Rows.Clear();
+            }
+            if (this._server == null)
+            {
+                return;
+            }
+            foreach (CollectiveMember member in ((IPICollective)this._server).ListMembers())
+            {
+                string memberType = member.NodeType == pisdkCollectiveNodeType.cntPrimary
+                    ? global::OSIsoft.PISDKControls.Properties.Resources.MBRTYPE_PRIM
+                    : global::OSIsoft.PISDKControls.Properties.Resources.MBRTYPE_SEC;
+                bool enabled = this.storedBufferedServers != null && this.storedBufferedServers.Contains(member.Name);
+                this.serversDGV.Rows.Add(member.Name, memberType, enabled);
+            }
+        }
+
         private void serversDGV_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
         }

@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using PISDK;
 using PISDKCommon;
 using OSIsoft.PISDKControls.Properties;
+// The service is asked for through the service control manager's stand-in (stubs/Services).
+using ServiceController = Services.ServiceController;
 
 namespace OSIsoft.PISDKControls
 {
@@ -197,7 +199,7 @@ namespace OSIsoft.PISDKControls
                         System.Threading.Thread.Sleep(1000);
                         // The first PIErrors object is released before its reference is replaced
                         // by the second read.
-                        Marshal.ReleaseComObject(_errsSDK);
+                        if (Marshal.IsComObject(_errsSDK)) Marshal.ReleaseComObject(_errsSDK);
                         _errsSDK = RetrieveConfig(_PISDK, ref _noSDKBuffering, ref _isBufSSBuffering, ref _isConfigAllowed, ref _BuffServer, ref _currentBuffServer, ref _canBufferToMultipleServers);
                     }
 

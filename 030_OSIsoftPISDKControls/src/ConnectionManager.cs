@@ -281,6 +281,30 @@ namespace OSIsoft.PISDKControls
 
             }
         }
+        /// <summary>
+        /// Shows the default server in the status bar and listens for a new default; the split
+        /// takes the list width saved when the control was last disposed.
+        /// </summary>
+        private void ConnMgr_Load(object sender, EventArgs e)
+        {
+            try
+            {
+                if (this.srvs == null)
+                    this.srvs = new PISDK.PISDKClass().Servers;
+                if (this.sEvents == null)
+                {
+                    this.sEvents = (PISDK._DServersEvents_Event)this.srvs;
+                    this.sEvents.add_OnNewDefault(new PISDK._DServersEvents_OnNewDefaultEventHandler(this.srvsEvents_OnNewDefault));
+                }
+                this.defServertText = Resources.DEF_SRV_TEXT1;
+                this.serverStatusStr.Text = this.defServertText + this.srvs.DefaultServer.Name;
+                this.splitContainer1.SplitterDistance = Settings.Default.CxnMgr_SrvListW;
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         private void srvsEvents_OnNewDefault(PISDK.Server Server)
         {
             this.serverStatusStr.Text = defServertText + this.srvs.DefaultServer.Name;
@@ -352,7 +376,7 @@ namespace OSIsoft.PISDKControls
             if (disposing && (this.srvs != null))
             {
                 // The COM reference is released now instead of waiting for garbage collection.
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.srvs);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.srvs)) System.Runtime.InteropServices.Marshal.ReleaseComObject(this.srvs);
                 this.srvs = null;
             }
 

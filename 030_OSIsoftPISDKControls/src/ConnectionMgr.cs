@@ -221,7 +221,7 @@ namespace OSIsoft.PISDKControls
 
             // The primary default only matters when the read succeeds; if it throws, cnx is false
             // and the primary check below is passed over.
-            PISDK.pisdkCollectiveNodeType nodeType = PISDK.pisdkCollectiveNodeType.pisdkPrimary;
+            PISDK.pisdkCollectiveNodeType nodeType = PISDK.pisdkCollectiveNodeType.cntPrimary;
             bool cnx = true;
 
             try
@@ -234,7 +234,7 @@ namespace OSIsoft.PISDKControls
             }
             // The collective is returned unchanged only when the connected member type could be
             // read and it is already the primary.
-            if (nodeType == PISDK.pisdkCollectiveNodeType.pisdkPrimary)
+            if (nodeType == PISDK.pisdkCollectiveNodeType.cntPrimary)
             {
                 if ( cnx == true )
                     return collective;
@@ -250,7 +250,7 @@ namespace OSIsoft.PISDKControls
             // every switch fails.
             foreach (CollectiveMember member in coll.ListMembers())
             {
-                if (member.NodeType == pisdkCollectiveNodeType.pisdkPrimary)
+                if (member.NodeType == pisdkCollectiveNodeType.cntPrimary)
                 {
                     if (SwitchMember(collective, "REQUIREPRIMARY"))
                     {

@@ -327,7 +327,7 @@ namespace OSIsoft.PISDKControls
             // release it twice.
             if (disposing && this.srvs != null)
             {
-                Marshal.ReleaseComObject(this.srvs);
+                if (Marshal.IsComObject(this.srvs)) Marshal.ReleaseComObject(this.srvs);
                 this.srvs = null;
             }
 

@@ -8,7 +8,7 @@ namespace OSIsoft.PISDKControls
                 components.Dispose();
             if (disposing && srvs != null)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(srvs);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(srvs)) System.Runtime.InteropServices.Marshal.ReleaseComObject(srvs);
                 srvs = null;
             }
             base.Dispose(disposing);

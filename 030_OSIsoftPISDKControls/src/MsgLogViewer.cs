@@ -162,9 +162,9 @@ namespace OSIsoft.PISDKControls
 
             // Cancel is only tried in states where a call may still be running. Its exceptions are
             // swallowed so the rest of the abort still restores the UI.
-            if (this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.Executing
-                || this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.Uninitialized
-                || this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.AbortPending)
+            if (this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.csInProgress
+                || this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.csInitial
+                || this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.csCancelPending)
             {
                 try
                 {
@@ -206,10 +206,10 @@ namespace OSIsoft.PISDKControls
 
             // check if we have been cancelled
             if ((this.piAsynchStatus != null && this.forceAbort)
-                || this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.Aborted
-                || this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.Failed
-                || this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.Complete
-                || this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.Exception)
+                || this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.csCancelComplete
+                || this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.csFailedToComplete
+                || this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.csComplete
+                || this.piAsynchStatus.Status == PISDKCommon.CallStatusConstants.csCompleteWithErrors)
             {
                 // Both the refresh and get buttons are re-enabled together once the call can no
                 // longer add rows.
@@ -224,10 +224,10 @@ namespace OSIsoft.PISDKControls
                 }
             }
 
-            // IsCompleted is tested as a bit mask. Rows are inserted only while the asynchronous
-            // call has not reached a completed state.
+            // The failure flag is tested as a bit mask. Rows are inserted unless the asynchronous
+            // call failed to complete.
             if (this.piAsynchStatus != null
-                && (this.piAsynchStatus.Status & PISDKCommon.CallStatusConstants.IsCompleted) == 0)
+                && (this.piAsynchStatus.Status & PISDKCommon.CallStatusConstants.csFailedToComplete) == 0)
             {
                 // Only messages beyond those already inserted are added. An empty or null
                 // collection adds nothing.
@@ -300,7 +300,7 @@ namespace OSIsoft.PISDKControls
                             // set severity to a string
                             string sev = lm.Severity.ToString().Substring(2);
 
-                            if (lm.Severity == pisdkSeverityLevel.pisdkMessageNone)
+                            if (lm.Severity == pisdkSeverityLevel.slNoSeverity)
                             {
                                 sev = Properties.Resources.MSGLOG_SEVERITY_NONE;
                             }

@@ -809,7 +809,7 @@ namespace OSIsoft.PISDKControls
                     {
                         // The SDK COM object is released explicitly rather than left to the
                         // finalizer.
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(this.piSDK);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(this.piSDK)) System.Runtime.InteropServices.Marshal.ReleaseComObject(this.piSDK);
                         this.piSDK = null;
                     }
                 }

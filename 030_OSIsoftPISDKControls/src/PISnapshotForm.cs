@@ -4,7 +4,7 @@ namespace OSIsoft.PISDKControls
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using OSIsoft.PISDK;
+    using PISDK;
 
     /// <summary>
     /// Snapshot Control Form

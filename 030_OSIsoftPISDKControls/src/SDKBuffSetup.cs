@@ -11,6 +11,45 @@ namespace OSIsoft.PISDKControls
             _iSDKOptions = (PISDK.IPISDKOptions)sdkobj;
         }
 
+        /// <summary>
+        /// Reads one setting from the environment options of the PISDK object, under the same
+        /// section name WriteValue uses; null when the option is not set.
+        /// </summary>
+        public object ReadValue(SDK_BUFFSETTINSG ValueName)
+        {
+            string section = null;
+            switch (ValueName)
+            {
+                case SDK_BUFFSETTINSG.BUFFERED:
+                    section = PISDKBufferingConfig.BUFFERED;
+                    break;
+                case SDK_BUFFSETTINSG.NOPISDKBUFFERING:
+                    section = PISDKBufferingConfig.NOSDKBUFFERING;
+                    break;
+                case SDK_BUFFSETTINSG.BUFFEREDSERVER:
+                    section = PISDKBufferingConfig.BUFFEREDSERVER;
+                    break;
+                case SDK_BUFFSETTINSG.CURRENTBUFFEREDSERVER:
+                    section = PISDKBufferingConfig.CURRENTBUFFERED;
+                    break;
+                case SDK_BUFFSETTINSG.OPENDELAYSECS:
+                    section = PISDKBufferingConfig.BUFFOPENDELAY;
+                    break;
+                case SDK_BUFFSETTINSG.RECOVERDELAYSECS:
+                    section = PISDKBufferingConfig.BUFFRECVDELAY;
+                    break;
+                case SDK_BUFFSETTINSG.BUFFERCONFIGERRORS:
+                    section = PISDKBufferingConfig.CONFIGERRORS;
+                    break;
+            }
+            foreach (PISDKCommon.NamedValue nv in _iSDKOptions.GetEnvironmentOptions())
+            {
+                if (nv.Name.Equals(section, System.StringComparison.OrdinalIgnoreCase))
+                    return nv.Value;
+            }
+            return null;
+        }
+
         public PISDKCommon.PIError WriteValue(SDK_BUFFSETTINSG ValueName, object Value)
         {
             PISDKCommon.NamedValues nvs = new PISDKCommon.NamedValuesClass();

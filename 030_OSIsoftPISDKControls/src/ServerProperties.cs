@@ -719,7 +719,7 @@ namespace OSIsoft.PISDKControls
                     portNumberCmb.SelectedText = collMember.Port.ToString();
 
                     // Every node type other than primary is labelled secondary.
-                    if (collMember.NodeType == PISDK.pisdkCollectiveNodeType.CT_PRIMARYSERVER)
+                    if (collMember.NodeType == PISDK.pisdkCollectiveNodeType.cntPrimary)
                         serverType = Properties.Resources.MBRTYPE_PRIM;
                     else
                         serverType = Properties.Resources.MBRTYPE_SEC;

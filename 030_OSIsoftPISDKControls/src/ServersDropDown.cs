@@ -113,7 +113,7 @@ namespace OSIsoft.PISDKControls
 
                 SuspendLayout();
                 // This gives the list a back-reference to the hosting form.
-                serversList.myOwnerForm = (Form)this;  
+                serversList.myOwnerForm = this;  
                 serversList.Visible = true;
                 Controls.Add(serversList);
                 ResumeLayout();

@@ -55,11 +55,11 @@ namespace OSIsoft.PISDKControls
         /// buttons off.
         /// </summary>
         private bool _serviceIsDisabled;
-        private System.ServiceProcess.ServiceController _scPibufssService;
+        private Services.ServiceController _scPibufssService;
         /// <summary>
         /// Captured once in the constructor; the list is not reread while the dialog is open.
         /// </summary>
-        private System.ServiceProcess.ServiceController[] _scDependentServices;
+        private Services.ServiceController[] _scDependentServices;
         /// <summary>
         /// Set after a successful save or a start or stop attempt; decides whether OK reports
         /// DialogResult.OK.
@@ -469,7 +469,7 @@ namespace OSIsoft.PISDKControls
             InitializeComponent();
 
             _serviceName = ServiceName;
-            _scPibufssService = new System.ServiceProcess.ServiceController(_serviceName);
+            _scPibufssService = new Services.ServiceController(_serviceName);
             try
             {
                 // this will generate an exception if the pibufss service is not present
@@ -490,9 +490,9 @@ namespace OSIsoft.PISDKControls
             }
 
             // Display the services this service depends on.
-            System.ServiceProcess.ServiceController[] scDependenciesService = this._scPibufssService.ServicesDependedOn;
+            Services.ServiceController[] scDependenciesService = this._scPibufssService.ServicesDependedOn;
 
-            foreach (System.ServiceProcess.ServiceController scDependencyService in scDependenciesService)
+            foreach (Services.ServiceController scDependencyService in scDependenciesService)
             {
                 DependenciesListBox.Items.Add(scDependencyService.DisplayName);
             }
@@ -500,7 +500,7 @@ namespace OSIsoft.PISDKControls
             // Display current dependent services.
             this._scDependentServices = this._scPibufssService.DependentServices;
 
-            foreach (System.ServiceProcess.ServiceController scDependentService in this._scDependentServices)
+            foreach (Services.ServiceController scDependentService in this._scDependentServices)
             {
                 DependentServicesListBox.Items.Add(scDependentService.DisplayName);
             }
@@ -892,7 +892,7 @@ namespace OSIsoft.PISDKControls
             if (this._scDependentServices.GetLength(0) > 0)
             {
                 List<string> RunningDependentServices = new List<string>();
-                foreach(System.ServiceProcess.ServiceController sc in this._scDependentServices)
+                foreach(Services.ServiceController sc in this._scDependentServices)
                 {
                     if (sc.Status != System.ServiceProcess.ServiceControllerStatus.Stopped &&
                         sc.Status != System.ServiceProcess.ServiceControllerStatus.StopPending)

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using OSIsoft.PISDKControls.Properties;
 using OSIsoft.PISDKControls.SMT;
+using Services;
 
 namespace OSIsoft.PISDKControls
 {
@@ -32,29 +33,21 @@ namespace OSIsoft.PISDKControls
             public uint dwCheckPoint;
             public uint dwWaitHint;
         }
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern IntPtr OpenSCManager(string lpMachineName, string lpDatabaseName, ServiceManagerRights dwDesiredAccess);
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern IntPtr OpenService(IntPtr hSCManager, string lpServiceName, ServiceRights dwDesiredAccess);
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern IntPtr CreateService(IntPtr hSCManager, string lpServiceName, string lpDisplayName,ServiceRights dwDesiredAccess, ServiceType dwServiceType, ServiceStartType dwStartType, ServiceErrorControl dwErrorControl, string lpBinaryPathName, string lpLoadOrderGroup, IntPtr lpdwTagId, string lpDependencies,string lpServiceStartName, string lpPassword);
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern int ChangeServiceConfig(IntPtr hService, ServiceType dwServiceType, ServiceStartType dwStartType, ServiceErrorControl dwErrorControl, string lpBinaryPathName, string lpLoadOrderGroup, IntPtr lpdwTagId, string lpDependencies, string lpServiceStartName, string lpPassword, string lpDisplayName);
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern int QueryServiceConfig(IntPtr hService, IntPtr intPtrQueryConfig, uint cbBufSize, out uint pcbBytesNeeded);
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern int CloseServiceHandle(IntPtr hSCObject);
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern int QueryServiceStatus(IntPtr hService, SERVICE_STATUS lpServiceStatus);
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern int DeleteService(IntPtr hService);
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern int ControlService(IntPtr hService, ServiceControl dwControl, SERVICE_STATUS lpServiceStatus);
+        // The service control manager functions come from its stand-in (stubs/Services), which
+        // takes and gives what the advapi32 functions do.
+        private static IntPtr OpenSCManager(string lpMachineName, string lpDatabaseName, ServiceManagerRights dwDesiredAccess) => ServiceControlManager.OpenSCManager(lpMachineName, lpDatabaseName, (int)dwDesiredAccess);
+        private static IntPtr OpenService(IntPtr hSCManager, string lpServiceName, ServiceRights dwDesiredAccess) => ServiceControlManager.OpenService(hSCManager, lpServiceName, (int)dwDesiredAccess);
+        private static IntPtr CreateService(IntPtr hSCManager, string lpServiceName, string lpDisplayName,ServiceRights dwDesiredAccess, ServiceType dwServiceType, ServiceStartType dwStartType, ServiceErrorControl dwErrorControl, string lpBinaryPathName, string lpLoadOrderGroup, IntPtr lpdwTagId, string lpDependencies,string lpServiceStartName, string lpPassword) => ServiceControlManager.CreateService(hSCManager, lpServiceName, lpDisplayName, (int)dwDesiredAccess, (int)dwServiceType, (int)dwStartType, (int)dwErrorControl, lpBinaryPathName, lpLoadOrderGroup, lpdwTagId, lpDependencies, lpServiceStartName, lpPassword);
+        private static int ChangeServiceConfig(IntPtr hService, ServiceType dwServiceType, ServiceStartType dwStartType, ServiceErrorControl dwErrorControl, string lpBinaryPathName, string lpLoadOrderGroup, IntPtr lpdwTagId, string lpDependencies, string lpServiceStartName, string lpPassword, string lpDisplayName) => ServiceControlManager.ChangeServiceConfig(hService, (int)dwServiceType, (int)dwStartType, (int)dwErrorControl, lpBinaryPathName, lpLoadOrderGroup, lpdwTagId, lpDependencies, lpServiceStartName, lpPassword, lpDisplayName);
+        private static int QueryServiceConfig(IntPtr hService, IntPtr intPtrQueryConfig, uint cbBufSize, out uint pcbBytesNeeded) { int needed; int ok = ServiceControlManager.QueryServiceConfig(hService, intPtrQueryConfig, (int)cbBufSize, out needed); pcbBytesNeeded = (uint)needed; return ok; }
+        private static int CloseServiceHandle(IntPtr hSCObject) => ServiceControlManager.CloseServiceHandle(hSCObject);
+        private static int QueryServiceStatus(IntPtr hService, SERVICE_STATUS lpServiceStatus) => ServiceControlManager.QueryServiceStatus(hService, lpServiceStatus);
+        private static int DeleteService(IntPtr hService) => ServiceControlManager.DeleteService(hService);
+        private static int ControlService(IntPtr hService, ServiceControl dwControl, SERVICE_STATUS lpServiceStatus) => ServiceControlManager.ControlService(hService, (int)dwControl, lpServiceStatus);
         /// <summary>
         /// Called with no service arguments: a count of 0 and a null vector passed as 0.
         /// </summary>
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern int StartService(IntPtr hService, int dwNumServiceArgs, int lpServiceArgVectors);
+        private static int StartService(IntPtr hService, int dwNumServiceArgs, int lpServiceArgVectors) => ServiceControlManager.StartService(hService, dwNumServiceArgs, lpServiceArgVectors);
 
         /// <summary>
         /// Stops the service and then deletes it. StandardRightsRequired is requested because it

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using OSIsoft.PISDK;
-using OSIsoft.PITimeServer;
+using PISDK;
+using PITimeServer;
 using System.Windows.Forms;
 
 namespace OSIsoft.PISDKControls

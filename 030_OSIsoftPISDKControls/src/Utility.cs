@@ -268,6 +268,32 @@ namespace OSIsoft.PISDKControls
         }
 
         /// <summary>
+        /// The server of that name. When memberNames is set, a name "collective\member" stands for
+        /// that member of the collective. With allowConnect, a server (or member) that is not
+        /// connected is logged on to first.
+        /// </summary>
+        private static PISDK.Server getServerByName(PISDK.PISDKClass piSDK, string servername, bool memberNames, bool allowConnect)
+        {
+            if (memberNames && isMemberServer(servername))
+            {
+                int sepIndex = servername.LastIndexOf('\\');
+                PISDK.Server collective = piSDK.Servers[servername.Substring(0, sepIndex)];
+                if (allowConnect)
+                {
+                    return new ConnectionMgr().MemberLogin(collective, servername.Substring(sepIndex + 1));
+                }
+                return collective;
+            }
+
+            PISDK.Server server = piSDK.Servers[servername];
+            if (allowConnect && !server.Connected)
+            {
+                server = new ConnectionMgr().Login(server);
+            }
+            return server;
+        }
+
+        /// <summary>
         /// A server reached through a member connection is named "collective\member", the form
         /// isMemberServer accepts. If the cast fails, the plain name is kept.
         /// </summary>
@@ -277,7 +303,7 @@ namespace OSIsoft.PISDKControls
             try
             {
                 PISDK.IPICollective collective = (PISDK.IPICollective)serv;
-                if (collective.IsCollectiveMember && collective.CollectiveConnectionType == PISDK.pisdkCollectiveConnectionType.pisdkCollectiveConnectionMember)
+                if (collective.IsCollectiveMember && collective.CollectiveConnectionType == PISDK.pisdkCollectiveConnectionType.cctMember)
                 {
                     name = collective.CollectiveName + "\\" + serv.Name;
                 }

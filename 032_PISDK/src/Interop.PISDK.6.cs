@@ -188,6 +188,12 @@ namespace PISDK {
     [TypeLibType(4288)]
     [Guid("A5194783-DE91-4F97-873C-4086185BB878")]
     public interface Aliases : IEnumerable {
+        [DispId(0)]
+        string this[[In, MarshalAs(UnmanagedType.BStr)] string Alias] {
+            [DispId(0)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
         [DispId(1)]
         void Add([In, MarshalAs(UnmanagedType.BStr)] string Alias, [In, MarshalAs(UnmanagedType.BStr)] string ServerName);
         [DispId(2)]

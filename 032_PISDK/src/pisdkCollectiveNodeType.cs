@@ -6,6 +6,7 @@ namespace PISDK
     public enum pisdkCollectiveNodeType
     {
         cntPrimary = 1,
-        cntSecondary = 2
+        cntSecondary = 2,
+        pisdkCollectiveNodeDesktopConnection = 3
     }
 }

@@ -73,7 +73,7 @@ namespace OSIsoft.SMT.Controls
 			// Subtracting 0x80000000 sets the top bit in the stored value, which marks the value
 			// as a downlevel filter, so the public enum values stay small and the high bit is only
 			// added here.
-			m_Scope[0].FilterFlags.flDownlevel		= (int)((int)adPickerDownlevelFilter.Users - 0x80000000); 
+			m_Scope[0].FilterFlags.flDownlevel		= unchecked((int)((int)adPickerDownlevelFilter.Users - 0x80000000)); 
 			m_Scope[0].FilterFlags.Uplevel.flBothModes        = (int)adPickerUplevelFilter.Users;
 			m_Scope[0].FilterFlags.Uplevel.flMixedModeOnly    = (int)adPickerUplevelFilter.Users;
 			m_Scope[0].FilterFlags.Uplevel.flNativeModeOnly   = (int)adPickerUplevelFilter.Users;
@@ -84,7 +84,7 @@ namespace OSIsoft.SMT.Controls
 			m_Scope[1].hr							= IntPtr.Zero;
 			m_Scope[1].flType						= (int)(adPickerScopeType.TargetComputer|adPickerScopeType.UplevelJoinedDomain);
 			m_Scope[1].flScope						= (int)adPickerScopeFormat.StartingScope;
-			m_Scope[1].FilterFlags.flDownlevel		= (int)((int)adPickerDownlevelFilter.Users - 0x80000000); 
+			m_Scope[1].FilterFlags.flDownlevel		= unchecked((int)((int)adPickerDownlevelFilter.Users - 0x80000000)); 
 			m_Scope[1].FilterFlags.Uplevel.flBothModes        = (int)adPickerUplevelFilter.Users;
 			m_Scope[1].FilterFlags.Uplevel.flMixedModeOnly    = (int)adPickerUplevelFilter.Users;
 			m_Scope[1].FilterFlags.Uplevel.flNativeModeOnly   = (int)adPickerUplevelFilter.Users;
@@ -133,7 +133,7 @@ namespace OSIsoft.SMT.Controls
 			m_Scope[0].hr								= IntPtr.Zero;
 			m_Scope[0].flType							= (int)(adPickerScopeType.TargetComputer|adPickerScopeType.UplevelJoinedDomain);
 			m_Scope[0].flScope							= (int)adPickerScopeFormat.StartingScope;
-			m_Scope[0].FilterFlags.flDownlevel			= (int)((int)adPickerDownlevelFilter.Users - 0x80000000); 
+			m_Scope[0].FilterFlags.flDownlevel			= unchecked((int)((int)adPickerDownlevelFilter.Users - 0x80000000)); 
 			m_Scope[0].FilterFlags.Uplevel.flBothModes        = (int)adPickerUplevelFilter.Users;
 			m_Scope[0].FilterFlags.Uplevel.flMixedModeOnly    = (int)adPickerUplevelFilter.Users;
 			m_Scope[0].FilterFlags.Uplevel.flNativeModeOnly   = (int)adPickerUplevelFilter.Users;
@@ -144,7 +144,7 @@ namespace OSIsoft.SMT.Controls
 			m_Scope[1].hr								= IntPtr.Zero;
 			m_Scope[1].flType							= (int)(adPickerScopeType.TargetComputer|adPickerScopeType.UplevelJoinedDomain);
 			m_Scope[1].flScope							= (int)adPickerScopeFormat.StartingScope;
-			m_Scope[1].FilterFlags.flDownlevel			= (int)((int)adPickerDownlevelFilter.Users - 0x80000000); 
+			m_Scope[1].FilterFlags.flDownlevel			= unchecked((int)((int)adPickerDownlevelFilter.Users - 0x80000000)); 
 			m_Scope[1].FilterFlags.Uplevel.flBothModes        = (int)adPickerUplevelFilter.Users;
 			m_Scope[1].FilterFlags.Uplevel.flMixedModeOnly    = (int)adPickerUplevelFilter.Users;
 			m_Scope[1].FilterFlags.Uplevel.flNativeModeOnly   = (int)adPickerUplevelFilter.Users;
@@ -185,7 +185,7 @@ namespace OSIsoft.SMT.Controls
 		{
 			m_Scope[0].flType						= (int)(adPickerScopeType.TargetComputer | adPickerScopeType.UplevelJoinedDomain);
 			m_Scope[0].flScope						= (int)adPickerScopeFormat.StartingScope;
-			m_Scope[0].FilterFlags.flDownlevel		= (int)((int)adPickerDownlevelFilter.Users - 0x80000000); 
+			m_Scope[0].FilterFlags.flDownlevel		= unchecked((int)((int)adPickerDownlevelFilter.Users - 0x80000000)); 
 			m_Scope[0].FilterFlags.Uplevel.flBothModes        = (int)adPickerUplevelFilter.Users;
 			m_Scope[0].FilterFlags.Uplevel.flMixedModeOnly    = (int)adPickerUplevelFilter.Users;
 			m_Scope[0].FilterFlags.Uplevel.flNativeModeOnly   = (int)adPickerUplevelFilter.Users;

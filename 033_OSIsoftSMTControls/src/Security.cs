@@ -819,7 +819,7 @@ namespace OSIsoft.SMT.Controls
         /// </summary>
         public static bool AllowConfigWrites(PISDK.Server Server)
             {
-            return GetBehavior("AllowConfigWrites", Server);
+            return SDKAccess.AllowConfigWrites(ref Server);
             }
         }
     }

@@ -24,7 +24,7 @@ namespace OSIsoft.AF.UI
     /// <summary>
 	/// Summary description for AFBaseEventControl.
 	/// </summary>
-	public class AFBaseEventControl : AFBaseUserControl
+	public partial class AFBaseEventControl : AFBaseUserControl
 	{
 		private delegate void ReinitializeAllDelegate();
 		private delegate void ShowEditCancelDueToCheckOutDelegate();

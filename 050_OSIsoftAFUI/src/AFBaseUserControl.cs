@@ -31,7 +31,7 @@ namespace OSIsoft.AF.UI
         private readonly Stack<bool> mInitializingStates = new Stack<bool>();
         private readonly List<Control> mExcludedFromLayoutAdjustment = new List<Control>();
         private bool mInitializing;
-        private bool mPageDirtyFlag;
+        protected bool mbPageDirtyFlag;
         private bool mIsSecurityReadOnly;
         private bool mPostProcessPending;
         private string mCaption;
@@ -113,12 +113,12 @@ namespace OSIsoft.AF.UI
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         protected virtual bool PageDirtyFlag
         {
-            get { return mPageDirtyFlag; }
+            get { return mbPageDirtyFlag; }
             set
             {
-                if (mPageDirtyFlag == value)
+                if (mbPageDirtyFlag == value)
                     return;
-                mPageDirtyFlag = value;
+                mbPageDirtyFlag = value;
                 OnDirtyChange(EventArgs.Empty);
             }
         }
@@ -491,6 +491,12 @@ namespace OSIsoft.AF.UI
             DrawingHelper.DisplayErrorMessage(this, caption, null, ex);
         }
 
+        /// <summary>Shows an error message about the control.</summary>
+        protected void DisplayErrorMessage(string caption, string message)
+        {
+            DrawingHelper.DisplayErrorMessage(this, caption ?? Caption, null, message);
+        }
+
         /// <summary>
         /// Shows an error about the value of a control and asks whether to retry. On Retry the control gets
         /// the focus again, so the user can correct it; on Cancel the caller puts the old value back.
@@ -524,6 +530,74 @@ namespace OSIsoft.AF.UI
         protected bool ContinueErrorMessage(string caption, string name, Exception ex, ref bool bIgnoreFutureErrors)
         {
             return DrawingHelper.ContinueErrorMessage(this, caption, name, Resources.TITLE_Continue, Resources.Q_DontShowDialogAgain, ex, ref bIgnoreFutureErrors);
+        }
+
+        #endregion
+        #region window and painting helpers
+
+        private int mUpdateCount;
+
+        /// <summary>The window handle, or zero before the window exists or after it is gone; safe from any thread.</summary>
+        protected IntPtr SafeWindowHandle()
+        {
+            if (IsDisposed || !IsHandleCreated)
+                return IntPtr.Zero;
+            if (InvokeRequired)
+                return (IntPtr)Invoke(new Func<IntPtr>(SafeWindowHandle));
+            return Handle;
+        }
+
+        /// <summary>The rectangle (in the control's client coordinates) in screen coordinates; empty without a window.</summary>
+        internal Rectangle GetSafeScreenCoordinates(Control control, Rectangle rect)
+        {
+            if (control == null || control.IsDisposed || !control.IsHandleCreated)
+                return Rectangle.Empty;
+            if (control.InvokeRequired)
+                return (Rectangle)control.Invoke(new Func<Control, Rectangle, Rectangle>(GetSafeScreenCoordinates), control, rect);
+            return control.RectangleToScreen(rect);
+        }
+
+        /// <summary>The client area of the control in screen coordinates.</summary>
+        internal Rectangle GetThisScreenCoordinates()
+        {
+            return GetSafeScreenCoordinates(this, ClientRectangle);
+        }
+
+        /// <summary>Whether the screen point lies on the control.</summary>
+        internal bool IsPointInThis(Point screenPoint)
+        {
+            return GetThisScreenCoordinates().Contains(screenPoint);
+        }
+
+        protected static bool IsLeftButton(MouseButtons button)
+        {
+            return (button & MouseButtons.Left) == MouseButtons.Left;
+        }
+
+        protected static bool IsRightButton(MouseButtons button)
+        {
+            return (button & MouseButtons.Right) == MouseButtons.Right;
+        }
+
+        /// <summary>Starts a batch of changes; the control does not paint until the last batch ends.</summary>
+        protected void InternalBeginUpdate()
+        {
+            mUpdateCount++;
+        }
+
+        /// <summary>Ends a batch of changes and repaints the control once the last batch ended.</summary>
+        protected void InternalEndUpdate()
+        {
+            if (mUpdateCount > 0)
+                mUpdateCount--;
+            if (mUpdateCount == 0)
+                SafeInvalidate(true);
+        }
+
+        /// <summary>True while a batch of changes is under way.</summary>
+        protected bool DisablePaint
+        {
+            get { return mUpdateCount > 0; }
         }
 
         #endregion

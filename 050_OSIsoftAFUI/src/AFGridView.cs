@@ -23,7 +23,7 @@ namespace OSIsoft.AF.UI
     /// <summary>
     /// User control AFGridView
     /// </summary>
-    public class AFGridView : AFPropertyPage
+    public partial class AFGridView : AFPropertyPage
     {
     #region GridView Constants
 

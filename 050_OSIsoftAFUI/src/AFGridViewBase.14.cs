@@ -764,7 +764,7 @@ namespace OSIsoft.AF.UI
                         // are not paged; paged groups restore it further down.
                         if (!groupPaging)
                         {
-                            this.RestoreCategoryGroupState(this);
+                            RestoreCategoryGroupState(this);
                         }
 
                         this.SetCategoryColumnVisibility(false);
@@ -816,7 +816,7 @@ namespace OSIsoft.AF.UI
                     this.SortGroupRows();
 
                     // if cannot restore then must delete group rows manually
-                    if (!this.ShowCategories || !this.RestoreCategoryGroupState(this))
+                    if (!this.ShowCategories || !RestoreCategoryGroupState(this))
                     {
                         AFGridViewRows rows = this.Rows;
                         // The loop runs over a copy because rows are removed from the live

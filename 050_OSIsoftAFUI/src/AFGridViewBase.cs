@@ -871,7 +871,7 @@ namespace OSIsoft.AF.UI
         /// active when it was saved, so the selection can be restored after a regroup or a filter
         /// change.
         /// </summary>
-        private class PreservedLastSelectedItem
+        private class PreservedLastSelectedState
         {
             public object mPreservedLastSelectedItem;
             public GroupRowsBy mGroupRowsBy;

@@ -34,5 +34,9 @@ public enum AFHitTestInfoType
 	/// <summary>
 	/// Hit test is outside the grid
 	/// </summary>
-	Outside = 6
+	Outside = 6,
+	/// <summary>
+	/// The name the grid's hit test uses for a group row.
+	/// </summary>
+	Group = GroupRow
 }

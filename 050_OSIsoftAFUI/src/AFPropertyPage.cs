@@ -122,10 +122,10 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>Whether changes are written to the server (checked in) at once, as well as to the object.</summary>
-        protected bool WriteChangesImmediately { get; set; }
+        protected internal bool WriteChangesImmediately { get; set; }
 
         /// <summary>Keeps a page in immediate mode even inside a property sheet.</summary>
-        protected bool AlwayUpdateImmediately { get; set; }
+        protected internal bool AlwayUpdateImmediately { get; set; }
 
         /// <summary>
         /// Decides the writing mode from the window the page is in: in a property sheet (OK/Apply) edits wait

@@ -94,5 +94,11 @@ public enum GridViewColumnNameIDs
 	/// Add new columns only at the end; inserting or reordering renumbers every later member, and
 	/// any stored or serialized numbers would then map to a different column.
 	/// </summary>
-	DisplayDigits
+	DisplayDigits,
+	/// <summary>
+	/// Other names the grids use for a column without a known ID; they are the same value as Unknown.
+	/// </summary>
+	UnKnown = Unknown,
+	None = Unknown,
+	Other = Unknown
 }

@@ -225,7 +225,7 @@ namespace OSIsoft.AF
                             importInfo.RaiseProgressEvent(this, ex, true);
                             return null;
                         }
-                        if (refType.Strength != AFReferenceStrength.Hard)
+                        if (refType.Strength != AFReferenceStrength.Strong)
                         {
                             // This could still be an issue when importing a library which has soft references and tries to import
                             // but that would be a very obscure case. The alternative would be to scan the library package before importing
@@ -424,7 +424,7 @@ namespace OSIsoft.AF
                             importInfo.RaiseProgressEvent(this, ex, true);
                             return null;
                         }
-                        if (refType.Strength != AFReferenceStrength.Hard)
+                        if (refType.Strength != AFReferenceStrength.Strong)
                         {
                             // This could still be an issue when importing a library which has soft references and tries to import
                             // but that would be a very obscure case. The alternative would be to scan the library package before importing
@@ -675,7 +675,7 @@ namespace OSIsoft.AF
                                 refName = refName.Replace("\\AFElement\\", "\\");
                             }
 
-							if (refType != null && refType.Strength != AFReferenceStrength.Hard)
+							if (refType != null && refType.Strength != AFReferenceStrength.Strong)
 							{
 								// This could still be an issue when importing a library which has soft references and tries to import
 								// but that would be a very obscure case. The alternative would be to scan the library package before importing

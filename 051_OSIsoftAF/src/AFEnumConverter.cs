@@ -79,7 +79,7 @@ public class AFEnumConverter : EnumConverter
         Type type = value.GetType();
         if (Enum.IsDefined(type, value) || !type.IsDefined(typeof(FlagsAttribute), false))
         {
-            return GetText(type, value.ToString(), culture);
+            return GetText(type, DeclaredName(value), culture);
         }
 
         // An undefined combination of flags is spelled out member by member.
@@ -90,11 +90,29 @@ public class AFEnumConverter : EnumConverter
             ulong memberBits = ToUInt64(member);
             if (memberBits != 0 && (memberBits & (memberBits - 1)) == 0 && (bits & memberBits) == memberBits)
             {
-                string memberText = GetText(type, member.ToString(), culture);
+                string memberText = GetText(type, DeclaredName((Enum)member), culture);
                 text = text == null ? memberText : text + ", " + memberText;
+                bits &= ~memberBits; // aliases of the same flag are named once
             }
         }
         return text ?? value.ToString();
+    }
+
+    /// <summary>
+    /// The first declared name of the member, so a value that later aliases share (names other SDK
+    /// versions use) keeps the name and the text it had before the aliases were added.
+    /// </summary>
+    internal static string DeclaredName(Enum value)
+    {
+        Type type = value.GetType();
+        foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+        {
+            if (value.Equals(field.GetValue(null)))
+            {
+                return field.Name;
+            }
+        }
+        return value.ToString();
     }
 
     private static string GetText(Type type, string name, CultureInfo culture)

@@ -11,4 +11,6 @@ public enum AFErrorStatus
     None,
     Warning,
     Error,
+    // Names callers written against other SDK versions use.
+    Success = None,
 }

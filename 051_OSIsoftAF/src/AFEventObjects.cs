@@ -84,6 +84,18 @@ namespace OSIsoft.AF
           (sender as PISystem).RaiseConnectChanged(null);
         else if (sender is AFCollective)
           (sender as AFCollective).RaiseChanged(null, eventArgs as AFChangedEventArgs);
+        else if (sender is OSIsoft.AF.PI.PIServer && eventArgs is AFChangedEventArgs)
+          (sender as OSIsoft.AF.PI.PIServer).RaiseChanged(null, eventArgs as AFChangedEventArgs);
+        else if (sender is OSIsoft.AF.PI.PIServer)
+          (sender as OSIsoft.AF.PI.PIServer).RaiseConnectChanged(null);
+        else if (sender is OSIsoft.AF.PI.PIServersGlobal && eventArgs is OSIsoft.AF.PI.PIConnectFailedEventArgs)
+          (sender as OSIsoft.AF.PI.PIServersGlobal).RaiseConnectFailed(null, eventArgs as OSIsoft.AF.PI.PIConnectFailedEventArgs);
+        else if (sender is OSIsoft.AF.PI.PIServersGlobal)
+          (sender as OSIsoft.AF.PI.PIServersGlobal).RaiseChanged(null, eventArgs as AFChangedEventArgs);
+        else if (sender is OSIsoft.AF.PI.PICollective)
+          (sender as OSIsoft.AF.PI.PICollective).RaiseChanged(null, eventArgs as AFChangedEventArgs);
+        else if (sender is AFAnalysisService)
+          (sender as AFAnalysisService).RaiseChanged(null, eventArgs as AFChangedEventArgs);
       }
       catch
       {

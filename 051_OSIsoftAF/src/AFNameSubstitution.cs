@@ -2042,6 +2042,13 @@ namespace OSIsoft.AF
             Transfer            = 0x00000200,
             Rename = Element | EventFrame | Transfer | Notification | Case | Analysis,
             Default = Create | DataReference | Element | EventFrame | Notification | Case | Analysis | Transfer,
+            // Names callers written against other SDK versions use.
+            All = Default,
+            Elements = Element,
+            AFCase = Case,
+            AFEventFrame = EventFrame,
+            AFNotification = Notification,
+            AFTransfer = Transfer,
         }
 
         private class AFNameSubstitionDictionary : Dictionary<string, AFNameSubstitution.SubstitutionItem>

@@ -41,4 +41,15 @@ public enum AFProgressStatus
 
     /// <summary>The operation is starting.</summary>
     Starting,
+    // Names callers written against other SDK versions use.
+    Done = Complete,
+    Success = Complete,
+    Error = HasError,
+    ErrorOccurred = HasError,
+    Fail = HasError,
+    Fatal = HasError,
+    Warning = HasError,
+    Cancelled = Canceled,
+    ConfirmContinue = PromptForContinue,
+    RetryNeeded = PromptForContinue,
 }

@@ -39,4 +39,7 @@ public enum AFSearchField
     /// Include the email field in the search.
     /// </summary>
     EMail = 0x00000020,
+    // Names callers written against other SDK versions use.
+    Category = Categories,
+    ElementTemplate = Template,
 }

@@ -120,4 +120,24 @@ public enum AFSecurityItem
 
     /// <inheritdoc cref="Object"/>
     None = Default,
+    // Names callers written against other SDK versions use.
+    Analyses = Analysis,
+    AnalysisTemplates = AnalysisTemplate,
+    Categories = Category,
+    Contacts = Contact,
+    Databases = Database,
+    Elements = Element,
+    ElementTemplates = ElementTemplate,
+    EnumerationSets = EnumerationSet,
+    EventFrames = EventFrame,
+    NotificationContactTemplates = NotificationContactTemplate,
+    NotificationRules = NotificationRule,
+    Notifications = Notification,
+    ReferenceTypes = ReferenceType,
+    ElementReferenceTypes = ReferenceType,
+    SecurityIdentities = SecurityIdentity,
+    SecurityMappings = SecurityMapping,
+    Tables = Table,
+    TableConnections = TableConnection,
+    Transfers = Transfer,
 }

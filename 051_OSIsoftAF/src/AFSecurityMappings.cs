@@ -57,6 +57,38 @@ namespace OSIsoft.AF
             return AddInternal(NewGuid(), name, account, securityIdentity, machineName);
         }
 
+        // UserPrincipal (System.DirectoryServices.AccountManagement) is touched only inside
+        // UserPrincipalOf, so this class still loads where that assembly is not shipped (Mono);
+        // there the current Windows identity names the user instead.
+        private static string CurrentUserPrincipalName()
+        {
+            return GetCurrentUser(out SecurityIdentifier _);
+        }
+
+        private static string GetCurrentUser(out SecurityIdentifier sid)
+        {
+            try
+            {
+                return UserPrincipalOf(out sid);
+            }
+            catch (Exception ex) when (ex is System.IO.FileNotFoundException || ex is TypeLoadException)
+            {
+                using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
+                {
+                    sid = identity.User;
+                    return identity.Name;
+                }
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static string UserPrincipalOf(out SecurityIdentifier sid)
+        {
+            UserPrincipal user = UserPrincipal.Current;
+            sid = user.Sid;
+            return user.UserPrincipalName;
+        }
+
         /// <summary>
         /// The id is supplied by the caller so that a mapping can be added with a known id; all
         /// name, account and duplicate rules apply the same way either way.
@@ -82,7 +114,7 @@ namespace OSIsoft.AF
                     // The cast to object compares the reference itself, so a null account is
                     // detected no matter how equality is defined for the account type.
                     if ((object)account == null)
-                        name = UserPrincipal.Current.UserPrincipalName;
+                        name = CurrentUserPrincipalName();
                     else
                         name = account.Value;
                 }
@@ -99,12 +131,11 @@ namespace OSIsoft.AF
             // SID comes from that user's principal.
             if ((object)account == null)
             {
-                UserPrincipal user = UserPrincipal.Current;
+                string userName = GetCurrentUser(out sid);
                 // The trailing asterisk lets ExpandAndValidateName derive a unique name, so that a
                 // second mapping for the same account does not collide on name alone.
                 if (!hasName)
-                    name = user.UserPrincipalName + "*";    // always generate a name with *
-                sid = user.Sid;
+                    name = userName + "*";    // always generate a name with *
             }
             else
             {
@@ -132,7 +163,7 @@ namespace OSIsoft.AF
                     {
                         // The error names the account as the caller knows it, not as the stored
                         // SID string.
-                        string acc = (object)account == null ? UserPrincipal.Current.UserPrincipalName : account.Value;
+                        string acc = (object)account == null ? CurrentUserPrincipalName() : account.Value;
                         throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_ALREADY_EXISTS_IN,
                             acc, item.FriendlyName(true, false)), "account");
                     }

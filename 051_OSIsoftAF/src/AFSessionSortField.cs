@@ -16,4 +16,7 @@ public enum AFSessionSortField : byte
     AuthenticationType,
     /// <summary>Sessions are sorted by their identifier.</summary>
     Id,
+    // Names callers written against other SDK versions use.
+    Authentication = AuthenticationType,
+    PortNumber = ClientPort,
 }

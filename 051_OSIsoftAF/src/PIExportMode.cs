@@ -101,5 +101,17 @@ namespace OSIsoft.AF
         /// Note: Definition of Local and Utc: Utc --> Local (PST)
         /// </summary>
         UseUtcTime = 0x10000,
+        // Names callers written against other SDK versions use.
+        None = StrongReferences,
+        Default = StrongReferences,
+        IncludeLibrary = Library,
+        SimpleCfgStrings = SimplifiedConfigStrings,
+        SimpleConfigStrings = SimplifiedConfigStrings,
+        AppendUOM = AppendUnitsOfMeasure,
+        IncludeMilliseconds = UseMilliseconds,
+        ParentValues = ReferencedAttributeValues,
+        ChildValues = ReferencedTransposedValues,
+        IncludeTimeZone = UseServerTimeZone,
+        IncludeUTCTimeZone = UseUtcTime,
     }
 }

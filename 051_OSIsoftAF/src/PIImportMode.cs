@@ -67,5 +67,14 @@ namespace OSIsoft.AF
         /// Disable new analyses and notifications on import.
         /// </summary>
         DisableNewAnalysesAndNotifications = 0x0400,
+        // Names callers written against other SDK versions use.
+        Update = AllowUpdate,
+        AllowEdit = AllowUpdate,
+        CheckIn = AutoCheckIn,
+        DisableNewAnalysesNotifications = DisableNewAnalysesAndNotifications,
+        AutoCreateCategories = CreateCategories,
+        CreateOrUpdatePIPoints = CreateConfig,
+        Delete = DeleteOperation,
+        PreserveUniqueID = PreserveUniqueIDs,
     }
 }

@@ -54,4 +54,14 @@ public enum PISystemFeatures
     QuerySearchAnalysis = 0x40000000,
     NotificationRule = 0x10000000,
     EventFrameAcknowledgement = 0x08000000,
+    // Names callers written against other SDK versions use.
+    EventFrames = EventFrame,
+    Notifications = Notification,
+    NotificationRules = NotificationRule,
+    NotificationTemplates = NotificationTemplate,
+    SecurityIdentities = SecurityIdentity,
+    TableConnections = TableConnection,
+    Traits = AttributeTrait,
+    UOMGroups = UomGroup,
+    ExcludedAndHidden = HiddenAndExcludedAttributes,
 }

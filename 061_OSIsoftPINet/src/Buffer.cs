@@ -16,8 +16,8 @@ namespace OSIsoft.PI.Net
 	{
             private BufferDataType _type;
             private BufferMode _mode;
-            private Connection _connection;
-            private unsafe PIstring* _bufferID;
+            private ClientChannel _connection;
+            private IntPtr _bufferID;
             private string _applicationID;
             private Lazy<Func<OperationHandle, PIException>> _errorHandler;
             private TimeSpan _operationTimeout;
@@ -26,11 +26,13 @@ namespace OSIsoft.PI.Net
             /// Registration always takes the connection's current role, principal and identity,
             /// read at call time, together with this buffer's application ID, data type and mode.
             /// </summary>
+#if NATIVE_BUFFER
             unsafe void CreateRegistrationParameters(BufferRegistrationInfo* bufferInfo, ba* supportParameters)
             {
                 CreateRegistrationParameters(_connection.CurrentRole, _connection.Principal, _connection.Identity, _applicationID,
                                              _type, _mode, bufferInfo, supportParameters);
             }
+#endif
 
             /// <summary>
             /// Maps an operation's status to the exception to raise. A null result means that
@@ -87,7 +89,7 @@ namespace OSIsoft.PI.Net
                 return GetException;
             }
 
-            internal Connection Connection { get { return _connection; } }
+            internal Connection Connection { get { return _connection.Connection; } }
 
             /// <summary>
             /// This is the primary constructor. The other overloads default the application ID to
@@ -100,7 +102,7 @@ namespace OSIsoft.PI.Net
                 _mode = mode;
                 // A null buffer ID means no native buffer is held. DestroyBuffer and ToString both
                 // test for it.
-                _bufferID = null;
+                _bufferID = IntPtr.Zero;
                 _applicationID = applicationID;
                 // The delegate is not built here, only on first access to Value.
                 _errorHandler = new Lazy<Func<OperationHandle, PIException>>(GetErrorHandler);
@@ -397,7 +399,7 @@ namespace OSIsoft.PI.Net
 		{
                 // Tracing and release happen only while a buffer ID is held, so destroying an
                 // unregistered buffer does nothing.
-                if (_bufferID != null)
+                if (_bufferID != IntPtr.Zero)
                 {
                     // Formatting with this calls ToString, which reads the native buffer ID. The
                     // ID is still non-null at this point.
@@ -409,14 +411,14 @@ namespace OSIsoft.PI.Net
 		public unsafe override string ToString()
 		{
                     // Returns null rather than an empty string when no buffer ID is held.
-                    PIstring* nativeString = _bufferID;
+                    IntPtr nativeString = _bufferID;
 
-                    if (nativeString == null)
+                    if (nativeString == IntPtr.Zero)
                     {
                         return null;
                     }
 
-                    return Module1.das(nativeString);
+                    return PIString.FromSBytePointer(UnsafeNativeMethods.PIstring.marshal_as_string(nativeString));
 		}
 
             /// <summary>

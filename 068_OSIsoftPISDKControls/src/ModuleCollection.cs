@@ -210,7 +210,7 @@ namespace OSIsoft.PISDK.Controls
 				try
 				{
 					if(null != this.mdbRef)
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(this.mdbRef);
+						if (System.Runtime.InteropServices.Marshal.IsComObject(this.mdbRef)) System.Runtime.InteropServices.Marshal.ReleaseComObject(this.mdbRef);
 				}
 				catch(Exception){}
 				this.mdbRef = null;
@@ -266,7 +266,7 @@ namespace OSIsoft.PISDK.Controls
 					{
 						// Module and unit objects carry an extra SDK reference, so the COM
 						// reference count is released until it reaches zero.
-						while (0 < System.Runtime.InteropServices.Marshal.ReleaseComObject(this.mdbRef)){}
+						while (System.Runtime.InteropServices.Marshal.IsComObject(this.mdbRef) && 0 < System.Runtime.InteropServices.Marshal.ReleaseComObject(this.mdbRef)){}
 					}
 					catch(Exception){}
 				}

@@ -1250,7 +1250,7 @@ namespace OSIsoft.PISDK.Controls
             }
             if (restorer != null)
             {
-                Marshal.ReleaseComObject(restorer);
+                if (Marshal.IsComObject(restorer)) Marshal.ReleaseComObject(restorer);
             }
             return retObj;
         }

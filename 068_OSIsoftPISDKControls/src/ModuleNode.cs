@@ -778,7 +778,7 @@ namespace OSIsoft.PISDK.Controls
                             // at-or-before lookup returns the parent's latest version.
                             hTimeServer.UTCSeconds = Int32.MaxValue; //initial 
                             findParent = (PIModule)hNext.Version.Value(hTimeServer, RetrievalTypeConstants.rtAtOrBefore);
-                            Marshal.ReleaseComObject(hTimeServer);
+                            if (Marshal.IsComObject(hTimeServer)) Marshal.ReleaseComObject(hTimeServer);
                             hCollect = (PIModules)findParent.Version.ChildCollection();
                             removeError = null;
                             try

@@ -402,7 +402,7 @@ namespace OSIsoft.PISDK.Controls
                     // to bold the matching date.
                     double currEffDate = ((PITimeServer._PITime)((PIModule)((TvwNode)parNode).MDBObject).Version.EffectiveDate).UTCSeconds;
                     this.selectedEffDate = currEffDate;
-                    Marshal.ReleaseComObject(pimod);
+                    if (Marshal.IsComObject(pimod)) Marshal.ReleaseComObject(pimod);
                 }
             }
             if (this.selectedItem != null)
@@ -737,7 +737,7 @@ namespace OSIsoft.PISDK.Controls
                     if (isDefParent && ((PITimeServer._PITime)curVers.Version.EffectiveDate).UTCSeconds == this.selectedEffDate)
                         newItem.Font = new System.Drawing.Font(
                             newItem.Font, System.Drawing.FontStyle.Bold);
-                    Marshal.ReleaseComObject(child);
+                    if (Marshal.IsComObject(child)) Marshal.ReleaseComObject(child);
                     }
                     catch(Exception){}
                     // PrevValue throwing is the only exit from this loop, so it marks the oldest

@@ -893,7 +893,7 @@ namespace OSIsoft.PISDK.Controls
                     // returns the latest value of the module.
                     dt.UTCSeconds = int.MaxValue;
                     tempMod = (PIModule)module.Version.Value(dt, RetrievalTypeConstants.rtAtOrBefore);
-                    Marshal.ReleaseComObject(dt);
+                    if (Marshal.IsComObject(dt)) Marshal.ReleaseComObject(dt);
                 }
 
                 // Loops over every historical value of the module, newest first, clearing the
@@ -998,7 +998,7 @@ namespace OSIsoft.PISDK.Controls
                 PITime dt = new PITime();
                 dt.UTCSeconds = int.MaxValue;
                 sourceMod = (PIModule)source.Version.Value(dt, RetrievalTypeConstants.rtAtOrBefore);
-                Marshal.ReleaseComObject(dt);
+                if (Marshal.IsComObject(dt)) Marshal.ReleaseComObject(dt);
             }
 
             COMException comExp;

@@ -45,7 +45,7 @@ namespace OSIsoft.PISDK.Controls
 				e = ex;
 			}
 			// Released explicitly so the COM time object does not wait for garbage collection.
-			Marshal.ReleaseComObject(used);
+			if (Marshal.IsComObject(used)) Marshal.ReleaseComObject(used);
 			// fill the information
 			fillVersionInfo();
 			

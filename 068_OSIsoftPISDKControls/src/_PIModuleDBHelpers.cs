@@ -163,7 +163,7 @@ namespace OSIsoft.PISDK.Controls
 			if (pipes != null) {
 				for (i =0;i<pipes.Count;i++) {
 					// Releases each COM pipe now rather than leaving it to garbage collection.
-					Marshal.ReleaseComObject(pipes[i]);
+					if (Marshal.IsComObject(pipes[i])) Marshal.ReleaseComObject(pipes[i]);
 					pipes[i] = null;
 				}
 				pipes = null;

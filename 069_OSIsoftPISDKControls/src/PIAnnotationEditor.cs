@@ -243,17 +243,17 @@ namespace OSIsoft.PISDK.Controls
 				dTable.Rows.Clear();
 				dTable.Reset();
 
-				if(piValue != null) Marshal.ReleaseComObject(piValue);
-				if(piValueOld != null) Marshal.ReleaseComObject(piValueOld);
-				if(piPoint != null) Marshal.ReleaseComObject(piPoint);
-				if(piAnnotations!=null) Marshal.ReleaseComObject(piAnnotations);
-				if(retrAttributes != null) Marshal.ReleaseComObject(retrAttributes);
-				if(piSDK!=null) Marshal.ReleaseComObject(piSDK);
+				if(piValue != null && Marshal.IsComObject(piValue)) Marshal.ReleaseComObject(piValue);
+				if(piValueOld != null && Marshal.IsComObject(piValueOld)) Marshal.ReleaseComObject(piValueOld);
+				if(piPoint != null && Marshal.IsComObject(piPoint)) Marshal.ReleaseComObject(piPoint);
+				if(piAnnotations!=null && Marshal.IsComObject(piAnnotations)) Marshal.ReleaseComObject(piAnnotations);
+				if(retrAttributes != null && Marshal.IsComObject(retrAttributes)) Marshal.ReleaseComObject(retrAttributes);
+				if(piSDK!=null && Marshal.IsComObject(piSDK)) Marshal.ReleaseComObject(piSDK);
 
 				tSearch = null;
 				
-				if(piAnnotations!=null) Marshal.ReleaseComObject(piAnnotations);
-				if(oldAnnotations is PIAnnotations) Marshal.ReleaseComObject((PIAnnotations)oldAnnotations);
+				if(piAnnotations!=null && Marshal.IsComObject(piAnnotations)) Marshal.ReleaseComObject(piAnnotations);
+				if(oldAnnotations is PIAnnotations && Marshal.IsComObject((PIAnnotations)oldAnnotations)) Marshal.ReleaseComObject((PIAnnotations)oldAnnotations);
 
 				if( components != null )
 					components.Dispose();
@@ -1768,7 +1768,7 @@ namespace OSIsoft.PISDK.Controls
 						object restoredObj = null;
 						tRestorer = new PIGlobalRestorerClass();
 						restoredObj =  tRestorer.RestoreObject(strData, null);
-						Marshal.ReleaseComObject(tRestorer);
+						if (Marshal.IsComObject(tRestorer)) Marshal.ReleaseComObject(tRestorer);
 						data=restoredObj;	
 					}
 					else if(e.Data.GetDataPresent("System.String",true))

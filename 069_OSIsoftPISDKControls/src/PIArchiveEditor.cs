@@ -4264,8 +4264,13 @@ namespace OSIsoft.PISDK.Controls
         {
             // PISDK objects are COM objects, so the worker tries to run as STA. The actual row
             // filling is marshalled to the UI thread with BeginInvoke below.
-            if ( System.Threading.Thread.CurrentThread.GetApartmentState() != System.Threading.ApartmentState.STA)
-                System.Threading.Thread.CurrentThread.TrySetApartmentState(System.Threading.ApartmentState.STA);
+            // Mono refuses the request on a running pool thread (ThreadStateException).
+            try
+            {
+                if ( System.Threading.Thread.CurrentThread.GetApartmentState() != System.Threading.ApartmentState.STA)
+                    System.Threading.Thread.CurrentThread.TrySetApartmentState(System.Threading.ApartmentState.STA);
+            }
+            catch (System.Threading.ThreadStateException) { }
             RetrievalCompletionType retCode = RetrievalCompletionType.Completion_Success;
             bool hasErrors = false;
             CallStatusConstants csc = (CallStatusConstants)e.Argument;
@@ -4798,6 +4803,14 @@ namespace OSIsoft.PISDK.Controls
                     dTable.Rows.Add(new object[] 
                         {String.Empty, "*", false, false, false,true, primaryKey,null });
                 this.dTable.EndLoadData();
+                // Mono's grid does not follow the table's reset at EndLoadData: bind it again when
+                // its rows fall behind the table.
+                if (eventList.DataSource == dTable && eventList.Rows.Count - (eventList.AllowUserToAddRows ? 1 : 0) != dTable.Rows.Count)
+                {
+                    this.BindingContext[dTable].CancelCurrentEdit();
+                    eventList.DataSource = null;
+                    eventList.DataSource = dTable;
+                }
                 // Must run after EndLoadData so the grid rows exist when rows with duplicate
                 // timestamps are marked read only.
                 UpdateReadOnlyRows(timestamps);

@@ -162,6 +162,7 @@ int var_as_int(const var *v, i64 *out);
 int var_as_double(const var *v, double *out);
 const char *var_as_cstr(const var *v);
 char *pistr_cstr(void *pistring);                     /* the text of a PIstring handle */
+void pistr_set(void *pistring, const char *text);
 void pvalue_clear(pvalue *v);
 void pvalue_copy(pvalue *dst, const pvalue *src);
 pvalue *pvalue_new(void);
@@ -197,6 +198,8 @@ int store_save_point(point *p);
 evlist store_events(int id);
 int store_write_events(int id, evlist *l);
 int store_next_seq(void);
+char *event_to_line(const pevent *e);
+int event_from_line(char *line, int ptype, pevent *e);
 void store_journal(int id, const char *op, const pevent *e);
 char *store_path(const char *sub);
 int store_statesets(vtab *out, const char *mask, int infoonly);

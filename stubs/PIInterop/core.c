@@ -234,6 +234,16 @@ API int PIstring_EncryptPassword(void *user, void *password, void **encrypted)
 
 char *pistr_cstr(void *v) { pistr *p = v; return p ? p->s.p : NULL; }
 
+void pistr_set(void *v, const char *text)
+{
+    pistr *p = v;
+    if (!p) return;
+    free(p->s.p);
+    p->s.p = xstrdup(text);
+    p->s.n = (int)strlen(p->s.p);
+    p->isnull = 0;
+}
+
 /* UTF-16 strings */
 typedef struct { int n; uint16_t *w; } pistrw;
 API void *PIstringW_Empty(void) { pistrw *p = xmalloc(sizeof *p); p->w = xmalloc(2); return p; }

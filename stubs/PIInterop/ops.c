@@ -818,9 +818,9 @@ static int write_event(evlist *l, pevent *e, int mode, i64 lo, i64 hi)
         b = idx_before(l, e->t, 0);
         insert_at(l, b + 1, e);
         return 0;
-    case 4:                                             /* Remove */
+    case 4:                                             /* Remove: every event of the span written */
         if (!exists) return ST_EVENTNOTFOUND;
-        remove_at(l, b);
+        for (int i = idx_after(l, lo, 0); i < l->n && l->e[i].t <= hi; ) remove_at(l, i);
         return 0;
     default:                                            /* Replace */
         if (exists) { pvalue_clear(&l->e[b].v); pvalue_copy(&l->e[b].v, &e->v); return 0; }
@@ -868,9 +868,18 @@ static int add_snapshots(varr *events, u32arr *statuses)
                 if (first || ev[i].t > hi) hi = ev[i].t;
                 first = 0;
             }
+        /* removals are checked against the archive as it was before the batch */
+        for (int i = 0; i < n; i++)
+            if (!st[i] && ev[i].pointid == ids[k] && ev[i].mode == 4) {
+                int b = idx_before(l, ev[i].t, 0);
+                if (b < 0 || l->e[b].t != ev[i].t) st[i] = ST_EVENTNOTFOUND;
+            }
+        int removed = 0;
         for (int i = 0; i < n; i++)
             if (!st[i] && ev[i].pointid == ids[k]) {
+                if (ev[i].mode == 4 && removed) { store_journal(ids[k], "remove", &ev[i]); continue; }
                 st[i] = write_event(l, &ev[i], ev[i].mode, lo, hi);
+                if (ev[i].mode == 4) removed = 1;
                 if (!st[i]) store_journal(ids[k], ev[i].mode == 4 ? "remove" : "write", &ev[i]);
             }
         int r = store_write_events(ids[k], l);
@@ -1185,7 +1194,26 @@ API unsigned char *Update_GetConsumerUid(regkey *k) { return k ? k->uid : NULL; 
 API u32 Update_GetConsumerId(regkey *k) { return k ? k->id : 0; }
 API void Update_DestructRegistrationKey(regkey *k) { if (k) { free(k->name); free(k); } }
 API void Update_ResetRegistrationKey(regkey *k) { if (k) k->id = 0; }
-API int Update_GetProducerName(u32 producer, void *name) { (void)name; return producer == 1 ? 0 : ST_NOTSUPPORTED; }
+/* the update producers (060's UpdateProducer numbers) and their names */
+static const char *producer_names[] = { "", "Snapshot", "Archive", "Point", "ModuleDatabase", "BatchDatabase", "Campaign", "Batch",
+                                        "TransferRecord", "UnitBatch", "UnitBatchOnUnit", "ChangeRecord", "DigitalSet",
+                                        "MDBUpdatesForAF", "BDBUpdatesForAF", "TimeSeries" };
+#define NPRODUCERS ((int)(sizeof producer_names / sizeof *producer_names))
+
+API int Update_GetProducerName(u32 producer, void *name)
+{
+    if (producer == 0 || producer >= (u32)NPRODUCERS) return ST_BADARG;
+    pistr_set(name, producer_names[producer]);
+    return 0;
+}
+
+/* a producer travels as its name */
+static int producer_of(void *name)
+{
+    const char *n = pistr_cstr(name);
+    for (int i = 1; n && i < NPRODUCERS; i++) if (strcasecmp(n, producer_names[i]) == 0) return i;
+    return 1;
+}
 
 static consumer *find_consumer(regkey *k)
 {
@@ -1228,7 +1256,7 @@ static int unregister_consumer(regkey *k)
     return 0;
 }
 
-static int request_updates(int producer, regkey *k, u32arr *points, u32arr *errors, int cancel)
+static int request_updates(int producer, regkey *k, u32arr *points, u32arr *errors, int cancel, varr *initial)
 {
     consumer *c = find_consumer(k);
     if (!c) return ST_NOTFOUND;
@@ -1246,6 +1274,22 @@ static int request_updates(int producer, regkey *k, u32arr *points, u32arr *erro
             c->points[c->nsign] = id; c->producers[c->nsign] = producer; c->nsign++;
         }
         if (errors) PIuint32array_AddValue(errors, (u32)st);
+        if (initial) {
+            /* the snapshot of each point signed up, as "type TAB event line" */
+            pevent e;
+            char *text = NULL;
+            if (!st && snapshot(id, &e) == 0) {
+                char *line = event_to_line(&e);
+                text = xmalloc(strlen(line) + 16);
+                sprintf(text, "%d\t%s", store_point_type(pt(id)), line);
+                free(line);
+                pvalue_clear(&e.v);
+            }
+            var *v = v_str(text ? text : "");
+            v->type = VT_BYTES;
+            va_add(initial, v);
+            free(text);
+        }
         if (st) bad = 1;
     }
     return bad ? ST_POINTFAILED : 0;
@@ -1275,28 +1319,12 @@ static int get_updates(upquery *q)
         point *p = pt(id);
         /* the rest of the line is an event in the archive's format */
         pevent e;
-        memset(&e, 0, sizeof e);
-        char *fld[6], *copy = xstrdup(line + off);
-        int nf = 0;
-        for (char *s = copy; nf < 6 && s; ) { fld[nf++] = s; s = strchr(s, '\t'); if (s) *s++ = 0; }
-        if (nf >= 4) {
-            e.t = strtoll(fld[0], NULL, 10);
-            e.v.type = p ? store_point_type(p) : PT_FLOAT32;
-            e.v.questionable = fld[1][0] == '1';
-            e.v.substituted = fld[1][1] == '1';
-            fld[3][strcspn(fld[3], "\r\n")] = 0;
-            switch (fld[2][0]) {
-            case 'd': e.v.isstate = 1; sscanf(fld[3], "%d,%d", &e.v.set, &e.v.state); break;
-            case 'i': case 't': e.v.i = strtoll(fld[3], NULL, 10); e.v.d = (double)e.v.i; break;
-            case 'f': e.v.d = strtod(fld[3], NULL); break;
-            default: e.v.s.p = xstrdup(fld[3]); e.v.s.n = (int)strlen(fld[3]); break;
-            }
+        if (event_from_line(line + off, p ? store_point_type(p) : PT_FLOAT32, &e)) {
             e.pointid = id;
             e.mode = strcmp(op, "remove") == 0 ? 4 : 2;
             ev_add(&q->res, &e);
             pvalue_clear(&e.v);
         }
-        free(copy);
     }
     free(line);
     if (f) fclose(f);
@@ -1307,7 +1335,7 @@ static int get_updates(upquery *q)
 API upquery *Update_ConstructQuery(void *producer, regkey *consumer, int clear, int maxcount)
 {
     upquery *q = xmalloc(sizeof *q);
-    q->producer = producer ? *(int *)producer : 1;
+    q->producer = producer_of(producer);
     q->key = consumer; q->clear = clear; q->maxcount = maxcount;
     q->op = package(K_GETUPDATES, q, NULL, NULL, NULL, NULL, NULL);
     return q;
@@ -1334,7 +1362,12 @@ API void Update_GetEventAt(upquery *q, int i, int *id, pevent **e, unsigned char
 
 /* ---------------------------------------------------------------- packages */
 
-API void OperationPackage_Destruct(pkg *p) { if (p && p->kind != K_GETUPDATES) free(p); }
+API void OperationPackage_Destruct(pkg *p)
+{
+    if (!p || p->kind == K_GETUPDATES) return;
+    if (p->a[7]) { u32arr *ids = p->a[7]; free(ids->v); free(ids); }
+    free(p);
+}
 API const char *OperationPackage_GetRPCTitle(pkg *p) { (void)p; return "PIInterop stand-in"; }
 API const char *OperationPackage_GetRPCMethod(pkg *p)
 {
@@ -1392,15 +1425,66 @@ API pkg *OperationPackage_RequestUpdates2(void *producer, regkey *k, u32arr *ids
     (void)flag;
     return package(K_REQUEST, producer, k, ids, flags, errors, 0);
 }
-API pkg *OperationPackage_RequestUpdates3(void *producer, regkey *k, u32arr *ids, u32arr *flags, void *options, u32arr *errors, void *data)
+API pkg *OperationPackage_RequestUpdates3(void *producer, regkey *k, u32arr *ids, u32arr *flags, vtab *options, u32arr *errors, varr *data)
 {
-    (void)options; (void)data;
-    return package(K_REQUEST, producer, k, ids, flags, errors, 0);
+    pkg *p = package(K_REQUEST, producer, k, ids, flags, errors, options);
+    p->a[6] = data;
+    return p;
+}
+
+API u32 Update_GetInitialEventsGroupCount(varr *groups) { return groups ? (u32)groups->n : 0; }
+API int Update_GetInitialEventsGroupAt(u32arr *ids, u32arr *errors, varr *groups, u32 i, int *id, evlist **group, u32 *size)
+{
+    *id = ids && i < (u32)ids->n ? (int)ids->v[i] : 0;
+    *group = NULL; *size = 0;
+    int st = errors && i < (u32)errors->n ? (int)errors->v[i] : 0;
+    if (st || !groups || i >= (u32)groups->n || !groups->items[i]->u.s.n) return st ? st : ST_NODATA;
+    char *text = xstrdup(groups->items[i]->u.s.p), *tab = strchr(text, '\t');
+    evlist *l = xmalloc(sizeof *l);
+    pevent e;
+    if (tab && event_from_line(tab + 1, atoi(text), &e)) { e.pointid = *id; ev_add(l, &e); pvalue_clear(&e.v); }
+    free(text);
+    *group = l;
+    *size = (u32)l->n;
+    return 0;
+}
+API void Update_GetInitialEventAt(evlist *group, u32 i, pevent **e, unsigned char *type)
+{
+    if (!group || i >= (u32)group->n) { *e = NULL; *type = 0; return; }
+    *e = &group->e[i];
+    *type = (unsigned char)group->e[i].v.type;
+}
+API pkg *OperationPackage_RequestUpdate(void *producer, regkey *k, int *qualifier, int *flag, unsigned short *f)
+{
+    (void)f;
+    u32arr *ids = xmalloc(sizeof *ids);
+    PIuint32array_AddValue(ids, (u32)*qualifier);
+    pkg *p = package(K_REQUEST, producer, k, ids, flag, NULL, NULL);
+    p->a[7] = ids;   /* owned by the package */
+    return p;
+}
+API pkg *OperationPackage_CancelUpdate(void *producer, regkey *k, int *qualifier, int *flag)
+{
+    u32arr *ids = xmalloc(sizeof *ids);
+    PIuint32array_AddValue(ids, (u32)*qualifier);
+    pkg *p = package(K_CANCEL, producer, k, ids, flag, NULL, NULL);
+    p->a[7] = ids;
+    return p;
+}
+API int SessionManager_FinalizeUpdateConsumer(int session, int context, u32 id, int tid)
+{
+    (void)session; (void)context; (void)tid;
+    regkey k = { NULL, { 0 }, id };
+    return unregister_consumer(&k);
+}
+API int SessionManager_FinalizeUpdateConsumer2(int session, int context, void *name, void *uid, int tid)
+{
+    (void)session; (void)context; (void)name; (void)uid; (void)tid;
+    return 0;
 }
 API pkg *OperationPackage_CancelUpdates(void *producer, regkey *k, u32arr *ids, u32arr *flags) { return package(K_CANCEL, producer, k, ids, flags, 0, 0); }
 API pkg *OperationPackage_GetConsumerSignups(void *producer, regkey *k, u32arr *ids, u32arr *flags) { return package(K_SIGNUPS, producer, k, ids, flags, 0, 0); }
 
-static int producer_of(void *p) { return p ? *(int *)p : 1; }
 
 int ops_execute(void *package_ptr, int session)
 {
@@ -1436,8 +1520,14 @@ int ops_execute(void *package_ptr, int session)
     case K_REPLACE: r = replace_specific(p->a[0], p->a[3]); break;
     case K_REGISTER: r = register_consumer(p->a[0]); break;
     case K_UNREGISTER: r = unregister_consumer(p->a[0]); break;
-    case K_REQUEST: r = request_updates(producer_of(p->a[0]), p->a[1], p->a[2], p->a[4], 0); break;
-    case K_CANCEL: r = request_updates(producer_of(p->a[0]), p->a[1], p->a[2], NULL, 1); break;
+    case K_REQUEST: {
+        vtab *options = p->a[5];
+        i64 initial = 0;
+        var_as_int(vt_get(options, "bInitEv"), &initial);
+        r = request_updates(producer_of(p->a[0]), p->a[1], p->a[2], p->a[4], 0, initial ? p->a[6] : NULL);
+        break;
+    }
+    case K_CANCEL: r = request_updates(producer_of(p->a[0]), p->a[1], p->a[2], NULL, 1, NULL); break;
     case K_SIGNUPS: {
             consumer *c = find_consumer(p->a[1]);
         r = c ? 0 : ST_NOTFOUND;

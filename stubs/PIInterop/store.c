@@ -498,7 +498,7 @@ static void put_event(FILE *f, const pevent *e)
     fputc('\n', f);
 }
 
-static int get_event(char *line, int ptype, pevent *e)
+int event_from_line(char *line, int ptype, pevent *e)
 {
     char *fld[6];
     int n = split(line, fld, 6);
@@ -518,6 +518,18 @@ static int get_event(char *line, int ptype, pevent *e)
     }
     if (n >= 6) v->annotation = get_var(fld[4], fld[5]);
     return 1;
+}
+
+/* one event in the archive's line format, as a new string */
+char *event_to_line(const pevent *e)
+{
+    char *buf = NULL;
+    size_t n = 0;
+    FILE *f = open_memstream(&buf, &n);
+    if (!f) return xstrdup("");
+    put_event(f, e);
+    fclose(f);
+    return buf;
 }
 
 static int point_type_of(int id)
@@ -546,7 +558,7 @@ evlist store_events(int id)
     char *line;
     pevent e;
     while ((line = read_line(f))) {
-        if (get_event(line, ptype, &e)) {
+        if (event_from_line(line, ptype, &e)) {
             if (l.n == l.cap) { l.cap = l.cap ? l.cap * 2 : 64; l.e = realloc(l.e, sizeof(pevent) * (size_t)l.cap); }
             e.pointid = id;
             l.e[l.n++] = e;

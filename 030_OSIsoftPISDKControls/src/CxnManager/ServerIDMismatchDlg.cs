@@ -56,7 +56,7 @@ namespace OSIsoft.PISDKControls.CxnManager
 
 				// get the new server ID and show it.
 				srvIDIntf = (PISDK.IServerID) server;
-				newIDTxt.Text = srvIDIntf.IDFromServer();
+				newIDTxt.Text = srvIDIntf.IDFromServer;
 
 				// based on whether we can fetch and display the server ID from
 				// the server, we enable or disable the accept button.

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using OSIsoft.PISDKControls.SMT;
+using OSISoft.PISDKDiagnostics;
 
 namespace OSIsoft.PISDKControls.SMT
 {

@@ -84,9 +84,9 @@ namespace OSIsoft.SMT.Controls.Identities
 		private void InitializeComponent()
 		{
 		    this.components = new System.ComponentModel.Container();
-            this.listViewMembers = new OSIsoft.SMT.Controls.Identities.ListViewEx();
+            this.listViewMembers = new OSIsoft.SMT.Controls.ListViewEx();
             this.imageListSmall = new System.Windows.Forms.ImageList(this.components);
-            this.listViewMembersAdded = new OSIsoft.SMT.Controls.Identities.ListViewEx();
+            this.listViewMembersAdded = new OSIsoft.SMT.Controls.ListViewEx();
             this.buttonOK = new System.Windows.Forms.Button();
             this.buttonCancel = new System.Windows.Forms.Button();
             this.panelMembersAdded = new System.Windows.Forms.Panel();

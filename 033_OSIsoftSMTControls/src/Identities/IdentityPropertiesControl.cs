@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using OSIsoft.SMT.Controls.Common;
-using OSIsoft.SMT.Controls.CustomControls;
 using OSIsoft.SMT.Controls.Properties;
 using OSIsoft.SMT.Controls.UsersGroups;
 using PISDK;
@@ -112,7 +110,7 @@ namespace OSIsoft.SMT.Controls.Identities
             this.helpProvider1 = new System.Windows.Forms.HelpProvider();
             this.labelType = new System.Windows.Forms.Label();
             this.textBoxType = new System.Windows.Forms.TextBox();
-            this.requiredTextBoxName = new OSIsoft.SMT.Controls.CustomControls.RequiredTextBox(this.components);
+            this.requiredTextBoxName = new OSIsoft.SMT.Controls.RequiredTextBox(this.components);
             this.tableLayoutPanelDetails = new System.Windows.Forms.TableLayoutPanel();
             this.panelServer = new System.Windows.Forms.Panel();
             this.panelName = new System.Windows.Forms.Panel();

@@ -103,7 +103,7 @@ namespace OSIsoft.SMT.Controls.Mappings
         /// A cache of server entries with their identity lists. It is created on load if null and
         /// gains an entry for each server whose identities are first loaded.
         /// </summary>
-        public PIServers PIServersIdentities
+        public Identities.PIServers PIServersIdentities
         {
             get { return _piServersIdentities; }
             set { _piServersIdentities = value; }
@@ -141,7 +141,7 @@ namespace OSIsoft.SMT.Controls.Mappings
         private IdentityMapping _identityMapping;
         private string _piServerName;
         private Dictionary<String, PISDK.Server> _validServers;
-        private PIServers _piServersIdentities;
+        private Identities.PIServers _piServersIdentities;
 
         private bool _fixedIdentity;
         private bool _fixedPIServer;
@@ -245,7 +245,7 @@ namespace OSIsoft.SMT.Controls.Mappings
 
                 if (_piServersIdentities == null)
                 {
-                    _piServersIdentities = new PIServers();
+                    _piServersIdentities = new Identities.PIServers();
                 }
 
                 // Falls back to the first listed server when the requested name is empty or not
@@ -309,7 +309,7 @@ namespace OSIsoft.SMT.Controls.Mappings
 
                 try
                 {
-                    PIServer piServerIdentities = _piServersIdentities.GetPIServer(ServerName);
+                    Identities.PIServer piServerIdentities = _piServersIdentities.GetPIServer(ServerName);
                     // ServerName always comes from the combo, which holds only keys of
                     // _validServers.
                     PISDK.Server piServer = _validServers[ServerName];
@@ -363,11 +363,11 @@ namespace OSIsoft.SMT.Controls.Mappings
                     }
                     else
                     {
-                        PIServer newPIServers = null;
+                        Identities.PIServer newPIServers = null;
 
                         try
                         {
-                            newPIServers = new PIServer(piServer);
+                            newPIServers = new Identities.PIServer(piServer);
                             newPIServers.Identities.Refresh();
                         }
                         catch (IdentityRetrievalException exception)

@@ -5,6 +5,7 @@ using PISDKCommon;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
 using System.Windows.Forms;
+using OSIsoft.SMT.Controls.Identities;
 
 namespace OSIsoft.SMT.Controls.Mappings
 {

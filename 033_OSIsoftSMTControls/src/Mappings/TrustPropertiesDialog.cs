@@ -37,7 +37,7 @@ namespace OSIsoft.SMT.Controls.Mappings {
 
         private IdentityPicker _ipDialog = new IdentityPicker();
 
-        Identities.PIServer _piIdentitiesServer;
+        OSIsoft.SMT.Controls.Identities.PIServer _piIdentitiesServer;
 
         #endregion
 
@@ -184,9 +184,9 @@ namespace OSIsoft.SMT.Controls.Mappings {
             this.panelIdentityPicker = new System.Windows.Forms.Panel();
             this.buttonIdentityPicker = new System.Windows.Forms.Button();
             this.panelIdentity = new System.Windows.Forms.Panel();
-            this.requiredTextBoxIdentity = new OSIsoft.SMT.Controls.Mappings.RequiredTextBox(this.components);
+            this.requiredTextBoxIdentity = new OSIsoft.SMT.Controls.RequiredTextBox(this.components);
             this.labelPIServerNameCombBox = new System.Windows.Forms.Label();
-            this.requiredTextBoxTrust = new OSIsoft.SMT.Controls.Mappings.RequiredTextBox(this.components);
+            this.requiredTextBoxTrust = new OSIsoft.SMT.Controls.RequiredTextBox(this.components);
             this.checkBoxTrustDisabled = new System.Windows.Forms.CheckBox();
             this.groupBoxWindowsAccount.SuspendLayout();
             this.groupBoxIPInformation.SuspendLayout();
@@ -1181,7 +1181,7 @@ namespace OSIsoft.SMT.Controls.Mappings {
                     tableLayoutPanelIdentity.SetColumnSpan(panelIdentity, 2);
 
                     // Create the PIServer to be used by the IdentityPicker Class.
-                    _piIdentitiesServer = new Identities.PIServer(ValidServer);
+                    _piIdentitiesServer = new OSIsoft.SMT.Controls.Identities.PIServer(ValidServer);
 
                     // Get identities to fill identity drop down.
                     OSIsoft.SMT.Controls.Identities.Identities PiidentityCollection = _piIdentitiesServer.Identities;

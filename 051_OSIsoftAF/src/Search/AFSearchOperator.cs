@@ -34,6 +34,12 @@ namespace OSIsoft.AF.Search
         /// The field equals one of the values ("IN(a; b)"). Values 6 and 7 are the wildcard
         /// comparisons that string evaluation still handles by number.
         /// </summary>
-        In = 8
+        In = 8,
+        // Names callers written against other SDK versions use.
+        EqualWith = Equal,
+        Greater = GreaterThan,
+        GreaterOrEqual = GreaterThanOrEqual,
+        Less = LessThan,
+        LessOrEqual = LessThanOrEqual,
     }
 }

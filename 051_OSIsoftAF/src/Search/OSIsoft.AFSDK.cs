@@ -75,11 +75,11 @@ namespace OSIsoft.AF.Search {
         /// <summary>
         /// Runs a single request through Aggregate and returns that request's result.
         /// </summary>
-        private TResult AggregateOne<TRequest, TResult>(TRequest request) where TRequest : OSIsoft.AF.Data.Aggregate.AFAggregateRequest, IAFRequest<TResult> where TResult : OSIsoft.AF.Data.Aggregate.AFAggregateResult {
+        private TResult AggregateOne<TRequest, TResult>(TRequest request) where TRequest : OSIsoft.AF.Data.Aggregate.AFAggregateRequest, OSIsoft.AF.Data.Aggregate.IAFRequest<TResult> where TResult : OSIsoft.AF.Data.Aggregate.AFAggregateResult {
             OSIsoft.AF.Data.Aggregate.AFAggregateRequest[] requests = new OSIsoft.AF.Data.Aggregate.AFAggregateRequest[]{request};
             return Aggregate(requests).GetResultInternal<TResult>(request);
         }
-        private async System.Threading.Tasks.Task<TResult> AggregateOneAsync<TRequest, TResult>(TRequest request, System.Threading.CancellationToken cancellationToken) where TRequest : OSIsoft.AF.Data.Aggregate.AFAggregateRequest, IAFRequest<TResult> where TResult : OSIsoft.AF.Data.Aggregate.AFAggregateResult {
+        private async System.Threading.Tasks.Task<TResult> AggregateOneAsync<TRequest, TResult>(TRequest request, System.Threading.CancellationToken cancellationToken) where TRequest : OSIsoft.AF.Data.Aggregate.AFAggregateRequest, OSIsoft.AF.Data.Aggregate.IAFRequest<TResult> where TResult : OSIsoft.AF.Data.Aggregate.AFAggregateResult {
             OSIsoft.AF.Data.Aggregate.AFAggregateRequest[] requests = new OSIsoft.AF.Data.Aggregate.AFAggregateRequest[]{request};
             return (await AggregateAsync(requests, cancellationToken).ConfigureAwait(false)).GetResultInternal<TResult>(request);
         }
@@ -774,7 +774,7 @@ namespace OSIsoft.AF.Search {
             OSIsoft.AF.UnitsOfMeasure.UOM uom;
             OSIsoft.AF.Asset.AFAttributeValueQuery query;
             if (valueLookup == null) {
-                attribute = OSIsoft.AF.Asset.AFAttribute.FindAttributeImpl(item, token.Path);
+                attribute = OSIsoft.AF.Asset.AFAttribute.FindAttributeImpl(item, OSIsoft.AF.Asset.AFAttribute.PathSplit(token.Path));
                 // An attribute without a template is accepted only when the server supports
                 // value-by-path queries.
                 if (attribute?.Template is null && !SupportsAttributeValueByPath) {

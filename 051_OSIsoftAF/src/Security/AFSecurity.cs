@@ -424,7 +424,10 @@ namespace OSIsoft.AF
             }
             try
             {
-                RawSecurityDescriptor sd = new RawSecurityDescriptor(descriptor);
+                // Only the DACL is read, so the descriptor is parsed from its "D:" on: Mono's parser
+                // rejects an owner or group SID followed directly by "D:".
+                int dacl = descriptor.IndexOf("D:", StringComparison.Ordinal);
+                RawSecurityDescriptor sd = new RawSecurityDescriptor(dacl > 0 ? descriptor.Substring(dacl) : descriptor);
                 StringBuilder buffer = new StringBuilder();
                 if (sd.DiscretionaryAcl != null)
                 {
@@ -594,7 +597,7 @@ namespace OSIsoft.AF
 
         #region Import and export
 
-        private string NodeName => SecurityItem == AFSecurityItem.Default ? ExportNodeName : ExportNodeName + SecurityItem.ToString();
+        private string NodeName => SecurityItem == AFSecurityItem.Default ? ExportNodeName : ExportNodeName + AFEnumConverter.DeclaredName(SecurityItem);
 
         /// <summary>
         /// The CSV column that carries an object's security string.

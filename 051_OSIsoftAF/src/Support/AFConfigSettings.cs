@@ -1156,6 +1156,12 @@ namespace OSIsoft.AF.Support
 			bool newFile = false;
 			if (!File.Exists(fullPath))
 			{
+				// The installer makes the folder on Windows; where none ran (Linux/Mono), it is made here.
+				string folder = Path.GetDirectoryName(fullPath);
+				if (!Directory.Exists(folder))
+				{
+					Directory.CreateDirectory(folder);
+				}
 				// FileMode.CreateNew throws if another process created the file after the Exists
 				// check, so two processes never both write defaults into the same file.
 				using (Stream newFileStream = new FileStream(fullPath, FileMode.CreateNew, FileAccess.Write, FileShare.None))

@@ -370,7 +370,16 @@ namespace OSIsoft.AF.Support
             internal static Guid NewSequentialGuid()
             {
                 Guid guid;
-                int hr = UuidCreateSequential(out guid);
+                int hr;
+                try
+                {
+                    hr = UuidCreateSequential(out guid);
+                }
+                catch (DllNotFoundException)
+                {
+                    // rpcrt4 is a Windows DLL (absent under Mono): a random GUID, as for a failed call.
+                    return Guid.NewGuid();
+                }
                 // If UuidCreateSequential returns nonzero, it falls back to a random GUID, so
                 // callers always get an ID but it may not be sequential.
                 return (hr == 0) ? guid : Guid.NewGuid();

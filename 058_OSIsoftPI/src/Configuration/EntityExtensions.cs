@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 
@@ -111,6 +113,24 @@ namespace OSIsoft.PI.Configuration
             }
             var sequence = value as IEnumerable;
             return sequence != null && !sequence.GetEnumerator().MoveNext();
+        }
+
+        /// <summary>
+        /// The roles in failover order: lower priority first, the primary first among equals; a role
+        /// with a negative priority is left out, one without settings comes last.
+        /// </summary>
+        public static IList<RoleEntity> OrderByPriority(this RoleList roles, RoleSettingsList settings)
+        {
+            Func<RoleEntity, int?> priority = role =>
+            {
+                RoleSettings setting;
+                return role.Uid != null && settings != null && settings.TryGetValue(role.Uid, out setting) ? setting.Priority : (int?)null;
+            };
+            return roles.Values
+                .Where(role => !(priority(role) < 0))
+                .OrderBy(role => priority(role) ?? int.MaxValue)
+                .ThenBy(role => role.Type == RoleEntityType.Primary ? 0 : 1)
+                .ToList();
         }
     }
 }

@@ -27,6 +27,6 @@ namespace OSIsoft.PI.Configuration
         /// <summary>
         /// How heavily the member is loaded, as the server reports it.
         /// </summary>
-        public int LoadLevel { get; set; }
+        public int? LoadLevel { get; set; }
     }
 }

@@ -41,6 +41,12 @@ namespace PISDK
         {
         }
 
+        /// <summary>A pipe of the changes of this module database from now on (EventPipes.cs).</summary>
+        public EventPipe EventPipe
+        {
+            get { return new ModuleEventPipe(_server); }
+        }
+
         public bool IsWriteable()
         {
             return true;
@@ -161,7 +167,7 @@ namespace PISDK
     }
 
     [ClassInterface(ClassInterfaceType.None)]
-    internal sealed class ModuleObject : PIModule, IPIVersion, IPIPersist
+    internal sealed class ModuleObject : PIModule, PIModule2, IPIVersion, IPIPersist
     {
         private readonly ServerObject _server;
 
@@ -328,6 +334,58 @@ namespace PISDK
         public object ChildCollection()
         {
             return PIModules;
+        }
+
+        // PIModule2: the module's own members, whether it is a root module, and its database.
+        string PIModule2.Name { get { return Name; } set { Name = value; } }
+        string PIModule2.Description { get { return Description; } set { Description = value; } }
+        PIHeading PIModule2.PIHeading { get { return PIHeading; } }
+        void PIModule2.SetPIHeading(PIHeading pHeading) { SetPIHeading(pHeading); }
+        object PIModule2.UniqueID { get { return UniqueID; } }
+        PITimeServer.PITime PIModule2.QueryDate { get { return null; } }
+        void PIModule2.SetQueryDate(PITimeServer.PITime pQueryDate) { SetQueryDate(pQueryDate); }
+        PIAliases PIModule2.PIAliases { get { return PIAliases; } }
+        PIModuleTemplate PIModule2.Template { get { throw new NotSupportedException("The PISDK stand-in keeps no module templates"); } }
+        bool PIModule2.IsPIUnit { get { return IsPIUnit; } set { IsPIUnit = value; } }
+        PIModuleDB PIModule2.Database { get { return _server.PIModuleDB; } }
+        PIProperties PIModule2.PIProperties { get { return PIProperties; } }
+        Server PIModule2.Server { get { return Server; } }
+        PIModuleList PIModule2.ParentList { get { return ParentList; } }
+        PIModules PIModule2.PIModules { get { return PIModules; } }
+        IPISecurity PIModule2.Security { get { return Security; } }
+        IPIVersion PIModule2.Version { get { return Version; } }
+        EventPipe PIModule2.EventPipe { get { return new ModuleEventPipe(_server); } }
+
+        PIUnitBatchList PIModule2.Search(string bstrQuery, PIAsynchStatus pAsynchStatus)
+        {
+            throw new NotSupportedException("The PISDK stand-in keeps no batches");
+        }
+
+        PIUnitBatchList PIModule2.PIUnitBatchSearch(object varSearchStartTime, object varSearchEndTime, string bstrBatchIDMask, string bstrProductMask, string bstrProcedureMask,
+            string bstrSubBatchMask, PIAsynchStatus pAsynchStatus, object varUnitBatchUniqueID)
+        {
+            throw new NotSupportedException("The PISDK stand-in keeps no batches");
+        }
+
+        PIUnitBatch PIModule2.AddPIUnitBatch(string bstrBatchID, object varProduct, object varStartTime, object varEndTime)
+        {
+            throw new NotSupportedException("The PISDK stand-in keeps no batches");
+        }
+
+        void PIModule2.Remove(PIUnitBatch pUnitBatch)
+        {
+            throw new NotSupportedException("The PISDK stand-in keeps no batches");
+        }
+
+        void PIModule2.ModifyAttributes(NamedValues pnvsAttributeList, out NamedValues hnvsErrors)
+        {
+            throw new NotSupportedException("The PISDK stand-in keeps no module attributes");
+        }
+
+        /// <summary>A module kept at the root of the module database.</summary>
+        bool PIModule2.IsRootModule()
+        {
+            return ModuleDBObject.Module(_server.Read(), UniqueID).Parent.Name == "modules";
         }
 
         internal XElement Element

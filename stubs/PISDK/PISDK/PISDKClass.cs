@@ -86,7 +86,7 @@ namespace PISDK
             foreach (NamedValue option in Options)
                 options.SetAttributeValue(option.Name, Archive.WriteValue(option.Value));
             Archive.SaveServers(servers);
-            return new PIErrorList();
+            return new PIErrorsClass();
         }
 
         public object RestoreObject(string persistenceData, NamedValues pnvsContext)
@@ -146,10 +146,54 @@ namespace PISDK
         }
     }
 
-    /// <summary>The known servers, kept in the archive's servers.xml.</summary>
+    /// <summary>
+    /// The known servers, kept in the archive's servers.xml. It raises the servers' events (added,
+    /// removed, new default, opened, closed) to the handlers of this library object, and needs no
+    /// refresh, as it reads the table on every call.
+    /// </summary>
     [ClassInterface(ClassInterfaceType.None)]
-    internal sealed class ServersObject : Servers
+    internal sealed class ServersObject : Servers, _DServersEvents_Event, IRefresh2
     {
+        private _DServersEvents_OnAddEventHandler _onAdd;
+        private _DServersEvents_OnRemoveEventHandler _onRemove;
+        private _DServersEvents_OnNewDefaultEventHandler _onNewDefault;
+        private _DServersEvents_OnOpenEventHandler _onOpen;
+        private _DServersEvents_OnCloseEventHandler _onClose;
+        private _DServersEvents_OnEditEventHandler _onEdit;
+
+        public void add_OnAdd(_DServersEvents_OnAddEventHandler h) { _onAdd += h; }
+        public void remove_OnAdd(_DServersEvents_OnAddEventHandler h) { _onAdd -= h; }
+        public void add_OnRemove(_DServersEvents_OnRemoveEventHandler h) { _onRemove += h; }
+        public void remove_OnRemove(_DServersEvents_OnRemoveEventHandler h) { _onRemove -= h; }
+        public void add_OnNewDefault(_DServersEvents_OnNewDefaultEventHandler h) { _onNewDefault += h; }
+        public void remove_OnNewDefault(_DServersEvents_OnNewDefaultEventHandler h) { _onNewDefault -= h; }
+        public void add_OnOpen(_DServersEvents_OnOpenEventHandler h) { _onOpen += h; }
+        public void remove_OnOpen(_DServersEvents_OnOpenEventHandler h) { _onOpen -= h; }
+        public void add_OnClose(_DServersEvents_OnCloseEventHandler h) { _onClose += h; }
+        public void remove_OnClose(_DServersEvents_OnCloseEventHandler h) { _onClose -= h; }
+        public void add_OnEdit(_DServersEvents_OnEditEventHandler h) { _onEdit += h; }
+        public void remove_OnEdit(_DServersEvents_OnEditEventHandler h) { _onEdit -= h; }
+
+        internal void RaiseOpen(Server server, string user)
+        {
+            if (_onOpen != null)
+                _onOpen(server, user);
+        }
+
+        internal void RaiseClose(Server server, string user)
+        {
+            if (_onClose != null)
+                _onClose(server, user);
+        }
+
+        public void Refresh()
+        {
+        }
+
+        public void RefreshToDepth(int depth)
+        {
+        }
+
         /// <summary>One object per server for the life of the library object, as open connections belong to it.</summary>
         private readonly Dictionary<string, ServerObject> _open = new Dictionary<string, ServerObject>(StringComparer.OrdinalIgnoreCase);
 
@@ -159,8 +203,11 @@ namespace PISDK
             set
             {
                 XDocument servers = Archive.LoadServers();
+                Server old = this[(string)servers.Root.Attribute("default")];
                 servers.Root.SetAttributeValue("default", Find(servers, value.Name).Attribute("name").Value);
                 Archive.SaveServers(servers);
+                if (_onNewDefault != null)
+                    _onNewDefault(old);
             }
         }
 
@@ -208,7 +255,10 @@ namespace PISDK
             }
             servers.Root.Add(entry);
             Archive.SaveServers(servers);
-            return this[Name];
+            Server added = this[Name];
+            if (_onAdd != null)
+                _onAdd(added);
+            return added;
         }
 
         public void Remove(string Name)
@@ -217,9 +267,12 @@ namespace PISDK
             XElement entry = Find(servers, Name);
             if (entry == null)
                 throw Archive.NotFound("Server " + Name + " in the known servers table");
+            Server removed = this[Name];
             entry.Remove();
             Archive.SaveServers(servers);
             _open.Remove(Name);
+            if (_onRemove != null)
+                _onRemove(removed);
         }
 
         public Aliases Aliases
@@ -252,6 +305,18 @@ namespace PISDK
         internal AliasesObject(string kind)
         {
             _kind = kind;
+        }
+
+        /// <summary>The server (or path) an alias stands for.</summary>
+        public string this[string Alias]
+        {
+            get
+            {
+                XElement alias = Archive.LoadServers().Root.Elements(_kind).FirstOrDefault(a => string.Equals((string)a.Attribute("name"), Alias, StringComparison.OrdinalIgnoreCase));
+                if (alias == null)
+                    throw Archive.NotFound("Alias " + Alias);
+                return (string)alias.Attribute("server");
+            }
         }
 
         public void Add(string Alias, string ServerName)

@@ -258,7 +258,7 @@ namespace PISDK
 
         public PIErrors UpdateValues(PIValues Values, DataMergeConstants MergeType = DataMergeConstants.dmNone, PIAsynchStatus asynchStatus = null)
         {
-            PIErrorList errors = new PIErrorList();
+            PIErrorsClass errors = new PIErrorsClass();
             _point.ServerObject.CheckConnected();
             _point.ServerObject.Update(archive =>
             {
@@ -315,7 +315,7 @@ namespace PISDK
 
         public PIErrors RemoveSpecifiedValues(PIValues Values, PIAsynchStatus asynchStatus = null)
         {
-            PIErrorList errors = new PIErrorList();
+            PIErrorsClass errors = new PIErrorsClass();
             _point.ServerObject.CheckConnected();
             _point.ServerObject.Update(archive =>
             {

@@ -42,12 +42,15 @@ namespace PISDK
             CurrentUser = string.IsNullOrEmpty(user) ? (string.IsNullOrEmpty(DefaultUser) ? "piadmin" : DefaultUser) : user;
             Connected = true;
             LastConnectedTime = DateTime.Now;
+            _parent.RaiseOpen(this, CurrentUser);
         }
 
         public void Close()
         {
+            string user = CurrentUser;
             Connected = false;
             CurrentUser = "";
+            _parent.RaiseClose(this, user);
         }
 
         public bool Connected { get; private set; }
@@ -204,9 +207,14 @@ namespace PISDK
             get { return "Explicit"; }
         }
 
+        /// <summary>
+        /// The security behavior bits of the server: SDK value writes (1), identities (2),
+        /// configuration writes (4), batch writes (8) and reads (16); all unless the known servers
+        /// entry says otherwise ("securitybehavior").
+        /// </summary>
         public int SecurityBehavior
         {
-            get { return 0; }
+            get { return (int?)Entry.Attribute("securitybehavior") ?? 0x1F; }
         }
 
         // IServerID: the ID the known servers table keeps is the server's own.
@@ -219,9 +227,10 @@ namespace PISDK
         {
         }
 
+        /// <summary>The server's remote calls of the security tools (Dispatch.cs).</summary>
         public void RPCInvoke(string DispatchKey, int ioCount, int Reserved, string Command, ref Array ioArray, out Array ResultErrors, PIAsynchStatus asynchStatus = null)
         {
-            throw new NotSupportedException("The PISDK stand-in answers no remote calls (" + DispatchKey + " " + Command + ")");
+            Dispatch.Invoke(this, DispatchKey, Command, ref ioArray, out ResultErrors);
         }
 
         public double CurrentUTCSeconds

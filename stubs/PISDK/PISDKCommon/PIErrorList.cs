@@ -1,5 +1,6 @@
-// Stand-in for the COM client library's error list (PIErrors of PISDKCommon), as the stand-in's
-// calls hand it out: the errors a call met, in order.
+// Stand-in for the COM client library's error list (PIErrors of PISDKCommon, the creatable
+// PIErrorsClass), as callers create it and the stand-in's calls hand it out: the errors a call met,
+// in order.
 namespace PISDKCommon
 {
     using System;
@@ -8,7 +9,7 @@ namespace PISDKCommon
     using System.Runtime.InteropServices;
 
     [ClassInterface(ClassInterfaceType.None)]
-    internal sealed class PIErrorList : PIErrors
+    public class PIErrorsClass : PIErrors
     {
         private readonly List<PIError> _errors = new List<PIError>();
 

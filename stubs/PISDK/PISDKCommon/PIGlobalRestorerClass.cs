@@ -24,7 +24,7 @@ namespace PISDKCommon
         public NamedValues RestoreServers(string persistenceData, out PIErrors hErrors, NamedValues pnvsContext = null)
         {
             NamedValues servers = new NamedValuesClass();
-            PIErrorList errors = new PIErrorList();
+            PIErrorsClass errors = new PIErrorsClass();
             hErrors = errors;
             RestorerFor(persistenceData).RestoreServers(persistenceData, errors, pnvsContext, servers);
             return servers;

@@ -39,7 +39,7 @@ namespace OSIsoft.PI.Net
         /// </summary>
         /// <param name="clientChannel">transport object.</param>
         /// <returns>IList of summaries.</returns>
-        public static IList<Summary> GetReportSummary(ClientChannel clientChannel)
+        public static IList<BackupReport.Summary> GetReportSummary(ClientChannel clientChannel)
         {
             return Report.GetSummary(clientChannel);
         }

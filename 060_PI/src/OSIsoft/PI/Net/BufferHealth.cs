@@ -174,6 +174,11 @@ namespace OSIsoft.PI.Net
         /// The interface does not fan data to multiple servers.
         /// </summary>
         NoFanning = 1,
+
+        /// <summary>
+        /// The name callers of the older buffer API use for buffering through the queue.
+        /// </summary>
+        Queue = FanAndBuffer,
     }
 
     /// <summary>

@@ -701,7 +701,7 @@ namespace OSIsoft.PI.Net
         internal static ClientChannel BindToServer(string hostName,
             int port, IDirectoryProvider provider,
             TimeSpan openTimeout, TimeSpan operationTimeout,
-            Credential credential, ConnectionBehavior behavior, bool retryOnFailure)
+            Credential credential, ConnectionBehavior behavior, bool retryOnFailure = true)
         {
             if (provider == null)
             {

@@ -16,6 +16,11 @@ namespace OSIsoft.PI.Net
 
     internal sealed class ImplicitCredential : Credential
     {
+        public ImplicitCredential(PISecurityMode securityMode)
+            : this(new[] { securityMode })
+        {
+        }
+
         public ImplicitCredential(IList<PISecurityMode> securityModes)
         {
             // An empty list is rejected up front, so a native spec always gets at least one mode

@@ -50,7 +50,7 @@ namespace OSIsoft.PI.Net
 
         public static bool IsPICollective(ClientChannel channel)
         {
-            return channel as Connection != null;
+            return (object)channel as Connection != null;
         }
 
         public static bool IsPICollective(RoleEntity roles)
@@ -117,42 +117,42 @@ namespace OSIsoft.PI.Net
         public static void Write(long value, byte[] writeBuffer, ref int position)
         {
             byte[] buffer = BitConverter.GetBytes(value);
-            Buffer.BlockCopy(buffer, 0, writeBuffer, position, 8);
+            System.Buffer.BlockCopy(buffer, 0, writeBuffer, position, 8);
             position += 8;
         }
 
         public static void Write(uint value, byte[] writeBuffer, ref int position)
         {
             byte[] buffer = BitConverter.GetBytes(value);
-            Buffer.BlockCopy(buffer, 0, writeBuffer, position, 4);
+            System.Buffer.BlockCopy(buffer, 0, writeBuffer, position, 4);
             position += 4;
         }
 
         public static void Write(int value, byte[] writeBuffer, ref int position)
         {
             byte[] buffer = BitConverter.GetBytes(value);
-            Buffer.BlockCopy(buffer, 0, writeBuffer, position, 4);
+            System.Buffer.BlockCopy(buffer, 0, writeBuffer, position, 4);
             position += 4;
         }
 
         public static void Write(short value, byte[] writeBuffer, ref int position)
         {
             byte[] buffer = BitConverter.GetBytes(value);
-            Buffer.BlockCopy(buffer, 0, writeBuffer, position, 2);
+            System.Buffer.BlockCopy(buffer, 0, writeBuffer, position, 2);
             position += 2;
         }
 
         public static void Write(double value, byte[] writeBuffer, ref int position)
         {
             byte[] buffer = BitConverter.GetBytes(value);
-            Buffer.BlockCopy(buffer, 0, writeBuffer, position, 8);
+            System.Buffer.BlockCopy(buffer, 0, writeBuffer, position, 8);
             position += 8;
         }
 
         public static void Write(float value, byte[] writeBuffer, ref int position)
         {
             byte[] buffer = BitConverter.GetBytes(value);
-            Buffer.BlockCopy(buffer, 0, writeBuffer, position, 4);
+            System.Buffer.BlockCopy(buffer, 0, writeBuffer, position, 4);
             position += 4;
         }
 

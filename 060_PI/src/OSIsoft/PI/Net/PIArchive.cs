@@ -60,11 +60,11 @@ namespace OSIsoft.PI.Net
             using (VariantTable query = new VariantTable())
             {
                 // Same query as the set-specific overload, except that ArcSetNo is fixed at 0.
-                query.Add(PIConstants.PropertyKeys.Indent, 0);
-                query.Add(PIConstants.PropertyKeys.PctUsage, new VariantTable());
-                query.Add(PIConstants.PropertyKeys.Flags, 131073u);
-                query.Add(PIConstants.PropertyKeys.MaxFiles, 0);
-                query.Add(PIConstants.PropertyKeys.ArcSetNo, 0);
+                query.Add(PIConstants.ArchiveFileInfo.Indent, 0);
+                query.Add(PIConstants.ArchiveFileInfo.PctUsage, new VariantTable());
+                query.Add(PIConstants.ArchiveFileInfo.Flags, 131073u);
+                query.Add(PIConstants.ArchiveFileInfo.MaxFiles, 0);
+                query.Add(PIConstants.ArchiveFileInfo.ArcSetNo, 0);
                 // Archive id 0 is passed for the set-wide query. Which archives are returned is
                 // governed by the query table instead.
                 using (IVariantTable table = GetArchiveHeader(clientChannel, 0, query))
@@ -96,12 +96,12 @@ namespace OSIsoft.PI.Net
             // arrange the header arguments
             using (VariantTable query = new VariantTable())
             {
-                query.Add(PIConstants.PropertyKeys.Indent, 0);
-                query.Add(PIConstants.PropertyKeys.PctUsage, new VariantTable());
-                query.Add(PIConstants.PropertyKeys.Flags, 131073u);
-                query.Add(PIConstants.PropertyKeys.MaxFiles, 0);
+                query.Add(PIConstants.ArchiveFileInfo.Indent, 0);
+                query.Add(PIConstants.ArchiveFileInfo.PctUsage, new VariantTable());
+                query.Add(PIConstants.ArchiveFileInfo.Flags, 131073u);
+                query.Add(PIConstants.ArchiveFileInfo.MaxFiles, 0);
                 // The only difference from the parameterless-set overload is the ArcSetNo value.
-                query.Add(PIConstants.PropertyKeys.ArcSetNo, archiveSet);
+                query.Add(PIConstants.ArchiveFileInfo.ArcSetNo, archiveSet);
                 using (IVariantTable table = GetArchiveHeader(clientChannel, 0, query))
                 {
                     return PIArchiveInfo.Parse(clientChannel, table);
@@ -130,13 +130,13 @@ namespace OSIsoft.PI.Net
             // arrange the header arguments
             using (VariantTable query = new VariantTable())
             {
-                query.Add(PIConstants.PropertyKeys.Indent, 0);
-                query.Add(PIConstants.PropertyKeys.PctUsage, new VariantTable());
-                query.Add(PIConstants.PropertyKeys.Flags, 131073u);
+                query.Add(PIConstants.ArchiveFileInfo.Indent, 0);
+                query.Add(PIConstants.ArchiveFileInfo.PctUsage, new VariantTable());
+                query.Add(PIConstants.ArchiveFileInfo.Flags, 131073u);
                 // Identical to GetArchiveInfo(clientChannel) except that MaxFiles is 1 instead of
                 // 0.
-                query.Add(PIConstants.PropertyKeys.MaxFiles, 1);
-                query.Add(PIConstants.PropertyKeys.ArcSetNo, 0);
+                query.Add(PIConstants.ArchiveFileInfo.MaxFiles, 1);
+                query.Add(PIConstants.ArchiveFileInfo.ArcSetNo, 0);
                 using (IVariantTable table = GetArchiveHeader(clientChannel, 0, query))
                 {
                     return PIArchiveInfo.Parse(clientChannel, table);
@@ -165,13 +165,13 @@ namespace OSIsoft.PI.Net
 
             using (VariantTable query = new VariantTable())
             {
-                query.Add(PIConstants.PropertyKeys.Indent, 0);
-                query.Add(PIConstants.PropertyKeys.PctUsage, new VariantTable());
+                query.Add(PIConstants.ArchiveFileInfo.Indent, 0);
+                query.Add(PIConstants.ArchiveFileInfo.PctUsage, new VariantTable());
                 // Flags is 1u here, not the 131073u used by the GetArchiveInfo queries, and the
                 // archive id is passed to GetArchiveHeader.
-                query.Add(PIConstants.PropertyKeys.Flags, 1u);
-                query.Add(PIConstants.PropertyKeys.MaxFiles, 0);
-                query.Add(PIConstants.PropertyKeys.ArcSetNo, 0);
+                query.Add(PIConstants.ArchiveFileInfo.Flags, 1u);
+                query.Add(PIConstants.ArchiveFileInfo.MaxFiles, 0);
+                query.Add(PIConstants.ArchiveFileInfo.ArcSetNo, 0);
                 using (IVariantTable table = GetArchiveHeader(clientChannel, archiveId, query))
                 {
                     // The archive id is passed to Parse as well, because the returned table
@@ -205,11 +205,11 @@ namespace OSIsoft.PI.Net
 
             using (VariantTable query = new VariantTable())
             {
-                query.Add(PIConstants.PropertyKeys.Indent, 0);
-                query.Add(PIConstants.PropertyKeys.PctUsage, new VariantTable());
-                query.Add(PIConstants.PropertyKeys.Flags, 1u);
-                query.Add(PIConstants.PropertyKeys.MaxFiles, 0);
-                query.Add(PIConstants.PropertyKeys.ArcSetNo, archiveSet);
+                query.Add(PIConstants.ArchiveFileInfo.Indent, 0);
+                query.Add(PIConstants.ArchiveFileInfo.PctUsage, new VariantTable());
+                query.Add(PIConstants.ArchiveFileInfo.Flags, 1u);
+                query.Add(PIConstants.ArchiveFileInfo.MaxFiles, 0);
+                query.Add(PIConstants.ArchiveFileInfo.ArcSetNo, archiveSet);
                 using (IVariantTable table = GetArchiveHeader(clientChannel, archiveId, query))
                 {
                     return PIArchiveFileInfo.Parse(clientChannel, table, archiveId);
@@ -581,10 +581,10 @@ namespace OSIsoft.PI.Net
                 {
                     // Set-based creation sends its options in a VariantTable rather than in the
                     // enum-based RegisterArchive overload.
-                    archiveArguments.Add(PIConstants.PropertyKeys.CreateFlags, 1);
-                    archiveArguments.Add(PIConstants.PropertyKeys.StartTime, startTime);
-                    archiveArguments.Add(PIConstants.PropertyKeys.EndTime, endTime);
-                    archiveArguments.Add(PIConstants.PropertyKeys.ArcSetNo, archiveSet);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.CreateFlags, 1);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.StartTime, startTime);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.EndTime, endTime);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.ArcSetNo, archiveSet);
                     ServiceOperationFactory.Operations.RegisterArchive(operationHandle, archivePath, archiveArguments);
                     if (operationHandle.Error != null)
                     {
@@ -648,10 +648,10 @@ namespace OSIsoft.PI.Net
             {
                 using (VariantTable archiveArguments = new VariantTable())
                 {
-                    archiveArguments.Add(PIConstants.PropertyKeys.CreateFlags, 1);
-                    archiveArguments.Add(PIConstants.PropertyKeys.StartTime, startTime);
-                    archiveArguments.Add(PIConstants.PropertyKeys.EndTime, endTime);
-                    archiveArguments.Add(PIConstants.PropertyKeys.ArcSetNo, archiveSet);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.CreateFlags, 1);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.StartTime, startTime);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.EndTime, endTime);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.ArcSetNo, archiveSet);
                     // The size is appended to the path with '|', as in the other sized overloads,
                     // while the set and times travel in the table.
                     ServiceOperationFactory.Operations.RegisterArchive(operationHandle, string.Format("{0}|{1}", archivePath, archiveSize), archiveArguments);
@@ -699,13 +699,13 @@ namespace OSIsoft.PI.Net
                 using (VariantTable archiveArguments = new VariantTable())
                 {
                     // CreateFlags is 5 here, not the 1 used by the archive-set Create overloads.
-                    archiveArguments.Add(PIConstants.PropertyKeys.CreateFlags, 5);
-                    archiveArguments.Add(PIConstants.PropertyKeys.StartTime, startTime);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.CreateFlags, 5);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.StartTime, startTime);
                     // Only a start point exists for a primary archive, so the start time is sent
                     // as the end time too.
-                    archiveArguments.Add(PIConstants.PropertyKeys.EndTime, startTime);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.EndTime, startTime);
                     // ArcSetNo is fixed at 0, so primary creation never targets another set.
-                    archiveArguments.Add(PIConstants.PropertyKeys.ArcSetNo, 0);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.ArcSetNo, 0);
                     ServiceOperationFactory.Operations.RegisterArchive(operationHandle, archivePath, archiveArguments);
                     if (operationHandle.Error != null)
                     {
@@ -751,10 +751,10 @@ namespace OSIsoft.PI.Net
             {
                 using (VariantTable archiveArguments = new VariantTable())
                 {
-                    archiveArguments.Add(PIConstants.PropertyKeys.CreateFlags, 5);
-                    archiveArguments.Add(PIConstants.PropertyKeys.StartTime, startTime);
-                    archiveArguments.Add(PIConstants.PropertyKeys.EndTime, startTime);
-                    archiveArguments.Add(PIConstants.PropertyKeys.ArcSetNo, 0);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.CreateFlags, 5);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.StartTime, startTime);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.EndTime, startTime);
+                    archiveArguments.Add(PIConstants.ArchiveFileInfo.ArcSetNo, 0);
                     // Same as the other CreatePrimary overload, with the size appended to the path
                     // after '|'.
                     ServiceOperationFactory.Operations.RegisterArchive(operationHandle, string.Format("{0}|{1}", archivePath, archiveSize), archiveArguments);

@@ -135,7 +135,7 @@ namespace OSIsoft.PI.Net
     /// The server did not answer within the operation timeout.
     /// </summary>
     [Serializable]
-    public class PITimeoutException : PIConnectionException
+    public class PITimeoutException : PIException
     {
         internal PITimeoutException(string message)
             : base(message)

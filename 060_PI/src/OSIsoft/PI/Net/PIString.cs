@@ -24,6 +24,29 @@ namespace OSIsoft.PI.Net
         }
 
         /// <summary>
+        /// The password encrypted for the user by the native library; a null password gives the native null string.
+        /// </summary>
+        public PIString(PIString user, System.Security.SecureString password)
+        {
+            if (password == null)
+            {
+                Pointer = PIstring.Null();
+                return;
+            }
+            using (var plain = new PIString(password.ToByteArray()))
+            {
+                IntPtr encrypted;
+                PIStatus.ThrowIfBad(PIstring.EncryptPassword(user.Pointer, plain.Pointer, out encrypted), PIObjectType.User);
+                Pointer = encrypted;
+            }
+        }
+
+        private PIString(byte[] bytes)
+        {
+            Pointer = PIstring.marshal_as_PIstring(bytes, bytes.Length);
+        }
+
+        /// <summary>
         /// Takes ownership of a native string.
         /// </summary>
         public PIString(IntPtr pointer)

@@ -51,6 +51,39 @@ namespace OSIsoft.PI.Net
         public object AsObject() => AsObject(Pointer, Type);
 
         /// <summary>
+        /// A variant holding a single value, such as an annotation.
+        /// </summary>
+        public static PIVariant FromObject(object value)
+        {
+            switch (value)
+            {
+                case byte x: return new PIVariant(PIvariant.ConstructFromUInt8(x), PIVariantType.UInt8);
+                case sbyte x: return new PIVariant(PIvariant.ConstructFromInt8(x), PIVariantType.Int8);
+                case short x: return new PIVariant(PIvariant.ConstructFromInt16(x), PIVariantType.Int16);
+                case int x: return new PIVariant(PIvariant.ConstructFromInt32(x), PIVariantType.Int32);
+                case long x: return new PIVariant(PIvariant.ConstructFromInt64(x), PIVariantType.Int64);
+                case ushort x: return new PIVariant(PIvariant.ConstructFromUInt16(x), PIVariantType.UInt16);
+                case uint x: return new PIVariant(PIvariant.ConstructFromUInt32(x), PIVariantType.UInt32);
+                case ulong x: return new PIVariant(PIvariant.ConstructFromUInt64(x), PIVariantType.UInt64);
+                case float x: return new PIVariant(PIvariant.ConstructFromSingle(x), PIVariantType.Single);
+                case double x: return new PIVariant(PIvariant.ConstructFromDouble(x), PIVariantType.Double);
+                case DateTime x: return new PIVariant(PIvariant.ConstructFromTimeTicks(x.ToValidPITicks()), PIVariantType.Timestamp);
+                case string x:
+                {
+                    var bytes = x.ToByteArray();
+                    return new PIVariant(PIvariant.ConstructFromString(bytes, bytes.Length), PIVariantType.String);
+                }
+                case byte[] x: return new PIVariant(PIvariant.ConstructFromBytes(x, x.Length), PIVariantType.ByteArray);
+                case Guid x: return FromGuid(x);
+                case EventState x: return new PIVariant(PIvariant.ConstructFromEventState(x.StateSet, x.State), PIVariantType.EventState);
+                case VariantTable x: return new PIVariant(x);
+                case IEnumerable<object> x: return new PIVariant(x);
+                default:
+                    throw new ArgumentException($"{value?.GetType().Name} is not supported", nameof(value));
+            }
+        }
+
+        /// <summary>
         /// A variant holding a Guid, as update consumers and buffers are identified.
         /// </summary>
         public static PIVariant FromGuid(Guid guid)

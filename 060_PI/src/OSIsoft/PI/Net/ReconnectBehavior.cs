@@ -143,7 +143,7 @@ namespace OSIsoft.PI.Net
                     }
                     break;
                 case 1:
-                    CurrentRole = service.Roles[0];
+                    CurrentRole = service.Roles.Values[0];
                     break;
                 default:
                     // A collective binding takes the first role after ordering by the binding's

@@ -42,11 +42,11 @@ namespace OSIsoft.PI.Net
         /// Initializes a new instance of the <see cref="VariantTable"/> class.
         /// </summary>
         /// <param name="table">The table.</param>
-        /// <param name="takeAsOwner">if set to <c>true</c> [take as owner].</param>
-        public VariantTable(IntPtr table, bool takeAsOwner)
+        /// <param name="assumeOwnership">if set to <c>true</c> [take as owner].</param>
+        public VariantTable(IntPtr table, bool assumeOwnership)
         {
             _pointer = table;
-            _owner = takeAsOwner;
+            _owner = assumeOwnership;
             _count = table == IntPtr.Zero ? 0 : PIvarianttable.Count(Pointer);
         }
 

@@ -1,0 +1,136 @@
+// Stand-in for the Windows directory object picker and the Windows calls around it (ole32
+// CoCreateInstance/ReleaseStgMedium, user32 RegisterClipboardFormat, kernel32 GlobalLock/Unlock,
+// activeds ADsOpenObject) that 033's ADPicker uses; compiled into OSIsoft.SMT.Controls (033) in
+// place of those calls, which do not exist here. The picker is a typed account dialog: the account
+// typed as "DOMAIN\name" (or "name") comes back as a selection list laid out as the Windows picker
+// lays it out (DS_SELECTION_LIST), so ADPicker reads it as written.
+namespace OSIsoft.SMT.Controls
+{
+	using System;
+	using System.Drawing;
+	using System.Runtime.InteropServices;
+	using System.Windows.Forms;
+
+	internal static class UnmanagedCode
+	{
+		private static readonly Guid PickerClass = new Guid("17d6ccd8-3b7b-11d2-b9e0-00c04fd8dbf7");
+
+		/// <summary>The id of a named clipboard format (the same name gives the same id).</summary>
+		public static int RegisterClipboardFormat(string lpszFormat)
+		{
+			return DataFormats.GetFormat(lpszFormat).Id;
+		}
+
+		/// <summary>Creates the object picker; no other class is known here.</summary>
+		public static object CoCreateInstance(ref Guid clsid, object punkOuter, int context, ref Guid iid)
+		{
+			if (clsid != PickerClass)
+				throw new COMException("Class not registered: " + clsid, unchecked((int)0x80040154));
+			return new AccountPicker();
+		}
+
+		public static IntPtr GlobalLock(IntPtr hMem)
+		{
+			return hMem;
+		}
+
+		public static int GlobalUnlock(IntPtr hMem)
+		{
+			return 0;
+		}
+
+		/// <summary>Frees a selection list: the strings of each entry, then the block.</summary>
+		public static void ReleaseStgMedium(ref stgMedium medium)
+		{
+			if (medium.hGlobal == IntPtr.Zero)
+				return;
+			int size = IntPtr.Size;
+			int items = Marshal.ReadInt32(medium.hGlobal);
+			for (int i = 0; i < items; i++)
+			{
+				for (int field = 0; field < 4; field++)
+					Marshal.FreeHGlobal(Marshal.ReadIntPtr(medium.hGlobal, 8 + field * size + i * 6 * size));
+			}
+			Marshal.FreeHGlobal(medium.hGlobal);
+			medium.hGlobal = IntPtr.Zero;
+		}
+
+		/// <summary>No directory service is here to open objects from.</summary>
+		public static void ADsOpenObject(string lpszPath, string UserName, string Password, int dwReserved, ref Guid refIID, out object ppObject)
+		{
+			throw new COMException("No directory service to open " + lpszPath, unchecked((int)0x80004005));
+		}
+
+		public static Guid IID_IADs
+		{
+			get { return new Guid("fd8256d0-fd15-11ce-abc4-02608c9e7553"); }
+		}
+	}
+
+	/// <summary>The object picker: asks for an account name.</summary>
+	internal sealed class AccountPicker : IDSObjectPicker
+	{
+		private string targetComputer = "";
+
+		public void Initialize(ref dsopInitInfo InitInfo)
+		{
+			targetComputer = InitInfo.pwzTargetComputer ?? "";
+		}
+
+		public void InvokeDialog(IntPtr hwndParent, ref IDataObject ppdoSelection)
+		{
+			ppdoSelection = null;
+			using (Form form = new Form())
+			{
+				form.Text = "Select User or Group";
+				form.FormBorderStyle = FormBorderStyle.FixedDialog;
+				form.StartPosition = FormStartPosition.CenterParent;
+				form.ClientSize = new Size(360, 86);
+				form.MinimizeBox = form.MaximizeBox = false;
+				Label label = new Label { Text = "Account (DOMAIN\\name):", Location = new Point(8, 12), Size = new Size(140, 20) };
+				TextBox account = new TextBox { Name = "account", Location = new Point(150, 9), Size = new Size(200, 20) };
+				Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(194, 50), Size = new Size(75, 24) };
+				Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(275, 50), Size = new Size(75, 24) };
+				form.Controls.AddRange(new Control[] { label, account, ok, cancel });
+				form.AcceptButton = ok;
+				form.CancelButton = cancel;
+				if (form.ShowDialog() == DialogResult.OK && account.Text.Trim().Length > 0)
+					ppdoSelection = new AccountSelection(account.Text.Trim(), targetComputer);
+			}
+		}
+	}
+
+	/// <summary>The account picked, handed out as a selection list in global memory.</summary>
+	internal sealed class AccountSelection : IDataObject
+	{
+		private readonly string domain;
+		private readonly string name;
+
+		internal AccountSelection(string account, string targetComputer)
+		{
+			int slash = account.IndexOf('\\');
+			domain = slash > 0 ? account.Substring(0, slash) : (targetComputer.Length > 0 ? targetComputer : Environment.MachineName);
+			name = slash > 0 ? account.Substring(slash + 1) : account;
+		}
+
+		/// <summary>
+		/// One entry: its name, ADsPath ("WinNT://DOMAIN/name"), class ("user"), user principal name,
+		/// no fetched attributes and no scope type, after a header of two counts.
+		/// </summary>
+		public void GetData(ref formatetc pFormatc, ref stgMedium pStg)
+		{
+			int size = IntPtr.Size;
+			IntPtr block = Marshal.AllocHGlobal(8 + 6 * size);
+			Marshal.WriteInt32(block, 0, 1);
+			Marshal.WriteInt32(block, 4, 0);
+			string[] fields = { name, "WinNT://" + domain + "/" + name, "user", name + "@" + domain };
+			for (int i = 0; i < fields.Length; i++)
+				Marshal.WriteIntPtr(block, 8 + i * size, Marshal.StringToHGlobalUni(fields[i]));
+			Marshal.WriteIntPtr(block, 8 + 4 * size, IntPtr.Zero);
+			Marshal.WriteIntPtr(block, 8 + 5 * size, IntPtr.Zero);
+			pStg.tymed = 1;
+			pStg.hGlobal = block;
+			pStg.pUnk = IntPtr.Zero;
+		}
+	}
+}

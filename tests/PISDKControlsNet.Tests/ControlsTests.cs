@@ -1,0 +1,211 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using OSIsoft.PISDK.Controls;
+using PISDK;
+using PISDKCommon;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PISDKControlsNet.Tests
+{
+    /// <summary>
+    /// The jobs of OSIsoft.PISDK.Controls (026+068+069) over the COM client library's stand-in,
+    /// each test with its own archive directory. WinForms needs an X display (xvfb-run).
+    /// </summary>
+    public class ControlsTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "pisdkctl-" + Guid.NewGuid().ToString("N"));
+        private readonly Server _server;
+        private readonly double _now = Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds);
+
+        public ControlsTests()
+        {
+            Directory.CreateDirectory(_dir);
+            Environment.SetEnvironmentVariable("PISDK_STANDIN_DIR", _dir);
+            _server = new PISDKClass().Servers.DefaultServer;
+            _server.Open("");
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PISDK_STANDIN_DIR", null);
+            Directory.Delete(_dir, true);
+        }
+
+        private PIPoint PointWithValues(string name, int count)
+        {
+            PIPoint point = _server.PIPoints.Add(name, "classic", PointTypeConstants.pttypFloat32);
+            PIValues values = new PIValuesClass();
+            values.ReadOnly = false;
+            for (int i = 0; i < count; i++)
+                values.Add(_now - 3600 * (count - i), 10.0 + i, null);
+            point.Data.UpdateValues(values, DataMergeConstants.dmNone, null);
+            return point;
+        }
+
+        private static T Find<T>(Control parent, Func<T, bool> match = null) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                T found = child as T;
+                if (found != null && (match == null || match(found)))
+                    return found;
+                found = Find(child, match);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        private static void PumpUntil(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        private static object[] Rows(DataGridView grid, string column)
+        {
+            return grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells[column].Value).ToArray();
+        }
+
+        [Fact]
+        public void ArchiveEditorShowsTheEventsOfAPointAndStoresAnEdit()
+        {
+            PIPoint point = PointWithValues("sinusoid", 5);
+            using (PIArchiveEditDlg dlg = new PIArchiveEditDlg())
+            {
+                dlg.PITag = point;
+                dlg.setTimeRange("*-12h", "*");
+                dlg.Show();
+                DataGridView grid = Find<DataGridView>(dlg);
+                PumpUntil(() => Rows(grid, "Value").Length == 5);
+                Assert.Equal(new object[] { 10.0, 11.0, 12.0, 13.0, 14.0 }, Rows(grid, "Value").Select(Convert.ToDouble).Cast<object>().ToArray());
+
+                grid.CurrentCell = grid.Rows[0].Cells["Value"];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "77.5";
+                grid.EndEdit();
+                grid.CurrentCell = grid.Rows[1].Cells["Value"];
+                Assert.True(dlg.saveChanges());
+            }
+            double first = _now - 3600 * 5;
+            PIValues stored = point.Data.RecordedValues(first, first, BoundaryTypeConstants.btInside, "", FilteredViewConstants.fvAll, null);
+            Assert.Contains(77.5, stored.Cast<PIValue>().Select(v => Convert.ToDouble(v.Value)));
+        }
+
+        [Fact]
+        public void ArchiveEditorResolvesATagPathOnAConnectedServer()
+        {
+            PointWithValues("cdt158", 2);
+            _server.Close();
+            using (PIArchiveEditor editor = new PIArchiveEditor())
+            {
+                editor.PITag = "\\\\" + _server.Name + "\\cdt158";
+                Assert.Equal("cdt158", ((PIPoint)editor.PITag).Name);
+                Assert.True(((PIPoint)editor.PITag).Server.Connected);
+                Assert.Throws<ArgumentException>(() => editor.PITag = "\\\\nosuchserver\\cdt158");
+                Assert.Throws<ArgumentException>(() => editor.setTimeRange("", "*"));
+            }
+        }
+
+        [Fact]
+        public void SDKBufferingIsOnOnlyWhenBufferedAndNotTurnedOffForTheLibrary()
+        {
+            PISDKClass sdk = new PISDKClass();
+            Assert.False(PIArchiveEditorAccess.IsSDKBufferingEnabled(sdk));
+            NamedValues options = new NamedValuesClass();
+            object on = 1;
+            options.Add("BUFFERING", ref on);
+            ((IPISDKOptions)sdk).SetEnvironmentOptions(options, true);
+            Assert.True(PIArchiveEditorAccess.IsSDKBufferingEnabled(sdk));
+            options = new NamedValuesClass();
+            options.Add("NOPISDKBUFFERING", ref on);
+            ((IPISDKOptions)sdk).SetEnvironmentOptions(options, true);
+            Assert.False(PIArchiveEditorAccess.IsSDKBufferingEnabled(sdk));
+        }
+
+        [Fact]
+        public void LoginConnectsTheServerAsTheUserGiven()
+        {
+            _server.Close();
+            Server connected = new Connections().Login(_server, "operator", "");
+            Assert.True(connected.Connected);
+            Assert.Equal("operator", connected.CurrentUser);
+        }
+
+        [Fact]
+        public void TagSearchHandsBackThePointPicked()
+        {
+            PointWithValues("sinusoid", 1);
+            PointWithValues("sinusoidu", 1);
+            Timer driver = new Timer { Interval = 200 };
+            driver.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Tag Search");
+                if (dialog == null)
+                    return;
+                driver.Stop();
+                Find<TextBox>(dialog).Text = "*u";
+                Find<Button>(dialog, b => b.Text == "Search").PerformClick();
+                Find<ListBox>(dialog).SelectedIndex = 0;
+                Find<Button>(dialog, b => b.Text == "OK").PerformClick();
+            };
+            driver.Start();
+            PointList found = new TagSearch().showTagSearch(new[] { _server.Name }, SearchOptions.SingleSelect);
+            driver.Dispose();
+            Assert.Equal(1, found.Count);
+            Assert.Equal("sinusoidu", found[1].Name);
+        }
+
+        [Fact]
+        public void ModuleTreeListsTheModulesOfTheServerAndTheModuleDialogCreatesOne()
+        {
+            _server.PIModuleDB.PIModules.Add("Plant", null).PIModules.Add("Unit1", null);
+            using (Form host = new Form())
+            using (MDBTreeNet tree = new MDBTreeNet { Dock = DockStyle.Fill })
+            {
+                host.Controls.Add(tree);
+                host.Show();
+                tree.ServerNames = new[] { _server.Name };
+                TreeView view = Find<TreeView>(tree);
+                TreeNode root = view.Nodes[0];
+                root.Expand();
+                TreeNode modules = root.Nodes.Cast<TreeNode>().First(n => n.Text == "Modules");
+                modules.Expand();
+                TreeNode plant = modules.Nodes.Cast<TreeNode>().First(n => n.Text == "Plant");
+                plant.Expand();
+                Assert.Contains("Unit1", plant.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal(0, tree.locateModule("\\\\" + _server.Name + "\\Plant\\Unit1"));
+                Assert.Equal("Unit1", tree.SelectedNode.getName());
+            }
+
+            using (ModuleEditDlg dlg = new ModuleEditDlg())
+            {
+                dlg.setParentNode(_server.PIModuleDB.PIModules["Plant"], _server.PIModuleDB.PIHeadingSets, false, true);
+                dlg.Show();
+                Find<TextBox>(dlg).Text = "Unit2";
+                Find<Button>(dlg, b => b.Text == "OK").PerformClick();
+                Assert.True(dlg.NewNode.IsPIUnit);
+            }
+            PIModule unit2 = _server.PIModuleDB.PIModules["Plant"].PIModules["Unit2"];
+            Assert.True(unit2.IsPIUnit);
+        }
+    }
+
+    /// <summary>Reaches the editor's internal check of the library's buffering.</summary>
+    internal static class PIArchiveEditorAccess
+    {
+        internal static bool IsSDKBufferingEnabled(PISDKClass sdk)
+        {
+            return (bool)typeof(PIArchiveEditor).GetMethod("IsSDKBufferingEnabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { sdk });
+        }
+    }
+}
