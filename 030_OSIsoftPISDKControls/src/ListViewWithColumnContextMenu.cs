@@ -29,6 +29,15 @@ namespace OSIsoft.PISDKControls
 
             _items = new ListViewItemCollectionEX(this);
 
+            // Mono keeps a list view's items and columns in the collection objects themselves, so
+            // the list view is given these two as its own, to show what they hold.
+            foreach (System.Reflection.FieldInfo field in typeof(ListView).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
+            {
+                if (field.FieldType == typeof(ListView.ListViewItemCollection))
+                    field.SetValue(this, _items);
+                else if (field.FieldType == typeof(ListView.ColumnHeaderCollection))
+                    field.SetValue(this, _chceColumns);
+            }
         }
         #endregion
 
@@ -286,7 +295,7 @@ namespace OSIsoft.PISDKControls
             System.OperatingSystem os = System.Environment.OSVersion;
             // Major version 6 and up covers Vista and later. The theme call needs the window
             // handle, so it must follow base.OnHandleCreated.
-            if (os.Version.Major >= 6)
+            if (os.Platform == PlatformID.Win32NT && os.Version.Major >= 6)
                 SetWindowTheme(this.Handle, "explorer", null);
  
         }

@@ -11,7 +11,7 @@ namespace OSIsoft.PISDKControls
     {
         /// <summary>
         /// Fills the list with the PI SDK's known servers (in single-collective mode, the members
-        /// of that collective), connected ones bold and checked, the default server selected, and
+        /// of that collective), connected ones bold and checked, and
         /// starts listening to the servers' events (opened, closed, added, removed, new default).
         /// The "Default Server" row is added when ShowDefaultServer is set.
         /// </summary>
@@ -81,10 +81,6 @@ namespace OSIsoft.PISDKControls
             if (this.itemHeight == 0)
                 this.itemHeight = this.baseHeight = this.serversList.Font.Height + 4;
             sortSrvList();
-
-            // The default server starts out selected, without raising a selection event.
-            if (!isPreLoad && serversList.SelectedItems.Count == 0 && serversList.Items.ContainsKey(defServerName))
-                serversList.Items[defServerName].Selected = true;
             isLoading = false;
         }
 

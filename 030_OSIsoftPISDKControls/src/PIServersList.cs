@@ -1433,7 +1433,8 @@ namespace OSIsoft.PISDKControls
         private void serversList_VisibleChanged(object sender, EventArgs e)
         {
             //fixes cursor display bug
-            SendMessage(serversList.Handle, LVM_SETHOTCURSOR, IntPtr.Zero, System.Windows.Forms.Cursors.Arrow.Handle);
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                SendMessage(serversList.Handle, LVM_SETHOTCURSOR, IntPtr.Zero, System.Windows.Forms.Cursors.Arrow.Handle);
             //end fix
             serversList.HoverSelection = selectedByRClick = false;
             if (serversList != null && serversList.Items.Count > 0 && serversList.Visible == true)
@@ -1497,7 +1498,8 @@ namespace OSIsoft.PISDKControls
         private void serversList_Enter(object sender, EventArgs e)
         {
             //fixes cursor display bug
-            SendMessage(serversList.Handle, LVM_SETHOTCURSOR, IntPtr.Zero, System.Windows.Forms.Cursors.Arrow.Handle);
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                SendMessage(serversList.Handle, LVM_SETHOTCURSOR, IntPtr.Zero, System.Windows.Forms.Cursors.Arrow.Handle);
             //end fix
             if (serversList.SelectedItems.Count == 0)  // might be kicked off when DropDown
                 serversList.Items[0].Selected = true;

@@ -61,7 +61,7 @@ namespace PISDK {
         fvRemoveFiltered = 0,
         fvHideFiltered = 1,
         fvAll = 2,
-        ecFilterIncludeRemovedChanged = 3,
+        ecFilterIncludeRemovedChanged = 2,
     }
 
     public enum ModuleBatchDBAttributeConstants {
@@ -963,6 +963,11 @@ namespace PISDK {
         [DispId(3)]
         Server Server {
             [DispId(3)]
+            get;
+        }
+        [DispId(5)]
+        EventPipe EventPipe {
+            [DispId(5)]
             get;
         }
     }

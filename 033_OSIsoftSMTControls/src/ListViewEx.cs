@@ -30,8 +30,8 @@ namespace OSIsoft.SMT.Controls
             {
             base.OnHandleCreated(e);
             // The explorer theme is applied only on Windows versions reporting major version 6 or
-            // higher.
-            if (Environment.OSVersion.Version.Major >= 6)
+            // higher (elsewhere the version is not Windows' and there is no theme library).
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major >= 6)
                 {
                 Win32.SetWindowTheme(this.Handle, "explorer", null);
                 }

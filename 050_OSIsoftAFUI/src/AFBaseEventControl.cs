@@ -1055,7 +1055,7 @@ namespace OSIsoft.AF.UI
 					break;
 
 				// Handle changes to the shared AF Server object
-				case AFIdentity.PISystem:
+				case AFIdentity.System:
 					AddSystemEvent(inObj as PISystem);
 					break;
 
@@ -1107,7 +1107,7 @@ namespace OSIsoft.AF.UI
 					break;
 
 				// Handle changes to the shared AF Server object
-				case AFIdentity.PISystem:
+				case AFIdentity.System:
 					RemoveSystemEvent(inObj as PISystem, bForceRemoval);
 					break;
 
@@ -1260,7 +1260,7 @@ namespace OSIsoft.AF.UI
 				return false;
 			}
 			// PISystems is marked as disconnected and will raise a caught exception if accessed while disconnected
-			if (list.ItemIdentity == AFIdentity.PISystem)
+			if (list.ItemIdentity == AFIdentity.System)
 			{
 				return true;
 			}
@@ -1623,7 +1623,7 @@ namespace OSIsoft.AF.UI
 						(object.Equals(sender, AFListOwningObject) &&
 						e.Action == AFChangeAction.CheckIn) ||
 						(e.Action == AFChangeAction.Move || e.Action == AFChangeAction.Delete ||
-						 (e.Identity == AFIdentity.PISystem && e.Action == AFChangeAction.Remove)))
+						 (e.Identity == AFIdentity.System && e.Action == AFChangeAction.Remove)))
 					{
 						// In the case of Delete we remove the event handler since the object is deleted.
 						if (e.Action == AFChangeAction.Delete)

@@ -310,14 +310,14 @@ namespace OSIsoft.AF.UI
 					// child rows.
 					switch (AFHelper.GetIdentity(row.Tag))
 					{
-						case AFIdentity.AFAttribute:
+						case AFIdentity.Attribute:
 							thereAreChildren = ((AFAttribute)row.Tag).HasChildren;
 							break;
-						case AFIdentity.AFAttributeTemplate:
+						case AFIdentity.AttributeTemplate:
 							thereAreChildren = ((AFAttributeTemplate)row.Tag).HasChildren;
 							break;
-						case AFIdentity.AFBaseElement:
-						case AFIdentity.AFElement:
+						case AFIdentity.BaseElement:
+						case AFIdentity.Element:
 							thereAreChildren = ((AFElement)row.Tag).HasChildren;
 							break;
 						case AFIdentity.EventFrame:
@@ -1106,15 +1106,15 @@ namespace OSIsoft.AF.UI
 						AFIdentity identity = AFHelper.GetIdentity(inObj);
 						switch (identity)
 						{
-							case AFIdentity.AFAnalysisRule:
+							case AFIdentity.AnalysisRule:
 								UpdateRow(inObj as AFAnalysisRule, rowIndexes);
 								break;
 
-							case AFIdentity.AFAnalysisTemplate:
+							case AFIdentity.AnalysisTemplate:
 								UpdateRow(inObj as AFAnalysisTemplate, rowIndexes);
 								break;
 
-							case AFIdentity.AFAttribute:
+							case AFIdentity.Attribute:
 								AFAttribute attr = inObj as AFAttribute;
 								if (attr == null)
 								{
@@ -1134,7 +1134,7 @@ namespace OSIsoft.AF.UI
 								}
 								break;
 
-							case AFIdentity.AFAttributeTemplate:
+							case AFIdentity.AttributeTemplate:
 								UpdateRow(inObj as AFAttributeTemplate, rowIndexes);
 								break;
 
@@ -1156,8 +1156,8 @@ namespace OSIsoft.AF.UI
 								}
 								break;
 
-							case AFIdentity.AFBaseElement:
-							case AFIdentity.AFElement:
+							case AFIdentity.BaseElement:
+							case AFIdentity.Element:
 								
 								if (DisplayAttributeValues)
 								{
@@ -1186,11 +1186,11 @@ namespace OSIsoft.AF.UI
 							case AFIdentity.AnalysisTemplateNotificationContact:
 							case AFIdentity.NotificationContactTemplate:
 							case AFIdentity.ExtendedProperty:
-							case AFIdentity.AFVersion:
+							case AFIdentity.Version:
 								UpdateGroupRows(inObj, rowIndexes);
 								break;
 
-							case AFIdentity.AFReferenceType:
+							case AFIdentity.ReferenceType:
 								if (!ShowReferenceTypes)
 									UpdateRow(inObj as AFReferenceType, rowIndexes);
 								else
@@ -1198,7 +1198,7 @@ namespace OSIsoft.AF.UI
 
 								break;
 
-							case AFIdentity.AFElementTemplate:
+							case AFIdentity.ElementTemplate:
 							case AFIdentity.AFElementBaseTemplate:
 								if (!ShowTemplates)
 									UpdateRow(inObj as AFElementTemplate, rowIndexes);
@@ -1207,23 +1207,23 @@ namespace OSIsoft.AF.UI
 
 								break;
 
-							case AFIdentity.AFPort:
+							case AFIdentity.Port:
 								UpdateRow(inObj as AFPort, rowIndexes);
 								break;
 
-							case AFIdentity.AFResult:
+							case AFIdentity.Result:
 								UpdateRow(inObj as AFResult, rowIndexes);
 								break;
 
-							case AFIdentity.AFTable:
+							case AFIdentity.Table:
 								UpdateRow(inObj as AFTable, rowIndexes);
 								break;
 
-							case AFIdentity.AFTableConnection:
+							case AFIdentity.TableConnection:
 								UpdateRow(inObj as AFTableConnection, rowIndexes);
 								break;
 
-							case AFIdentity.AFTimeRule:
+							case AFIdentity.TimeRule:
 								UpdateRow(inObj as AFTimeRule, rowIndexes);
 								break;
 

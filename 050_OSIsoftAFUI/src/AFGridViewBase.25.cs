@@ -280,7 +280,7 @@ namespace OSIsoft.AF.UI
                                 {
                                     AFElementType eltype = 0;
                                     AFIdentity iClipboardAFIdentity = ClipboardHelper.GetClipboardAFIdentity(out eltype);
-                                    if (iClipboardAFIdentity == AFIdentity.AFAnalysisRule)
+                                    if (iClipboardAFIdentity == AFIdentity.AnalysisRule)
                                     {
                                         fEnablePasteMenuItem = AFAnalysisRule.SupportsChildAnalysisRule(ar.PlugIn);
                                     }
@@ -551,7 +551,7 @@ namespace OSIsoft.AF.UI
         {
             if (afmenu != null && mCaseContext != null)
             {
-                if (AFValid(AFList) == false || (AFList.ItemIdentity != AFIdentity.AFCase && AFList.ItemIdentity != AFIdentity.AnalysisItem))
+                if (AFValid(AFList) == false || (AFList.ItemIdentity != AFIdentity.Case && AFList.ItemIdentity != AFIdentity.AnalysisItem))
                 {
                     return false;
                 }
@@ -658,7 +658,7 @@ namespace OSIsoft.AF.UI
             bool hasAResult = false;
             bool hasNonResult = false;
             bool bHasAdjustment = false;
-            bool isCaseList = (AFList.ItemIdentity == AFIdentity.AFCase);
+            bool isCaseList = (AFList.ItemIdentity == AFIdentity.Case);
             ResultStatus(selected, out hasAResult, out hasNonResult, out bHasAdjustment);
 
             if (AFList.ItemIdentity == AFIdentity.AnalysisItem)
@@ -679,7 +679,7 @@ namespace OSIsoft.AF.UI
             afmenu.AddSeparator();
 
             // New adjustments are offered for analysis items and cases.
-            if (AFList.ItemIdentity == AFIdentity.AnalysisItem || AFList.ItemIdentity == AFIdentity.AFCase)
+            if (AFList.ItemIdentity == AFIdentity.AnalysisItem || AFList.ItemIdentity == AFIdentity.Case)
             {
                 // A new adjustment needs exactly one item; a non-list selection counts as one.
                 afmenu.AddMenuItem(afmenu.Items, AFMenu.MenuCommand.NewAdjustment).Enabled = (bReadOnly == false && bEnabled && (selectedA == null || selectedA.Count == 1));
@@ -900,7 +900,7 @@ namespace OSIsoft.AF.UI
                                         (AFList.Identity == AFIdentity.HiddenNotConfigAcknowledged) || 
                                         (AFList.Identity == AFIdentity.PIPoint) || 
                                         (AFList.Identity == AFIdentity.PIServer) || 
-                                        ((AFList.Identity == AFIdentity.AFDataReference) && 
+                                        ((AFList.Identity == AFIdentity.DataReference) && 
                                             ((AFList.Identity == AFIdentity.Template) || 
                                             (AFList.Identity == AFIdentity.Model))
                                         )
@@ -1163,7 +1163,7 @@ namespace OSIsoft.AF.UI
                     {
                         switch (AFList.Identity)
                         {
-                            case AFIdentity.PISystem:
+                            case AFIdentity.System:
                             case AFIdentity.Database:
                                 if (this.AFSearchBase == null)
                                 {

@@ -197,7 +197,7 @@ namespace OSIsoft.AF.UI
                         AFResult res = null;
                         if ((AFList.Identity == (AFIdentity)kiImageIndexCreateConfig || AFList.Identity == (AFIdentity)kiImageIndexQualitySystemState) && _oAFMenu.AFObject is AFAttribute)
                             attrib = _oAFMenu.AFObject as AFAttribute;
-                        else if ((AFList.Identity == AFIdentity.AFResults) && _oAFMenu.AFObject is AFResult)
+                        else if ((AFList.Identity == AFIdentity.Results) && _oAFMenu.AFObject is AFResult)
                         {
                             res = _oAFMenu.AFObject as AFResult;
                             if (res != null)
@@ -695,13 +695,13 @@ namespace OSIsoft.AF.UI
             // AFPort. Every other identity yields null.
             switch (CollectionIdentity)
             {
-                case AFIdentity.AFAttributeTemplates:
-                case AFIdentity.AFAttributes:
+                case AFIdentity.AttributeTemplates:
+                case AFIdentity.Attributes:
                     type = typeof(AFAttributeTemplate);
                     break;
 
-                case AFIdentity.AFContacts:
-                case AFIdentity.AFPorts:
+                case AFIdentity.Contacts:
+                case AFIdentity.Ports:
                     type = typeof(AFPort);
                     break;
 
@@ -1122,11 +1122,11 @@ namespace OSIsoft.AF.UI
                 // Any other owner leaves the method with no change.
                 switch (id)
                 {
-                    case AFIdentity.AFElementTemplate:
-                    case AFIdentity.AFElement:
-                    case AFIdentity.AFEventFrame:
+                    case AFIdentity.ElementTemplate:
+                    case AFIdentity.Element:
+                    case AFIdentity.EventFrame:
                     case AFIdentity.AFEventFrameTemplate:
-                    case AFIdentity.AFTransfer:
+                    case AFIdentity.Transfer:
                         annotation = new AFAnnotation(AFListOwningObject as AFObject);
                         break;
 

@@ -1267,11 +1267,11 @@ namespace OSIsoft.AF.UI
 				AFList.ItemIdentity == (AFIdentity)kiImageIndexEventFrame;
 		}
 
-		protected void SelectRow(int index, bool select)
+		protected void SelectRow(int index, bool selected)
 		{
 			if (!ValidRow(index))
 				return;
-			Rows[index].Selected = select;
+			Rows[index].Selected = selected;
 		}
 
 		/// <summary>

@@ -878,8 +878,8 @@ namespace OSIsoft.AF.UI
             AFIdentity itemIdentity = AFList.ItemIdentity;
 
             // only supports AFDatabase, AFElement, and Librarylist
-            if ((itemIdentity != AFIdentity.AFDatabase &&
-                 itemIdentity != AFIdentity.AFElement &&
+            if ((itemIdentity != AFIdentity.Database &&
+                 itemIdentity != AFIdentity.Element &&
                 itemIdentity != AFIdentity.AFElementList)) return false;
 
             bool result = false;
@@ -1115,8 +1115,8 @@ namespace OSIsoft.AF.UI
             AFIdentity itemIdentity = aflist.ItemIdentity;
 
             // only supports AFDatabase, AFElement, and Librarylist
-            if ((itemIdentity != AFIdentity.AFDatabase &&
-                 itemIdentity != AFIdentity.AFElement &&
+            if ((itemIdentity != AFIdentity.Database &&
+                 itemIdentity != AFIdentity.Element &&
                 itemIdentity != AFIdentity.AFElementList)) return null;
 
             List<AFBaseElement> result = new List<AFBaseElement>();
@@ -1299,14 +1299,14 @@ namespace OSIsoft.AF.UI
             if (selectionIdentity == listIdentity) return true;
 
             // An element list also accepts these containing or related kinds as a selection.
-            if (listIdentity == AFIdentity.AFElement)
+            if (listIdentity == AFIdentity.Element)
             {
                 switch (selectionIdentity)
                 {
                     case AFIdentity.AFSecurityItem:
-                    case AFIdentity.AFDatabase:
+                    case AFIdentity.Database:
                     case AFIdentity.AFElementList:
-                    case AFIdentity.AFEnumerationSet:
+                    case AFIdentity.EnumerationSet:
                     case AFIdentity.AFEnumerationValueList:
                         return true;
                     default:

@@ -819,9 +819,9 @@ namespace OSIsoft.AF.UI
             if (PlugInParentIdentity != AFIdentity.None)
             {
                 if (TimeRuleParent != null)
-                    listObject = AFIdentity.TimeRulePlugIn;
+                    listObject = AFIdentity.PlugInTimeRule;
                 else if (AnalysisRuleParent != null)
-                    listObject = AFIdentity.AnalysisRulePlugIn;
+                    listObject = AFIdentity.PlugInAnalysisRule;
             }
             bool bValid = false;
             if (drgevent != null)
@@ -835,7 +835,7 @@ namespace OSIsoft.AF.UI
                     return false;
 
                 // get plural version
-                if (listIdentity == AFIdentity.Database || listIdentity == AFIdentity.PISystem)
+                if (listIdentity == AFIdentity.Database || listIdentity == AFIdentity.System)
                     listIdentity = AFHelper.GetPluralIdentity(AFList.ItemIdentity);
 
                 clipboardIdentity = ClipboardHelper.GetClipboardAFIdentity(out elementType);

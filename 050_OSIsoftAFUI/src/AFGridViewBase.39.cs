@@ -527,9 +527,9 @@ namespace OSIsoft.AF.UI
             StringBuilder stringBuilder = new StringBuilder();
 
             stringBuilder.Append(string.Format(CultureInfo.CurrentCulture, Properties.NonTranslatable.FMT_CommaSeparator,
-                AFHelper.GetIdentityString(AFIdentity.AFElement)));
+                AFHelper.GetIdentityString(AFIdentity.Element)));
             stringBuilder.Append(string.Format(CultureInfo.CurrentCulture, Properties.NonTranslatable.FMT_CommaSeparator,
-                AFHelper.GetIdentityString(AFIdentity.AFEventFrame)));
+                AFHelper.GetIdentityString(AFIdentity.EventFrame)));
             stringBuilder.Append(string.Format(CultureInfo.CurrentCulture, Properties.NonTranslatable.FMT_CommaSeparator,
                 AFHelper.GetIdentityString(AFIdentity.ElementSearch)));
             stringBuilder.Append(string.Format(CultureInfo.CurrentCulture, Properties.NonTranslatable.FMT_CommaSeparator,
@@ -550,8 +550,8 @@ namespace OSIsoft.AF.UI
 
             switch (identity)
             {
-                case AFIdentity.AFElement:
-                case AFIdentity.AFEventFrame:
+                case AFIdentity.Element:
+                case AFIdentity.EventFrame:
                 case AFIdentity.ElementSearch:
                 case AFIdentity.EventFrameSearch:
                 case AFIdentity.AnnotatedEvent:

@@ -49,7 +49,7 @@ namespace OSIsoft.AF.UI
                         item.Checked = sc.Checked;
                         // The attribute value is updated before the redraw and the save below, so
                         // both see the new checked state.
-                        UpdateElementAttributeValue(sc, updateDatabase: true);
+                        UpdateElementAttributeValue(sc, true);
 
                         if (ShowAttributeValuesChecked && ElementAttributeValuesExist())
                         {
@@ -326,7 +326,7 @@ namespace OSIsoft.AF.UI
             // The timer is stopped first so it fires only once per click; the edit starts only if
             // no double-click cancelled it in the meantime.
             timerEditStart.Stop();
-            UpdateGridControl(this.CurrentSelection as AFGridViewCell, selectionIsEdit: this.mEditCellIsCurrentSelection, ensureVisible: true, setFocus: true);
+            UpdateGridControl(this.CurrentSelection as AFGridViewCell, this.mEditCellIsCurrentSelection, true, true);
         }
         #endregion
 

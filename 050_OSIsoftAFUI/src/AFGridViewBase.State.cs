@@ -29,7 +29,6 @@ namespace OSIsoft.AF.UI
 
         private DataGridViewCellStyle mHeaderStyle = new DataGridViewCellStyle();
         private DataGridViewCellStyle mRowStyle = new DataGridViewCellStyle();
-        private AFGridView mGridViewParent;
         private bool mLoadComplete;
         private bool mErrorOccurred;
         private bool mShowAnalysisBitmapColumn = true;
@@ -490,13 +489,6 @@ namespace OSIsoft.AF.UI
                 if (value)
                     SetPostProcessEvent();
             }
-        }
-
-        /// <summary>The grid view that hosts this grid and its property pages.</summary>
-        internal AFGridView GridViewParent
-        {
-            get { return mGridViewParent; }
-            set { mGridViewParent = value; }
         }
 
         /// <summary>The database of the shown collection or object.</summary>

@@ -27,6 +27,15 @@ namespace OSIsoft.AF.UI
     public class AFGridViewCellBase : IGridCellBase, System.ICloneable
     {
         /// <summary>
+        /// A plain cell has no accessible object of its own; cells, rows and columns that have one
+        /// map this member to theirs.
+        /// </summary>
+        AccessibleObject IGridCellBase.AccessibilityObject
+        {
+            get { return null; }
+        }
+
+        /// <summary>
         /// Shared by all cells and loaded from resources on first use.
         /// </summary>
         private static Image mDefaultNullImage = null;

@@ -808,7 +808,7 @@ namespace OSIsoft.AF.UI
 
                         #region AFCollectiveMembers
 
-                        case AFIdentity.AFCollectiveMembers:
+                        case AFIdentity.CollectiveMembers:
                             DisplayAFCollectiveMembers(collection as OSIsoft.AF.Collective.AFCollectiveMembers);
                             break;
 
@@ -831,7 +831,7 @@ namespace OSIsoft.AF.UI
 
                         #region AFDatabases
 
-                        case AFIdentity.AFDatabases:
+                        case AFIdentity.Databases:
                             DisplayAFDatabases(collection as AFDatabases);
                             break;
 
@@ -839,7 +839,7 @@ namespace OSIsoft.AF.UI
 
                         #region AFElements
 
-                        case AFIdentity.AFElements:
+                        case AFIdentity.Elements:
                             DisplayElements(collection as OSIsoft.AF.Asset.AFElements);
                             break;
 
@@ -871,7 +871,7 @@ namespace OSIsoft.AF.UI
 
                         #region AFLibraries
 
-                        case AFIdentity.AFLibraries:
+                        case AFIdentity.Libraries:
                             DisplayAFLibraries(collection as AFLibraries);
                             break;
 
@@ -887,7 +887,7 @@ namespace OSIsoft.AF.UI
 
                         #region AFPlugIns
 
-                        case AFIdentity.DataReferencePlugIns:
+                        case AFIdentity.PlugInsDataReference:
                         case AFIdentity.NotificationContactTemplatePlugIns:
                         case AFIdentity.NotificationRuleSubscriberPlugIns:
                         case AFIdentity.TableLookupPlugIns:
@@ -1075,9 +1075,9 @@ namespace OSIsoft.AF.UI
                             #region PISystems
 
 
-                            case AFIdentity.PISystems:
+                            case AFIdentity.Systems:
                                 AddPISystemColumns();
-                                addColumnsIdentity = AFIdentity.PISystem;
+                                addColumnsIdentity = AFIdentity.System;
                                 break;
                             #endregion
 
@@ -1153,7 +1153,7 @@ namespace OSIsoft.AF.UI
 
                             #region AM - AFElements
 
-                            case AFIdentity.AFElements:
+                            case AFIdentity.Elements:
                             case AFIdentity.AFSearchElements:
                                 AddElementColumns();
                                 addColumnsIdentity = AFIdentity.Element;
@@ -1218,7 +1218,7 @@ namespace OSIsoft.AF.UI
                             #region AFCategories-AFDataReferences
                             case AFIdentity.AFDataReferences:
 
-                                addColumnsIdentity = AFIdentity.AFDataReference;
+                                addColumnsIdentity = AFIdentity.DataReference;
                                 AddCategoryColumns();
                                 break;
                             #endregion
@@ -1245,7 +1245,7 @@ namespace OSIsoft.AF.UI
 
                             case AFIdentity.ContactTemplates:
 
-                                addColumnsIdentity = AFIdentity.AFAttributeTemplate;
+                                addColumnsIdentity = AFIdentity.AttributeTemplate;
                                 AddCategoryColumns();
                                 break;
                             #endregion
@@ -1267,7 +1267,7 @@ namespace OSIsoft.AF.UI
                             #endregion
 
                             #region AFContacts
-                            case AFIdentity.AFContacts:
+                            case AFIdentity.Contacts:
                                 AddContactColumns();
                                 addColumnsIdentity = AFIdentity.NotificationContact;
                                 break;
@@ -1275,10 +1275,10 @@ namespace OSIsoft.AF.UI
 
                             #region AFDatabases
 
-                            case AFIdentity.AFDatabases:
+                            case AFIdentity.Databases:
 
                                 AddDatabaseColumns();
-                                addColumnsIdentity = AFIdentity.AFDatabase;
+                                addColumnsIdentity = AFIdentity.Database;
                                 break;
                             #endregion
 
@@ -1311,10 +1311,10 @@ namespace OSIsoft.AF.UI
 
                             #region AFLibraries
 
-                            case AFIdentity.AFLibraries:
+                            case AFIdentity.Libraries:
 
                                 AddLibraryColumns();
-                                addColumnsIdentity = AFIdentity.AFLibrary;
+                                addColumnsIdentity = AFIdentity.Library;
                                 break;
                             #endregion
 
@@ -1343,10 +1343,10 @@ namespace OSIsoft.AF.UI
                             #endregion
 
                             #region AFPlugIns-AFDataReferencePlugIns
-                            case AFIdentity.DataReferencePlugIns:
+                            case AFIdentity.PlugInsDataReference:
 
                                 AddPlugInColumns();
-                                addColumnsIdentity = AFIdentity.DataReferencePlugIn;
+                                addColumnsIdentity = AFIdentity.PlugInDataReference;
                                 break;
                             #endregion
 

@@ -695,7 +695,7 @@ namespace OSIsoft.AF.UI
             {
                 this.SuspendLayout();
                 BeginUpdate();
-                mCollectionIdentity = AFIdentity.PISystem;
+                mCollectionIdentity = AFIdentity.System;
 
                 AddPISystemColumns();
                 // The columns are still rebuilt for a null collection, so the list shows empty
@@ -883,7 +883,7 @@ namespace OSIsoft.AF.UI
             {
                 this.SuspendLayout();
                 BeginUpdate();
-                mCollectionIdentity = AFIdentity.AFPIPoint;
+                mCollectionIdentity = AFIdentity.PIPoint;
 
                 AddAFPIPointColumns();
 
@@ -1163,7 +1163,7 @@ namespace OSIsoft.AF.UI
                     // A path cell is added only outside element collections with ShowPath set. No
                     // header is added for it here, so when it is present the later cells sit one
                     // column to the right.
-                    if (mCollectionIdentity != AFIdentity.AFElement && ShowPath)
+                    if (mCollectionIdentity != AFIdentity.Element && ShowPath)
                     {
                         item.SubItems.Add(database.GetPath());
                     }

@@ -39,7 +39,7 @@ namespace OSIsoft.AF.UI
             {
                 switch (identity)
                 {
-                    case AFIdentity.PISystem:
+                    case AFIdentity.System:
                         // When the list mixes servers and systems, both kinds use the common row
                         // format so their columns line up.
                         if (!PIServerAndSystemCollection)
@@ -48,11 +48,11 @@ namespace OSIsoft.AF.UI
                             AddPICommon(afobject);
                         break;
 
-                    case AFIdentity.AFAdjustment:
+                    case AFIdentity.Adjustment:
                         AddAFAdjustment(afobject as AFAdjustment);
                         break;
 
-                    case AFIdentity.AFAnalysis:
+                    case AFIdentity.Analysis:
                         AddAFAnalysis(afobject as AFAnalysis);
                         break;
                     case AFIdentity.AFDatabaseTemplate:
@@ -60,23 +60,23 @@ namespace OSIsoft.AF.UI
                     case AFIdentity.AFElementCategoriesTemplate:
                         AddAFTemplates(afobject);
                         break;
-                    case AFIdentity.AFAnalysisTemplate:
+                    case AFIdentity.AnalysisTemplate:
                         AddAFAnalysisTemplate(afobject as AFAnalysisTemplate);
                         break;
 
-                    case AFIdentity.AFBaseElement:
+                    case AFIdentity.BaseElement:
                         AddBaseElement(afobject as AFBaseElement);
                         break;
 
-                    case AFIdentity.AFElement:
+                    case AFIdentity.Element:
                         AddElement(afobject as AFElement);
                         break;
 
-                    case AFIdentity.AFAttribute:
+                    case AFIdentity.Attribute:
 						AddAFAttribute(afobject as AFAttribute);
                         break;
 
-                    case AFIdentity.AFCase:
+                    case AFIdentity.Case:
                         AddAFCase(afobject as AFCase);
                         break;
 
@@ -86,26 +86,26 @@ namespace OSIsoft.AF.UI
                         break;
 
                     case AFIdentity.AFCategoryDefault:
-                    case AFIdentity.AFCategory:
+                    case AFIdentity.Category:
                     case AFIdentity.AFAnalysisCategoryTemplate:
                     case AFIdentity.AFElementCategoryTemplate:
                     case AFIdentity.AFElementCategoryTemplateDefault:
                         AddAFCategory(afobject as AFCategory);
                         break;
 
-                    case AFIdentity.AFCollectiveMember:
+                    case AFIdentity.CollectiveMember:
                         AddAFCollectiveMember(afobject as AFCollectiveMember);
                         break;
 
-                    case AFIdentity.AFConnection:
+                    case AFIdentity.Connection:
                         AddAFConnection(afobject as AFConnection);
                         break;
 
-                    case AFIdentity.AFContact:
+                    case AFIdentity.Contact:
                         AddAFContact(afobject as AFContact);
                         break;
 
-                    case AFIdentity.AFPlugIn:
+                    case AFIdentity.PlugIn:
                         AddAFPlugIn(afobject as AFPlugIn, null);
                         break;
 
@@ -127,28 +127,28 @@ namespace OSIsoft.AF.UI
                             break;
                         }
 
-                    case AFIdentity.AFDatabase:
+                    case AFIdentity.Database:
                         AddAFDatabase(afobject as AFDatabase);
                         break;
 
-                    case AFIdentity.AFElementTemplate:
+                    case AFIdentity.ElementTemplate:
                     case AFIdentity.AFEventFrameTemplate:
 						AddAFElementTemplate(afobject as AFElementTemplate);
                         break;
 
-                    case AFIdentity.AFEnumerationSet:
+                    case AFIdentity.EnumerationSet:
                         AddAFEnumerationSet(afobject as AFEnumerationSet);
                         break;
 
-                    case AFIdentity.AFEventFrame:
+                    case AFIdentity.EventFrame:
                         AddAFEventFrame(afobject as AFEventFrame);
                         break;
 
-                    case AFIdentity.AFLayer:
+                    case AFIdentity.Layer:
                         AddAFLayer(afobject as AFLayer);
                         break;
 
-                    case AFIdentity.AFLibrary:
+                    case AFIdentity.Library:
                         AddAFLibrary(afobject as AFLibrary);
                         break;
 
@@ -156,7 +156,7 @@ namespace OSIsoft.AF.UI
                         AddElement(afobject as AFElement);
                         break;
 
-                    case AFIdentity.AFNotification:
+                    case AFIdentity.Notification:
                         AddAFNotification(afobject as AFNotification);
                         break;
 
@@ -165,39 +165,39 @@ namespace OSIsoft.AF.UI
 						AddAFPlugIn(afobject as AFPlugIn, null);       // since were adding individually
                         break;
 
-                    case AFIdentity.AFPort:
+                    case AFIdentity.Port:
                         AddAFPort(afobject as AFPort);
                         break;
 
-                    case AFIdentity.AFReferenceType:
+                    case AFIdentity.ReferenceType:
                         AddAFReferenceType(afobject as AFReferenceType);
                         break;
 
-                    case AFIdentity.AFSecurityIdentity:
+                    case AFIdentity.SecurityIdentity:
 						AddAFSecurityIdentity(afobject as AFSecurityIdentity);
                         break;
 
-                    case AFIdentity.AFSecurityMapping:
+                    case AFIdentity.SecurityMapping:
 						AddAFSecurityMapping(afobject as AFSecurityMapping);
                         break;
 
-                    case AFIdentity.AFTable:
+                    case AFIdentity.Table:
 						AddAFTable(afobject as AFTable);
                         break;
 
-                    case AFIdentity.AFTableConnection:
+                    case AFIdentity.TableConnection:
 						AddAFTableConnection(afobject as AFTableConnection);
                         break;
 
-                    case AFIdentity.AFTransfer:
+                    case AFIdentity.Transfer:
                         // Transfers are routed by what the current list holds. A list of transfers
                         // adds a transfer row, and a list of base elements adds a base element
                         // row. With no valid list, a transfer row is added. A valid list of any
                         // other item identity adds nothing.
                         var aflist = mCollection as IAFList;
-                        if (AFValid(aflist) && aflist.ItemIdentity == AFIdentity.AFTransfer)
+                        if (AFValid(aflist) && aflist.ItemIdentity == AFIdentity.Transfer)
                             AddAFTransfer(afobject as AFTransfer);
-                        else if (AFValid(aflist) && aflist.ItemIdentity == AFIdentity.AFBaseElement)
+                        else if (AFValid(aflist) && aflist.ItemIdentity == AFIdentity.BaseElement)
                             AddBaseElement(afobject as AFBaseElement);
                         else if (!AFValid(aflist))
                             AddAFTransfer(afobject as AFTransfer);
@@ -215,7 +215,7 @@ namespace OSIsoft.AF.UI
                         AddUOMGroup(afobject as UOMGroup);
                         break;
 
-                    case AFIdentity.AFPIPoint:
+                    case AFIdentity.PIPoint:
                         AddAFPIPoint(afobject);
                         break;
 
@@ -310,8 +310,8 @@ namespace OSIsoft.AF.UI
                 AFIdentity identity = AFHelper.GetIdentity(this.AFCollection);
 
                 // could this be self refresh?
-                if ((!PIServerAndSystemCollection && identity == AFIdentity.AFNamedCollectionList) ||
-                    identity == AFIdentity.AFCollectionList)
+                if ((!PIServerAndSystemCollection && identity == AFIdentity.NamedCollectionList) ||
+                    identity == AFIdentity.CollectionList)
                 {
                     bool okayToAdd = true;
                     IAFList aflist = this.AFCollection as IAFList;
@@ -321,7 +321,7 @@ namespace OSIsoft.AF.UI
                         // An adjustment under a case is inserted into the underlying list if it is
                         // not already there. The IndexOf check keeps it from being stored twice.
                         // okayToAdd is cleared, so the row is also added below.
-                        if (aflist.ItemIdentity == AFIdentity.AFAdjustment)
+                        if (aflist.ItemIdentity == AFIdentity.Adjustment)
                         {
                             AFAdjustment adjustment = afobject as AFAdjustment;
                             if (adjustment != null && aflist.Parent as AFCase != null)
@@ -360,7 +360,7 @@ namespace OSIsoft.AF.UI
             // other identity is rejected.
             if (aflist.ItemIdentity == AFIdentity.PIServerAndSystem)
             {
-                if (identity == AFIdentity.PISystem || identity == AFIdentity.PIServer)
+                if (identity == AFIdentity.System || identity == AFIdentity.PIServer)
                     valid = true;
                 else            // can't do anything
                     valid = false;
@@ -563,32 +563,32 @@ namespace OSIsoft.AF.UI
 			AFIdentity identity = AFHelper.GetIdentity(inObj);
             switch (identity)
             {
-                case AFIdentity.AFAdjustment:
+                case AFIdentity.Adjustment:
                     UpdateAFAdjustment(item, inObj as AFAdjustment);
                     break;
 
-                case AFIdentity.AFBaseElement:
+                case AFIdentity.BaseElement:
                     UpdateAFBaseElement(item, inObj as AFBaseElement);
                     break;
 
-                case AFIdentity.AFElement:
+                case AFIdentity.Element:
                     UpdateAFElement(item, inObj as AFElement);
                     break;
 
-                case AFIdentity.AFAttribute:
+                case AFIdentity.Attribute:
                     UpdateAFAttribute(item, inObj as AFAttribute);
                     break;
 
-                case AFIdentity.AFAttributeTemplate:
+                case AFIdentity.AttributeTemplate:
                     UpdateAFAttributeTemplate(item, inObj as AFAttributeTemplate);
                     break;
 
-                case AFIdentity.AFCase:
+                case AFIdentity.Case:
                     UpdateAFCase(item, inObj as AFCase);
                     break;
 
                 case AFIdentity.AFCategoryDefault:
-                case AFIdentity.AFCategory:
+                case AFIdentity.Category:
                     UpdateAFCategory(item, inObj as AFCategory);
                     break;
 
@@ -602,36 +602,36 @@ namespace OSIsoft.AF.UI
                     UpdateAFCategory(item, inObj as AFCategory);
                     break;
 
-                case AFIdentity.AFCollectiveMember:
+                case AFIdentity.CollectiveMember:
                     UpdateAFCollectiveMember(item, inObj as AFCollectiveMember);
                     break;
 
-                case AFIdentity.AFConnection:
+                case AFIdentity.Connection:
                     UpdateAFConnection(item, inObj as AFConnection);
                     break;
 
-                case AFIdentity.AFDatabase:
+                case AFIdentity.Database:
                     UpdateAFDatabase(item, inObj as AFDatabase);
                     break;
 
-                case AFIdentity.AFElementTemplate:
+                case AFIdentity.ElementTemplate:
                 case AFIdentity.AFEventFrameTemplate:
                     UpdateAFElementTemplate(item, inObj as AFElementTemplate);
                     break;
 
-                case AFIdentity.AFEnumerationSet:
+                case AFIdentity.EnumerationSet:
                     UpdateAFEnumerationSet(item, inObj as AFEnumerationSet);
                     break;
 
-                case AFIdentity.AFEventFrame:
+                case AFIdentity.EventFrame:
                     UpdateAFEventFrame(item, inObj as AFEventFrame);
                     break;
 
-                case AFIdentity.AFLayer:
+                case AFIdentity.Layer:
                     UpdateAFLayer(item, inObj as AFLayer);
                     break;
 
-                case AFIdentity.AFLibrary:
+                case AFIdentity.Library:
                     UpdateAFLibrary(item, inObj as AFLibrary);
                     break;
 
@@ -639,7 +639,7 @@ namespace OSIsoft.AF.UI
                     UpdateAFElement(item, inObj as AFElement);
                     break;
 
-                case AFIdentity.AFAnalysis:
+                case AFIdentity.Analysis:
                     UpdateAFAnalysis(item, inObj as AFAnalysis);
                     break;
 
@@ -647,35 +647,35 @@ namespace OSIsoft.AF.UI
                     UpdatePIServer(item, inObj as PIServer);
                     break;
 
-                case AFIdentity.AFPort:
+                case AFIdentity.Port:
                     UpdateAFPort(item, inObj as AFPort);
                     break;
 
-                case AFIdentity.AFReferenceType:
+                case AFIdentity.ReferenceType:
                     UpdateAFReferenceType(item, inObj as AFReferenceType);
                     break;
 
-                case AFIdentity.AFSecurityIdentity:
+                case AFIdentity.SecurityIdentity:
                     UpdateAFSecurityIdentity(item, inObj as AFSecurityIdentity);
                     break;
 
-                case AFIdentity.AFSecurityMapping:
+                case AFIdentity.SecurityMapping:
                     UpdateAFSecurityMapping(item, inObj as AFSecurityMapping);
                     break;
 
-                case AFIdentity.PISystem:
+                case AFIdentity.System:
                     UpdatePISystem(item, inObj as PISystem);
                     break;
 
-                case AFIdentity.AFTable:
+                case AFIdentity.Table:
                     UpdateAFTable(item, inObj as AFTable);
                     break;
 
-                case AFIdentity.AFTableConnection:
+                case AFIdentity.TableConnection:
                     UpdateAFTableConnection(item, inObj as AFTableConnection);
                     break;
 
-                case AFIdentity.AFTransfer:
+                case AFIdentity.Transfer:
                     UpdateAFTransfer(item, inObj as AFTransfer);
                     break;
 
@@ -787,7 +787,7 @@ namespace OSIsoft.AF.UI
             // Only a SetDefault on a system or a database changes which row shows the default
             // bitmap.
             return e.Action == AFChangeAction.SetDefault
-                && (e.Identity == AFIdentity.PISystem || e.Identity == AFIdentity.AFDatabase);
+                && (e.Identity == AFIdentity.System || e.Identity == AFIdentity.Database);
         }
 
         #endregion
@@ -858,9 +858,9 @@ namespace OSIsoft.AF.UI
                 // through IAFList, and anything else is not a named collection list.
                 var afCollection = this.AFCollection as AFCollection;
                 if (afCollection != null)
-                    return afCollection.Identity == AFIdentity.AFNamedCollectionList;
+                    return afCollection.Identity == AFIdentity.NamedCollectionList;
 
-                return this.AFCollection is IAFList && ((IAFList)this.AFCollection).Identity == AFIdentity.AFNamedCollectionList;
+                return this.AFCollection is IAFList && ((IAFList)this.AFCollection).Identity == AFIdentity.NamedCollectionList;
             }
         }
 

@@ -111,7 +111,7 @@ namespace OSIsoft.AF.UI
 				}
 
 				if (mergeIndex == (int)AFMenu.MenuCommand.Import && menu != null &&
-					AFContext is AFAnalysis && (this.mCollectionIdentity == AFIdentity.AFAnalysis || 
+					AFContext is AFAnalysis && (this.mCollectionIdentity == AFIdentity.Analysis || 
 												this.mCollectionIdentity == AFIdentity.AFAnalysisCollection))
 				{
 					// Save the global import flag so the finally block always puts it back, even
@@ -153,7 +153,7 @@ namespace OSIsoft.AF.UI
 						{
 							// Only when the list shows an AFElements collection is the new element
 							// added directly as a row; other views ask for a rename instead.
-							bool createProperty = AFHelper.GetIdentity(mCollection) == AFIdentity.AFElements;
+							bool createProperty = AFHelper.GetIdentity(mCollection) == AFIdentity.Elements;
 
 							try
 							{
@@ -1245,7 +1245,7 @@ namespace OSIsoft.AF.UI
 					}
 				}
 
-				if (e.Identity == AFIdentity.PISystem)
+				if (e.Identity == AFIdentity.System)
 				{
 					PISystems systems = owner as PISystems;
 
@@ -1456,7 +1456,7 @@ namespace OSIsoft.AF.UI
 			if (PIServerAndSystemCollection)
 			{
 				// Some collections are combinations of Servers and Systems
-				return e.Identity == AFIdentity.PIPointServer || e.Identity == AFIdentity.PISystem;
+				return e.Identity == AFIdentity.PIPointServer || e.Identity == AFIdentity.System;
 			}
 
 			// Otherwise scan up the ownership hierarchy for a match
@@ -1464,7 +1464,7 @@ namespace OSIsoft.AF.UI
 
 			// Event-frame events are owned when the list holds event frames and is owned by a
 			// case.
-			if (e.Identity == AFIdentity.AFEventFrame && tag != null)
+			if (e.Identity == AFIdentity.EventFrame && tag != null)
 			{
 				IAFList list = this.AFCollection as IAFList;
 
@@ -1507,7 +1507,7 @@ namespace OSIsoft.AF.UI
 				if (list != null)
 				{
 					// An adjustment result counts only for an event-frame list.
-					if (list.ItemIdentity == AFIdentity.AFEventFrame)
+					if (list.ItemIdentity == AFIdentity.EventFrame)
 					{
 						return true;
 					}
@@ -1544,7 +1544,7 @@ namespace OSIsoft.AF.UI
 			// collection type.
 			if (PIServerAndSystemCollection)
 			{
-				return identity == AFIdentity.PIPointServer || identity == AFIdentity.PISystem;
+				return identity == AFIdentity.PIPointServer || identity == AFIdentity.System;
 			}
 
             return BelongsInThisCollection(identity);

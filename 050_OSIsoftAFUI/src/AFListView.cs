@@ -495,7 +495,7 @@ namespace OSIsoft.AF.UI
 						return mCollection;
 					}
                     // 6. if the list contains a Null contact, null role or a null mapping entry, then return the entire collection
-                    else if (lObjectIdentity == AFIdentity.AFRole || lObjectIdentity == AFIdentity.AFNotification
+                    else if (lObjectIdentity == AFIdentity.AFRole || lObjectIdentity == AFIdentity.Notification
                             || lObjectIdentity == AFIdentity.AFSecurityEntry || lObjectIdentity == AFIdentity.AFMapping)
                     {
                         return mCollection;

@@ -76,6 +76,9 @@ namespace OSIsoft.AF.UI
             set { mRegistryID = value ?? string.Empty; }
         }
 
+        /// <summary>The grid view that hosts this page (its grid or one of its property sub-pages).</summary>
+        internal AFGridView GridViewParent { get; set; }
+
         /// <summary>The title of the page, shown on its tab in a property sheet.</summary>
         [DefaultValue(""), Category("AF")]
         public virtual string Title { get; set; } = string.Empty;

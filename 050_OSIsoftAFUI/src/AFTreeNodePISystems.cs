@@ -18,7 +18,7 @@ namespace OSIsoft.AF.UI
 		{
 			// There is always a placeholder, so the servers are enumerated only when the node is
 			// first expanded.
-			Text = AFHelper.GetIdentityString(AFIdentity.PISystem);
+			Text = AFHelper.GetIdentityString(AFIdentity.System);
 			Nodes.Add(new DummyNode());
 
 			// add node to the treeview

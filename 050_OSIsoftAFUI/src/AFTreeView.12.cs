@@ -152,11 +152,11 @@ namespace OSIsoft.AF.UI
 
                 switch (identity)
                 {
-                    case AFIdentity.PISystem:
+                    case AFIdentity.System:
                         return FindPISystem(afobject as PISystem, startingNode);
                     case AFIdentity.PISystemList:
                         return FindPISystems(afobject as PISystem, startingNode);
-                    case AFIdentity.AFAnalysis:
+                    case AFIdentity.Analysis:
                         {
                             return FindNodeAnalysis(afobject as AFAnalysis, startingNode);
                         }
@@ -164,7 +164,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeAnalyses(afobject as AFAnalyses, startingNode);
                         }
-                    case AFIdentity.AFAnalysisTemplate:
+                    case AFIdentity.AnalysisTemplate:
                         {
                             return FindNodeAnalysisTemplate(afobject, startingNode, afcontext, affilter);
                         }
@@ -183,15 +183,15 @@ namespace OSIsoft.AF.UI
                             }
                             break;
                         }
-                    case AFIdentity.AFAttribute:
+                    case AFIdentity.Attribute:
                         {
                             return FindNodeAttribute(afobject as AFAttribute, startingNode);
                         }
-                    case AFIdentity.AFAttributeList:
+                    case AFIdentity.AttributeList:
                         {
                             return FindNodeAttributes(afobject as AFAttributes, startingNode);
                         }
-                    case AFIdentity.AFAttributeTemplate:
+                    case AFIdentity.AttributeTemplate:
                         {
                             return FindNodeAttributeTemplate(afobject as AFAttributeTemplate, startingNode);
                         }
@@ -199,7 +199,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeAttributeTemplates(afobject as AFAttributeTemplates, startingNode);
                         }
-                    case AFIdentity.AFCase:
+                    case AFIdentity.Case:
                         {
                             return FindNodeCase(afobject as AFCase, startingNode);
                         }
@@ -207,7 +207,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeCaseSearch(afobject as AFCaseSearch, startingNode);
                         }
-                    case AFIdentity.AFCategory:
+                    case AFIdentity.Category:
                     case AFIdentity.AFCategories_CategorySet:
                     case AFIdentity.AFAnalysisTemplateDependentCategory:
                     case AFIdentity.AFCategories_Category:
@@ -235,7 +235,7 @@ namespace OSIsoft.AF.UI
                             }
                             break;
                         }
-                    case AFIdentity.AFDatabase:
+                    case AFIdentity.Database:
                         {
                             return FindNodeDatabase(afobject as AFDatabase, startingNode);
                         }
@@ -243,8 +243,8 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeDatabases(afobject as AFDatabases, startingNode);
                         }
-                    case AFIdentity.AFElement:
-                    case AFIdentity.AFModel:
+                    case AFIdentity.Element:
+                    case AFIdentity.Model:
                         {
                             // Models are found the same way as elements.
                             return FindNodeElement(afobject as AFElement, startingNode, false, bFirstLevelOnly);
@@ -253,7 +253,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeElements(afobject as AFElements, startingNode);
                         }
-                    case AFIdentity.AFElementTemplate:
+                    case AFIdentity.ElementTemplate:
                     case AFIdentity.AFEventFrameTemplate:
                     case AFIdentity.AFElementTemplate_ElementTemplateList:
                     case AFIdentity.AFElementTemplate_ChildrenElementTemplateList:
@@ -278,7 +278,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindBaseElementCollection(afobject as IAFList, startingNode);
                         }
-                    case AFIdentity.AFEnumerationSet:
+                    case AFIdentity.EnumerationSet:
                         {
                             return FindNodeEnumerationSet(afobject as AFEnumerationSet, startingNode);
                         }
@@ -286,7 +286,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeEnumerationSets(afobject as AFEnumerationSets, startingNode);
                         }
-                    case AFIdentity.AFEventFrame:
+                    case AFIdentity.EventFrame:
                         {
                             return FindNodeEventFrame(afobject as AFEventFrame, startingNode, false);
                         }
@@ -298,7 +298,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeEventFrameSearch(afobject as AFEventFrameSearch, startingNode);
                         }
-                    case AFIdentity.AFEventFrameSearchResult:
+                    case AFIdentity.EventFrameSearchResult:
                         {
                             return FindNodeSearchResult(afobject as AFSearchResult, startingNode);
                         }
@@ -317,7 +317,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodePlugInsCollection(afobject as AFPlugInsCollection, startingNode);
                         }
-                    case AFIdentity.AFPort:
+                    case AFIdentity.Port:
                         {
                             return FindNodePort(afobject as AFPort, startingNode);
                         }
@@ -333,7 +333,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodePIPointSearches(afobject as PIPointSearches, startingNode);
                         }
-                    case AFIdentity.AFReferenceType:
+                    case AFIdentity.ReferenceType:
                         {
                             return FindNodeReferenceType(afobject as AFReferenceType, startingNode);
                         }
@@ -341,7 +341,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeReferenceTypes(afobject as AFReferenceTypes, startingNode);
                         }
-                    case AFIdentity.AFTable:
+                    case AFIdentity.Table:
                         {
                             return FindNodeTable(afobject as AFTable, startingNode);
                         }
@@ -349,7 +349,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeTables(afobject as AFTables, startingNode);
                         }
-                    case AFIdentity.AFTableConnection:
+                    case AFIdentity.TableConnection:
                         {
                             return FindNodeTableConnection(afobject as AFTableConnection, startingNode);
                         }
@@ -357,7 +357,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeTableConnections(afobject as AFTableConnections, startingNode);
                         }
-                    case AFIdentity.AFTransfer:
+                    case AFIdentity.Transfer:
                         {
                             return FindNodeTransfer(afobject as AFTransfer, startingNode);
                         }
@@ -373,7 +373,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeTransferSearches(afobject as AFTransferSearches, startingNode);
                         }
-                    case AFIdentity.AFLayer:
+                    case AFIdentity.Layer:
                         {
                             return FindNodeLayer(afobject as AFLayer, startingNode);
                         }
@@ -381,11 +381,11 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeLayers(afobject as AFLayers, startingNode);
                         }
-                    case AFIdentity.AFUOM:
+                    case AFIdentity.UOM:
                         {
                             return FindNodeUOM(afobject as UOM, startingNode);
                         }
-                    case AFIdentity.AFUOMClass:
+                    case AFIdentity.UOMClass:
                         {
                             return FindNodeUOMClass(afobject as UOMClass, startingNode);
                         }
@@ -569,7 +569,7 @@ namespace OSIsoft.AF.UI
                 
                 // Systems are matched by ID, not by reference, because the node may hold a
                 // different instance of the same system.
-                if (node != null && node.Identity == AFIdentity.PISystem && node.AFObject != null && afObj.ID == AFHelper.GetID(node.AFObject))
+                if (node != null && node.Identity == AFIdentity.System && node.AFObject != null && afObj.ID == AFHelper.GetID(node.AFObject))
                 {
                     return node;
                 }
@@ -651,7 +651,7 @@ namespace OSIsoft.AF.UI
             }
             else if (parentNode != null)
             {
-                if (parentNode.Identity == AFIdentity.PISystem ||
+                if (parentNode.Identity == AFIdentity.System ||
                     parentNode.Identity == AFIdentity.PISystemList)
                 {
                     parentNode = FindNodeDatabases(afObj.PISystem.Databases, parentNode);
@@ -698,7 +698,7 @@ namespace OSIsoft.AF.UI
                         // even when it is null.
                         return FindNodeDatabase(afObj, node);
                     }
-                    else if (node.Identity == AFIdentity.AFDatabase)
+                    else if (node.Identity == AFIdentity.Database)
                     {
                         AFDatabase database = node.AFObject as AFDatabase;
                         // Databases are matched by ID.
@@ -734,7 +734,7 @@ namespace OSIsoft.AF.UI
             }
             else if (parentNode != null)
             {
-                if (parentNode.Identity == AFIdentity.PISystem ||
+                if (parentNode.Identity == AFIdentity.System ||
                     parentNode.Identity == AFIdentity.PISystemList ||
                     parentNode.Identity == AFIdentity.AFDatabaseList)
                 {
@@ -821,10 +821,10 @@ namespace OSIsoft.AF.UI
             }
             else if (parentNode != null)
             {
-                if (parentNode.Identity == AFIdentity.PISystem ||
+                if (parentNode.Identity == AFIdentity.System ||
                     parentNode.Identity == AFIdentity.PISystemList ||
                     parentNode.Identity == AFIdentity.AFDatabaseList ||
-                    parentNode.Identity == AFIdentity.AFDatabase)
+                    parentNode.Identity == AFIdentity.Database)
                 {
                     parentNode = FindNodeAnalyses(GetAnalyses(afObj.Database), parentNode);
                     if (parentNode != null)
@@ -874,7 +874,7 @@ namespace OSIsoft.AF.UI
                             return findNode;
                         }
                     }
-                    else if (node.Identity == AFIdentity.AFAnalysis)
+                    else if (node.Identity == AFIdentity.Analysis)
                     {
                         AFAnalysis analysis = node.AFObject as AFAnalysis;
                         // Analyses are matched by ID.
@@ -905,7 +905,7 @@ namespace OSIsoft.AF.UI
             }
             else if (parentNode != null)
             {
-                if (parentNode.Identity == AFIdentity.PISystem ||
+                if (parentNode.Identity == AFIdentity.System ||
                     parentNode.Identity == AFIdentity.PISystemList ||
                     parentNode.Identity == AFIdentity.AFDatabaseList)
                 {
@@ -1001,7 +1001,7 @@ namespace OSIsoft.AF.UI
                     System.Collections.IList afinfo = afObj as System.Collections.IList;
                     // For a list of analyses, the starting point is the analyses list of the first
                     // item's database. An empty list leaves the parent unresolved.
-                    if (afinfo.Count > 0 && AFHelper.GetListIdentity(afinfo) == AFIdentity.AFAnalysis)
+                    if (afinfo.Count > 0 && AFHelper.GetListIdentity(afinfo) == AFIdentity.Analysis)
                     {
                         AFAnalysis analysis = afinfo[0] as AFAnalysis;
                         if (analysis != null)
@@ -1018,10 +1018,10 @@ namespace OSIsoft.AF.UI
             }
             else if (parentNode != null)
             {
-                if (parentNode.Identity == AFIdentity.PISystem ||
+                if (parentNode.Identity == AFIdentity.System ||
                     parentNode.Identity == AFIdentity.PISystemList ||
                     parentNode.Identity == AFIdentity.AFDatabaseList ||
-                    parentNode.Identity == AFIdentity.AFDatabase)
+                    parentNode.Identity == AFIdentity.Database)
                 {
                     parentNode = FindNodeAnalysisTemplates(afent.Database.AnalysisTemplates, parentNode);
                     if (parentNode != null)
@@ -1081,7 +1081,7 @@ namespace OSIsoft.AF.UI
                             return node;
                         }
                     }
-                    else if (node.Identity == AFIdentity.AFAnalysisTemplate)
+                    else if (node.Identity == AFIdentity.AnalysisTemplate)
                     {
                         AFAnalysisTemplate analysis = node.AFObject as AFAnalysisTemplate;
                         // Analysis templates are matched by ID.

@@ -397,9 +397,9 @@ namespace OSIsoft.AF.UI
                 // Parents above database level (server list, server, database list) are replaced
                 // by the database node. Any other parent is searched as given.
                 if (parentNode != null
-                    && (parentNode.Identity == AFIdentity.PISystems ||
-                        parentNode.Identity == AFIdentity.PISystem ||
-                        parentNode.Identity == AFIdentity.AFDatabases))
+                    && (parentNode.Identity == AFIdentity.Systems ||
+                        parentNode.Identity == AFIdentity.System ||
+                        parentNode.Identity == AFIdentity.Databases))
                 {
                     parentNode = FindNodeDatabase(afObj.Database, parentNode);
                     if (parentNode != null)
@@ -470,7 +470,7 @@ namespace OSIsoft.AF.UI
                             }
                         }
                     }
-                    else if (afNode.Identity == AFIdentity.AFElementTemplates)
+                    else if (afNode.Identity == AFIdentity.ElementTemplates)
                     {
                         AFElementTemplates node = afNode.AFObject as AFElementTemplates;
                         // When both the request and the node carry a type, the node must have the
@@ -616,9 +616,9 @@ namespace OSIsoft.AF.UI
                 // node. A null result means the template lives in another database, so the search
                 // stops.
                 if (parentNode != null
-                    && (parentNode.Identity == AFIdentity.PISystems ||
-                        parentNode.Identity == AFIdentity.PISystem ||
-                        parentNode.Identity == AFIdentity.AFDatabases ||
+                    && (parentNode.Identity == AFIdentity.Systems ||
+                        parentNode.Identity == AFIdentity.System ||
+                        parentNode.Identity == AFIdentity.Databases ||
                         parentNode.Identity == AFIdentity.Database
                         ))
                 {
@@ -750,7 +750,7 @@ namespace OSIsoft.AF.UI
 
             // Brings the template's page into view in a paged templates node before the children
             // are scanned.
-            if (parentNode != null && parentNode.IsPaged && parentNode.Identity == AFIdentity.AFElementTemplates && parentNode.Contains(afTemplateObj))
+            if (parentNode != null && parentNode.IsPaged && parentNode.Identity == AFIdentity.ElementTemplates && parentNode.Contains(afTemplateObj))
             {
                 parentNode.ShowPageContaining(afTemplateObj);
             }
@@ -770,7 +770,7 @@ namespace OSIsoft.AF.UI
                 AFTreeNode afNode = nodeCollection[i] as AFTreeNode;
                 if (afNode != null)
                 {
-                    if (afNode.Identity == AFIdentity.AFElementTemplates)
+                    if (afNode.Identity == AFIdentity.ElementTemplates)
                     {
                         AFTreeNode treeNode = null;
                         // Load the node in case it hasn't been expanded
@@ -830,9 +830,9 @@ namespace OSIsoft.AF.UI
             else
             {
                 if (parentNode != null
-                    && (parentNode.Identity == AFIdentity.PISystems ||
-                        parentNode.Identity == AFIdentity.PISystem ||
-                        parentNode.Identity == AFIdentity.AFDatabases))
+                    && (parentNode.Identity == AFIdentity.Systems ||
+                        parentNode.Identity == AFIdentity.System ||
+                        parentNode.Identity == AFIdentity.Databases))
                 {
                     parentNode = FindNodeDatabase(afObj.Database, parentNode);
                     if (parentNode != null)
@@ -903,9 +903,9 @@ namespace OSIsoft.AF.UI
                 // Unlike the collection finder, a database parent is also replaced here, by its
                 // enumeration sets child.
                 if (parentNode != null
-                    && (parentNode.Identity == AFIdentity.PISystems ||
-                        parentNode.Identity == AFIdentity.PISystem ||
-                        parentNode.Identity == AFIdentity.AFDatabases ||
+                    && (parentNode.Identity == AFIdentity.Systems ||
+                        parentNode.Identity == AFIdentity.System ||
+                        parentNode.Identity == AFIdentity.Databases ||
                         parentNode.Identity == AFIdentity.Database
                         ))
                 {
@@ -987,9 +987,9 @@ namespace OSIsoft.AF.UI
             else
             {
                 if (parentNode != null
-                    && (parentNode.Identity == AFIdentity.PISystems ||
-                        parentNode.Identity == AFIdentity.PISystem ||
-                        parentNode.Identity == AFIdentity.AFDatabases))
+                    && (parentNode.Identity == AFIdentity.Systems ||
+                        parentNode.Identity == AFIdentity.System ||
+                        parentNode.Identity == AFIdentity.Databases))
                 {
                     parentNode = FindNodeDatabase(afObj.Database, parentNode);
                     if (parentNode != null)
@@ -1016,7 +1016,7 @@ namespace OSIsoft.AF.UI
             for (int i = 0; i < nodeCollection.Count; i++)
             {
                 AFTreeNode afNode = nodeCollection[i] as AFTreeNode;
-                if (afNode != null && afNode.Identity == AFIdentity.AFReferenceTypes)
+                if (afNode != null && afNode.Identity == AFIdentity.ReferenceTypes)
                 {
                     AFReferenceTypes node = afNode.AFObject as AFReferenceTypes;
                     if (afObj.Database.ID == node.Database.ID)
@@ -1046,9 +1046,9 @@ namespace OSIsoft.AF.UI
             else
             {
                 if (parentNode != null
-                    && (parentNode.Identity == AFIdentity.PISystems ||
-                        parentNode.Identity == AFIdentity.PISystem ||
-                        parentNode.Identity == AFIdentity.AFDatabases ||
+                    && (parentNode.Identity == AFIdentity.Systems ||
+                        parentNode.Identity == AFIdentity.System ||
+                        parentNode.Identity == AFIdentity.Databases ||
                         parentNode.Identity == AFIdentity.Database
                         ))
                 {
@@ -1065,7 +1065,7 @@ namespace OSIsoft.AF.UI
                 }
             }
 
-            if (parentNode != null && parentNode.IsPaged && parentNode.Identity == AFIdentity.AFReferenceTypes && parentNode.Contains(afObj))
+            if (parentNode != null && parentNode.IsPaged && parentNode.Identity == AFIdentity.ReferenceTypes && parentNode.Contains(afObj))
             {
                 parentNode.ShowPageContaining(afObj);
             }
@@ -1085,7 +1085,7 @@ namespace OSIsoft.AF.UI
                 AFTreeNode afNode = nodeCollection[i] as AFTreeNode;
                 if (afNode != null)
                 {
-                    if (afNode.Identity == AFIdentity.AFReferenceTypes)
+                    if (afNode.Identity == AFIdentity.ReferenceTypes)
                     {
                         AFTreeNode treeNode = null;
                         // Load the node in case it hasn't been expanded
@@ -1095,7 +1095,7 @@ namespace OSIsoft.AF.UI
                             return treeNode;
                         }
                     }
-                    else if (afNode.Identity == AFIdentity.AFReferenceType)
+                    else if (afNode.Identity == AFIdentity.ReferenceType)
                     {
                         AFReferenceType node = afNode.AFObject as AFReferenceType;
                         if (node != null && afObj.ID == node.ID)
@@ -1141,9 +1141,9 @@ namespace OSIsoft.AF.UI
             else
             {
                 if (parentNode != null
-                    && (parentNode.Identity == AFIdentity.PISystems ||
-                        parentNode.Identity == AFIdentity.PISystem ||
-                        parentNode.Identity == AFIdentity.AFDatabases))
+                    && (parentNode.Identity == AFIdentity.Systems ||
+                        parentNode.Identity == AFIdentity.System ||
+                        parentNode.Identity == AFIdentity.Databases))
                 {
                     if (afObj.Parent is AFElement)
                     {
@@ -1251,7 +1251,7 @@ namespace OSIsoft.AF.UI
                 {
                     // Returns the result of the first such container without trying its siblings.
                     // The search therefore follows one path only.
-                    if (afNode.Identity == AFIdentity.PISystems || afNode.Identity == AFIdentity.AFDatabases)
+                    if (afNode.Identity == AFIdentity.Systems || afNode.Identity == AFIdentity.Databases)
                     {
                         // Load the node in case it hasn't been expanded
                         afNode.Load();
@@ -1284,7 +1284,7 @@ namespace OSIsoft.AF.UI
                             return afNode;
                         }
                     }
-                    else if (afNode.Identity == AFIdentity.PISystem)
+                    else if (afNode.Identity == AFIdentity.System)
                     {
                         PISystem node = afNode.AFObject as PISystem;
                         PISystem refObject = afObj.PISystem;
@@ -1322,7 +1322,7 @@ namespace OSIsoft.AF.UI
                 AFTreeNode afNode = nodeCollection[i] as AFTreeNode;
                 if (afNode != null)
                 {
-                    if (afNode.Identity == AFIdentity.PISystems || afNode.Identity == AFIdentity.AFDatabases)
+                    if (afNode.Identity == AFIdentity.Systems || afNode.Identity == AFIdentity.Databases)
                     {
                         // Load the node in case it hasn't been expanded
                         afNode.Load();
@@ -1344,7 +1344,7 @@ namespace OSIsoft.AF.UI
                     {
                         return afNode;
                     }
-                    else if (afNode.Identity == AFIdentity.PISystem)
+                    else if (afNode.Identity == AFIdentity.System)
                     {
                         PISystem node = afNode.AFObject as PISystem;
                         PISystem refObject = afObj.PISystem;

@@ -161,7 +161,7 @@ namespace OSIsoft.AF.UI
                             }
 
                         }
-                        else if (node.Identity == AFIdentity.PISystem)
+                        else if (node.Identity == AFIdentity.System)
                         {
                             PISystem nodeServer = node.AFObject as PISystem;
                             PISystem server = afObj.PISystem;
@@ -573,7 +573,7 @@ namespace OSIsoft.AF.UI
                         node.Load();
                         return FindNodeTransferSearches(afObj, node);
                     }
-                    else if (node.Identity == AFIdentity.PISystem)
+                    else if (node.Identity == AFIdentity.System)
                     {
                         PISystem nodeServer = node.AFObject as PISystem;
                         PISystem server = afObj.PISystem;
@@ -629,7 +629,7 @@ namespace OSIsoft.AF.UI
                     {
                         return node;
                     }
-                    else if (node.Identity == AFIdentity.PISystem)
+                    else if (node.Identity == AFIdentity.System)
                     {
                         PISystem nodeServer = node.AFObject as PISystem;
                         PISystem server = afObj.PISystem;
@@ -685,7 +685,7 @@ namespace OSIsoft.AF.UI
                     {
                         return node;
                     }
-                    else if (node.Identity == AFIdentity.PISystem)
+                    else if (node.Identity == AFIdentity.System)
                     {
                         PISystem nodeServer = node.AFObject as PISystem;
                         PISystem server = afObj.PISystem;
@@ -741,7 +741,7 @@ namespace OSIsoft.AF.UI
                     {
                         return node;
                     }
-                    else if (node.Identity == AFIdentity.PISystem)
+                    else if (node.Identity == AFIdentity.System)
                     {
                         PISystem nodeServer = node.AFObject as PISystem;
                         PISystem server = afObj.PISystem;
@@ -807,7 +807,7 @@ namespace OSIsoft.AF.UI
                             return node;
                         }
                     }
-                    else if (node.Identity == AFIdentity.PISystem)
+                    else if (node.Identity == AFIdentity.System)
                     {
                         PISystem nodeServer = node.AFObject as PISystem;
                         PISystem server = afObj.PISystem;
@@ -886,7 +886,7 @@ namespace OSIsoft.AF.UI
                         node.Load();
                         return FindNodeAttributeSearch(afObj, node);
                     }
-                    else if (node.Identity == AFIdentity.PISystem)
+                    else if (node.Identity == AFIdentity.System)
                     {
                         PISystem nodeServer = node.AFObject as PISystem;
                         PISystem server = afObj.PISystem;
@@ -959,7 +959,7 @@ namespace OSIsoft.AF.UI
                             return node;
                         }
                     }
-                    else if (node.Identity == AFIdentity.PISystem)
+                    else if (node.Identity == AFIdentity.System)
                     {
                         PISystem nodeServer = node.AFObject as PISystem;
                         PISystem server = afObj.PISystem;
@@ -1089,7 +1089,7 @@ namespace OSIsoft.AF.UI
                             }
                         }
                     }
-                    else if (node.Identity == AFIdentity.PISystem)
+                    else if (node.Identity == AFIdentity.System)
                     {
                         PISystem server = node.AFObject as PISystem;
                         PISystem curServer = afObj.PISystem;
@@ -1247,7 +1247,7 @@ namespace OSIsoft.AF.UI
                             }
                         }
                     }
-                    else if (node.Identity == AFIdentity.PISystem)
+                    else if (node.Identity == AFIdentity.System)
                     {
                         PISystem server = node.AFObject as PISystem;
                         PISystem curServer = afObj.PISystem;

@@ -41,7 +41,7 @@ namespace OSIsoft.AF.UI
                 // Returning here means the nodes after a PISystems or AFDatabases node at this
                 // level are not searched. The result is the same only because such a node is
                 // expected to hold everything below it.
-                if (node.Identity == AFIdentity.PISystems || node.Identity == AFIdentity.AFDatabases)
+                if (node.Identity == AFIdentity.Systems || node.Identity == AFIdentity.Databases)
                 {
                     node.Load();
                     // the return value here would be the same as searching all children at this level,
@@ -49,7 +49,7 @@ namespace OSIsoft.AF.UI
                     return this.FindNodeEventFrameSearch(afObj, node);
                 }
 
-                if (node.Identity == AFIdentity.AFDatabase)
+                if (node.Identity == AFIdentity.Database)
                 {
                     AFDatabase afObjDatabase = node.AFObject as AFDatabase;
                     AFDatabase afDatabase = afObj.Database;
@@ -70,14 +70,14 @@ namespace OSIsoft.AF.UI
 
                     return this.FindNodeEventFrameSearch(afObj, node);
                 }
-                else if (node.Identity == AFIdentity.AFNotification)
+                else if (node.Identity == AFIdentity.Notification)
                 {
                     // This is a reference comparison against the node's object, so a different
                     // instance of the same search does not match.
                     if (node.AFObject == afObj)
                         return node;
                 }
-                else if (node.Identity == AFIdentity.PISystem)
+                else if (node.Identity == AFIdentity.System)
                 {
                     // if the pisystem for the AFObject we're looking for is valid
                     // and is the same as this node's pisystem...
@@ -129,13 +129,13 @@ namespace OSIsoft.AF.UI
                 if (node == null)
                     continue;
 
-                if (node.Identity == AFIdentity.PISystems || node.Identity == AFIdentity.AFDatabases)
+                if (node.Identity == AFIdentity.Systems || node.Identity == AFIdentity.Databases)
                 {
                     node.Load();
                     return this.FindNodeEventFrames(afObj, node);
                 }
 
-                if (node.Identity == AFIdentity.AFDatabase)
+                if (node.Identity == AFIdentity.Database)
                 {
                     IAFList afList = afObj;
                     // The list must be valid and must belong to a database before its database is
@@ -155,8 +155,8 @@ namespace OSIsoft.AF.UI
                     }
                 }
                 else
-                    if (node.Identity == AFIdentity.AFAnalysis || node.Identity == AFIdentity.UOMAnalysisRulePlugIns ||
-                        node.Identity == AFIdentity.AFElementTemplates || node.Identity == AFIdentity.AFReferenceTypes)
+                    if (node.Identity == AFIdentity.Analysis || node.Identity == AFIdentity.UOMAnalysisRulePlugIns ||
+                        node.Identity == AFIdentity.ElementTemplates || node.Identity == AFIdentity.ReferenceTypes)
                 {
                     AFTreeNode foundNode = null;
                     node.Load();
@@ -174,12 +174,12 @@ namespace OSIsoft.AF.UI
                     }
                 }
                 else
-                    if (node.Identity == AFIdentity.AFPlugIn)
+                    if (node.Identity == AFIdentity.PlugIn)
                 {
 
                     // An unloaded plug-in node is loaded only when its context is element
                     // templates. Otherwise it stays unloaded and is not matched.
-                    if (!node.IsLoaded && AFHelper.GetIdentity(node.AFContext) == AFIdentity.AFElementTemplates)
+                    if (!node.IsLoaded && AFHelper.GetIdentity(node.AFContext) == AFIdentity.ElementTemplates)
                         node.Load();
 
                     if (node.IsLoaded)
@@ -193,7 +193,7 @@ namespace OSIsoft.AF.UI
                     }
                 }
                 else
-                    if (node.Identity == AFIdentity.PISystem)
+                    if (node.Identity == AFIdentity.System)
                 {
                     // note pisystems don't usually respond to .equals in C#, so comparing guids via the .ID property
                     PISystem nodeP = node.AFObject as PISystem;                           // The PISystem represented by this node
@@ -293,13 +293,13 @@ namespace OSIsoft.AF.UI
                 {
                     // These container nodes return their own subtree's result straight away, even
                     // when it is null. Any siblings after them at this level are never examined.
-                    if (node.Identity == AFIdentity.PISystems || node.Identity == AFIdentity.AFDatabases)
+                    if (node.Identity == AFIdentity.Systems || node.Identity == AFIdentity.Databases)
                     {
                         node.Load();
                         return this.FindNodeEventFrame(afObj, node, false);
                     }
 
-                    if (node.Identity == AFIdentity.AFDatabase)
+                    if (node.Identity == AFIdentity.Database)
                     {
                         AFDatabase afObjDatabase = node.AFObject as AFDatabase;
                         AFDatabase afDatabase = afObj.Database;
@@ -313,9 +313,9 @@ namespace OSIsoft.AF.UI
                         }
                     }
                     else
-                        if (node.Identity == AFIdentity.AFAnalysis || node.Identity == AFIdentity.UOMAnalysisRulePlugIns ||
-                            node.Identity == AFIdentity.AFElementTemplates || node.Identity == AFIdentity.AFNotifications ||
-                        node.Identity == AFIdentity.AFReferenceTypes)
+                        if (node.Identity == AFIdentity.Analysis || node.Identity == AFIdentity.UOMAnalysisRulePlugIns ||
+                            node.Identity == AFIdentity.ElementTemplates || node.Identity == AFIdentity.Notifications ||
+                        node.Identity == AFIdentity.ReferenceTypes)
                     {
                         AFTreeNode foundNode = null;
                         node.Load();
@@ -323,7 +323,7 @@ namespace OSIsoft.AF.UI
                             return foundNode;
                     }
                     else
-                        if (node.Identity == AFIdentity.AFPlugIns || node.Identity == AFIdentity.AFNotification)
+                        if (node.Identity == AFIdentity.AFPlugIns || node.Identity == AFIdentity.Notification)
                     {
                         AFTreeNode foundNode = null;
                         // AFPlugIns and AFNotification nodes are searched only if they are already
@@ -335,13 +335,13 @@ namespace OSIsoft.AF.UI
                         }
                     }
                     else
-                        if (node.Identity == AFIdentity.AFPlugIn)
+                        if (node.Identity == AFIdentity.PlugIn)
                     {
                         AFTreeNode foundNode = null;
 
                         // An unloaded plug-in node is loaded only when its context is element
                         // templates. Any other unloaded plug-in node is skipped.
-                        if (!node.IsLoaded && AFHelper.GetIdentity(node.AFContext) == AFIdentity.AFElementTemplates)
+                        if (!node.IsLoaded && AFHelper.GetIdentity(node.AFContext) == AFIdentity.ElementTemplates)
                             node.Load();
 
                         if (node.IsLoaded)
@@ -351,7 +351,7 @@ namespace OSIsoft.AF.UI
                         }
                     }
                     else
-                            if (node.Identity == AFIdentity.AFEventFrame)
+                            if (node.Identity == AFIdentity.EventFrame)
                     {
                         AFEventFrame theEF = node.AFObject as AFEventFrame;
 
@@ -365,7 +365,7 @@ namespace OSIsoft.AF.UI
 
                         // Only lists whose items are event frames are searched. The node is not
                         // loaded first, so only children that already exist are examined.
-                        if (AFValid(pList) && pList.ItemIdentity == AFIdentity.AFEventFrame)
+                        if (AFValid(pList) && pList.ItemIdentity == AFIdentity.EventFrame)
                         {
                             AFTreeNode foundNode = null;
                             if ((foundNode = this.FindNodeEventFrame(afObj, node, false)) != null)
@@ -373,7 +373,7 @@ namespace OSIsoft.AF.UI
                         }
                     }
                     else
-                                    if (node.Identity == AFIdentity.PISystem)
+                                    if (node.Identity == AFIdentity.System)
                     {
                         // note pisystems don't usually respond to .equals in C#, so comparing guids via the .ID property
                         PISystem pisysNode = node.AFObject as PISystem;                           // The PISystem represented by this node
@@ -412,7 +412,7 @@ namespace OSIsoft.AF.UI
                 // A parent above database level is narrowed down to the matching database node. If
                 // there is none, the method returns null instead of scanning the parent's
                 // children.
-                if (parentNode.Identity == AFIdentity.PISystems || parentNode.Identity == AFIdentity.PISystem || parentNode.Identity == AFIdentity.AFDatabases)
+                if (parentNode.Identity == AFIdentity.Systems || parentNode.Identity == AFIdentity.System || parentNode.Identity == AFIdentity.Databases)
                 {
                     parentNode = this.FindNodeDatabase(afObj.Database, parentNode);
                     if (parentNode != null)
@@ -435,7 +435,7 @@ namespace OSIsoft.AF.UI
                 if (node == null)
                     continue;
 
-                if (node.Identity == AFIdentity.AFTables)
+                if (node.Identity == AFIdentity.Tables)
                 {
                     AFTables Tables = node.AFObject as AFTables;
 
@@ -469,7 +469,7 @@ namespace OSIsoft.AF.UI
             {
                 // AFDatabase is included here because the tables node sits below the database
                 // node, so starting from a database node still needs a step down.
-                if (parentNode.Identity == AFIdentity.PISystems || parentNode.Identity == AFIdentity.PISystem || parentNode.Identity == AFIdentity.AFDatabases || parentNode.Identity == AFIdentity.AFDatabase)
+                if (parentNode.Identity == AFIdentity.Systems || parentNode.Identity == AFIdentity.System || parentNode.Identity == AFIdentity.Databases || parentNode.Identity == AFIdentity.Database)
                 {
                     parentNode = this.FindNodeTables(afObj.Database.Tables, parentNode);
                     if (parentNode != null)
@@ -481,7 +481,7 @@ namespace OSIsoft.AF.UI
                 }
             }
             // is this found object in the page?
-            if (parentNode != null && parentNode.IsPaged && (parentNode.Identity == AFIdentity.AFTables) && parentNode.Contains(afObj))
+            if (parentNode != null && parentNode.IsPaged && (parentNode.Identity == AFIdentity.Tables) && parentNode.Contains(afObj))
                 parentNode.ShowPageContaining(afObj);
 
             // The paging step above runs before the children are read. The page that holds the
@@ -501,14 +501,14 @@ namespace OSIsoft.AF.UI
                 // When the tables node is found it is loaded, and the search recurses with that
                 // node as parent. In the recursion, its AFTables identity skips the narrowing step
                 // and allows the paging step to apply.
-                if (node.Identity == AFIdentity.AFTables)
+                if (node.Identity == AFIdentity.Tables)
                 {
                     AFTreeNode foundNode = null;
                     node.Load();
                     if ((foundNode = this.FindNodeTable(afObj, node)) != null)
                         return foundNode;
                 }
-                else if (node.Identity == AFIdentity.AFTable)
+                else if (node.Identity == AFIdentity.Table)
                 {
                     AFTable Trans = node.AFObject as AFTable;
 
@@ -536,7 +536,7 @@ namespace OSIsoft.AF.UI
 
             else if (parentNode != null)
             {
-                if (parentNode.Identity == AFIdentity.PISystems || parentNode.Identity == AFIdentity.PISystem || parentNode.Identity == AFIdentity.AFDatabases)
+                if (parentNode.Identity == AFIdentity.Systems || parentNode.Identity == AFIdentity.System || parentNode.Identity == AFIdentity.Databases)
                 {
                     parentNode = this.FindNodeDatabase(afObj.Database, parentNode);
                     if (parentNode != null)
@@ -559,7 +559,7 @@ namespace OSIsoft.AF.UI
                 if (node == null)
                     continue;
 
-                if (node.Identity == AFIdentity.AFTableConnections)
+                if (node.Identity == AFIdentity.TableConnections)
                 {
                     AFTableConnections Tables = node.AFObject as AFTableConnections;
 
@@ -591,8 +591,8 @@ namespace OSIsoft.AF.UI
 
             else if (parentNode != null)
             {
-                if (parentNode.Identity == AFIdentity.PISystems || parentNode.Identity == AFIdentity.PISystem || parentNode.Identity == AFIdentity.AFDatabases || 
-                    parentNode.Identity == AFIdentity.AFDatabase)
+                if (parentNode.Identity == AFIdentity.Systems || parentNode.Identity == AFIdentity.System || parentNode.Identity == AFIdentity.Databases || 
+                    parentNode.Identity == AFIdentity.Database)
                 {
                     parentNode = this.FindNodeTableConnections(afObj.Database.TableConnections, parentNode);
                     if (parentNode != null)
@@ -604,7 +604,7 @@ namespace OSIsoft.AF.UI
                 }
             }
             // is this found object in the page?
-            if (parentNode != null && parentNode.IsPaged && (parentNode.Identity == AFIdentity.AFTableConnections) && parentNode.Contains(afObj))
+            if (parentNode != null && parentNode.IsPaged && (parentNode.Identity == AFIdentity.TableConnections) && parentNode.Contains(afObj))
                 parentNode.ShowPageContaining(afObj);
 
             TreeNodeCollection nodes = null;
@@ -619,7 +619,7 @@ namespace OSIsoft.AF.UI
                 if (node == null)
                     continue;
 
-                if (node.Identity == AFIdentity.AFTableConnections)
+                if (node.Identity == AFIdentity.TableConnections)
                 {
                     AFTreeNode foundNode = null;
                     node.Load();
@@ -628,7 +628,7 @@ namespace OSIsoft.AF.UI
                     if ((foundNode = this.FindNodeTableConnection(afObj, node)) != null)
                         return foundNode;
                 }
-                else if (node.Identity == AFIdentity.AFTableConnection)
+                else if (node.Identity == AFIdentity.TableConnection)
                 {
                     AFTableConnection Trans = node.AFObject as AFTableConnection;
 
@@ -658,7 +658,7 @@ namespace OSIsoft.AF.UI
                 if (node == null)
                     continue;
 
-                if (node.Identity == AFIdentity.PISystems)
+                if (node.Identity == AFIdentity.Systems)
                 {
                     node.Load();
                     return this.FindNodeUOMClasses(afObj, node);
@@ -687,7 +687,7 @@ namespace OSIsoft.AF.UI
                     if (object.ReferenceEquals(afObj, Classes))
                         return node;
                 }
-                else if (node.Identity == AFIdentity.PISystem)
+                else if (node.Identity == AFIdentity.System)
                 {
                     // note pisystems don't usually respond to .equals in C#, so comparing guids via the .ID property
                     PISystem nodePISystem = node.AFObject as PISystem;                           // The PISystem represented by this node
@@ -724,7 +724,7 @@ namespace OSIsoft.AF.UI
                 if (node == null)
                     continue;
 
-                if (node.Identity == AFIdentity.PISystems)
+                if (node.Identity == AFIdentity.Systems)
                 {
                     node.Load();
                     return this.FindNodeUOMClass(afObj, node);
@@ -756,7 +756,7 @@ namespace OSIsoft.AF.UI
                     if (afObj != null && Class != null && afObj.ID == Class.ID)
                         return node;
                 }
-                else if (node.Identity == AFIdentity.PISystem)
+                else if (node.Identity == AFIdentity.System)
                 {
                     // note pisystems don't usually respond to .equals in C#, so comparing guids via the .ID property
                     PISystem nodePISystem = node.AFObject as PISystem;                           // The PISystem represented by this node
@@ -791,7 +791,7 @@ namespace OSIsoft.AF.UI
                 if (node == null)
                     continue;
 
-                if (node.Identity == AFIdentity.PISystems)
+                if (node.Identity == AFIdentity.Systems)
                 {
                     node.Load();
                     return this.FindNodeUOMs(afObj, node);
@@ -818,7 +818,7 @@ namespace OSIsoft.AF.UI
                     if (object.ReferenceEquals(afObj, UOMs))
                         return node;
                 }
-                else if (node.Identity == AFIdentity.PISystem)
+                else if (node.Identity == AFIdentity.System)
                 {
                     // note pisystems don't usually respond to .equals in C#, so comparing guids via the .ID property
                     PISystem nodePISystem = node.AFObject as PISystem;   // The PISystem represented by this node
@@ -855,7 +855,7 @@ namespace OSIsoft.AF.UI
                 if (node == null)
                     continue;
 
-                if (node.Identity == AFIdentity.PISystems)
+                if (node.Identity == AFIdentity.Systems)
                 {
                     node.Load();
                     return this.FindNodeUOM(afObj, node);
@@ -887,7 +887,7 @@ namespace OSIsoft.AF.UI
                     if (afObj != null && UOM != null && afObj.ID == UOM.ID)
                         return node;
                 }
-                else if (node.Identity == AFIdentity.PISystem)
+                else if (node.Identity == AFIdentity.System)
                 {
                     // note pisystems don't usually respond to .equals in C#, so comparing guids via the .ID property
                     PISystem nodePISystem = node.AFObject as PISystem;   // The PISystem represented by this node
@@ -919,7 +919,7 @@ namespace OSIsoft.AF.UI
 
             else if (parentNode != null)
             {
-                if (parentNode.Identity == AFIdentity.PISystems || parentNode.Identity == AFIdentity.PISystem || parentNode.Identity == AFIdentity.AFDatabases)
+                if (parentNode.Identity == AFIdentity.Systems || parentNode.Identity == AFIdentity.System || parentNode.Identity == AFIdentity.Databases)
                 {
                     parentNode = this.FindNodeDatabase(afObj.Database, parentNode);
                     if (parentNode != null)
@@ -974,7 +974,7 @@ namespace OSIsoft.AF.UI
                     // handled below, leaves parentNode null, and the root nodes are scanned.
                     if (parentNode == null)
                     {
-                        if (listIdentity == AFIdentity.AFAnalysis)
+                        if (listIdentity == AFIdentity.Analysis)
                         {
                             AFNamedCollectionList<AFAnalysis> thelist = afobject as AFNamedCollectionList<AFAnalysis>;
                             if (thelist != null && thelist.Count > 0)
@@ -986,7 +986,7 @@ namespace OSIsoft.AF.UI
                             }
                         }
                         else
-                            if (listIdentity == AFIdentity.AFElement)
+                            if (listIdentity == AFIdentity.Element)
                         {
                             AFNamedCollectionList<AFElement> thelist = afobject as AFNamedCollectionList<AFElement>;
                             if (thelist != null && thelist.Count > 0)
@@ -998,7 +998,7 @@ namespace OSIsoft.AF.UI
                             }
                         }
                         else
-                                if (listIdentity == AFIdentity.AFElementTemplate)
+                                if (listIdentity == AFIdentity.ElementTemplate)
                         {
                             AFNamedCollectionList<AFElementTemplate> thelist = afobject as AFNamedCollectionList<AFElementTemplate>;
                             if (thelist != null && thelist.Count > 0)
@@ -1010,7 +1010,7 @@ namespace OSIsoft.AF.UI
                             }
                         }
                         else
-                                    if (listIdentity == AFIdentity.AFAnalysisTemplate)
+                                    if (listIdentity == AFIdentity.AnalysisTemplate)
                         {
                             AFNamedCollectionList<AFAnalysisTemplate> thelist = afobject as AFNamedCollectionList<AFAnalysisTemplate>;
                             if (thelist != null && thelist.Count > 0)
@@ -1022,7 +1022,7 @@ namespace OSIsoft.AF.UI
                             }
                         }
                         else
-                                        if (listIdentity == AFIdentity.AFReferenceType)
+                                        if (listIdentity == AFIdentity.ReferenceType)
                         {
                             AFNamedCollectionList<AFReferenceType> thelist = afobject as AFNamedCollectionList<AFReferenceType>;
                             if (thelist != null && thelist.Count > 0)
@@ -1034,7 +1034,7 @@ namespace OSIsoft.AF.UI
                             }
                         }
                         else
-                                            if (listIdentity == AFIdentity.AFTable)
+                                            if (listIdentity == AFIdentity.Table)
                         {
                             AFNamedCollectionList<AFTable> thelist = afobject as AFNamedCollectionList<AFTable>;
                             if (thelist != null && thelist.Count > 0)
@@ -1047,7 +1047,7 @@ namespace OSIsoft.AF.UI
                         }
                         
                         else
-                                                if (listIdentity == AFIdentity.AFTableConnection)
+                                                if (listIdentity == AFIdentity.TableConnection)
                         {
                             AFNamedCollectionList<AFTableConnection> thelist = afobject as AFNamedCollectionList<AFTableConnection>;
                             if (thelist != null && thelist.Count > 0)
@@ -1078,8 +1078,8 @@ namespace OSIsoft.AF.UI
                                 && node.AFContext == afcontext && node.AFFilter == affilter)
                                 return node;
                             else
-                                if ((node is AFTreeNodeEventFrameSearch && listIdentity == AFIdentity.AFEventFrame)
-                                    || (node is AFTreeNodeTransferSearch && listIdentity == AFIdentity.AFTransfer))
+                                if ((node is AFTreeNodeEventFrameSearch && listIdentity == AFIdentity.EventFrame)
+                                    || (node is AFTreeNodeTransferSearch && listIdentity == AFIdentity.Transfer))
                                 return FindNodeCategory(afobject, node, afcontext, affilter, bFirstLevelOnly);
                         }
                     }

@@ -104,7 +104,7 @@ namespace OSIsoft.AF.UI
             {
                // Found in PISystem/Database. Continue searching in the DB.
                case AFIdentity.Database:
-               case AFIdentity.PISystem:
+               case AFIdentity.System:
                case AFIdentity.Element:
                   {
                      parentNode = FindNodeDatabase(afObj.Database, parentNode);
@@ -184,7 +184,7 @@ namespace OSIsoft.AF.UI
                   // without loading.
                   return node;
                }
-               else if (node.Identity == AFIdentity.PISystem)
+               else if (node.Identity == AFIdentity.System)
                {
                   PISystem pisys = node.AFObject as PISystem;
                   PISystem pisys2 = afObj.PISystem;
@@ -246,7 +246,7 @@ namespace OSIsoft.AF.UI
                      }
                      break;
 
-                  case AFIdentity.PISystem:
+                  case AFIdentity.System:
                      {
                         PISystem psys = node.AFObject as PISystem;
                         PISystem psys2 = afObj.PISystem;
@@ -281,7 +281,7 @@ namespace OSIsoft.AF.UI
             {
                // Found in PISystem/Database. Continue searching in the DB.
                case AFIdentity.Database:
-               case AFIdentity.PISystem:
+               case AFIdentity.System:
                case AFIdentity.Element:
                   {
                      parentNode = FindNodeDatabase(afObj.Database, parentNode);
@@ -328,7 +328,7 @@ namespace OSIsoft.AF.UI
             {
                // Found in PISystem/Database. Continue searching in the DB.
                case AFIdentity.Database:
-               case AFIdentity.PISystem:
+               case AFIdentity.System:
                case AFIdentity.Element:
                   {
                      parentNode = FindNodeDatabase(afObj.Database, parentNode);

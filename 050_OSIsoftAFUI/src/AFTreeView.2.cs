@@ -281,11 +281,11 @@ namespace OSIsoft.AF.UI
 
                 #region PISystem
 
-                case AFIdentity.PISystems:
+                case AFIdentity.Systems:
                     node = CreatePISystems(parentNode, afobject as PISystems);
                     break;
 
-                case AFIdentity.PISystem:
+                case AFIdentity.System:
                     node = CreatePISystem(parentNode, afobject as OSIsoft.AF.PISystem);
                     break;
 
@@ -506,9 +506,9 @@ namespace OSIsoft.AF.UI
                 #region PlugIns
 
                 case AFIdentity.AFPlugIns:
-                case AFIdentity.AnalysisRulePlugIns:
-                case AFIdentity.DataReferencePlugIns:
-                case AFIdentity.DeliveryChannelPlugIns:
+                case AFIdentity.PlugInsAnalysisRule:
+                case AFIdentity.PlugInsDataReference:
+                case AFIdentity.PlugInsDeliveryChannel:
                     node = CreatePlugIns(parentNode, afobject as AFPlugIns);
                     break;
 
@@ -651,10 +651,10 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.EnumerationValue:
                 case AFIdentity.Mapping:
                 case AFIdentity.Mappings:
-                case AFIdentity.AFPlugIn:
-                case AFIdentity.AnalysisRulePlugIn:
-                case AFIdentity.DataReferencePlugIn:
-                case AFIdentity.DeliveryChannelPlugIn:
+                case AFIdentity.PlugIn:
+                case AFIdentity.PlugInAnalysisRule:
+                case AFIdentity.PlugInDataReference:
+                case AFIdentity.PlugInDeliveryChannel:
                 case AFIdentity.SecurityIdentity:
                 case AFIdentity.SecurityIdentities:
                 case AFIdentity.TimeRule:

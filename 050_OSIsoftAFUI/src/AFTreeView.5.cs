@@ -107,8 +107,8 @@ namespace OSIsoft.AF.UI
                     cmd = AFMenu.MenuCommand.NewDatabase;
                     break;
 
-				case AFIdentity.PISystem:
-				case AFIdentity.PISystems:
+				case AFIdentity.System:
+				case AFIdentity.Systems:
 					cmd = AFMenu.MenuCommand.NewPISystem;
 					break;
 

@@ -278,7 +278,7 @@ namespace OSIsoft.AF.UI
             AFTreeNode selectedNode = SelectedNode as AFTreeNode;
             // First try the selected object's event-frame collection; otherwise an event-frame
             // search node takes the reference into its database.
-            OSIsoft.AF.EventFrame.AFEventFrames collection = AFHelper.GetCollection(selectedNode.AFObject, AFIdentity.AFEventFrame) as OSIsoft.AF.EventFrame.AFEventFrames;
+            OSIsoft.AF.EventFrame.AFEventFrames collection = AFHelper.GetCollection(selectedNode.AFObject, AFIdentity.EventFrame) as OSIsoft.AF.EventFrame.AFEventFrames;
             if (collection != null)
             {
                 return AFOperations.PasteClipboardAddReference(this, collection, clipboardObject);
@@ -309,11 +309,11 @@ namespace OSIsoft.AF.UI
             }
             // Event frames are linked only when IncludeEventFrameAsLink is set. Apart from that,
             // only templates and elements can be linked here.
-            if (AFHelper.IncludeEventFrameAsLink && identity == AFIdentity.AFEventFrame)
+            if (AFHelper.IncludeEventFrameAsLink && identity == AFIdentity.EventFrame)
             {
                 return this.PasteEventFrameAddReference(clipboardObject);
             }
-            if (identity != AFIdentity.AFTemplate && identity != AFIdentity.AFElement)
+            if (identity != AFIdentity.Template && identity != AFIdentity.Element)
             {
                 return false;
             }
@@ -574,7 +574,7 @@ namespace OSIsoft.AF.UI
             if (dragDropEffect == DragDropEffects.Move && AFOperations.DropOccuredInThisApplication)
             {
                 AFIdentity aFIdentity = AFHelper.GetIdentity(aFTreeNode.AFObject);
-                if (aFIdentity == AFIdentity.AFElement && !AFHelper.IsCompositionReference(aFTreeNode.AFParent, aFTreeNode.AFObject as OSIsoft.AF.Asset.AFElement))
+                if (aFIdentity == AFIdentity.Element && !AFHelper.IsCompositionReference(aFTreeNode.AFParent, aFTreeNode.AFObject as OSIsoft.AF.Asset.AFElement))
                 {
                     OSIsoft.AF.Asset.AFElement aFObject = aFTreeNode.AFObject as OSIsoft.AF.Asset.AFElement;
                     if (!AFHelper.IsCompositionReference(aFTreeNode.AFParent, aFObject))
@@ -609,7 +609,7 @@ namespace OSIsoft.AF.UI
                         }
                     }
                 }
-                else if (aFIdentity == AFIdentity.AFEventFrame && !AFHelper.IsCompositionReference(aFTreeNode.AFParent, aFTreeNode.AFObject as OSIsoft.AF.EventFrame.AFEventFrame))
+                else if (aFIdentity == AFIdentity.EventFrame && !AFHelper.IsCompositionReference(aFTreeNode.AFParent, aFTreeNode.AFObject as OSIsoft.AF.EventFrame.AFEventFrame))
                 {
                     OSIsoft.AF.EventFrame.AFEventFrame aFObject = aFTreeNode.AFObject as OSIsoft.AF.EventFrame.AFEventFrame;
                     if (!AFHelper.IsCompositionReference(aFTreeNode.AFParent, aFObject))

@@ -127,7 +127,7 @@ namespace OSIsoft.AF.UI
                             afmenu.Items.Insert(insertIndex, afCollection.afmenuItemSort);
                         }
                     }
-                    else if (AFHelper.GetIdentity(menu.AFObject) == AFIdentity.AnalysisRulePlugIn)
+                    else if (AFHelper.GetIdentity(menu.AFObject) == AFIdentity.PlugInAnalysisRule)
                     {
                         // this happens when this is an analysis rule tree
                         AFTreeNodeCollection afCollection = this.SelectedNode as AFTreeNodeCollection;

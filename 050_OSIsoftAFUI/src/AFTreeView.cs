@@ -1000,9 +1000,9 @@ namespace OSIsoft.AF.UI
                     // changes its child list, so a refresh is queued instead of a redraw.
                     if ((e.Action == AFChangeAction.Add) && (this.AFObject is AFBaseElement))
                     {
-                        if ((e.Identity == AFIdentity.AFElementTemplate) || 
+                        if ((e.Identity == AFIdentity.ElementTemplate) || 
                             (e.Identity == AFIdentity.AFElementComposition) ||
-                            (e.Identity == AFIdentity.AFCategory) ||
+                            (e.Identity == AFIdentity.Category) ||
                             (e.Identity == AFIdentity.EventFrame))
                         {
                             AFTreeView.AddRefreshNode(this);
@@ -1012,9 +1012,9 @@ namespace OSIsoft.AF.UI
 
                     if (e.Action == AFChangeAction.Delete)  // Contrary to most comments below, this is special case
                     {
-                        if ((e.Identity == AFIdentity.AFElementTemplate) || 
+                        if ((e.Identity == AFIdentity.ElementTemplate) || 
                             (e.Identity == AFIdentity.AFElementComposition) ||
-                            (e.Identity == AFIdentity.AFCategory))
+                            (e.Identity == AFIdentity.Category))
                         {
                             bool foundlocally = false;
                             AFTreeNode remainingNode = AFTreeView.FindNodeGuid(e.ID, this, true, e.Identity);

@@ -224,7 +224,4 @@ namespace OSIsoft.AF.UI
 		protected bool mCancel;
 	}
 
-	public class AFViewControl : AFBaseUserControl
-	{
-	}
 }

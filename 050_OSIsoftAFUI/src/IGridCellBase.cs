@@ -41,5 +41,6 @@ namespace OSIsoft.AF.UI
         Image TreeImage { get; }
         AFGridViewColumn OwningColumn { get; }
         AFGridViewRow OwningRow { get; }
+        AccessibleObject AccessibilityObject { get; }
     }
 }

@@ -26,16 +26,69 @@ namespace OSIsoft.AF.UI
         /// <summary>Whether versions are compared by their effective dates.</summary>
         public bool UseAFVersionEffectiveDate { get; set; }
 
+        /// <summary>The column holds numbers: its texts are compared by value ("9" before "10").</summary>
+        public bool UseNumericSort { get; set; }
+
+        /// <summary>
+        /// The column's cells keep their real value (an AFTime, a DateTime, a number) in the sub-item
+        /// Tag, and the items are ordered by that value instead of the shown text.
+        /// </summary>
+        public bool UseTagSort { get; set; }
+
+        /// <summary>The column mixes text and numbers ("10 AAA", " 1 BBB"): compared as names with numbers inside.</summary>
+        public bool UseAlphaNumericSort { get; set; }
+
+        private SortOrder mSavedOrder = SortOrder.None;
+        private bool mOrderCleared;
+
+        /// <summary>
+        /// Turns sorting off while items are added one by one (for example a new case), keeping the
+        /// order so <see cref="RestoreSortOrder"/> can put it back.
+        /// </summary>
+        public void ClearSortOrder()
+        {
+            if (!mOrderCleared)
+            {
+                mSavedOrder = Order;
+                mOrderCleared = true;
+            }
+            Order = SortOrder.None;
+        }
+
+        /// <summary>
+        /// Puts back the order saved by <see cref="ClearSortOrder"/>; does nothing when it was not cleared.
+        /// </summary>
+        public void RestoreSortOrder()
+        {
+            if (!mOrderCleared)
+                return;
+            Order = mSavedOrder;
+            mOrderCleared = false;
+        }
+
         public int Compare(object x, object y)
         {
             if (Order == SortOrder.None || DisallowSorting)
                 return 0;
+            if (UseTagSort)
+            {
+                int? tagResult = CompareTags(x as ListViewItem, y as ListViewItem);
+                if (tagResult.HasValue)
+                    return Order == SortOrder.Descending ? -tagResult.Value : tagResult.Value;
+            }
             string xText = ColumnText(x as ListViewItem);
             string yText = ColumnText(y as ListViewItem);
             int result;
             DateTime xDate, yDate;
             double xNumber, yNumber;
-            if (CompareType == typeof(DateTime) && DateTime.TryParse(xText, CultureInfo.CurrentCulture, DateTimeStyles.None, out xDate)
+            if (UseNumericSort
+                && double.TryParse(xText, NumberStyles.Any, CultureInfo.CurrentCulture, out xNumber)
+                && double.TryParse(yText, NumberStyles.Any, CultureInfo.CurrentCulture, out yNumber))
+                result = xNumber.CompareTo(yNumber);
+            else if (UseNumericSort && !UseAlphaNumericSort && (IsNumber(xText) != IsNumber(yText)))
+                // Numbers come before texts such as "No Data" in a numeric column.
+                result = IsNumber(xText) ? -1 : 1;
+            else if (CompareType == typeof(DateTime) && DateTime.TryParse(xText, CultureInfo.CurrentCulture, DateTimeStyles.None, out xDate)
                 && DateTime.TryParse(yText, CultureInfo.CurrentCulture, DateTimeStyles.None, out yDate))
                 result = xDate.CompareTo(yDate);
             else if (CompareType != null && CompareType != typeof(string) && AFHelper.IsNumeric(CompareType)
@@ -45,6 +98,40 @@ namespace OSIsoft.AF.UI
             else
                 result = SpecialSort(xText, yText);
             return Order == SortOrder.Descending ? -result : result;
+        }
+
+        private static bool IsNumber(string text)
+        {
+            double number;
+            return double.TryParse(text, NumberStyles.Any, CultureInfo.CurrentCulture, out number);
+        }
+
+        /// <summary>
+        /// Compares the Tag values of the sorted column; null when either cell has no comparable
+        /// tag, so the caller falls back to the text. Cells without a tag sort first.
+        /// </summary>
+        private int? CompareTags(ListViewItem x, ListViewItem y)
+        {
+            object xTag = ColumnTag(x);
+            object yTag = ColumnTag(y);
+            if (xTag == null && yTag == null)
+                return null;
+            if (xTag == null)
+                return -1;
+            if (yTag == null)
+                return 1;
+            if (xTag.GetType() == yTag.GetType() && xTag is IComparable)
+                return ((IComparable)xTag).CompareTo(yTag);
+            return null;
+        }
+
+        private object ColumnTag(ListViewItem item)
+        {
+            if (item == null || SortColumn >= item.SubItems.Count || SortColumn < 0)
+                return null;
+            // Column 0 is the item itself; its sub-item tag is the item's own tag only when a
+            // cell value was stored there, so the item tag (the AF object) is not used.
+            return item.SubItems[SortColumn].Tag;
         }
 
         private string ColumnText(ListViewItem item)

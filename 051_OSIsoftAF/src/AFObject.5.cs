@@ -234,7 +234,7 @@ namespace OSIsoft.AF
 			return null;
 		}
 
-		internal string FullPathName(AFEncodeType encodeType, AFObject relativeTo, bool inLoad = false, bool checkInverseRelativity = true)
+		internal string FullPathName(AFEncodeType encodeType, AFObject relativeTo = null, bool inLoad = false, bool checkInverseRelativity = true)
 		{
 			return FullPathName(encodeType, relativeTo, inLoad, checkInverseRelativity, null);
 		}

@@ -225,7 +225,13 @@ namespace OSIsoft.PI.Net
         /// <summary>
         /// Resource limit.
         /// </summary>
-        ResourceLimit
+        ResourceLimit,
+        /// <summary>
+        /// The names the AF SDK uses for a call that succeeded for some items and carries
+        /// warnings for the others.
+        /// </summary>
+        HasWarnings = Warning,
+        Partial = Warning
   };
 
     /// <summary>
@@ -363,6 +369,18 @@ namespace OSIsoft.PI.Net
         /// Load unknown.
         /// </summary>
         Unknown,
+        /// <summary>
+        /// Load an archive set's settings.
+        /// </summary>
+        ArchiveSet,
+        /// <summary>
+        /// Load the security of Windows (SSPI) logins.
+        /// </summary>
+        WindowsSecurity,
+        /// <summary>
+        /// Load the security of trusted (legacy) logins.
+        /// </summary>
+        TrustedSecurity,
   };
 
     /// <summary>
@@ -489,6 +507,11 @@ namespace OSIsoft.PI.Net
        /// </summary>
        BulkQuery,
 
+       /// <summary>
+       /// The name the AF SDK uses for Stream (a PI point).
+       /// </summary>
+       PIPoint = Stream,
+
     }
 
     /// <summary>
@@ -519,7 +542,18 @@ namespace OSIsoft.PI.Net
         /// <summary>
         /// Not equal to (!=).
         /// </summary>
-        NotEqual = 5
+        NotEqual = 5,
+        /// <summary>
+        /// The short names the AF SDK uses; Like is Equal, under which text values match with
+        /// wildcards.
+        /// </summary>
+        EQ = Equal,
+        NE = NotEqual,
+        LT = LessThan,
+        LE = LessThanOrEqual,
+        GT = GreaterThan,
+        GE = GreaterThanOrEqual,
+        Like = Equal
     };
 
     /// <summary>
@@ -1053,7 +1087,20 @@ namespace OSIsoft.PI.Net
         /// <summary>
         /// HybridMMQConsumer.
         /// </summary>
-        HybridMMQConsumer =              0x00000040
+        HybridMMQConsumer =              0x00000040,
+        /// <summary>
+        /// A consumer that is not persistent (the name the update consumer uses for None).
+        /// </summary>
+        Normal = None,
+        /// <summary>
+        /// A persistent consumer, whose events wait in the memory-mapped file queue (the name the update
+        /// consumer uses for EventsInMemoryMappedFileQueue).
+        /// </summary>
+        PIUpdateManagerRootMMQConsumer = EventsInMemoryMappedFileQueue,
+        /// <summary>
+        /// On unregistering: delete the persistent consumer's queue as well.
+        /// </summary>
+        PIUpdateManagerDeleteConsumerFromMMQ = 0x00000001
     };
 
     /// <summary>

@@ -6,7 +6,7 @@ namespace OSIsoft.PI.Net
 	/// <summary>
 	/// Represents a PI Server Message log entry
 	/// </summary>
-    public class MessageEntry
+    public partial class MessageEntry
     {
 		/// <summary>
 		/// Creates a MessageEntry purely from a message

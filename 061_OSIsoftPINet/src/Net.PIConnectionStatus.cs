@@ -15,7 +15,7 @@ using OSIsoft.PI.Diagnostics;
 
 namespace OSIsoft.PI.Net
 {
-	internal class PIConnectionStatus : PIStatus
+	internal partial class PIConnectionStatus : PIStatus
 	{
 		/// <summary>
 		/// Maps a protocol number to the security mode reported to callers.

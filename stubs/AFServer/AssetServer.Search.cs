@@ -90,6 +90,16 @@ namespace AFServerStandIn
                     return CompareNumber(o.Key.ModifyDate.Ticks, op, token.Values);
                 case AFSearchFilter.InProgress:
                     return (Get<DateTime>(header, "EndTime") == DateTime.MaxValue) == (FirstNumber(token.Values) != 0);
+                case AFSearchFilter.Value:
+                    var element = o.Value as dcElement;
+                    if (element == null)
+                        return false;
+                    Guid attributeTemplate = token.ObjectID;
+                    if (attributeTemplate == Guid.Empty && !string.IsNullOrEmpty(token.Path))
+                        attributeTemplate = TemplateAttributes(data, element.Header.PrimaryTemplateID, element.Header.DatabaseID)
+                            .FirstOrDefault(a => string.Equals(a.Name, token.Path.TrimStart('|'), StringComparison.OrdinalIgnoreCase))?.ID ?? Guid.Empty;
+                    return attributeTemplate != Guid.Empty
+                        && MatchValue(data, element, attributeTemplate, (dcActualType)token.DataType, op, token.Values, token.SearchDefaultValue);
                 case AFSearchFilter.Root:
                 case AFSearchFilter.Parent:
                     Guid root;

@@ -1585,8 +1585,8 @@ namespace OSIsoft.AF.UI.PropertyPage
 					{
 						case AFIdentity.AFChildElements:
 						case AFIdentity.AFChildModels:
-						case AFIdentity.AFElements:
-						case AFIdentity.AFElementTemplates:
+						case AFIdentity.Elements:
+						case AFIdentity.ElementTemplates:
 							{
 								// Category grouping needs the list to belong to a database.
 								showGroupBy = bDatabaseAvailable;
@@ -1603,8 +1603,8 @@ namespace OSIsoft.AF.UI.PropertyPage
 							}
 							break;
 
-						case AFIdentity.AFEventFrame:
-						case AFIdentity.AFEventFrames:
+						case AFIdentity.EventFrame:
+						case AFIdentity.EventFrames:
 							{
 								showGroupBy = bDatabaseAvailable;
 								showTemplates = true;
@@ -1613,11 +1613,11 @@ namespace OSIsoft.AF.UI.PropertyPage
 							break;
 
 						case AFIdentity.AFAttributeAnalysisRules:
-						case AFIdentity.AFAttributes:
+						case AFIdentity.Attributes:
 						case AFIdentity.AFAttributeTraits:
 						case AFIdentity.AFAttributeTraitTemplates:
 						case AFIdentity.AFAttributeTemplatesSorted:
-						case AFIdentity.AFAttributeTemplates:
+						case AFIdentity.AttributeTemplates:
 						case AFIdentity.AFElementTemplateAttributes:
 						case AFIdentity.AFVideoPanelLinks:
 						case AFIdentity.AFEventFrameAttributes:
@@ -1634,7 +1634,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 									showGroupBy = false;
 								}
 
-								if (identity == AFIdentity.AFAttributeTemplates)
+								if (identity == AFIdentity.AttributeTemplates)
 								{
 									enableInherited = true;
 									showInherited = true;
@@ -1658,7 +1658,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 							}
 							break;
 
-						case AFIdentity.AFAttributeTemplate:
+						case AFIdentity.AttributeTemplate:
 							{
 								showGroupBy = bDatabaseAvailable;
 								showTemplates = true;
@@ -1957,7 +1957,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 			{
 			case AFIdentity.AFAttributeTraits:
 			case AFIdentity.AFAttributeTraitTemplates:
-			case AFIdentity.AFAttributeTemplates:
+			case AFIdentity.AttributeTemplates:
 			case AFIdentity.AFTableColumnTemplates:
 			case AFIdentity.AFEventFrameAttributes:
 				this.afGridView.DoubleClickBeginsEdit = true;
@@ -1965,7 +1965,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 			// disable double click to open the edit form for elements since it was opening
 			// for links.
-			case AFIdentity.AFElementTemplates:
+			case AFIdentity.ElementTemplates:
 			case AFIdentity.AFElementTemplateAttributes:
 			case AFIdentity.AFVideoPanelLinks:
 				this.afGridView.DoubleClickBeginsEdit = false;
@@ -2648,21 +2648,21 @@ namespace OSIsoft.AF.UI.PropertyPage
                 switch (identity)
                 {
                     case AFIdentity.AFAttributeTemplatesSorted:
-                    case AFIdentity.AFAttributeTemplates:
+                    case AFIdentity.AttributeTemplates:
                         sFile = "AF.chm";
                         sTopic = "GUID-F4BCE5C0-46BF-4E84-91A7-7B7063F38115.html";
                         break;
 
-                    case AFIdentity.AFAttributes:
+                    case AFIdentity.Attributes:
                     case AFIdentity.AFAttributeTraits:
                     case AFIdentity.AFAttributeTraitTemplates:
                         AFObject parent = AFHelper.GetParent(AFList);
-                        if (parent != null && parent.Identity == AFIdentity.AFAttributeTemplate)
+                        if (parent != null && parent.Identity == AFIdentity.AttributeTemplate)
                         {
                             sFile = "AF.chm";
                             sTopic = "GUID-F4BCE5C0-46BF-4E84-91A7-7B7063F38115.html";
                         } else if (parent != null &&
-                                   (parent.Identity == AFIdentity.AFEventFrame || parent.Identity == AFIdentity.AFEventFrameTemplate))
+                                   (parent.Identity == AFIdentity.EventFrame || parent.Identity == AFIdentity.AFEventFrameTemplate))
                         {
                             sFile = "AF.chm";
                             sTopic = "GUID-893CB19A-323F-46B4-B328-20149757B2E4.html";
@@ -2676,7 +2676,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                     case AFIdentity.AFTableColumns:
                     case AFIdentity.AFTableColumnTemplates:
                         AFObject parentOt = AFHelper.GetParent(AFList);
-                        if (parentOt != null && parentOt.Identity == AFIdentity.AFElementTemplate)
+                        if (parentOt != null && parentOt.Identity == AFIdentity.ElementTemplate)
                         {
                             sFile = "AF.chm";
 						    var elementTemplate = parentOt as AFElementTemplate;
@@ -2687,7 +2687,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                         {
                             sFile = "AF.chm";
                             sTopic = "GUID-80E3D91F-C030-43C6-B07C-D04FB31A298C.html";
-                        } else if (parentOt != null && parentOt.Identity == AFIdentity.AFAttributeTemplate)
+                        } else if (parentOt != null && parentOt.Identity == AFIdentity.AttributeTemplate)
                         {
                             sFile = "AF.chm";
                             sTopic = "GUID-0BEF841E-387A-4B2E-991D-29DCB824A80E.html";
@@ -2704,15 +2704,15 @@ namespace OSIsoft.AF.UI.PropertyPage
                         sTopic = "GUID-F4BCE5C0-46BF-4E84-91A7-7B7063F38115.html";
                         break;
 
-                    case AFIdentity.AFElements:
-                    case AFIdentity.AFElementTemplates:
+                    case AFIdentity.Elements:
+                    case AFIdentity.ElementTemplates:
                     case AFIdentity.AFElementsSorted:
                         AFObject parentElement = AFHelper.GetParent(AFList);
-                        if (parentElement != null && parentElement.Identity == AFIdentity.AFDatabase)
+                        if (parentElement != null && parentElement.Identity == AFIdentity.Database)
                         {
                             sFile = "AF.chm";
                             sTopic = "GUID-430ABD41-0DFA-4C4F-806B-770FF7364A5F.html";
-                        } else if (parentElement != null && parentElement.Identity == AFIdentity.AFEventFrame)
+                        } else if (parentElement != null && parentElement.Identity == AFIdentity.EventFrame)
                         {
                             sFile = "AF.chm";
                             sTopic = "GUID-8EDE2B3E-0893-41E9-AB22-9688483AD2ED.html";
@@ -2723,7 +2723,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                         }
                         break;
 
-                    case AFIdentity.AFElementTemplate:
+                    case AFIdentity.ElementTemplate:
                     case AFIdentity.AFElementTemplateAttributes:
                         sFile = "AF.chm";
                         sTopic = "GUID-3DD3A980-4793-422C-B3FA-BD0590D32DF1.html";
@@ -2747,7 +2747,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                         sTopic = "GUID-3AC87AF5-1184-4638-A3B0-64C847B4CFE4.html";
                         break;
 
-                    case AFIdentity.AFEventFrames:
+                    case AFIdentity.EventFrames:
                         sFile = "AF.chm";
                         sTopic = "GUID-8EDE2B3E-0893-41E9-AB22-9688483AD2ED.html";
                         break;
@@ -2757,13 +2757,13 @@ namespace OSIsoft.AF.UI.PropertyPage
                         sTopic = "GUID-8EDE2B3E-0893-41E9-AB22-9688483AD2ED.html";
                         break;
 
-                    case AFIdentity.AFEventFrame:
+                    case AFIdentity.EventFrame:
                     case AFIdentity.AFEventFrameTemplateEventFrame:
                         sFile = "AF.chm";
                         sTopic = "GUID-8EDE2B3E-0893-41E9-AB22-9688483AD2ED.html";
                         break;
 
-                    case AFIdentity.AFAttributeTemplate:
+                    case AFIdentity.AttributeTemplate:
                     case AFIdentity.AFDatabaseAttributeTrait:
                         sFile = "AF.chm";
                         sTopic = "GUID-938401A1-715E-4DDC-9046-6DF101B91899.html";

@@ -13,7 +13,6 @@ using AFPerformance;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UnitsOfMeasure;
-using AFDesignTimeHelper;
 
 namespace OSIsoft.AF.UI.PropertyPage
 {

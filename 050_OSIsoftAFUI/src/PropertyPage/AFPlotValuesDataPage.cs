@@ -661,7 +661,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                 // value is clamped to 0.
                 int hSizeMax = Math.Min(hClientSize, Math.Max(0, adjustTimeRangeLeft));
 
-                DrawingHelper.LayoutFixedControlsHorizontally(controlsToLayout:fieldControls, originHorizontal:-1, lastControlExpandsToFit:false, newWidth:hSizeMax);
+                DrawingHelper.LayoutFixedControlsHorizontally(fieldControls, -1, false, hSizeMax);
 
                 // make buttons fit based on their text size
                 RefreshButtonTextChanged();

@@ -16,5 +16,20 @@ namespace OSIsoft.AF.UI.PropertyPage
 {
     public class AFTableGridPage : AFGridPage
     {
+        /// <summary>
+        /// The value a new table cell of the type starts with: today for a date (an array of one date
+        /// for a date array), else the type's default object.
+        /// </summary>
+        internal static object GetDefaultTableObject(AFType type)
+        {
+            if (type == null)
+                return null;
+            if (type.IsDate)
+            {
+                DateTime today = AFType.GetToday(false);
+                return type.IsArray ? (object)new DateTime[] { today } : today;
+            }
+            return AFType.GetDefaultObject(type.VarType);
+        }
     }
 }

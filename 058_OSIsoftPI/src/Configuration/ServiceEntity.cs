@@ -43,7 +43,7 @@ namespace OSIsoft.PI.Configuration
         /// When the collective's configuration last changed (UTC).
         /// </summary>
         [DataMember(Order = 2)]
-        public DateTime LastCollectiveConfigChange { get; set; }
+        public DateTime? LastCollectiveConfigChange { get; set; }
 
         public override string ToString()
         {

@@ -20,6 +20,14 @@ namespace OSIsoft.PI.Diagnostics
         }
 
         /// <summary>
+        /// Traces a detail for debugging; the method name is only worked out when tracing is on.
+        /// </summary>
+        public static bool TraceVerbose(Func<string> methodName, string message)
+        {
+            return IsEnabled && Trace(TracingResource.PINet, methodName(), message);
+        }
+
+        /// <summary>
         /// Traces a warning whose message is a format with arguments.
         /// </summary>
         public static bool TraceWarning(string method, string format, params object[] args)

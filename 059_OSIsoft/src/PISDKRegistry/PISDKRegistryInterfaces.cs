@@ -81,6 +81,11 @@ namespace PISDKRegistry
         [return: MarshalAs(UnmanagedType.Interface)]
         [MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         sdkServer GetByName([In, MarshalAs(UnmanagedType.BStr)] string ServerName);
+
+        /// <summary>
+        /// The names of the servers, 0-based (a SAFEARRAY of strings).
+        /// </summary>
+        Array Names { [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_VARIANT)] get; }
     }
 
     /// <summary>

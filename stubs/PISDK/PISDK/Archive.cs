@@ -41,8 +41,11 @@ namespace PISDK
                 if (File.Exists(file))
                     return XDocument.Load(file);
                 string here = Environment.MachineName;
-                return new XDocument(new XElement("servers", new XAttribute("default", here),
+                XDocument first = new XDocument(new XElement("servers", new XAttribute("default", here),
                     new XElement("server", new XAttribute("name", here), new XAttribute("path", here), new XAttribute("id", Guid.NewGuid().ToString()))));
+                // Kept at once, so the server keeps the ID it was given.
+                first.Save(file);
+                return first;
             }
         }
 

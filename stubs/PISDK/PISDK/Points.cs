@@ -15,7 +15,7 @@ namespace PISDK
     internal sealed class PointsObject : PIPoints
     {
         /// <summary>The attributes every point keeps.</summary>
-        internal static readonly string[] AttributeNames = { "tag", "pointtype", "pointsource", "descriptor", "engunits", "zero", "span", "creationdate" };
+        internal static readonly string[] AttributeNames = { "tag", "pointtype", "pointsource", "descriptor", "engunits", "zero", "span", "creationdate", "displaydigits" };
 
         private readonly ServerObject _server;
 
@@ -68,6 +68,7 @@ namespace PISDK
                 PointAttributesObject.Set(point, "descriptor", "");
                 PointAttributesObject.Set(point, "engunits", "");
                 PointAttributesObject.Set(point, "creationdate", Times.Now);
+                PointAttributesObject.Set(point, "displaydigits", -5);
                 if (Attributes != null)
                 {
                     foreach (NamedValue attribute in Attributes)
@@ -186,7 +187,8 @@ namespace PISDK
         internal PointAttributeItem(string name, object value)
         {
             Name = name;
-            Value = value;
+            // The number of digits shown is a 16-bit integer, as the library gives it.
+            Value = name == "displaydigits" && value != null ? (object)Convert.ToInt16(value) : value;
         }
 
         public string Name { get; private set; }

@@ -359,7 +359,7 @@ namespace OSIsoft.PI.Net
       /// enumeration completes.
       /// </summary>
       internal static IEnumerable<KeyValuePair<StreamAttributeIdentifier, object>> ToEnumerable(
-         this IVariantTable table, HashSet<StreamAttributeIdentifier> filter)
+         this IVariantTable table, HashSet<StreamAttributeIdentifier> filter = null)
       {
          if (filter == null)
          {

@@ -410,6 +410,11 @@ namespace OSIsoft.PI.Net
         /// Reports if the server is buffered.
         /// </summary>
         IsBuffered = 1,
+
+        /// <summary>
+        /// The name the AF SDK uses for IsBuffered.
+        /// </summary>
+        IsRpcBufferingEnabled = IsBuffered,
     }
 
     /// <summary>
@@ -556,5 +561,10 @@ namespace OSIsoft.PI.Net
         /// Buffer health status code.
         /// </summary>
         Health = 23,
+
+        /// <summary>
+        /// The name the AF SDK uses for Health.
+        /// </summary>
+        Status = Health,
     }
 }

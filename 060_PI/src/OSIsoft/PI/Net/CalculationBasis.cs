@@ -39,5 +39,15 @@ namespace OSIsoft.PI.Net
         /// Each event is weighted equally, including the events at both ends.
         /// </summary>
         EventWeightedIncludeBothEnds = 6,
+
+        /// <summary>
+        /// The names the AF SDK uses for event weighting over a reversed range, which leaves
+        /// out each interval's most recent event.
+        /// </summary>
+        EventWeightedDiscrete = EventWeightedExcludeMostRecentEvent,
+
+        ReverseEventWeighted = EventWeightedExcludeMostRecentEvent,
+
+        ExcludeBoth = EventWeightedExcludeMostRecentEvent,
     }
 }

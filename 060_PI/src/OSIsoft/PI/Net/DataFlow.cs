@@ -160,6 +160,42 @@ namespace OSIsoft.PI.Net
         /// This is an invalid value update which indicates an unknown value type was encountered or an unknown update type was specified.
         /// </summary>
         Unknown = 16,
+
+        /// <summary>
+        /// The names the AF SDK's data pipes use. Archive and snapshot pipes: Update (a snapshot
+        /// event), NoDataEvent (added without replacing), Replace (replaced), Autoarchive (appended
+        /// to the archive), Delete (removed).
+        /// </summary>
+        Update = Snapshot,
+
+        NoDataEvent = Archive_NoReplace,
+
+        Replace = Archive_Replace,
+
+        Autoarchive = Archive_Append,
+
+        Delete = Archive_Remove,
+
+        /// <summary>
+        /// Time-series pipes: an append that discards (Insert) or keeps (Rollover) the previous
+        /// end of stream, the old (Update) and new (Replace) event of an update of a given
+        /// event, a deletion, and the insert, update and range deletion of archived events.
+        /// </summary>
+        PreviousTimeInsert = TimeSeries_AppendDiscardEOS,
+
+        PreviousTimeRollover = TimeSeries_AppendPersistEOS,
+
+        PreviousTimeUpdate = TimeSeries_UpdateSpecifiedOld,
+
+        PreviousTimeReplace = TimeSeries_UpdateSpecifiedNew,
+
+        PreviousTimeDelete = TimeSeries_Delete,
+
+        AutoTimeStampArchive = TimeSeries_Insert,
+
+        AutoTimeStampUpdate = TimeSeries_Update,
+
+        AutoTimeStampRange = TimeSeries_RangeDelete,
     }
 
     /// <summary>
@@ -217,5 +253,16 @@ namespace OSIsoft.PI.Net
         /// the end of the time-series data archive if the PI Data Archive determines that it is possible and can avoid synchronizing the archive.
         /// </remarks>
         AppendX = 5,
+
+        /// <summary>
+        /// The names the AF SDK uses for these modes: Insert adds even where an event exists at
+        /// the time (Append), InsertWithoutCompression skips compression (AppendX), ReplaceOnly
+        /// replaces only an existing event (ReplaceX).
+        /// </summary>
+        Insert = Append,
+
+        InsertWithoutCompression = AppendX,
+
+        ReplaceOnly = ReplaceX,
     }
 }

@@ -54,6 +54,29 @@ namespace OSIsoft.PI.Net
         }
 
         /// <summary>
+        /// Adds an event that deletes the stream's archived events from start to end time.
+        /// </summary>
+        public void AddRangeDelete(int streamId, DateTime startTime, DateTime endTime)
+        {
+            Add(new Event(streamId, startTime, endTime, default(EventState), Event.RangeDeleteMode));
+        }
+
+        /// <summary>
+        /// Moves the events to the end of another list; this list is empty afterwards.
+        /// </summary>
+        public void MoveTo(Events destination)
+        {
+            if (destination == null)
+            {
+                throw new ArgumentNullException(nameof(destination));
+            }
+            destination._events.AddRange(_events);
+            destination.ReleaseNative();
+            _events.Clear();
+            ReleaseNative();
+        }
+
+        /// <summary>
         /// The native array of the events, built when first asked for after a change.
         /// </summary>
         internal IntPtr Pointer

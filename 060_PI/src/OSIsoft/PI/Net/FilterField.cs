@@ -31,6 +31,11 @@ namespace OSIsoft.PI.Net
         Access = 16,
         Group = 17,
         Owner = 18,
-        Security = 19
+        Security = 19,
+
+        /// <summary>
+        /// The name the AF SDK uses for Id.
+        /// </summary>
+        ID = Id
     }
 }

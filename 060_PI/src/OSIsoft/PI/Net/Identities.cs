@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using OSIsoft.PI.Net.Interop;
 
 namespace OSIsoft.PI.Net
 {

@@ -9,7 +9,7 @@ namespace OSIsoft.PI.Net
     /// <summary>
     /// Provides information about a PI identity.
     /// </summary>
-    public class Identity : IEquatable<Identity>
+    public partial class Identity : IEquatable<Identity>
     {
         /// <summary>
         /// When true, ToVariantTable leaves out the Flags entry, so none of the five booleans is

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using OSIsoft.PI.Net.Interop;
 using System.Runtime.InteropServices;
 namespace OSIsoft.PI.Net
 {

@@ -29,9 +29,9 @@ namespace OSIsoft.PI.Net
                 ServiceOperationFactory.Operations.UpdateSignup(
                     handle: handle,
                     producer: consumer.Producer,
-                    consumerUID: consumer.RegistrationKey,
-                    streamIDs: streamIDs,
-                    databaseFlag: databaseFlags,
+                    registration: consumer.RegistrationKey,
+                    qualifier: streamIDs,
+                    databaseFlags: databaseFlags,
                     flag: _flag);
 
                 switch (handle.Status.Type)
@@ -51,9 +51,9 @@ namespace OSIsoft.PI.Net
             ServiceOperationFactory.Operations.UpdateSignup(
                 handle: handle,
                 producer: consumer.Producer,
-                consumerUID: consumer.RegistrationKey,
-                streamIDs: streamIDs,
-                databaseFlag: databaseFlags,
+                registration: consumer.RegistrationKey,
+                qualifier: streamIDs,
+                databaseFlags: databaseFlags,
                 flag: _flag,
                 errors: out errors);
 

@@ -11,7 +11,7 @@ namespace OSIsoft.PI.Net
         /// </summary>
         public MessageWriter()
         {
-            _writer = SessionManager.Instance.GetPIMessageUser(0);
+            _writer = new MessageUser(SessionManager.Instance.GetPIMessageUser(0));
         }
 
         internal MessageWriter(OSIsoft.PI.Net.ClientChannel channel)
@@ -19,7 +19,7 @@ namespace OSIsoft.PI.Net
             if (channel == null)
                 throw new ArgumentNullException("channel");
 
-            _writer = SessionManager.Instance.GetPIMessageUser(channel.Connection.SessionID);
+            _writer = new MessageUser(SessionManager.Instance.GetPIMessageUser(channel.Connection.SessionID));
         }
 
         public uint MaxMessageRate

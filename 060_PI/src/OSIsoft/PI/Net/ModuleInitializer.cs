@@ -21,10 +21,18 @@ namespace OSIsoft.PI.Net
         static extern IntPtr LoadLibrary([MarshalAs(UnmanagedType.LPStr)]string lpFileName);
 
         /// <summary>
-        /// Loads PIInterop and verifies that its version is compatible with this assembly.
+        /// Loads PIInterop and verifies that its version is compatible with this assembly. It runs
+        /// when the module loads; off Windows (no kernel32, no Windows paths) the runtime finds
+        /// the native library by itself and nothing is done here.
         /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
         public static void Run()
         {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                return;
+            }
+
             // Assembly version and location decide where the native component is looked up.
             var moduleAssembly = Assembly.GetExecutingAssembly();
             Version assemblyVersion = moduleAssembly.GetName().Version;

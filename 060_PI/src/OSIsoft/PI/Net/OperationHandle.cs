@@ -84,6 +84,12 @@ namespace OSIsoft.PI.Net
             AsyncState = asyncState;
         }
 
+        /// <param name="errorHandler">Builds the exception for a bad status in place of <see cref="GetException"/>.</param>
+        public OperationHandle(ClientChannel channel, Func<OperationHandle, PIException> errorHandler)
+            : this(Require(channel), channel.Statistics, channel.OperationTimeout, errorHandler)
+        {
+        }
+
         public OperationHandle(OperationStatistics statistics, TimeSpan timeout, Func<OperationHandle, PIException> errorHandler)
             : this(null, statistics, timeout, errorHandler)
         {

@@ -1,3 +1,5 @@
+using OSIsoft.PI.Net.Core;
+
 namespace OSIsoft.PI.Net
 {
     /// <summary>
@@ -421,7 +423,7 @@ namespace OSIsoft.PI.Net
             // A bit test is used, not equality, because the action is a flag set. For example, Add
             // combined with another bit still counts as a change, while an action with none of
             // Add, Edit, Remove or Rename set is tagged as not changing data.
-            var operation = (PITableAction)*action;
+            var operation = (PITableAction)(*action);
             return new OperationPackage(package, OperationContext.AccessSystemDatabase, 
                    operation.HasFlag(PITableAction.Add) || 
                    operation.HasFlag(PITableAction.Edit) ||

@@ -149,7 +149,7 @@ namespace OSIsoft.PI.Net
 			using (var h1 = new OperationHandle(
 				clientChannel,
 				PIObjectType.User,
-				readOnly: true))
+				isAuthenticationRequired: true))
 			{
 				// Get the List of Archives
 				ServiceOperationFactory.Operations.GetArchiveFileList(

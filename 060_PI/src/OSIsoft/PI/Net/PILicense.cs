@@ -104,7 +104,7 @@ namespace OSIsoft.PI.Net
                 int id;
                 Blob key;
                 string message;
-                using (OperationHandle oh = new OperationHandle(_clientChannel, PIObjectType.User, writeOperation: true))
+                using (OperationHandle oh = new OperationHandle(_clientChannel, PIObjectType.User, isAuthenticationRequired: true))
                 {
                     // The name combines machine, process id and a new Guid, so each instance
                     // registers a distinct user, even several in one process.
@@ -133,7 +133,7 @@ namespace OSIsoft.PI.Net
                 // using block or finally without masking another exception.
                 try
                 {
-                    using (OperationHandle oh = new OperationHandle(_clientChannel, PIObjectType.User, writeOperation: true))
+                    using (OperationHandle oh = new OperationHandle(_clientChannel, PIObjectType.User, isAuthenticationRequired: true))
                     {
                         ServiceOperationFactory.Operations.UnregisterUser(oh, Id, Key);
                         if (oh.Error != null)

@@ -73,10 +73,12 @@ namespace OSIsoft.PI.Net
         /// </param>
         /// <seealso cref="PIStatus"/>
         /// <seealso cref="PIException"/>
+#if NATIVE_STATUS // C++/CLI build only: PIstatus is a native type of that generation
         internal unsafe PINetManagerNotFoundException(PIstatus *status)
             : base(status)
         {
         }
+#endif
 
         /// <summary>
         /// Initializes a new instance of the <see cref="PINetManagerNotFoundException"/> class

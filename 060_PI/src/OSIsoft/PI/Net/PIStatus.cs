@@ -9,6 +9,11 @@ namespace OSIsoft.PI.Net
     /// </summary>
     public partial class PIStatus
     {
+        /// <summary>
+        /// The status code of a call that succeeded.
+        /// </summary>
+        public const int Success = 0;
+
         public PIStatus(int code, PIObjectType objectType)
         {
             _type = PIStatusType.Unknown;

@@ -310,12 +310,12 @@ namespace OSIsoft.PI.Net
             // The cast result is used without a null check, so any other schema type fails on the
             // next line.
             using (VariantTableTable sessionInfo = Channel.GetSchema() as VariantTableTable) // it has to return VariantTableTable
-            using (IVariantTable collectiveStatus = sessionInfo.GetCollectiveStatus())
-            using (IVariantTableTable members = collectiveStatus.GetCollectiveMemberStatuses())
+            using (IVariantTable collectiveStatus = SessionInfo.GetCollectiveStatus(sessionInfo))
+            using (IVariantTableTable members = SessionInfo.GetCollectiveMemberStatuses(collectiveStatus))
             using (IVariantTable summary = members[_serverInfo.Name])
             {
                 // server
-                var serverEntity = sessionInfo.GetServiceEntity();
+                var serverEntity = SessionInfo.GetServiceEntity(sessionInfo);
                 var myEntity = serverEntity.CurrentRole;
                 _serverInfo.Entity.Uid = myEntity.Uid;
                 _serverInfo.Entity.Type = myEntity.Type;
@@ -329,26 +329,26 @@ namespace OSIsoft.PI.Net
                 if (IsCollectiveMember)
                 {
                     // collective structure
-                    using (var structure = sessionInfo.GetCollectiveStructure())
-                    using (var configurationTable = structure.GetCollectiveMemberConfigurations())
+                    using (var structure = SessionInfo.GetCollectiveStructure(sessionInfo))
+                    using (var configurationTable = SessionInfo.GetCollectiveMemberConfigurations(structure))
                     using (var configuration = configurationTable[_serverInfo.Name])
                     {
                         uint value;
 
-                        if (configuration.TryGetValue<UInt32>("CommPeriod", out value))
+                        if (configuration.TryGetValue("CommPeriod", out value))
                         {
                             // The server reports these periods in whole seconds; a value of 30
                             // becomes a 30 s TimeSpan.
                             _serverInfo.CommunicationPeriod = TimeSpan.FromSeconds(value);
                         }
 
-                        if (configuration.TryGetValue<UInt32>("SyncPeriod", out value))
+                        if (configuration.TryGetValue("SyncPeriod", out value))
                         {
                             _serverInfo.SynchronizationPeriod = TimeSpan.FromSeconds(value);
                         }
 
                         byte[] publicCert;
-                        if (configuration.TryGetValue<byte[]>("PublicCert", out publicCert))
+                        if (configuration.TryGetValue("PublicCert", out publicCert))
                         {
                             // A null array leaves the certificate null instead of failing the
                             // conversion.

@@ -135,7 +135,7 @@ namespace OSIsoft.PI.Net
                 bool moreItem;
                 do
                 {
-                    using (var handle = new OperationHandle(_channel, PIObjectType.User, isReadOnly: true))
+                    using (var handle = new OperationHandle(_channel, PIObjectType.User, isAuthenticationRequired: true))
                     {
                         var result = GetOneBlock(handle, bookmark);
                         // The status is read before the yield, while the handle for this page is
@@ -299,7 +299,7 @@ namespace OSIsoft.PI.Net
         public IEnumerable<T> GetStreams()
         {
             using (var bookmark = new Bookmark())
-            using (var handle = new OperationHandle(_channel, PIObjectType.User, isReadOnly: true))
+            using (var handle = new OperationHandle(_channel, PIObjectType.User, isAuthenticationRequired: true))
             {
                 var results = GetOneBlock(handle, bookmark);
                 var hasMoreItem = HasMoreItem(handle, bookmark);

@@ -887,7 +887,7 @@ namespace OSIsoft.PI.Net
                     {
                         // Only the saved session and context ids are used, because the finalizer
                         // cannot rely on the channel.
-                        var status = SessionManager.FinalizeUpdateConsumer2(_sessionID, _contextID, _nativeName, byteArray.Pointer, Thread.CurrentThread.ManagedThreadId);
+                        var status = UnsafeNativeMethods.SessionManager.FinalizeUpdateConsumer2(_sessionID, _contextID, _nativeName, byteArray.Pointer, Thread.CurrentThread.ManagedThreadId);
                         ExecutionTrace.TraceUpdateConsumerFinalize(() => Tuple.Create(
                             string.Format("{0}-{1}", name, this.ConsumerUid), new PIStatus(status, PIObjectType.Unknown).ToString()));
                     }
@@ -898,7 +898,7 @@ namespace OSIsoft.PI.Net
                     if (!_supportPersistence)
                     {
                         // The legacy server identifies the consumer by its numeric id.
-                        var status = SessionManager.FinalizeUpdateConsumer(_sessionID, _contextID, this.ConsumerID, Thread.CurrentThread.ManagedThreadId);
+                        var status = UnsafeNativeMethods.SessionManager.FinalizeUpdateConsumer(_sessionID, _contextID, this.ConsumerID, Thread.CurrentThread.ManagedThreadId);
                         ExecutionTrace.TraceUpdateConsumerFinalize(() =>
                             Tuple.Create(this.ConsumerID.ToString(), new PIStatus(status, PIObjectType.Unknown).ToString()));
                     }

@@ -225,7 +225,7 @@ namespace OSIsoft.PI.Configuration.Schema
                     {
                         DirectoryProviderTrace.TraceRequest(t, PIRes.TracingResource.DefaultServer_get, null);
                         defaultServer = pisServers.DefaultServer;
-                        DirectoryProviderTrace.TraceResponse(t, PIRes.TracingResource.DefaultServer_get, null);
+                        DirectoryProviderTrace.TraceResponse(t, PIRes.TracingResource.DefaultServer_get, (string)null);
                     }
                     catch (Exception ex)
                     {
@@ -262,7 +262,7 @@ namespace OSIsoft.PI.Configuration.Schema
                     {
                         DirectoryProviderTrace.TraceRequest(t, PIRes.TracingResource.DefaultServer_set, null);
                         pisServers.DefaultServer = value;
-                        DirectoryProviderTrace.TraceResponse(t, PIRes.TracingResource.DefaultServer_set, null);
+                        DirectoryProviderTrace.TraceResponse(t, PIRes.TracingResource.DefaultServer_set, (string)null);
                     }
                     catch (Exception ex)
                     {
@@ -303,7 +303,7 @@ namespace OSIsoft.PI.Configuration.Schema
                         try
                         {
                             userHasDefaultServer = currentUser.HasDefaultServer;
-                            DirectoryProviderTrace.TraceResponse(t, PIRes.TracingResource.HasDefaultServer, null);
+                            DirectoryProviderTrace.TraceResponse(t, PIRes.TracingResource.HasDefaultServer, (string)null);
                         }
                         catch (Exception ex)
                         {
@@ -321,7 +321,7 @@ namespace OSIsoft.PI.Configuration.Schema
                                     null);
                                 result = currentUser.DefaultServerName;
                                 DirectoryProviderTrace.TraceResponse(t, PIRes.TracingResource.DefaultServerName_get,
-                                    null);
+                                    (string)null);
                             }
                             catch (Exception ex)
                             {
@@ -367,7 +367,7 @@ namespace OSIsoft.PI.Configuration.Schema
                         // Null is stored as an empty string, which clears the user default.
                         currentUser.DefaultServerName = value ?? String.Empty;
 
-                        DirectoryProviderTrace.TraceResponse(t, PIRes.TracingResource.DefaultServerName_set, null);
+                        DirectoryProviderTrace.TraceResponse(t, PIRes.TracingResource.DefaultServerName_set, (string)null);
                     }
                     catch (Exception ex)
                     {
@@ -423,7 +423,7 @@ namespace OSIsoft.PI.Configuration.Schema
                         }
                         finally
                         {
-                            DirectoryProviderTrace.TraceResponse(t, PIRes.TracingResource.SetSDKVersionKey, null);
+                            DirectoryProviderTrace.TraceResponse(t, PIRes.TracingResource.SetSDKVersionKey, (string)null);
                         }
                     }
                 });

@@ -167,7 +167,7 @@ namespace OSIsoft.PI.Configuration.Schema
             return new RoleEntity
             {
                 Name = Name,
-                Type = NodeType,
+                Type = (RoleEntityType)NodeType,
                 Uid = ServerID,
                 Host = host
             };

@@ -9,7 +9,7 @@ namespace OSIsoft.PI.Configuration.Schema
     /// <summary>
     /// A simple class representation of a PIService
     /// </summary>
-    internal sealed class PIService : IEquatable<PIService>
+    internal sealed partial class PIService : IEquatable<PIService>
     {
         /// <summary>
         /// Creates a new PIService instance
@@ -96,7 +96,7 @@ namespace OSIsoft.PI.Configuration.Schema
                     var server = new PIServer(role.Name)
                     {
                         ServerID = role.Uid,
-                        NodeType = role.Type,
+                        NodeType = (PIServerNodeType)role.Type,
                         Path = role.GetPath(),
                         Port = role.Host.Port
                     };

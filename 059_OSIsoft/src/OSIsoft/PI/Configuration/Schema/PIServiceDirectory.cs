@@ -349,7 +349,7 @@ namespace OSIsoft.PI.Configuration.Schema
                             var objServer = typeof(PISDKRegistry.ISDKServer);
                             try
                             {
-                                srv = servers.Item(i);
+                                srv = servers[i];
                                 DirectoryProviderTrace.TraceCreateComObject(GetType(), TracingResource.Values, objServer);
                                 var server = srv.ToPIService();
                                 // Services equal to one already gathered are skipped, so Values
@@ -559,7 +559,7 @@ namespace OSIsoft.PI.Configuration.Schema
                         var objServer = typeof(PISDKRegistry.ISDKServer);
                         try
                         {
-                            srv = servers.Item(i);
+                            srv = servers[i];
                             DirectoryProviderTrace.TraceCreateComObject(GetType(), TracingResource.CopyTo, objServer);
                             var service = srv.ToPIService();
                             // Each pair's key is the converted service's Name, not a separately

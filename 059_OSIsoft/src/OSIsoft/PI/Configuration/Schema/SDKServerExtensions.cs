@@ -6,7 +6,7 @@ namespace OSIsoft.PI.Configuration.Schema
     /// <summary>
     /// Generic extension methods.
     /// </summary>
-    internal static class SDKServerExtensions
+    internal static partial class SDKServerExtensions
     {
         /// <summary>
         /// Null out the ServerID if it's zero

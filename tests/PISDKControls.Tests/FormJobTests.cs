@@ -1,0 +1,157 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using OSIsoft.PISDKControls;
+using PISDK;
+using PISDKCommon;
+using Xunit;
+
+namespace PISDKControls.Tests
+{
+    /// <summary>
+    /// The program's windows driven as a user would (under Xvfb), over the COM client stand-in and
+    /// the service control manager's stand-in, each with a directory of its own.
+    /// </summary>
+    public class FormJobTests : IDisposable
+    {
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "sdkcontrols-tests-" + Guid.NewGuid().ToString("N"));
+
+        public FormJobTests()
+        {
+            Environment.SetEnvironmentVariable("PISDK_STANDIN_DIR", Path.Combine(_root, "pisdk"));
+            Environment.SetEnvironmentVariable("SERVICES_STANDIN_DIR", Path.Combine(_root, "services"));
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PISDK_STANDIN_DIR", null);
+            Environment.SetEnvironmentVariable("SERVICES_STANDIN_DIR", null);
+            if (Directory.Exists(_root))
+                Directory.Delete(_root, true);
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        private static void Show(Form form)
+        {
+            form.Show();
+            Application.DoEvents();
+        }
+
+        private static string EnvironmentOption(string name)
+        {
+            foreach (NamedValue option in ((IPISDKOptions)new PISDKClass()).GetEnvironmentOptions())
+            {
+                if (option.Name == name)
+                    return Convert.ToString(option.Value, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            return null;
+        }
+
+        [Fact]
+        public void TheBufferingWindowReportsAServiceThatIsNotInstalled()
+        {
+            using (Form form = new BufferingSetupForm())
+            {
+                Show(form);
+
+                Assert.Contains(Environment.MachineName, Find<ComboBox>(form, "serverListComboBox").Items.Cast<string>());
+                Assert.Equal("PIBuffSS buffering is not installed on this server.", Find<StatusStrip>(form, "statusStrip1").Items[0].Text);
+            }
+        }
+
+        [Fact]
+        public void SavingTheBufferingWindowStoresTheServerToBufferTo()
+        {
+            ServiceFunctions.InstallAndStart("pibufss", "PI Buffer Subsystem", "pibufss.exe");
+            using (Form form = new BufferingSetupForm())
+            {
+                Show(form);
+                Assert.True(Find<CheckBox>(form, "cbSDKBufferingEnabled").Checked);
+                Find<ComboBox>(form, "serverListComboBox").SelectedItem = Environment.MachineName;
+                Button save = Find<Button>(form, "SaveBtn");
+                Assert.True(save.Enabled);
+
+                save.PerformClick();
+
+                Assert.Equal(Environment.MachineName, EnvironmentOption("BUFFEREDSERVER"));
+                Assert.Equal("0", EnvironmentOption("NOPISDKBUFFERING"));
+                Assert.Equal("PIBufss must be restarted to buffer to the saved server.", Find<StatusStrip>(form, "statusStrip1").Items[0].Text);
+                Assert.False(save.Enabled);
+            }
+        }
+
+        [Fact]
+        public void UncheckingBufferingStoresThatThePISDKDoesNotBuffer()
+        {
+            ServiceFunctions.InstallAndStart("pibufss", "PI Buffer Subsystem", "pibufss.exe");
+            using (Form form = new BufferingSetupForm())
+            {
+                Show(form);
+                Find<CheckBox>(form, "cbSDKBufferingEnabled").Checked = false;
+
+                Find<Button>(form, "SaveBtn").PerformClick();
+
+                Assert.Equal("1", EnvironmentOption("NOPISDKBUFFERING"));
+                Assert.Equal("No PISDK buffering objects", Find<StatusStrip>(form, "statusStrip1").Items[0].Text);
+            }
+        }
+
+        [Fact]
+        public void TheConnectionManagerListsTheKnownServerAndConnectsToIt()
+        {
+            using (CxnManagerDlg form = new CxnManagerDlg())
+            {
+                Show(form);
+                ListView servers = Find<ListView>(form, "serversList");
+                ListViewItem server = servers.Items.Cast<ListViewItem>().Single();
+                Assert.Equal(Environment.MachineName, server.Text);
+                Assert.False(server.Font.Bold);
+                server.Selected = true;
+
+                ToolStripMenuItem serverMenu = (ToolStripMenuItem)((MenuStrip)form.Controls.Find("menuStrip1", true).Single()).Items[0];
+                serverMenu.ShowDropDown();
+                serverMenu.DropDownItems["connectToolStripMenuItem"].PerformClick();
+                Application.DoEvents();
+
+                Assert.True(server.Font.Bold);
+                Assert.True(server.Checked);
+                Assert.Equal("Connected to " + Environment.MachineName + " as piadmin", Find<StatusStrip>(form, "statusStrip1").Items[0].Text);
+            }
+        }
+
+        [Fact]
+        public void TheSnapshotViewerShowsTheValueWrittenToAPoint()
+        {
+            Server server = new PISDKClass().Servers[Environment.MachineName];
+            PIPoint point = server.PIPoints.Add("tank7.level", "classic", PointTypeConstants.pttypFloat32);
+            PIValues values = new PIValuesClass();
+            values.Add("*", 42.5, null);
+            point.Data.UpdateValues(values, DataMergeConstants.dmNone, null);
+
+            using (PISnapShotForm form = new PISnapShotForm())
+            {
+                form.ServerNames = new[] { Environment.MachineName };
+                string[] shown = null;
+                form.Shown += delegate
+                {
+                    Find<TextBox>(form, "tagMaskText").Text = "tank*";
+                    Find<Button>(form, "searchButton").PerformClick();
+                    ListViewItem row = Find<ListView>(form, "snapshotList").Items.Cast<ListViewItem>().Single();
+                    shown = row.SubItems.Cast<ListViewItem.ListViewSubItem>().Take(4).Select(s => s.Text).ToArray();
+                    row.Selected = true;
+                    Find<Button>(form, "okButton").PerformClick();
+                };
+
+                Assert.Equal(DialogResult.OK, form.ShowDialog());
+
+                Assert.Equal(new[] { Environment.MachineName, "tank7.level", "", "42.5" }, shown);
+                Assert.Equal("tank7.level", form.TagList.Cast<PIPoint>().Single().Name);
+            }
+        }
+    }
+}
