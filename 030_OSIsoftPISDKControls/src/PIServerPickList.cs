@@ -49,7 +49,7 @@ namespace OSIsoft.PISDKControls
             this.serverText.Name = "serverText";
             this.serverText.Click += new EventHandler(this.dropButton_Click);
             this.dropButton.Dock = DockStyle.Right;
-            this.dropButton.Width = 22;
+            this.dropButton.Width = 24;
             this.dropButton.Text = "v";
             this.dropButton.Name = "dropButton";
             this.dropButton.Click += new EventHandler(this.dropButton_Click);

@@ -501,7 +501,7 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		private void toolStripMenuItemMaximumCount_Click(object sender, EventArgs e)
 		{
-			AFDropDownButtonCtrl button = AddStandardDropDownButton(Resources.AS_MaximumQueryCount, AdvancedSearchControlType.Text, GetInitialValue(Resources.AS_MaximumQueryCount, AFAdvancedSearchCtrl.UserSettings.MaximumQueryCount), sender as ToolStripItem);
+			AFDropDownButtonCtrl button = AddStandardDropDownButton(Resources.AS_MaximumQueryCount, AdvancedSearchControlType.Text, GetInitialValue(Resources.AS_MaximumQueryCount, UserSettings.MaximumQueryCount), sender as ToolStripItem);
 			if (button != null)
 			{
 				UpdateCommand(button, button.Action, true);

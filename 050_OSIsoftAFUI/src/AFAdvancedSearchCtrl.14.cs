@@ -762,7 +762,7 @@ namespace OSIsoft.AF.UI
 				bool flag2 = afcomboBox != null;
 				if (flag2)
 				{
-					object comboActualValue = this.GetComboActualValue(afcomboBox);
+					object comboActualValue = GetComboActualValue(afcomboBox);
 					bool flag3 = comboActualValue != null;
 					if (flag3)
 					{
@@ -1317,9 +1317,9 @@ namespace OSIsoft.AF.UI
 			{
 				if (mergeIndex != 47)
 				{
-					if (mergeIndex != this.kSearchCopyIndex)
+					if (mergeIndex != kSearchCopyIndex)
 					{
-						if (mergeIndex == this.kSearchPasteIndex)
+						if (mergeIndex == kSearchPasteIndex)
 						{
 							this.HandleSearchPaste();
 						}

@@ -1113,7 +1113,7 @@ namespace OSIsoft.AF.UI
                 if (!(string.IsNullOrEmpty(action)))
                 {
                     // If the new action is already a tag mask, it is kept as the user typed it.
-                    if (this.IsTagMask(action))
+                    if (IsTagMask(action))
                     {
                         return;
                     }

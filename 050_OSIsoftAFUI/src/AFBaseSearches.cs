@@ -1427,6 +1427,11 @@ namespace OSIsoft.AF.UI
             /// members without keeping the numbers changes their meaning.
             /// </summary>
             Add = 0,
+            /// <summary>
+            /// A search was saved into the collection; the same notice as <see cref="Add"/>
+            /// (the list views show the saved search as a new row).
+            /// </summary>
+            Saved = Add,
             Cleared = 1,
             Inserted = 2,
             PropertyChange = 3,

@@ -466,7 +466,7 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>The text of a combo box as the user typed or chose it.</summary>
-        protected static string GetRawData(ComboBox comboBox)
+        protected string GetRawData(ComboBox comboBox)
         {
             return comboBox == null ? string.Empty : comboBox.Text;
         }

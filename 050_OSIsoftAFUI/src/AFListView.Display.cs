@@ -35,15 +35,6 @@ namespace OSIsoft.AF.UI
             item.Text = "<" + ex.Message + ">";
         }
 
-        private static string TimeText(AFTime time)
-        {
-            if (time == AFTime.MinValue || time == AFTime.MaxValue)
-            {
-                return string.Empty;
-            }
-            return AFHelper.GetLocalTimeString(time);
-        }
-
         /// <summary>
         /// Follows the object that owns the collection, so changes to it (items added or removed)
         /// reach the list.

@@ -20,6 +20,22 @@ namespace OSIsoft.AF.UI
         #region Loading
 
         /// <summary>
+        /// Shows a collection without context, path or filter.
+        /// </summary>
+        public void SetAFCollection(IList collection)
+        {
+            SetAFCollection(collection, null, null, null);
+        }
+
+        /// <summary>
+        /// Shows a collection in a context, without path or filter.
+        /// </summary>
+        public void SetAFCollection(IList collection, object context)
+        {
+            SetAFCollection(collection, context, null, null);
+        }
+
+        /// <summary>
         /// Shows a collection of AF objects (or PI Data Archives, PI points, searches...).
         /// </summary>
         /// <param name="collection">The collection to show.</param>
@@ -47,8 +63,10 @@ namespace OSIsoft.AF.UI
 
                 if (collection == null)
                 {
+                    // Nothing to show: the list is emptied, columns included (owners that fill the
+                    // list themselves reset it this way before adding their own columns).
                     Columns.Clear();
-                    AddColumn(Properties.Resources.MENU_Name, GetColumnWidth(1));
+                    mCollectionIdentity = AFIdentity.Unknown;
                 }
                 else if (!SystemSupportsObject)
                 {

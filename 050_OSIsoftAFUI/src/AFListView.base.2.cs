@@ -194,7 +194,7 @@ namespace OSIsoft.AF.UI
             this.FullRowSelect = true;
             this.View = View.Details;
             this.HideSelection = false;
-            this.SmallImageList = AF.Resources.AFImageList.ImageListAFObject20;
+            this.SmallImageList = AFImageList.ImageListAFObject20;
             this.SnapLastColumnToListView = true;
             this.ShowItemToolTips = true;
             TreatDoubleClickAsShowProperties = false;

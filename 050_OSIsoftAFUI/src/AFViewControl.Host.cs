@@ -220,6 +220,12 @@ namespace OSIsoft.AF.UI
 			OnViewerLoaded(EventArgs.Empty);
 		}
 
+		/// <summary>Shows the object without context, path or filter (null empties the view).</summary>
+		public void AFSetObject(object afobject)
+		{
+			AFSetObject(afobject, null, null, null);
+		}
+
 		/// <summary>Shows the object reached in the context, with no path or filter.</summary>
 		public void AFSetObject(object afobject, object afcontext)
 		{

@@ -10,5 +10,9 @@ internal enum DiagramCellTextLocation
 	/// </summary>
 	Center,
 	Right,
-	Left
+	Left,
+	/// <summary>
+	/// No text box of its own: the text is drawn in the cell's rectangle (the main element).
+	/// </summary>
+	None
 }

@@ -1861,7 +1861,7 @@ namespace OSIsoft.AF.UI
 					string errMsg = null;
 					AFAttributeValueQuery invalidQuery = default(AFAttributeValueQuery);
 					// validate queries
-					if (!OSIsoft.AF.UI.Search.AFSearchOperationCtrl.ValidQueries(mAttributeValueQueries, ref errMsg, out queries, out invalidQuery))
+					if (!AFSearchOperationCtrl.ValidQueries(mAttributeValueQueries, ref errMsg, out queries, out invalidQuery))
 					{
 						errMsg = String.Format(Properties.Resources.ERR_InvalidQueryValue, invalidQuery.AttributeTemplate.Name);
 						DisplayErrorMessage(null, errMsg);

@@ -313,6 +313,36 @@ namespace OSIsoft.AF.UI
 
         #endregion
 
+        #region sub keys and saved searches
+
+        /// <summary>The names of the keys directly below the open key.</summary>
+        public static List<string> GetRegistrySubKeys(RegistryKey key)
+        {
+            return key == null ? new List<string>() : new List<string>(key.GetSubKeyNames());
+        }
+
+        /// <summary>The names of the keys directly below the key (a key below the user settings).</summary>
+        public static List<string> GetRegistrySubKeys(string key)
+        {
+            using (RegistryKey rkey = Open(key, false))
+                return GetRegistrySubKeys(rkey);
+        }
+
+        /// <summary>
+        /// The names of the saved search collections of searches for objects of the identity (the
+        /// explorer keeps one collection a kind, named after the kind); empty when none was saved.
+        /// </summary>
+        public static List<string> GetSearchCollectionNames(AFIdentity identity)
+        {
+            List<string> names = new List<string>();
+            string persistName = AFBaseSearches.DefaultPersistName(identity);
+            if (RegistryKeyExists(persistName) && GetRegistryEntries(persistName, true).Count > 0)
+                names.Add(AFHelper.GetIdentityString(AFHelper.GetPluralIdentity(identity)));
+            return names;
+        }
+
+        #endregion
+
         #region lists
 
         /// <summary>The strings saved as a list under the key.</summary>
@@ -739,6 +769,12 @@ namespace OSIsoft.AF.UI
 
         private static readonly PropertyInfo AttributePathProperty =
             typeof(AFAttributeValueQuery).GetProperty("AttributePath", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+
+        /// <summary>The attribute path of a query that names its attribute by path rather than by template.</summary>
+        public static string GetQueryAttributePathText(AFAttributeValueQuery query)
+        {
+            return GetQueryAttributePath(query);
+        }
 
         private static string GetQueryAttributePath(AFAttributeValueQuery query)
         {

@@ -801,16 +801,20 @@ static void remove_at(evlist *l, int at)
     l->n--;
 }
 
-/* applies one write (060's EventWriteMode) to a point's events */
-static int write_event(evlist *l, pevent *e, int mode, i64 lo, i64 hi)
+/* applies one write (060's EventWriteMode) to a point's events; *op tells the update signups
+   what happened: "append" (after every other event), "insert", "replace" or "remove" */
+static int write_event(evlist *l, pevent *e, int mode, i64 lo, i64 hi, const char **op)
 {
     int b = idx_before(l, e->t, 0), exists = b >= 0 && l->e[b].t == e->t;
+    *op = exists ? "replace" : b + 1 == l->n ? "append" : "insert";
     switch (mode) {
     case 0:                                             /* NoReplace: keep what is there */
         insert_at(l, b + 1, e);
+        if (exists) *op = b + 2 == l->n ? "append" : "insert";
         return 0;
     case 1:                                             /* Append: move past an occupied time */
         while (exists) { e->t += 10000000LL; b = idx_before(l, e->t, 0); exists = b >= 0 && l->e[b].t == e->t; }
+        *op = b + 1 == l->n ? "append" : "insert";
         insert_at(l, b + 1, e);
         return 0;
     case 3: case 5:                                     /* ReplaceX, AppendX: clear the span written */
@@ -819,11 +823,17 @@ static int write_event(evlist *l, pevent *e, int mode, i64 lo, i64 hi)
         insert_at(l, b + 1, e);
         return 0;
     case 4:                                             /* Remove: every event of the span written */
+        *op = "remove";
         if (!exists) return ST_EVENTNOTFOUND;
         for (int i = idx_after(l, lo, 0); i < l->n && l->e[i].t <= hi; ) remove_at(l, i);
         return 0;
     default:                                            /* Replace */
-        if (exists) { pvalue_clear(&l->e[b].v); pvalue_copy(&l->e[b].v, &e->v); return 0; }
+        if (exists) {
+            pvalue_clear(&l->e[b].v);
+            pvalue_copy(&l->e[b].v, &e->v);
+            if (b == l->n - 1) *op = "replacelast";    /* the snapshot itself */
+            return 0;
+        }
         insert_at(l, b + 1, e);
         return 0;
     }
@@ -878,9 +888,10 @@ static int add_snapshots(varr *events, u32arr *statuses)
         for (int i = 0; i < n; i++)
             if (!st[i] && ev[i].pointid == ids[k]) {
                 if (ev[i].mode == 4 && removed) { store_journal(ids[k], "remove", &ev[i]); continue; }
-                st[i] = write_event(l, &ev[i], ev[i].mode, lo, hi);
+                const char *op;
+                st[i] = write_event(l, &ev[i], ev[i].mode, lo, hi, &op);
                 if (ev[i].mode == 4) removed = 1;
-                if (!st[i]) store_journal(ids[k], ev[i].mode == 4 ? "remove" : "write", &ev[i]);
+                if (!st[i]) store_journal(ids[k], op, &ev[i]);
             }
         int r = store_write_events(ids[k], l);
         forget_events(ids[k]);
@@ -930,8 +941,9 @@ static int replace_specific(replacepkg *r, u32arr *statuses)
                 v.annotation = var_copy(nw->v.annotation);
                 remove_at(l, found);
                 e.v = v;
-                write_event(l, &e, 0, 0, 0);
-                store_journal(r->streamid, "write", &e);
+                const char *op;
+                write_event(l, &e, 0, 0, 0, &op);
+                store_journal(r->streamid, "replace", &e);
                 pvalue_clear(&v);
                 status = store_write_events(r->streamid, l);
                 forget_events(r->streamid);
@@ -1180,7 +1192,7 @@ typedef struct { char *name; unsigned char uid[16]; u32 id; } regkey;
 typedef struct { u32 id; int used; int nsign; int *points; int *producers; int lastseq; } consumer;
 static consumer consumers[64];
 
-typedef struct { int producer; regkey *key; int clear, maxcount; evlist res; int *dbflags; pkg *op; } upquery;
+typedef struct { int producer; regkey *key; int clear, maxcount; evlist res; } upquery;
 
 API regkey *Update_ConstructRegistrationKey(const char *name, int n, const unsigned char *uid, u32 id)
 {
@@ -1321,8 +1333,10 @@ static int get_updates(upquery *q)
         pevent e;
         if (event_from_line(line + off, p ? store_point_type(p) : PT_FLOAT32, &e)) {
             e.pointid = id;
-            e.mode = strcmp(op, "remove") == 0 ? 4 : 2;
-            ev_add(&q->res, &e);
+            e.mode = !strcmp(op, "append") ? 0 : !strcmp(op, "insert") ? 1 : !strncmp(op, "replace", 7) ? 2 : 3;
+            /* the snapshot changes only with a new latest event or a replaced one */
+            int snapshot_change = e.mode == 0 || !strcmp(op, "replacelast");
+            if (q->producer != 1 || snapshot_change) ev_add(&q->res, &e);
             pvalue_clear(&e.v);
         }
     }
@@ -1337,7 +1351,6 @@ API upquery *Update_ConstructQuery(void *producer, regkey *consumer, int clear, 
     upquery *q = xmalloc(sizeof *q);
     q->producer = producer_of(producer);
     q->key = consumer; q->clear = clear; q->maxcount = maxcount;
-    q->op = package(K_GETUPDATES, q, NULL, NULL, NULL, NULL, NULL);
     return q;
 }
 API upquery *Update_ConstructQuery2(void *producer, regkey *consumer, int clear, int maxcount, int maxremove)
@@ -1350,21 +1363,45 @@ API upquery *Update_ConstructQuery3(void *producer, regkey *consumer, int clear,
     (void)qualifier; (void)flag; (void)pending;
     return Update_ConstructQuery(producer, consumer, clear, 0);
 }
-API void Update_DestructQuery(upquery *q) { if (q) { ev_free(&q->res); free(q->op); free(q); } }
-API pkg *Update_GetOperationPackage(upquery *q) { return q ? q->op : NULL; }
+API void Update_DestructQuery(upquery *q) { if (q) { ev_free(&q->res); free(q); } }
+/* a new package each time: the caller owns it and frees it with OperationPackage_Destruct */
+API pkg *Update_GetOperationPackage(upquery *q) { return q ? package(K_GETUPDATES, q, NULL, NULL, NULL, NULL, NULL) : NULL; }
 API int Update_GetResultCount(upquery *q) { return q ? q->res.n : 0; }
-API int Update_GetDatabaseFlagAt(upquery *q, int i) { return q && i >= 0 && i < q->res.n ? q->res.e[i].mode : 0; }
+/* the kind of change as each producer numbers it (060's EventUpdateTypes): append, insert,
+   replace, remove */
+API int Update_GetDatabaseFlagAt(upquery *q, int i)
+{
+    static const int archive[] = { 4, 1, 2, 8 }, timeseries[] = { 2, 16, 32, 64 };
+    if (!q || i < 0 || i >= q->res.n) return 0;
+    int kind = q->res.e[i].mode;
+    return q->producer == 15 ? timeseries[kind] : q->producer == 2 ? archive[kind] : 0;
+}
+/* each event handed out is the caller's, freed with PIevent_Destruct */
 API void Update_GetEventAt(upquery *q, int i, int *id, pevent **e, unsigned char *type)
 {
     if (!q || i < 0 || i >= q->res.n) { *id = 0; *e = NULL; *type = 0; return; }
-    *id = q->res.e[i].pointid; *e = &q->res.e[i]; *type = (unsigned char)q->res.e[i].v.type;
+    *id = q->res.e[i].pointid;
+    *e = pevent_new();
+    copy_event(*e, &q->res.e[i], q->res.e[i].t);
+    *type = (unsigned char)q->res.e[i].v.type;
+}
+API void Update_GetRangeDeleteEventAt(upquery *q, int i, int *id, i64 *start, i64 *end)
+{
+    int ok = q && i >= 0 && i < q->res.n;
+    *id = ok ? q->res.e[i].pointid : 0;
+    *start = *end = ok ? q->res.e[i].t : 0;
+}
+API void Update_GetUpdateSpecifiedEventsAt(upquery *q, int i, int *id, pevent **old, unsigned char *oldtype, pevent **nw, unsigned char *newtype)
+{
+    Update_GetEventAt(q, i, id, old, oldtype);
+    Update_GetEventAt(q, i, id, nw, newtype);
 }
 
 /* ---------------------------------------------------------------- packages */
 
 API void OperationPackage_Destruct(pkg *p)
 {
-    if (!p || p->kind == K_GETUPDATES) return;
+    if (!p) return;
     if (p->a[7]) { u32arr *ids = p->a[7]; free(ids->v); free(ids); }
     free(p);
 }

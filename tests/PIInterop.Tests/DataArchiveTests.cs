@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Stream = OSIsoft.PI.Net.Stream;
 using System.Linq;
 using OSIsoft.PI.Net;
 using Xunit;
@@ -62,7 +63,9 @@ namespace PIInterop.Tests
             {
                 for (int i = 0; i < hourlyValues.Length; i++)
                 {
-                    events.Add(stream.ID, Start.AddHours(i), hourlyValues[i], mode, false, null);
+                    typeof(Events).GetMethod("Add", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public, null,
+                        new[] { typeof(int), typeof(DateTime), typeof(object), typeof(EventWriteMode), typeof(bool), typeof(object) }, null)
+                        .Invoke(events, new object[] { stream.ID, Start.AddHours(i), hourlyValues[i], mode, false, null });
                 }
                 var status = events.Write(_channel);
                 Assert.Null(status.Warnings);
@@ -115,8 +118,12 @@ namespace PIInterop.Tests
             Assert.Equal(2, summaries.Count);
             Assert.Equal(20.0, Convert.ToDouble(summaries[0].Values[SummariesType.Average].Value), 6);
             Assert.Equal(40.0, Convert.ToDouble(summaries[1].Values[SummariesType.Average].Value), 6);
-            Assert.Equal(30.0, Convert.ToDouble(summaries[1].Values[SummariesType.Minimum].Value), 6);
-            Assert.Equal(50.0, Convert.ToDouble(summaries[1].Values[SummariesType.Maximum].Value), 6);
+            var minimum = (TimestampedValue)summaries[1].Values[SummariesType.Minimum].Value;
+            Assert.Equal(30.0, Convert.ToDouble(minimum.Value), 6);
+            Assert.Equal(Start.AddHours(2), minimum.Timestamp);
+            var maximum = (TimestampedValue)summaries[1].Values[SummariesType.Maximum].Value;
+            Assert.Equal(50.0, Convert.ToDouble(maximum.Value), 6);
+            Assert.Equal(Start.AddHours(4), maximum.Timestamp);
             Assert.Equal(2.0, Convert.ToDouble(summaries[0].Values[SummariesType.Count].Value), 6);
         }
 
@@ -158,6 +165,21 @@ namespace PIInterop.Tests
             }
             var found = StreamDirectory.FindStreams(_channel, "PAGE.*", blockSize: 2).Select(s => s.Name).ToList();
             Assert.Equal(Enumerable.Range(0, 5).Select(i => "page." + i), found.OrderBy(n => n));
+        }
+
+        [Fact]
+        public void ASnapshotSignupHandsOnTheValuesWrittenAfterIt()
+        {
+            var signed = CreatePoint("signed", PointType.Float64);
+            Write(signed, EventWriteMode.Replace, 1.0);
+            using (var context = UpdateProvider.GetDataUpdateContext(_channel, new DefaultEventFactory(_channel)))
+            {
+                Assert.Null(context.Add(new[] { signed }).Warnings);
+
+                Write(signed, EventWriteMode.Replace, 1.0, 2.0, 3.0);
+                Assert.Equal(new object[] { 1.0, 2.0, 3.0 }, context.Read().Select(e => e.Value));
+                Assert.Empty(context.Read());
+            }
         }
 
         [Fact]

@@ -59,9 +59,6 @@ namespace OSIsoft.AF.UI.Search
         {
         }
 
-        /// <summary>Version of the saved form of the criteria.</summary>
-        public int Version { get; set; }
-
         /// <summary>Start of the time window (time text).</summary>
         public string StartTime
         {

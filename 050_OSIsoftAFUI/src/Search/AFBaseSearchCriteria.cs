@@ -77,11 +77,19 @@ namespace OSIsoft.AF.UI.Search
         /// <summary>The field the text filter is matched against.</summary>
         public AFSearchField TextSearchField { get; set; } = AFSearchField.Name;
 
-        /// <summary>Whether <see cref="TextSearchOption"/> is applied to the name filter.</summary>
+        /// <summary>
+        /// Whether <see cref="TextSearchOption"/> is applied to the name filter: set for criteria built
+        /// from the search panel, and only in effect for a name filter searched by name.
+        /// </summary>
         public bool ApplyTextOptionToNameFilter
         {
-            get { return !string.IsNullOrEmpty(NameFilter) && TextSearchField == AFSearchField.Name; }
+            get { return mApplyTextOptionToNameFilter && !string.IsNullOrEmpty(NameFilter) && TextSearchField == AFSearchField.Name; }
+            set { mApplyTextOptionToNameFilter = value; }
         }
+        private bool mApplyTextOptionToNameFilter;
+
+        /// <summary>Version of the saved form of the criteria.</summary>
+        public int Version { get; set; }
 
         /// <summary>The name filter with the text option applied, as the search is given it.</summary>
         public string UIOptionNameFilter

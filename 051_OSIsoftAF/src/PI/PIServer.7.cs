@@ -4,7 +4,6 @@ using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.PI.Net;
-using OSIsoft.PI.Net.Utils;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

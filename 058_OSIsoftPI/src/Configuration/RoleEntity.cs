@@ -10,9 +10,9 @@ namespace OSIsoft.PI.Configuration
         public string Description { get; set; }
 
         /// <summary>
-        /// False for members that only read (secondaries that do not take writes).
+        /// False for members that only read (secondaries that do not take writes); null while not known.
         /// </summary>
-        public bool EnableWriteValues { get; set; }
+        public bool? EnableWriteValues { get; set; }
 
         /// <summary>
         /// Where the server is installed on its host.

@@ -1,6 +1,5 @@
 using System;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Data.Diagnostics;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.Time;

@@ -288,7 +288,7 @@ namespace OSIsoft.PI.Net
         /// <summary>
         /// Stores the security identity of the current process user.
         /// </summary>
-        private readonly WindowsIdentity _windowsIdentity = WindowsIdentity.GetCurrent(false);
+        private readonly WindowsIdentity _windowsIdentity = WindowsIdentity.GetCurrent();
 
         /// <summary>
         /// Provides synchronization support for the Connection.
@@ -578,7 +578,7 @@ namespace OSIsoft.PI.Net
 
             // A thread running under a different Windows user may not move this connection to
             // another server.
-            if (!object.Equals(WindowsIdentity.GetCurrent(false).User, this._windowsIdentity.User))
+            if (!object.Equals(WindowsIdentity.GetCurrent().Name, this._windowsIdentity.Name))
             {
                 throw new PISecurityException(Localizable.ConnectionSwitchRoleDifferentIdentity);
             }
@@ -1153,7 +1153,7 @@ namespace OSIsoft.PI.Net
             }
 
             Tuple<PIStatus, SessionInfo, ReaderWriterLockSlim> result;
-            if (!object.Equals(WindowsIdentity.GetCurrent(false).User, this._windowsIdentity.User))
+            if (!object.Equals(WindowsIdentity.GetCurrent().Name, this._windowsIdentity.Name))
             {
                 ExecutionTrace.TraceConnectionOpenImpersonation(this._windowsIdentity.User?.ToString());
 

@@ -389,4 +389,17 @@ namespace OSIsoft.PI.Net
 
         public PINameKind Kind { get; }
     }
+
+    /// <summary>
+    /// Status codes the callers test for by name (the server's codes).
+    /// </summary>
+    public enum PIStatusCode
+    {
+        Success = 0,
+
+        /// <summary>
+        /// The time range or the intervals of a request are not valid.
+        /// </summary>
+        PI_BadTimeRange = -11049
+    }
 }
