@@ -372,7 +372,22 @@ namespace OSIsoft.AF.UI
         {
             List<Control> column = new List<Control>(labels.Where(l => l != null));
             AddExcludedFromLayoutAdjustmentControl(column.ToArray());
+            mLabelColumns.Add(column);
             return column;
+        }
+
+        /// <summary>The label columns made with <see cref="AddNewLabelColumn"/>.</summary>
+        private readonly List<List<Control>> mLabelColumns = new List<List<Control>>();
+
+        /// <summary>Whether the label is in one of the label columns already.</summary>
+        protected bool LabelColumnsContainLabel(Control label)
+        {
+            if (label == null)
+                return false;
+            foreach (List<Control> column in mLabelColumns)
+                if (column.Contains(label))
+                    return true;
+            return false;
         }
 
         /// <summary>The right edge of the widest of the controls.</summary>

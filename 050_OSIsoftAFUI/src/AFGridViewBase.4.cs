@@ -588,7 +588,7 @@ namespace OSIsoft.AF.UI
         {
             if (string.IsNullOrEmpty(filter))
                 return string.Empty;
-            StringBuilder sb = new StringBuilder(OSIsoft.AF.Search.AFSearch.ConvertAFPatternToRegexPattern(filter, option));
+            StringBuilder sb = new StringBuilder(OSIsoft.AF.Search.AFSearch.ConvertAFPatternToRegexPattern(filter, ToSearchTextOption(option)));
             return sb.ToString();
         }
 

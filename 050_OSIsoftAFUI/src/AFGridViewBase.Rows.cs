@@ -824,5 +824,94 @@ namespace OSIsoft.AF.UI
         }
 
         #endregion
-    }
+    
+        #region Helpers of the first-commit callers
+
+        /// <summary>
+        /// The option of the grid's simple search in the terms of the AF SDK pattern conversion.
+        /// </summary>
+        internal static OSIsoft.AF.Search.AFSearchTextOption ToSearchTextOption(AFUITextSearchOption option)
+        {
+            switch (option)
+            {
+                case AFUITextSearchOption.ExactMatch:
+                    return OSIsoft.AF.Search.AFSearchTextOption.ExactMatch;
+                case AFUITextSearchOption.StartsWith:
+                    return OSIsoft.AF.Search.AFSearchTextOption.StartsWith;
+                case AFUITextSearchOption.EndsWith:
+                    return OSIsoft.AF.Search.AFSearchTextOption.EndsWith;
+                default:
+                    return OSIsoft.AF.Search.AFSearchTextOption.Contains;
+            }
+        }
+
+        /// <summary>Whether a highlighted row showing an object of the type (any type when null) is read-only.</summary>
+        protected bool ReadOnlyHighligtedRowsExist(Type type)
+        {
+            foreach (AFGridViewRow row in AllHighlightedRows())
+            {
+                if (row.ReadOnly && (type == null || (row.Tag != null && type.IsInstanceOfType(row.Tag))))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>Adds a top row for an element (its parents are checked when asked).</summary>
+        protected AFGridViewRow AddRow(AFElement element, bool checkParents)
+        {
+            return AddRow(element, checkParents, null);
+        }
+
+        /// <summary>
+        /// The attribute of the element (at any depth of child attributes) with the ID; null when
+        /// it has none.
+        /// </summary>
+        protected AFAttribute FindAttribute(AFElement element, Guid id)
+        {
+            if (element == null || id == Guid.Empty)
+            {
+                return null;
+            }
+            try
+            {
+                return FindAttribute(element.Attributes, id, 0);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        private static AFAttribute FindAttribute(AFAttributes attributes, Guid id, int depth)
+        {
+            if (attributes == null || depth > 64)
+            {
+                return null;
+            }
+            foreach (AFAttribute attribute in attributes)
+            {
+                if (attribute == null)
+                {
+                    continue;
+                }
+                if (attribute.ID == id)
+                {
+                    return attribute;
+                }
+                if (attribute.HasChildren)
+                {
+                    AFAttribute child = FindAttribute(attribute.Attributes, id, depth + 1);
+                    if (child != null)
+                    {
+                        return child;
+                    }
+                }
+            }
+            return null;
+        }
+
+        #endregion
+}
 }

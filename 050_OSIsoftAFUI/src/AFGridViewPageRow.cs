@@ -1573,6 +1573,6 @@ namespace OSIsoft.AF.UI
 		}
 
 		private Dictionary<String, FieldPositions> mFieldPositions;
-		private AFSearchBase BaseSearchCriteria { get { return mAFSearchBase; } }
+		private OSIsoft.AF.UI.Search.AFBaseSearchCriteria BaseSearchCriteria { get { return mAFSearchBase != null ? mAFSearchBase.BaseSearchCriteria : null; } }
 	}
 }

@@ -25,9 +25,16 @@ namespace OSIsoft.AF.UI
       /// <param name="dwData">Command-specific data.</param>
       // ReSharper disable IdentifierTypo
       // ReSharper disable InconsistentNaming
-      [DllImport("hhctrl.ocx", CharSet = CharSet.Unicode)]
+      [DllImport("hhctrl.ocx", CharSet = CharSet.Unicode, EntryPoint = "HtmlHelp")]
       [return: MarshalAs (UnmanagedType.U1)]
-      private static extern bool HtmlHelp (IntPtr handle, string file, Int32 command, string dwData);
+      private static extern bool HtmlHelpNative (IntPtr handle, string file, Int32 command, string dwData);
+
+      // Where the HTML Help system is not installed (hhctrl.ocx missing, as on Mono) help is not shown.
+      private static bool HtmlHelp (IntPtr handle, string file, Int32 command, string dwData)
+      {
+         try { return HtmlHelpNative (handle, file, command, dwData); }
+         catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException) { return false; }
+      }
       // ReSharper restore InconsistentNaming
 
       // ---------------------------------------------------------------------------------------------
@@ -39,9 +46,15 @@ namespace OSIsoft.AF.UI
       /// <param name="command">Command indicating how to display the HTML Help file.</param>
       /// <param name="dwData">Command-specific data.</param>
       // ReSharper restore InconsistentNaming
-      [DllImport ("hhctrl.ocx", CharSet = CharSet.Unicode)]
+      [DllImport ("hhctrl.ocx", CharSet = CharSet.Unicode, EntryPoint = "HtmlHelp")]
       [return: MarshalAs (UnmanagedType.U1)]
-      private static extern bool HtmlHelp (IntPtr handle, string file, Int32 command, Int32 dwData);
+      private static extern bool HtmlHelpNative (IntPtr handle, string file, Int32 command, Int32 dwData);
+
+      private static bool HtmlHelp (IntPtr handle, string file, Int32 command, Int32 dwData)
+      {
+         try { return HtmlHelpNative (handle, file, command, dwData); }
+         catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException) { return false; }
+      }
       // ReSharper restore IdentifierTypo
 
       #endregion

@@ -15,6 +15,16 @@ namespace OSIsoft.AF.UI
     /// </summary>
     public partial class AFPropertyPage
     {
+        /// <summary>Whether the page shows a valid AF object (set with AFObject, refined by the pages).</summary>
+        protected bool mIsValidAFObject;
+
+        /// <summary>Whether the page shows a valid AF object; controls are read-only otherwise.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        protected bool IsValidAFObject
+        {
+            get { return mIsValidAFObject; }
+        }
+
         private readonly List<Control> mExcludedDirtyEventControls = new List<Control>();
         private bool mMultiSelect = true;
         private bool mDisplayPathLabel = true;

@@ -74,6 +74,17 @@ namespace OSIsoft.AF.UI
             return instanceType != null && mSupportedAdditionElementTemplateInstanceTypes.Exists(t => t.IsAssignableFrom(instanceType));
         }
 
+        /// <summary>The top-level window the control is shown in (the explorer's main window for its pages).</summary>
+        protected System.Windows.Forms.Form FindTopLevelForm(System.Windows.Forms.Control control)
+        {
+            if (control == null)
+                return null;
+            System.Windows.Forms.Form form = control.TopLevelControl as System.Windows.Forms.Form ?? control.FindForm();
+            while (form != null && form.Owner != null && !form.TopLevel)
+                form = form.Owner;
+            return form;
+        }
+
         /// <summary>Forgets the edits the user cancelled: the page is no longer dirty and is shown again from its object.</summary>
         internal void DiscardPendingEdits()
         {

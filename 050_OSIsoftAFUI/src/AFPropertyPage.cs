@@ -50,6 +50,9 @@ namespace OSIsoft.AF.UI
                 RemoveAllAFEvents();
                 mAFObject = value;
                 mObjects = value as object[];
+                // Pages refine this in FillInFields (e.g. a template page is invalid for a
+                // deleted template's attribute list).
+                mIsValidAFObject = AFHelper.AFValid(value);
                 PageDirtyFlag = false;
                 FillInFields();
                 AddObjectEvent(value);

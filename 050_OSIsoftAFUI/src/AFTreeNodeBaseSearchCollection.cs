@@ -31,6 +31,18 @@ namespace OSIsoft.AF.UI
             get { return mAFObject as AFBaseSearches; }
         }
 
+        /// <summary>The database of the saved searches.</summary>
+        internal AFDatabase Database
+        {
+            get { return BaseSearches != null ? BaseSearches.Database : null; }
+        }
+
+        /// <summary>The kind of searches the folder holds (e.g. the event frame searches).</summary>
+        internal AFIdentity CollectionIdentity
+        {
+            get { return BaseSearches != null ? BaseSearches.Identity : AFIdentity.Unknown; }
+        }
+
         protected override void InternalLoad()
         {
             if (BaseSearches != null)

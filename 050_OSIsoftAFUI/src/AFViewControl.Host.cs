@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Asset;
+using OSIsoft.AF.Data;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.Modeling;
 using OSIsoft.AF.PI;
@@ -433,6 +434,14 @@ namespace OSIsoft.AF.UI
 			}
 			else if (afobject is PIPoint)
 				pages.Add(new PageInfo(typeof(GeneralPIPointPage), AFIdentity.PIPoint));
+			else if (afobject is AFData)
+			{
+				// The time-series data of an attribute: each page reads the attribute's values its own way.
+				pages.Add(new PageInfo(typeof(AFRecordedValuesDataPage), AFIdentity.Attribute));
+				pages.Add(new PageInfo(typeof(AFInterpolatedValuesDataPage), AFIdentity.Attribute));
+				pages.Add(new PageInfo(typeof(AFPlotValuesDataPage), AFIdentity.Attribute));
+				pages.Add(new PageInfo(typeof(AFSummaryValuesDataPage), AFIdentity.Attribute));
+			}
 			else if (afobject is AFDatabase)
 				pages.Add(new PageInfo(typeof(AFGeneralDatabasePage), AFIdentity.Database));
 			else if (afobject is AFCase)
@@ -533,7 +542,8 @@ namespace OSIsoft.AF.UI
 				AFPropertyPage page = mTabPages[i];
 				page.ReadOnly = ReadOnly;
 				page.HelpFile = string.IsNullOrEmpty(page.HelpFile) ? HelpFile : page.HelpFile;
-				page.AFSetObject(afobject, afcontext, afpath, (filter != null) ? null : affilter);
+				object pageObject = (afobject is AFData) ? (object)((AFData)afobject).Attribute : afobject;
+				page.AFSetObject(pageObject, afcontext, afpath, (filter != null) ? null : affilter);
 				page.Parent.Text = string.IsNullOrEmpty(page.Title) ? AFHelper.GetIdentityString(page.UIPageIdentity) : page.Title;
 			}
 

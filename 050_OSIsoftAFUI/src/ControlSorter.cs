@@ -41,5 +41,21 @@ namespace OSIsoft.AF.UI
         {
             return Compare(x as Control, y as Control);
         }
+
+        /// <summary>Whether the two controls share part of their horizontal extent (stand in one column).</summary>
+        public static bool OverlapAlongHorizontal(Control a, Control b)
+        {
+            if (a == null || b == null)
+                return false;
+            return a.Left < b.Right && b.Left < a.Right;
+        }
+
+        /// <summary>Whether the two controls share part of their vertical extent (stand in one row).</summary>
+        public static bool OverlapAlongVertical(Control a, Control b)
+        {
+            if (a == null || b == null)
+                return false;
+            return a.Top < b.Bottom && b.Top < a.Bottom;
+        }
     }
 }

@@ -328,17 +328,25 @@ namespace OSIsoft.AF.UI
                 return GetRegistrySubKeys(rkey);
         }
 
-        /// <summary>
-        /// The names of the saved search collections of searches for objects of the identity (the
-        /// explorer keeps one collection a kind, named after the kind); empty when none was saved.
-        /// </summary>
+        private const string kSearchCollections = "SearchCollections";
+
+        /// <summary>Registers the name of a collection of saved searches for objects of the identity (once a name).</summary>
+        public static void AddSearchCollectionName(string name, AFIdentity identity)
+        {
+            if (string.IsNullOrEmpty(name))
+                return;
+            string key = CombineKeys(kSearchCollections, identity.ToString());
+            List<string> names = GetRegistryEntries(key, true);
+            if (names.Contains(name))
+                return;
+            names.Add(name);
+            SaveEntries(key, names, true);
+        }
+
+        /// <summary>The names of the collections of saved searches registered for objects of the identity.</summary>
         public static List<string> GetSearchCollectionNames(AFIdentity identity)
         {
-            List<string> names = new List<string>();
-            string persistName = AFBaseSearches.DefaultPersistName(identity);
-            if (RegistryKeyExists(persistName) && GetRegistryEntries(persistName, true).Count > 0)
-                names.Add(AFHelper.GetIdentityString(AFHelper.GetPluralIdentity(identity)));
-            return names;
+            return GetRegistryEntries(CombineKeys(kSearchCollections, identity.ToString()), true);
         }
 
         #endregion

@@ -44,6 +44,11 @@ namespace OSIsoft.AN
 			return (analysis.Template != null) && analysis.IsTimeRuleDefinedByTemplate ? analysis.Template.TimeRule : analysis.TimeRule;
 		}
 
+		public static OSIsoft.AF.PI.PIPoint SafeGetPIPoint(this AFAttribute attribute)
+		{
+			return attribute.GetPiPointSafe(out _);
+		}
+
 		public static OSIsoft.AF.PI.PIPoint GetPiPointSafe(this OSIsoft.AF.Asset.IAFAttribute attribute, out Exception error)
 		{
 			try

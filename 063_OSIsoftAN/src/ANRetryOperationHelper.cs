@@ -95,12 +95,12 @@ namespace OSIsoft.AN
 		{
 			return InvokeWithRetry(() => data.RecordedValuesByCount(startTime, count, forward, boundaryType, desiredUOM, filterExpression, includeFilteredValues), IsErrorAndRetryable, maxRetry);
 		}
-		public static AFValues RecordedValuesWithRetry(this AFData data, AFTimeRange timeRange, AFBoundaryType boundaryType, UOM desiredUOM, string filterExpression, bool includeFilteredValues, int maxCount = 0, int maxRetry = 2)
+		public static AFValues RecordedValuesWithRetry(this AFData data, AFTimeRange timeRange, AFBoundaryType boundaryType, UOM desiredUOM, string filterExpression, bool includeFilteredValues = false, int maxCount = 0, int maxRetry = 2)
 		{
 			return InvokeWithRetry(() => data.RecordedValues(timeRange, boundaryType, desiredUOM, filterExpression, includeFilteredValues, maxCount), IsErrorAndRetryable, maxRetry);
 		}
 
-		public static AFValues RecordedValuesAtTimesWithRetry(this AFData data, IList<AFTime> times, AFRetrievalMode mode, UOM desiredUOM, int maxRetry = 2)
+		public static AFValues RecordedValuesAtTimesWithRetry(this AFData data, IList<AFTime> times, AFRetrievalMode mode = AFRetrievalMode.Auto, UOM desiredUOM = null, int maxRetry = 2)
 		{
 			return InvokeWithRetry(() => data.RecordedValuesAtTimes(times, mode, desiredUOM), IsErrorAndRetryable, maxRetry);
 		}

@@ -7,6 +7,7 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
+using OSIsoft.PINotifications.UI;
 
 namespace OSIsoft.AN
 {

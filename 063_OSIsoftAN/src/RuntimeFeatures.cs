@@ -32,6 +32,8 @@ namespace OSIsoft.AN
             // expression requires different values per output
             // per execution (e.g. outputs derived from multiple
             // inputs, accumulators, etc)
+            None = 0,
+
             Stateful = 0x00000001, // 2^0
 
             // expressions that generate event n without output
@@ -40,7 +42,9 @@ namespace OSIsoft.AN
 
             // expression outputs must directly correlate 1:1
             // with expression event frames.
-            NeedsEventFrame = 0x00000004 // 2^2
+            NeedsEventFrame = 0x00000004, // 2^2
+
+            NoOutputValues = NoOutputValue
         }
 
         public static T GetEnumFeature<T>(string description, string qualifier = FeatureQualifier) where T : struct, IConvertible

@@ -1,10 +1,15 @@
 // Stand-in for the Windows directory object picker and the Windows calls around it (ole32
 // CoCreateInstance/ReleaseStgMedium, user32 RegisterClipboardFormat, kernel32 GlobalLock/Unlock,
-// activeds ADsOpenObject) that 033's ADPicker uses; compiled into OSIsoft.SMT.Controls (033) in
-// place of those calls, which do not exist here. The picker is a typed account dialog: the account
+// activeds ADsOpenObject) that the ADPicker of 033 and of 050 use; compiled into OSIsoft.SMT.Controls
+// (033) and, with AFUI_DIRECTORY_PICKER defined, into OSIsoft.AF.UI (050) in place of those calls,
+// which do not exist here. The picker is a typed account dialog: the account
 // typed as "DOMAIN\name" (or "name") comes back as a selection list laid out as the Windows picker
 // lays it out (DS_SELECTION_LIST), so ADPicker reads it as written.
+#if AFUI_DIRECTORY_PICKER
+namespace OSIsoft.AF.UI.ActiveDirectory
+#else
 namespace OSIsoft.SMT.Controls
+#endif
 {
 	using System;
 	using System.Drawing;

@@ -46,6 +46,12 @@
  *     { name: { "0": state, "1": state, ... } }; CreateOrEditStateSets takes the same state tables
  *     (or a "states" VariantArray) and answers { name: { name: id or Status } }. System states
  *     (set 0): 211 Bad Input, 246 Calc Failed, 248 No Data, 251 Pt Created, 254 Shutdown, 255 Filtered.
+ *   - Update signups: producers travel as their names (Update_GetProducerName fills a PIstring);
+ *     consumers live in the process that registered them and read the store's journal, so writes
+ *     by any process reach them. A Snapshot signup sees new latest events and replaced latest ones;
+ *     Update_GetDatabaseFlagAt numbers the change as the producer does (060's EventUpdateTypes), and
+ *     Update_GetEventAt hands out a new event the caller frees. RequestUpdates3 with
+ *     { "bInitEv": true } answers one snapshot event per point as the initial events.
  *   - Time queries (TimeQuery_*): "query" String "time", "coarsetime" or "timezone"; the answer is the
  *     first entry of the result table (Timestamp), or for "timezone" the entries PItzinfo_GetFromVT reads.
  */

@@ -85,7 +85,11 @@ namespace PIInterop.Tests
 
             var server = new Server(_channel);
             Assert.InRange(server.GetTime(), DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
-            Assert.Equal(TimeZoneInfo.Local.BaseUtcOffset, server.GetTimeZone().BaseUtcOffset);
+            var zone = server.GetTimeZone();
+            foreach (var time in new[] { new DateTime(2025, 1, 15, 12, 0, 0, DateTimeKind.Utc), new DateTime(2025, 7, 15, 12, 0, 0, DateTimeKind.Utc) })
+            {
+                Assert.Equal(TimeZoneInfo.Local.GetUtcOffset(time), zone.GetUtcOffset(time));
+            }
         }
 
         [Fact]

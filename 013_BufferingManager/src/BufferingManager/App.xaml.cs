@@ -152,11 +152,11 @@ namespace BufferingManager
                                 try
                                 {
                                     addServerDnsEntry = Dns.GetHostEntry(addServerName);
-                                    Globals.WriteMessage(String.Format(Resources.Successfully_looked_up_DNS_entry_for_server_to_be_added___0__, addServerName), 1051, false);
+                                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Successfully_looked_up_DNS_entry_for_server_to_be_added___0__, addServerName), 1051, false);
                                 }
                                 catch (Exception e)
                                 {
-                                    Globals.WriteMessage(String.Format(Resources.Unable_to_lookup_DNS_entry_for_server_to_be_added___0______1_, addServerName, e.Message), 1052, false);
+                                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Unable_to_lookup_DNS_entry_for_server_to_be_added___0______1_, addServerName, e.Message), 1052, false);
                                 }
                                 // A failed lookup still adds the name with a null IPHostEntry, so
                                 // the server can still match by plain text.
@@ -186,11 +186,11 @@ namespace BufferingManager
                                             try
                                             {
                                                 configuredServerDnsEntry = Dns.GetHostEntry(physical.Key);
-                                                Globals.WriteMessage(String.Format(Resources.Successfully_looked_up_DNS_entry_for_existing_configured_buffered_server___0__, physical.Key), 1053, false);
+                                                Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Successfully_looked_up_DNS_entry_for_existing_configured_buffered_server___0__, physical.Key), 1053, false);
                                             }
                                             catch (Exception e)
                                             {
-                                                Globals.WriteMessage(String.Format(Resources.Unable_to_lookup_DNS_entry_for_existing_configured_buffered_server___0______1_, physical.Key, e.Message), 1054, false);
+                                                Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Unable_to_lookup_DNS_entry_for_existing_configured_buffered_server___0______1_, physical.Key, e.Message), 1054, false);
                                             }
                                             existingConfigurationDnsEntries.Add(new Tuple<string, IPHostEntry>(physical.Key, configuredServerDnsEntry));
                                         });
@@ -206,7 +206,7 @@ namespace BufferingManager
                     }
                     catch (AggregateException ex)
                     {
-                        StringBuilder error = new StringBuilder(Resources.Error_retrieving_DNS_entries_for_existing_known_servers_table_entries_);
+                        StringBuilder error = new StringBuilder(BufferingManager.Properties.Resources.Error_retrieving_DNS_entries_for_existing_known_servers_table_entries_);
                         ex = ex.Flatten();
                         foreach (var e in ex.InnerExceptions)
                         {
@@ -217,7 +217,7 @@ namespace BufferingManager
                     }
                     catch (Exception e)
                     {
-                        Globals.WriteMessage(String.Format(Resources.Generic_error_retrieving_DNS_entries_for_existing_known_servers_table_entries____0_, e.Message), 1058, true);
+                        Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Generic_error_retrieving_DNS_entries_for_existing_known_servers_table_entries____0_, e.Message), 1058, true);
                         return 0;
                     }
                 }
@@ -231,7 +231,7 @@ namespace BufferingManager
                 }
                 catch (AggregateException ex)
                 {
-                    StringBuilder error = new StringBuilder(Resources.Error_retrieving_DNS_entries_for_servers_being_added_);
+                    StringBuilder error = new StringBuilder(BufferingManager.Properties.Resources.Error_retrieving_DNS_entries_for_servers_being_added_);
                     ex = ex.Flatten();
                     foreach (var e in ex.InnerExceptions)
                     {
@@ -242,7 +242,7 @@ namespace BufferingManager
                 }
                 catch (Exception e)
                 {
-                    Globals.WriteMessage(String.Format(Resources.Generic_error_retrieving_DNS_entries_for_servers_being_added____0_, e.Message), 1056, true);
+                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Generic_error_retrieving_DNS_entries_for_servers_being_added____0_, e.Message), 1056, true);
                     return 0;
                 }
             }
@@ -330,11 +330,11 @@ namespace BufferingManager
                         if (exactNameMatch)
                         {
                             foundCount++;
-                            Globals.WriteMessage(String.Format(Resources.Found_an_existing_buffered_connection_for_server___0__, addServerEntry.Item1), 1059, false);
+                            Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Found_an_existing_buffered_connection_for_server___0__, addServerEntry.Item1), 1059, false);
                         }
                         else
                         {
-                            Globals.WriteMessage(String.Format(Resources.No_existing_buffered_connection_found_for_server___0__, addServerEntry.Item1), 1060, false);
+                            Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.No_existing_buffered_connection_found_for_server___0__, addServerEntry.Item1), 1060, false);
                         }
 
                         if (_kstDnsEntries == null)
@@ -346,7 +346,7 @@ namespace BufferingManager
                         // between runs.
                         foreach (var kstEntry in _kstDnsEntries.Where(kstEntry => Globals.AnyNameMatch(kstEntry, addServerEntry)))
                         {
-                            Globals.WriteMessage(String.Format(Resources.Found_a_Known_Servers_Table_match_for_server___0__, addServerEntry.Item1), 1061, false);
+                            Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Found_a_Known_Servers_Table_match_for_server___0__, addServerEntry.Item1), 1061, false);
                             existingKnownServersTableEntry = kstEntry.Item3;
                             break;
                         }
@@ -354,7 +354,7 @@ namespace BufferingManager
                         bool wasNewlyAdded = false;
                         if (existingKnownServersTableEntry == null)
                         {
-                            Globals.WriteMessage(String.Format(Resources.No_Known_Servers_Table_entry_found_for_server___0__, addServerEntry.Item1), 1062, false);
+                            Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.No_Known_Servers_Table_entry_found_for_server___0__, addServerEntry.Item1), 1062, false);
                             //Server not found in Known Servers Table, add it
                             ConnectionEntity serverEntity = new ConnectionEntity
                             {
@@ -371,7 +371,7 @@ namespace BufferingManager
                                 }
                                 catch (Exception ex)
                                 {
-                                    Globals.WriteMessage(String.Format(Resources.Error_retrieving_server_from_the_KST___0_____1_, addServerEntry.Item1, ex.Message), 1063, true);
+                                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Error_retrieving_server_from_the_KST___0_____1_, addServerEntry.Item1, ex.Message), 1063, true);
                                 }
 
                                 // An alias is replaced by the entry it points to, so the DNS row
@@ -384,7 +384,7 @@ namespace BufferingManager
                                     }
                                     catch (Exception ex)
                                     {
-                                        Globals.WriteMessage(String.Format(Resources.Error_retrieving_server_from_the_KST___0_____1_, addServerEntry.Item1, ex.Message), 1064, true);
+                                        Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Error_retrieving_server_from_the_KST___0_____1_, addServerEntry.Item1, ex.Message), 1064, true);
                                     }
                                 }
                                 DomainTable domainTable = Globals.PISDKRegDP.GetDomainTable();
@@ -403,12 +403,12 @@ namespace BufferingManager
                                 //There was an exception getting the old regDP, make a new one
                                 Globals.PISDKRegDP = new PISDKRegistryDirectoryProvider();
                             }
-                            Globals.WriteMessage(String.Format(Resources.Retrieving_entry_details_from_known_servers_table_for_connection___0__, existingKnownServersTableEntry.Name), 1065, false);
+                            Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Retrieving_entry_details_from_known_servers_table_for_connection___0__, existingKnownServersTableEntry.Name), 1065, false);
                             var currentService = Globals.PISDKRegDP.GetService(existingKnownServersTableEntry);
                             if (currentService == null)
                             {
                                 //This shouldn't happen, but just in case report this
-                                Globals.WriteMessage(String.Format(Resources.Unable_to_retrieve_entry_details_for_connection___0__, existingKnownServersTableEntry.Name), 1066, false);
+                                Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Unable_to_retrieve_entry_details_for_connection___0__, existingKnownServersTableEntry.Name), 1066, false);
                                 // When no service details are available, the server stays
                                 // uncounted and the loop moves to the next name.
                                 continue;
@@ -433,7 +433,7 @@ namespace BufferingManager
                                 string verifyBufferingErrorMessage = null;
                                 bool verifyBufferingSuccess = false;
                                 PIStatus verifyBufferingStatus = null;
-                                Globals.WriteMessage(String.Format(Resources.Check_buffering_connection_to___0___using_default_settings, currentService.Name), 1067, false);
+                                Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Check_buffering_connection_to___0___using_default_settings, currentService.Name), 1067, false);
                                 try
                                 {
                                     verifyBufferingSuccess = Buffer.CanCreateBuffer(currentService, out verifyBufferingStatus, out verifyBufferingErrorMessage);
@@ -442,7 +442,7 @@ namespace BufferingManager
                                 catch (Exception e)
                                 {
                                     verifyBufferingSuccess = false;
-                                    verifyBufferingErrorMessage = String.Format(Resources.Exception___0_, e.Message);
+                                    verifyBufferingErrorMessage = String.Format(BufferingManager.Properties.Resources.Exception___0_, e.Message);
                                 }
                                 // A status equal to BufferTempFilesStillExist is treated as
                                 // success even when CanCreateBuffer reported failure.
@@ -452,12 +452,12 @@ namespace BufferingManager
                                 }
                                 if (verifyBufferingSuccess)
                                 {
-                                    Globals.WriteMessage(String.Format(Resources.Buffering_connection_to___0___using_default_settings_was_successful__no_additional_configuration_needed_, currentService.Name), 1068, false);
+                                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Buffering_connection_to___0___using_default_settings_was_successful__no_additional_configuration_needed_, currentService.Name), 1068, false);
                                     foundCount++;
                                 }
                                 else
                                 {
-                                    Globals.WriteMessage(String.Format(Resources.Buffering_connection_to___0___using_default_settings_failed____1_, currentService.Name, verifyBufferingErrorMessage), 1069, false);
+                                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Buffering_connection_to___0___using_default_settings_failed____1_, currentService.Name, verifyBufferingErrorMessage), 1069, false);
                                 }
                             }
                         }
@@ -529,11 +529,11 @@ namespace BufferingManager
                         try
                         {
                             dnsEntry = Dns.GetHostEntry(member.Value.Name);
-                            Globals.WriteMessage(String.Format(Resources.Successfully_looked_up_DNS_entry_for_KST_member_node___0__, member.Value.Name), 1070, false);
+                            Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Successfully_looked_up_DNS_entry_for_KST_member_node___0__, member.Value.Name), 1070, false);
                         }
                         catch (Exception hEx)
                         {
-                            Globals.WriteMessage(String.Format(Resources.Unable_to_lookup_DNS_entry_for_KST_member_node___0______1_, member.Value.Name, hEx.Message), 1071, false);
+                            Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Unable_to_lookup_DNS_entry_for_KST_member_node___0______1_, member.Value.Name, hEx.Message), 1071, false);
                         }
                         // Single requires exactly one role whose host name equals the member name,
                         // ignoring case with the invariant culture. Zero or several matches throw,
@@ -549,11 +549,11 @@ namespace BufferingManager
                 try
                 {
                     dnsEntry = Dns.GetHostEntry(entryName);
-                    Globals.WriteMessage(String.Format(Resources.Successfully_looked_up_DNS_entry_for_KST_server___0__, entryName), 1072, false);
+                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Successfully_looked_up_DNS_entry_for_KST_server___0__, entryName), 1072, false);
                 }
                 catch (Exception ex)
                 {
-                    Globals.WriteMessage(String.Format(Resources.Unable_to_lookup_DNS_entry_for_KST_server___0______1_, entryName, ex.Message), 1073, false);
+                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Unable_to_lookup_DNS_entry_for_KST_server___0______1_, entryName, ex.Message), 1073, false);
                 }
                 // The row is keyed by ce.Name rather than entryName.
                 _kstDnsEntries.Add(new Tuple<string, string, ConnectionEntity, IPHostEntry>(ce.Name, ce.ServerPath, ce, dnsEntry));
@@ -571,7 +571,7 @@ namespace BufferingManager
         /// </summary>
         private static void SilentUpgradeBufss(bool setupStoppedBufserv, bool setupStoppedBufservX64, bool dataArchiveSetup, Version previousBufss)
         {
-            Globals.WriteMessage(Resources.Silent_upgrade_running_, 1074, false);
+            Globals.WriteMessage(BufferingManager.Properties.Resources.Silent_upgrade_running_, 1074, false);
             // TaskScheduler.FromCurrentSynchronizationContext throws when the thread has no
             // synchronization context, so this must run on the dispatcher thread.
             Globals.MakeSilent(TaskScheduler.FromCurrentSynchronizationContext());
@@ -579,11 +579,11 @@ namespace BufferingManager
             bufferingWizard.AllBufferingSettings.Global.TempDirectory = Globals.CreateTempDirectoryIfNotExists();
             bufferingWizard.GetBufferingService();
             bufferingWizard.Interfaces.FullInterfaceScan();
-            Globals.WriteMessage(Resources.Read_BSL_from_piclient_ini_, 1075, false);
+            Globals.WriteMessage(BufferingManager.Properties.Resources.Read_BSL_from_piclient_ini_, 1075, false);
             bufferingWizard.PIClientINIServers = BufferingConfiguration.GetPIClientIniServerInformation();
-            Globals.WriteMessage(Resources.Read_existing_buffering_configuration_XML_file_, 1076, false);
+            Globals.WriteMessage(BufferingManager.Properties.Resources.Read_existing_buffering_configuration_XML_file_, 1076, false);
             bufferingWizard.AllBufferingSettings.Global.BufferingConfigurationXml = BufferingConfiguration.ReadLegacySettings();
-            Globals.WriteMessage(Resources.Read_local_machine_drive_information_, 1077, false);
+            Globals.WriteMessage(BufferingManager.Properties.Resources.Read_local_machine_drive_information_, 1077, false);
             bufferingWizard.AllBufferingSettings.Global.UpdateDriveInfo();
             if (bufferingWizard.AllBufferingSettings.Global.BufferingConfigurationXml != null
                 && bufferingWizard.AllBufferingSettings.Global.BufferingConfigurationXml.globalConfig != null
@@ -685,7 +685,7 @@ namespace BufferingManager
                         }
                         catch (Exception)
                         {
-                            Globals.WriteMessage(Resources.Unable_to_get_machine_SID__assuming_machine_is_not_on_a_domain_, 1078, false);
+                            Globals.WriteMessage(BufferingManager.Properties.Resources.Unable_to_get_machine_SID__assuming_machine_is_not_on_a_domain_, 1078, false);
                             bufferingWizard.AllBufferingSettings.Global.AccountSid = null;
                             foreach (BufferedServerSettings bufferedServerSettings in bufferingWizard.AllBufferingSettings.Servers)
                             {
@@ -695,7 +695,7 @@ namespace BufferingManager
                     }
                     else
                     {
-                        Globals.WriteMessage(Resources.Machine_is_not_on_a_domain_, 1079, false);
+                        Globals.WriteMessage(BufferingManager.Properties.Resources.Machine_is_not_on_a_domain_, 1079, false);
                         bufferingWizard.AllBufferingSettings.Global.AccountSid = null;
                         foreach (BufferedServerSettings bufferedServerSettings in bufferingWizard.AllBufferingSettings.Servers)
                         {
@@ -731,11 +731,11 @@ namespace BufferingManager
                 //This is a cleanup of when bufserv might have been used previously
                 bufferingWizard.AllBufferingSettings.UpdatePIClientINI();
                 Globals.VerifyDirectoryExistsAndSetSecurity(bufferingWizard.AllBufferingSettings.Global.BufferingConfigurationXml.globalConfig.defaultPhysicalSrvConfig.queuePath);
-                Globals.WriteMessage(Resources.Existing_PI_Buffering_upgrade_cleaned_up_configuration_, 1088, false);
+                Globals.WriteMessage(BufferingManager.Properties.Resources.Existing_PI_Buffering_upgrade_cleaned_up_configuration_, 1088, false);
             }
             else
             {
-                Globals.WriteMessage(Resources.Clean_piclient_ini_, 1080, false);
+                Globals.WriteMessage(BufferingManager.Properties.Resources.Clean_piclient_ini_, 1080, false);
                 // The rate settings are read before CleanPIClientIni runs, so the flag reflects
                 // the INI as it was before cleaning.
                 if (BufferingConfiguration.IsPIClientIniMaxPostRateSpecified() || BufferingConfiguration.IsPIClientIniMaxTransferObjsSpecified() || BufferingConfiguration.IsPIClientIniSendRateSpecified())
@@ -751,7 +751,7 @@ namespace BufferingManager
                 bufferingWizard.AllBufferingSettings.UpdatePIClientINI(pibufssQueuePath);
                 bufferingWizard.AllBufferingSettings.UpdateBufferingConfigurationXml();
 
-                Globals.WriteMessage(Resources.Write_buffering_configuration_XML_file_, 1081, false);
+                Globals.WriteMessage(BufferingManager.Properties.Resources.Write_buffering_configuration_XML_file_, 1081, false);
                 // The directory must exist before Write. The upgrade file is created only after
                 // the configuration has been written.
                 Globals.VerifyDirectoryExistsAndSetSecurity(Path.GetDirectoryName(BufferingConfiguration.GetFileName())); // Create directory if it doesn't exist
@@ -829,7 +829,7 @@ namespace BufferingManager
                 {
                     Globals.WriteError(ex);
                 }
-                Globals.WriteMessage(Resources.Finished_silent_upgrade_, 1082, false);
+                Globals.WriteMessage(BufferingManager.Properties.Resources.Finished_silent_upgrade_, 1082, false);
             }
 
         }
@@ -865,7 +865,7 @@ namespace BufferingManager
         /// </summary>
         private static void Restart(string arguments, bool waitForExit)
         {
-            Globals.WriteMessage(Resources.Restarting_and_requesting_Administrator_credentials_, 1083, false);
+            Globals.WriteMessage(BufferingManager.Properties.Resources.Restarting_and_requesting_Administrator_credentials_, 1083, false);
             System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo();
             info.UseShellExecute = true;
             info.FileName = Assembly.GetExecutingAssembly().Location;
@@ -898,7 +898,7 @@ namespace BufferingManager
                 }
                 catch (Exception ex)
                 {
-                    Globals.WriteMessage(String.Format(Resources.Error_retrieving_health_information___0_, ex.Message), 1084, false);
+                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Error_retrieving_health_information___0_, ex.Message), 1084, false);
                     Application.Current?.Shutdown(ShutdownCodes.HealthFailedToInitialize);
                     return false;
                 }
@@ -918,7 +918,7 @@ namespace BufferingManager
                 }
                 catch (Exception ex)
                 {
-                    Globals.WriteMessage(String.Format(Resources.Error_retrieving_health_information___0_, ex.Message), 1085, false);
+                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Error_retrieving_health_information___0_, ex.Message), 1085, false);
                     Application.Current?.Shutdown(ShutdownCodes.HealthFailedToInitialize);
                     return false;
                 }
@@ -954,7 +954,7 @@ namespace BufferingManager
                 }
                 catch (Exception ex)
                 {
-                    Globals.WriteMessage(String.Format(Resources.Error_retrieving_health_information___0_, ex.Message), 1086, false);
+                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Error_retrieving_health_information___0_, ex.Message), 1086, false);
                     Application.Current?.Shutdown(ShutdownCodes.HealthFailedToInitialize);
                     return false;
                 }
@@ -1057,7 +1057,7 @@ namespace BufferingManager
                  .FirstOrDefault() as AssemblyFileVersionAttribute)?.Version;
             // The logged version comes from AssemblyFileVersion. The line also records whether the
             // process started with an administrator token.
-            Globals.WriteMessage(string.Format(Resources.Buffering_Manager___0___Startup_arguments___1___Has_administrator_token___2_, buildDate ?? Resources.Unknown, string.Join(" ", e.Args), IsAdmin()), 1001, false);
+            Globals.WriteMessage(string.Format(BufferingManager.Properties.Resources.Buffering_Manager___0___Startup_arguments___1___Has_administrator_token___2_, buildDate ?? BufferingManager.Properties.Resources.Unknown, string.Join(" ", e.Args), IsAdmin()), 1001, false);
 
             //Iterate over the arguments
             foreach (var argument in e.Args)
@@ -1192,7 +1192,7 @@ namespace BufferingManager
                         }
                         catch (Exception ex)
                         {
-                            Globals.WriteMessage(string.Format(Resources.Unable_to_parse_previous_bufss_version__0_____1_, bufferVersionString, ex.Message), 1002, false);
+                            Globals.WriteMessage(string.Format(BufferingManager.Properties.Resources.Unable_to_parse_previous_bufss_version__0_____1_, bufferVersionString, ex.Message), 1002, false);
                             previousBufss = null;
                         }
                     }
@@ -1200,7 +1200,7 @@ namespace BufferingManager
                 }
                 else // Invalid argument:
                 {
-                    Globals.WriteMessage(String.Format(Resources.Argument_is_unsupported___0_, nArgument), 1003, true);
+                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Argument_is_unsupported___0_, nArgument), 1003, true);
                     Application.Current.Shutdown(ShutdownCodes.InvalidArgument);
                     return;
                 }
@@ -1228,21 +1228,21 @@ namespace BufferingManager
                     {
                         // Both attempts' details are collected, so the final log entry shows the
                         // first and the second failure.
-                        exceptionDetails.AppendLine(String.Format(Resources.First_exception___0_, DateTime.Now.ToString(NonLocalizable.dd_MMM_yyyy_HH_mm_ss)));
+                        exceptionDetails.AppendLine(String.Format(BufferingManager.Properties.Resources.First_exception___0_, DateTime.Now.ToString(NonLocalizable.dd_MMM_yyyy_HH_mm_ss)));
                     }
                     else
                     {
-                        exceptionDetails.AppendLine().AppendLine().AppendLine(String.Format(Resources.Second_exception___0_, DateTime.Now.ToString(NonLocalizable.dd_MMM_yyyy_HH_mm_ss)));
+                        exceptionDetails.AppendLine().AppendLine().AppendLine(String.Format(BufferingManager.Properties.Resources.Second_exception___0_, DateTime.Now.ToString(NonLocalizable.dd_MMM_yyyy_HH_mm_ss)));
                     }
                     Exception currentEx = ex;
                     while (currentEx != null)
                     {
-                        exceptionDetails.AppendLine(String.Format(Resources.Exception_type___0_, currentEx.GetType()));
+                        exceptionDetails.AppendLine(String.Format(BufferingManager.Properties.Resources.Exception_type___0_, currentEx.GetType()));
                         if (currentEx is System.Runtime.InteropServices.SEHException sehException)
                         {
-                            exceptionDetails.AppendLine(String.Format(Resources.Error_code___0_, sehException.ErrorCode));
+                            exceptionDetails.AppendLine(String.Format(BufferingManager.Properties.Resources.Error_code___0_, sehException.ErrorCode));
                         }
-                        exceptionDetails.AppendLine(String.Format(Resources.Exception_message___0_, currentEx.Message));
+                        exceptionDetails.AppendLine(String.Format(BufferingManager.Properties.Resources.Exception_message___0_, currentEx.Message));
                         exceptionDetails.AppendLine();
 
                         currentEx = currentEx.InnerException;
@@ -1253,10 +1253,10 @@ namespace BufferingManager
                     
                     if (startServiceCalled)
                     {
-                        Globals.WriteMessage(String.Format(Resources.Unable_to_connect_to_the_local_PI_network_subsystem__0_, exceptionDetails), 1004, true);
+                        Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Unable_to_connect_to_the_local_PI_network_subsystem__0_, exceptionDetails), 1004, true);
                         if (!_silent)
                         {
-                            MessageBox.Show(Resources.Unable_to_connect_to_the_local_PI_network_subsystem___Please_verify_that_the_local_PI_network_subsystem_is_running_before_starting_Buffering_Manager_again_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                            MessageBox.Show(BufferingManager.Properties.Resources.Unable_to_connect_to_the_local_PI_network_subsystem___Please_verify_that_the_local_PI_network_subsystem_is_running_before_starting_Buffering_Manager_again_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                         }
                         Application.Current.Shutdown(ShutdownCodes.UnableToStartPINS);
                         return;
@@ -1293,33 +1293,33 @@ namespace BufferingManager
                 {
                     if (string.Equals(parentProcess.ProcessName, NonLocalizable.PI_ICU, StringComparison.InvariantCultureIgnoreCase)) // process invoked from PI ICU
                     {
-                        Globals.WriteMessage(Resources.Parent_process_is_PI_ICU__forcing_PIAPI_to_be_enabled_, 1005, false);
+                        Globals.WriteMessage(BufferingManager.Properties.Resources.Parent_process_is_PI_ICU__forcing_PIAPI_to_be_enabled_, 1005, false);
                         forcedPiApi = true;
                         connectionType = PIConnectionTypes.PI_API;
                     }
                     else if (string.Equals(parentProcess.ProcessName, "AFExplorer", StringComparison.InvariantCultureIgnoreCase)) // process invoked from PI System Explorer
                     {
-                        Globals.WriteMessage(Resources.Parent_process_is_PI_System_Explorer__defaulting_add_new_server_to_Other_, 1006, false);
+                        Globals.WriteMessage(BufferingManager.Properties.Resources.Parent_process_is_PI_System_Explorer__defaulting_add_new_server_to_Other_, 1006, false);
                         connectionType = PIConnectionTypes.Other_API;
                     }
                     else if (string.Equals(parentProcess.ProcessName, "PISDKUtility", StringComparison.InvariantCultureIgnoreCase)) // process invoked from PI SDK Utility
                     {
-                        Globals.WriteMessage(Resources.Parent_process_is_PI_SDK_Utility__defaulting_add_new_server_to_Other_, 1007, false);
+                        Globals.WriteMessage(BufferingManager.Properties.Resources.Parent_process_is_PI_SDK_Utility__defaulting_add_new_server_to_Other_, 1007, false);
                         connectionType = PIConnectionTypes.Other_API;
                     }
                     else
                     {
-                        Globals.WriteMessage(String.Format(Resources.Parent_process_is___0_, parentProcess.ProcessName), 1008, false);
+                        Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Parent_process_is___0_, parentProcess.ProcessName), 1008, false);
                     }
                 }
                 else
                 {
-                    Globals.WriteMessage(Resources.Parent_process_is_null, 1009, false);
+                    Globals.WriteMessage(BufferingManager.Properties.Resources.Parent_process_is_null, 1009, false);
                 }
             }
             catch (Exception ex)
             {
-                Globals.WriteMessage(String.Format(Resources.Error_determining_parent_process___0_, ex.Message), 1010, false);
+                Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Error_determining_parent_process___0_, ex.Message), 1010, false);
             }
             #endregion
 
@@ -1333,7 +1333,7 @@ namespace BufferingManager
                 int iniRetVal = BufferingConfiguration.UpdatePIClientIniBufssToEnabled();
                 if (iniRetVal != 0)
                 {
-                    Globals.WriteMessage(String.Format(Resources.There_was_an_error_updating_the_PIClient_ini____0_, iniRetVal), 1011, true);
+                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.There_was_an_error_updating_the_PIClient_ini____0_, iniRetVal), 1011, true);
                     Application.Current.Shutdown(ShutdownCodes.PIBufferingCouldNotBeEnabled);
                     return;
                 }
@@ -1343,7 +1343,7 @@ namespace BufferingManager
                     iniRetVal = BufferingConfiguration.UpdatePIClientIniApiBufferToEnabled();
                     if (iniRetVal != 0)
                     {
-                        Globals.WriteMessage(String.Format(Resources.There_was_an_error_updating_the_PIClient_ini____0_, iniRetVal), 1012, true);
+                        Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.There_was_an_error_updating_the_PIClient_ini____0_, iniRetVal), 1012, true);
                         Application.Current.Shutdown(ShutdownCodes.PIBufferingCouldNotBeEnabled);
                         return;
                     }
@@ -1390,13 +1390,13 @@ namespace BufferingManager
                 // buffering off.
                 if (!String.IsNullOrWhiteSpace(pipcPath32) && !pipcPath32Enabled)
                 {
-                    Globals.WriteMessage(Resources.API_Buffering_in_the_32_bit_PIClient_ini_is_disabled_, 1013, false);
+                    Globals.WriteMessage(BufferingManager.Properties.Resources.API_Buffering_in_the_32_bit_PIClient_ini_is_disabled_, 1013, false);
                     Globals.DisableBufserv32();
                 }
 
                 if ((Environment.Is64BitOperatingSystem) && !String.IsNullOrWhiteSpace(pipcPath64) && !pipcPath64Enabled)
                 {
-                    Globals.WriteMessage(Resources.API_Buffering_in_the_64_bit_PIClient_ini_is_disabled_, 1014, false);
+                    Globals.WriteMessage(BufferingManager.Properties.Resources.API_Buffering_in_the_64_bit_PIClient_ini_is_disabled_, 1014, false);
                     Globals.DisableBufserv64();
                 }
                 #endregion
@@ -1407,7 +1407,7 @@ namespace BufferingManager
                 {
                     if (!pipcPath32Enabled && !pipcPath64Enabled)
                     {
-                        Globals.WriteMessage(Resources.Setup_has_determined_this_is_a_new_install_of_pibufss_and_bufserv_is_not_being_used__the_upgrade_wizard_will_not_be_run_, 1015, false);
+                        Globals.WriteMessage(BufferingManager.Properties.Resources.Setup_has_determined_this_is_a_new_install_of_pibufss_and_bufserv_is_not_being_used__the_upgrade_wizard_will_not_be_run_, 1015, false);
                         Application.Current?.Shutdown(0);
                         return;
                     }
@@ -1423,7 +1423,7 @@ namespace BufferingManager
                     }
                     catch (Exception ex)
                     {
-                        Globals.WriteMessage(String.Format(Resources.Unable_to_rename_existing_upgrade_report___0_, ex.Message), 1016, true);
+                        Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Unable_to_rename_existing_upgrade_report___0_, ex.Message), 1016, true);
                     }
                 }
             }
@@ -1477,8 +1477,8 @@ namespace BufferingManager
                             }
                             catch (Exception ex)
                             {
-                                Globals.WriteMessage(String.Format(Resources.Error_waiting_for_the_message_subystem_to_start___0_, ex.Message), 1017, false);
-                                MessageBox.Show(Resources.Error_waiting_for_the_message_subsystem_to_start___Please_check_the_Windows_event_log_for_more_details_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                                Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Error_waiting_for_the_message_subystem_to_start___0_, ex.Message), 1017, false);
+                                MessageBox.Show(BufferingManager.Properties.Resources.Error_waiting_for_the_message_subsystem_to_start___Please_check_the_Windows_event_log_for_more_details_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                                 startedPiMessageService = true;
                             }
                         }
@@ -1487,8 +1487,8 @@ namespace BufferingManager
                     }
                     catch (Exception ex)
                     {
-                        Globals.WriteMessage(String.Format(Resources.Unable_to_start_the_local_PI_message_subsystem___0_, ex.Message), 1018, false);
-                        MessageBox.Show(Resources.Unable_to_start_the_local_PI_message_subsystem___Please_check_the_Windows_event_log_for_more_details_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                        Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Unable_to_start_the_local_PI_message_subsystem___0_, ex.Message), 1018, false);
+                        MessageBox.Show(BufferingManager.Properties.Resources.Unable_to_start_the_local_PI_message_subsystem___Please_check_the_Windows_event_log_for_more_details_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                         startedPiMessageService = true;
                     }
                 }
@@ -1514,7 +1514,7 @@ namespace BufferingManager
             {
                 if (!promiscuousProcess)
                 {
-                    if (!IsProcessRunning(AddServerUIGuid, Resources.An_instance_of_the_Buffering_Manager_Add_Server_Wizard_is_already_running_, _silent))
+                    if (!IsProcessRunning(AddServerUIGuid, BufferingManager.Properties.Resources.An_instance_of_the_Buffering_Manager_Add_Server_Wizard_is_already_running_, _silent))
                     {
                         return;
                     }
@@ -1523,7 +1523,7 @@ namespace BufferingManager
                 promiscuousProcess = true;
                 if (!gotExtraProcessGuid)
                 {
-                    if (!IsProcessRunning(MainUIGuid, Resources.An_instance_of_Buffering_Manager_is_already_running_, _silent))
+                    if (!IsProcessRunning(MainUIGuid, BufferingManager.Properties.Resources.An_instance_of_Buffering_Manager_is_already_running_, _silent))
                     {
                         return;
                     }
@@ -1553,7 +1553,7 @@ namespace BufferingManager
                 {
                     if (!_silent)
                     {
-                        if (MessageBoxResult.No == MessageBox.Show(Resources.PI_Buffer_Subsystem_has_not_been_configured_on_this_system___Would_you_like_to_configure_it_now_, Resources.Buffering_Manager, MessageBoxButton.YesNo, MessageBoxImage.Question))
+                        if (MessageBoxResult.No == MessageBox.Show(BufferingManager.Properties.Resources.PI_Buffer_Subsystem_has_not_been_configured_on_this_system___Would_you_like_to_configure_it_now_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.YesNo, MessageBoxImage.Question))
                         {
                             Application.Current?.Shutdown(ShutdownCodes.PIBufferingNotEnabled);
                             return;
@@ -1563,7 +1563,7 @@ namespace BufferingManager
 
                 if (!promiscuousProcess)
                 {
-                    if (!IsProcessRunning(AddServerUIGuid, Resources.An_instance_of_the_Buffering_Manager_Add_Server_Wizard_is_already_running_, _silent))
+                    if (!IsProcessRunning(AddServerUIGuid, BufferingManager.Properties.Resources.An_instance_of_the_Buffering_Manager_Add_Server_Wizard_is_already_running_, _silent))
                     {
                         return;
                     }
@@ -1572,7 +1572,7 @@ namespace BufferingManager
                 promiscuousProcess = true;
                 if (!gotExtraProcessGuid)
                 {
-                    if (!IsProcessRunning(MainUIGuid, Resources.An_instance_of_Buffering_Manager_is_already_running_, _silent))
+                    if (!IsProcessRunning(MainUIGuid, BufferingManager.Properties.Resources.An_instance_of_Buffering_Manager_is_already_running_, _silent))
                     {
                         return;
                     }
@@ -1610,7 +1610,7 @@ namespace BufferingManager
             {
                 if (!promiscuousProcess)
                 {
-                    if (!IsProcessRunning(AddServerUIGuid, Resources.An_instance_of_the_Buffering_Manager_Add_Server_Wizard_is_already_running_, _silent))
+                    if (!IsProcessRunning(AddServerUIGuid, BufferingManager.Properties.Resources.An_instance_of_the_Buffering_Manager_Add_Server_Wizard_is_already_running_, _silent))
                     {
                         return;
                     }
@@ -1623,7 +1623,7 @@ namespace BufferingManager
 
             if (!gotExtraProcessGuid)
             {
-                if (!IsProcessRunning(MainUIGuid, Resources.An_instance_of_Buffering_Manager_is_already_running_, _silent))
+                if (!IsProcessRunning(MainUIGuid, BufferingManager.Properties.Resources.An_instance_of_Buffering_Manager_is_already_running_, _silent))
                 {
                     return;
                 }
@@ -1652,11 +1652,11 @@ namespace BufferingManager
             if (alreadyRestarted)
             {
                 //Shutdown the app, password wasn't entered correctly
-                string message = Resources.Buffering_Manager_was_unable_to_obtain_Administrator_access___Please_manually_start_Buffering_Manager_as_an_Administrator_;
+                string message = BufferingManager.Properties.Resources.Buffering_Manager_was_unable_to_obtain_Administrator_access___Please_manually_start_Buffering_Manager_as_an_Administrator_;
                 Globals.WriteMessage(message, 1019, true);
                 if (!_silent)
                 {
-                    MessageBox.Show(message, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(message, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
                 Application.Current?.Shutdown(ShutdownCodes.Generic);
                 return;
@@ -1672,14 +1672,14 @@ namespace BufferingManager
                 // the elevation prompt.
                 if (ex.NativeErrorCode == 1223)
                 {
-                    Globals.WriteMessage(Resources.Operation_canceled_by_user__application_exiting_, 1020, true);
-                    MessageBox.Show(Resources.Operation_canceled_by_user__application_exiting_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                    Globals.WriteMessage(BufferingManager.Properties.Resources.Operation_canceled_by_user__application_exiting_, 1020, true);
+                    MessageBox.Show(BufferingManager.Properties.Resources.Operation_canceled_by_user__application_exiting_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                     Application.Current?.Shutdown(ShutdownCodes.AdminPrivilegesNotGranted);
                     return;
                 }
 
-                Globals.WriteMessage(String.Format(Resources.Generic_error_when_relaunching_elevated_process___0_, ex.Message), 1021, true);
-                MessageBox.Show(String.Format(Resources.Generic_error_when_relaunching_elevated_process___0_, ex.Message), Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Generic_error_when_relaunching_elevated_process___0_, ex.Message), 1021, true);
+                MessageBox.Show(String.Format(BufferingManager.Properties.Resources.Generic_error_when_relaunching_elevated_process___0_, ex.Message), BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                 Application.Current?.Shutdown(ShutdownCodes.Generic);
                 return;
             }
@@ -1780,15 +1780,15 @@ namespace BufferingManager
                 // check if PI Buffer Subsystem is running and the version is supported.
                 if (Buffer.Version == null)// Null version means failed to connect with BSS.
                 {
-                    MessageBox.Show(Resources.The_PI_Buffer_Subsystem_is_not_running__please_start_the_PI_Buffer_Subsystem_before_running_Buffering_Manager_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(BufferingManager.Properties.Resources.The_PI_Buffer_Subsystem_is_not_running__please_start_the_PI_Buffer_Subsystem_before_running_Buffering_Manager_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                     Application.Current?.Shutdown(ShutdownCodes.PIBufssNotRunning);
                     return false;
                 }
             }
             catch (PIVersionNotSupportedException)
             {
-                Globals.WriteMessage(Resources.The_version_of_PI_Buffer_Subsystem_running_is_not_supported_, 1022, true);
-                MessageBox.Show(Resources.The_version_of_PI_Buffer_Subsystem_running_is_not_supported_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                Globals.WriteMessage(BufferingManager.Properties.Resources.The_version_of_PI_Buffer_Subsystem_running_is_not_supported_, 1022, true);
+                MessageBox.Show(BufferingManager.Properties.Resources.The_version_of_PI_Buffer_Subsystem_running_is_not_supported_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                 Application.Current?.Shutdown(ShutdownCodes.PIBufssVersionNotSupported);
                 return false;
             }
@@ -1796,15 +1796,15 @@ namespace BufferingManager
             {
                 if (ex.StatusCode == BufferClientIsNotConnected || ex.StatusCode == BufferClientIsNotInitialized)
                 {
-                    string errorMessage = String.Format(OSIsoft.SMT.Buffering.Properties.Resources._0____1__, Resources.The_PI_Buffer_Subsystem_is_not_running__please_start_the_PI_Buffer_Subsystem_before_running_Buffering_Manager_, ex.StatusCode);
+                    string errorMessage = String.Format(OSIsoft.SMT.Buffering.Properties.Resources._0____1__, BufferingManager.Properties.Resources.The_PI_Buffer_Subsystem_is_not_running__please_start_the_PI_Buffer_Subsystem_before_running_Buffering_Manager_, ex.StatusCode);
                     Globals.WriteMessage(errorMessage, 1023, false);
-                    MessageBox.Show(errorMessage, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(errorMessage, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                     Application.Current?.Shutdown(ShutdownCodes.PIBufssNotRunning);
                 }
                 else
                 {
-                    Globals.WriteMessage(Resources.Generic_error_communicating_with_the_PI_Buffer_Subsystem__ + ex.Message, 1024, true);
-                    MessageBox.Show(Resources.There_was_a_generic_error_communicating_with_the_PI_Buffer_Subsystem_service___Please_check_the_Windows_application_event_log_for_details_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                    Globals.WriteMessage(BufferingManager.Properties.Resources.Generic_error_communicating_with_the_PI_Buffer_Subsystem__ + ex.Message, 1024, true);
+                    MessageBox.Show(BufferingManager.Properties.Resources.There_was_a_generic_error_communicating_with_the_PI_Buffer_Subsystem_service___Please_check_the_Windows_application_event_log_for_details_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                     Application.Current?.Shutdown(ShutdownCodes.Generic);
                 }
                 return false;
@@ -1854,17 +1854,17 @@ namespace BufferingManager
                 }
                 if (version == null)
                 {
-                    string versionErrorMessage = String.Format(OSIsoft.SMT.Buffering.Properties.Resources._0____1__, Resources.The_PI_Buffer_Subsystem_is_not_running__please_start_the_PI_Buffer_Subsystem_before_running_Buffering_Manager_, 0);
+                    string versionErrorMessage = String.Format(OSIsoft.SMT.Buffering.Properties.Resources._0____1__, BufferingManager.Properties.Resources.The_PI_Buffer_Subsystem_is_not_running__please_start_the_PI_Buffer_Subsystem_before_running_Buffering_Manager_, 0);
                     Globals.WriteMessage(versionErrorMessage, 1026, false);
-                    MessageBox.Show(versionErrorMessage, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(versionErrorMessage, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                     Application.Current?.Shutdown(ShutdownCodes.PIBufssNotRunning);
                     return false;
                 }
             }
             catch (PIVersionNotSupportedException)
             {
-                Globals.WriteMessage(Resources.The_version_of_PI_Buffer_Subsystem_running_is_not_supported_, 1025, true);
-                MessageBox.Show(Resources.The_version_of_PI_Buffer_Subsystem_running_is_not_supported_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                Globals.WriteMessage(BufferingManager.Properties.Resources.The_version_of_PI_Buffer_Subsystem_running_is_not_supported_, 1025, true);
+                MessageBox.Show(BufferingManager.Properties.Resources.The_version_of_PI_Buffer_Subsystem_running_is_not_supported_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                 Application.Current?.Shutdown(ShutdownCodes.PIBufssVersionNotSupported);
                 return false;
             }
@@ -1872,15 +1872,15 @@ namespace BufferingManager
             {
                 if (ex.StatusCode == BufferClientIsNotConnected || ex.StatusCode == BufferClientIsNotInitialized)
                 {
-                    string errorMessage = String.Format(OSIsoft.SMT.Buffering.Properties.Resources._0____1__, Resources.The_PI_Buffer_Subsystem_is_not_running__please_start_the_PI_Buffer_Subsystem_before_running_Buffering_Manager_, ex.StatusCode);
+                    string errorMessage = String.Format(OSIsoft.SMT.Buffering.Properties.Resources._0____1__, BufferingManager.Properties.Resources.The_PI_Buffer_Subsystem_is_not_running__please_start_the_PI_Buffer_Subsystem_before_running_Buffering_Manager_, ex.StatusCode);
                     Globals.WriteMessage(errorMessage, 1026, false);
-                    MessageBox.Show(errorMessage, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(errorMessage, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                     Application.Current?.Shutdown(ShutdownCodes.PIBufssNotRunning);
                 }
                 else
                 {
-                    Globals.WriteMessage(Resources.Generic_error_communicating_with_the_PI_Buffer_Subsystem__ + ex.Message, 1027, true);
-                    MessageBox.Show(Resources.There_was_a_generic_error_communicating_with_the_PI_Buffer_Subsystem_service___Please_check_the_Windows_application_event_log_for_details_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                    Globals.WriteMessage(BufferingManager.Properties.Resources.Generic_error_communicating_with_the_PI_Buffer_Subsystem__ + ex.Message, 1027, true);
+                    MessageBox.Show(BufferingManager.Properties.Resources.There_was_a_generic_error_communicating_with_the_PI_Buffer_Subsystem_service___Please_check_the_Windows_application_event_log_for_details_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                     Application.Current?.Shutdown(ShutdownCodes.Generic);
                 }
                 return false;
@@ -1921,16 +1921,16 @@ namespace BufferingManager
                 }
                 catch (Exception ex)
                 {
-                    Globals.WriteMessage(String.Format(Resources.There_was_an_error_retrieving_buffered_server_configuration___0_, ex.Message), 1028, false);
+                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.There_was_an_error_retrieving_buffered_server_configuration___0_, ex.Message), 1028, false);
                 }
 
-                Globals.WriteMessage(String.Format(Resources.Checking_existing_buffered_servers_to_see_if_the_following_servers_are_already_configured___0_, string.Join(System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator + " ", updateKnownServersTable)), 1029, false);
+                Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Checking_existing_buffered_servers_to_see_if_the_following_servers_are_already_configured___0_, string.Join(System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator + " ", updateKnownServersTable)), 1029, false);
                 List<string> cleanedAddServers = updateKnownServersTable.ToList();
                 // Loopback names are removed before matching, so they are neither counted nor
                 // passed to the table update.
                 foreach (string dirtyServerNameItem in updateKnownServersTable.Where(item => Globals.IsAddressLoopback(item)))
                 {
-                    Globals.WriteMessage(String.Format(Resources.Server_passed_in_is_the_loopback_address___The_loopback_address_is_not_supported____0_, dirtyServerNameItem), 1030, false);
+                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Server_passed_in_is_the_loopback_address___The_loopback_address_is_not_supported____0_, dirtyServerNameItem), 1030, false);
                     cleanedAddServers.Remove(dirtyServerNameItem);
                 }
                 updateKnownServersTable = cleanedAddServers.ToArray();
@@ -1940,7 +1940,7 @@ namespace BufferingManager
                 // path.
                 if (foundCount == updateKnownServersTable.GetUpperBound(0) + 1)
                 {
-                    Globals.WriteMessage(Resources.All_servers_being_added_are_already_configured_, 1031, false);
+                    Globals.WriteMessage(BufferingManager.Properties.Resources.All_servers_being_added_are_already_configured_, 1031, false);
                     //Update buffered servers list in the piclient ini
                     if (connectionType == PIConnectionTypes.PI_API || connectionType == PIConnectionTypes.ACE_API)
                     {
@@ -1956,7 +1956,7 @@ namespace BufferingManager
                     }
 
                     // Reload the configuration since we don't start the Wizard if all servers already exist
-                    Globals.WriteMessage(Resources.Reloading_configuration, 1032, false);
+                    Globals.WriteMessage(BufferingManager.Properties.Resources.Reloading_configuration, 1032, false);
                     try
                     {
                         // No wizard runs on this path, so the subsystem must be told to reload; a
@@ -1976,7 +1976,7 @@ namespace BufferingManager
                     Application.Current?.Shutdown(ShutdownCodes.NotAllServersAdded);
                     return true;
                 }
-                Globals.WriteMessage(Resources.Not_all_servers_being_added_are_already_or_can_be_automatically_configured__displaying_Add_New_Server_wizard_, 1033, false);
+                Globals.WriteMessage(BufferingManager.Properties.Resources.Not_all_servers_being_added_are_already_or_can_be_automatically_configured__displaying_Add_New_Server_wizard_, 1033, false);
                 AddNewServerWindow addNewServerWindow = new AddNewServerWindow()
                 {
                     KstInfo = _kstDnsEntries,
@@ -2015,7 +2015,7 @@ namespace BufferingManager
         {
             if (BufferingConfiguration.IsPIClientIniBufssDisabled())//new install
             {
-                if (_silent || MessageBoxResult.Yes == MessageBox.Show(Resources.Buffering_via_the_PI_Buffer_Subsystem_has_been_disabled__would_you_like_to_enable_it_now_, Resources.Buffering_Manager, MessageBoxButton.YesNo, MessageBoxImage.Question))
+                if (_silent || MessageBoxResult.Yes == MessageBox.Show(BufferingManager.Properties.Resources.Buffering_via_the_PI_Buffer_Subsystem_has_been_disabled__would_you_like_to_enable_it_now_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.YesNo, MessageBoxImage.Question))
                 {
                     if (!IsAdmin())
                     {
@@ -2036,19 +2036,19 @@ namespace BufferingManager
                         {
                             if (ex.NativeErrorCode == 1223)
                             {
-                                Globals.WriteMessage(Resources.Operation_canceled_by_user__application_exiting_, 1034, true);
+                                Globals.WriteMessage(BufferingManager.Properties.Resources.Operation_canceled_by_user__application_exiting_, 1034, true);
                                 if (!_silent)
                                 {
-                                    MessageBox.Show(Resources.Operation_canceled_by_user__application_exiting_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                                    MessageBox.Show(BufferingManager.Properties.Resources.Operation_canceled_by_user__application_exiting_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                                 }
                                 Application.Current?.Shutdown(ShutdownCodes.AdminPrivilegesNotGranted);
                                 return false;
                             }
 
-                            Globals.WriteMessage(String.Format(Resources.Generic_error_when_relaunching_elevated_process___0_, ex.Message), 1035, true);
+                            Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Generic_error_when_relaunching_elevated_process___0_, ex.Message), 1035, true);
                             if (!_silent)
                             {
-                                MessageBox.Show(String.Format(Resources.Generic_error_when_relaunching_elevated_process___0_, ex.Message), Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                                MessageBox.Show(String.Format(BufferingManager.Properties.Resources.Generic_error_when_relaunching_elevated_process___0_, ex.Message), BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                             }
                             Application.Current?.Shutdown(ShutdownCodes.Generic);
                             return false;
@@ -2066,14 +2066,14 @@ namespace BufferingManager
                         }
                         catch (Exception ex)
                         {
-                            Globals.WriteMessage(String.Format(Resources.Unable_to_retrieve_last_configuration_load_time___0_, ex.Message), 1036, false);
+                            Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Unable_to_retrieve_last_configuration_load_time___0_, ex.Message), 1036, false);
                         }
                         int iniRetVal = BufferingConfiguration.UpdatePIClientIniBufssToEnabled();
                         if (iniRetVal != 0)
                         {
                             if (!_silent)
                             {
-                                MessageBox.Show(String.Format(Resources.There_was_an_error_updating_the_PIClient_ini____0_, iniRetVal), Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                                MessageBox.Show(String.Format(BufferingManager.Properties.Resources.There_was_an_error_updating_the_PIClient_ini____0_, iniRetVal), BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                             }
                             Application.Current?.Shutdown(ShutdownCodes.PIBufferingCouldNotBeEnabled);
                             return false;
@@ -2085,7 +2085,7 @@ namespace BufferingManager
                             {
                                 if (!_silent)
                                 {
-                                    MessageBox.Show(String.Format(Resources.There_was_an_error_updating_the_PIClient_ini____0_, iniRetVal), Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                                    MessageBox.Show(String.Format(BufferingManager.Properties.Resources.There_was_an_error_updating_the_PIClient_ini____0_, iniRetVal), BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                                 }
                                 Application.Current?.Shutdown(ShutdownCodes.PIBufferingCouldNotBeEnabled);
                                 return false;
@@ -2097,7 +2097,7 @@ namespace BufferingManager
                         }
                         catch (Exception ex)
                         {
-                            Globals.WriteMessage(String.Format(Resources.Unable_to_reload_configuration___0_, ex.Message), 1037, false);
+                            Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Unable_to_reload_configuration___0_, ex.Message), 1037, false);
                         }
                         if (bufferingImpetus != null)
                         {
@@ -2110,7 +2110,7 @@ namespace BufferingManager
                     }
                     if (fromIcu)
                     {
-                        MessageBox.Show(Resources.Please_use_the_PI_ICU_to_complete_buffering_configuration_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Information);
+                        MessageBox.Show(BufferingManager.Properties.Resources.Please_use_the_PI_ICU_to_complete_buffering_configuration_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Information);
                         Application.Current?.Shutdown();
                         return false;
                     }
@@ -2144,25 +2144,25 @@ namespace BufferingManager
                     {
                         if (ex.NativeErrorCode == 1223)
                         {
-                            Globals.WriteMessage(Resources.Operation_canceled_by_user__application_exiting_, 1038, true);
+                            Globals.WriteMessage(BufferingManager.Properties.Resources.Operation_canceled_by_user__application_exiting_, 1038, true);
                             if (!_silent)
                             {
-                                MessageBox.Show(Resources.Operation_canceled_by_user__application_exiting_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                                MessageBox.Show(BufferingManager.Properties.Resources.Operation_canceled_by_user__application_exiting_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                             }
                             Application.Current?.Shutdown(ShutdownCodes.AdminPrivilegesNotGranted);
                             return false;
                         }
 
-                        Globals.WriteMessage(String.Format(Resources.Generic_error_when_relaunching_elevated_process___0_, ex.Message), 1039, true);
+                        Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Generic_error_when_relaunching_elevated_process___0_, ex.Message), 1039, true);
                         if (!_silent)
                         {
-                            MessageBox.Show(String.Format(Resources.Generic_error_when_relaunching_elevated_process___0_, ex.Message), Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                            MessageBox.Show(String.Format(BufferingManager.Properties.Resources.Generic_error_when_relaunching_elevated_process___0_, ex.Message), BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                         }
                         Application.Current?.Shutdown(ShutdownCodes.Generic);
                         return false;
                     }
                 }
-                else if (_silent || MessageBoxResult.Yes == MessageBox.Show(Resources.PI_API_buffering_via_the_PI_Buffer_Subsystem_has_been_disabled__would_you_like_to_enable_it_now_, Resources.Buffering_Manager, MessageBoxButton.YesNo, MessageBoxImage.Question))
+                else if (_silent || MessageBoxResult.Yes == MessageBox.Show(BufferingManager.Properties.Resources.PI_API_buffering_via_the_PI_Buffer_Subsystem_has_been_disabled__would_you_like_to_enable_it_now_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.YesNo, MessageBoxImage.Question))
                 {
                     DateTime? bufferingImpetus = null;
                     try
@@ -2171,7 +2171,7 @@ namespace BufferingManager
                     }
                     catch (Exception ex)
                     {
-                        string faultMessage = String.Format(Resources.Unable_to_retrieve_last_configuration_load_time___0_, ex.Message);
+                        string faultMessage = String.Format(BufferingManager.Properties.Resources.Unable_to_retrieve_last_configuration_load_time___0_, ex.Message);
                         Globals.WriteMessage(faultMessage, 1040, false);
                     }
 
@@ -2180,7 +2180,7 @@ namespace BufferingManager
                     {
                         if (!_silent)
                         {
-                            MessageBox.Show(String.Format(Resources.There_was_an_error_updating_the_PIClient_ini____0_, iniRetVal), Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
+                            MessageBox.Show(String.Format(BufferingManager.Properties.Resources.There_was_an_error_updating_the_PIClient_ini____0_, iniRetVal), BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Error);
                         }
                         Application.Current?.Shutdown(ShutdownCodes.PIApiBufferingCouldNotBeEnabled);
                         return false;
@@ -2191,7 +2191,7 @@ namespace BufferingManager
                     }
                     catch (Exception ex)
                     {
-                        Globals.WriteMessage(String.Format(Resources.Unable_to_reload_configuration___0_, ex.Message), 1041, false);
+                        Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Unable_to_reload_configuration___0_, ex.Message), 1041, false);
                     }
                     if (bufferingImpetus != null)
                     {
@@ -2204,7 +2204,7 @@ namespace BufferingManager
 
                     if (fromIcu)
                     {
-                        MessageBox.Show(Resources.Please_use_the_PI_ICU_to_complete_buffering_configuration_, Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Information);
+                        MessageBox.Show(BufferingManager.Properties.Resources.Please_use_the_PI_ICU_to_complete_buffering_configuration_, BufferingManager.Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Information);
                         Application.Current?.Shutdown();
                         return false;
                     }
@@ -2227,7 +2227,7 @@ namespace BufferingManager
         {
             dialogResult = null;
 
-            Globals.WriteMessage(Resources.Upgrade_mode_enabled_, 1042, false);
+            Globals.WriteMessage(BufferingManager.Properties.Resources.Upgrade_mode_enabled_, 1042, false);
             bool silent = _silent;
             bool bufservInPiClientIni = BufferingConfiguration.IsPIClientIniApiBufferEnabled();
 
@@ -2240,7 +2240,7 @@ namespace BufferingManager
                 }
                 catch (Exception ex)
                 {
-                    Globals.WriteMessage(String.Format(Resources.Unable_to_verify_if_existing_configuration_file_exists__assuming_not____0_, ex.Message), 1044, false);
+                    Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Unable_to_verify_if_existing_configuration_file_exists__assuming_not____0_, ex.Message), 1044, false);
                 }
 
                 // An existing pibufss configuration with no version passed in is treated as
@@ -2261,13 +2261,13 @@ namespace BufferingManager
                 // to automatic.
                 if (!bufservInPISDK && !bufservInPiClientIni && (!bufservInPiClientIniPreUpgrade || pibufssServiceDoesNotExistOrDisabled) && !setupStoppedBufss && !bufservInPiClientIniBufss)
                 {
-                    StringBuilder defaultValues = new StringBuilder(Resources.Upgrade_Wizard_not_needed__bufserv_and_pibufss_not_configured_to_be_used_);
-                    defaultValues.AppendLine().AppendFormat(Resources.PISDK_Buffering_Enabled___0_, bufservInPISDK);
-                    defaultValues.AppendLine().AppendFormat(Resources.PIClient_ini_set_to_use_bufserv___0_, bufservInPiClientIni);
-                    defaultValues.AppendLine().AppendFormat(Resources.PIClient_ini_set_to_use_pibufss___0_, bufservInPiClientIniPreUpgrade);
-                    defaultValues.AppendLine().AppendFormat(Resources.PI_Buffer_subsystem_service_is_disabled___0_, pibufssServiceDoesNotExistOrDisabled);
-                    defaultValues.AppendLine().AppendFormat(Resources.Setup_kit_stopped_pibufss_service_prior_to_running___0_, setupStoppedBufss);
-                    defaultValues.AppendLine().AppendFormat(Resources.PIBufss_service_is_running_or_set_to_automatic___0_, bufservInPiClientIniBufss);
+                    StringBuilder defaultValues = new StringBuilder(BufferingManager.Properties.Resources.Upgrade_Wizard_not_needed__bufserv_and_pibufss_not_configured_to_be_used_);
+                    defaultValues.AppendLine().AppendFormat(BufferingManager.Properties.Resources.PISDK_Buffering_Enabled___0_, bufservInPISDK);
+                    defaultValues.AppendLine().AppendFormat(BufferingManager.Properties.Resources.PIClient_ini_set_to_use_bufserv___0_, bufservInPiClientIni);
+                    defaultValues.AppendLine().AppendFormat(BufferingManager.Properties.Resources.PIClient_ini_set_to_use_pibufss___0_, bufservInPiClientIniPreUpgrade);
+                    defaultValues.AppendLine().AppendFormat(BufferingManager.Properties.Resources.PI_Buffer_subsystem_service_is_disabled___0_, pibufssServiceDoesNotExistOrDisabled);
+                    defaultValues.AppendLine().AppendFormat(BufferingManager.Properties.Resources.Setup_kit_stopped_pibufss_service_prior_to_running___0_, setupStoppedBufss);
+                    defaultValues.AppendLine().AppendFormat(BufferingManager.Properties.Resources.PIBufss_service_is_running_or_set_to_automatic___0_, bufservInPiClientIniBufss);
                     Globals.WriteMessage(defaultValues.ToString(), 1047, false);
                     return false;
                 }
@@ -2280,21 +2280,21 @@ namespace BufferingManager
                 {
                     if (!bufservInPiClientIni)
                     {
-                        Globals.WriteMessage(Resources.Bufserv_is_not_being_used_due_to_APIBUFFER_BUFFERING, 1048, false);
+                        Globals.WriteMessage(BufferingManager.Properties.Resources.Bufserv_is_not_being_used_due_to_APIBUFFER_BUFFERING, 1048, false);
                         silent = true;
                     }
                     else if ((bufservInPiClientIniPreUpgradeSpecified && bufservInPiClientIniPreUpgrade) && !pibufssServiceDoesNotExistOrDisabled) // IF the key is not specified, the claim about PIBUFSS being used is not reliable as it may be set elsewhere
                     {
-                        Globals.WriteMessage(Resources.Bufserv_is_not_being_used_due_to_PIBUFSS_BUFFERING, 1049, false);
+                        Globals.WriteMessage(BufferingManager.Properties.Resources.Bufserv_is_not_being_used_due_to_PIBUFSS_BUFFERING, 1049, false);
                         silent = true;
                     }
                     else if (!bufservInPiClientIniPreUpgradeSpecified && (bufservInPISDK || setupStoppedBufss || bufservInPiClientIniBufss))
                     {
-                        StringBuilder bufssCheck = new StringBuilder(Resources.Bufserv_is_not_being_used_due_to_PIBUFSS_BUFFERING_and___);
-                        bufssCheck.AppendLine().AppendFormat(Resources.PISDK_Buffering_Enabled___0_, bufservInPISDK);
-                        bufssCheck.AppendLine().AppendFormat(Resources.Setup_kit_stopped_pibufss_service_prior_to_running___0_, setupStoppedBufss);
-                        bufssCheck.AppendLine().AppendFormat(Resources.PIBufss_service_is_running_or_set_to_automatic___0_, bufservInPiClientIniBufss);
-                        bufssCheck.AppendLine().AppendFormat(Resources.Force_upgrade_to_be_silent_);
+                        StringBuilder bufssCheck = new StringBuilder(BufferingManager.Properties.Resources.Bufserv_is_not_being_used_due_to_PIBUFSS_BUFFERING_and___);
+                        bufssCheck.AppendLine().AppendFormat(BufferingManager.Properties.Resources.PISDK_Buffering_Enabled___0_, bufservInPISDK);
+                        bufssCheck.AppendLine().AppendFormat(BufferingManager.Properties.Resources.Setup_kit_stopped_pibufss_service_prior_to_running___0_, setupStoppedBufss);
+                        bufssCheck.AppendLine().AppendFormat(BufferingManager.Properties.Resources.PIBufss_service_is_running_or_set_to_automatic___0_, bufservInPiClientIniBufss);
+                        bufssCheck.AppendLine().AppendFormat(BufferingManager.Properties.Resources.Force_upgrade_to_be_silent_);
                         Globals.WriteMessage(bufssCheck.ToString(), 1050, false);
                         silent = true;
                     }

@@ -51,6 +51,7 @@ namespace OSIsoft.PISDKControls.CxnManager {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("560, 390")]
         public global::System.Drawing.Size CM_FormSize {
             get {
                 return ((global::System.Drawing.Size)(this["CM_FormSize"]));

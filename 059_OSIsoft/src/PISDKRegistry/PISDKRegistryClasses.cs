@@ -6,8 +6,8 @@ namespace PISDKRegistry
     // The registry library's root object and the collections 059 reaches through it, declared
     // with the members 059 calls (the rest of the library's interop declarations is in
     // PISDKRegistryInterfaces.cs). No type library is in the tree: the GUIDs are this tree's own.
-    // PISDKRegClass is the [ComImport] shell behind "new PISDKReg()"; a stand-in class of that
-    // name takes its place where there is no COM.
+    // PISDKRegClass is the [ComImport] shell behind "new PISDKReg()"; the stand-in class of that
+    // name (stubs/PISDKReg) takes its place where there is no COM.
 
     /// <summary>
     /// The registry: its server list, the current user's settings and the library's own keys.
@@ -41,12 +41,14 @@ namespace PISDKRegistry
     {
     }
 
+#if !PISDKREG_STANDIN // the stand-in's PISDKRegClass (stubs/PISDKReg) is built in place of this [ComImport] shell
     [ComImport]
     [Guid("EC9709AE-9B43-4A25-B51F-39B1A385C799")]
     [ClassInterface(ClassInterfaceType.None)]
     public class PISDKRegClass
     {
     }
+#endif
 
     /// <summary>
     /// A collection of named string values, such as the server aliases.

@@ -95,9 +95,9 @@ namespace OSIsoft.AN.PerformanceEquation
             return new AFAnalysisException((int)code, LocalizedErrorFormatter);
         }
 
-        internal static AFAnalysisException CreateError(PEError code, AFAnalysisErrorSeverity severity, params string[] args)
+        internal static AFAnalysisException CreateError(PEError code, AFAnalysisErrorSeverity errorSeverity, params string[] elementNames)
         {
-            return new AFAnalysisException((int)code, LocalizedErrorFormatter, severity, args);
+            return new AFAnalysisException((int)code, LocalizedErrorFormatter, errorSeverity, elementNames);
         }
 
         internal static AFAnalysisException CreateError(SteamErrors code, AFAnalysisErrorSeverity severity, params string[] args)
@@ -105,13 +105,13 @@ namespace OSIsoft.AN.PerformanceEquation
             return new AFAnalysisException((int)code, LocalizedErrorFormatter, severity, args);
         }
 
-        internal static AFAnalysisException CreateError(Exception exp, AFAnalysisErrorSeverity severity = AFAnalysisErrorSeverity.Default)
+        internal static AFAnalysisException CreateError(Exception exp, AFAnalysisErrorSeverity severity = default(AFAnalysisErrorSeverity))
         {
             // The message is empty, so the wrapped exception supplies the text.
             return new AFAnalysisException(string.Empty, exp, severity);
         }
 
-        internal static AFAnalysisException CreateEvaluationException(string msg, Exception exception, AFAnalysisErrorSeverity severity = AFAnalysisErrorSeverity.Default)
+        internal static AFAnalysisException CreateEvaluationException(string msg, Exception exception, AFAnalysisErrorSeverity severity = default(AFAnalysisErrorSeverity))
         {
             return new AFAnalysisException(msg, exception, severity);
         }

@@ -20,7 +20,7 @@ namespace OSIsoft.AN.PerformanceEquation
         /// <paramref name="endTime"/> is also PEDuration).
         /// This method throws an ArgumentException when the time range cannot be constructed.
         /// </remarks>
-        public static AFTimeRange CoerceToTimeRange(PEValue startTime, PEValue endTime)
+        public static AFTimeRange CoerceToTimeRange(this PEValue startTime, PEValue endTime)
         {
             // Each branch either normalises both values to absolute dates or throws, so the return
             // below only ever sees two Date values.

@@ -23,6 +23,13 @@ namespace OSIsoft.AN.PerformanceEquation
         /// <summary>
         /// On-Demand analysis supported functions.
         /// </summary>
-        OnDemandAllowedFunctions
+        OnDemandAllowedFunctions,
+
+        Default = All,
+        AnalysisRules = All,
+        /// <summary>
+        /// Outputs written through the analysis data reference: functions banned on demand are not offered.
+        /// </summary>
+        HistData = OnDemandAllowedFunctions
     }
 }

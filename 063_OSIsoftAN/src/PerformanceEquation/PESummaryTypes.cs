@@ -5,12 +5,9 @@ using OSIsoft.AF.Data;
 using OSIsoft.AF.Search;
 using OSIsoft.AN.PerformanceEquation.Parse;
 using OSIsoft.AF;
-using OSIsoft.AN.PerformanceEquation.Build;
 using PE = OSIsoft.AN.PerformanceEquation;
 using OSIsoft.AN.PerformanceEquation.Evaluation;
-using OSIsoft.AN.PerformanceEquation.Objects;
 using OSIsoft.AN.PerformanceEquation.SteamFunctions;
-using OSIsoft.AN.UnitsOfMeasure;
 using OSIsoft.AF.Time;
 
 

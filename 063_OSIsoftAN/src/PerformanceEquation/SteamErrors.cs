@@ -5,9 +5,7 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Time;
 using OSIsoft.AN.PerformanceEquation.Evaluation;
-using OSIsoft.AN.PerformanceEquation.Objects;
 using OSIsoft.AN.PerformanceEquation.Parse;
-using OSIsoft.AN.UnitsOfMeasure;
 using PE = OSIsoft.AN.PerformanceEquation;
 namespace OSIsoft.AN.PerformanceEquation
 {

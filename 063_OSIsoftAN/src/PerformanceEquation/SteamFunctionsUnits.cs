@@ -1,8 +1,6 @@
-using OSIsoft.AN.UnitsOfMeasure;
 using OSIsoft.AF.Data;
 using PE = OSIsoft.AN.PerformanceEquation;
 using OSIsoft.AF.Asset;
-using OSIsoft.AN.PerformanceEquation.Objects;
 using OSIsoft.AN.PerformanceEquation.Evaluation;
 using OSIsoft.AN.PerformanceEquation.Parse;
 using System.Diagnostics.CodeAnalysis;

@@ -1,6 +1,6 @@
 // Stand-in for the COM client library's registry object (PISDKRegistry.PISDKReg), built into the
-// PISDKRegistry interop assembly: the known servers are the PISDK stand-in's (stubs/PISDK/PISDK,
-// Archive.cs), the library's settings the registry key HKLM\SOFTWARE\PISystem\PI-SDK\1.0.
+// PISDKRegistry interop assembly: the known servers are the PISDK stand-in's (servers.xml, read through
+// KnownServersFile.cs), the library's settings the registry key HKLM\SOFTWARE\PISystem\PI-SDK\1.0.
 namespace PISDKRegistry
 {
     using System.Runtime.InteropServices;
@@ -13,7 +13,7 @@ namespace PISDKRegistry
 
         public void GetRegDirtyStatus(out int eventCount)
         {
-            eventCount = global::PISDK.Archive.ServerChanges;
+            eventCount = global::PISDKStandIn.KnownServersFile.Changes;
         }
 
         public object GetSDKVersionKey(string keyName)

@@ -2,6 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
+using OSIsoft.AN.PerformanceEquation.Parse;
+
 namespace OSIsoft.AN.PerformanceEquation.BuiltinFunctions
 {
     internal class PEFunctionGroups : IEnumerable<PEFunctionGroup>

@@ -174,9 +174,9 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                 {
                     //Attribute
                     case AFAnalysisInputType.Attribute:
-                    case AFAnalysisInputType.AttributeList:
-                    case AFAnalysisInputType.Expression:
-                    case AFAnalysisInputType.ValueSet:
+                    case AFAnalysisInputType.MultipleValues:
+                    case AFAnalysisInputType.Data:
+                    case AFAnalysisInputType.SingleValue:
                         AFAttribute attribute = null;
                         try
                         {
@@ -190,7 +190,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                         _inputs[index]=(attribute);
                         break;
                     //Root
-                    case AFAnalysisInputType.Root:
+                    case AFAnalysisInputType.Target:
                         if (_target == null)
                             _inputsResolved = (false);
                         _inputs[index]=(_target);

@@ -46,7 +46,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
         /// </summary>
         private static readonly Dictionary<int, Tuple<Operation, bool>> OperationsInfo = new Dictionary<int, Tuple<Operation, bool>>
         {
-            { PELexClass.EQ, new Tuple<Operation, bool>(Compare, true) },
+            { PELexClass.TokenTimeEq, new Tuple<Operation, bool>(Compare, true) },
             { PELexClass.IS_NOT_EQUAL, new Tuple<Operation, bool>(AreNotEqual, true) },
             { PEParser.GREATER_THAN_OR_EQUAL, new Tuple<Operation, bool>(IsGreaterOrEqual, true) },
             { PEParser.GREATER_THAN, new Tuple<Operation, bool>(IsGreaterThan, true) },
@@ -494,7 +494,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
             var typeCode = Type.GetTypeCode(attrType);
             // String targets against non-enumeration attributes allow only equality-style
             // operations.
-            if (targetValue.Type == PEDataTypes.String && attrType != typeof(AFEnumerationValue) && operationType != PELexClass.EQ && operationType != PELexClass.IS_NOT_EQUAL && operationType != PELexClass.GREATEST && operationType != PELexClass.LEAST)
+            if (targetValue.Type == PEDataTypes.String && attrType != typeof(AFEnumerationValue) && operationType != PELexClass.TokenTimeEq && operationType != PELexClass.IS_NOT_EQUAL && operationType != PELexClass.GREATEST && operationType != PELexClass.LEAST)
             {
                 throw new ArgumentException(string.Format(Resources.P_IncompatibleType, targetValue,
                     PELexClass.tokenToString(operationType)));

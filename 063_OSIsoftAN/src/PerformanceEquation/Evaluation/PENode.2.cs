@@ -219,7 +219,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                     // cannot be checked here. The children's result is returned unchanged.
                     if(_childNodes[0].OperationType == (int)ParseTokens.Path)
                         return retVal;
-                    return retVal & ValidateDataMethod(getAttribute(_childNodes[0], this), AFDataMethods.DiscreteSampled, onException);
+                    return retVal & ValidateDataMethod(getAttribute(_childNodes[0], this), AFDataMethods.RecordedValue, onException);
                 case (int)ParseTokens.GoPath:
                 case (int)ParseTokens.GoPathFast:
                 case (int)ParseTokens.GetTime:
@@ -228,7 +228,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                 case (int)ParseTokens.TimeLt:
                     if (_childNodes[0].OperationType == (int)ParseTokens.Path)
                         return retVal;
-                    return retVal & ValidateDataMethod(getAttribute(_childNodes[0], this), AFDataMethods.NonSampled, onException);
+                    return retVal & ValidateDataMethod(getAttribute(_childNodes[0], this), AFDataMethods.RecordedValues, onException);
                 case (int)ParseTokens.PathGo:
                     if (_childNodes[0].OperationType == (int)ParseTokens.Path)
                         return retVal;
@@ -236,7 +236,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                     // a single argument.
                     if (_childNodes.Length == 1)
                     {
-                        return retVal & (ValidateDataMethod(getAttribute(_childNodes[0], this), AFDataMethods.NonSampled, onException)
+                        return retVal & (ValidateDataMethod(getAttribute(_childNodes[0], this), AFDataMethods.RecordedValues, onException)
                             && ValidateDataIsNumericOrTime(getAttribute(_childNodes[0], this), onException));
                     }
                     return true;
@@ -246,13 +246,13 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                     // PathLe checks its first argument only when that argument is a direct Input.
                     // The attribute must support both NonSampled and InterpolatedValue.
                     if (_childNodes[0].OperationType == (int)ParseTokens.Input)
-                        return retVal & (ValidateDataMethod(getAttribute(_childNodes[0], this), AFDataMethods.NonSampled | AFDataMethods.InterpolatedValue, onException) 
+                        return retVal & (ValidateDataMethod(getAttribute(_childNodes[0], this), AFDataMethods.RecordedValues | AFDataMethods.InterpolatedValue, onException) 
                             && ValidateDataIsNumericOrTime(getAttribute(_childNodes[0], this), onException));
                     return true;
                 case (int)ParseTokens.GoValue:
                     if (_childNodes[0].OperationType == (int)ParseTokens.Path)
                         return retVal;
-                    return retVal & ValidateDataMethod(getAttribute(_childNodes[0], this), AFDataMethods.DiscreteSampled, onException);
+                    return retVal & ValidateDataMethod(getAttribute(_childNodes[0], this), AFDataMethods.RecordedValue, onException);
                 case (int)ParseTokens.Interpolate:
                     if (_childNodes[0].OperationType == (int)ParseTokens.Path)
                         return retVal;
@@ -421,7 +421,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                     attribute = state.Inputs[this.InputIndex] as AFAttribute;
                     break;
                 case (int)ParseTokens.Path:
-                    attribute = this.GetInputAttributeFromPath((string)this._childNodes[0].Calculate(state, peConstantData, peData), state.Inputs[this.InputIndex] as AFElement);
+                    attribute = GetInputAttributeFromPath((string)this._childNodes[0].Calculate(state, peConstantData, peData), state.Inputs[this.InputIndex] as AFElement);
                     break;
                 default:
                     // A node with children is a computed expression, not an attribute reference,
@@ -489,7 +489,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                 case (int)ParseTokens.Path:
                     // A Path is resolved relative to the element in this input slot, using the
                     // string computed by the first child.
-                    var attribute = this.GetInputAttributeFromPath((string)this._childNodes[0].Calculate(state, peConstantData, peData), state.Inputs[this.InputIndex] as AFElement);
+                    var attribute = GetInputAttributeFromPath((string)this._childNodes[0].Calculate(state, peConstantData, peData), state.Inputs[this.InputIndex] as AFElement);
                     if (attribute != null)
                     {
                         data = attribute.Data;
@@ -530,12 +530,12 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                     }
                     break;
                 case (int)ParseTokens.Path:
-                    var attribute = this.GetInputAttributeFromPath((string)this._childNodes[0].Calculate(state, peConstantData, peData), state.Inputs[this.InputIndex] as AFElement);
+                    var attribute = GetInputAttributeFromPath((string)this._childNodes[0].Calculate(state, peConstantData, peData), state.Inputs[this.InputIndex] as AFElement);
                     if (attribute != null)
                     {
                         // Path inputs are interpolated at the execution time and returned
                         // directly, without WrapValueWithTimeStamp.
-                        return this.GetInterpolatedValue(attribute, state.ExecutionTime, null);
+                        return GetInterpolatedValue(attribute, state.ExecutionTime, null);
                     }
                     break;
                 default:
@@ -555,7 +555,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
             }
             if(value == null)
                 throw new ArgumentException(string.Format(Resources.P_InvalidInputPathFnName, peConstantData.ConstantValues[this.ConstantIndex].Value, PELexClass.tokenToString(callingNode.OperationType)));
-            return this.WrapValueWithTimeStamp(value);
+            return WrapValueWithTimeStamp(value);
         }
 
         private bool TryGetAttributeFromState(IAFAnalysisRuleState state, out AFAttribute attribute)
@@ -734,7 +734,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                 // The output group is looked up by the child's position i. Skipped children leave
                 // returnValue unchanged, so the result is the last evaluated child, or NoResults
                 // if all are skipped.
-                if (!this.SkipEvaluate(peConstantData.GetGroupForOutput(i), state, peConstantData))
+                if (!SkipEvaluate(peConstantData.GetGroupForOutput(i), state, peConstantData))
                     returnValue = this._childNodes[i].Calculate(state, peConstantData, peData);
             }
             return returnValue;

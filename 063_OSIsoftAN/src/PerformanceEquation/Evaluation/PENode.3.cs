@@ -6,10 +6,8 @@ using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AN.PerformanceEquation.SteamFunctions;
-using OSIsoft.AN.PerformanceEquation.Utilities;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UI;
-using OSIsoft.AN.Utilities;
 
 namespace OSIsoft.AN.PerformanceEquation.Evaluation
 {

@@ -230,11 +230,11 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
             // spacing.
             if (timeStep == AFTimeSpan.Zero)
             {
-                vals = inputData.RecordedValuesWithRetry(tr, boundaryType, inputData.Attribute.DefaultUOM,filter: null, includeFilteredValues: true, maxCount: MaxValuesCount, maxRetryCount: 2);
+                vals = inputData.RecordedValuesWithRetry(tr, boundaryType, inputData.Attribute.DefaultUOM,filterExpression: null, includeFilteredValues: true, maxCount: MaxValuesCount, maxRetry: 2);
             }
             else
             {
-                vals = inputData.InterpolatedValuesWithRetry(tr, timeStep, inputData.Attribute.DefaultUOM, filter: null, includeFilteredValues: true, maxRetryCount: 2);
+                vals = inputData.InterpolatedValuesWithRetry(tr, timeStep, inputData.Attribute.DefaultUOM, filterExpression: null, includeFilteredValues: true, maxRetry: 2);
             }
 
             return ProcessRetrievedValues(vals);
@@ -260,11 +260,11 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 
                 var forward = timeDir.Equals("forward", StringComparison.OrdinalIgnoreCase);
                 AFBoundaryType boundaryType = GetBoundaryType(_childNodes[4].Calculate(state, peConstantData, peData).ToString());
-                vals = inputData.RecordedValuesByCountWithRetry((AFTime)timeVal, calcCount, forward, boundaryType, inputData.Attribute.DefaultUOM, filter: null, includeFilteredValues: true, maxRetryCount: 2);
+                vals = inputData.RecordedValuesByCountWithRetry((AFTime)timeVal, calcCount, forward, boundaryType, inputData.Attribute.DefaultUOM, filterExpression: null, includeFilteredValues: true, maxRetry: 2);
             }
             else if (ChildNodes.Length == 3)
             {
-                vals = inputData.RecordedValuesByCountWithRetry((AFTime)timeVal, calcCount, false, AFBoundaryType.Inside, inputData.Attribute.DefaultUOM, filter: null, includeFilteredValues: true, maxRetryCount: 2); 
+                vals = inputData.RecordedValuesByCountWithRetry((AFTime)timeVal, calcCount, false, AFBoundaryType.Inside, inputData.Attribute.DefaultUOM, filterExpression: null, includeFilteredValues: true, maxRetry: 2); 
             }
             else
             {

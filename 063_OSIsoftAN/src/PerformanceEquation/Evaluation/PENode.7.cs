@@ -826,8 +826,8 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                 input.Attribute.DefaultUOM,
                 null,
                 false,
-                retryAttempts: 0,
-                retryInterval: 2);
+                maxCount: 0,
+                maxRetry: 2);
 
             PEValue previousValue = null;
             PEValue currentValue = null;

@@ -7,7 +7,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UnitsOfMeasure;
-using OSIsoft.AN.PerformanceEquation.Common;
 using OSIsoft.AN.PerformanceEquation.Parse;
 
 namespace OSIsoft.AN.PerformanceEquation.Evaluation
@@ -46,7 +45,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                 // A value computed from an expression carries no timestamp of its own, so it is
                 // stamped with the execution time. Otherwise the timestamp check below would
                 // throw.
-                this.WrapValueWithTimeStamp(currenttValue, state.ExecutionTime);
+                WrapValueWithTimeStamp(currenttValue, state.ExecutionTime);
             }
 
             //Update Previous State

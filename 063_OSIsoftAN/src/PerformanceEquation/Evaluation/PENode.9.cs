@@ -3,8 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Time;
-using OSIsoft.AN.PerformanceEquation.Validation;
-using static OSIsoft.AN.PerformanceEquation.Evaluation.PEErrorHandler;
 
 namespace OSIsoft.AN.PerformanceEquation.Evaluation
 {

@@ -313,7 +313,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 				delegate( AFAnalysisException exception )
 				{
 					state.EvaluationError = exception;
-					state.Status = AFAnalysisRuleStatus.QueryError;
+					state.Status = AFAnalysisRuleStatus.ConfigurationError;
 				}
 			);
 
@@ -1301,7 +1301,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 		/// <param name="mode">AF retrieval mode to use</param>
 		/// <param name="uom">UOM to use</param>
 		/// <returns>PEValue</returns>
-		private static PEValue GetValue( AFData inputData, AFTime time, AFRetrievalMode mode, UOM uom )
+		private static PEValue GetValue( AFData inputData, AFTime time, AFRetrievalMode mode, UOM uom = null )
 		{
 			// Unlike GetEvent this keeps the value itself, wrapped with its timestamp.
 			return WrapValueWithTimeStamp( inputData.RecordedValue( time, mode, uom ) );
@@ -1315,7 +1315,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 		/// <param name="mode">AF retrieval mode to use</param>
 		/// <param name="uom">UOM to use</param>
 		/// <returns>PEValue</returns>
-		private static PEValue GetEvent( AFData inputData, AFTime time, AFRetrievalMode mode, UOM uom )
+		private static PEValue GetEvent( AFData inputData, AFTime time, AFRetrievalMode mode, UOM uom = null )
 		{
 			AFValue newValue = inputData.RecordedValue( time, mode, uom );
 			// An error or no-data result is kept as a value, so the caller can see the failure; a
@@ -1350,7 +1350,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 			{
 				// A plain number selects an ordinary total with no unit conversion; toUnit must be
 				// assigned on every path because it is an out parameter.
-				case PELexClass.NUMERIC:
+				case PELexClass.FLOAT:
 					toUnit = null;
 					return AFSummaryTypes.Total;
 				case PELexClass.UOM:
@@ -1384,7 +1384,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 			{
 				// Both boolean and numeric are accepted here.
 				case PELexClass.CONSTANT:
-				case PELexClass.NUMERIC:
+				case PELexClass.FLOAT:
 					// Any nonzero number, or true, means case sensitive; for example 0 gives
 					// insensitive and 2 gives sensitive.
 					return caseSensitive.ToInt() != 0;

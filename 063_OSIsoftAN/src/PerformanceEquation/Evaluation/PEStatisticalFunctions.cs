@@ -1,7 +1,6 @@
 using System;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Data;
-using static OSIsoft.AN.PerformanceEquation.Evaluation.PEErrorHandler;
 
 namespace OSIsoft.AN.PerformanceEquation.Evaluation
 {

@@ -16,7 +16,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
     /// Structure for storing the variables and results in a PE calculation.
     /// </summary>
     [DebuggerDisplay("{GetDebuggerDisplay()}")]
-    internal sealed class PEValue
+    internal sealed partial class PEValue
     {
         internal static readonly PEValue True = new PEValue(true);
         internal static readonly PEValue False = new PEValue(false);
@@ -299,7 +299,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
             GetValueAndType(value, timestamp, uom);
         }
 
-        private PEValue(object value, int type)
+        internal PEValue(object value, int type)
         {
             _value = value;
             _type = type;
@@ -497,7 +497,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
             }
         }
 
-        public static explicit operator bool(PEValue val)
+        public static implicit operator bool(PEValue val)
         {
             switch (val._type)
             {

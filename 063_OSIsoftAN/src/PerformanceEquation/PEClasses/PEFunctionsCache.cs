@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using OSIsoft.AN.PerformanceEquation.BuiltinFunctions;
+using OSIsoft.PINotifications.UI;
 
 namespace OSIsoft.AN.PerformanceEquation.PEClasses
 {

@@ -121,7 +121,7 @@ namespace OSIsoft.AN.PerformanceEquation.Parse
                 // Want to keep for display, but not for expression.
                 var expressionTokens = ANPerformanceEquation.FilterAnnotations(curTokens, false);
                 var varExtractor = new VariableScanner();
-                var eb = new WPF.ExpressionBuilder();
+                var eb = new ExpressionBuilder();
 
                 var curRawExpression = new StringBuilder();
                 foreach (var curToken in expressionTokens)
@@ -276,7 +276,7 @@ namespace OSIsoft.AN.PerformanceEquation.Parse
         {
             if (expressionTokens == null) { throw new ArgumentNullException("expressionTokens"); }
 
-            var eb = new WPF.ExpressionBuilder();
+            var eb = new ExpressionBuilder();
             foreach (var token in expressionTokens)
             { eb.Append(token); }
             return new PEStatementInfo(variable, eb.ToString(), annotations: null);

@@ -17,7 +17,7 @@ namespace OSIsoft.AN.PerformanceEquation.Parse
     /// <item>Detects errors when parsing text.</item>
     /// </list>
     /// </remarks>
-    internal sealed class PEParser
+    internal sealed partial class PEParser
         : PEYaccClass
     {
         /// <summary>

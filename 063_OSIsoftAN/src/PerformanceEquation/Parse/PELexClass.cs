@@ -7,7 +7,7 @@ namespace OSIsoft.AN.PerformanceEquation.Parse
     /// <summary>
     /// Defines lexical parser
     /// </summary>
-    internal class PELexClass : SSLex
+    internal partial class PELexClass : SSLex
     {
         /// <summary>
         /// Token codes must match the values the lexer table produces. Each group is bracketed by

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using OSIsoft.AF.Analysis;
-using OSIsoft.AN.PerformanceEquation.CoreFoundation;
 using OSIsoft.AN.PerformanceEquation.Evaluation;
-using OSIsoft.AN.PerformanceEquation.SteamFunctions.RefProps;
 
 namespace OSIsoft.AN.PerformanceEquation.SteamFunctions
 {

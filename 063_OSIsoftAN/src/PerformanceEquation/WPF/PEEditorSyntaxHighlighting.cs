@@ -1,4 +1,3 @@
-using OSIsoft.AN.Analytics;
 using OSIsoft.AN.PerformanceEquation.Parse;
 using System;
 using System.Collections.Generic;

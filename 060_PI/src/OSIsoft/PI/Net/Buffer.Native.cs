@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using OSIsoft.PI.Configuration;
 using OSIsoft.PI.Net.ServiceOperations;
 
 namespace OSIsoft.PI.Net
@@ -113,6 +114,142 @@ namespace OSIsoft.PI.Net
         public static BufferHealth.BufferHealth GetHealth(int lcid)
         {
             return GetHealth(null, null, lcid);
+        }
+
+        /// <summary>
+        /// The servers the local buffer subsystem buffers for: its server list, the servers that
+        /// failed to initialize, the default settings and the logical servers with their members.
+        /// </summary>
+        public static BufferConfiguration.BufferedServerInformation GetBufferedServers(bool includeAllValues = false, int? lcid = null)
+        {
+            using (var query = VariantTableQueryFactory.CreateBufferedServerQuery(null, null, includeAllValues, lcid))
+            {
+                PIStatus.ThrowIfBad(UnsafeNativeMethods.BufferedServerInfo.GetServers(query.Pointer, out IntPtr servers));
+                using (var serverTable = new VariantTable(servers, true))
+                {
+                    return new BufferConfiguration.BufferedServerInformation(serverTable);
+                }
+            }
+        }
+
+        public static BufferConfiguration.BufferedServerInformation GetBufferedServers(int lcid)
+        {
+            return GetBufferedServers(false, lcid);
+        }
+
+        /// <summary>
+        /// The buffer sessions of the local buffer subsystem, by logical server name.
+        /// </summary>
+        public static Dictionary<string, BufferSession.LogicalServerSession> GetSession(int? lcid = null)
+        {
+            using (var query = VariantTableQueryFactory.CreateGetBufferSessionQuery(lcid))
+            {
+                PIStatus.ThrowIfBad(UnsafeNativeMethods.BufferSession.Get(query.Pointer, out IntPtr sessions));
+                using (var sessionTable = new VariantTable(sessions, true))
+                {
+                    var result = new Dictionary<string, BufferSession.LogicalServerSession>(StringComparer.InvariantCultureIgnoreCase);
+                    foreach (var logicalServer in sessionTable)
+                    {
+                        result.Add(logicalServer.Key, new BufferSession.LogicalServerSession(logicalServer.Key, (VariantTable)logicalServer.Value));
+                    }
+                    return result;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The points whose buffered events the servers refused, by logical server name.
+        /// </summary>
+        public static IReadOnlyDictionary<string, BufferPointError.LogicalServerPointError> GetPointErrors(int? lcid = null)
+        {
+            using (var query = VariantTableQueryFactory.CreatePointErrorQuery(lcid))
+            {
+                UnsafeNativeMethods.BufferPointError.GetErrors(query.Pointer, out IntPtr errors);
+                using (var errorTable = new VariantTable(errors, true))
+                {
+                    var result = new Dictionary<string, BufferPointError.LogicalServerPointError>(StringComparer.InvariantCultureIgnoreCase);
+                    foreach (var logicalServer in errorTable)
+                    {
+                        result.Add(logicalServer.Key, new BufferPointError.LogicalServerPointError(logicalServer.Key, (VariantTable)logicalServer.Value));
+                    }
+                    return result;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The subsystem information of the local buffer subsystem; it throws while the subsystem
+        /// does not answer.
+        /// </summary>
+        public static PISubsystemInformation GetSubsystemInformation()
+        {
+            using (var handle = new OperationHandle(PIObjectType.Unknown))
+            {
+                ServiceOperationFactory.Operations.SubsystemQuery(handle, Subsystem.Buffer, out IVariantTable result);
+                try
+                {
+                    if (handle.Error != null)
+                    {
+                        throw handle.Error;
+                    }
+                    return new PISubsystemInformation(Subsystem.Buffer, result);
+                }
+                finally
+                {
+                    result?.Dispose();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Asks the native buffer manager whether a buffer can be created for each member of the
+        /// service with the default settings. The status and message are those of the first member
+        /// that cannot be buffered, else of the last one asked.
+        /// </summary>
+        public static bool CanCreateBuffer(ServiceEntity service, out PIStatus status, out string errorMessage)
+        {
+            if (service == null)
+            {
+                throw new ArgumentNullException(nameof(service));
+            }
+            if (service.Roles == null)
+            {
+                throw new ArgumentException(Resources.Localizable.Buffer_CanCreateBuffer_Null_role_list, nameof(service));
+            }
+            if (service.Roles.Count == 0)
+            {
+                throw new ArgumentException(Resources.Localizable.Buffer_CanCreateBuffer_Empty_role_list, nameof(service));
+            }
+            status = null;
+            errorMessage = null;
+            int threadId = Thread.CurrentThread.ManagedThreadId;
+            IntPtr manager = UnsafeNativeMethods.BufferManager.GetOrCreateInstance(threadId);
+            try
+            {
+                foreach (RoleEntity role in service.Roles.Values)
+                {
+                    if (!Guid.TryParse(role.Uid, out Guid _))
+                    {
+                        throw new ArgumentException(Resources.Localizable.Buffer_CanCreateBuffer_Invalid_Server_Id, nameof(service));
+                    }
+                    byte[] serverUid = role.Uid.ToByteArray();
+                    byte[] serverPath = role.GetPath().ToByteArray();
+                    byte[] version = role.Version.ToString().ToByteArray();
+                    int canCreate = UnsafeNativeMethods.BufferManager.CanCreateBuffer(manager, serverUid, serverUid.Length,
+                        serverPath, serverPath.Length, version, version.Length, threadId, out int statusCode, out IntPtr errorString);
+                    status = new PIStatus(statusCode, PIObjectType.Unknown);
+                    errorMessage = errorString.AsString();
+                    if (canCreate == 0)
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
+            finally
+            {
+                UnsafeNativeMethods.BufferManager.Release(manager, AppDomain.CurrentDomain.Id, threadId);
+            }
         }
 
         /// <summary>

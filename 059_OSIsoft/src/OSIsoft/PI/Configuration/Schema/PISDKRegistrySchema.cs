@@ -118,7 +118,7 @@ namespace OSIsoft.PI.Configuration.Schema
                         // The Servers sub-object is a separate COM reference and has to be
                         // released on its own, in addition to the registry object released in
                         // AccessRegistry.
-                        if (pis != null) Marshal.ReleaseComObject(pis);
+                        if (pis != null && Marshal.IsComObject(pis)) Marshal.ReleaseComObject(pis);
                     }
                 });
                 // A stored 0 falls back to ConnectionBinding.DefaultOpenTimeout.
@@ -145,7 +145,7 @@ namespace OSIsoft.PI.Configuration.Schema
                     }
                     finally
                     {
-                        if (pis != null) Marshal.ReleaseComObject(pis);
+                        if (pis != null && Marshal.IsComObject(pis)) Marshal.ReleaseComObject(pis);
                     }
                 });
             }
@@ -166,7 +166,7 @@ namespace OSIsoft.PI.Configuration.Schema
                     }
                     finally
                     {
-                        if (pis != null) Marshal.ReleaseComObject(pis);
+                        if (pis != null && Marshal.IsComObject(pis)) Marshal.ReleaseComObject(pis);
                     }
                 });
                 // A stored 0 falls back to ConnectionBinding.DefaultOperationTimeout.
@@ -192,7 +192,7 @@ namespace OSIsoft.PI.Configuration.Schema
                     }
                     finally
                     {
-                        if (pis != null) Marshal.ReleaseComObject(pis);
+                        if (pis != null && Marshal.IsComObject(pis)) Marshal.ReleaseComObject(pis);
                     }
                 });
             }
@@ -234,7 +234,7 @@ namespace OSIsoft.PI.Configuration.Schema
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(pisServers);
+                        if (Marshal.IsComObject(pisServers)) Marshal.ReleaseComObject(pisServers);
                         DirectoryProviderTrace.TraceReleaseComObject(GetType(), PIRes.TracingResource.DefaultServer_get, t);
                     }
                 });
@@ -273,7 +273,7 @@ namespace OSIsoft.PI.Configuration.Schema
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(pisServers);
+                        if (Marshal.IsComObject(pisServers)) Marshal.ReleaseComObject(pisServers);
                         DirectoryProviderTrace.TraceReleaseComObject(GetType(),
                             PIRes.TracingResource.DefaultServer_set, t);
                     }
@@ -333,7 +333,7 @@ namespace OSIsoft.PI.Configuration.Schema
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(currentUser);
+                        if (Marshal.IsComObject(currentUser)) Marshal.ReleaseComObject(currentUser);
                         DirectoryProviderTrace.TraceReleaseComObject(GetType(),
                             PIRes.TracingResource.DefaultServerName_get, t);
                     }
@@ -376,7 +376,7 @@ namespace OSIsoft.PI.Configuration.Schema
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(currentUser);
+                        if (Marshal.IsComObject(currentUser)) Marshal.ReleaseComObject(currentUser);
                         DirectoryProviderTrace.TraceReleaseComObject(GetType(),
                             PIRes.TracingResource.UserDefaultServer_set, t);
                     }
@@ -819,7 +819,7 @@ namespace OSIsoft.PI.Configuration.Schema
             finally
             {
                 AllowRegistryUnload(sdkReg);
-                Marshal.ReleaseComObject(sdkReg);
+                if (Marshal.IsComObject(sdkReg)) Marshal.ReleaseComObject(sdkReg);
                 DirectoryProviderTrace.TraceReleaseComObject(GetType(), PIRes.TracingResource.AccessRegistry,
                     t);
             }

@@ -48,6 +48,7 @@ namespace OSIsoft.PI.Configuration.Schema
             var connectionEntity = new ConnectionEntity
             {
                 ServerPath = ServiceName,
+                Uid = Name,
                 Name = Name
             };
 

@@ -79,9 +79,9 @@ namespace OSIsoft.PI.Configuration.Schema
                 {
                     // The aliases collection is released before the servers object it came from,
                     // the reverse of the order they were obtained.
-                    Marshal.ReleaseComObject(aliases);
+                    if (Marshal.IsComObject(aliases)) Marshal.ReleaseComObject(aliases);
                     DirectoryProviderTrace.TraceReleaseComObject(GetType(), TracingResource.RunInReaderLock, t2);
-                    Marshal.ReleaseComObject(servers);
+                    if (Marshal.IsComObject(servers)) Marshal.ReleaseComObject(servers);
                     DirectoryProviderTrace.TraceReleaseComObject(GetType(), TracingResource.RunInReaderLock, t1);
                 }
             });
@@ -111,9 +111,9 @@ namespace OSIsoft.PI.Configuration.Schema
                 {
                     // Release happens in finally so the COM references are dropped even when the
                     // action throws.
-                    Marshal.ReleaseComObject(aliases);
+                    if (Marshal.IsComObject(aliases)) Marshal.ReleaseComObject(aliases);
                     DirectoryProviderTrace.TraceReleaseComObject(GetType(), TracingResource.RunInWriterLock, t2);
-                    Marshal.ReleaseComObject(servers);
+                    if (Marshal.IsComObject(servers)) Marshal.ReleaseComObject(servers);
                     DirectoryProviderTrace.TraceReleaseComObject(GetType(), TracingResource.RunInWriterLock, t1);
                 }
             });

@@ -204,6 +204,7 @@ namespace OSIsoft.PI.Configuration.Schema
                 ServerPath = this.IsCollective ? Name : Path,
                 ServiceUid = this.ServerID,
                 ServerPort = Port,
+                Uid = this.Name,
                 Name = this.Name
             };
 

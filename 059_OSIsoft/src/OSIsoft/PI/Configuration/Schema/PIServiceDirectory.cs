@@ -89,7 +89,7 @@ namespace OSIsoft.PI.Configuration.Schema
             {
                 // Released in finally so the Servers object is freed whether the action returns or
                 // throws.
-                Marshal.ReleaseComObject(servers);
+                if (Marshal.IsComObject(servers)) Marshal.ReleaseComObject(servers);
                 DirectoryProviderTrace.TraceReleaseComObject(GetType(), methodName, servType);
             }
         }
@@ -161,7 +161,7 @@ namespace OSIsoft.PI.Configuration.Schema
                 {
                     if (srv != null)
                     {
-                        Marshal.ReleaseComObject(srv);
+                        if (Marshal.IsComObject(srv)) Marshal.ReleaseComObject(srv);
                         DirectoryProviderTrace.TraceReleaseComObject(GetType(), TracingResource.Add, objServer);
                     }
                 }
@@ -203,7 +203,7 @@ namespace OSIsoft.PI.Configuration.Schema
                 {
                     if (srv != null)
                     {
-                        Marshal.ReleaseComObject(srv);
+                        if (Marshal.IsComObject(srv)) Marshal.ReleaseComObject(srv);
                         DirectoryProviderTrace.TraceReleaseComObject(GetType(), TracingResource.ContainsKey, objServer);
                     }
                 }
@@ -317,7 +317,7 @@ namespace OSIsoft.PI.Configuration.Schema
                 {
                     if (srv != null)
                     {
-                        Marshal.ReleaseComObject(srv);
+                        if (Marshal.IsComObject(srv)) Marshal.ReleaseComObject(srv);
                         DirectoryProviderTrace.TraceReleaseComObject(GetType(), TracingResource.TryGetValue, objServer);
                     }
                 }
@@ -362,7 +362,7 @@ namespace OSIsoft.PI.Configuration.Schema
                             {
                                 if (srv != null)
                                 {
-                                    Marshal.ReleaseComObject(srv);
+                                    if (Marshal.IsComObject(srv)) Marshal.ReleaseComObject(srv);
                                     DirectoryProviderTrace.TraceReleaseComObject(GetType(), TracingResource.Values, objServer);
                                 }
                             }
@@ -414,7 +414,7 @@ namespace OSIsoft.PI.Configuration.Schema
                     {
                         if (srv != null)
                         {
-                            Marshal.ReleaseComObject(srv);
+                            if (Marshal.IsComObject(srv)) Marshal.ReleaseComObject(srv);
                             DirectoryProviderTrace.TraceReleaseComObject(GetType(), TracingResource.Item, objServer);
                         }
                     }
@@ -476,7 +476,7 @@ namespace OSIsoft.PI.Configuration.Schema
                             // The removed entry's object is released here because srv is about to
                             // point to the newly added entry. The finally releases whichever
                             // object srv holds last.
-                            Marshal.ReleaseComObject(srv);
+                            if (Marshal.IsComObject(srv)) Marshal.ReleaseComObject(srv);
                             DirectoryProviderTrace.TraceReleaseComObject(GetType(), TracingResource.Item, objServer);
 
                             DirectoryProviderTrace.TraceRequest(objType, TracingResource.AddServer);
@@ -502,7 +502,7 @@ namespace OSIsoft.PI.Configuration.Schema
                     {
                         if (srv != null)
                         {
-                            Marshal.ReleaseComObject(srv);
+                            if (Marshal.IsComObject(srv)) Marshal.ReleaseComObject(srv);
                             DirectoryProviderTrace.TraceReleaseComObject(GetType(), TracingResource.Item, objServer);
                         }
                     }
@@ -570,7 +570,7 @@ namespace OSIsoft.PI.Configuration.Schema
                         {
                             if (srv != null)
                             {
-                                Marshal.ReleaseComObject(srv);
+                                if (Marshal.IsComObject(srv)) Marshal.ReleaseComObject(srv);
                                 DirectoryProviderTrace.TraceReleaseComObject(GetType(), TracingResource.CopyTo, objServer);
                             }
                         }

@@ -1,0 +1,350 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Windows.Forms;
+using OSIsoft.AF;
+using OSIsoft.AF.Asset;
+using OSIsoft.AF.Data;
+using OSIsoft.AF.EventFrame;
+using OSIsoft.AF.Modeling;
+using OSIsoft.AF.PI;
+
+namespace OSIsoft.AF.UI
+{
+    /// <summary>
+    /// The property sheets and list dialogs the operations open, the default objects, and the small
+    /// commands of the context menus that change one object.
+    /// </summary>
+    public static partial class AFOperations
+    {
+        #region property sheets
+
+        public static DialogResult ShowProperties(IWin32Window window, object afobject)
+        {
+            return ShowProperties(window, afobject, null, null, null, false, null, null, AFIdentity.None);
+        }
+
+        public static DialogResult ShowProperties(IWin32Window window, object afobject, object afcontext, string afpath, object affilter)
+        {
+            return ShowProperties(window, afobject, afcontext, afpath, affilter, false, null, null, AFIdentity.None);
+        }
+
+        public static DialogResult ShowProperties(IWin32Window window, object afobject, object afcontext, string afpath, object affilter, bool readOnly)
+        {
+            return ShowProperties(window, afobject, afcontext, afpath, affilter, readOnly, null, null, AFIdentity.None);
+        }
+
+        /// <summary>Shows the properties of the object in a property sheet, on the tab of <paramref name="tabPageIdentity"/>.</summary>
+        public static DialogResult ShowProperties(IWin32Window window, object afobject, object afcontext, string afpath, object affilter, bool readOnly, AFIdentity tabPageIdentity)
+        {
+            return ShowProperties(window, afobject, afcontext, afpath, affilter, readOnly, null, null, tabPageIdentity);
+        }
+
+        /// <summary>
+        /// Shows the properties of the object in a modal property sheet (OK, Cancel, Apply). The result is
+        /// OK when the user kept the changes.
+        /// </summary>
+        public static DialogResult ShowProperties(IWin32Window window, object afobject, object afcontext, string afpath, object affilter, bool readOnly, string helpFile, string helpTopic, AFIdentity tabPageIdentity)
+        {
+            return ShowPropertySheet(window, null, afobject, afcontext, afpath, affilter, null, readOnly, helpFile, helpTopic, tabPageIdentity);
+        }
+
+        /// <summary>Shows the properties of the object with an item of its lists selected (for example an attribute of an element).</summary>
+        public static DialogResult ShowPropertiesWithSelection(IWin32Window window, object afobject, object afcontext, string afpath, object affilter, object afselection, bool readOnly)
+        {
+            AFIdentity tab = (afselection is AFAttribute) ? AFIdentity.Attribute : AFIdentity.None;
+            return ShowPropertySheet(window, null, afobject, afcontext, afpath, affilter, afselection, readOnly, null, null, tab);
+        }
+
+        /// <summary>Shows the properties of the object for looking only: the sheet has a Close button and takes no edits.</summary>
+        public static DialogResult ShowPropertiesWithClose(IWin32Window window, string title, object afobject, object afcontext, string afpath, object affilter, bool readOnly)
+        {
+            return ShowPropertySheet(window, title, afobject, afcontext, afpath, affilter, null, true, null, null, AFIdentity.None);
+        }
+
+        private static DialogResult ShowPropertySheet(IWin32Window window, string title, object afobject, object afcontext, string afpath, object affilter, object afselection, bool readOnly, string helpFile, string helpTopic, AFIdentity tabPageIdentity)
+        {
+            if (afobject == null)
+                return DialogResult.Cancel;
+            AFPropertySheet sheet = null;
+            try
+            {
+                sheet = new AFPropertySheet();
+                if (!string.IsNullOrEmpty(title))
+                    sheet.Title = title;
+                if (!string.IsNullOrEmpty(helpFile) && !string.IsNullOrEmpty(helpTopic))
+                    sheet.SetHelp(helpFile, helpTopic);
+                sheet.ReadOnly = readOnly;
+                sheet.MultiSelect = false;
+                sheet.AFSetObject(afobject, afcontext, afpath, affilter);
+                if (tabPageIdentity != AFIdentity.None && tabPageIdentity != AFIdentity.Unknown)
+                    sheet.TabPageIdentity = tabPageIdentity;
+                if (afselection != null)
+                    sheet.AFSelection = afselection;
+                return sheet.ShowDialog(window);
+            }
+            catch (Exception ex)
+            {
+                DrawingHelper.DisplayErrorMessage(window, null, null, ex);
+                return DialogResult.Cancel;
+            }
+            finally
+            {
+                if (sheet != null)
+                    sheet.Dispose();
+            }
+        }
+
+        /// <summary>Shows the time-series values of the attribute (recorded, interpolated, plot, summary) in a sheet that stays open.</summary>
+        internal static void ShowAttributeData(IWin32Window window, AFData data, object afcontext, string afpath, object affilter, bool modal, bool readOnly)
+        {
+            if (data == null)
+                return;
+            try
+            {
+                ArmApplicationExit();
+                if (mShowAttributeDataDlg == null || mShowAttributeDataDlg.IsDisposed)
+                    mShowAttributeDataDlg = new AFPropertySheet();
+                mShowAttributeDataDlg.ReadOnly = readOnly;
+                mShowAttributeDataDlg.AFSetObject(data, afcontext, afpath, affilter);
+                if (modal)
+                {
+                    mShowAttributeDataDlg.ShowDialog(window);
+                    mShowAttributeDataDlg.Dispose();
+                    mShowAttributeDataDlg = null;
+                }
+                else if (!mShowAttributeDataDlg.Visible)
+                    mShowAttributeDataDlg.Show(window);
+                else
+                    mShowAttributeDataDlg.Activate();
+            }
+            catch (Exception ex)
+            {
+                DrawingHelper.DisplayErrorMessage(window, null, null, ex);
+            }
+        }
+
+        /// <summary>Closes the dialogs the operations keep open (trend, connections, recycled sheets) when the application exits.</summary>
+        private static void ArmApplicationExit()
+        {
+            if (mApplicationExitArmed)
+                return;
+            mApplicationExitArmed = true;
+            Application.ApplicationExit += delegate
+            {
+                foreach (Form form in new Form[] { mRecycleDlg, mShowAttributeDataDlg, mConnectionsDlg, mAFTrendDlg })
+                {
+                    try
+                    {
+                        if (form != null && !form.IsDisposed)
+                            form.Dispose();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+                mRecycleDlg = null;
+                mShowAttributeDataDlg = null;
+                mConnectionsDlg = null;
+                mAFTrendDlg = null;
+            };
+        }
+
+        #endregion
+
+        #region lists
+
+        public static DialogResult ShowList(IWin32Window window, string title, object collection, object afcontext, object affilter, string afpath, bool multiSelect, ref object selection)
+        {
+            return ShowList(window, title, collection, afcontext, affilter, afpath, multiSelect, false, ref selection);
+        }
+
+        /// <summary>
+        /// Shows the collection in a list dialog; <paramref name="selection"/> gets the chosen item (or
+        /// list of items) when the result is OK.
+        /// </summary>
+        public static DialogResult ShowList(IWin32Window window, string title, object collection, object afcontext, object affilter, string afpath, bool multiSelect, bool readOnly, ref object selection,
+            string defaultName = null, ToolStrip toolStrip = null, IAFListDialogAttachment attachment = null, bool isModal = true, bool deleteIncludesDependants = false,
+            string helpFile = null, string helpTopic = null, bool wrapIt = false, List<AFMenu.MenuCommand> menuCommandsToIgnore = null)
+        {
+            if (collection == null)
+                return DialogResult.Cancel;
+            AFListDlg dlg = null;
+            try
+            {
+                dlg = new AFListDlg();
+                if (!string.IsNullOrEmpty(title))
+                    dlg.Text = title;
+                if (!string.IsNullOrEmpty(helpFile) && !string.IsNullOrEmpty(helpTopic))
+                {
+                    dlg.HelpFile = helpFile;
+                    dlg.HelpTopic = helpTopic;
+                }
+                dlg.MultiSelect = multiSelect;
+                dlg.ReadOnly = readOnly;
+                dlg.AFSelection = selection;
+                if (toolStrip != null)
+                    dlg.ToolStrip = toolStrip;
+                if (attachment != null)
+                    dlg.Attachment = attachment;
+                if (menuCommandsToIgnore != null)
+                {
+                    AFMenu menu = dlg.ViewControl.ContextMenuStrip as AFMenu;
+                    if (menu != null)
+                        menu.Opened += delegate { foreach (AFMenu.MenuCommand command in menuCommandsToIgnore) menu.RemoveMenuItem(command); };
+                }
+
+                if (collection is AFCollection || collection is PISystems || collection is PIServers)
+                    dlg.AFSetObject(collection, afcontext, afpath, affilter);
+                else
+                {
+                    // A plain list (search results, a list of items) is shown as it is.
+                    dlg.ViewControl.AFSetObject(collection, afcontext, afpath, affilter);
+                }
+
+                if (!isModal)
+                {
+                    dlg.Show(window);
+                    dlg = null;
+                    return DialogResult.None;
+                }
+                DialogResult result = dlg.ShowDialog(window);
+                if (result == DialogResult.OK)
+                    selection = dlg.AFSelection;
+                return result;
+            }
+            catch (Exception ex)
+            {
+                DrawingHelper.DisplayErrorMessage(window, null, null, ex);
+                return DialogResult.Cancel;
+            }
+            finally
+            {
+                if (dlg != null)
+                    dlg.Dispose();
+            }
+        }
+
+        #endregion
+
+        #region defaults and single commands
+
+        /// <summary>Makes the PI System, database or PI server the default one.</summary>
+        public static void SetAsDefault(object afobject)
+        {
+            try
+            {
+                PISystem system = afobject as PISystem;
+                AFDatabase database = afobject as AFDatabase;
+                PIServer server = afobject as PIServer;
+                if (system != null)
+                    new PISystems().DefaultPISystem = system;
+                else if (database != null)
+                    database.PISystem.Databases.DefaultDatabase = database;
+                else if (server != null)
+                    new PIServers().DefaultPIServer = server;
+            }
+            catch (Exception ex)
+            {
+                DrawingHelper.DisplayErrorMessage(null, null, null, ex);
+            }
+        }
+
+        /// <summary>Makes the port the default port of its element (or clears that).</summary>
+        internal static void ChangeDefaultPort(AFPort port, bool isDefault)
+        {
+            if (port == null || port.IsDefault == isDefault)
+                return;
+            port.IsDefault = isDefault;
+        }
+
+        /// <summary>Shows the versions of the object.</summary>
+        internal static void ShowHistory(IWin32Window window, IAFVersionable versionable, bool readOnly)
+        {
+            if (versionable == null || versionable.Version == null)
+                return;
+            List<AFVersion> versions = new List<AFVersion>();
+            foreach (AFVersion version in versionable.Version.FindVersions())
+                versions.Add(version);
+            object selection = null;
+            ShowList(window, Properties.Resources.TITLE_Version, versions, versionable, null, null, false, readOnly, ref selection);
+        }
+
+        /// <summary>Numbers the values of the enumeration set 0, 1, 2 ... in their order.</summary>
+        internal static void RenumberEnumerationValues(IWin32Window window, object afobject)
+        {
+            bool alreadyAsked = false;
+            RenumberEnumerationValues(window, afobject, ref alreadyAsked);
+        }
+
+        internal static void RenumberEnumerationValues(IWin32Window window, object afobject, ref bool alreadyAskedToChange)
+        {
+            AFEnumerationSet set = afobject as AFEnumerationSet;
+            if (set == null && afobject is AFEnumerationValue)
+                set = ((AFEnumerationValue)afobject).EnumerationSet;
+            if (set == null || set.Count == 0)
+                return;
+            if (!alreadyAskedToChange)
+            {
+                if (DrawingHelper.ShowQuestionMessage(window, Properties.Resources.MENU_RenumberEnumerationValues, set.Name, Properties.Resources.MSG_ConfirmEnumerationValueChange) != DialogResult.Yes)
+                    return;
+                alreadyAskedToChange = true;
+            }
+            int value = 0;
+            foreach (AFEnumerationValue enumerationValue in set)
+                enumerationValue.Value = value++;
+        }
+
+        /// <summary>Makes the element the primary referenced element of the event frame.</summary>
+        internal static void SetPrimaryElement(IWin32Window window, AFEventFrame eventFrame, AFElement element)
+        {
+            if (eventFrame == null || element == null)
+                return;
+            try
+            {
+                eventFrame.PrimaryReferencedElement = element;
+            }
+            catch (Exception ex)
+            {
+                DrawingHelper.DisplayErrorMessage(window, null, null, ex);
+            }
+        }
+
+        /// <summary>Shows the state of the members of the collective.</summary>
+        internal static void ShowCollectiveStatus(IWin32Window window, object collective)
+        {
+            if (collective == null)
+                return;
+            object selection = null;
+            object members = collective.GetType().GetProperty("Members") != null ? collective.GetType().GetProperty("Members").GetValue(collective, null) : null;
+            ShowList(window, Properties.Resources.TITLE_Collective, members ?? collective, collective, null, null, false, true, ref selection);
+        }
+
+        /// <summary>Shows the settings (configuration string) of the plug-in.</summary>
+        internal static void ShowSettings(IWin32Window window, AFPlugIn plugIn)
+        {
+            if (plugIn == null)
+                return;
+            ShowPropertiesWithClose(window, plugIn.Name, plugIn, null, null, null, true);
+        }
+
+        /// <summary>
+        /// The reference type for a child made from the template under the parent: the template's own
+        /// when it has one, else the one the user picks from the database's reference types.
+        /// </summary>
+        internal static AFReferenceType GetReferenceType(IWin32Window window, AFDatabase database, AFReferenceType current, AFBaseElement parent, AFElementTemplate template)
+        {
+            if (current != null)
+                return current;
+            if (database == null)
+                return null;
+            object selection = null;
+            if (ShowList(window, Properties.Resources.TITLE__ReferenceType, database.ReferenceTypes, database, null, null, false, true, ref selection) == DialogResult.OK)
+                return selection as AFReferenceType;
+            return null;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using OSIsoft.AF.Analysis;
+
+namespace OSIsoft.AN
+{
+    /// <summary>
+    /// Turns the error codes of an analysis rule (with their arguments) into localized messages,
+    /// through the rule's own lookup.
+    /// </summary>
+    public sealed class ANErrorFormatProvider : IAFLocalizedErrorProvider
+    {
+        private readonly Func<int, CultureInfo, object[], string> _errorToLocalizedString;
+
+        public ANErrorFormatProvider(Func<int, CultureInfo, object[], string> errorToLocalizedString)
+        {
+            _errorToLocalizedString = errorToLocalizedString ?? throw new ArgumentNullException(nameof(errorToLocalizedString));
+        }
+
+        public string GetLocalizedError(IFormatProvider formatProvider, int errorCode, bool isSdkError, params object[] args)
+        {
+            return _errorToLocalizedString(errorCode, formatProvider as CultureInfo ?? CultureInfo.CurrentUICulture, args);
+        }
+
+        /// <summary>
+        /// The message of an exception: the localized text of its code for an analysis error of the
+        /// rule, else its own message.
+        /// </summary>
+        public string ErrorToLocalizedString(Exception ex)
+        {
+            if (ex == null)
+            {
+                return string.Empty;
+            }
+            var analysisException = ex as AFAnalysisException;
+            if (analysisException != null && analysisException.ErrorCode != 0 && !analysisException.IsSdkError)
+            {
+                string message = _errorToLocalizedString(analysisException.ErrorCode, CultureInfo.CurrentUICulture, analysisException.ErrorStringArg?.Cast<object>().ToArray());
+                if (!string.IsNullOrEmpty(message))
+                {
+                    return message;
+                }
+            }
+            return ex.Message;
+        }
+    }
+}

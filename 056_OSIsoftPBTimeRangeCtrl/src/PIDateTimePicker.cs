@@ -1,0 +1,117 @@
+using System;
+using System.Globalization;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using PITimeServer;
+using OSIsoft.PB.Utilities;
+
+namespace OSIsoft.PB.TimeRangeCtrl
+{
+    /// <summary>
+    /// A box for one time. In clock-time mode (PITimeMode false) it takes a date and time of the
+    /// current culture; in PI time mode it also takes the time server's syntax, such as "*", "t",
+    /// "y+6h" or "*-8h", read in this machine's time zone. Value is the last time the text was read
+    /// as; a typed time becomes the Value when the box is left or ValidatePiRelativeTime is called.
+    /// </summary>
+    public class PIDateTimePicker : ComboBox
+    {
+        /// <summary>
+        /// Like CalendarForm.EventHandler, this nested delegate hides System.EventHandler inside the
+        /// class; ValueChanged subscribers take (object, EventArgs).
+        /// </summary>
+        public delegate void EventHandler(object sender, EventArgs e);
+        public event EventHandler ValueChanged;
+
+        private DateTime mValue = DateTime.Now;
+        private bool mPITimeMode;
+
+        /// <summary>Switching the mode shows the current Value again in that mode's form.</summary>
+        public bool PITimeMode
+        {
+            get { return mPITimeMode; }
+            set
+            {
+                mPITimeMode = value;
+                Text = FormatTime(mValue);
+            }
+        }
+
+        /// <summary>Setting a different time shows it and raises ValueChanged; the same time raises nothing.</summary>
+        public DateTime Value
+        {
+            get { return mValue; }
+            set
+            {
+                bool changed = value != mValue;
+                mValue = value;
+                Text = FormatTime(value);
+                if (changed && ValueChanged != null)
+                {
+                    ValueChanged(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the typed text as a local time. Returns false, and leaves value at MinValue, when
+        /// the text is no time in the current mode.
+        /// </summary>
+        public bool GetValue(out DateTime value)
+        {
+            value = DateTime.MinValue;
+            string text = Text.Trim();
+            if (!mPITimeMode)
+            {
+                return DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.AllowWhiteSpaces, out value);
+            }
+            if (text.Length == 0)
+            {
+                return false;
+            }
+            PITimeFormat ti = new PITimeFormat();
+            try
+            {
+                ti.InputString = text;
+                value = ti.LocalDate;
+                return true;
+            }
+            catch (COMException)
+            {
+                return false;
+            }
+            finally
+            {
+                Interop.ReleaseCOM(ti);
+            }
+        }
+
+        /// <summary>Resolves typed text such as "*-1d" to the time it names now, and makes it the Value.</summary>
+        public void ValidatePiRelativeTime()
+        {
+            DateTime value;
+            if (GetValue(out value))
+            {
+                Value = value;
+            }
+        }
+
+        protected override void OnValidated(EventArgs e)
+        {
+            ValidatePiRelativeTime();
+            base.OnValidated(e);
+        }
+
+        private string FormatTime(DateTime value)
+        {
+            if (!mPITimeMode)
+            {
+                return value.ToString(CultureInfo.CurrentCulture);
+            }
+            PITimeFormat ti = new PITimeFormat();
+            ti.LocalDate = value;
+            string text = ti.OutputString;
+            Interop.ReleaseCOM(ti);
+            return text;
+        }
+    }
+}
