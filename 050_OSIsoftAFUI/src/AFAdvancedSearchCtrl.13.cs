@@ -623,8 +623,8 @@ namespace OSIsoft.AF.UI
          }
 
          text = text.ToLower();
-         return (text.StartsWith(AFSearchFilter.EarliestTime.ToString().ToLower()) || 
-                 text.StartsWith(AFSearchFilter.LatestTime.ToString().ToLower()) ||
+         return (text.StartsWith(AFSearchFilter.Start.ToString().ToLower()) || 
+                 text.StartsWith(AFSearchFilter.End.ToString().ToLower()) ||
                  text.StartsWith(SupportedKeyword.TimeStamp.ToString().ToLower()));
 
       }
@@ -1177,7 +1177,7 @@ namespace OSIsoft.AF.UI
             case AFIdentity.PIPointSearch:
                retValue = IsValidPIServerCommand(command);
                break;
-            case AFIdentity.AFAnalysis:
+            case AFIdentity.Analysis:
             default:
                break;
          }

@@ -292,8 +292,8 @@ namespace OSIsoft.AF.UI
 				mCommandMapping[Resources.AS_AllDescendants] = AFSearchFilter.AllDescendants.ToString();
 				// EF special
 				mCommandMapping[Resources.AS_AnalysisNameFilter] = AFSearchFilter.AnalysisName.ToString();
-				mCommandMapping[Resources.AS_ReferencedElementNameFilter] = AFSearchFilter.ReferencedElementName.ToString();
-				mCommandMapping[Resources.AS_ElementType] = AFSearchFilter.ElementType.ToString();
+				mCommandMapping[Resources.AS_ReferencedElementNameFilter] = AFSearchFilter.ElementName.ToString();
+				mCommandMapping[Resources.AS_ElementType] = AFSearchFilter.Type.ToString();
 				mCommandMapping[Resources.AS_ElementSearchRoot] = AFSearchFilter.Root.ToString();
 				// Root is shared the same way. Keyword to label gives back the event frame search
 				// root label, since it is written last.
@@ -404,8 +404,8 @@ namespace OSIsoft.AF.UI
 			mKeywordToPropertyMap[AFSearchFilter.AllDescendants.ToString()] = NameOf<AFEventFrameCriteria>.Property(e => e.SearchFullHierarchy);
 			mKeywordToPropertyMap[SupportedKeyword.FullHierarchy.ToString()] = NameOf<AFEventFrameCriteria>.Property(e => e.SearchFullHierarchy);
 			mKeywordToPropertyMap[AFSearchFilter.AnalysisName.ToString()] = NameOf<AFEventFrameCriteria>.Property(e => e.AnalysisNameFilter);
-			mKeywordToPropertyMap[AFSearchFilter.ReferencedElementName.ToString()] = NameOf<AFEventFrameCriteria>.Property(e => e.ReferencedElementNameFilter);
-			mKeywordToPropertyMap[AFSearchFilter.ElementType.ToString()] = NameOf<AFElementCriteria>.Property(e => e.ElementType);
+			mKeywordToPropertyMap[AFSearchFilter.ElementName.ToString()] = NameOf<AFEventFrameCriteria>.Property(e => e.ReferencedElementNameFilter);
+			mKeywordToPropertyMap[AFSearchFilter.Type.ToString()] = NameOf<AFElementCriteria>.Property(e => e.ElementType);
 			mKeywordToPropertyMap[AFSearchFilter.Duration.ToString()] = NameOf<AFEventFrameCriteria>.Property(e => e.DurationQueries);
 			mKeywordToPropertyMap[SupportedKeyword.InProgress.ToString()] = NameOf<AFEventFrameCriteria>.Property(e => e.InProgress);
 

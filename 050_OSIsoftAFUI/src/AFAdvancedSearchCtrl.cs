@@ -898,7 +898,7 @@ namespace OSIsoft.AF.UI
                 if (string.IsNullOrEmpty(command))
                     return value;
 
-                Dictionary<string, SupportedKeyword> mapCommandToAFSearchOperation = this.GetKeywordToEnumMapping();
+                Dictionary<string, SupportedKeyword> mapCommandToAFSearchOperation = GetKeywordToEnumMapping();
                 if (mapCommandToAFSearchOperation != null && mapCommandToAFSearchOperation.Count > 0)
                 {
                     // A trailing command separator is stripped so "Template:" and "Template" look
@@ -958,7 +958,7 @@ namespace OSIsoft.AF.UI
                     // The example uses the default duration operator and a null value, giving a
                     // text form of the query for the attribute.
                     AFAttributeValueQuery attributeValueQuery = AFSearchOperationCtrl.GetAttributeValueQuery(attributeTemplate, AFDurationControl.DefaultSearchOperator, null);
-                    value = this.GetCommandText(string.Empty, AFSearchOperationCtrl.GetString(attributeValueQuery));
+                    value = GetCommandText(string.Empty, AFSearchOperationCtrl.GetString(attributeValueQuery));
                 }
             }
             return value;

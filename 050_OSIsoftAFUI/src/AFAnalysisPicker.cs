@@ -191,7 +191,7 @@ namespace OSIsoft.AF.UI
             // database.
             var query = new List<AFSearchTokenBase>( 1 );
             if ( this.Target != null )
-              query.Add( new AFSearchFilterToken( AFSearchFilter.AssociatedElement,
+              query.Add( new AFSearchFilterToken( AFSearchFilter.Target,
                 this.Target.GetPath( this.AFDatabase ), AFSearchOperator.Equal ) );
 
             using ( var search = new AFAnalysisSearch( this.AFDatabase, String.Empty, query ) )

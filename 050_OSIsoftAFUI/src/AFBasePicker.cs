@@ -148,7 +148,7 @@ namespace OSIsoft.AF.UI
         public bool SuspendSelectionChange { get; set; }
 
         /// <summary>The object an item of the combo box stands for.</summary>
-        protected static object GetTag(object item)
+        protected object GetTag(object item)
         {
             ComboResourceItem resourceItem = item as ComboResourceItem;
             return resourceItem != null ? resourceItem.Tag : item;
@@ -159,10 +159,11 @@ namespace OSIsoft.AF.UI
             mSavedSelection = AFSelection;
         }
 
-        protected void RestoreSelection()
+        /// <summary>Chooses the saved object again; false when it is no longer listed.</summary>
+        protected bool RestoreSelection()
         {
             if (mSavedSelection == null)
-                return;
+                return false;
             bool suspend = SuspendSelectionChange;
             SuspendSelectionChange = true;
             try
@@ -173,6 +174,32 @@ namespace OSIsoft.AF.UI
             {
                 SuspendSelectionChange = suspend;
             }
+            return AFSelection != null && Equals(AFSelection, mSavedSelection);
+        }
+
+        /// <summary>
+        /// Shows the chosen object again after it was edited elsewhere (for example renamed in its
+        /// properties), keeping it chosen.
+        /// </summary>
+        protected void UpdateSelectedObject()
+        {
+            int index = comboBox.SelectedIndex;
+            if (index < 0)
+                return;
+            bool suspend = SuspendSelectionChange;
+            SuspendSelectionChange = true;
+            try
+            {
+                object item = comboBox.Items[index];
+                comboBox.Items[index] = item;
+                comboBox.SelectedIndex = index;
+            }
+            finally
+            {
+                SuspendSelectionChange = suspend;
+            }
+            toolTip.SetToolTip(comboBox, GetSelectionToolTip());
+            UpdateButtonsState();
         }
 
         private void MoveSelection(int index)
@@ -436,6 +463,10 @@ namespace OSIsoft.AF.UI
 
         public string ListHelpTopic { get; set; }
 
+        /// <summary>Buttons for commands on the listed objects, shown at the top of the list dialog.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public ToolStrip ToolStrip { get; set; }
+
         /// <summary>Gives two pickers stacked above each other combo boxes of the same width.</summary>
         public void MakeCombosEqualWidth(AFBasePicker other)
         {
@@ -606,7 +637,8 @@ namespace OSIsoft.AF.UI
             if (Collection == null)
                 return;
             object selection = AFSelection;
-            DialogResult result = AFOperations.ShowList(this, ListDialogToolTip ?? Caption, Collection, ListContext, ListFilter, null, false, ReadOnly, ref selection);
+            DialogResult result = AFOperations.ShowList(this, ListDialogToolTip ?? Caption, Collection, ListContext, ListFilter, null, false, ReadOnly, ref selection,
+                null, ToolStrip, null, true, false, ListHelpFile, ListHelpTopic);
             if (result == DialogResult.OK && !ReadOnly)
             {
                 AFSelection = selection;

@@ -156,7 +156,7 @@ namespace OSIsoft.AF.UI
             get { return !NoLayoutAdjustmentRequired; }
         }
 
-        protected static bool RenderWithVisualStyles
+        protected bool RenderWithVisualStyles
         {
             get { return Application.RenderWithVisualStyles; }
         }
@@ -390,13 +390,29 @@ namespace OSIsoft.AF.UI
             return false;
         }
 
-        /// <summary>The right edge of the widest of the controls.</summary>
-        protected static int GetOverlappingRight(params Control[] controls)
+        /// <summary>
+        /// The right edge, in screen coordinates, of the furthest-right child of this control that
+        /// shares rows with any of the given controls (so would run into them); 0 when none does.
+        /// </summary>
+        internal int GetOverlappingRight(params Control[] controls)
         {
             int right = 0;
-            foreach (Control control in controls)
-                if (control != null && control.Visible)
-                    right = Math.Max(right, control.Right);
+            if (controls == null)
+                return right;
+            foreach (Control child in Controls)
+            {
+                if (child == null || !child.Visible)
+                    continue;
+                Rectangle childRect = child.RectangleToScreen(child.ClientRectangle);
+                foreach (Control control in controls)
+                {
+                    if (control == null || !control.Visible || control.Parent == null)
+                        continue;
+                    Rectangle rect = control.Parent.RectangleToScreen(control.Bounds);
+                    if (childRect.Top < rect.Bottom && rect.Top < childRect.Bottom)
+                        right = Math.Max(right, childRect.Right);
+                }
+            }
             return right;
         }
 

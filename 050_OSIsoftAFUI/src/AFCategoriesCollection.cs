@@ -24,7 +24,7 @@ namespace OSIsoft.AF.UI
             base.Add(database.AttributeCategories);
             base.Add(database.ElementCategories);
             // Notification rule categories are added only when the server supports that feature.
-            if (database.PISystem.Supports(PISystemFeatures.PointWideNotificationRuleIdentity))
+            if (database.PISystem.Supports(PISystemFeatures.NotificationRule))
                 base.Add(database.NotificationRuleCategories);
             base.Add(database.ReferenceTypeCategories);
             base.Add(database.TableCategories);

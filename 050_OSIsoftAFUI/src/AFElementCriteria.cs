@@ -301,11 +301,11 @@ namespace OSIsoft.AF.UI
                     if (mAttributeValueQueries == null)
                     {
                         string concat = string.IsNullOrEmpty(query) ? string.Empty : AFCommandAction.CommandsSeparator.ToString();
-                        // This appends one token, joined by the commands separator only when the
-                        // query already has text. For example, a query holding a name filter
-                        // becomes that filter, the separator, then RootElementChildrenOnly, the
-                        // action separator and "True". An empty query becomes just that last part.
-                        query += concat + AFSearchFilter.RootElementChildrenOnly + AFCommandAction.CommandActionSeparator + true.ToString();
+                        // This puts one token first, joined by the commands separator only when the
+                        // query already has text: AllDescendants, the action separator and "False"
+                        // (direct children of the root, or top-level elements without one). Being
+                        // first, it wins over an AllDescendants the query itself may hold.
+                        query = AFSearchFilter.AllDescendants + AFCommandAction.CommandActionSeparator + false.ToString() + concat + query;
                     }
                 }
                 queryTokens = AFSearch.ParseQueryString(query);
@@ -647,12 +647,11 @@ namespace OSIsoft.AF.UI
                 // SearchFullHierarchy says.
                 AFSearchTokenBase[] searchQueries = new[] 
                 {
-                        new AFSearchFilterToken(AFSearchFilter.RootElementPath, root.GetPath(conditionalDb), AFSearchOperator.Equal),
-                        new AFSearchFilterToken(AFSearchFilter.ReferenceTypePath, ReferenceType.GetPath(conditionalDb), AFSearchOperator.Equal),
+                        new AFSearchFilterToken(AFSearchFilter.Root, root.GetPath(conditionalDb), AFSearchOperator.Equal),
+                        new AFSearchFilterToken(AFSearchFilter.ReferenceType, ReferenceType.GetPath(conditionalDb), AFSearchOperator.Equal),
                         new AFSearchFilterToken(AFSearchFilter.SortField, sortField, AFSearchOperator.Equal),
                         new AFSearchFilterToken(AFSearchFilter.SortOrder, sortOrder, AFSearchOperator.Equal),
-                        new AFSearchFilterToken(AFSearchFilter.RootElementChildrenOnly, Boolean.TrueString, AFSearchOperator.Equal),
-                        new AFSearchFilterToken(AFSearchFilter.SearchFullHierarchy, Boolean.FalseString, AFSearchOperator.Equal),
+                        new AFSearchFilterToken(AFSearchFilter.AllDescendants, Boolean.FalseString, AFSearchOperator.Equal),
                 };
 
                 using (AFElementSearch search = new AFElementSearch(conditionalDb, string.Empty, searchQueries))
@@ -747,7 +746,7 @@ namespace OSIsoft.AF.UI
                     if (root != null)
                     {
                         searchQueries.Add(new AFSearchFilterToken(
-                            AFSearchFilter.RootElementPath,
+                            AFSearchFilter.Root,
                             root.GetPath(conditionalDb),
                             AFSearchOperator.Equal));
                     }
@@ -759,8 +758,8 @@ namespace OSIsoft.AF.UI
                         AFSearchOperator.Equal));
 
                     searchQueries.Add(new AFSearchFilterToken(
-                        AFSearchFilter.SearchFullHierarchy,
-                        SearchFullHierarchy.ToString(),
+                        AFSearchFilter.AllDescendants,
+                        (SearchFullHierarchy && root != null).ToString(),
                         AFSearchOperator.Equal));
 
                     searchQueries.Add(new AFSearchFilterToken(
@@ -779,8 +778,8 @@ namespace OSIsoft.AF.UI
                     if (!SearchFullHierarchy || root == null)
                     {
                         searchQueries.Add(new AFSearchFilterToken(
-                            AFSearchFilter.RootElementChildrenOnly,
-                            Boolean.TrueString,
+                            AFSearchFilter.AllDescendants,
+                            Boolean.FalseString,
                             AFSearchOperator.Equal));
                     }
 

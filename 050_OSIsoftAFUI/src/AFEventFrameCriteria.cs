@@ -1028,7 +1028,7 @@ namespace OSIsoft.AF.UI
 					// A separator is added only when the query already has text, so an empty query
 					// does not begin with a separator.
 					var connector = String.IsNullOrEmpty(queryString) ? "" : AFCommandAction.CommandsSeparator.ToString();
-					queryString = queryString + connector + AFSearchFilter.ParentEventFramesOnly + AFCommandAction.CommandActionSeparator + true.ToString();
+					queryString = AFSearchFilter.AllDescendants + AFCommandAction.CommandActionSeparator + false.ToString() + connector + queryString;
 				}
 
 				// Get camparsion criteria
@@ -1357,7 +1357,7 @@ namespace OSIsoft.AF.UI
 
                 List<AFSearchTokenBase> tokens = new List<AFSearchTokenBase>{
                     new AFSearchFilterToken(AFSearchFilter.Root, ef.GetPath(db)),
-                    new AFSearchFilterToken(AFSearchFilter.EventFrameReferenceTypePath, ReferenceType.GetPath(db)),
+                    new AFSearchFilterToken(AFSearchFilter.ReferenceType, ReferenceType.GetPath(db)),
                     new AFSearchFilterToken(AFSearchFilter.AllDescendants, false.ToString()),
                 };
 
@@ -1504,12 +1504,12 @@ namespace OSIsoft.AF.UI
                 }
                 // When ElementCategory is null, the token is built with a null path.
                 tokens.Add(new AFSearchFilterToken(AFSearchFilter.ElementCategory, ElementCategory?.GetPath(db)));
-                tokens.Add(new AFSearchFilterToken(AFSearchFilter.AllDescendants, SearchFullHierarchy.ToString()));
+                tokens.Add(new AFSearchFilterToken(AFSearchFilter.AllDescendants, (SearchFullHierarchy && ef != null).ToString()));
                 // The search is limited to top-level event frames unless the full hierarchy is
                 // searched under an actual root.
                 if (!SearchFullHierarchy || ef == null)
                 {
-                    tokens.Add(new AFSearchFilterToken(AFSearchFilter.ParentEventFramesOnly, true.ToString()));
+                    tokens.Add(new AFSearchFilterToken(AFSearchFilter.AllDescendants, false.ToString()));
                 }
                 using (AFEventFrameSearch ss = new AFEventFrameSearch(db, string.Empty, AFEventFrameSearchMode.BackwardFromStartTime, AFTime.MaxValue, tokens))
                 {

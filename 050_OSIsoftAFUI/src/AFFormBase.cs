@@ -953,7 +953,7 @@ namespace OSIsoft.AF.UI
 								{
 									return true;
 								}
-								else if (result == AFApplyChangesResult.Yes)
+								else if (result == AFApplyChangesResult.ApplyChanges)
 								{
 									mFirstPropertyPage.Save();
 									AFOperations.ApplyChanges(afObj);

@@ -105,7 +105,7 @@ namespace OSIsoft.AF.UI
 		  switch (list.Identity)
 		  {
 			case AFIdentity.AnalysisItem:
-			case AFIdentity.ElementCategory:
+			case AFIdentity.CategoryElement:
 			case AFIdentity.AttributeTemplate:
 				return true;
 		  }
@@ -271,7 +271,7 @@ namespace OSIsoft.AF.UI
 
       switch (searchTypeIdentity)
       {
-        case AFIdentity.AttributeCategory:
+        case AFIdentity.CategoryAttribute:
         AFCategory categoryObject = afobject as AFCategory;
         if (categoryObject != null)
         {
@@ -793,7 +793,7 @@ namespace OSIsoft.AF.UI
 			UseLikeATree = true;
 
 			// The "none" group is added first.
-			AddGroupRow(AFIdentity.AttributeCategory, null, thisElement, null);
+			AddGroupRow(AFIdentity.CategoryAttribute, null, thisElement, null);
 			if (categories != null && categories.Count > 0)
 			{
 			  foreach (System.Collections.DictionaryEntry entry in categories)
@@ -806,7 +806,7 @@ namespace OSIsoft.AF.UI
 				if (searchCriteria == null)
 				  continue;
 
-				AddGroupRow(AFIdentity.AttributeCategory, category, thisElement, searchCriteria);
+				AddGroupRow(AFIdentity.CategoryAttribute, category, thisElement, searchCriteria);
 			  }
 			}
 		  }

@@ -55,7 +55,7 @@ namespace OSIsoft.AF.UI
 			AFIdentity parentIdentity = AFIdentity.None;
 			switch (childIdentity)
 			{
-				case AFIdentity.AttributeCategory:
+				case AFIdentity.CategoryAttribute:
 					if (AFList != null)
 					{
 						// A list whose items are attributes takes precedence over an attribute
@@ -66,7 +66,7 @@ namespace OSIsoft.AF.UI
 							parentIdentity = AFIdentity.AttributeTemplate;
 					}
 					break;
-				case AFIdentity.ElementCategory:
+				case AFIdentity.CategoryElement:
 					// AFPorts is tested before AFBaseElements, so port lists map to Port and not
 					// to Element.
 					if (AFList is AFPorts)
@@ -76,21 +76,21 @@ namespace OSIsoft.AF.UI
 					else if (AFList is AFElementTemplates)
 						parentIdentity = AFIdentity.ElementTemplate;
 					break;
-				case AFIdentity.NotificationRuleCategory:
+				case AFIdentity.CategoryNotificationRule:
 					if (AFList is AFNotificationRules)
 						parentIdentity = AFIdentity.NotificationRule;
 					break;
-				case AFIdentity.ReferenceTypeCategory:
+				case AFIdentity.CategoryReferenceType:
 					if (AFList is AFReferenceTypes)
 						parentIdentity = AFIdentity.ReferenceType;
 					break;
-				case AFIdentity.TableCategory:
+				case AFIdentity.CategoryTable:
 					if (AFList is AFTables)
 						parentIdentity = AFIdentity.Table;
 					break;
 
 				// Do not support any of these children
-				case AFIdentity.AnalysisCategory:
+				case AFIdentity.CategoryAnalysis:
 				case AFIdentity.NotificationCategory:
 				case AFIdentity.NotificationContactTemplateCategory:
 				default:

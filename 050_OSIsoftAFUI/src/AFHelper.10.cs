@@ -74,12 +74,12 @@ namespace OSIsoft.AF.UI
 
         public static bool NotificationTemplatesSupported(PISystem system)
         {
-            return SupportsFeature(system, PISystemFeatures.NotificationContactTemplate);
+            return SupportsFeature(system, PISystemFeatures.NotificationTemplate);
         }
 
         public static bool NotificationsInMigrationState(PISystem system)
         {
-            return SupportsFeature(system, PISystemFeatures.NotificationContactTemplate) && SupportsFeature(system, PISystemFeatures.MigratedDefaultNotificationSupport);
+            return SupportsFeature(system, PISystemFeatures.NotificationTemplate) && SupportsFeature(system, PISystemFeatures.MigratedDefaultNotificationSupport);
         }
 
         internal static bool SupportsSetValue(AFAttribute attribute, bool bWaitingException, object AFContext)
@@ -759,7 +759,7 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.AttributeTemplate:
                 case AFIdentity.PIPointAttribute:
                 case AFIdentity.AttributeTemplateAndPathAttribute:
-                case AFIdentity.AttributeCategory:
+                case AFIdentity.CategoryAttribute:
                     collectionIdentity = AFIdentity.AttributeTemplateAndPathAttribute;
                     break;
                 case AFIdentity.NotificationReportAndCategories:
@@ -769,7 +769,7 @@ namespace OSIsoft.AF.UI
                     collectionIdentity = AFIdentity.NotificationReportAndCategories;
                     break;
                 case AFIdentity.NotificationRulesTemplate:
-                case AFIdentity.NotificationRuleCategory:
+                case AFIdentity.CategoryNotificationRule:
                 case AFIdentity.Notification:
                 case AFIdentity.NotificationAndCategories:
                     collectionIdentity = AFIdentity.NotificationAndCategories;

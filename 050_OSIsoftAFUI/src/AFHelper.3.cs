@@ -43,9 +43,9 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.Category:
                 // Every category flavour, including event-frame ones, shares the single Categories
                 // security area.
-                case AFIdentity.ElementCategory:
+                case AFIdentity.CategoryElement:
                 case AFIdentity.ElementAttributeCategory:
-                case AFIdentity.AttributeCategory:
+                case AFIdentity.CategoryAttribute:
                 case AFIdentity.EventFrameAttributeCategory:
                 case AFIdentity.EventFrameCategory:
                     item = AFSecurityItem.Categories;
@@ -149,9 +149,9 @@ namespace OSIsoft.AF.UI
                         item = AFSecurityItem.AnalysisTemplates;
                         break;
                     case AFIdentity.Categories:
-                    case AFIdentity.ElementCategories:
+                    case AFIdentity.CategoriesElement:
                     case AFIdentity.ElementAttributeCategories:
-                    case AFIdentity.AttributeCategories:
+                    case AFIdentity.CategoriesAttribute:
                     case AFIdentity.EventFrameAttributeCategories:
                     case AFIdentity.EventFrameCategories:
 	                case AFIdentity.CategoryList:
@@ -429,7 +429,7 @@ namespace OSIsoft.AF.UI
                         owner = afc.Database;
                     }
                     break;
-                case AFIdentity.ElementCategories:
+                case AFIdentity.CategoriesElement:
                     if (afList is AFCategories afec)
                     {
                         owner = afec.Database;
@@ -449,7 +449,7 @@ namespace OSIsoft.AF.UI
                         owner = afefc.Database;
                     }
                     break;
-                case AFIdentity.AttributeCategories:
+                case AFIdentity.CategoriesAttribute:
                     if (afList is AFCategories afatc)
                     {
                         owner = afatc.Database;
@@ -503,25 +503,25 @@ namespace OSIsoft.AF.UI
 	                    owner = libraries.PISystem;
                     }
                     break;
-                case AFIdentity.AnalysisRulePlugIns:
+                case AFIdentity.PlugInsAnalysisRule:
 	                if (afList is AFPlugIns plugIns)
                     {
 	                    owner = plugIns.PISystem;
                     }
                     break;
-                case AFIdentity.DeliveryChannelPlugIns:
+                case AFIdentity.PlugInsDeliveryChannel:
 	                if (afList is AFPlugIns deliveryChannelPlugIns)
                     {
 	                    owner = deliveryChannelPlugIns.PISystem;
                     }
                     break;
-                case AFIdentity.TimeRulePlugIns:
+                case AFIdentity.PlugInsTimeRule:
                     if (afList is AFPlugIns timeRulePlugIns)
                     {
                         owner = timeRulePlugIns.PISystem;
                     }
                     break;
-                case AFIdentity.DataReferencePlugIns:
+                case AFIdentity.PlugInsDataReference:
 	                if (afList is AFPlugIns dataReferencePlugIns)
                     {
 	                    owner = dataReferencePlugIns.PISystem;
@@ -820,13 +820,13 @@ namespace OSIsoft.AF.UI
                     break;
                 case AFIdentity.Categories: belongs = (identity == AFIdentity.Category);
                     break;
-                case AFIdentity.ElementCategories: belongs = (identity == AFIdentity.ElementCategory);
+                case AFIdentity.CategoriesElement: belongs = (identity == AFIdentity.CategoryElement);
                     break;
                 case AFIdentity.ElementAttributeCategories: belongs = (identity == AFIdentity.ElementAttributeCategory);
                     break;
                 case AFIdentity.EventFrameCategories: belongs = (identity == AFIdentity.EventFrameCategory);
                     break;
-                case AFIdentity.AttributeCategories: belongs = (identity == AFIdentity.AttributeCategory);
+                case AFIdentity.CategoriesAttribute: belongs = (identity == AFIdentity.CategoryAttribute);
                     break;
                 case AFIdentity.EventFrameAttributeCategories: belongs = (identity == AFIdentity.EventFrameAttributeCategory);
                     break;
@@ -859,13 +859,13 @@ namespace OSIsoft.AF.UI
                     break;
                 case AFIdentity.NoteTemplates: belongs = (identity == AFIdentity.NoteTemplate);
                     break;
-                case AFIdentity.AnalysisRulePlugIns: belongs = (identity == AFIdentity.AnalysisRulePlugIn);
+                case AFIdentity.PlugInsAnalysisRule: belongs = (identity == AFIdentity.PlugInAnalysisRule);
                     break;
-                case AFIdentity.DeliveryChannelPlugIns: belongs = (identity == AFIdentity.DeliveryChannelPlugIn);
+                case AFIdentity.PlugInsDeliveryChannel: belongs = (identity == AFIdentity.PlugInDeliveryChannel);
                     break;
-                case AFIdentity.TimeRulePlugIns: belongs = (identity == AFIdentity.TimeRulePlugIn);
+                case AFIdentity.PlugInsTimeRule: belongs = (identity == AFIdentity.PlugInTimeRule);
                     break;
-                case AFIdentity.DataReferencePlugIns: belongs = (identity == AFIdentity.DataReferencePlugIn);
+                case AFIdentity.PlugInsDataReference: belongs = (identity == AFIdentity.PlugInDataReference);
                     break;
                 case AFIdentity.Ports: belongs = (identity == AFIdentity.Port);
                     break;

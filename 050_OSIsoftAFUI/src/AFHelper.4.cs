@@ -30,7 +30,7 @@ namespace OSIsoft.AF.UI
                 AFIdentity identity = GetIdentity(afobject);
                 switch (identity)
                 {
-                    case AFIdentity.PISystem:
+                    case AFIdentity.System:
                         // PISystem and PIServer objects are owned by the static PISystems and
                         // PIServers lists of this helper, not by any parent object.
                         retVal = PISystems;
@@ -108,30 +108,30 @@ namespace OSIsoft.AF.UI
                         break;
 
                     // Category case statements
-                    case AFIdentity.AnalysisCategory:
+                    case AFIdentity.CategoryAnalysis:
                         // Every category kind is cast to AFCategory and then sent to the matching
                         // per-kind list on its database. The identity alone decides which list is
                         // returned.
                         retVal = (afobject as AFCategory).Database.AnalysisCategories;
                         break;
 
-                    case AFIdentity.AttributeCategory:
+                    case AFIdentity.CategoryAttribute:
                         retVal = (afobject as AFCategory).Database.AttributeCategories;
                         break;
 
-                    case AFIdentity.ElementCategory:
+                    case AFIdentity.CategoryElement:
                         retVal = (afobject as AFCategory).Database.ElementCategories;
                         break;
 
-                    case AFIdentity.NotificationRuleCategory:
+                    case AFIdentity.CategoryNotificationRule:
                         retVal = (afobject as AFCategory).Database.NotificationRuleCategories;
                         break;
 
-                    case AFIdentity.ReferenceTypeCategory:
+                    case AFIdentity.CategoryReferenceType:
                         retVal = (afobject as AFCategory).Database.ReferenceTypeCategories;
                         break;
 
-                    case AFIdentity.TableCategory:
+                    case AFIdentity.CategoryTable:
                         retVal = (afobject as AFCategory).Database.TableCategories;
                         break;
 
@@ -178,15 +178,15 @@ namespace OSIsoft.AF.UI
                         retVal = (afobject as AFPlugIn).PISystem.AnalysisRulePlugIns;
                         break;
 
-                    case AFIdentity.DataReferencePlugIn:
+                    case AFIdentity.PlugInDataReference:
                         retVal = (afobject as AFPlugIn).PISystem.DataReferencePlugIns;
                         break;
 
-                    case AFIdentity.DeliveryChannelPlugIn:
+                    case AFIdentity.PlugInDeliveryChannel:
                         retVal = (afobject as AFPlugIn).PISystem.DeliveryChannelPlugIns;
                         break;
 
-                    case AFIdentity.TimeRulePlugIn:
+                    case AFIdentity.PlugInTimeRule:
                         retVal = (afobject as AFPlugIn).PISystem.TimeRulePlugIns;
                         break;
 
@@ -359,7 +359,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.AnalysisCategory:
+                case AFIdentity.CategoryAnalysis:
                     if (parent is AFDatabase)
                     {
                         retVal = (parent as AFDatabase).AnalysisCategories;
@@ -370,7 +370,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.AttributeCategory:
+                case AFIdentity.CategoryAttribute:
                     if (parent is AFDatabase)
                     {
                         retVal = (parent as AFDatabase).AttributeCategories;
@@ -381,7 +381,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.ElementCategory:
+                case AFIdentity.CategoryElement:
                     if (parent is AFDatabase)
                     {
                         retVal = (parent as AFDatabase).ElementCategories;
@@ -392,7 +392,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.NotificationRuleCategory:
+                case AFIdentity.CategoryNotificationRule:
                     if (parent is AFDatabase)
                     {
                         retVal = (parent as AFDatabase).NotificationRuleCategories;
@@ -403,7 +403,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.ReferenceTypeCategory:
+                case AFIdentity.CategoryReferenceType:
                     if (parent is AFDatabase)
                     {
                         retVal = (parent as AFDatabase).ReferenceTypeCategories;
@@ -414,7 +414,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.TableCategory:
+                case AFIdentity.CategoryTable:
                     if (parent is AFDatabase)
                     {
                         retVal = (parent as AFDatabase).TableCategories;
@@ -600,7 +600,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.DataReferencePlugIn:
+                case AFIdentity.PlugInDataReference:
                     if (parent is PISystem)
                     {
                         retVal = (parent as PISystem).DataReferencePlugIns;
@@ -611,7 +611,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.DeliveryChannelPlugIn:
+                case AFIdentity.PlugInDeliveryChannel:
                     if (parent is PISystem)
                     {
                         retVal = (parent as PISystem).DeliveryChannelPlugIns;
@@ -622,7 +622,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.TimeRulePlugIn:
+                case AFIdentity.PlugInTimeRule:
                     if (parent is PISystem)
                     {
                         retVal = (parent as PISystem).TimeRulePlugIns;
@@ -670,7 +670,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.PISystem:
+                case AFIdentity.System:
                     if (parent is AF.PISystems)
                     {
                         retVal = parent;

@@ -55,11 +55,11 @@ namespace OSIsoft.AF.UI
           return AFIdentity.AnalysisTemplate;
 
         case AFIdentity.PlugIns:
-        case AFIdentity.AnalysisRulePlugIns:
+        case AFIdentity.PlugInsAnalysisRule:
           return AFIdentity.PlugIn;
 
-        case AFIdentity.DataReferencePlugIns:
-          return AFIdentity.DataReferencePlugIn;
+        case AFIdentity.PlugInsDataReference:
+          return AFIdentity.PlugInDataReference;
 
         case AFIdentity.BaseElements:
           return AFIdentity.BaseElement;
@@ -70,17 +70,17 @@ namespace OSIsoft.AF.UI
         case AFIdentity.AttributeTemplates:
           return AFIdentity.AttributeTemplate;
 
-        case AFIdentity.ElementCategories:
-          return AFIdentity.ElementCategory;
+        case AFIdentity.CategoriesElement:
+          return AFIdentity.CategoryElement;
 
-        case AFIdentity.AttributeCategories:
-          return AFIdentity.AttributeCategory;
+        case AFIdentity.CategoriesAttribute:
+          return AFIdentity.CategoryAttribute;
 
-        case AFIdentity.AnalysisCategories:
-          return AFIdentity.AnalysisCategory;
+        case AFIdentity.CategoriesAnalysis:
+          return AFIdentity.CategoryAnalysis;
 
-        case AFIdentity.TableCategories:
-          return AFIdentity.TableCategory;
+        case AFIdentity.CategoriesTable:
+          return AFIdentity.CategoryTable;
 
         case AFIdentity.Elements:
           return AFIdentity.Element;
@@ -109,11 +109,11 @@ namespace OSIsoft.AF.UI
         case AFIdentity.NotificationCategories:
           return AFIdentity.NotificationCategory;
 
-        case AFIdentity.TimeRulePlugIns:
-          return AFIdentity.TimeRulePlugIn;
+        case AFIdentity.PlugInsTimeRule:
+          return AFIdentity.PlugInTimeRule;
 
-        case AFIdentity.DeliveryChannelPlugIns:
-          return AFIdentity.DeliveryChannelPlugIn;
+        case AFIdentity.PlugInsDeliveryChannel:
+          return AFIdentity.PlugInDeliveryChannel;
 
         case AFIdentity.SecurityIdentities:
           return AFIdentity.SecurityIdentity;
@@ -247,9 +247,9 @@ namespace OSIsoft.AF.UI
       AFIdentity itemidentity = afSearchObject is AFIdentity ? (AFIdentity)afSearchObject : AFIdentity.None;
 
       // A bare AFIdentity value sets the search flag and leaves the criteria object null. For
-      // example, passing AFIdentity.ElementCategory turns on SearchByCategory with no category
+      // example, passing AFIdentity.CategoryElement turns on SearchByCategory with no category
       // set. An object that matches no branch gives a plain search under the root.
-      if (afSearchObject is AFCategory || itemidentity == AFIdentity.ElementCategory)
+      if (afSearchObject is AFCategory || itemidentity == AFIdentity.CategoryElement)
       {
         // Save the search parameter.
         search.ElementCategory = afSearchObject as AFCategory;  // Set the category search.
@@ -306,7 +306,7 @@ namespace OSIsoft.AF.UI
 
       // Event frame searches also filter by element category and element template. Unlike element
       // searches, layers are not handled, so an AFLayer falls through with no filter flag set.
-      if (afSearchObject is AFCategory || itemidentity == AFIdentity.ElementCategory)
+      if (afSearchObject is AFCategory || itemidentity == AFIdentity.CategoryElement)
       {
         // Save the search parameter.
         search.ElementCategory = afSearchObject as AFCategory;  // Set the category search.

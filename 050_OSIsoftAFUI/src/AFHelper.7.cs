@@ -448,7 +448,7 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.NotificationRule:
                     // Notification rule categories are only read when the server supports the
                     // feature. Otherwise the result stays null.
-                    if (database.PISystem.Supports(PISystemFeatures.NotificationsImprovements))
+                    if (database.PISystem.Supports(PISystemFeatures.NotificationRule))
                         category = database.NotificationRuleCategories[name];
                     break;
                 case AFIdentity.ReferenceType:
@@ -456,7 +456,7 @@ namespace OSIsoft.AF.UI
                     category = database.ReferenceTypeCategories[name];
                     break;
                 case AFIdentity.Table:
-                case AFIdentity.TableCategory:
+                case AFIdentity.CategoryTable:
                     category = database.TableCategories[name];
                     break;
             }
@@ -499,7 +499,7 @@ namespace OSIsoft.AF.UI
                     break;
                 case AFIdentity.NotificationRuleTemplate:
                 case AFIdentity.NotificationRule:
-                    if (database.PISystem.Supports(PISystemFeatures.NotificationsImprovements))
+                    if (database.PISystem.Supports(PISystemFeatures.NotificationRule))
                         category = database.NotificationRuleCategories[id];
                     break;
                 case AFIdentity.ReferenceType:
@@ -507,7 +507,7 @@ namespace OSIsoft.AF.UI
                     category = database.ReferenceTypeCategories[id];
                     break;
                 case AFIdentity.Table:
-                case AFIdentity.TableCategory:
+                case AFIdentity.CategoryTable:
                     category = database.TableCategories[id];
                     break;
             }

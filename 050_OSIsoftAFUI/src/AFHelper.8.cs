@@ -21,7 +21,7 @@ namespace OSIsoft.AF.UI
 	/// <summary>
 	/// Misc helper methods which might be usefull.
 	/// </summary>
-	public static class AFHelper
+	public static partial class AFHelper
 	{
 		/// <summary>
 		/// Creates an appropriate named collection list for the given identity.
@@ -65,17 +65,17 @@ namespace OSIsoft.AF.UI
 					break;
 				// All category identities share the AFCategory item type; each keeps its own
 				// identity so the list knows which kind of category it holds.
-				case AFIdentity.AnalysisCategory:
-					list = new AFNamedCollectionList<AFCategory>(AFIdentity.AnalysisCategory, parent);
+				case AFIdentity.CategoryAnalysis:
+					list = new AFNamedCollectionList<AFCategory>(AFIdentity.CategoryAnalysis, parent);
 					break;
-				case AFIdentity.AttributeCategory:
-					list = new AFNamedCollectionList<AFCategory>(AFIdentity.AttributeCategory, parent);
+				case AFIdentity.CategoryAttribute:
+					list = new AFNamedCollectionList<AFCategory>(AFIdentity.CategoryAttribute, parent);
 					break;
-				case AFIdentity.ElementCategory:
+				case AFIdentity.CategoryElement:
 				// The plural identity is folded into the singular one, so the list always reports
 				// ElementCategory.
-				case AFIdentity.ElementCategories:
-					list = new AFNamedCollectionList<AFCategory>(AFIdentity.ElementCategory, parent);
+				case AFIdentity.CategoriesElement:
+					list = new AFNamedCollectionList<AFCategory>(AFIdentity.CategoryElement, parent);
 					break;
 				case AFIdentity.EventFrameCategory:
 					list = new AFNamedCollectionList<AFCategory>(AFIdentity.EventFrameCategory, parent);
@@ -83,8 +83,8 @@ namespace OSIsoft.AF.UI
 				case AFIdentity.NotificationCategory:
 					list = new AFNamedCollectionList<AFCategory>(AFIdentity.NotificationCategory, parent);
 					break;
-				case AFIdentity.ReferenceTypeCategory:
-					list = new AFNamedCollectionList<AFCategory>(AFIdentity.ReferenceTypeCategory, parent);
+				case AFIdentity.CategoryReferenceType:
+					list = new AFNamedCollectionList<AFCategory>(AFIdentity.CategoryReferenceType, parent);
 					break;
 				case AFIdentity.Connection :
 					list = new AFCollectionList<AFConnection>(AFIdentity.Connection, parent);
@@ -134,19 +134,19 @@ namespace OSIsoft.AF.UI
 				case AFIdentity.NotificationRule:
 					list = new AFNamedCollectionList<AFNotificationRule>(AFIdentity.NotificationRule, parent);
 					break;
-				case AFIdentity.AFNotificationContact:
-					list = new AFNamedCollectionList<AFNotificationContact>(AFIdentity.AFNotificationContact, parent);
+				case AFIdentity.NotificationContact:
+					list = new AFNamedCollectionList<AFNotificationContact>(AFIdentity.NotificationContact, parent);
 					break;
                 case AFIdentity.NotificationRuleSubscriber:
                     list = new AFNamedCollectionList<AFNotificationRuleSubscriber>(AFIdentity.NotificationRuleSubscriber, parent);
                     break;
-				case AFIdentity.AFNotificationContactTemplate:
-					list = new AFNamedCollectionList<AFNotificationContactTemplate>(AFIdentity.AFNotificationContactTemplate, parent);
+				case AFIdentity.NotificationContactTemplate:
+					list = new AFNamedCollectionList<AFNotificationContactTemplate>(AFIdentity.NotificationContactTemplate, parent);
 					break;
 				// NotificationContacts builds the same list as AFNotificationContact and reports
 				// the AFNotificationContact identity, not NotificationContacts.
 				case AFIdentity.NotificationContacts:
-					list = new AFNamedCollectionList<AFNotificationContact>(AFIdentity.AFNotificationContact, parent);
+					list = new AFNamedCollectionList<AFNotificationContact>(AFIdentity.NotificationContact, parent);
 					break;
 				// The NotificationResult identity holds delivery formats, so the item type here is
 				// AFDeliveryFormat.
@@ -161,20 +161,20 @@ namespace OSIsoft.AF.UI
 					break;
 				// The four plug-in identities share AFPlugIn as item type but keep their own
 				// identities.
-				case AFIdentity.AnalysisRulePlugIn:
-					list = new AFNamedCollectionList<AFPlugIn>(AFIdentity.AnalysisRulePlugIn, parent);
+				case AFIdentity.PlugInAnalysisRule:
+					list = new AFNamedCollectionList<AFPlugIn>(AFIdentity.PlugInAnalysisRule, parent);
 					break;
-				case AFIdentity.DeliveryChannelPlugIn:
-					list = new AFNamedCollectionList<AFPlugIn>(AFIdentity.DeliveryChannelPlugIn, parent);
+				case AFIdentity.PlugInDeliveryChannel:
+					list = new AFNamedCollectionList<AFPlugIn>(AFIdentity.PlugInDeliveryChannel, parent);
 					break;
-				case AFIdentity.TimeRulePlugIn:
-					list = new AFNamedCollectionList<AFPlugIn>(AFIdentity.TimeRulePlugIn, parent);
+				case AFIdentity.PlugInTimeRule:
+					list = new AFNamedCollectionList<AFPlugIn>(AFIdentity.PlugInTimeRule, parent);
 					break;
-				case AFIdentity.DataReferencePlugIn:
-					list = new AFNamedCollectionList<AFPlugIn>(AFIdentity.DataReferencePlugIn, parent);
+				case AFIdentity.PlugInDataReference:
+					list = new AFNamedCollectionList<AFPlugIn>(AFIdentity.PlugInDataReference, parent);
 					break;
-				case AFIdentity.AFPort:
-					list = new AFNamedCollectionList<AFPort>(AFIdentity.AFPort, parent);
+				case AFIdentity.Port:
+					list = new AFNamedCollectionList<AFPort>(AFIdentity.Port, parent);
 					break;
 				case AFIdentity.ReferenceType:
 					list = new AFNamedCollectionList<AFReferenceType>(AFIdentity.ReferenceType, parent);
@@ -188,8 +188,8 @@ namespace OSIsoft.AF.UI
 				case AFIdentity.SecurityMapping:
 					list = new AFNamedCollectionList<AFSecurityMapping>(AFIdentity.SecurityMapping, parent);
 					break;
-				case AFIdentity.PISystem:
-					list = new AFNamedCollectionList<PISystem>(AFIdentity.PISystem, parent);
+				case AFIdentity.System:
+					list = new AFNamedCollectionList<PISystem>(AFIdentity.System, parent);
 					break;
 				// This is the only case that gives a plain generic list: it is not tied to the
 				// parent and carries no identity, so any parent passed in is ignored for points.
@@ -272,14 +272,14 @@ namespace OSIsoft.AF.UI
 				case AFIdentity.Case :
 					comparer = new NumericStringComparer<AFCase>();
 					break;
-				case AFIdentity.AnalysisCategory:
-				case AFIdentity.AttributeCategory:
+				case AFIdentity.CategoryAnalysis:
+				case AFIdentity.CategoryAttribute:
 				// ElementCategories has no case here, so it yields null even though
 				// GetNamedCollection maps it to a category list.
-				case AFIdentity.ElementCategory:
+				case AFIdentity.CategoryElement:
 				case AFIdentity.EventFrameCategory:
 				case AFIdentity.NotificationCategory:
-				case AFIdentity.ReferenceTypeCategory:
+				case AFIdentity.CategoryReferenceType:
 					comparer = new NumericStringComparer<AFCategory>();
 					break;
 				case AFIdentity.Connection :
@@ -334,10 +334,10 @@ namespace OSIsoft.AF.UI
                     break;
 				// Each case must give the item type that GetNamedCollection puts in the list for
 				// the same identity, so that the comparer matches the list's items.
-				case AFIdentity.AFNotificationContact :
+				case AFIdentity.NotificationContact :
 				// The contact template identity is sorted with the contact comparer, not one built
 				// for the template type.
-				case AFIdentity.AFNotificationContactTemplate:
+				case AFIdentity.NotificationContactTemplate:
 				case AFIdentity.NotificationContacts:
 					comparer = new NumericStringComparer<AFNotificationContact>();
 					break;
@@ -350,13 +350,13 @@ namespace OSIsoft.AF.UI
 				case AFIdentity.NotificationRuleTemplate :
 					comparer = new NumericStringComparer<AFNotificationRuleTemplate>();
 					break;
-				case AFIdentity.AnalysisRulePlugIn :
-				case AFIdentity.DeliveryChannelPlugIn :
-				case AFIdentity.TimeRulePlugIn :
-				case AFIdentity.DataReferencePlugIn :
+				case AFIdentity.PlugInAnalysisRule :
+				case AFIdentity.PlugInDeliveryChannel :
+				case AFIdentity.PlugInTimeRule :
+				case AFIdentity.PlugInDataReference :
 					comparer = new NumericStringComparer<AFPlugIn>();
 					break;
-				case AFIdentity.AFPort :
+				case AFIdentity.Port :
 					comparer = new NumericStringComparer<AFPort>();
 					break;
 				case AFIdentity.ReferenceType :
@@ -371,7 +371,7 @@ namespace OSIsoft.AF.UI
 				case AFIdentity.SecurityMapping :
 					comparer = new NumericStringComparer<AFSecurityMapping>();
 					break;
-				case AFIdentity.PISystem :
+				case AFIdentity.System :
 					comparer = new NumericStringComparer<PISystem>();
 					break;
 				case AFIdentity.Table :

@@ -282,7 +282,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
                 case AFIdentity.Analysis:
-                    if (collectionIdentity == AFIdentity.AnalysisCategory)
+                    if (collectionIdentity == AFIdentity.CategoryAnalysis)
                     {
                         collection = ((AFAnalysis)collectionOwner).Categories;
                     }
@@ -294,7 +294,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
                 case AFIdentity.AnalysisTemplate:
-                    if (collectionIdentity == AFIdentity.AnalysisCategory)
+                    if (collectionIdentity == AFIdentity.CategoryAnalysis)
                     {
                         collection = ((AFAnalysisTemplate)collectionOwner).Categories;
                     }
@@ -306,13 +306,13 @@ namespace OSIsoft.AF.UI
                     }
                     break;
                 case AFIdentity.Attribute:
-                    if (collectionIdentity == AFIdentity.AttributeCategory)
+                    if (collectionIdentity == AFIdentity.CategoryAttribute)
                     {
                         collection = ((AFAttribute)collectionOwner).Categories;
                     }
                     break;
                 case AFIdentity.AttributeTemplate:
-                    if (collectionIdentity == AFIdentity.AttributeCategory)
+                    if (collectionIdentity == AFIdentity.CategoryAttribute)
                     {
                         collection = ((AFAttributeTemplate)collectionOwner).Categories;
                     }
@@ -330,7 +330,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
                 case AFIdentity.BaseElement:
-                    if (collectionIdentity == AFIdentity.ElementCategory)
+                    if (collectionIdentity == AFIdentity.CategoryElement)
                     {
                         collection = ((AFBaseElement)collectionOwner).Categories;
                     }
@@ -377,20 +377,20 @@ namespace OSIsoft.AF.UI
                         collection = ((AFCase)collectionOwner).Layers;
                     }
                     break;
-                case AFIdentity.AnalysisCategories:
-                    if (collectionIdentity == AFIdentity.AnalysisCategory)
+                case AFIdentity.CategoriesAnalysis:
+                    if (collectionIdentity == AFIdentity.CategoryAnalysis)
                     {
                         collection = collectionOwner as IList;
                     }
                     break;
-                case AFIdentity.AttributeCategories:
-                    if (collectionIdentity == AFIdentity.AttributeCategory)
+                case AFIdentity.CategoriesAttribute:
+                    if (collectionIdentity == AFIdentity.CategoryAttribute)
                     {
                         collection = collectionOwner as IList;
                     }
                     break;
-                case AFIdentity.ElementCategories:
-                    if (collectionIdentity == AFIdentity.ElementCategory)
+                case AFIdentity.CategoriesElement:
+                    if (collectionIdentity == AFIdentity.CategoryElement)
                     {
                         collection = collectionOwner as IList;
                     }
@@ -401,14 +401,14 @@ namespace OSIsoft.AF.UI
                         collection = collectionOwner as IList;
                     }
                     break;
-                case AFIdentity.ReferenceTypeCategories:
-                    if (collectionIdentity == AFIdentity.ReferenceTypeCategory)
+                case AFIdentity.CategoriesReferenceType:
+                    if (collectionIdentity == AFIdentity.CategoryReferenceType)
                     {
                         collection = collectionOwner as IList;
                     }
                     break;
-                case AFIdentity.TableCategories:
-                    if (collectionIdentity == AFIdentity.TableCategory)
+                case AFIdentity.CategoriesTable:
+                    if (collectionIdentity == AFIdentity.CategoryTable)
                     {
                         collection = collectionOwner as IList;
                     }
@@ -428,15 +428,15 @@ namespace OSIsoft.AF.UI
                     {
                         collection = ((AFDatabase)collectionOwner).Elements;
                     }
-                    else if (collectionIdentity == AFIdentity.AnalysisCategory)
+                    else if (collectionIdentity == AFIdentity.CategoryAnalysis)
                     {
                         collection = ((AFDatabase)collectionOwner).AnalysisCategories;
                     }
-                    else if (collectionIdentity == AFIdentity.AttributeCategory)
+                    else if (collectionIdentity == AFIdentity.CategoryAttribute)
                     {
                         collection = ((AFDatabase)collectionOwner).AttributeCategories;
                     }
-                    else if (collectionIdentity == AFIdentity.ElementCategory)
+                    else if (collectionIdentity == AFIdentity.CategoryElement)
                     {
                         collection = ((AFDatabase)collectionOwner).ElementCategories;
                     }
@@ -446,11 +446,11 @@ namespace OSIsoft.AF.UI
                         // categories list.
                         collection = ((AFDatabase)collectionOwner).NotificationRuleCategories;
                     }
-                    else if (collectionIdentity == AFIdentity.ReferenceTypeCategory)
+                    else if (collectionIdentity == AFIdentity.CategoryReferenceType)
                     {
                         collection = ((AFDatabase)collectionOwner).ReferenceTypeCategories;
                     }
-                    else if (collectionIdentity == AFIdentity.TableCategory)
+                    else if (collectionIdentity == AFIdentity.CategoryTable)
                     {
                         collection = ((AFDatabase)collectionOwner).TableCategories;
                     }
@@ -496,7 +496,7 @@ namespace OSIsoft.AF.UI
                     {
                         collection = ((AFElement)collectionOwner).Attributes;
                     }
-                    else if (collectionIdentity == AFIdentity.ElementCategory)
+                    else if (collectionIdentity == AFIdentity.CategoryElement)
                     {
                         collection = ((AFElement)collectionOwner).Categories;
                     }
@@ -514,7 +514,7 @@ namespace OSIsoft.AF.UI
                     {
                         collection = ((AFElementTemplate)collectionOwner).AttributeTemplates;
                     }
-                    else if (collectionIdentity == AFIdentity.ElementCategory)
+                    else if (collectionIdentity == AFIdentity.CategoryElement)
                     {
                         collection = ((AFElementTemplate)collectionOwner).Categories;
                     }
@@ -560,7 +560,7 @@ namespace OSIsoft.AF.UI
                     {
                         collection = ((AFEventFrame)collectionOwner).Attributes;
                     }
-                    else if (collectionIdentity == AFIdentity.ElementCategory)
+                    else if (collectionIdentity == AFIdentity.CategoryElement)
                     {
                         collection = ((AFEventFrame)collectionOwner).Categories;
                     }
@@ -618,7 +618,7 @@ namespace OSIsoft.AF.UI
                 // Notifications and notification rules share this case and are both cast to
                 // AFNotification.
                 case AFIdentity.NotificationRule:
-                    if (collectionIdentity == AFIdentity.ElementCategory)
+                    if (collectionIdentity == AFIdentity.CategoryElement)
                     {
                         collection = ((AFNotification)collectionOwner).Categories;
                     }
@@ -712,7 +712,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
                 case AFIdentity.Port:
-                    if (collectionIdentity == AFIdentity.ElementCategory)
+                    if (collectionIdentity == AFIdentity.CategoryElement)
                     {
                         collection = ((AFPort)collectionOwner).AllowedElementCategories;
                     }
@@ -724,7 +724,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
                 case AFIdentity.ReferenceType:
-                    if (collectionIdentity == AFIdentity.ReferenceTypeCategory)
+                    if (collectionIdentity == AFIdentity.CategoryReferenceType)
                     {
                         collection = ((AFReferenceType)collectionOwner).Categories;
                     }
@@ -759,20 +759,20 @@ namespace OSIsoft.AF.UI
                         collection = collectionOwner as IList;
                     }
                     break;
-                case AFIdentity.PISystem:
+                case AFIdentity.System:
                     if (collectionIdentity == AFIdentity.Database)
                     {
                         collection = ((PISystem)collectionOwner).Databases;
                     }
                     break;
-                case AFIdentity.PISystems:
-                    if (collectionIdentity == AFIdentity.PISystem)
+                case AFIdentity.Systems:
+                    if (collectionIdentity == AFIdentity.System)
                     {
                         collection = collectionOwner as IList;
                     }
                     break;
                 case AFIdentity.Table:
-                    if (collectionIdentity == AFIdentity.TableCategory)
+                    if (collectionIdentity == AFIdentity.CategoryTable)
                     {
                         collection = ((AFTable)collectionOwner).Categories;
                     }
@@ -800,7 +800,7 @@ namespace OSIsoft.AF.UI
                     {
                         collection = ((AFTransfer)collectionOwner).Attributes;
                     }
-                    else if (collectionIdentity == AFIdentity.ElementCategory)
+                    else if (collectionIdentity == AFIdentity.CategoryElement)
                     {
                         collection = ((AFTransfer)collectionOwner).Categories;
                     }

@@ -314,7 +314,7 @@ namespace OSIsoft.AF.UI
 				return AFIdentity.PIPointCollection;
 
 			if (afobject is PISystems)
-				return AFIdentity.PISystems;
+				return AFIdentity.Systems;
 
 			if (afobject is AFNamedCollectionList<AFCase>)
 				return AFIdentity.Cases;
@@ -530,13 +530,13 @@ namespace OSIsoft.AF.UI
 
 					return AFIdentity.None;
 				}
-				else if (afList != null && afList.ItemIdentity == AFIdentity.AFElement && !(list is AFElements) && list.Count > 0)
+				else if (afList != null && afList.ItemIdentity == AFIdentity.Element && !(list is AFElements) && list.Count > 0)
 				{
 					foreach (AFElement element in list)
 					{
 						if (element.Identity != AFIdentity.Model)
 						{
-							return AFIdentity.AFElement;
+							return AFIdentity.Element;
 						}
 					}
 
@@ -565,11 +565,11 @@ namespace OSIsoft.AF.UI
 						}
 						if (list is AFNamedCollectionList<AFElement>)
 						{
-							return AFIdentity.AFElement;
+							return AFIdentity.Element;
 						}
 						if (list is AFNamedCollectionList<AFBaseElement>)
 						{
-							return AFIdentity.AFBaseElement;
+							return AFIdentity.BaseElement;
 						}
 						if (list is AFNamedCollectionList<AFElementTemplate>)
 						{
@@ -581,11 +581,11 @@ namespace OSIsoft.AF.UI
 						}
 						if (list is AFNamedCollectionList<AFDatabase>)
 						{
-							return AFIdentity.AFDatabase;
+							return AFIdentity.Database;
 						}
 						if (list is AFNamedCollectionList<PISystem>)
 						{
-							return AFIdentity.PISystem;
+							return AFIdentity.System;
 						}
 						if (list is AFNamedCollectionList<AFReferenceType>)
 						{
@@ -644,11 +644,11 @@ namespace OSIsoft.AF.UI
 				// class or give up with None.
 				afid = GetIdentity(list[0]);
 
-				if (afid == AFIdentity.AFElement || afid == AFIdentity.Notification || afid == AFIdentity.SecurityGroupUser || afid == AFIdentity.Transfer || afid == AFIdentity.Case)
+				if (afid == AFIdentity.Element || afid == AFIdentity.Notification || afid == AFIdentity.SecurityGroupUser || afid == AFIdentity.Transfer || afid == AFIdentity.Case)
 				{
 					if (list is AFNamedCollectionList<AFBaseElement>)
 					{
-						return AFIdentity.AFBaseElement;
+						return AFIdentity.BaseElement;
 					}
 				}
 
@@ -656,7 +656,7 @@ namespace OSIsoft.AF.UI
 				// on the base class's identity. For example, [AFModel, AFElement] gives the
 				// AFElement identity when AFModel derives from AFElement. Unrelated types give
 				// None, but an AFDatabase item is passed over without ending the scan.
-				if (afid == AFIdentity.AFElement || afid == AFIdentity.Model || afid == AFIdentity.Transfer)
+				if (afid == AFIdentity.Element || afid == AFIdentity.Model || afid == AFIdentity.Transfer)
 				{
 					object curObject = list[0];
 
@@ -707,11 +707,11 @@ namespace OSIsoft.AF.UI
 			{
 				case AFIdentity.PISystemsCollection:
 				case AFIdentity.AFCollection:
-				case AFIdentity.PISystems:
+				case AFIdentity.Systems:
 				case AFIdentity.UOMs:
 				case AFIdentity.UOMClasses:
 				case AFIdentity.UOMGroupings:
-				case AFIdentity.AFDatabases:
+				case AFIdentity.Databases:
 				case AFIdentity.AFSBars:
 				case AFIdentity.Analyses:
 				case AFIdentity.AnalysisRules:
@@ -719,14 +719,14 @@ namespace OSIsoft.AF.UI
 				case AFIdentity.AttributeList:
 				case AFIdentity.Attributes:
 				case AFIdentity.AttributeTemplates:
-				case AFIdentity.AFBaseElements:
+				case AFIdentity.BaseElements:
 				case AFIdentity.Categories:
-				case AFIdentity.ElementCategories:
-				case AFIdentity.AttributeCategories:
-				case AFIdentity.AnalysisCategories:
-				case AFIdentity.TableCategories:
+				case AFIdentity.CategoriesElement:
+				case AFIdentity.CategoriesAttribute:
+				case AFIdentity.CategoriesAnalysis:
+				case AFIdentity.CategoriesTable:
 				case AFIdentity.Connections:
-				case AFIdentity.AFElements:
+				case AFIdentity.Elements:
 				case AFIdentity.ElementTemplates:
 				case AFIdentity.EnumerationSets:
 				case AFIdentity.Layers:
@@ -735,10 +735,10 @@ namespace OSIsoft.AF.UI
 				case AFIdentity.NotificationContactTemplates:
 				case AFIdentity.NotificationRules:
 				case AFIdentity.NotificationRuleSubscribers:
-				case AFIdentity.AnalysisRulePlugIns:
-				case AFIdentity.DataReferencePlugIns:
-				case AFIdentity.DeliveryChannelPlugIns:
-				case AFIdentity.TimeRulePlugIns:
+				case AFIdentity.PlugInsAnalysisRule:
+				case AFIdentity.PlugInsDataReference:
+				case AFIdentity.PlugInsDeliveryChannel:
+				case AFIdentity.PlugInsTimeRule:
 				case AFIdentity.Ports:
 				case AFIdentity.ReferenceTypes:
 				case AFIdentity.SecurityGroups:
@@ -777,8 +777,8 @@ namespace OSIsoft.AF.UI
 			// returned unchanged, and anything else gives None.
 			switch (identity)
 			{
-				case AFIdentity.PISystem:
-					return AFIdentity.PISystems;
+				case AFIdentity.System:
+					return AFIdentity.Systems;
 				case AFIdentity.AFSBar:
 					return AFIdentity.AFSBars;
 				case AFIdentity.Analysis:
@@ -787,10 +787,10 @@ namespace OSIsoft.AF.UI
 					return AFIdentity.AnalysisRules;
 				case AFIdentity.AnalysisTemplate:
 					return AFIdentity.AnalysisTemplates;
-				case AFIdentity.AFBaseElement:
-					return AFIdentity.AFBaseElements;
-				case AFIdentity.AFElement:
-					return AFIdentity.AFElements;
+				case AFIdentity.BaseElement:
+					return AFIdentity.BaseElements;
+				case AFIdentity.Element:
+					return AFIdentity.Elements;
 				case AFIdentity.Attribute:
 					return AFIdentity.Attributes;
 				case AFIdentity.AttributeTemplate:
@@ -799,30 +799,30 @@ namespace OSIsoft.AF.UI
 					return AFIdentity.Cases;
 				case AFIdentity.Category:
 				case AFIdentity.Categories:
-				case AFIdentity.ElementCategories:
-				case AFIdentity.AttributeCategories:
-				case AFIdentity.AnalysisCategories:
-				case AFIdentity.TableCategories:
+				case AFIdentity.CategoriesElement:
+				case AFIdentity.CategoriesAttribute:
+				case AFIdentity.CategoriesAnalysis:
+				case AFIdentity.CategoriesTable:
 				case AFIdentity.NotificationCategories:
 					return AFIdentity.Categories;
-				case AFIdentity.ElementCategory:
-					return AFIdentity.ElementCategories;
-				case AFIdentity.AttributeCategory:
-					return AFIdentity.AttributeCategories;
+				case AFIdentity.CategoryElement:
+					return AFIdentity.CategoriesElement;
+				case AFIdentity.CategoryAttribute:
+					return AFIdentity.CategoriesAttribute;
 				case AFIdentity.NotificationCategory:
 					return AFIdentity.NotificationCategories;
-				case AFIdentity.AnalysisCategory:
-					return AFIdentity.AnalysisCategories;
-				case AFIdentity.TableCategory:
-					return AFIdentity.TableCategories;
+				case AFIdentity.CategoryAnalysis:
+					return AFIdentity.CategoriesAnalysis;
+				case AFIdentity.CategoryTable:
+					return AFIdentity.CategoriesTable;
 				case AFIdentity.CollectiveMember:
 					return AFIdentity.CollectiveMembers;
 				case AFIdentity.Connection:
 					return AFIdentity.Connections;
 				case AFIdentity.Contact:
 					return AFIdentity.Contacts;
-				case AFIdentity.AFDatabase:
-					return AFIdentity.AFDatabases;
+				case AFIdentity.Database:
+					return AFIdentity.Databases;
 				case AFIdentity.ElementTemplate:
 					return AFIdentity.ElementTemplates;
 				case AFIdentity.EnumerationSet:
@@ -836,7 +836,7 @@ namespace OSIsoft.AF.UI
 				case AFIdentity.Member:
 					return AFIdentity.Members;
 				case AFIdentity.Model:
-					return AFIdentity.AFElements;
+					return AFIdentity.Elements;
 				case AFIdentity.Notification:
 					return AFIdentity.Notifications;
 				case AFIdentity.SecurityGroupUser:
@@ -851,18 +851,18 @@ namespace OSIsoft.AF.UI
 					return AFIdentity.PIIdentityMappings;
 				case AFIdentity.PIUser:
 					return AFIdentity.PIUsers;
-				case AFIdentity.AnalysisRulePlugIn:
-					return AFIdentity.AnalysisRulePlugIns;
-				case AFIdentity.DeliveryChannelPlugIn:
-					return AFIdentity.DeliveryChannelPlugIns;
-				case AFIdentity.TimeRulePlugIn:
-					return AFIdentity.TimeRulePlugIns;
-				case AFIdentity.DataReferencePlugIn:
-					return AFIdentity.DataReferencePlugIns;
-				case AFIdentity.AnalysisRulePlugIns:
-				case AFIdentity.DataReferencePlugIns:
-				case AFIdentity.DeliveryChannelPlugIns:
-				case AFIdentity.TimeRulePlugIns:
+				case AFIdentity.PlugInAnalysisRule:
+					return AFIdentity.PlugInsAnalysisRule;
+				case AFIdentity.PlugInDeliveryChannel:
+					return AFIdentity.PlugInsDeliveryChannel;
+				case AFIdentity.PlugInTimeRule:
+					return AFIdentity.PlugInsTimeRule;
+				case AFIdentity.PlugInDataReference:
+					return AFIdentity.PlugInsDataReference;
+				case AFIdentity.PlugInsAnalysisRule:
+				case AFIdentity.PlugInsDataReference:
+				case AFIdentity.PlugInsDeliveryChannel:
+				case AFIdentity.PlugInsTimeRule:
 					return AFIdentity.PlugInsCollection;
 				case AFIdentity.Port:
 					return AFIdentity.Ports;

@@ -198,7 +198,7 @@ namespace OSIsoft.AF.UI
                 // Blocks adding a new item only for a database or PI system collection that lists
                 // PI state sets, and only when exactly one row is not selected. With a single row
                 // selected, adding stays allowed.
-                menu.DoNotAddNewItemForObject = (identity == AFIdentity.Database || identity == AFIdentity.System) && AFHelper.GetListIdentity(mCollection) == AFIdentity.PIStateSet && !(this.SelectedItems.Count == 1);
+                menu.DoNotAddNewItemForObject = (identity == AFIdentity.Database || identity == AFIdentity.System) && AFHelper.GetListIdentity(mCollection) == AFIdentity.EnumerationSet && !(this.SelectedItems.Count == 1);
             }
         }
 

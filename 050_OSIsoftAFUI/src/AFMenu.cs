@@ -567,7 +567,7 @@ namespace OSIsoft.AF.UI
                     // identity before SetMenu(identity) runs.
                     identity = AFHelper.GetIdentity(this.afobject);
                     //Is this a search result?
-                    isSearchResult = identity == AFIdentity.AFSearchResult;
+                    isSearchResult = identity == AFIdentity.SearchResult;
 
                     object afObjectToCheck = afobject;
                     this.arrayCount = 0;
@@ -582,7 +582,7 @@ namespace OSIsoft.AF.UI
                         // example a list of attributes builds the AFAttribute menu in array mode.
                         identity = AFHelper.GetListIdentity((IList)afobject);
                     }
-                    else if (identity == AFIdentity.AFList || identity == AFIdentity.AFNamedCollectionList)
+                    else if (identity == AFIdentity.AFList || identity == AFIdentity.NamedCollectionList)
                     {
                         object owner = null;
                         IAFList aflist = afobject as IAFList;
@@ -641,17 +641,17 @@ namespace OSIsoft.AF.UI
                                 //Special handling to set the identity correctly if we're dealing with a list that we're able to resolve the owner for.
                                 //We need to do this since owners of lists contained within the search result are not the direct owner of the object.
                                 //We have to jump the gap to get the database that the search result query is querying.
-                                if (sid == AFIdentity.AFTransfer)
+                                if (sid == AFIdentity.Transfer)
                                 {
                                     afobject = aflist;
                                     identity = AFIdentity.AFTransferSearch;
                                 }
-                                else if (sid == AFIdentity.AFEventFrame)
+                                else if (sid == AFIdentity.EventFrame)
                                 {
                                     afobject = aflist;
                                     identity = AFIdentity.AFEventFrameSearch;
                                 }
-                                else if (sid == AFIdentity.AFElement)
+                                else if (sid == AFIdentity.Element)
                                 {
                                     afobject = aflist;
                                     identity = AFIdentity.AFElementSearch;
@@ -671,8 +671,8 @@ namespace OSIsoft.AF.UI
                             // Security checks use the searched database, because the search result
                             // object itself carries no edit rights.
                             afObjectToCheck = afSearchResult.Database;
-                            if (afSearchResult.SearchContentsIdentity != AFIdentity.AFTransfer
-                                && afSearchResult.SearchContentsIdentity != AFIdentity.AFEventFrame)
+                            if (afSearchResult.SearchContentsIdentity != AFIdentity.Transfer
+                                && afSearchResult.SearchContentsIdentity != AFIdentity.EventFrame)
                             {
                                 //The transfer and event frame searches do not have a '*Searches' class associated with them.
                                 //Instead, the search contents are based on their parent search.
@@ -799,7 +799,7 @@ namespace OSIsoft.AF.UI
         {
             AFIdentity afIdentity = AFHelper.GetIdentity(afobject);
             // This runs only for generic lists. Other identities leave the menu unchanged.
-            if (afIdentity != AFIdentity.AFNamedCollectionList && afIdentity != AFIdentity.AFList)
+            if (afIdentity != AFIdentity.NamedCollectionList && afIdentity != AFIdentity.AFList)
             {
                 return;
             }
@@ -810,12 +810,12 @@ namespace OSIsoft.AF.UI
             {
                 switch (aflist.ItemIdentity)
                 {
-                    case AFIdentity.AFElement:
+                    case AFIdentity.Element:
                         doSpecial = true;
                         this.isArray = true;
                         AddCollectionItems(Items, true, true, false);
                         break;
-                    case AFIdentity.AFTransfer:
+                    case AFIdentity.Transfer:
                         doSpecial = true;
                         this.isArray = true;
                         if (!ReadOnly)
@@ -825,7 +825,7 @@ namespace OSIsoft.AF.UI
                         AddCollectionItems(Items, true, true, true);
                         AddProperties(Items, false);
                         break;
-                    case AFIdentity.AFEventFrame:
+                    case AFIdentity.EventFrame:
                         doSpecial = true;
                         this.isArray = true;
                         if (!ReadOnly)
@@ -899,7 +899,7 @@ namespace OSIsoft.AF.UI
                                 }
 
                                 // check for collectives, and if no collective, then offer to create a collective
-                                if (!ReadOnly && pisys.ConnectionInfo.IsConnected && pisys.Collective == null && pisys.Security.HasAdmin && (pisys.Supports(AF.PISystemFeatures.Collectives) && AFMenu.AllowCollectiveConfiguration))
+                                if (!ReadOnly && pisys.ConnectionInfo.IsConnected && pisys.Collective == null && pisys.Security.HasAdmin && (pisys.Supports(AF.PISystemFeatures.HighAvailability) && AFMenu.AllowCollectiveConfiguration))
                                 {
                                     AddSeparator();
                                     AddMenuItem(Items, MenuCommand.CreateCollective);
@@ -1064,7 +1064,7 @@ namespace OSIsoft.AF.UI
                             }
                             AddCollectionItems(Items, true, true, true);
                             break;
-                        case AFIdentity.AFAnalysis:
+                        case AFIdentity.Analysis:
                             if (!readOnly && !this.isArray && ((AFAnalysis)this.afobject).Template == null)
                             {
                                 AddMenuItem(Items, MenuCommand.ConvertToTemplate);
@@ -1090,7 +1090,7 @@ namespace OSIsoft.AF.UI
                             }
                             AddCollectionItems(Items, true, true, true);
                             break;
-                        case AFIdentity.AFAnalysisTemplate:
+                        case AFIdentity.AnalysisTemplate:
                             {
                                 if (readOnlyCollection)
                                 {
@@ -1118,7 +1118,7 @@ namespace OSIsoft.AF.UI
                                 AddTransactableItems(Items, false);
                                 break;
                             }
-                        case AFIdentity.AFAttribute:
+                        case AFIdentity.Attribute:
                             {
                                 AFAttribute afAttribute = this.afobject as AFAttribute;
                                 bool isParentedByTemplate = false;
@@ -1311,7 +1311,7 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.AFAttributeServicesDirectory:
                             AddCollectionItems(Items, true, false, false);
                             break;
-                        case AFIdentity.AFAttributeTemplate:
+                        case AFIdentity.AttributeTemplate:
                             {
                                 AFAttributeTemplate afAttributeTemplate = this.afobject as AFAttributeTemplate;
                                 bool hasElement = false;
@@ -1416,7 +1416,7 @@ namespace OSIsoft.AF.UI
                             }
                             AddCollectionItems(Items, true, false, false);
                             break;
-                        case AFIdentity.AFAttributes:
+                        case AFIdentity.Attributes:
                             {
                                 AFAttributes attrs = afobject as AFAttributes;
                                 if (attrs != null)
@@ -1436,7 +1436,7 @@ namespace OSIsoft.AF.UI
                                 AddCollectionItems(Items, true, false, false);
                                 break;
                             }
-                        case AFIdentity.AFCase:
+                        case AFIdentity.Case:
                             if (!readOnly && (!isArray))
                             {
                                 AddMenuItem(this.Items, MenuCommand.NewCase);
@@ -1507,7 +1507,7 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.AFCategoryCaseDirectory:
                         case AFIdentity.AFCategoryElementDirectory:
                         case AFIdentity.AFCategoryElementTemplateDirectory:
-                        case AFIdentity.AFCategoryNotificationRule:
+                        case AFIdentity.CategoryNotificationRule:
                             // For these directories, New Category depends on the collection's
                             // rights and not on the selected item's rights.
                             if (!readOnlyCollection && !isArray)
@@ -1518,7 +1518,7 @@ namespace OSIsoft.AF.UI
                             AddTransactableItems(Items, false);
                             break;
                         case AFIdentity.AFList:
-                        case AFIdentity.AFNamedCollectionList:
+                        case AFIdentity.NamedCollectionList:
                             SetCollectionMenu(afobject);
                             break;
                         case AFIdentity.AFChildrenServices:
@@ -1560,7 +1560,7 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.AFCommentServices:
                             AddRefresh(Items, false);
                             break;
-                        case AFIdentity.AFDatabase:
+                        case AFIdentity.Database:
                             // Set As Default Database needs write access to the owning PI System,
                             // not only to the database.
                             if (!isArray && !AFHelper.IsDefaultDatabase((AFDatabase)this.afobject) && !AFHelper.IsSecurityReadOnly(AFHelper.GetPISystem(this.afobject)))
@@ -1582,7 +1582,7 @@ namespace OSIsoft.AF.UI
                             AddCollectionItems(Items, false, true, true);
                             break;
                         case AFIdentity.AFDirectoryAttributes:
-                        case AFIdentity.AFElement:
+                        case AFIdentity.Element:
                             // Elements shown in a case context, either as context or as owner, get
                             // case-specific entries instead of the full element menu.
                             if ((AFContext is AFCase) || (AFOwner is AFCase))
@@ -1624,7 +1624,7 @@ namespace OSIsoft.AF.UI
 
                             AddCollectionItems(Items, true, true, editSecurity);
                             break;
-                        case AFIdentity.AFElementTemplate:
+                        case AFIdentity.ElementTemplate:
                             {
                                 AFElementTemplate template = afobject as AFElementTemplate;
                                 ToolStripMenuItem newmenu = null;
@@ -1819,7 +1819,7 @@ namespace OSIsoft.AF.UI
                             }
                             AddNonTransactableItems(Items, false);
                             break;
-                        case AFIdentity.AFEventFrame:
+                        case AFIdentity.EventFrame:
                             AddEventFrameEntries();
                             break;
                         case AFIdentity.AFEventFrameServicesDirectory:
@@ -2023,7 +2023,7 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.AFPluginDirectoryNotificationTemplate:
                             AddRefresh(Items, false);
                             break;
-                        case AFIdentity.AFPort:
+                        case AFIdentity.Port:
                             {
                                 AFCase afCase = this.afcontext as AFCase;
 
@@ -2231,18 +2231,18 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.AFServerSearchResult:
                             AddCollectionItems(this.Items, false, false, false);
                             break;
-                        case AFIdentity.AFSearchResult:
+                        case AFIdentity.SearchResult:
                             AFSearchResult asr = afobject as AFSearchResult;
                             // Both the user flag and the computed read-only flag must allow it
                             // before New Transfer or New Event Frame is offered on a search
                             // result.
                             if (asr != null && !ReadOnly && !readOnly)
                             {
-                                if (asr.SearchContentsIdentity == AFIdentity.AFTransfer)
+                                if (asr.SearchContentsIdentity == AFIdentity.Transfer)
                                 {
                                     AddMenuItem(this.Items, MenuCommand.NewTransfer);
                                 }
-                                else if (asr.SearchContentsIdentity == AFIdentity.AFEventFrame)
+                                else if (asr.SearchContentsIdentity == AFIdentity.EventFrame)
                                 {
                                     AddMenuItem(this.Items, MenuCommand.NewEventFrame);
                                 }
@@ -2313,7 +2313,7 @@ namespace OSIsoft.AF.UI
                             AddCollectionItems(Items, true, true, true);
                             AddProperties(Items, false);
                             break;
-                        case AFIdentity.AFTransfer:
+                        case AFIdentity.Transfer:
                             if ((AFContext is AFCase))
                             {
                                 AddCaseElementItems();
@@ -2480,7 +2480,7 @@ namespace OSIsoft.AF.UI
                                 AddRefresh(Items, false);
                                 break;
                             }
-                        case AFIdentity.AFCollectiveMember:
+                        case AFIdentity.CollectiveMember:
                             {
                                 AFCollectiveMember member = (AFCollectiveMember)afobject;
                                 bool hasAdmin = AddNewSecondary(Items, member.Collective, false);
@@ -2844,7 +2844,7 @@ namespace OSIsoft.AF.UI
 
                 // New sibling elements or models are not offered when the owner is a list, event
                 // frame or transfer.
-                if (!this.readOnlyCollection && !readOnly_element && owner != AFIdentity.AFList && owner != AFIdentity.AFEventFrame && owner != AFIdentity.AFTransfer)
+                if (!this.readOnlyCollection && !readOnly_element && owner != AFIdentity.AFList && owner != AFIdentity.EventFrame && owner != AFIdentity.Transfer)
                 {
                     AddMenuItem(newMenu.DropDownItems, MenuCommand.NewElement);
                     AddMenuItem(newMenu.DropDownItems, MenuCommand.NewModel);
@@ -2878,9 +2878,9 @@ namespace OSIsoft.AF.UI
                     AddMenuItem(newMenu.DropDownItems, MenuCommand.NewEventFrame);
                 }
 
-                // If (1) we can generate event frames, (2) the selected Element isn't null, and (3) the owner identity is AFIdentity.AFEventFrame
+                // If (1) we can generate event frames, (2) the selected Element isn't null, and (3) the owner identity is AFIdentity.EventFrame
                 // and the owner specifically *IS* an AFEventFrame, then we can determine whether or not to display the 'Set Primary Element' menu option.
-                if ((!canGenerateEventFrame) && (element != null) && (owner == AFIdentity.AFEventFrame))
+                if ((!canGenerateEventFrame) && (element != null) && (owner == AFIdentity.EventFrame))
                 {
                     AFEventFrame ownerEventFrame = this.AFOwner as AFEventFrame;
                     if (ownerEventFrame != null && ownerEventFrame.Security.CanWrite == true &&
@@ -3595,7 +3595,7 @@ namespace OSIsoft.AF.UI
                 else if (cnt <= 0)
                 {
                     AFIdentity afid = AFHelper.GetIdentity(afobject);
-                    if (afid == AFIdentity.AFList || afid == AFIdentity.AFNamedCollectionList)
+                    if (afid == AFIdentity.AFList || afid == AFIdentity.NamedCollectionList)
                     {
                         AddMenuItem(Items, MenuCommand.Delete);
                     }
@@ -3728,7 +3728,7 @@ namespace OSIsoft.AF.UI
                     }
                 }
             }
-            else if (!readOnly && this.identity == AFIdentity.AFDatabase)
+            else if (!readOnly && this.identity == AFIdentity.Database)
             {
                 AddMenuItem(items, MenuCommand.CheckIn);
                 AddMenuItem(items, MenuCommand.UndoCheckOut);
@@ -3764,7 +3764,7 @@ namespace OSIsoft.AF.UI
                     AddSeparator(items);
                     // Delete Link replaces Delete for items reached through a parent element or a
                     // path, but not inside lists.
-                    if ((owner != AFIdentity.AFList && !(owner == AFIdentity.AFNamedCollectionList)) && deleteLink)
+                    if ((owner != AFIdentity.AFList && !(owner == AFIdentity.NamedCollectionList)) && deleteLink)
                     {
                         if ((this.AFContext is AFElement)
                             || (!string.IsNullOrEmpty(this.AFPath))
@@ -3838,7 +3838,7 @@ namespace OSIsoft.AF.UI
                             AddMenuItem(this.Items, MenuCommand.Delete);
                         }
                     }
-                    else if ((owner != AFIdentity.AFEventFrame && owner != AFIdentity.AFCase) || (!(this.AFObject is AFElement)))
+                    else if ((owner != AFIdentity.EventFrame && owner != AFIdentity.Case) || (!(this.AFObject is AFElement)))
                     {
                         AddMenuItem(this.Items, MenuCommand.Delete);
                     }
@@ -3933,7 +3933,7 @@ namespace OSIsoft.AF.UI
 
             // Properties is single-item only, except for attributes and attribute templates, which
             // support multi-edit.
-            if (!this.isArray || (this.identity == AFIdentity.AFAttribute || this.identity == AFIdentity.AFAttributeTemplate))
+            if (!this.isArray || (this.identity == AFIdentity.Attribute || this.identity == AFIdentity.AttributeTemplate))
             {
                 if (this.identity != AFIdentity.AFDirectoryElement && !AFSearchBase.IsSpecialInternalUse(this.afobject))
                 {
@@ -3989,9 +3989,9 @@ namespace OSIsoft.AF.UI
         {
             switch (identity)
             {
-                case AFIdentity.AFCase:
-                case AFIdentity.AFTransfer:
-                case AFIdentity.AFEventFrame:
+                case AFIdentity.Case:
+                case AFIdentity.Transfer:
+                case AFIdentity.EventFrame:
                     return true;
                 default:
                     break;
@@ -4003,11 +4003,11 @@ namespace OSIsoft.AF.UI
         {
             switch (identity)
             {
-                case AFIdentity.AFCase:
-                case AFIdentity.AFElement:
+                case AFIdentity.Case:
+                case AFIdentity.Element:
                 case AFIdentity.AFElementGroup:
-                case AFIdentity.AFTransfer:
-                case AFIdentity.AFEventFrame:
+                case AFIdentity.Transfer:
+                case AFIdentity.EventFrame:
                     return true;
                 default:
                     break;
@@ -4017,7 +4017,7 @@ namespace OSIsoft.AF.UI
 
         internal static bool ValidAcknowledgeItemIdentity(AFIdentity identity)
         {
-            if (identity == AFIdentity.AFEventFrame)
+            if (identity == AFIdentity.EventFrame)
                 return true;
             return false;
         }

@@ -58,82 +58,82 @@ namespace OSIsoft.AF.UI
                     switch (check.ItemIdentity)
                     {
                         // Check out multiple objects with a single call
-                        case AFIdentity.AFAnalysis:
+                        case AFIdentity.Analysis:
                             AFAnalysis.CheckOutAnalyses(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFAnalysisTemplate:
+                        case AFIdentity.AnalysisTemplate:
                             AFAnalysisTemplate.CheckOutAnalysisTemplates(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFCase:
+                        case AFIdentity.Case:
                             AFCase.CheckOutCases(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
                         // All category kinds share one bulk method, since each is an AFCategory
                         // whatever collection it belongs to.
-                        case AFIdentity.AFAttributeCategory:
+                        case AFIdentity.CategoryAttribute:
                         case AFIdentity.AFDatabaseCategory:
-                        case AFIdentity.AFElementCategory:
+                        case AFIdentity.CategoryElement:
                         case AFIdentity.AFEventFrameCategory:
                         case AFIdentity.AFTransferCategory:
                         case AFIdentity.AFElementTemplateCategory:
                             AFCategory.CheckOutCategories(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFContact:
+                        case AFIdentity.Contact:
                             AFContact.CheckOutContacts(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFElement:
+                        case AFIdentity.Element:
                             AFElement.CheckOutElements(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFElementTemplate:
+                        case AFIdentity.ElementTemplate:
                             AFElementTemplate.CheckOutElementTemplates(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFEnumerationSet:
+                        case AFIdentity.EnumerationSet:
                             AFEnumerationSet.CheckOutEnumerationSets(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFEventFrame:
+                        case AFIdentity.EventFrame:
                             AFEventFrame.CheckOutEventFrames(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFNotificationContactTemplate:
+                        case AFIdentity.NotificationContactTemplate:
                             AFNotificationContactTemplate.CheckOutNotificationContactTemplates(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFNotificationRule:
+                        case AFIdentity.NotificationRule:
                             AFNotificationRule.CheckOutNotificationRules(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFNotificationRuleTemplate:
+                        case AFIdentity.NotificationRuleTemplate:
                             AFNotificationRuleTemplate.CheckOutNotificationRuleTemplates(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFReferenceType:
+                        case AFIdentity.ReferenceType:
                             AFReferenceType.CheckOutReferenceTypes(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFSecurityIdentity:
+                        case AFIdentity.SecurityIdentity:
                             AFSecurityIdentity.CheckOutSecurityIdentities(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFSecurityMapping:
+                        case AFIdentity.SecurityMapping:
                             AFSecurityMapping.CheckOutSecurityMappings(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFTable:
+                        case AFIdentity.Table:
                             AFTable.CheckOutTables(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFTableConnection:
+                        case AFIdentity.TableConnection:
                             AFTableConnection.CheckOutTableConnections(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
-                        case AFIdentity.AFTransfer:
+                        case AFIdentity.Transfer:
                             AFTransfer.CheckOutTransfers(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;
@@ -581,13 +581,13 @@ namespace OSIsoft.AF.UI
             }
             // A linked (reference) paste of elements or models is not done here, so it returns
             // false. Layers are the exception and always take the copy path below.
-            if ((!bLinkModifer) || (clipboardIdentity != AFIdentity.AFElement && clipboardIdentity != AFIdentity.AFModel) || target is AFLayer)
+            if ((!bLinkModifer) || (clipboardIdentity != AFIdentity.Element && clipboardIdentity != AFIdentity.Model) || target is AFLayer)
             {
                 // Get the object to paste to
                 target = ClipboardHelper.GetPasteTarget(target, clipboardIdentity);
 
                 // If the object already exist on the target then the bLinkModifer is ignored
-                if (clipboardIdentity == AFIdentity.AFElement || clipboardIdentity == AFIdentity.AFModel)
+                if (clipboardIdentity == AFIdentity.Element || clipboardIdentity == AFIdentity.Model)
                 {
                     // Reference handling below applies only when the resolved paste target is a
                     // layer.
@@ -1049,7 +1049,7 @@ namespace OSIsoft.AF.UI
         /// If valid the resulting <see cref="AFObject"/> identity.
         /// </param>
         /// <param name="elementType">
-        /// If valid and the clipboard identity <see cref="OSIsoft.AF.AFIdentity.AFElement"/>,
+        /// If valid and the clipboard identity <see cref="OSIsoft.AF.AFIdentity.Element"/>,
         /// then the resulting ElementType.
         /// </param>
         /// <returns>
@@ -1073,7 +1073,7 @@ namespace OSIsoft.AF.UI
         /// If valid the resulting <see cref="AFObject"/> identity.
         /// </param>
         /// <param name="elementType">
-        /// If valid and the clipboard identity <see cref="OSIsoft.AF.AFIdentity.AFElement"/>,
+        /// If valid and the clipboard identity <see cref="OSIsoft.AF.AFIdentity.Element"/>,
         /// then the resulting ElementType.
         /// </param>
         /// <returns>
@@ -1108,7 +1108,7 @@ namespace OSIsoft.AF.UI
         /// The <see cref="AFObject"/> identity of the clipboard object
         /// </param>
         /// <param name="elementType">
-        /// If the clipboard identity <see cref="OSIsoft.AF.AFIdentity.AFElement"/>,
+        /// If the clipboard identity <see cref="OSIsoft.AF.AFIdentity.Element"/>,
         /// then the resulting ElementType.
         /// </param>
         /// <returns>

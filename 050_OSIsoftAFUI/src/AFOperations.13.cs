@@ -383,7 +383,7 @@ namespace OSIsoft.AF.UI
         {
           return false;
         }
-        else if (bApplyChanges == true && result == AFApplyChangesResult.Save)
+        else if (bApplyChanges == true && result == AFApplyChangesResult.ApplyChanges)
         {
           ApplyChanges(afobject);
         }
@@ -458,7 +458,7 @@ namespace OSIsoft.AF.UI
               }
               tobj.Refresh();
             }
-            else if ((afobject as IAFList).ItemIdentity == AFIdentity.PISystem)
+            else if ((afobject as IAFList).ItemIdentity == AFIdentity.System)
             {
               PISystems systems = AFHelper.PISystems;
               if (systems != null)

@@ -930,7 +930,7 @@ namespace OSIsoft.AF.UI
                         }
                         else if (String.Equals(Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\PISystem\\PI-SDK\\1.0", "AllowLoginPrompt", "NOT-FOUND").ToString(),
                                                    "NOT-FOUND", StringComparison.Ordinal) &&
-                                 !PIServers.AuthenticationOptions.Contains(PIAuthenticationOption.ExplicitLogin))
+                                 !PIServers.AuthenticationOptions.Contains(PIAuthenticationOption.AllowExplicit))
                         {
                             string msg = string.Format("{0}\r\n\r\n{1}", DrawingHelper.ErrorMessage(pcx, true), Properties.Resources.ERR_ExplicitLoginNotEnabled);
 

@@ -1132,7 +1132,7 @@ namespace OSIsoft.AF.UI
                 // Only analyses built from this template are matched, by its path within the
                 // template's own database. The search object is disposed when the using block
                 // ends, so every result must be copied into anaColl inside the block.
-                using (AFAnalysisSearch analysisSearch = new AFAnalysisSearch(template.Database, string.Empty, new[] { new AFSearchFilterToken(AFSearchFilter.AnalysisTemplate, template.GetPath(template.Database), AFSearchOperator.Equal) }))
+                using (AFAnalysisSearch analysisSearch = new AFAnalysisSearch(template.Database, string.Empty, new[] { new AFSearchFilterToken(AFSearchFilter.Template, template.GetPath(template.Database), AFSearchOperator.Equal) }))
                 {
                     analysisSearch.CacheTimeout = TimeSpan.FromMinutes(5);
                     anaColl = new AFNamedCollectionList<AFAnalysis>(template);

@@ -65,7 +65,7 @@ namespace OSIsoft.AF.UI
                        new AFEventFrameSearch(element.Database, advancedQuery: string.Empty, filters:
                           new AFSearchFilterToken[]
                        {
-                           new AFSearchFilterToken(AFSearchFilter.SearchableObject, element.GetPath(element.Database)),
+                           new AFSearchFilterToken(AFSearchFilter.Element, element.GetPath(element.Database)),
                            new AFSearchFilterToken(AFSearchFilter.SortField, nameof(AFSortField.StartTime)),
                            new AFSearchFilterToken(AFSearchFilter.SortOrder, nameof(SortOrder.Descending))
                        }))

@@ -647,23 +647,23 @@ namespace OSIsoft.AF.UI
             {
                 //  We also want to ignore AFDatabase because it is the valid classtype for AFObject
                 if (target is AFObject &&
-                    targetIdentity != AFIdentity.AFDatabase &&
+                    targetIdentity != AFIdentity.Database &&
                     targetIdentity != AFIdentity.AFEventFrameTemplate &&
-                    targetIdentity != AFIdentity.AFElement &&
-                    targetIdentity != AFIdentity.AFModel)
+                    targetIdentity != AFIdentity.Element &&
+                    targetIdentity != AFIdentity.Model)
                 {
                     switch (targetIdentity)
                     {
                         // A rule can hold child rules only if its plug-in supports them; otherwise
                         // the drop is refused with an error and nothing is added.
-                        case AFIdentity.AFAnalysisRule:
+                        case AFIdentity.AnalysisRule:
                         case AFIdentity.AFAnalysisRuleTemplate:
                             {
                                 object ownerObject = null;
 
                                 //  We want to check the attribute(plugin) to see if it will allow
                                 //  to have child analysisrules
-                                if (targetIdentity == AFIdentity.AFAnalysisRule)
+                                if (targetIdentity == AFIdentity.AnalysisRule)
                                 {
                                     AFAnalysisRule parentRule = target as AFAnalysisRule;
                                     if (parentRule != null)
@@ -714,7 +714,7 @@ namespace OSIsoft.AF.UI
             }
 
             // dropping element template onto elements
-            if (targetIdentity == AFIdentity.AFElements && dropIdentity == AFIdentity.AFElementTemplate)
+            if (targetIdentity == AFIdentity.Elements && dropIdentity == AFIdentity.ElementTemplate)
             {
                 // A null reference type means the user cancelled the prompt, so the drop adds
                 // nothing.
@@ -729,10 +729,10 @@ namespace OSIsoft.AF.UI
                 return 1;
             }
             // dropping element template onto element
-            else if ((targetIdentity == AFIdentity.AFElement || targetIdentity == AFIdentity.AFModel) && dropIdentity == AFIdentity.AFElementTemplate)
+            else if ((targetIdentity == AFIdentity.Element || targetIdentity == AFIdentity.Model) && dropIdentity == AFIdentity.ElementTemplate)
             {
                 // This test is always true inside this branch, given the else-if condition above.
-                if (dropIdentity == AFIdentity.AFElementTemplate)
+                if (dropIdentity == AFIdentity.ElementTemplate)
                 {
                     AFReferenceType changedReferenceType = GetReferenceType(window, ((AFElement)target).Database, null, target as AFElement, dropObject as AFElementTemplate);
                     if (changedReferenceType == null)
@@ -761,7 +761,7 @@ namespace OSIsoft.AF.UI
 
                 return 1;
             }
-            else if ((targetIdentity == AFIdentity.AFTransfers || targetIdentity == AFIdentity.AFTransferSearch) && dropIdentity == AFIdentity.AFElementTemplate)
+            else if ((targetIdentity == AFIdentity.AFTransfers || targetIdentity == AFIdentity.AFTransferSearch) && dropIdentity == AFIdentity.ElementTemplate)
             {
                 newObject = NewTransfer(window, AFHelper.GetDatabase(target), null, dropObject as AFElementTemplate, null, false);
                 if (newObject == null)
@@ -770,7 +770,7 @@ namespace OSIsoft.AF.UI
                 return 1;
             }
             // dropping event frame template onto event frames
-            else if (targetIdentity == AFIdentity.AFEventFrames && dropIdentity == AFIdentity.AFElementTemplate)
+            else if (targetIdentity == AFIdentity.EventFrames && dropIdentity == AFIdentity.ElementTemplate)
             {
                 AFReferenceType changedReferenceType = GetReferenceType(window, ((AFEventFrames)target).Database, null, ((AFEventFrames)target).Parent as AFBaseElement, dropObject as AFElementTemplate);
                 if (changedReferenceType == null)
@@ -805,7 +805,7 @@ namespace OSIsoft.AF.UI
 
                 return 1;
             }
-            else if (targetIdentity == AFIdentity.AFEventFrameSearch && dropIdentity == AFIdentity.AFElementTemplate)
+            else if (targetIdentity == AFIdentity.AFEventFrameSearch && dropIdentity == AFIdentity.ElementTemplate)
             {
                 newObject = NewEventFrame(window, AFHelper.GetDatabase(target), null, dropObject as AFElementTemplate, null, null, false);
                 if (newObject == null)
@@ -814,7 +814,7 @@ namespace OSIsoft.AF.UI
                 return 1;
             }
             // dropping an attribute onto attributes
-            else if (targetIdentity == AFIdentity.AFAttributes && dropIdentity == AFIdentity.AFPlugIn)
+            else if (targetIdentity == AFIdentity.Attributes && dropIdentity == AFIdentity.AFPlugIn)
             {
                 // The plug-in is assigned only after the new attribute exists; a cancelled
                 // creation returns 0.
@@ -825,7 +825,7 @@ namespace OSIsoft.AF.UI
                 if (newAttribute == null) return 0;
                 else return 1;
             }
-            else if (targetIdentity == AFIdentity.AFAttributeTemplates && dropIdentity == AFIdentity.AFPlugIn)
+            else if (targetIdentity == AFIdentity.AttributeTemplates && dropIdentity == AFIdentity.AFPlugIn)
             {
                 AFAttributeTemplate newAttributeTemplate = NewAttributeTemplate(window, target as AFAttributeTemplates, null, false, null);
                 if (newAttributeTemplate != null)
@@ -886,15 +886,15 @@ namespace OSIsoft.AF.UI
                     AFDatabase database = null;
                     switch (list.ItemIdentity)
                     {
-                        case AFIdentity.AFAttribute:
-                        case AFIdentity.AFAttributeTemplate:
+                        case AFIdentity.Attribute:
+                        case AFIdentity.AttributeTemplate:
                         case AFIdentity.PIPoint:
                             {
                                 database = list.Database;
                                 if (database != null)
                                 {
                                     target = database;
-                                    targetIdentity = AFIdentity.AFDatabases;
+                                    targetIdentity = AFIdentity.Databases;
                                 }
                             }
                             break;

@@ -874,27 +874,27 @@ namespace OSIsoft.AF.UI
                                 }
                                 if (database != null)
                                 {
-                                    if (identity == AFIdentity.AnalysisCategory)
+                                    if (identity == AFIdentity.CategoryAnalysis)
                                     {
                                         retval = NewCategory(window, database.AnalysisCategories, option);
                                     }
-                                    else if (identity == AFIdentity.AttributeCategory)
+                                    else if (identity == AFIdentity.CategoryAttribute)
                                     {
                                         retval = NewCategory(window, database.AttributeCategories, option);
                                     }
-                                    else if (identity == AFIdentity.ElementCategory)
+                                    else if (identity == AFIdentity.CategoryElement)
                                     {
                                         retval = NewCategory(window, database.ElementCategories, option);
                                     }
-                                    else if (identity == AFIdentity.NotificationRuleCategory)
+                                    else if (identity == AFIdentity.CategoryNotificationRule)
                                     {
                                         retval = NewCategory(window, database.NotificationRuleCategories, option);
                                     }
-                                    else if (identity == AFIdentity.ReferenceTypeCategory)
+                                    else if (identity == AFIdentity.CategoryReferenceType)
                                     {
                                         retval = NewCategory(window, database.ReferenceTypeCategories, option);
                                     }
-                                    else if (identity == AFIdentity.TableCategory)
+                                    else if (identity == AFIdentity.CategoryTable)
                                     {
                                         retval = NewCategory(window, database.TableCategories, option);
                                     }
@@ -932,7 +932,7 @@ namespace OSIsoft.AF.UI
                         {
                             retval = NewDatabase(window, (afobject as AFDatabase).PISystem.Databases, null, option);
                         }
-                        else if (identity == AFIdentity.PISystem)
+                        else if (identity == AFIdentity.System)
                         {
                             retval = NewDatabase(window, (afobject as PISystem).Databases, null, option);
                         }
@@ -1061,37 +1061,37 @@ namespace OSIsoft.AF.UI
                         }
                         break;
                     case AFMenu.MenuCommand.ShowCollectiveStatus:
-                        if (identity == AFIdentity.PISystem)
+                        if (identity == AFIdentity.System)
                         {
                             ShowCollectiveStatus(window, ((PISystem)afobject).Collective);
                         }
-                        else if (identity == AFIdentity.AFCollective)
+                        else if (identity == AFIdentity.Collective)
                         {
                             ShowCollectiveStatus(window, ((AFCollective)afobject));
                         }
-                        else if (identity == AFIdentity.AFCollectiveMembers)
+                        else if (identity == AFIdentity.CollectiveMembers)
                         {
                             ShowCollectiveStatus(window, ((AFCollectiveMembers)afobject).Collective);
                         }
-                        else if (identity == AFIdentity.AFCollectiveMember)
+                        else if (identity == AFIdentity.CollectiveMember)
                         {
                             ShowCollectiveStatus(window, ((AFCollectiveMember)afobject).Collective);
                         }
                         break;
                     case AFMenu.MenuCommand.NewMember:
-                        if (identity == AFIdentity.PISystem)
+                        if (identity == AFIdentity.System)
                         {
                             retval = NewMember(window, ((PISystem)afobject).Collective);
                         }
-                        else if (identity == AFIdentity.AFCollective)
+                        else if (identity == AFIdentity.Collective)
                         {
                             retval = NewMember(window, ((AFCollective)afobject));
                         }
-                        else if (identity == AFIdentity.AFCollectiveMembers)
+                        else if (identity == AFIdentity.CollectiveMembers)
                         {
                             retval = NewMember(window, ((AFCollectiveMembers)afobject).Collective);
                         }
-                        else if (identity == AFIdentity.AFCollectiveMember)
+                        else if (identity == AFIdentity.CollectiveMember)
                         {
                             retval = NewMember(window, ((AFCollectiveMember)afobject).Collective);
                         }
@@ -1102,7 +1102,7 @@ namespace OSIsoft.AF.UI
                     case AFMenu.MenuCommand.NewPISystem:
                         // With no PISystems collection selected, a new empty one is used as the
                         // target for the new system.
-                        if (identity == AFIdentity.PISystems)
+                        if (identity == AFIdentity.Systems)
                             retval = NewPISystem(window, afobject as PISystems, null, option);
                         else
                             retval = NewPISystem(window, new PISystems(), null, option);
@@ -1171,7 +1171,7 @@ namespace OSIsoft.AF.UI
                         {
                             retval = NewSecurityIdentity(window, (afobject as AFSecurityIdentity).PISystem.SecurityIdentities, option);
                         }
-                        else if (identity == AFIdentity.PISystem)
+                        else if (identity == AFIdentity.System)
                         {
                             retval = NewSecurityIdentity(window, (afobject as PISystem).SecurityIdentities, option);
                         }
@@ -1189,7 +1189,7 @@ namespace OSIsoft.AF.UI
                         {
                             retval = NewSecurityMapping(window, (afobject as AFSecurityMapping).PISystem.SecurityMappings, option);
                         }
-                        else if (identity == AFIdentity.PISystem)
+                        else if (identity == AFIdentity.System)
                         {
                             retval = NewSecurityMapping(window, (afobject as PISystem).SecurityMappings, option);
                         }
@@ -1268,7 +1268,7 @@ namespace OSIsoft.AF.UI
                             if (afcontext != null && afcontext is AFIdentity)
                             {
                                 AFIdentity contextIdentity = (AFIdentity)afcontext;
-                                if (contextIdentity == AFIdentity.ElementCategory)
+                                if (contextIdentity == AFIdentity.CategoryElement)
                                 {
                                     if (affilter != null && affilter is AFCategory)
                                     {
@@ -1353,7 +1353,7 @@ namespace OSIsoft.AF.UI
                         {
                             retval = NewUOMClass(window, ((UOMDatabase)afobject).UOMClasses, null, null, option);
                         }
-                        else if (identity == AFIdentity.PISystem)
+                        else if (identity == AFIdentity.System)
                         {
                             retval = NewUOMClass(window, ((PISystem)afobject).UOMDatabase.UOMClasses, null, null, option);
                         }

@@ -70,23 +70,23 @@ namespace OSIsoft.AF.UI
       // listed, return null, so callers must treat null as "nothing created".
       switch (AFHelper.GetIdentity(list))
       {
-        case AFIdentity.AFAttributes:
+        case AFIdentity.Attributes:
           newObject = NewAttribute(window, list as AFAttributes, name, bDisplayProperties, category);
           break;
-        case AFIdentity.AFAttributeTemplates:
+        case AFIdentity.AttributeTemplates:
           newObject = NewAttributeTemplate(window, list as AFAttributeTemplates, name, bDisplayProperties, category);
           break;
-        case AFIdentity.AFAnalysisCategories:
-        case AFIdentity.AFAttributeCategories:
-        case AFIdentity.AFElementCategories:
-        case AFIdentity.AFReferenceTypeCategories:
-        case AFIdentity.AFTableCategories:
+        case AFIdentity.CategoriesAnalysis:
+        case AFIdentity.CategoriesAttribute:
+        case AFIdentity.CategoriesElement:
+        case AFIdentity.CategoriesReferenceType:
+        case AFIdentity.CategoriesTable:
           newObject = NewCategory(window, list as AFCategories, name, bDisplayProperties);
           break;
-        case AFIdentity.AFDatabases:
+        case AFIdentity.Databases:
           newObject = NewDatabase(window, list as AFDatabases, name, bDisplayProperties);
           break;
-        case AFIdentity.AFElementTemplates:
+        case AFIdentity.ElementTemplates:
           // When copying an element template, the new template takes the copied template's base
           // template, not the copied template itself. The new item is a sibling of the source, not
           // derived from it.
@@ -96,7 +96,7 @@ namespace OSIsoft.AF.UI
           else
             newObject = NewElementTemplate(window, list as AFElementTemplates, name, null, bDisplayProperties);
           break;
-        case AFIdentity.AFElements:
+        case AFIdentity.Elements:
         {
           // Takes the model path when a new model is requested or the source object is an AFModel.
           // Otherwise a plain element is made, and the source element's template wins over the
@@ -119,19 +119,19 @@ namespace OSIsoft.AF.UI
           }
           break;
         }
-        case AFIdentity.AFEnumerationSet:
+        case AFIdentity.EnumerationSet:
           newObject = NewEnumerationValue(window, list as AFEnumerationSet, name, bDisplayProperties);
           break;
-        case AFIdentity.AFEnumerationSets:
+        case AFIdentity.EnumerationSets:
           newObject = NewEnumerationSet(window, list as AFEnumerationSets, name, bDisplayProperties);
           break;
-        case AFIdentity.AFLayers:
+        case AFIdentity.Layers:
           newObject = NewLayer(window, list as AFLayers, name, bDisplayProperties);
           break;
-        case AFIdentity.AFPorts:
+        case AFIdentity.Ports:
           newObject = NewPort(window, list as AFPorts, name, bDisplayProperties);
           break;
-        case AFIdentity.AFReferenceTypes:
+        case AFIdentity.ReferenceTypes:
           // A copied reference type passes on its child and parent names. These override the
           // childName and parentName arguments.
           AFReferenceType theType = copyFrom as AFReferenceType;
@@ -142,13 +142,13 @@ namespace OSIsoft.AF.UI
           break;
         case AFIdentity.AFRoles:
           break;
-        case AFIdentity.AFSecurityIdentities:
+        case AFIdentity.SecurityIdentities:
           newObject = NewSecurityIdentity(window, list as AFSecurityIdentities, name, bDisplayProperties);
           break;
-        case AFIdentity.AFSecurityMappings:
+        case AFIdentity.SecurityMappings:
           newObject = NewSecurityMapping(window, list as AFSecurityMappings, null, name, bDisplayProperties);
           break;
-        case AFIdentity.PISystem:
+        case AFIdentity.System:
           newObject = NewPISystem(window, list as PISystems, name, bDisplayProperties);
           break;
         case AFIdentity.AFCrawlerRules:
@@ -167,10 +167,10 @@ namespace OSIsoft.AF.UI
           if (AFHelper.GetPISystem(list).Supports((PISystemFeatures)0x10000000))
             newObject = NewCategory(window, list as AFCategories, name, bDisplayProperties);
           break;
-        case AFIdentity.AFTables:
+        case AFIdentity.Tables:
           newObject = NewTable(window, list as AFTables, name, bDisplayProperties);
           break;
-        case AFIdentity.AFTableConnections:
+        case AFIdentity.TableConnections:
           newObject = NewTableConnection(window, list as AFTableConnections, name, bDisplayProperties);
           break;
         case AFIdentity.AFPortConnections:
@@ -194,7 +194,7 @@ namespace OSIsoft.AF.UI
             // Element collections get the generic elements label in the prompt instead of the
             // collection's own name.
             if( list is AFBaseElements || list is AFNamedCollectionList<AFBaseElement>)
-                name = AFIdentity.AFElements.ToString();
+                name = AFIdentity.Elements.ToString();
             else
                 name = AFHelper.GetName(list);
 
@@ -202,7 +202,7 @@ namespace OSIsoft.AF.UI
             if (string.IsNullOrEmpty(name))
                 name = Properties.Resources.FMT_DefaultCollectionName;
             string disPlayMsg = string.Format(CultureInfo.CurrentCulture, Properties.Resources.Q_RemoveAll,
-                list.Count, name, AFIdentity.AFCase, theCase);
+                list.Count, name, AFIdentity.Case, theCase);
             // A single confirmation covers the whole batch. The per-item calls below pass
             // prompt=false so the user is not asked again for each item.
             if (MessageBox.Show(window, disPlayMsg, Properties.Resources.TITLE_RemoveFromCase, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
@@ -232,7 +232,7 @@ namespace OSIsoft.AF.UI
             if (prompt)
             {
                 string disPlayMsg = string.Format(CultureInfo.CurrentCulture, Properties.Resources.Q_RemoveFrom,
-                    AFIdentity.AFConnection, connection.ToString(), AFIdentity.AFCase, theCase);
+                    AFIdentity.Connection, connection.ToString(), AFIdentity.Case, theCase);
                 DialogResult dlgResult;
                 using (AFMessageBox msg = new AFMessageBox())
                 {
@@ -258,7 +258,7 @@ namespace OSIsoft.AF.UI
                 if (prompt)
                 {
                     string disPlayMsg = string.Format(CultureInfo.CurrentCulture, Properties.Resources.Q_RemoveFrom,
-                        AFIdentity.AFBaseElement, be.ToString(), AFIdentity.AFCase, theCase);
+                        AFIdentity.BaseElement, be.ToString(), AFIdentity.Case, theCase);
                     DialogResult dlgResult;
                     using (AFMessageBox msg = new AFMessageBox())
                     {

@@ -52,7 +52,7 @@ namespace OSIsoft.AF.UI
 
                     // A category passed in by the caller always wins. The filter only fills it in
                     // when it is null.
-                    if (afcontextIdentity == AFIdentity.ElementCategory && category == null)
+                    if (afcontextIdentity == AFIdentity.CategoryElement && category == null)
                     {
                         // Treate these like the afcontext is the same afobject (AFCategoryPickerDialog)
                         if (affilter != null && affilter is AFCategory)
@@ -191,7 +191,7 @@ namespace OSIsoft.AF.UI
                 {
                     AFIdentity afcontextIdentity = (AFIdentity)afcontext;
 
-                    if (afcontextIdentity == AFIdentity.ElementCategory && category == null)
+                    if (afcontextIdentity == AFIdentity.CategoryElement && category == null)
                     {
                         // Treate these like the afcontext is the same afobject (AFCategoryPickerDialog)
                         if (affilter != null)

@@ -566,11 +566,11 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.Attributes:
                     result = NewAttribute(window, collection as AFAttributes, name, displayProperties, null);
                     break;
-                case AFIdentity.AnalysisCategories:
-                case AFIdentity.AttributeCategories:
-                case AFIdentity.ElementCategories:
-                case AFIdentity.ReferenceTypeCategories:
-                case AFIdentity.TableCategories:
+                case AFIdentity.CategoriesAnalysis:
+                case AFIdentity.CategoriesAttribute:
+                case AFIdentity.CategoriesElement:
+                case AFIdentity.CategoriesReferenceType:
+                case AFIdentity.CategoriesTable:
                     result = NewCategory(window, collection as AFCategories, displayProperties);
                     break;
                 case AFIdentity.NotificationCategories:
@@ -586,7 +586,7 @@ namespace OSIsoft.AF.UI
                     // AFConnections, rather than yielding null like the as-casts around it.
                     result = MakeConnection(window, ((AFConnections)collection).Model);
                     break;
-                case AFIdentity.PISystems:
+                case AFIdentity.Systems:
                     result = NewPISystem(window, collection as PISystems, name, displayProperties);
                     break;
                 case AFIdentity.ElementTemplates:
@@ -935,7 +935,7 @@ namespace OSIsoft.AF.UI
 
             // An element category is only added when there is no template, since a template
             // supplies its own categories.
-            if (added != null && template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.ElementCategory)
+            if (added != null && template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.CategoryElement)
             {
                 added.Categories.Add(category);
             }
@@ -1015,7 +1015,7 @@ namespace OSIsoft.AF.UI
                         added.SetValue(AFType.GetToday(false), null);
                     }
                 }
-                if (AFHelper.GetIdentity(category) == AFIdentity.AttributeCategory)
+                if (AFHelper.GetIdentity(category) == AFIdentity.CategoryAttribute)
                 {
                     added.Categories.Add(category);
                 }

@@ -117,7 +117,7 @@ namespace OSIsoft.AF.UI
 
                 // A category is only added when it is an attribute category. Element or other
                 // categories passed in are ignored, and a null category is never added.
-                if (AFHelper.GetIdentity(category) == AFIdentity.AttributeCategory)
+                if (AFHelper.GetIdentity(category) == AFIdentity.CategoryAttribute)
                 {
                     attribute.Categories.Add(category);
                 }
@@ -1303,7 +1303,7 @@ namespace OSIsoft.AF.UI
             {
                 // A category is only added when the context is exactly the reference type category
                 // identity and the filter is an AFCategory. Any other pair is ignored.
-                if (afcontext != null && afcontext is AFIdentity && (AFIdentity)afcontext == AFIdentity.ReferenceTypeCategory)
+                if (afcontext != null && afcontext is AFIdentity && (AFIdentity)afcontext == AFIdentity.CategoryReferenceType)
                 {
                     if (affilter != null && affilter is AFCategory)
                     {
@@ -1688,7 +1688,7 @@ namespace OSIsoft.AF.UI
             {
                 // A category is only added when the context is the table category identity and the
                 // filter is an AFCategory.
-                if (afcontext != null && afcontext is AFIdentity && (AFIdentity)afcontext == AFIdentity.TableCategory)
+                if (afcontext != null && afcontext is AFIdentity && (AFIdentity)afcontext == AFIdentity.CategoryTable)
                 {
                     if (affilter != null && affilter is AFCategory)
                     {

@@ -55,7 +55,7 @@ namespace OSIsoft.AF.UI
 				eventFrame.SetStartTime(Math.Floor(AFTime.Now.UtcSeconds / Constants.SECONDS_IN_MINUTE) * Constants.SECONDS_IN_MINUTE); // make it even minute
 
 				// Add the category
-				if (template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.ElementCategory)
+				if (template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.CategoryElement)
 					eventFrame.Categories.Add(category);
 
 				// Display event frame properties
@@ -126,7 +126,7 @@ namespace OSIsoft.AF.UI
 				eventFrame.SetStartTime(Math.Floor(AFTime.Now.UtcSeconds / Constants.SECONDS_IN_MINUTE) * Constants.SECONDS_IN_MINUTE); // make it even minute
 
 				// Add the category
-				if (template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.ElementCategory)
+				if (template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.CategoryElement)
 					eventFrame.Categories.Add(category);
 
 				// Display event frame properties
@@ -190,7 +190,7 @@ namespace OSIsoft.AF.UI
 					subEventFrame.SetStartTime(Math.Floor(AFTime.Now.UtcSeconds / Constants.SECONDS_IN_MINUTE) * Constants.SECONDS_IN_MINUTE); // make it even minute
 
 				// Add the category
-				if (template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.ElementCategory)
+				if (template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.CategoryElement)
 					subEventFrame.Categories.Add(category);
 
 				// Display event frame properties
@@ -246,7 +246,7 @@ namespace OSIsoft.AF.UI
 				eventFrame.SetStartTime(Math.Floor(AFTime.Now.UtcSeconds / Constants.SECONDS_IN_MINUTE) * Constants.SECONDS_IN_MINUTE); // make it even minute
 
 				// Add the category
-				if (template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.ElementCategory)
+				if (template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.CategoryElement)
 					eventFrame.Categories.Add(category);
 
 				// Display event frame properties
@@ -403,7 +403,7 @@ namespace OSIsoft.AF.UI
 			AFModel model = new AFModel(name, template);
 
 			// Add the category
-			if (model != null && template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.ElementCategory)
+			if (model != null && template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.CategoryElement)
 				model.Categories.Add(category);	// Add the element templates category
 			// Add the new model to the parent collection/element
 			elements.Add(model, referenceType);
@@ -614,7 +614,7 @@ namespace OSIsoft.AF.UI
 				analysis = new AFAnalysis(database, name);
 
 			// Add the analysis category
-			if (analysis != null && template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.AnalysisCategory)
+			if (analysis != null && template == null && category != null && AFHelper.GetIdentity(category) == AFIdentity.CategoryAnalysis)
 				analysis.Categories.Add(category);
 			if (analysis != null)
 				analysis.Target = target;

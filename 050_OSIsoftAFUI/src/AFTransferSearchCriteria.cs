@@ -934,7 +934,7 @@ namespace OSIsoft.AF.UI
 			if (criteria.Source != null)
 			{
 				AFSearchFilterToken sourceFilterToken = new AFSearchFilterToken(
-					AFSearchFilter.SourcePath,
+					AFSearchFilter.Source,
 					criteria.Source.GetPath(criteria.Database),
 					AFSearchOperator.Equal
 				);
@@ -944,7 +944,7 @@ namespace OSIsoft.AF.UI
 			if (criteria.Destination != null)
 			{
 				AFSearchFilterToken destinationFilterToken = new AFSearchFilterToken(
-					AFSearchFilter.DestinationPath,
+					AFSearchFilter.Destination,
 					criteria.Destination.GetPath(criteria.Database),
 					AFSearchOperator.Equal
 				);

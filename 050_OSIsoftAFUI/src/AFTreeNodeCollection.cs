@@ -339,7 +339,7 @@ namespace OSIsoft.AF.UI
 						}
 
 						// deleted
-						else if (e.Action == AFChangeAction.Deleted)
+						else if (e.Action == AFChangeAction.Delete)
 						{
 							AFTreeNode removedNodeParent = null;
 							bool nodeWasRemoved = false;
@@ -428,7 +428,7 @@ namespace OSIsoft.AF.UI
 						}
 
 						// changed, checkedin
-						else if (e.Action == AFChangeAction.Changed || e.Action == AFChangeAction.CheckedIn || e.Action == AFChangeAction.CheckedOut)
+						else if (e.Action == AFChangeAction.Change || e.Action == AFChangeAction.CheckedIn || e.Action == AFChangeAction.CheckOut)
 						{
 							// PI-48907: Update and refresh the selected node but also update the node that was renamed, if different
 							Object selectedObject = null;

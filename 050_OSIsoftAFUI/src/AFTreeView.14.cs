@@ -138,7 +138,7 @@ namespace OSIsoft.AF.UI
                                 }
                             }
                         }
-                        else if (node.Identity == AFIdentity.ElementCategories ||
+                        else if (node.Identity == AFIdentity.CategoriesElement ||
                             node.Identity == AFIdentity.EventFrameCategories)
                         {
                             AFTreeNode tnResult = null;
@@ -1044,7 +1044,7 @@ namespace OSIsoft.AF.UI
                     else if (node.Identity == AFIdentity.ElementTemplates ||
                         node.Identity == AFIdentity.EventFrameTemplates ||
                         node.Identity == AFIdentity.EventFrame ||
-                        node.Identity == AFIdentity.ElementCategories)
+                        node.Identity == AFIdentity.CategoriesElement)
                     {
                         AFTreeNode tnResult = null;
                         //make sure is loaded
@@ -1172,7 +1172,7 @@ namespace OSIsoft.AF.UI
                         node.Identity == AFIdentity.EventFrameTemplates ||
                         node.Identity == AFIdentity.EventFrame ||
                         node.Identity == AFIdentity.EventFrameCategories ||
-                        node.Identity == AFIdentity.ElementCategories)
+                        node.Identity == AFIdentity.CategoriesElement)
                     {
                         AFTreeNode tnResult = null;
                         node.Load();

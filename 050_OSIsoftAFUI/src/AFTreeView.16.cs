@@ -139,9 +139,9 @@ namespace OSIsoft.AF.UI
                   return find;
                }
                else if (node.Identity == AFIdentity.EventFrameCategories ||
-                        node.Identity == AFIdentity.AttributeCategories ||
-                        node.Identity == AFIdentity.ElementCategories ||
-                        (node.Identity == AFIdentity.NotificationRuleCategories && afObj.PISystem.Supports(PISystemFeatures.Notifications)) ||
+                        node.Identity == AFIdentity.CategoriesAttribute ||
+                        node.Identity == AFIdentity.CategoriesElement ||
+                        (node.Identity == AFIdentity.CategoriesNotificationRule && afObj.PISystem.Supports(PISystemFeatures.Notifications)) ||
                         node.Identity == AFIdentity.ElementTemplateCategories ||
                         node.Identity == AFIdentity.EnumerationSetCategories)
                {

@@ -416,10 +416,10 @@ namespace OSIsoft.AF.UI
                     break;
 
                 case AFIdentity.Categories:
-                case AFIdentity.AnalysisCategories:
-                case AFIdentity.AttributeCategories:
-                case AFIdentity.ElementCategories:
-                case AFIdentity.ReferenceTypeCategories:
+                case AFIdentity.CategoriesAnalysis:
+                case AFIdentity.CategoriesAttribute:
+                case AFIdentity.CategoriesElement:
+                case AFIdentity.CategoriesReferenceType:
                     node = CreateCategories(parentNode, afobject as AFCategories);
                     break;
 
@@ -641,10 +641,10 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.AttributeTraits:
                 case AFIdentity.Cases:
                 case AFIdentity.Category:
-                case AFIdentity.AnalysisCategory:
-                case AFIdentity.AttributeCategory:
-                case AFIdentity.ElementCategory:
-                case AFIdentity.ReferenceTypeCategory:
+                case AFIdentity.CategoryAnalysis:
+                case AFIdentity.CategoryAttribute:
+                case AFIdentity.CategoryElement:
+                case AFIdentity.CategoryReferenceType:
                 case AFIdentity.Connection:
                 case AFIdentity.ContactTemplate:
                 case AFIdentity.ContactTemplates:

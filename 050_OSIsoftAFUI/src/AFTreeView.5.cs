@@ -66,17 +66,17 @@ namespace OSIsoft.AF.UI
                     cmd = AFMenu.MenuCommand.NewModel;
                     break;
 
-				case AFIdentity.AnalysisCategory:
-				case AFIdentity.AnalysisCategories:
-				case AFIdentity.AttributeCategory:
-				case AFIdentity.AttributeCategories:
+				case AFIdentity.CategoryAnalysis:
+				case AFIdentity.CategoriesAnalysis:
+				case AFIdentity.CategoryAttribute:
+				case AFIdentity.CategoriesAttribute:
 				case AFIdentity.Category:
 				case AFIdentity.Categories:
-				case AFIdentity.ElementCategory:
-				case AFIdentity.ElementCategories:
-				case AFIdentity.ReferenceTypeCategory:
-				case AFIdentity.ReferenceTypeCategories:
-				case AFIdentity.TableCategory:
+				case AFIdentity.CategoryElement:
+				case AFIdentity.CategoriesElement:
+				case AFIdentity.CategoryReferenceType:
+				case AFIdentity.CategoriesReferenceType:
+				case AFIdentity.CategoryTable:
 				case AFIdentity.NotificationCategory:
 					cmd = AFMenu.MenuCommand.NewCategory;
 					break;

@@ -159,11 +159,11 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.Transfer:
                 case AFIdentity.Case:
                 case AFIdentity.Category:
-                case AFIdentity.ElementCategory:
-                case AFIdentity.AttributeCategory:
-                case AFIdentity.AnalysisCategory:
+                case AFIdentity.CategoryElement:
+                case AFIdentity.CategoryAttribute:
+                case AFIdentity.CategoryAnalysis:
                 case AFIdentity.NotificationCategory:
-                case AFIdentity.TableCategory:
+                case AFIdentity.CategoryTable:
                 case AFIdentity.ReferenceType:
                 case AFIdentity.EnumerationSet:
                 case AFIdentity.UOMDatabase:
@@ -180,7 +180,7 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.EventFrames:
                 case AFIdentity.Transfers:
                 case AFIdentity.Cases:
-                case AFIdentity.AnalysisCategories:
+                case AFIdentity.CategoriesAnalysis:
                 case AFIdentity.TableConnections:
                 case AFIdentity.UOMDatabases:
                 case AFIdentity.RootFolders:

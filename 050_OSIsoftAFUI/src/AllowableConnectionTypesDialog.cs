@@ -316,12 +316,12 @@ namespace OSIsoft.AF.UI
 				txtPortName.Text = this.AFPort.ToString();
 			}
 			// Each box reflects its own flag bit. Other bits of AFElementType are not shown.
-			chkBoundary.Checked = (AFElementType & AFElementType.BoundaryElement) != 0;
-			chkFlow.Checked = (AFElementType & AFElementType.FlowElement) != 0;
-			chkMeasurement.Checked = (AFElementType & AFElementType.MeasurementElement) != 0;
-			chkNode.Checked = (AFElementType & AFElementType.NodeElement) != 0;
-			chkOther.Checked = (AFElementType & AFElementType.OtherElement) != 0;
-			chkTransfer.Checked = (AFElementType & AFElementType.TransferElement) != 0;
+			chkBoundary.Checked = (AFElementType & AFElementType.Boundary) != 0;
+			chkFlow.Checked = (AFElementType & AFElementType.Flow) != 0;
+			chkMeasurement.Checked = (AFElementType & AFElementType.Measurement) != 0;
+			chkNode.Checked = (AFElementType & AFElementType.Node) != 0;
+			chkOther.Checked = (AFElementType & AFElementType.Other) != 0;
+			chkTransfer.Checked = (AFElementType & AFElementType.Transfer) != 0;
 		}
 
 		/// <summary>
@@ -336,20 +336,20 @@ namespace OSIsoft.AF.UI
 			if (dr == DialogResult.OK)
 			{
 				// pickup what the user has specified
-				AFElementType newValue = AFElementType.Unknown;
+				AFElementType newValue = AFElementType.None;
 				// Starts from Unknown, so with no box checked the result stays Unknown.
 				if (chkBoundary.Checked)
-					newValue |= AFElementType.BoundaryElement;
+					newValue |= AFElementType.Boundary;
 				if (chkFlow.Checked)
-					newValue |= AFElementType.FlowElement;
+					newValue |= AFElementType.Flow;
 				if (chkMeasurement.Checked)
-					newValue |= AFElementType.MeasurementElement;
+					newValue |= AFElementType.Measurement;
 				if (chkNode.Checked)
-					newValue |= AFElementType.NodeElement;
+					newValue |= AFElementType.Node;
 				if (chkOther.Checked)
-					newValue |= AFElementType.OtherElement;
+					newValue |= AFElementType.Other;
 				if (chkTransfer.Checked)
-					newValue |= AFElementType.TransferElement;
+					newValue |= AFElementType.Transfer;
 
 				// All six flags together are stored as Any rather than as their combined value.
 				if (!AllPicked(newValue))
@@ -433,6 +433,6 @@ namespace OSIsoft.AF.UI
 		protected AFElementType mAFElementType;
 
 		// The combined value when all element types are picked
-		protected const AFElementType kAllPicked = AFElementType.TransferElement | AFElementType.FlowElement | AFElementType.BoundaryElement | AFElementType.MeasurementElement | AFElementType.NodeElement | AFElementType.OtherElement;
+		protected const AFElementType kAllPicked = AFElementType.Transfer | AFElementType.Flow | AFElementType.Boundary | AFElementType.Measurement | AFElementType.Node | AFElementType.Other;
 	}
 }

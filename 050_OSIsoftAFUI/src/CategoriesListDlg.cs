@@ -66,19 +66,19 @@ namespace OSIsoft.AF.UI
             case AFIdentity.BaseElementRef:
             case AFIdentity.Case:
 
-            case AFIdentity.AnalysisCategory:
+            case AFIdentity.CategoryAnalysis:
             case AFIdentity.AnalysisCategoriesList:
 
-            case AFIdentity.AttributeCategory:
+            case AFIdentity.CategoryAttribute:
             case AFIdentity.AttributeCategoriesList:
 
-            case AFIdentity.ElementCategory:
+            case AFIdentity.CategoryElement:
             case AFIdentity.ElementCategoriesList:
 
-            case AFIdentity.ReferenceTypeCategory:
+            case AFIdentity.CategoryReferenceType:
             case AFIdentity.ReferenceTypeCategoryList:
 
-            case AFIdentity.TableCategory:
+            case AFIdentity.CategoryTable:
             case AFIdentity.TableCategoriesList:
 
             case AFIdentity.Element:
@@ -138,7 +138,7 @@ namespace OSIsoft.AF.UI
             case AFIdentity.PIPoint:
             case AFIdentity.AttributeTemplate:
             case AFIdentity.AttributeTemplateRef:
-            case AFIdentity.AttributeCategory:
+            case AFIdentity.CategoryAttribute:
             case AFIdentity.AttributeCategoriesList:
                {
                   categories = database.AttributeCategories;;
@@ -147,7 +147,7 @@ namespace OSIsoft.AF.UI
 
             case AFIdentity.Analysis:
             case AFIdentity.AnalysisRef:
-            case AFIdentity.AnalysisCategory:
+            case AFIdentity.CategoryAnalysis:
             case AFIdentity.AnalysisCategoriesList:
                {
                   categories = database.AnalysisCategories;;
@@ -157,7 +157,7 @@ namespace OSIsoft.AF.UI
             case AFIdentity.BaseElement:
             case AFIdentity.BaseElementRef:
             case AFIdentity.Case:
-            case AFIdentity.ElementCategory:
+            case AFIdentity.CategoryElement:
             case AFIdentity.ElementCategoriesList:
             case AFIdentity.Element:
             case AFIdentity.ElementRef:
@@ -186,7 +186,7 @@ namespace OSIsoft.AF.UI
                }
                break;
 
-            case AFIdentity.ReferenceTypeCategory:
+            case AFIdentity.CategoryReferenceType:
             case AFIdentity.ReferenceTypeCategoryList:
             case AFIdentity.ReferenceType:
             case AFIdentity.ReferenceTypeRef:
@@ -195,7 +195,7 @@ namespace OSIsoft.AF.UI
                }
                break;
 
-            case AFIdentity.TableCategory:
+            case AFIdentity.CategoryTable:
             case AFIdentity.TableCategoriesList:
             case AFIdentity.Table:
             case AFIdentity.TableRef:
@@ -220,15 +220,15 @@ namespace OSIsoft.AF.UI
          bool bRval = false;
          switch (itemIdentity)
          {
-            case AFIdentity.AnalysisCategory:
+            case AFIdentity.CategoryAnalysis:
 
-            case AFIdentity.AttributeCategory:
+            case AFIdentity.CategoryAttribute:
 
-            case AFIdentity.ElementCategory:
+            case AFIdentity.CategoryElement:
 
-            case AFIdentity.ReferenceTypeCategory:
+            case AFIdentity.CategoryReferenceType:
 
-            case AFIdentity.TableCategory:
+            case AFIdentity.CategoryTable:
 
             case AFIdentity.NotificationTemplateCategory:
                bRval = true;
@@ -947,7 +947,7 @@ namespace OSIsoft.AF.UI
 
             switch (identity)
             {
-               case AFIdentity.AnalysisCategory:
+               case AFIdentity.CategoryAnalysis:
                case AFIdentity.AnalysisCategoriesList:
                   {
                      if (database != null)
@@ -955,7 +955,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.AttributeCategory:
+               case AFIdentity.CategoryAttribute:
                case AFIdentity.AttributeCategoriesList:
                   {
                      if (database != null)
@@ -963,7 +963,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.ElementCategory:
+               case AFIdentity.CategoryElement:
                case AFIdentity.ElementCategoriesList:
                   {
                      if (database != null)
@@ -981,7 +981,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.ReferenceTypeCategory:
+               case AFIdentity.CategoryReferenceType:
                case AFIdentity.ReferenceTypeCategoryList:
                   {
                      if (database != null)
@@ -989,7 +989,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.TableCategory:
+               case AFIdentity.CategoryTable:
                case AFIdentity.TableCategoriesList:
                   {
                      if (database != null)
@@ -1203,13 +1203,13 @@ namespace OSIsoft.AF.UI
                      // object's collection is not read.
                      switch (categoryIdentity)
                      {
-                        case AFIdentity.ElementCategory:
+                        case AFIdentity.CategoryElement:
                            {
                               if (database != null)
                                  afDatabaseCategories = database.ElementCategories;
                            }
                            break;
-                        case AFIdentity.ReferenceTypeCategory:
+                        case AFIdentity.CategoryReferenceType:
                            {
                               if (bGetObjectCategories)
                                  afCategories = changeCategory.Categories;

@@ -912,7 +912,7 @@ namespace OSIsoft.AF.UI
             bool bContainer = false;
             switch (dropTargetIdentity)
             {
-                case AFIdentity.PISystem:
+                case AFIdentity.System:
                     bContainer = (dropIdentity == AFIdentity.Database);
                     break;
 
@@ -924,12 +924,12 @@ namespace OSIsoft.AF.UI
                     switch (dropIdentity)
                     {
                         case AFIdentity.Case:
-                        case AFIdentity.AnalysisCategory:
-                        case AFIdentity.AttributeCategory:
-                        case AFIdentity.ElementCategory:
-                        case AFIdentity.TableCategory:
+                        case AFIdentity.CategoryAnalysis:
+                        case AFIdentity.CategoryAttribute:
+                        case AFIdentity.CategoryElement:
+                        case AFIdentity.CategoryTable:
                         case AFIdentity.NotificationCategory:
-                        case AFIdentity.ReferenceTypeCategory:
+                        case AFIdentity.CategoryReferenceType:
                         case AFIdentity.Element:
                         case AFIdentity.ElementTemplate:
                         case AFIdentity.NotificationTemplate:
@@ -1188,7 +1188,7 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.UOMGroupings:
                 case AFIdentity.Database:
                 case AFIdentity.Databases:
-                case AFIdentity.DeliveryChannelPlugIn:
+                case AFIdentity.PlugInDeliveryChannel:
                 case AFIdentity.DataReference:
                 case AFIdentity.DeliveryChannel:
                 case AFIdentity.Identity:
@@ -1200,7 +1200,7 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.PIPoints:
                 case AFIdentity.PIServer:
                 case AFIdentity.PIServers:
-                case AFIdentity.PISystems:
+                case AFIdentity.Systems:
                 case AFIdentity.Collective:
                 case AFIdentity.CollectiveMember:
                 case AFIdentity.NotificationContact:
@@ -1276,7 +1276,7 @@ namespace OSIsoft.AF.UI
                 return null;
 
             // A PI system or a database comes straight from the header and needs no path lookup.
-            if (header.AFIdentity == AFIdentity.PISystem)
+            if (header.AFIdentity == AFIdentity.System)
                 return header.PISystem;
             else if (header.AFIdentity == AFIdentity.Database)
                 return header.AFDatabase;

@@ -2702,7 +2702,7 @@ namespace OSIsoft.AF.UI
             }
         }
 
-        internal static void LayoutFromHorizontalRight(Control[] controls)
+        internal static void LayoutFromHorizontalRight(params Control[] controls)
         {
             if (controls == null || controls.Length <= 1)
             {
@@ -5626,5 +5626,41 @@ namespace OSIsoft.AF.UI
         private static Regex mAmpersandFilterColon = null;
 
         private static Font dialogFont = null;
+
+        // The short forms the dialogs call: a negative space takes the controls' own margins.
+
+        internal static void EnsureHorizontalOrder(Control[] controls)
+        {
+            EnsureHorizontalOrder(controls, -1, false);
+        }
+
+        internal static bool LayoutControlsHorizontal(Control[] controls)
+        {
+            return LayoutControlsHorizontal(controls, -1, false);
+        }
+
+        /// <summary>
+        /// Lays the controls out left to right within <paramref name="groupWidth"/>; the resizable
+        /// control takes up the difference (with <paramref name="grow"/> the layout is done even
+        /// when nothing overlaps).
+        /// </summary>
+        internal static bool LayoutControlsHorizontal(Control[] controls, Control resizableControl, bool grow, int groupWidth)
+        {
+            return LayoutControlsHorizontal(controls, resizableControl, -1, grow, groupWidth);
+        }
+
+        internal static bool AdjustMinimumWidth(Control parent, Control[] controls)
+        {
+            return AdjustMinimumWidth(parent, controls, null, -1, false);
+        }
+
+        /// <summary>
+        /// Widens the parent to hold the controls; a resizable control that may
+        /// <paramref name="grow"/> does not count with its current width.
+        /// </summary>
+        internal static bool AdjustMinimumWidth(Control parent, Control[] controls, Control resizableControl, bool grow = true)
+        {
+            return AdjustMinimumWidth(parent, controls, resizableControl, -1, grow);
+        }
     }
 }

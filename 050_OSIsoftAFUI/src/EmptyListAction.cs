@@ -560,7 +560,7 @@ namespace OSIsoft.AF.UI
                             };
             AddDefaultMenuOptions(commands);
             //pi system
-            mEmptyListActions[AFIdentity.PISystem] = new EmptyListAction(AFIdentity.PISystem, commands);
+            mEmptyListActions[AFIdentity.System] = new EmptyListAction(AFIdentity.System, commands);
 
             commands = new List<AFMenu.MenuCommand>
                             {
@@ -713,7 +713,7 @@ namespace OSIsoft.AF.UI
                         else if (parentIdentity == AFIdentity.EventFrame) { statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoAttributesConfiguredForThisEventFrame; }
                         else if (parentIdentity == AFIdentity.Case) { statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoAttributesConfiguredForThisCase; }
                         else if (parentIdentity == AFIdentity.Model) { statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoAttributesConfiguredForThisModel; }
-                        else if (parentIdentity == AFIdentity.NotificationRule || parentIdentity == AFIdentity.NotificationSubscriber) { statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoAttributesConfiguredForThisNotification; }
+                        else if (parentIdentity == AFIdentity.NotificationRule || parentIdentity == AFIdentity.NotificationRuleSubscriber) { statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoAttributesConfiguredForThisNotification; }
                         else if (parentIdentity == AFIdentity.Transfer) { statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoAttributesConfiguredForThisTransfer; }
                         break;
                     }
@@ -867,7 +867,7 @@ namespace OSIsoft.AF.UI
                             else { statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoPortsConfiguredForThisElementTemplate; }
                         }
                         else if (parentIdentity == AFIdentity.Model) { statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoPortsConfiguredForThisModel; }
-                        else if (parentIdentity == AFIdentity.NotificationRule || parentIdentity == AFIdentity.NotificationSubscriber) { statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoPortsConfiguredForThisNotification; }
+                        else if (parentIdentity == AFIdentity.NotificationRule || parentIdentity == AFIdentity.NotificationRuleSubscriber) { statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoPortsConfiguredForThisNotification; }
                         else if (parentIdentity == AFIdentity.NotificationRuleTemplate || parentIdentity == AFIdentity.NotificationSubscriberTemplate) { statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoPortsConfiguredForThisNotificationTemplate; }
                         else if (parentIdentity == AFIdentity.Transfer) { statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoPortsConfiguredForThisTransfer; }
                         break;
@@ -895,7 +895,7 @@ namespace OSIsoft.AF.UI
                         statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoSecurityMappingsConfiguredForThisPISystem;
                         break;
                     }
-                case AFIdentity.PISystem:
+                case AFIdentity.System:
                     {
                         statusText = OSIsoft.AF.UI.Properties.Resources.EMPTYLIST_ThereAreNoPiSystemsConfigured;
                         break;

@@ -1575,8 +1575,8 @@ namespace OSIsoft.AF.UI
                 // Set before the query so edits made during the search clear it again.
                 mbSearchDone = true;
 
-                var elemCat = AFHelper.FindCategory(Database, ElementCategory, AFIdentity.ElementCategory);
-                var atrCat = AFHelper.FindCategory(Database, AttributeCategory, AFIdentity.AttributeCategory);
+                var elemCat = AFHelper.FindCategory(Database, ElementCategory, AFIdentity.CategoryElement);
+                var atrCat = AFHelper.FindCategory(Database, AttributeCategory, AFIdentity.CategoryAttribute);
                 var template = !string.IsNullOrEmpty(ElementTemplate)
                                             ? Database.ElementTemplates[ElementTemplate]
                                             : null;

@@ -319,7 +319,7 @@ namespace OSIsoft.AF.UI
 		private void RaiseProgressEvent(AFAttribute attribute, string message)
 		{	
 			Guid id = (attribute as AFObject != null) ? attribute.ID : Guid.Empty;
-			AFProgressEventArgs args = new AFProgressEventArgs(AFProgressStatus.Warning, AFIdentity.AFAttribute, id, message);
+			AFProgressEventArgs args = new AFProgressEventArgs(AFProgressStatus.Warning, AFIdentity.Attribute, id, message);
 			// Each attribute message is raised as a Warning and bumps the running count first; for
 			// example, 0 becomes 1 on the first message.
 			args.OperationsCompleted = ++OperationsCompleted;
@@ -338,7 +338,7 @@ namespace OSIsoft.AF.UI
 		private void NoAttributesFoundSupportingCreateConfig()
 		{
 			// Raised as Fatal without touching OperationsCompleted.
-			AFProgressEventArgs args = new AFProgressEventArgs(AFProgressStatus.Fatal, AFIdentity.AFAttribute, Guid.Empty, Properties.Resources.MSG_NoAttributesFoundContainingCreateConfig);
+			AFProgressEventArgs args = new AFProgressEventArgs(AFProgressStatus.Fatal, AFIdentity.Attribute, Guid.Empty, Properties.Resources.MSG_NoAttributesFoundContainingCreateConfig);
 			RaiseProgressEvent(this, args);
 		}
 

@@ -702,12 +702,12 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.Case:
                             owner = ((OSIsoft.AF.Analysis.AFCase)afobject).Analysis;
                             break;
-                        case AFIdentity.AnalysisCategory:
-                        case AFIdentity.AttributeCategory:
-                        case AFIdentity.ElementCategory:
+                        case AFIdentity.CategoryAnalysis:
+                        case AFIdentity.CategoryAttribute:
+                        case AFIdentity.CategoryElement:
                         case AFIdentity.NotificationCategory:
-                        case AFIdentity.ReferenceTypeCategory:
-                        case AFIdentity.NotificationRuleCategory:
+                        case AFIdentity.CategoryReferenceType:
+                        case AFIdentity.CategoryNotificationRule:
                             owner = ((AFCategory)afobject).Database;
                             break;
                         case AFIdentity.Collective:
@@ -756,10 +756,10 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.NotificationRuleTemplate:
                             owner = ((OSIsoft.AF.Notification.AFNotificationTemplate)afobject).Database;
                             break;
-                        case AFIdentity.AnalysisRulePlugIn:
-                        case AFIdentity.DataReferencePlugIn:
-                        case AFIdentity.DeliveryChannelPlugIn:
-                        case AFIdentity.TimeRulePlugIn:
+                        case AFIdentity.PlugInAnalysisRule:
+                        case AFIdentity.PlugInDataReference:
+                        case AFIdentity.PlugInDeliveryChannel:
+                        case AFIdentity.PlugInTimeRule:
                             owner = ((AFPlugIn)afobject).PISystem;
                             break;
                         case AFIdentity.Port:
@@ -895,13 +895,13 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.AttributeList:
                     comparer = new NumericStringComparer<OSIsoft.AF.Asset.AFAttribute>();
                     break;
-                case AFIdentity.AnalysisCategories:
-                case AFIdentity.AttributeCategories:
-                case AFIdentity.ElementCategories:
+                case AFIdentity.CategoriesAnalysis:
+                case AFIdentity.CategoriesAttribute:
+                case AFIdentity.CategoriesElement:
                 case AFIdentity.NotificationCategories:
-                case AFIdentity.ReferenceTypeCategories:
-                case AFIdentity.TableCategories:
-                case AFIdentity.NotificationRuleCategories:
+                case AFIdentity.CategoriesReferenceType:
+                case AFIdentity.CategoriesTable:
+                case AFIdentity.CategoriesNotificationRule:
                     comparer = new NumericStringComparer<AFCategory>();
                     break;
                 case AFIdentity.Databases:
@@ -930,9 +930,9 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.PIServers:
                     comparer = new NumericStringComparer<OSIsoft.AF.PI.PIServer>();
                     break;
-                case AFIdentity.DataReferencePlugIns:
-                case AFIdentity.DeliveryChannelPlugIns:
-                case AFIdentity.TimeRulePlugIns:
+                case AFIdentity.PlugInsDataReference:
+                case AFIdentity.PlugInsDeliveryChannel:
+                case AFIdentity.PlugInsTimeRule:
                     comparer = new NumericStringComparer<AFPlugIn>();
                     break;
                 case AFIdentity.Ports:
@@ -950,7 +950,7 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.SecurityMappings:
                     comparer = new NumericStringComparer<AFSecurityMapping>();
                     break;
-                case AFIdentity.PISystems:
+                case AFIdentity.Systems:
                     comparer = new NumericStringComparer<PISystem>();
                     break;
                 case AFIdentity.Tables:
@@ -1001,7 +1001,7 @@ namespace OSIsoft.AF.UI
                 belongs = (itemIdentity == identity);
                 if (!belongs && itemIdentity == AFIdentity.ServerList)
                 {
-                    if (identity == AFIdentity.PIServer || identity == AFIdentity.PISystem)
+                    if (identity == AFIdentity.PIServer || identity == AFIdentity.System)
                     {
                         belongs = true;
                     }
@@ -1018,13 +1018,13 @@ namespace OSIsoft.AF.UI
                 switch (listIdentity)
                 {
                     case AFIdentity.ElementList:
-                    case AFIdentity.AnalysisCategories:
-                    case AFIdentity.AttributeCategories:
-                    case AFIdentity.ElementCategories:
+                    case AFIdentity.CategoriesAnalysis:
+                    case AFIdentity.CategoriesAttribute:
+                    case AFIdentity.CategoriesElement:
                     case AFIdentity.NotificationCategories:
-                    case AFIdentity.ReferenceTypeCategories:
+                    case AFIdentity.CategoriesReferenceType:
                     case AFIdentity.Elements:
-                    case AFIdentity.NotificationRuleCategories:
+                    case AFIdentity.CategoriesNotificationRule:
                         return BelongsInCollection(listIdentity, identity);
                 }
 
@@ -1032,19 +1032,19 @@ namespace OSIsoft.AF.UI
                 // elements and models.
                 if (aflist is AFNamedCollectionList<AFCategory>)
                 {
-                    belongs = (identity == AFIdentity.AnalysisCategory
-                        || identity == AFIdentity.AttributeCategory
-                        || identity == AFIdentity.ElementCategory
-                        || identity == AFIdentity.NotificationRuleCategory
+                    belongs = (identity == AFIdentity.CategoryAnalysis
+                        || identity == AFIdentity.CategoryAttribute
+                        || identity == AFIdentity.CategoryElement
+                        || identity == AFIdentity.CategoryNotificationRule
                         || identity == AFIdentity.NotificationCategory
-                        || identity == AFIdentity.ReferenceTypeCategory);
+                        || identity == AFIdentity.CategoryReferenceType);
                 }
                 else if (aflist is AFNamedCollection<AFPlugIn>)
                 {
-                    belongs = (identity == AFIdentity.AnalysisRulePlugIn
-                        || identity == AFIdentity.DeliveryChannelPlugIn
-                        || identity == AFIdentity.TimeRulePlugIn
-                        || identity == AFIdentity.DataReferencePlugIn);
+                    belongs = (identity == AFIdentity.PlugInAnalysisRule
+                        || identity == AFIdentity.PlugInDeliveryChannel
+                        || identity == AFIdentity.PlugInTimeRule
+                        || identity == AFIdentity.PlugInDataReference);
                 }
                 else if (aflist is AFNamedCollection<OSIsoft.AF.Asset.AFElement>)
                 {
@@ -1056,7 +1056,7 @@ namespace OSIsoft.AF.UI
 
             if (inCollection is PISystems)
             {
-                belongs = (identity == AFIdentity.PISystem);
+                belongs = (identity == AFIdentity.System);
             }
             else if (inCollection is OSIsoft.AF.Asset.AFEnumerationSet)
             {

@@ -154,7 +154,7 @@ namespace OSIsoft.AF.UI
         Browsable(false)]
         public override AFIdentity PickerIdentity
         {
-            get { return AFIdentity.PISystem; }
+            get { return AFIdentity.System; }
             // A system picker always picks PI Systems, so setting the identity always throws.
             set { throw new InvalidOperationException(Properties.Resources.ERR_NotValidOperationForThisControl); }
         }

@@ -144,9 +144,9 @@ namespace OSIsoft.AF.UI
 
 				if (AFFormBase.AFValid(AFTable))
 				{
-					bool supportsTableLink = AFHelper.SupportsFeature(AFTable, PISystemFeatures.TableLink);
-					bool supportsImpersonationProvider = AFHelper.SupportsFeature(AFTable, PISystemFeatures.ImpersonationProvider);
-					bool supportsNoAdditionalSecurity = AFHelper.SupportsFeature(AFTable, PISystemFeatures.NoAdditionalSecurity);
+					bool supportsTableLink = AFHelper.SupportsFeature(AFTable, PISystemFeatures.ExternallyLinkedTable);
+					bool supportsImpersonationProvider = AFHelper.SupportsFeature(AFTable, PISystemFeatures.ExternallyLinkedTableWithSecurity);
+					bool supportsNoAdditionalSecurity = AFHelper.SupportsFeature(AFTable, PISystemFeatures.ExternallyLinkedTableWithNonImpersonatedUser);
 
 					this.txtName.Text = AFTable.Name;
 					this.txtDescription.Text = AFTable.Description;
@@ -165,7 +165,7 @@ namespace OSIsoft.AF.UI
 					if (AFHelper.HasAdmin(AFTable))
  					{
 						// AFTableConnection   
-						if (AFHelper.SupportsFeature(AFTable, PISystemFeatures.ParameterizedCommand))
+						if (AFHelper.SupportsFeature(AFTable, PISystemFeatures.TableParameters))
 						{
 							parameters = AFTable.GetDefaultTableParameters();
 							DisplayTableParameters();
@@ -210,7 +210,7 @@ namespace OSIsoft.AF.UI
 						}
 
 						// support named connection if the PI System supports it
-						if (AFTable.PISystem.Supports(PISystemFeatures.TableConnectionMethod))
+						if (AFTable.PISystem.Supports(PISystemFeatures.TableConnection))
 						{
 							this.comboBoxConnection.Visible = true;
 							this.comboBoxConnection.Enabled = true;
@@ -770,7 +770,7 @@ namespace OSIsoft.AF.UI
 
 		private void GetParametersFromPanel()
 		{
-			if (this.AFTable.PISystem.Supports(PISystemFeatures.ParameterizedCommand))
+			if (this.AFTable.PISystem.Supports(PISystemFeatures.TableParameters))
 			{
 				int parameterCount = panelParameters.Controls.Count;
 				if (parameters == null)
@@ -808,7 +808,7 @@ namespace OSIsoft.AF.UI
 
 		private bool ValidParameters()
 		{
-			if (this.AFTable.PISystem.Supports(PISystemFeatures.ParameterizedCommand))
+			if (this.AFTable.PISystem.Supports(PISystemFeatures.TableParameters))
 			{
 				GetParametersFromPanel();
 
@@ -846,10 +846,10 @@ namespace OSIsoft.AF.UI
 
 		private void CheckOKButton()
 		{
-			bool supportsTableLink = AFHelper.SupportsFeature(AFTable, PISystemFeatures.TableLink);
-			bool supportsImpersonationProvider = AFHelper.SupportsFeature(AFTable, PISystemFeatures.ImpersonationProvider);
-			bool supportsNoAdditionalSecurity = AFHelper.SupportsFeature(AFTable, PISystemFeatures.NoAdditionalSecurity);
-			bool supportsTableLinkPopup = AFHelper.SupportsFeature(AFTable, PISystemFeatures.TableConnectionMethod);
+			bool supportsTableLink = AFHelper.SupportsFeature(AFTable, PISystemFeatures.ExternallyLinkedTable);
+			bool supportsImpersonationProvider = AFHelper.SupportsFeature(AFTable, PISystemFeatures.ExternallyLinkedTableWithSecurity);
+			bool supportsNoAdditionalSecurity = AFHelper.SupportsFeature(AFTable, PISystemFeatures.ExternallyLinkedTableWithNonImpersonatedUser);
+			bool supportsTableLinkPopup = AFHelper.SupportsFeature(AFTable, PISystemFeatures.TableConnection);
 
 			// OK needs write access, table link support, at least one security mode supported, a
 			// connection (typed, chosen or named), a command, and a value entry for every command
@@ -867,7 +867,7 @@ namespace OSIsoft.AF.UI
 		/// <exclude />
 		private void txtSource_TextChanged(object sender, EventArgs e)
 		{
-			if (AFHelper.SupportsFeature(this.AFTable, PISystemFeatures.TableConnectionMethod))
+			if (AFHelper.SupportsFeature(this.AFTable, PISystemFeatures.TableConnection))
 			{
 				if (!(null == (this.AFTable.TableConnection)))
 				{
@@ -1012,9 +1012,9 @@ namespace OSIsoft.AF.UI
 				return;
 			}
 			// If the connection string is wrong, the event is called.
-			if (null != this.AFTable && this.AFTable.PISystem.Supports(PISystemFeatures.ParameterizedCommand))
+			if (null != this.AFTable && this.AFTable.PISystem.Supports(PISystemFeatures.TableParameters))
 			{
-				if (this.AFTable.PISystem.Supports(PISystemFeatures.ParameterizedCommand))
+				if (this.AFTable.PISystem.Supports(PISystemFeatures.TableParameters))
 				{
 					List<string> parameterInCommand = GetParameterNameListFromCommand(txtSource.Text);
 					if (parameterInCommand.Count > 0)

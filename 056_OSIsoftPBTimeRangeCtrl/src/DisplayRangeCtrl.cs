@@ -260,7 +260,7 @@ namespace OSIsoft.PB.TimeRangeCtrl
          = new TimeSpan(0, 0, 0, 0,(int)(this.mDtIntervalInSec * 1000));
      TimeSpan sp = new TimeSpan(iDistance * IncSpanInterval.Ticks);
      DateTime TPos = mStart + sp;
-     DateTime tStart = (GetStartTimeUTC());
+     DateTime tStart = ConvertUTCTimeToDateTime(GetStartTimeUTC());
      if (pParentTimeRange != null)
      {double NewDistance = pParentTimeRange.PTimeToPos(TPos);
       mPosLeft = NewDistance;

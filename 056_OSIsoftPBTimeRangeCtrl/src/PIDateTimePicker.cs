@@ -11,7 +11,7 @@ namespace OSIsoft.PB.TimeRangeCtrl
     /// A box for one time. In clock-time mode (PITimeMode false) it takes a date and time of the
     /// current culture; in PI time mode it also takes the time server's syntax, such as "*", "t",
     /// "y+6h" or "*-8h", read in this machine's time zone. Value is the last time the text was read
-    /// as; a typed time becomes the Value when the box is left or ValidatePiRelativeTime is called.
+    /// as; GetValue reads the text as it stands.
     /// </summary>
     public class PIDateTimePicker : ComboBox
     {
@@ -95,9 +95,17 @@ namespace OSIsoft.PB.TimeRangeCtrl
             }
         }
 
+        /// <summary>
+        /// A typed clock time is taken when the box is left; text in PI time mode stays as typed
+        /// (such as "*-8h") until ValidatePiRelativeTime.
+        /// </summary>
         protected override void OnValidated(EventArgs e)
         {
-            ValidatePiRelativeTime();
+            DateTime value;
+            if (!mPITimeMode && GetValue(out value))
+            {
+                Value = value;
+            }
             base.OnValidated(e);
         }
 

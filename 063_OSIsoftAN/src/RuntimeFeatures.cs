@@ -47,7 +47,7 @@ namespace OSIsoft.AN
             NoOutputValues = NoOutputValue
         }
 
-        public static T GetEnumFeature<T>(string description, string qualifier = FeatureQualifier) where T : struct, IConvertible
+        public static T GetEnumFeature<T>(this string description, string qualifier = FeatureQualifier) where T : struct, IConvertible
         {
             if (description == null) return default(T);
             // Pairs are separated by ';' and keys by '='; a pair whose value contains '=' is

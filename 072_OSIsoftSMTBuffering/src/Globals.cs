@@ -27,6 +27,7 @@ using SWM = System.Windows.Media;
 using SWMI= System.Windows.Media.Imaging;
 using SDAM = System.DirectoryServices.AccountManagement;
 using SMG = System.Management;
+using Stream = System.IO.Stream;
 
 namespace OSIsoft.SMT.Buffering
 {

@@ -150,6 +150,11 @@ namespace OSIsoft.SMT.Buffering
         }
 
         /// <summary>
+        /// Events sent between refreshes, with the time of each refresh (kept for ten minutes).
+        /// </summary>
+        public Queue<Tuple<uint, DateTime>> SessionEventsSent { get; set; }
+
+        /// <summary>
         /// Identity of the data source
         /// </summary>
         public string Identity

@@ -855,7 +855,8 @@ static void ev_common(pevent *e, i64 *ts, u32 *set, u32 *state, int *ann, int *q
     *state = v->isstate ? (u32)v->state : 0;
     *ann = v->annotation != NULL || v->annhandle != 0;
     *q = v->questionable; *s = v->substituted;
-    *a = v->annotation; *at = v->annotation ? (unsigned char)v->annotation->type : 0;
+    /* the annotation handed out is the caller's (060 wraps it in a PIVariant that frees it) */
+    *a = var_copy(v->annotation); *at = v->annotation ? (unsigned char)v->annotation->type : 0;
     *h = v->annhandle;
 }
 
@@ -903,7 +904,7 @@ API var *PIevent_GetAnnotationAt(varr *q, int i, unsigned char *type)
 {
     if (!q || i < 0 || i >= q->n) { *type = 0; return NULL; }
     *type = (unsigned char)q->items[i]->type;
-    return q->items[i];
+    return var_copy(q->items[i]);
 }
 
 /* ---------------------------------------------------------------- status */

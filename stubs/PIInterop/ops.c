@@ -23,7 +23,7 @@ enum kind {
     K_TIME = 1, K_GETPOINTS, K_CREATE, K_CREATE2, K_EDIT, K_EDIT2, K_DELETE, K_CLASSES, K_SOURCES,
     K_GETSETS, K_CHSETS, K_DELSET, K_RENSET, K_SNAPSHOTS, K_ENDOFSTREAM, K_POINTSEVENT, K_POINTEVENTS,
     K_FILTERED, K_PLOT, K_SUMMARIES, K_FSUMMARIES, K_SNAPSHOT1, K_POINT1, K_ADDSNAPSHOTS, K_REPLACE,
-    K_REGISTER, K_UNREGISTER, K_REQUEST, K_CANCEL, K_SIGNUPS, K_GETUPDATES
+    K_REGISTER, K_UNREGISTER, K_REQUEST, K_CANCEL, K_SIGNUPS, K_GETUPDATES, K_ANNOTATIONS
 };
 
 typedef struct pkg { int kind; void *a[8]; } pkg;
@@ -1440,6 +1440,8 @@ API pkg *OperationPackage_GetArchiveSummaries(vtab *q) { return package(K_SUMMAR
 API pkg *OperationPackage_GetFilteredSummaries(vtab *q) { return package(K_FSUMMARIES, q, 0, 0, 0, 0, 0); }
 API pkg *OperationPackage_GetSnapshotEvent(lquery *q) { return package(K_SNAPSHOT1, q, 0, 0, 0, 0, 0); }
 API pkg *OperationPackage_GetPointEvent(lquery *q) { return package(K_POINT1, q, 0, 0, 0, 0, 0); }
+/* annotations travel with their events, so the annotation query already holds its answers */
+API pkg *OperationPackage_GetAnnotations(void *q) { return package(K_ANNOTATIONS, q, 0, 0, 0, 0, 0); }
 API pkg *OperationPackage_AddSnapshots(varr *events, u32arr *statuses) { return package(K_ADDSNAPSHOTS, events, statuses, 0, 0, 0, 0); }
 API pkg *OperationPackage_ReplaceSpecificEvent(int *id, int *mode, evlist *events, u32arr *statuses)
 {
@@ -1575,6 +1577,7 @@ int ops_execute(void *package_ptr, int session)
         break;
     }
     case K_GETUPDATES: r = get_updates(p->a[0]); break;
+    case K_ANNOTATIONS: r = 0; break;
     }
     cache_reset();
     store_unlock();

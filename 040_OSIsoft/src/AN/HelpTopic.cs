@@ -2,7 +2,6 @@ using OSIsoft.AF.Analysis;
 using OSIsoft.AF.UI;
 using OSIsoft.AF.PI;
 using System.Windows.Forms.Design;
-using OSIsoft.AF.Expression;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AN.UI;

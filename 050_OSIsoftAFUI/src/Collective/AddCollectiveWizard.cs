@@ -99,7 +99,7 @@ namespace OSIsoft.AF.UI.Collective
 				{
 					// Null when the finish page has no secondaries; otherwise a list built from
 					// the keys of its SecondaryServers.
-					return new AFNamedCollectionList<PISystem>(AFIdentity.PISystem, mCollectiveFinish.SecondaryServers.Keys);
+					return new AFNamedCollectionList<PISystem>(AFIdentity.System, mCollectiveFinish.SecondaryServers.Keys);
 				}
 				return null;
 			}

@@ -84,7 +84,7 @@ namespace OSIsoft.AF.UI.Collective
 			get 
 			{
 				if (mCollectiveFinish != null && mCollectiveFinish.SecondaryServers != null) {
-					AFNamedCollectionList<PISystem> addServers = new AFNamedCollectionList<PISystem>(AFIdentity.PISystem);
+					AFNamedCollectionList<PISystem> addServers = new AFNamedCollectionList<PISystem>(AFIdentity.System);
 					ICollection<PISystem> serverCollection  = mCollectiveFinish.SecondaryServers.Keys;
 					
 					if (serverCollection != null && serverCollection.Count > 0) {

@@ -367,7 +367,7 @@ namespace OSIsoft.AF.UI.Dialog
         return null;
 
       // Default return object is an empty category list.
-      IAFList listAFinterface = new AFNamedCollectionList<AFCategory>(AFIdentity.ElementCategory, Database);
+      IAFList listAFinterface = new AFNamedCollectionList<AFCategory>(AFIdentity.CategoryElement, Database);
 
       List<AFIdentity> identities = null;
       if (choice is AFIdentity)
@@ -389,32 +389,32 @@ namespace OSIsoft.AF.UI.Dialog
       if (identities != null)
       {
         // Type-safe "IAFList" generic collection.
-        var list = new AFNamedCollectionList<AFCategory>(AFIdentity.ElementCategory, Database);
+        var list = new AFNamedCollectionList<AFCategory>(AFIdentity.CategoryElement, Database);
 
         foreach (AFIdentity identity in identities)
         {
           switch (identity)
           {
-            case AFIdentity.AttributeCategory:
+            case AFIdentity.CategoryAttribute:
               // We wish to search for all attribute template categories.
               AddCategories(ref list, Database.AttributeCategories);
               break;
-            case AFIdentity.AnalysisCategory:
+            case AFIdentity.CategoryAnalysis:
               AddCategories(ref list, Database.AnalysisCategories);
               break;
-            case AFIdentity.ElementCategory:
+            case AFIdentity.CategoryElement:
               AddCategories(ref list, Database.ElementCategories);
               break;
-            case AFIdentity.NotificationRuleCategory:
+            case AFIdentity.CategoryNotificationRule:
               // Notification rule categories are read only when the PI System supports
               // notification metadata.
-              if (Database.PISystem.Supports(PISystemFeatures.NotificationMetadataAccess))
+              if (Database.PISystem.Supports(PISystemFeatures.NotificationRule))
                 AddCategories(ref list, Database.NotificationRuleCategories);
               break;
-            case AFIdentity.ReferenceTypeCategory:
+            case AFIdentity.CategoryReferenceType:
               AddCategories(ref list, Database.ReferenceTypeCategories);
               break;
-            case AFIdentity.TableCategory:
+            case AFIdentity.CategoryTable:
               AddCategories(ref list, Database.TableCategories);
               break;
             // These identities add no categories.
@@ -510,12 +510,12 @@ namespace OSIsoft.AF.UI.Dialog
         // Undefined stands for the "All" combo entry, which SetList creates, so it counts as a
         // category here and as a template in IsTemplateIdentity.
         case AFIdentity.Undefined:
-        case AFIdentity.AnalysisCategory:
-        case AFIdentity.AttributeCategory:
-        case AFIdentity.ElementCategory:
-        case AFIdentity.ReferenceTypeCategory:
-        case AFIdentity.TableCategory:
-        case AFIdentity.NotificationRuleCategory:
+        case AFIdentity.CategoryAnalysis:
+        case AFIdentity.CategoryAttribute:
+        case AFIdentity.CategoryElement:
+        case AFIdentity.CategoryReferenceType:
+        case AFIdentity.CategoryTable:
+        case AFIdentity.CategoryNotificationRule:
           isCategory = true;
           break;
         default:
@@ -768,22 +768,22 @@ namespace OSIsoft.AF.UI.Dialog
             // Templates are filtered by the instance type they create.
             mAFList = AFSDKExtension.FilterBy(Database.ElementTemplates, typeof(AFCase));
             break;
-          case AFIdentity.AnalysisCategory:
+          case AFIdentity.CategoryAnalysis:
             mAFList = Database.AnalysisCategories;
             break;
-          case AFIdentity.AttributeCategory:
+          case AFIdentity.CategoryAttribute:
             mAFList = Database.AttributeCategories;
             break;
-          case AFIdentity.ElementCategory:
+          case AFIdentity.CategoryElement:
             mAFList = Database.ElementCategories;
             break;
-          case AFIdentity.ReferenceTypeCategory:
+          case AFIdentity.CategoryReferenceType:
             mAFList = Database.ReferenceTypeCategories;
             break;
-          case AFIdentity.NotificationRuleCategory:
+          case AFIdentity.CategoryNotificationRule:
             mAFList = Database.NotificationRuleCategories;
             break;
-          case AFIdentity.TableCategory:
+          case AFIdentity.CategoryTable:
             mAFList = Database.TableCategories;
             break;
           case AFIdentity.ElementTemplate:

@@ -291,7 +291,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 					}
 					else if (e.Action == AFChangeAction.AddFilter || e.Action == AFChangeAction.RemovedFilter)
 					{
-						if (e.Identity == AFIdentity.AFLayers)
+						if (e.Identity == AFIdentity.Layers)
 						{
 							// AddFilter means the layer is now in the case, so it is checked.
 							// RemovedFilter unchecks it. e.ID is looked up in the case's model.
@@ -312,7 +312,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 						ReintializeAllInvoke();
 					}
 				}
-				else if (e.IsSubObjectEvent && e.Identity == AFIdentity.AFLayers && (sender as AFModel) != null)
+				else if (e.IsSubObjectEvent && e.Identity == AFIdentity.Layers && (sender as AFModel) != null)
 				{
 					if (e.Action == AFChangeAction.AddFilter)
 					{

@@ -102,7 +102,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 			this.afCategories.CancelEdit += new CancelEditEventHandler(this.afCategories_CancelEdit);
 			this.afCategories.DialogButtonPressing += new AFBaseUserControl.DialogButtonPressingEventHandler(this.afCategories_DialogButtonPressing);
 			this.afCategories.DialogButtonPressed += new AFBaseUserControl.DialogButtonPressedEventHandler(this.afCategories_DialogButtonPressed);
-			this.afCategories.CategoryIdentity = AFIdentity.ElementCategory;
+			this.afCategories.CategoryIdentity = AFIdentity.CategoryElement;
 			this.afCategories.IssueCancelIfEditing = true;
 
 			this.cmbDefaultAttribute.Validating += new System.ComponentModel.CancelEventHandler(this.cmbDefaultAttribute_Validating);

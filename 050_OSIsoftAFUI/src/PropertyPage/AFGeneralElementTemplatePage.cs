@@ -81,7 +81,7 @@ namespace OSIsoft.AF.UI.PropertyPage
             afCategories.CancelEdit += new CancelEditEventHandler(afCategories_CancelEdit);
             afCategories.DialogButtonPressed += new DialogButtonPressedEventHandler(afCategories_DialogButtonPressed);
             afCategories.DialogButtonPressing += new DialogButtonPressingEventHandler(afCategories_DialogButtonPressing);
-            this.afCategories.CategoryIdentity = AFIdentity.ElementCategory;
+            this.afCategories.CategoryIdentity = AFIdentity.CategoryElement;
             this.afCategories.IssueCancelIfEditing = true;
 
             txtName.Validating += new CancelEventHandler(txtName_Validating);
@@ -196,14 +196,14 @@ namespace OSIsoft.AF.UI.PropertyPage
             if (AFBaseUserControl.AFValid(this.AFElementTemplate)) { AFType = this.AFElementTemplate.InstanceType; }
             else { AFType = this.AFFilter as Type; }
 
-            AFNameSubstitution.Filters _filter = AFNameSubstitution.Filters.All_Substitutions;
+            AFNameSubstitution.Filters _filter = AFNameSubstitution.Filters.All;
             // Model templates share the AFObject substitution filter with elements.
-            if (AFType == typeof(AFElement)) { _filter = AFNameSubstitution.Filters.AFObject; }
+            if (AFType == typeof(AFElement)) { _filter = AFNameSubstitution.Filters.Element; }
             else if (AFType == typeof(AFCase)) { _filter = AFNameSubstitution.Filters.AFCase; }
             else if (AFType == typeof(AFTransfer)) { _filter = AFNameSubstitution.Filters.AFTransfer; }
             else if (AFType == typeof(AFEventFrame)) { _filter = AFNameSubstitution.Filters.AFEventFrame; }
             else if (AFType == typeof(AFNotification)) { _filter = AFNameSubstitution.Filters.AFNotification; }
-            else if (AFType == typeof(AFModel)) { _filter = AFNameSubstitution.Filters.AFObject; }
+            else if (AFType == typeof(AFModel)) { _filter = AFNameSubstitution.Filters.Element; }
             
             IList<KeyValuePair<string, AFNameSubstitutionType>> afNameSubstitutions = AFNameSubstitution.GetSubstitutionList(_filter);
 

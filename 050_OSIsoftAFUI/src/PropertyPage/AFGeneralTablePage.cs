@@ -50,7 +50,7 @@ namespace OSIsoft.AF.UI.PropertyPage
             afCategories.DialogButtonPressed += new DialogButtonPressedEventHandler(afCategories_DialogButtonPressed);
             afCategories.DialogButtonPressing += new DialogButtonPressingEventHandler(afCategories_DialogButtonPressing);
 
-            afCategories.CategoryIdentity = AFIdentity.TableCategory;
+            afCategories.CategoryIdentity = AFIdentity.CategoryTable;
             afCategories.IssueCancelIfEditing = true;
 
             cmbTimeZone.Commit += new CommitEventHandler(cmbTimeZone_Commit);
@@ -1566,7 +1566,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                     return;
                 }
 
-                if ((AFHelper.SupportsFeature(AFTable, PISystemFeatures.Parameterization)) && (afTable.HasParameters))
+                if ((AFHelper.SupportsFeature(AFTable, PISystemFeatures.TableParameters)) && (afTable.HasParameters))
                 {
                     btnImport.Enabled = false;
                 }
@@ -1883,7 +1883,7 @@ namespace OSIsoft.AF.UI.PropertyPage
             TableImportDialog dlg = null;
             try
             {
-                bool hasParameters = (AFHelper.SupportsFeature(AFTable, PISystemFeatures.Parameterization)) && AFTable.HasParameters;
+                bool hasParameters = (AFHelper.SupportsFeature(AFTable, PISystemFeatures.TableParameters)) && AFTable.HasParameters;
                 bool hasTableConnection = (AFHelper.SupportsFeature(AFTable, PISystemFeatures.TableConnections)
                     && (AFTable.TableConnection != null));
 

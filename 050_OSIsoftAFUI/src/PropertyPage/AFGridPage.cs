@@ -1144,7 +1144,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 		{
 			base.object_Changed(sender, e);
 
-			if (e.Action == AFChangeAction.Deleted)
+			if (e.Action == AFChangeAction.Delete)
 			{
 				this.UpdatePage();
 			}

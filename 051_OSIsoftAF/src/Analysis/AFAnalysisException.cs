@@ -53,6 +53,32 @@ namespace OSIsoft.AF.Analysis
         }
 
 		/// <summary>
+		/// Initializes a new instance of the exception with a specified error code, its message
+		/// taken from <paramref name="errorProvider"/> in the current UI culture.
+		/// </summary>
+		/// <param name="errorCode">The error code associated with this exception</param>
+		/// <param name="errorProvider">The analysis rule (or other provider) that words its errors</param>
+		/// <param name="args">Optional list of strings that may be needed to represent the error, may be null</param>
+		public AFAnalysisException(int errorCode, IAFLocalizedErrorProvider errorProvider, params string[] args)
+			: this(errorCode, errorProvider, AFAnalysisErrorSeverity.Error, args)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the exception with a specified error code and severity, its
+		/// message taken from <paramref name="errorProvider"/> in the current UI culture.
+		/// </summary>
+		/// <param name="errorCode">The error code associated with this exception</param>
+		/// <param name="errorProvider">The analysis rule (or other provider) that words its errors</param>
+		/// <param name="severity">exception severity</param>
+		/// <param name="args">Optional list of strings that may be needed to represent the error, may be null</param>
+		public AFAnalysisException(int errorCode, IAFLocalizedErrorProvider errorProvider, AFAnalysisErrorSeverity severity, params string[] args)
+			: base(errorProvider?.GetLocalizedError(System.Globalization.CultureInfo.CurrentUICulture, errorCode, false, args))
+		{
+			Initialize(errorCode, severity, false, args);
+		}
+
+		/// <summary>
 		/// Initializes a new instance of the exception with a specified error message.
 		/// </summary>
 		/// <param name="message">error message</param>

@@ -45,7 +45,7 @@ namespace OSIsoft.AN.PerformanceEquation
             set
             {
                 _sourceExpression = value;
-                CheckSyntax();
+                Parse();
             }
         }
 
@@ -107,9 +107,17 @@ namespace OSIsoft.AN.PerformanceEquation
         }
 
         /// <summary>
-        /// Parses the source expression again.
+        /// Parses the source expression again; a syntax error is thrown.
         /// </summary>
-        public bool CheckSyntax()
+        public void CheckSyntax()
+        {
+            if (!Parse())
+            {
+                throw _lastError;
+            }
+        }
+
+        private bool Parse()
         {
             _builder = null;
             _lastError = null;
@@ -355,7 +363,7 @@ namespace OSIsoft.AN.PerformanceEquation
                 equation._uomResolver = resolver;
                 if (equation._sourceExpression != null)
                 {
-                    equation.CheckSyntax();
+                    equation.Parse();
                 }
             }
         }

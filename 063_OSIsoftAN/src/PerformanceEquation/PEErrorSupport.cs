@@ -100,6 +100,11 @@ namespace OSIsoft.AN.PerformanceEquation
             return new AFAnalysisException((int)code, LocalizedErrorFormatter, errorSeverity, elementNames);
         }
 
+        internal static AFAnalysisException CreateError(PEError code, AFAnalysisErrorSeverity errorSeverity, object[] elementNames)
+        {
+            return CreateError(code, errorSeverity, elementNames?.Select(e => e?.ToString()).ToArray());
+        }
+
         internal static AFAnalysisException CreateError(SteamErrors code, AFAnalysisErrorSeverity severity, params string[] args)
         {
             return new AFAnalysisException((int)code, LocalizedErrorFormatter, severity, args);

@@ -3,8 +3,6 @@ using System.Security.Principal;
 using OSIsoft.AF;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Diagnostics;
-using OSIsoft.AF.Expression;
-using OSIsoft.AF.Reflection;
 using OSIsoft.AF.Time;
 using OSIsoft.AN.PerformanceEquation;
 using OSIsoft.AN.Telemetry;

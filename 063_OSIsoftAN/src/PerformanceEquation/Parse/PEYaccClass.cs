@@ -545,7 +545,8 @@ namespace OSIsoft.AN.PerformanceEquation.Parse
             int code = token == PELexClass.TokenFloat ? PELexClass.FLOAT : token;
             var node = new SSYaccStackElement(code, lexeme.ToString());
 
-            if (!PEToken.IsParamListFunction(token))
+            // Text, like the list functions, reads its values as one list.
+            if (!PEToken.IsParamListFunction(token) && token != PELexClass.TokenText)
             {
                 if (token == PELexClass.TokenEventFrame)
                 {
@@ -645,6 +646,10 @@ namespace OSIsoft.AN.PerformanceEquation.Parse
             if (Lex.GetTokens().Count > 0)
             {
                 Lex.SetErrorToken(lexeme ?? new SSLexLexeme(string.Empty, -1));
+            }
+            // The rest of the text is still read, so the token list holds the whole expression.
+            while (m_lex.next() != null)
+            {
             }
             throw new SyntaxException();
         }

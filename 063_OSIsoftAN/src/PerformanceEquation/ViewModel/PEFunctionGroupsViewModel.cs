@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using OSIsoft.AN.PerformanceEquation.BuiltinFunctions;
 using OSIsoft.AN.PerformanceEquation.PEClasses;
+using OSIsoft.PINotifications.UI;
 
 namespace OSIsoft.AN.PerformanceEquation.ViewModel
 {

@@ -34,14 +34,14 @@ namespace OSIsoft.AN.PerformanceEquation.ViewModel
             StatementInfo = statemntInfo;
 
             //Checking whether TimeTrue annotation with name and value exists
-            string timeTrueValue = StatementInfo.ExpressionAnnotations.GetAnnotation("timetrue", isUnlabeled: true);
+            string timeTrueValue = StatementInfo.ExpressionAnnotations.GetAnnotation("timetrue", isAnnotationValidated: true);
             if (timeTrueValue != null)
             {
                 TimeValueInSeconds = Convert.ToDouble(timeTrueValue);
             }
 
             //Checking whether TimeTrueType annotation with name and value exists
-            string timeTrueTypestring = StatementInfo.ExpressionAnnotations.GetAnnotation("timetruetype", isUnlabeled: true);
+            string timeTrueTypestring = StatementInfo.ExpressionAnnotations.GetAnnotation("timetruetype", isAnnotationValidated: true);
             if (timeTrueTypestring != null)
             {
                 // The name must match a TimeTrueTypeEnum member, or Enum.Parse throws; it is
@@ -114,8 +114,8 @@ namespace OSIsoft.AN.PerformanceEquation.ViewModel
                     string.Empty,
                     delegate
                     {
-                        string existingTimeTrueVal = StatementInfo.ExpressionAnnotations.GetAnnotation("timetrue", isUnlabeled: true);
-                        string existingTimeTrueType = StatementInfo.ExpressionAnnotations.GetAnnotation("timetruetype", isUnlabeled: true);
+                        string existingTimeTrueVal = StatementInfo.ExpressionAnnotations.GetAnnotation("timetrue", isAnnotationValidated: true);
+                        string existingTimeTrueType = StatementInfo.ExpressionAnnotations.GetAnnotation("timetruetype", isAnnotationValidated: true);
 
                         // if existing timetrue value and existing timetrue type and, the new timetrue type settings
                         // are not the same, then update the statement info string

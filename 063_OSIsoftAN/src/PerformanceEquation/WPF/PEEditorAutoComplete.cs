@@ -450,35 +450,35 @@ namespace OSIsoft.AN.PerformanceEquation.WPF
 
 		private static readonly AutoCompleteItem[] TimeStamps =
 		{
-			AutoCompleteItem.CreateFromPITime("*", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseTimeCurrent),
-			AutoCompleteItem.CreateFromPITime("t", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseTimeT),
-			AutoCompleteItem.CreateFromPITime("y", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseTimeY)
+			AutoCompleteItem.CreateFromPITime("*", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseTimeCurrent),
+			AutoCompleteItem.CreateFromPITime("t", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseTimeT),
+			AutoCompleteItem.CreateFromPITime("y", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseTimeY)
 		};
 
 		private static readonly AutoCompleteItem[] EventFrameArguments =
 		{
-			AutoCompleteItem.CreateFromPIEventFrameArgument("StartTime", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseStartTime),
-			AutoCompleteItem.CreateFromPIEventFrameArgument("EndTime", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseEndTime),
-			AutoCompleteItem.CreateFromPIEventFrameArgument("Duration", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseDuation)
+			AutoCompleteItem.CreateFromPIEventFrameArgument("StartTime", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseStartTime),
+			AutoCompleteItem.CreateFromPIEventFrameArgument("EndTime", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseEndTime),
+			AutoCompleteItem.CreateFromPIEventFrameArgument("Duration", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseDuation)
 		};
 
 		private static readonly AutoCompleteItem[] RecordedValuesArguments =
 		{
-			AutoCompleteItem.CreateFromRecordedValuesArgument("Inside", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseInside),
-			AutoCompleteItem.CreateFromRecordedValuesArgument("Outside", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseOutside),
-			AutoCompleteItem.CreateFromRecordedValuesArgument("Interpolated", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseInterpolated)
+			AutoCompleteItem.CreateFromRecordedValuesArgument("Inside", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseInside),
+			AutoCompleteItem.CreateFromRecordedValuesArgument("Outside", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseOutside),
+			AutoCompleteItem.CreateFromRecordedValuesArgument("Interpolated", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseInterpolated)
 		};
 
 		private static readonly AutoCompleteItem[] RecordedValuesByCountArguments =
 		{
-			AutoCompleteItem.CreateFromRecordedValuesByCountArgument("Backward", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseBackward),
-			AutoCompleteItem.CreateFromRecordedValuesByCountArgument("Forward", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseForward)
+			AutoCompleteItem.CreateFromRecordedValuesByCountArgument("Backward", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseBackward),
+			AutoCompleteItem.CreateFromRecordedValuesByCountArgument("Forward", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseForward)
 		};
 
 		private static readonly AutoCompleteItem[] SummaryFunctionsCalcBasisArguments =
 		{
-			AutoCompleteItem.CreateFromSummaryFunctionsCalcBasisArgument("TimeWeighted", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseTimeWeighted),
-			AutoCompleteItem.CreateFromSummaryFunctionsCalcBasisArgument("EventWeighted", OSIsoft.AN.PerformanceEquation.WPF.Resources.IntellisenseEventWeighted)
+			AutoCompleteItem.CreateFromSummaryFunctionsCalcBasisArgument("TimeWeighted", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseTimeWeighted),
+			AutoCompleteItem.CreateFromSummaryFunctionsCalcBasisArgument("EventWeighted", OSIsoft.AN.PerformanceEquation.Resources.IntellisenseEventWeighted)
 		};
 
 		/// <summary>
@@ -1033,7 +1033,7 @@ namespace OSIsoft.AN.PerformanceEquation.WPF
 			{
 				_functions = PEFunctionsCache.Instance.BuiltInFunctionGroups.GetFunctions()
 					.Where(func => String.IsNullOrEmpty(func.Error))
-					.Select(func => AutoCompleteItem.CreateFromFunction(new PEFunctionViewModel(func, useEscaping: true))).ToArray();
+					.Select(func => AutoCompleteItem.CreateFromFunction(new PEFunctionViewModel(func, fullNameForDisplay: true))).ToArray();
 				// Functions and fixed time words come first in the list, and this count marks
 				// where the changing items begin.
 				_numConstantItems = _functions.Length + TimeStamps.Length;
@@ -1043,7 +1043,7 @@ namespace OSIsoft.AN.PerformanceEquation.WPF
 				// Outside analysis rules the on-demand banned functions are left out.
 				_functions = PEFunctionsCache.Instance.BuiltInFunctionGroups.GetFunctions()
 					.Where(func => String.IsNullOrEmpty(func.Error) && !func.IsOnDemandBannedFunction)
-					.Select(func => AutoCompleteItem.CreateFromFunction(new PEFunctionViewModel(func, useEscaping: true))).ToArray();
+					.Select(func => AutoCompleteItem.CreateFromFunction(new PEFunctionViewModel(func, fullNameForDisplay: true))).ToArray();
 				_numConstantItems = _functions.Length + TimeStamps.Length;
 			}
 		}

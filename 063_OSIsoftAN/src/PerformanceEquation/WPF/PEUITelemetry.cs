@@ -1,4 +1,4 @@
-using ANCommand;
+using static OSIsoft.AN.ANCommand;
 using OSIsoft.AN.Telemetry;
 using System;
 
@@ -20,7 +20,7 @@ namespace OSIsoft.AN.PerformanceEquation.WPF
         {
             if (object_actionSourceParameter != null)
             {
-                return new ParameterWithActionSource(parameter: null, actionSource: object_actionSourceParameter.ToString());
+                return new ParameterWithActionSource(executionParameter: null, actionSource: object_actionSourceParameter.ToString());
             }
             return null;
         };

@@ -6,9 +6,8 @@ using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AN;
-using OSIsoft.AN.Diagnostics;
 using OSIsoft.AN.PerformanceEquation;
-using OSIsoft.AN.PerformanceEquation.Extension;
+using Constants = OSIsoft.AN.Constants;
 using OSIsoft.AN.Telemetry;
 using System;
 using System.Collections.Generic;
@@ -188,7 +187,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
         // a target element template; otherwise a ready equation counts as configured.
         if (this.Analysis != null || (AnalysisTemplate != null && analysisTemplateTarget != null ))
         {
-          AFAttributeVariableCollection attributes = GetAttributeVariables();
+          AFAttributeVariables attributes = GetAttributeVariables();
           var inputs = attributes.GetInputs();
 
           foreach (var input in inputs)
@@ -508,7 +507,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
         {
           // This is reported as Critical, and all unhandled inputs are listed in one message, each
           // name in single quotes and separated by commas.
-          configuration.ConfigurationExceptions.Add(PEErrorSupport.CreateError(PEError.UnhandledExcludedInputFound, AFAnalysisErrorSeverity.Critical, new object[]
+          configuration.ConfigurationExceptions.Add(PEErrorSupport.CreateError(PEError.UnhandledExcludedInputFound, AFAnalysisErrorSeverity.Severe, new object[]
           {
             string.Join(", ", unhandledExcludedInputs.Select(ex => $"'{ex.Attribute.Name}'"))
           }));
@@ -688,11 +687,11 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
         AFObject target = GetAttributeOrTemplateWrapper(name, type);
         if (target != null)
         {
-          if (target.Identity == AFIdentity.AFAttribute)
+          if (target.Identity == AFIdentity.Attribute)
           {
             attribute = target as AFAttribute;
           }
-          else if (target.Identity == AFIdentity.AFAttributeTemplate)
+          else if (target.Identity == AFIdentity.AttributeTemplate)
           {
             template = target as AFAttributeTemplate;
           }

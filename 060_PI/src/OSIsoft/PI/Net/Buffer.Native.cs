@@ -202,6 +202,24 @@ namespace OSIsoft.PI.Net
         }
 
         /// <summary>
+        /// Starts, stops or dismounts the buffering of one physical server of a logical server of
+        /// the local buffer subsystem; the request waits at most the given time.
+        /// </summary>
+        public static void SetControlState(BufferControlCommand command, string logicalServerName, string physicalServerName, TimeSpan timeout)
+        {
+            using (var request = VariantTableQueryFactory.CreateBufferSetControlStateRequest(logicalServerName, physicalServerName, (int)command))
+            using (var handle = new OperationHandle((OperationStatistics)null, timeout, OperationHandle.GetException))
+            {
+                ServiceOperationFactory.Operations.BufssConfig(handle, UnsafeNativeMethods.Buffer.GetBufferConfigSetMode(), request, out IVariantTable result);
+                result?.Dispose();
+                if (handle.Error != null)
+                {
+                    throw handle.Error;
+                }
+            }
+        }
+
+        /// <summary>
         /// Asks the native buffer manager whether a buffer can be created for each member of the
         /// service with the default settings. The status and message are those of the first member
         /// that cannot be buffered, else of the last one asked.

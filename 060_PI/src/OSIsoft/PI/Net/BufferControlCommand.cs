@@ -18,6 +18,13 @@ namespace OSIsoft.PI.Net
         /// <summary>
         /// Dismount the buffer queues
         /// </summary>
-        DismountBufferQueue = 3
+        DismountBufferQueue = 3,
+
+        /// <summary>
+        /// The names the buffering manager uses.
+        /// </summary>
+        Go = StartBuffering,
+        Stop = StopBuffering,
+        Dismount = DismountBufferQueue
     }
 }

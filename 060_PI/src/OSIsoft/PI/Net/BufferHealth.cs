@@ -51,6 +51,15 @@ namespace OSIsoft.PI.Net
         /// a problem that requires immediate attention.
         /// </summary>
         Critical = 3,
+
+        /// <summary>
+        /// The names the buffering manager uses: OK and Good for <see cref="Ok"/>, Bad for
+        /// <see cref="Error"/>, SevereError for <see cref="Critical"/>.
+        /// </summary>
+        OK = Ok,
+        Good = Ok,
+        Bad = Error,
+        SevereError = Critical,
     }
 
     /// <summary>
@@ -158,6 +167,12 @@ namespace OSIsoft.PI.Net
         /// A buffer session failed to queue an event.
         /// </summary>
         QueueError = 9,
+
+        /// <summary>
+        /// The name the buffering manager uses for <see cref="NotPosting"/>: the session was asked
+        /// to stop and no longer posts.
+        /// </summary>
+        StoppingRequested = NotPosting,
     }
 
     /// <summary>
@@ -394,6 +409,11 @@ namespace OSIsoft.PI.Net
         ///  Describes the ongoing work being done by the failed queue buffering process.
         /// </summary>
         Status = 5,
+
+        /// <summary>
+        /// The name the buffering manager uses for <see cref="Path"/>.
+        /// </summary>
+        QueuePath = Path,
     }
 
     /// <summary>
@@ -566,5 +586,14 @@ namespace OSIsoft.PI.Net
         /// The name the AF SDK uses for Health.
         /// </summary>
         Status = Health,
+
+        /// <summary>
+        /// The names the buffering manager uses for the server's health (the health of its input
+        /// buffering, its overall health, the health of its host) and for its queued events.
+        /// </summary>
+        InputBuffering = Health,
+        OverallHealthStatus = Health,
+        HostInformation = Health,
+        EventsInQueue = TotalQueuedEvents,
     }
 }

@@ -121,6 +121,16 @@ namespace OSIsoft.PI.Net
 	    /// <summary>
 	    /// Queue capacity low.
 	    /// </summary>
-	    GeneralQueueLowCapacity = 16
+	    GeneralQueueLowCapacity = 16,
+
+        /// <summary>
+        /// Issue IDs of newer buffer subsystems that the buffering manager keeps out of its issue
+        /// lists: state changes (entered running, entered stopped) and notices (memory usage, the
+        /// default issue), not problems.
+        /// </summary>
+        MemoryUsage = 17,
+        EnteredRunningState = 18,
+        EnteredStoppedState = 19,
+        Default = -1
     }
 }

@@ -112,7 +112,13 @@ namespace OSIsoft.PI.Net
         /// <summary>
         /// The reason why the synchronization failed.
         /// </summary>
-        SynchronizationFailReason = 12
+        SynchronizationFailReason = 12,
+
+        /// <summary>
+        /// The name the buffering manager uses for <see cref="LastSynchronizationRecordID"/> (the
+        /// name the server reports the statistic under).
+        /// </summary>
+        LastSyncRecordID = LastSynchronizationRecordID
     }
 
     /// <summary>

@@ -44,13 +44,15 @@ namespace OSIsoft.PI.Net
         TotalQueueWritesExclusive = 33,
         TotalSnapshotPosts = 34,
         Status = 35,
-        InputBuffering = 36,
-        EventsInQueue = 37,
-        OverallHealthStatus = 38,
-        IsConnected = 39,
+        // The names the buffering manager reads: the health and queued events the collection
+        // holds, and its state flags; IsPIOK has no counterpart in the health the subsystem reports.
+        InputBuffering = Health,
+        EventsInQueue = TotalQueuedEvents,
+        OverallHealthStatus = Health,
+        IsConnected = StateIsConnected,
         IsPIOK = 40,
-        IsSendingOK = 41,
-        IsSendingEnabled = 42
+        IsSendingOK = StateIsSendingOK,
+        IsSendingEnabled = StateIsSendingEnabled
     }
 
     /// <summary>

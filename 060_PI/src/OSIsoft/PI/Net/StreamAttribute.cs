@@ -128,6 +128,9 @@ namespace OSIsoft.PI.Net
         Future = 59,
         /// <summary>The name older callers use for <see cref="ClassID"/>.</summary>
         PointClassID = ClassID,
+
+        /// <summary>The name the buffering manager uses for <see cref="ID"/>.</summary>
+        Id = ID,
         /// <summary>The name older callers use for <see cref="ClassRevision"/>.</summary>
         PointClassRev = ClassRevision,
         /// <summary>The name older callers use for <see cref="ClassName"/>.</summary>
