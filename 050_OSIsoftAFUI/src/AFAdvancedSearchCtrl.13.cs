@@ -740,7 +740,7 @@ namespace OSIsoft.AF.UI
          try
          {
             // add any filters from the server
-            foreach (AFSearchFilter filter in AFEventFrameSearch.GetFilters(PISystem))
+            foreach (AFSearchFilter filter in OSIsoft.AF.Search.AFEventFrameSearch.GetFilters(PISystem))
             {
                retValue.Add(filter.ToString() + AFCommandAction.CommandActionSeparator);
             }
@@ -1200,7 +1200,7 @@ namespace OSIsoft.AF.UI
          try
          {
             // add any filters from the server
-            foreach (AFSearchFilter filter in AFElementSearch.GetFilters(PISystem))
+            foreach (AFSearchFilter filter in OSIsoft.AF.Search.AFElementSearch.GetFilters(PISystem))
             {
                retValue.Add(filter.ToString() + AFCommandAction.CommandActionSeparator);
             }

@@ -267,7 +267,7 @@ namespace OSIsoft.AF.UI
             try
             {
                 // A query that cannot be parsed is ignored rather than shown as an error.
-                SetSearchQuery(text);
+                SetQuery(text);
             }
             catch (Exception)
             {

@@ -528,6 +528,12 @@ namespace OSIsoft.AF.UI
             DrawingHelper.DisplayErrorMessage(this, caption ?? Caption, null, message);
         }
 
+        /// <summary>Shows an error message over the given window.</summary>
+        protected void DisplayErrorMessage(IWin32Window owner, string caption, string message)
+        {
+            DrawingHelper.DisplayErrorMessage(owner ?? this, caption ?? Caption, null, message);
+        }
+
         /// <summary>
         /// Shows an error about the value of a control and asks whether to retry. On Retry the control gets
         /// the focus again, so the user can correct it; on Cancel the caller puts the old value back.

@@ -186,6 +186,38 @@ namespace OSIsoft.AF.UI
             InitializeCombo(list, null);
         }
 
+        /// <summary>
+        /// Shows a value: a list fills the box; a Boolean offers True and False and chooses the value;
+        /// anything else is chosen among the choices (or shown as text).
+        /// </summary>
+        public void InitializeObject(object inObj)
+        {
+            IList list = inObj as IList;
+            if (list != null)
+            {
+                InitializeObject(list);
+                return;
+            }
+            if (inObj is bool && !HoldsBooleanChoices())
+            {
+                InitializeCombo(new object[] { new ComboResourceItem(true), new ComboResourceItem(false) }, inObj);
+                return;
+            }
+            AFSelection = inObj;
+            Uninitialized = false;
+        }
+
+        private bool HoldsBooleanChoices()
+        {
+            foreach (object item in Items)
+            {
+                ComboResourceItem resourceItem = item as ComboResourceItem;
+                if (!((resourceItem != null ? resourceItem.Tag : item) is bool))
+                    return false;
+            }
+            return Items.Count > 0;
+        }
+
         public void InitializeCombo(IList list, object selected)
         {
             bool initializing = Initializing;

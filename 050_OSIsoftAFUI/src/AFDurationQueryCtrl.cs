@@ -157,6 +157,12 @@ namespace OSIsoft.AF.UI
                 InitializeObject(UserSettings.FormatTimeSpan(query.Duration, false));
         }
 
+        /// <summary>Shows the duration as the given text.</summary>
+        public void SetTimeSpan(string text)
+        {
+            InitializeObject(text ?? string.Empty);
+        }
+
         /// <summary>The template of the elements searched for, for a duration of one of its attributes.</summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public AFElementTemplate ElementTemplate { get; set; }

@@ -282,7 +282,7 @@ namespace OSIsoft.AF.UI
         /// Look at the last quick search string to determine if filters are applied
         /// When a full query string arrives do not do a quick search, but instead a full search
         /// </summary>
-        internal AFElementSearch ElementSearchObject
+        internal OSIsoft.AF.Search.AFElementSearch ElementSearchObject
         {
             get
             {
@@ -326,7 +326,7 @@ namespace OSIsoft.AF.UI
                 }
                 // The search is created with a null name. The parsed tokens carry the whole scope,
                 // including any root restriction.
-                return new AFElementSearch(Database, null, queryTokens);
+                return new OSIsoft.AF.Search.AFElementSearch(Database, null, queryTokens);
             }
         }
         /// <summary>
@@ -345,7 +345,7 @@ namespace OSIsoft.AF.UI
 
                 // Building ElementSearchObject parses the query. Parse errors thrown here are
                 // caught below and reported through Status.
-                AFElementSearch search = ElementSearchObject;
+                OSIsoft.AF.Search.AFElementSearch search = ElementSearchObject;
                 // search for object;
                 IEnumerable<AFElement> found = search?.FindObjects(StartingIndex, false, MaximumQueryCount);
                 if (found != null)
@@ -533,7 +533,7 @@ namespace OSIsoft.AF.UI
                     query = AFCommandAction.StripActionMarkers( query);
                     // The attribute search runs the last full query string as is. The queries
                     // array only gates whether it runs.
-                    AFElementSearch search = new AFElementSearch(Database, null, query);
+                    OSIsoft.AF.Search.AFElementSearch search = new OSIsoft.AF.Search.AFElementSearch(Database, null, query);
                     IEnumerable<AFElement> found = search.FindObjects(StartingIndex, false, MaximumQueryCount);
                     // TotalCount holds all matches. The collection holds at most one page.
                     TotalCount = search.GetTotalCount();
@@ -654,7 +654,7 @@ namespace OSIsoft.AF.UI
                         new AFSearchFilterToken(AFSearchFilter.AllDescendants, Boolean.FalseString, AFSearchOperator.Equal),
                 };
 
-                using (AFElementSearch search = new AFElementSearch(conditionalDb, string.Empty, searchQueries))
+                using (OSIsoft.AF.Search.AFElementSearch search = new OSIsoft.AF.Search.AFElementSearch(conditionalDb, string.Empty, searchQueries))
                 {
                     // The five-minute cache timeout keeps the server-side result set available
                     // while the user pages through it.
@@ -783,7 +783,7 @@ namespace OSIsoft.AF.UI
                             AFSearchOperator.Equal));
                     }
 
-                    using (AFElementSearch search = new AFElementSearch(conditionalDb, string.Empty, searchQueries))
+                    using (OSIsoft.AF.Search.AFElementSearch search = new OSIsoft.AF.Search.AFElementSearch(conditionalDb, string.Empty, searchQueries))
                     {
                         search.CacheTimeout = TimeSpan.FromMinutes(5.0);
                         // The collection owner is the root when there is one, otherwise the

@@ -294,9 +294,9 @@ namespace OSIsoft.AF.UI
             return col;
         }
 
-        static public AFElementSearch SearchElements(AFElementCriteria criteria)
+        static public OSIsoft.AF.Search.AFElementSearch SearchElements(AFElementCriteria criteria)
         {
-            AFElementSearch afElementSearch = null;
+            OSIsoft.AF.Search.AFElementSearch afElementSearch = null;
 
             // Unlike FindElements, a missing criteria or database gives null here.
             if ((criteria == null) || (criteria.Database == null))

@@ -1010,12 +1010,12 @@ namespace OSIsoft.AF.UI
         /// Build an AFEventFrameCriteriaSearch object to pass to the query methods.
         /// </summary>
         /// <returns>AFEventFrameSearch</returns>
-        internal AFEventFrameSearch EventFrameSearchObject
+        internal OSIsoft.AF.Search.AFEventFrameSearch EventFrameSearchObject
 		{
 			get
 			{
 				// Get Query String
-				AFEventFrameSearch eventFrameSearch = null;
+				OSIsoft.AF.Search.AFEventFrameSearch eventFrameSearch = null;
 
 				string queryString = AFAdvancedSearchCtrl.RemoveEscapeQuotes(this.LastFullSearchString);
                 queryString = AFCommandAction.StripActionMarkers(queryString);
@@ -1054,7 +1054,7 @@ namespace OSIsoft.AF.UI
 					AFTime st = new AFTime(StartTime);
                     AFTime ed = new AFTime(EndTime);
 
-					eventFrameSearch = new AFEventFrameSearch(Database, UIOptionNameFilter, GetSearchMode(), st, ed, criteria);
+					eventFrameSearch = new OSIsoft.AF.Search.AFEventFrameSearch(Database, UIOptionNameFilter, GetSearchMode(), st, ed, criteria);
 				}
 				else
 				{
@@ -1076,11 +1076,11 @@ namespace OSIsoft.AF.UI
 						// its input before it assigns the outputs.
 						ResolveSearchMode(Database.PISystem, startAFTime, mode, Database.QueryDate, out startAFTime, out endAFTime, out asdSearchMode);
 
-                        eventFrameSearch = new AFEventFrameSearch(Database, UIOptionNameFilter, asdSearchMode, startAFTime, endAFTime, criteria);
+                        eventFrameSearch = new OSIsoft.AF.Search.AFEventFrameSearch(Database, UIOptionNameFilter, asdSearchMode, startAFTime, endAFTime, criteria);
 					}
 					else
 					{
-                        eventFrameSearch = new AFEventFrameSearch(Database, UIOptionNameFilter, GetEventFrameSearchMode(), AFStartTime, criteria);
+                        eventFrameSearch = new OSIsoft.AF.Search.AFEventFrameSearch(Database, UIOptionNameFilter, GetEventFrameSearchMode(), AFStartTime, criteria);
 					}
 				}
 
@@ -1364,7 +1364,7 @@ namespace OSIsoft.AF.UI
 				// The search uses MaxValue as its start and no page size. The loop below stops at
 				// MaximumQueryCount instead, so a page size of zero or less still stops after one
 				// row.
-				using ( AFEventFrameSearch ss = new AFEventFrameSearch(db, string.Empty, AFEventFrameSearchMode.BackwardFromStartTime, AFTime.MaxValue, tokens))
+				using ( OSIsoft.AF.Search.AFEventFrameSearch ss = new OSIsoft.AF.Search.AFEventFrameSearch(db, string.Empty, AFEventFrameSearchMode.BackwardFromStartTime, AFTime.MaxValue, tokens))
 				{
 					// cache for faster response time
                     ss.CacheTimeout = TimeSpan.FromMinutes(5);
@@ -1511,7 +1511,7 @@ namespace OSIsoft.AF.UI
                 {
                     tokens.Add(new AFSearchFilterToken(AFSearchFilter.AllDescendants, false.ToString()));
                 }
-                using (AFEventFrameSearch ss = new AFEventFrameSearch(db, string.Empty, AFEventFrameSearchMode.BackwardFromStartTime, AFTime.MaxValue, tokens))
+                using (OSIsoft.AF.Search.AFEventFrameSearch ss = new OSIsoft.AF.Search.AFEventFrameSearch(db, string.Empty, AFEventFrameSearchMode.BackwardFromStartTime, AFTime.MaxValue, tokens))
                 {
                     // cache for faster response time
                     ss.CacheTimeout = TimeSpan.FromMinutes(5);
@@ -1565,7 +1565,7 @@ namespace OSIsoft.AF.UI
 
                     if (queries.Count > 0)
                     {
-                        AFEventFrameSearch ss = null;
+                        OSIsoft.AF.Search.AFEventFrameSearch ss = null;
 
                         // The value queries are only validated here. The search itself runs on the
                         // last full query string, which is expected to contain them already.
@@ -1577,9 +1577,9 @@ namespace OSIsoft.AF.UI
                             AFTime st = new AFTime(StartTime);
                             AFTime ed = new AFTime(EndTime);
 
-                            ss = new AFEventFrameSearch(Database, UIOptionNameFilter, GetSearchMode(), st, ed, queryString);
+                            ss = new OSIsoft.AF.Search.AFEventFrameSearch(Database, UIOptionNameFilter, GetSearchMode(), st, ed, queryString);
                         }else
-                            ss = new AFEventFrameSearch(Database, UIOptionNameFilter, GetEventFrameSearchMode(), AFStartTime, queryString);
+                            ss = new OSIsoft.AF.Search.AFEventFrameSearch(Database, UIOptionNameFilter, GetEventFrameSearchMode(), AFStartTime, queryString);
 
                         IEnumerable<AFEventFrame> efs = ss?.FindObjects(StartingIndex, false, MaximumQueryCount);
 

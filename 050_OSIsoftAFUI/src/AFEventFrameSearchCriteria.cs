@@ -2042,9 +2042,9 @@ namespace OSIsoft.AF.UI
 		/// Return an AFEventFrameSearch object indicating the AFEventFrame objects
 		/// that were a result of the search criteria.
 		///</summary>
-		public static AFEventFrameSearch SearchEventFrames(AFEventFrameCriteria criteria)
+		public static OSIsoft.AF.Search.AFEventFrameSearch SearchEventFrames(AFEventFrameCriteria criteria)
 		{
-			AFEventFrameSearch eventFrameSearchObject = null;
+			OSIsoft.AF.Search.AFEventFrameSearch eventFrameSearchObject = null;
 
 			if (criteria == null || criteria.Database == null)
 			{

@@ -1066,7 +1066,7 @@ namespace OSIsoft.AF.UI
             if (GroupingIsSet == true)
             {
                 // need to save off for reselecting categories after the categories are completed.
-                if ((command >= AFMenu.MenuCommand.NewCategory) && (command <= AFMenu.MenuCommand.NewCategory3) ||
+                if ((command >= AFMenu.MenuCommand.NewCategory) && (command <= AFMenu.MenuCommand.NewCategory) ||
                         command == AFMenu.MenuCommand.NewChildEventFrame)
                 {
                     // The last selection is saved before the command runs so it can be restored

@@ -318,7 +318,7 @@ namespace OSIsoft.AF.UI
             {
                 // While a command key is being processed, requests to clear the flag are ignored.
                 // This keeps the copy state for that command. Setting it to true is never blocked.
-                if (mbLastOperationWasCopy != value && !value && ProcessingCommandKey != AFMenu.MenuCommand.Unknown)
+                if (mbLastOperationWasCopy != value && !value && ProcessingCommandKey != AFMenu.MenuCommand.None)
                 {
                     return;
                 }

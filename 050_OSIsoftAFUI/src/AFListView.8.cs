@@ -539,7 +539,7 @@ namespace OSIsoft.AF.UI
 				}
 
 				// Default PI System
-				if (mergeIndex == (int)AFMenu.MenuCommand.PIDefaultSystem)
+				if (mergeIndex == (int)AFMenu.MenuCommand.SetAsDefaultPISystem)
 				{
 					if (SelectedItems.Count == 1)
 					{
@@ -563,7 +563,7 @@ namespace OSIsoft.AF.UI
 				}
 
 				// Default PI Server
-				if (mergeIndex == (int)AFMenu.MenuCommand.PIDefaultServer)
+				if (mergeIndex == (int)AFMenu.MenuCommand.SetAsDefaultPIServer)
 				{
 					if (SelectedItems.Count == 1)
 					{
@@ -583,7 +583,7 @@ namespace OSIsoft.AF.UI
 				}
 
 				// Default Database
-				if (mergeIndex == (int)AFMenu.MenuCommand.DBDefaultDatabase)
+				if (mergeIndex == (int)AFMenu.MenuCommand.SetAsDefaultDatabase)
 				{
 					if (SelectedItems.Count == 1)
 					{
@@ -630,7 +630,7 @@ namespace OSIsoft.AF.UI
 				}
 
 				// Connect To Collective Member
-				if (mergeIndex == (int)AFMenu.MenuCommand.ConnectToCollectiveMember)
+				if (mergeIndex == (int)AFMenu.MenuCommand.ConnectToMember)
 				{
 					if (SelectedItems.Count == 1)
 					{
@@ -768,7 +768,7 @@ namespace OSIsoft.AF.UI
                 }
 
                 //Edit security
-                if (mergeIndex == (int)AFMenu.MenuCommand.Security)
+                if (mergeIndex == (int)AFMenu.MenuCommand.EditSecurity)
                 {
                     // Security for the search itself is edited only when the selection is not an
                     // item of that search; otherwise, the caller edits the selected item's

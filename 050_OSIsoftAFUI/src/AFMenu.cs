@@ -5914,6 +5914,20 @@ namespace OSIsoft.AF.UI
             HealthOfElement = 162,
             HealthOfElementTemplate = 163,
             CreateEnumSetFromStateSet = 164,
+            // Commands the tree view, list view and dialogs test for that this menu does not
+            // offer itself (new distinct values after the highest one in use, RecaptureValues = 387).
+            SetDefaultAsl = 388,
+            SetDefaultMapping = 389,
+            SetDefaultUnits = 390,
+            NewChildReferenceType = 391,
+            NewElementTemplateFolder = 392,
+            NewChildElementTemplateFolder = 393,
+            NewChildElementTemplate = 394,
+            NewUnitClass = 395,
+            RenamePITag = 396,
+            RenameElementToPITag = 397,
+            Multiselect = 398,
+            SelectAll = 399,
         }
 
         #endregion Enumerations

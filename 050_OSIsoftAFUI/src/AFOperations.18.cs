@@ -62,7 +62,7 @@ namespace OSIsoft.AF.UI
                     // first, so the MaximumQueryCount cap below keeps the most recent event
                     // frames.
                     using (var search =
-                       new AFEventFrameSearch(element.Database, advancedQuery: string.Empty, filters:
+                       new OSIsoft.AF.Search.AFEventFrameSearch(element.Database, name: string.Empty, tokens:
                           new AFSearchFilterToken[]
                        {
                            new AFSearchFilterToken(AFSearchFilter.Element, element.GetPath(element.Database)),

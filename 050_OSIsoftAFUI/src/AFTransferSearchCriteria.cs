@@ -979,10 +979,10 @@ namespace OSIsoft.AF.UI
 			);
 			searchTokens.Add(teplateFilterToken);
 
-            AFTransferSearch search;
+            OSIsoft.AF.Search.AFTransferSearch search;
 			if (GetSearchUsingTimeRange(criteria))
 			{
-				search = new AFTransferSearch(
+				search = new OSIsoft.AF.Search.AFTransferSearch(
 					criteria.Database,
 					string.Empty,
 					GetSearchMode(criteria),
@@ -997,7 +997,7 @@ namespace OSIsoft.AF.UI
 				// transfers are sorted below with NumericStringComparer once the loop ends.
 				// Time-range results keep the order the search returned.
 				finishedSortingRetrievedData = true;
-				search = new AFTransferSearch(
+				search = new OSIsoft.AF.Search.AFTransferSearch(
 					criteria.Database,
 					string.Empty,
 					GetEventFrameSearchMode(criteria),

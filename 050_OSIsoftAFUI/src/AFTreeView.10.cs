@@ -163,7 +163,7 @@ namespace OSIsoft.AF.UI
 						break;
 
 						// is this "SetMaximumPerPage"?
-					case AFMenu.MenuCommand.SetMaximumPerPage:
+					case AFMenu.MenuCommand.ConfigurePageSize:
 						// Paging is redone only when SetMaximumPerPage returns true and the
 						// selection is a paging node; on false the current page stays as it is.
 						if (AFOperations.SetMaximumPageSize(this) && (SelectedNode as AFTreeNodeCollectionPaging) != null)
@@ -174,7 +174,7 @@ namespace OSIsoft.AF.UI
 						break;
 
 						// is this "Select Page"?
-					case AFMenu.MenuCommand.SelectPage:
+					case AFMenu.MenuCommand.ShowSelectPageNumberDialog:
 						{
 							AFTreeNodeCollectionPaging node1 = SelectedNode as AFTreeNodeCollectionPaging;
 							if (node1 != null)
@@ -185,8 +185,8 @@ namespace OSIsoft.AF.UI
 
 					// Both PageFirst and PageLast call PerformPaging(true); which end to go to is
 					// left to the paging node.
-					case AFMenu.MenuCommand.PageFirst:
-					case AFMenu.MenuCommand.PageLast:
+					case AFMenu.MenuCommand.DisplayPreviousPage:
+					case AFMenu.MenuCommand.DisplayNextPage:
 						if (SelectedNode as AFTreeNodeCollectionPaging != null)
 						{
 							((AFTreeNodeCollectionPaging)SelectedNode).PerformPaging(true);
@@ -254,7 +254,7 @@ namespace OSIsoft.AF.UI
 						break;
 
 						// is this PasteAddReference?
-					case (AFMenu.MenuCommand.PasteAddReference):
+					case (AFMenu.MenuCommand.PasteReference):
 						// is the parent an element?
 						if (obj is AFElement)
 						{
@@ -337,15 +337,15 @@ namespace OSIsoft.AF.UI
 							(mc == AFMenu.MenuCommand.NewAnalysis && (obj is AFAnalysis)) ||
 							(mc == AFMenu.MenuCommand.NewAnalysis && ShowAnalyses) ||
 							(mc == AFMenu.MenuCommand.NewAnalysisTemplate && ShowAnalysisTemplates) ||
-							(mc == AFMenu.MenuCommand.NewAnalysisCategory && ShowAnalysisTemplates) ||
+							(mc == AFMenu.MenuCommand.NewCategory && ShowAnalysisTemplates) ||
 							(mc == AFMenu.MenuCommand.NewEnumerationSet && ShowEnumerations) ||
 							(mc == AFMenu.MenuCommand.NewTable && ShowTables) ||
 							(mc == AFMenu.MenuCommand.NewUnitClass && ShowTableConnections) ||
 							(mc == AFMenu.MenuCommand.NewTransfer && ShowTransfers) ||
-							(mc == AFMenu.MenuCommand.NewTransferCriteria && ShowTransfers) ||
+							(mc == AFMenu.MenuCommand.NewTransferSearch && ShowTransfers) ||
 							(mc == AFMenu.MenuCommand.NewEventFrame && ShowEventFrames) ||
-							(mc == AFMenu.MenuCommand.NewEventFrameCriteria && ShowEventFrames) ||
-							(mc == AFMenu.MenuCommand.NewEventFrameTemplate && ShowEventFrames) ||
+							(mc == AFMenu.MenuCommand.NewEventFrameSearch && ShowEventFrames) ||
+							(mc == AFMenu.MenuCommand.NewTemplate && ShowEventFrames) ||
 							(mc == AFMenu.MenuCommand.NewReferenceType && ShowReferenceTypes) ||
 							(mc == AFMenu.MenuCommand.NewLayer && ShowLayers) ||
 							(mc == AFMenu.MenuCommand.NewChildReferenceType && (ShowModels || ShowElements)) ||
@@ -360,17 +360,17 @@ namespace OSIsoft.AF.UI
 							New(mc, obj, path);
 							e.Handled = true;
 						}
-						else if (mc == AFMenu.MenuCommand.SetTransferSearchCriteria)
+						else if (mc == AFMenu.MenuCommand.GetTransferSearchCriteria)
 						{
 							GetTransferSearchCriteria(obj);
 							e.Handled = true;
 						}
-						else if (mc == AFMenu.MenuCommand.SetEventFrameSearchCriteria)
+						else if (mc == AFMenu.MenuCommand.GetEventFrameSearchCriteria)
 						{
 							GetEventFrameSearchCriteria(obj);
 							e.Handled = true;
 						}
-						else if (mc == AFMenu.MenuCommand.SetCaseSearchCriteria)
+						else if (mc == AFMenu.MenuCommand.CaseCriteria)
 						{
 							GetCaseSearchCriteria(obj);
 							e.Handled = true;
@@ -440,7 +440,7 @@ namespace OSIsoft.AF.UI
 								e.Handled = true;
 							}
 						}
-						else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.EditAnnotations)
+						else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.Annotate)
 						{
 							AFOperations.EditAnnotations(this, obj, ReadOnly);
 							e.Handled = true;

@@ -925,7 +925,7 @@ namespace OSIsoft.AF.UI
         /// </summary>
         /// <param name="controls">The array of controls to check.</param>
         /// <returns><c>true</c> if overlapping, <c>false</c> if not.</returns>
-        public static bool OverlappingHorizontalControlsExist(Control[] controls)
+        public static bool OverlappingHorizontalControlsExist(params Control[] controls)
         {
             return OverlappingHorizontalControlsExist(controls, false);
         }

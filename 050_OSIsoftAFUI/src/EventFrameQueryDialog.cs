@@ -649,7 +649,7 @@ namespace OSIsoft.AF.UI
             //
             // Set the required event triggering variable
             //
-            PISystemCollection systems = AFHelper.PISystems;
+            PISystems systems = AFHelper.PISystems;
 
             GeneralWorkRequired = true;
             UpdateTitle();

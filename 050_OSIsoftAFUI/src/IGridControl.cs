@@ -21,10 +21,10 @@ namespace OSIsoft.AF.UI
         bool Active { get; }
         AFGridViewCell Cell { get; set; }
         object AFSelection { get; set; }
-        object EditedObject { get; }
-        string EditedObjectString { get; }
+        object EditedObject { get; set; }
+        string EditedObjectString { get; set; }
         bool Editing { get; }
-        bool VisibleChoice { get; }
+        bool VisibleChoice { get; set; }
         bool CommitOnEnterKey { set; }
         bool CommitOnEnterKeyOnlyOnEditing { set; }
         bool IgnoreCancelKey { set; }

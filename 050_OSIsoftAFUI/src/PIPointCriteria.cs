@@ -207,7 +207,7 @@ namespace OSIsoft.AF.UI
             // Leading and trailing whitespace is trimmed before the query so it does not become
             // part of the name pattern.
             filter = filter.Trim();
-            return PIPoint.FindPIPoints(server, filter, true, criteria.PIPointAttributes, criteria.TextSearchOption);
+            return PIPoint.FindPIPoints(server, filter, true, criteria.PIPointAttributes, AFGridViewBase.ToSearchTextOption(criteria.TextSearchOption));
 		}
 		#endregion
 		#region Saving / Restoring

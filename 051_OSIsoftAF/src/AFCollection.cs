@@ -222,6 +222,12 @@ namespace OSIsoft.AF
 		}
 
 		/// <summary>
+		/// Gets the number of items in the collection, loading it first when needed (the typed
+		/// collection's own Count, for callers that hold the untyped collection).
+		/// </summary>
+		public int Count => ((System.Collections.ICollection)this).Count;
+
+		/// <summary>
 		/// Gets whether or not the owner of the collection is deleted.
 		/// </summary>
 		/// <value>Returns <c>true</c> if the owner of the collection is deleted; returns <c>false</c> if the owner of the collection is not deleted.</value>

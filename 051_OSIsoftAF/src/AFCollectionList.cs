@@ -235,6 +235,10 @@ namespace OSIsoft.AF
 	/// </remarks>
 	public class AFNamedCollectionList<T> : AFNamedCollection<T> where T : AFObject, IAFNamedObject
 	{
+		/// <summary>
+		/// The database of the object the list was made for (its parent), or null.
+		/// </summary>
+		public AFDatabase Database => MyDatabase;
 
 		#region Constructors
 

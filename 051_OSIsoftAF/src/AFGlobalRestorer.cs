@@ -980,7 +980,7 @@ namespace OSIsoft.AF
         /// while supporting other persistence format(s):
         /// <c>Database[{dbguid};dbname]\Table[{tableguid};tablename]</c>
         /// </remarks>
-        public static object RestoreObject(string persistenceData, Dictionary<string, object> context)
+        public static object RestoreObject(string persistenceData, Dictionary<string, object> context = null)
 		{
             if (persistenceData == null)
             {

@@ -140,4 +140,11 @@ public enum AFSecurityItem
     Tables = Table,
     TableConnections = TableConnection,
     Transfers = Transfer,
+    // Names the UI (050) tells apart that this library has no counterpart for (new values, never aliases; the library ignores them).
+    Cases = 144,
+    GenerateEventFrames = 145,
+    GenerateEventFramesOnCreate = 146,
+    Locals = 147,
+    NotificationSubscribers = 148,
+    SecOwner = 149,
 }

@@ -17,4 +17,6 @@ public enum AFSortOrder : byte
     /// Column is listed in descending order.
     /// </summary>
     Descending,
+    // Names the UI (050) tells apart that this library has no counterpart for (new values, never aliases; the library ignores them).
+    None = 2,
 }

@@ -113,5 +113,10 @@ namespace OSIsoft.AF
         ChildValues = ReferencedTransposedValues,
         IncludeTimeZone = UseServerTimeZone,
         IncludeUTCTimeZone = UseUtcTime,
+        // Names the UI (050) tells apart that this library has no counterpart for (new values, never aliases; the library ignores them).
+        Config = 0x20000,
+        Connections = 0x40000,
+        ExcludeChildElements = 0x80000,
+        Recurse = 0x100000,
     }
 }

@@ -76,5 +76,9 @@ namespace OSIsoft.AF
         CreateOrUpdatePIPoints = CreateConfig,
         Delete = DeleteOperation,
         PreserveUniqueID = PreserveUniqueIDs,
+        // Names the UI (050) tells apart that this library has no counterpart for (new values, never aliases; the library ignores them).
+        Append = 0x0800,
+        AppendNew = 0x1000,
+        AutoCreate = 0x2000,
     }
 }

@@ -42,7 +42,18 @@ namespace OSIsoft.SMT.Buffering
             ServicesToRestart = new ObservableCollection<ServiceToRestart>();
             ConfigureServers = new ListCollectionView(Servers) { Filter = item => ((BufferedServerSettings)item).GetIsConfigureable() };
             VerificationServers = new ListCollectionView(Servers) { Filter = item => ((BufferedServerSettings)item).MemberNodes.Any(member => member.WriteConfig && member.IsBufferingEnabled) };
-            Servers.CollectionChanged += (sender, e) => OnPropertyChanged("Status");
+            Servers.CollectionChanged += (sender, e) =>
+            {
+                foreach (BufferedServerSettings server in e.NewItems ?? new BufferedServerSettings[0])
+                {
+                    server.PropertyChanged += (item, change) =>
+                    {
+                        if (change.PropertyName == "Status")
+                            OnPropertyChanged("Status");
+                    };
+                }
+                OnPropertyChanged("Status");
+            };
         }
 
         public BufferingSettingsGlobal Global { get; private set; }
@@ -433,7 +444,24 @@ namespace OSIsoft.SMT.Buffering
             Global.PIBufSSService.Restart(ServiceTimeout);
             bool error = Global.PIBufSSService.Status == ServiceToRestart.RestartStatus.RESTART_ERROR;
             foreach (var service in (servicesToRestart ?? new List<ServiceToRestart>()).Concat(ServicesToRestart).Distinct()
-                .Where(service => !ReferenceEquals(service, Global.PIBufSSService)))
+                .Where(service => !ReferenceEquals(service, Global.PIBufSSService) && service.Status != ServiceToRestart.RestartStatus.Finished))
+            {
+                service.Restart(ServiceTimeout);
+                error |= service.Status == ServiceToRestart.RestartStatus.RESTART_ERROR;
+            }
+            Global.ServiceRestartStatus = error ? ServiceToRestart.RestartStatus.RESTART_ERROR : ServiceToRestart.RestartStatus.Finished;
+        }
+
+        /// <summary>
+        /// The services-restart page's work: makes the listed services depend on the buffer
+        /// subsystem and restarts them.
+        /// </summary>
+        public void RestartServices()
+        {
+            Global.ServiceRestartStatus = ServiceToRestart.RestartStatus.Restarting;
+            AddBufferingDependencies();
+            bool error = false;
+            foreach (var service in ServicesToRestart)
             {
                 service.Restart(ServiceTimeout);
                 error |= service.Status == ServiceToRestart.RestartStatus.RESTART_ERROR;

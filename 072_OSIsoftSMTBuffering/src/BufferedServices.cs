@@ -10,6 +10,7 @@ using System.ServiceProcess;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using System.Windows.Threading;
+using OSIsoft.SMT.Buffering.Configuration;
 
 namespace OSIsoft.SMT.Buffering
 {

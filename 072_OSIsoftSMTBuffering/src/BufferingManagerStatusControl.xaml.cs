@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using OSIsoft.PI.Configuration;
+using OSIsoft.SMT.Buffering.Extensions;
 
 namespace OSIsoft.SMT.Buffering
 {

@@ -527,7 +527,7 @@ namespace OSIsoft.SMT.Buffering
         /// <param name="globalHealth">Global buffer health information</param>
         /// <param name="bufferedServerInformation">Server names that are loaded in BUFSS</param>
         /// <param name="error">Any errors from communicating with PI Buffer Subsystem</param>
-        public void UpdateDisplay(BufferHealth globalHealth, BufferedServerInformation bufferedServerInformation, String error)
+        public void UpdateDisplay(PI.Net.BufferHealth.BufferHealth globalHealth, BufferedServerInformation bufferedServerInformation, String error)
         {
             Dictionary<String, LogicalServerSession> sessions = null;
             try

@@ -367,9 +367,9 @@ namespace OSIsoft.SMT.Buffering
 
         private void menuItemExit_Click(object sender, RoutedEventArgs e)
         {
-            if (App.Current != null)
+            if (Application.Current != null)
             {
-                App.Current.Shutdown();
+                Application.Current.Shutdown();
             }
         }
 

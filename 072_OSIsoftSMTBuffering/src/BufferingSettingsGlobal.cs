@@ -21,14 +21,17 @@ namespace OSIsoft.SMT.Buffering
             NotStarted,
             Running,
             Error,
-            Success
+            Success,
+            Finished = Success
         }
 
         public enum UpgradeScanState
         {
             Unknown,
             Started,
-            Finished
+            Finished,
+            NotStarted,
+            Processing
         }
 
         public enum AddServerStartupState

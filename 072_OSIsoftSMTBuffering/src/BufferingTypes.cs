@@ -162,12 +162,19 @@ namespace OSIsoft.SMT.Buffering
         System.Collections.Generic.List<IBufferSettingsBasic> Members { get; set; }
     }
 
-    internal static class ArrowStateExtensions
+}
+
+namespace OSIsoft.SMT.Buffering.Extensions
+{
+    /// <summary>
+    /// Helpers of the buffering manager for its own types.
+    /// </summary>
+    public static class ArrowStateExtensions
     {
         /// <summary>
         /// The other state: a click on an arrow expands a collapsed row and collapses an expanded one.
         /// </summary>
-        internal static ArrowState Flip(this ArrowState state)
+        public static ArrowState Flip(this ArrowState state)
         {
             return state == ArrowState.Right ? ArrowState.Down : ArrowState.Right;
         }

@@ -115,7 +115,7 @@ namespace OSIsoft.SMT.Buffering
                     global.UpdateDriveInfo();
                     if (string.IsNullOrEmpty(global.BufferQueuePath))
                         global.BufferQueuePath = global.GetBestBufferLocation();
-                    LoadServers();
+                    OnUIThread(LoadServers);
                 }
                 finally
                 {
@@ -182,7 +182,7 @@ namespace OSIsoft.SMT.Buffering
                 global.TempDirectory = Globals.CreateTempDirectoryIfNotExists();
                 global.AddServerStartupStatus = BufferingSettingsGlobal.AddServerStartupState.LoadKnownServersTable;
                 IConnectionTable kst = Globals.PISDKRegDP.GetConnectionTable();
-                Globals.RunOnUIThread(() =>
+                OnUIThread(() =>
                 {
                     foreach (var connection in kst.Connections.Values.Where(item => !item.IsAlias && item.LoadError == null))
                     {
@@ -199,7 +199,7 @@ namespace OSIsoft.SMT.Buffering
                         try
                         {
                             var found = ScanKSTFor(kst, name, Const.RPC_PORT, true);
-                            InitialBufferSettingsLoadForAddServerWizard(found.Item1);
+                            OnUIThread(() => InitialBufferSettingsLoadForAddServerWizard(found.Item1));
                             anyAdded = true;
                         }
                         catch (Exception ex)
@@ -257,6 +257,18 @@ namespace OSIsoft.SMT.Buffering
                 return;
             LoadServer(connection);
             AllBufferingSettings.UpdateAllConfigurableMemberNodes();
+        }
+
+        /// <summary>
+        /// The server lists are bound to the wizard's pages, so they change on the window's thread
+        /// (or at once when there is no window).
+        /// </summary>
+        private static void OnUIThread(Action action)
+        {
+            if (System.Windows.Application.Current == null)
+                action();
+            else
+                Globals.RunOnUIThread(action);
         }
 
         private BufferedServerSettings LoadServer(ConnectionEntity connection)

@@ -765,7 +765,10 @@ namespace OSIsoft.SMT.Buffering
         {
             UpgradeBufserv = 0,
             AddServer = 1,
-            CheckServer = 2
+            CheckServer = 2,
+            // The names the buffering manager program uses.
+            UpgradeWizard = UpgradeBufserv,
+            AddNewServerWizard = AddServer
         }
 
         /// <summary>

@@ -212,12 +212,12 @@ namespace OSIsoft.SMT.Buffering
             }
             catch (PIVersionNotSupportedException)
             {
-                MessageBox.Show(Resources.Browsing_for_a_PI_identity_is_not_supported_on_PI_data_archive_version_3_4_375_or_earlier_,
-                    Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(Properties.Resources.Browsing_for_a_PI_identity_is_not_supported_on_PI_data_archive_version_3_4_375_or_earlier_,
+                    Properties.Resources.Buffering_Manager, MessageBoxButton.OK, MessageBoxImage.Warning);
             }
             catch (Exception message)
             {
-                MessageBox.Show(string.Format(Resources.Generic_error_while_browsing_for_PI_identities____0_,  message.Message), Resources.Buffering_Manager,
+                MessageBox.Show(string.Format(Properties.Resources.Generic_error_while_browsing_for_PI_identities____0_,  message.Message), Properties.Resources.Buffering_Manager,
                     MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }

@@ -3,6 +3,7 @@ using System.Security.Principal;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
+using OSIsoft.SMT.Controls;
 
 namespace OSIsoft.SMT.Buffering
 {

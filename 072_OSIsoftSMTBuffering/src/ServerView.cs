@@ -133,7 +133,7 @@ namespace OSIsoft.SMT.Buffering
                             }
                             else
                             {
-                                this.TopLevel.Level1Menu = (this.Parent as IServerItem);
+                                this.TopLevel.Level1Menu = this.Parent;
                                 this.TopLevel.Level2Menu = this;
                             }
                         }
@@ -148,11 +148,6 @@ namespace OSIsoft.SMT.Buffering
                     y => { return true; });
             }
         }
-
-        /// <summary>
-        /// Events sent between refreshes, with the time of each refresh (kept for ten minutes).
-        /// </summary>
-        public Queue<Tuple<uint, DateTime>> SessionEventsSent { get; set; }
 
         /// <summary>
         /// Identity of the data source

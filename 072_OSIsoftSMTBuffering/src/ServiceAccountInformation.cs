@@ -141,7 +141,15 @@ namespace OSIsoft.SMT.Buffering
             /// </summary>
             Unknown = 0,
             VirtualService = 0x01,
-            WindowsUser = 0x02
+            WindowsUser = 0x02,
+            /// <summary>
+            /// A local account, which other machines do not know.
+            /// </summary>
+            Local = 0x04,
+            // The names the buffering manager program uses: the machine's account (a virtual
+            // service account or LocalSystem) and a domain account.
+            LocalMachine = VirtualService,
+            Domain = WindowsUser
         }
     }
 }

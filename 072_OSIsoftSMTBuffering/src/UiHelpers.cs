@@ -71,7 +71,7 @@ namespace OSIsoft.SMT.Buffering
 
         public IntPtr Handle { get; private set; }
 
-        public static System.Windows.Forms.IWin32Window GetIWin32Window(Visual visual)
+        public static System.Windows.Forms.IWin32Window GetIWin32Window(System.Windows.Media.Visual visual)
         {
             var source = visual == null ? null : PresentationSource.FromVisual(visual) as HwndSource;
             return new Win32Window(source == null ? IntPtr.Zero : source.Handle);
@@ -220,7 +220,7 @@ namespace OSIsoft.SMT.Buffering
         /// </summary>
         public static void SetControlState(PI.Net.BufferControlCommand command, string logicalServerName, string physicalServerName, TimeSpan timeout)
         {
-            PI.Net.Buffer.SetControlState(command, logicalServerName, physicalServerName, timeout);
+            Configuration.Commands.BufferControlCommands.SetControlState(command, logicalServerName, physicalServerName, timeout);
         }
     }
 }

@@ -131,6 +131,27 @@ namespace PIInterop.Tests
             Assert.Equal(2.0, Convert.ToDouble(summaries[0].Values[SummariesType.Count].Value), 6);
         }
 
+        private static System.Security.SecureString Secure(string text)
+        {
+            var secure = new System.Security.SecureString();
+            foreach (char c in text)
+            {
+                secure.AppendChar(c);
+            }
+            return secure;
+        }
+
+        [Fact]
+        public void AnExplicitLoginNeedsTheRightPassword()
+        {
+            using (var channel = ClientChannel.BindToServerAs("localhost", new PICredential("piadmin", Secure(string.Empty)), false))
+            {
+                Assert.Equal("piadmin", channel.Principal);
+            }
+            var error = Assert.ThrowsAny<PIException>(() => ClientChannel.BindToServerAs("localhost", new PICredential("piadmin", Secure("wrong")), false));
+            Assert.Equal(-10413, error.StatusCode);
+        }
+
         [Fact]
         public void AnUnknownPointNameGivesTheInvalidNameStatus()
         {

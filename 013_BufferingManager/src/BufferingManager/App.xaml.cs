@@ -888,7 +888,7 @@ namespace BufferingManager
         /// </summary>
         private static bool GetHealth(string[] getHealthServer)
         {
-            BufferHealth health;
+            OSIsoft.PI.Net.BufferHealth.BufferHealth health;
             BufferHealthStatus bufferHealthStatus;
             if (getHealthServer == null)
             {

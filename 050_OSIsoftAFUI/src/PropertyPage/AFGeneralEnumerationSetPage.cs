@@ -1777,7 +1777,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 		{
 			// DeleteAll is handled before the sender cast. It deletes every valid value of the set
 			// with a prompt.
-			if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.DeleteAll)
+			if (e.ClickedItem.MergeIndex == (int)OSIsoft.AF.UI.AFMenu.MenuCommand.DeleteAll)
 			{
 				e.Handled = true;
 
@@ -1827,7 +1827,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 					ClipboardHelper.SetClipboardFormats(GetClipboardObject());
 				}
-				else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.RenumberEnumeratedValues)
+				else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.RenumberEnumerationValues)
 				{
 					e.Handled = true;
 

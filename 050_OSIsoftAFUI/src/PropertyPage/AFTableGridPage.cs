@@ -31,5 +31,13 @@ namespace OSIsoft.AF.UI.PropertyPage
             }
             return AFType.GetDefaultObject(type.VarType);
         }
+
+        /// <summary>The value a new table cell of the .NET type starts with (see the <see cref="AFType"/> form).</summary>
+        internal static object GetDefaultTableObject(Type type)
+        {
+            if (type == null)
+                return null;
+            return GetDefaultTableObject(new AFType(type.IsArray ? type.GetElementType() : type, type.IsArray));
+        }
     }
 }

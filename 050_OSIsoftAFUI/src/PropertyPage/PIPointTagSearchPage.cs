@@ -580,7 +580,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 					// do not reach FindPIPoints.
 					text = text.Trim();
 
-					pipointQuery = PIPoint.FindPIPoints(server, text, includeDescriptions, attributes, searchOption);
+					pipointQuery = PIPoint.FindPIPoints(server, text, includeDescriptions, attributes, AFGridViewBase.ToSearchTextOption(searchOption));
 
 					if (ExitThread)
 					{

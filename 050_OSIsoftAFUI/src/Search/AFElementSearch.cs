@@ -6,7 +6,7 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.UI.Properties;
 using OSIsoft.AF.UI.PropertyPage;
 
-namespace OSIsoft.AF.UI.Search
+namespace OSIsoft.AF.UI
 {
 	/// <summary>
 	///  Contains the AFElement Search criteria. This object is whats in a single folder of the Element tab:

@@ -140,6 +140,10 @@ namespace OSIsoft.AF.Collective
       /// <summary>
       /// The synchronization status is not known.
       /// </summary>
-      Unknown = 255
+      Unknown = 255,
+      // Names the UI (050) tells apart that this library has no counterpart for (new values, never aliases; the library ignores them).
+      Disabled = 7,
+      Idle = 8,
+      None = 9,
    }
 }

@@ -225,6 +225,10 @@ namespace OSIsoft.AF.Search
         /// <summary>
         /// Matches an attribute value.
         /// </summary>
-        Value
+        Value,
+        // Names the UI (050) tells apart that this library has no counterpart for (new values, never aliases; the library ignores them).
+        ElementCategory = 55,
+        ResourceType = 56,
+        TemplateIsTransfer = 57,
     }
 }

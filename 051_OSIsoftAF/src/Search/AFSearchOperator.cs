@@ -41,5 +41,16 @@ namespace OSIsoft.AF.Search
         GreaterOrEqual = GreaterThanOrEqual,
         Less = LessThan,
         LessOrEqual = LessThanOrEqual,
+        // Names the UI (050) tells apart that this library has no counterpart for (new values, never aliases; the library ignores them). Like names value 6, the wildcard match string evaluation handles by number.
+        Like = 6,
+        AbsoluteTime = 9,
+        Contains = 10,
+        Default = 11,
+        None = 12,
+        NotContains = 13,
+        Range = 14,
+        Regex = 15,
+        Undefined = 16,
+        WildcardMatch = 17,
     }
 }

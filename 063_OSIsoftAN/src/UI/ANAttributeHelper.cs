@@ -75,7 +75,7 @@ namespace OSIsoft.AN.UI
                 throw new ArgumentNullException(nameof(afAttrList));
             }
 
-            afAttrList.Sort(GetAttributeComparer<TIn>());
+            afAttrList.Sort(new AttributeComparer<TIn>());
             return FilterAFNamedCollection(afAttrList, targetObject, createWrapperForAfObject, checkMissingException);
         }
 

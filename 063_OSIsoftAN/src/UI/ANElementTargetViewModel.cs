@@ -103,7 +103,7 @@ namespace OSIsoft.AN.UI
                 {
                     // Filtered, sorted and tied to this element so that changes can be tracked;
                     // created once on first access.
-                    _attributes = ANAttributeHelper.FilterAndSort(AFObject, AFObject.Attributes, ANAttributeViewModel.WrapAttribute);
+                    _attributes = ANAttributeHelper.FilterAndSort<AFAttribute, IANAttributeViewModel>(AFObject, AFObject.Attributes, ANAttributeViewModel.WrapAttribute);
                 }
                 return _attributes;
             }
@@ -121,7 +121,7 @@ namespace OSIsoft.AN.UI
                     AFNamedCollection<AFElement> children = AFElement.LoadElementsToDepth(new[] { AFObject }, false, 1, 1);
                     if ((children != null) && (children.Count > 0))
                     {
-                        var attributes = ANAttributeHelper.FilterAndSort(children[0].Attributes);
+                        var attributes = ANAttributeHelper.FilterAndSort<AFAttribute>(children[0].Attributes);
                         // FilterAndSort returns a List<AFAttribute> by default, so this cast
                         // succeeds.
                         _attributesOfSelectedChildElement.AddRange((attributes as IList<AFAttribute>).Select(attr => new ANAttributeViewModel(attr)));
@@ -160,7 +160,7 @@ namespace OSIsoft.AN.UI
 
             if (selectedChildElement != null)
             {
-                var output = ANAttributeHelper.FilterAndSort(selectedChildElement.Attributes)
+                var output = ANAttributeHelper.FilterAndSort<AFAttribute>(selectedChildElement.Attributes)
                     .Select(attr => new ANAttributeViewModel(attr));
 
                 _attributesOfSelectedChildElement = new ANObservableCollection<IANAttributeViewModel>(output, true, true);

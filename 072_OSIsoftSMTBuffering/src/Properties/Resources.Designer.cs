@@ -205,6 +205,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
             }
         }
         
+        internal static string Buffering_Manager_Upgrade_Add_server_wizard_s_currently_displayed_page_can_not_be_determined___Going_back_to_first_page_ {
+            get {
+                return ResourceManager.GetString("Buffering_Manager_Upgrade_Add_server_wizard_s_currently_displayed_page_can_not_be_determined___Going_back_to_first_page_", resourceCulture);
+            }
+        }
+        
         internal static string Buffering_Manager___Add_Data_Server_Wizard {
             get {
                 return ResourceManager.GetString("Buffering_Manager___Add_Data_Server_Wizard", resourceCulture);
@@ -253,6 +259,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
             }
         }
         
+        internal static string Buffering_to___0___failed____1_ {
+            get {
+                return ResourceManager.GetString("Buffering_to___0___failed____1_", resourceCulture);
+            }
+        }
+        
         internal static string Buffering_trust_for_node__0__ {
             get {
                 return ResourceManager.GetString("Buffering_trust_for_node__0__", resourceCulture);
@@ -262,6 +274,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
         internal static string Cancel {
             get {
                 return ResourceManager.GetString("Cancel", resourceCulture);
+            }
+        }
+        
+        internal static string Connection_timeout {
+            get {
+                return ResourceManager.GetString("Connection_timeout", resourceCulture);
             }
         }
         
@@ -433,6 +451,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
             }
         }
         
+        internal static string Error_code___0_ {
+            get {
+                return ResourceManager.GetString("Error_code___0_", resourceCulture);
+            }
+        }
+        
         internal static string Error_connecting_to_server___0___to_confirm_connection___1_ {
             get {
                 return ResourceManager.GetString("Error_connecting_to_server___0___to_confirm_connection___1_", resourceCulture);
@@ -481,6 +505,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
             }
         }
         
+        internal static string Error_restarting_service___0_ {
+            get {
+                return ResourceManager.GetString("Error_restarting_service___0_", resourceCulture);
+            }
+        }
+        
         internal static string Error_retrieving_buffer_session_information_from_PI_Buffer_Subsystem____0_ {
             get {
                 return ResourceManager.GetString("Error_retrieving_buffer_session_information_from_PI_Buffer_Subsystem____0_", resourceCulture);
@@ -490,6 +520,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
         internal static string Error_retrieving_last_sync_record_id_from_secondary_node___0___on_collective___1_____2_ {
             get {
                 return ResourceManager.GetString("Error_retrieving_last_sync_record_id_from_secondary_node___0___on_collective___1_____2_", resourceCulture);
+            }
+        }
+        
+        internal static string Error_retrieving_server_from_the_KST___0_____1_ {
+            get {
+                return ResourceManager.GetString("Error_retrieving_server_from_the_KST___0_____1_", resourceCulture);
             }
         }
         
@@ -550,6 +586,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
         internal static string File___0___no_longer_exists__skipping_ {
             get {
                 return ResourceManager.GetString("File___0___no_longer_exists__skipping_", resourceCulture);
+            }
+        }
+        
+        internal static string Flush_cycle {
+            get {
+                return ResourceManager.GetString("Flush_cycle", resourceCulture);
             }
         }
         
@@ -700,6 +742,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
         internal static string Machine_is_not_on_a_domain_ {
             get {
                 return ResourceManager.GetString("Machine_is_not_on_a_domain_", resourceCulture);
+            }
+        }
+        
+        internal static string Milliseconds {
+            get {
+                return ResourceManager.GetString("Milliseconds", resourceCulture);
             }
         }
         
@@ -877,6 +925,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
             }
         }
         
+        internal static string PI_Message_Log {
+            get {
+                return ResourceManager.GetString("PI_Message_Log", resourceCulture);
+            }
+        }
+        
         internal static string PI_buffer_health_state_is_unknown_ {
             get {
                 return ResourceManager.GetString("PI_buffer_health_state_is_unknown_", resourceCulture);
@@ -913,6 +967,36 @@ namespace OSIsoft.SMT.Buffering.Properties {
             }
         }
         
+        internal static string Pause_rate {
+            get {
+                return ResourceManager.GetString("Pause_rate", resourceCulture);
+            }
+        }
+        
+        internal static string Post_timeout {
+            get {
+                return ResourceManager.GetString("Post_timeout", resourceCulture);
+            }
+        }
+        
+        internal static string Queue_size {
+            get {
+                return ResourceManager.GetString("Queue_size", resourceCulture);
+            }
+        }
+        
+        internal static string Registration_check_interval {
+            get {
+                return ResourceManager.GetString("Registration_check_interval", resourceCulture);
+            }
+        }
+        
+        internal static string Registration_timeout {
+            get {
+                return ResourceManager.GetString("Registration_timeout", resourceCulture);
+            }
+        }
+        
         internal static string Reloading_PI_buffering_configuration_ {
             get {
                 return ResourceManager.GetString("Reloading_PI_buffering_configuration_", resourceCulture);
@@ -931,9 +1015,27 @@ namespace OSIsoft.SMT.Buffering.Properties {
             }
         }
         
+        internal static string Retry_rate {
+            get {
+                return ResourceManager.GetString("Retry_rate", resourceCulture);
+            }
+        }
+        
+        internal static string Save {
+            get {
+                return ResourceManager.GetString("Save", resourceCulture);
+            }
+        }
+        
         internal static string Scan_PI_interfaces_for_PI_Data_Archives_ {
             get {
                 return ResourceManager.GetString("Scan_PI_interfaces_for_PI_Data_Archives_", resourceCulture);
+            }
+        }
+        
+        internal static string Seconds {
+            get {
+                return ResourceManager.GetString("Seconds", resourceCulture);
             }
         }
         
@@ -952,6 +1054,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
         internal static string Select_the_folder_to_use_for_the_PI_Buffering_queue_location_ {
             get {
                 return ResourceManager.GetString("Select_the_folder_to_use_for_the_PI_Buffering_queue_location_", resourceCulture);
+            }
+        }
+        
+        internal static string Send_rate {
+            get {
+                return ResourceManager.GetString("Send_rate", resourceCulture);
             }
         }
         
@@ -1141,6 +1249,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
             }
         }
         
+        internal static string There_was_an_error_updating_the_PIClient_ini____0_ {
+            get {
+                return ResourceManager.GetString("There_was_an_error_updating_the_PIClient_ini____0_", resourceCulture);
+            }
+        }
+        
         internal static string There_was_an_error_upgrading_buffering_configuration___Please_check_the_Windows_application_event_log_for_details_ {
             get {
                 return ResourceManager.GetString("There_was_an_error_upgrading_buffering_configuration___Please_check_the_Windows_application_event_log_for_details_", resourceCulture);
@@ -1261,6 +1375,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
             }
         }
         
+        internal static string Unable_to_find_service___0_ {
+            get {
+                return ResourceManager.GetString("Unable_to_find_service___0_", resourceCulture);
+            }
+        }
+        
         internal static string Unable_to_get_directory_security {
             get {
                 return ResourceManager.GetString("Unable_to_get_directory_security", resourceCulture);
@@ -1348,6 +1468,12 @@ namespace OSIsoft.SMT.Buffering.Properties {
         internal static string Unable_to_resolve_SID_for_windows_account__0_____1_ {
             get {
                 return ResourceManager.GetString("Unable_to_resolve_SID_for_windows_account__0_____1_", resourceCulture);
+            }
+        }
+        
+        internal static string Unable_to_retrieve_entry_details_for_connection___0__ {
+            get {
+                return ResourceManager.GetString("Unable_to_retrieve_entry_details_for_connection___0__", resourceCulture);
             }
         }
         

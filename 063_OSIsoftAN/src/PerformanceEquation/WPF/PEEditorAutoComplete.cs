@@ -1013,7 +1013,7 @@ namespace OSIsoft.AN.PerformanceEquation.WPF
 				{
 					// The change block closes the popup so the edit itself does not reopen the
 					// list.
-					using (Editor.DeclareChangeBlock(makeSurePopupIsClosed: true))
+					using (Editor.DeclareChangeBlock(changesEquation: true))
 					{
 						var desiredText = overrideInsertText ?? itemToInsert.InsertText;
 						rangeToReplace.Text = desiredText;

@@ -1,27 +1,25 @@
 using System.Windows;
 using System.Windows.Controls;
+using OSIsoft.AF.Asset;
+using OSIsoft.AN.PerformanceEquation.WPF;
+using OSIsoft.AN.UI;
 
 namespace OSIsoft.AF.Analysis.AnalysisRule
 {
     /// <summary>
-    /// The WPF editor of a performance equation rule: the expression in a text box; the rule takes
-    /// the edited text when the box loses the focus.
+    /// The WPF editor of a performance equation rule: the equation editor of the engine (syntax
+    /// highlighting, auto completion over the target's attributes); the rule takes the edited text
+    /// when the editor loses the focus.
     /// </summary>
     public class PerformanceEquationEditor : UserControl
     {
-        private readonly TextBox _expression = new TextBox
-        {
-            AcceptsReturn = true,
-            TextWrapping = TextWrapping.Wrap,
-            VerticalScrollBarVisibility = ScrollBarVisibility.Auto,
-            FontFamily = new System.Windows.Media.FontFamily("Consolas"),
-        };
+        private readonly PEEditor _editor = new PEEditor();
         private PerformanceEquation _analysisRule;
 
         public PerformanceEquationEditor()
         {
-            Content = _expression;
-            _expression.LostFocus += (sender, e) => Apply();
+            Content = _editor;
+            _editor.LostKeyboardFocus += (sender, e) => Apply();
         }
 
         /// <summary>The rule whose expression is edited.</summary>
@@ -31,16 +29,18 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
             set
             {
                 _analysisRule = value;
-                _expression.Text = value?.Expression ?? string.Empty;
-                _expression.IsReadOnly = value == null;
+                var target = value?.Analysis?.Target as AFElement;
+                _editor.Target = target == null ? null : new ANElementTargetViewModel(target);
+                _editor.EquationText = value?.Expression ?? string.Empty;
+                _editor.IsEnabled = value != null;
             }
         }
 
         /// <summary>The text in the editor.</summary>
         public string ExpressionText
         {
-            get { return _expression.Text; }
-            set { _expression.Text = value; }
+            get { return _editor.EquationText; }
+            set { _editor.EquationText = value; }
         }
 
         /// <summary>
@@ -48,9 +48,9 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
         /// </summary>
         public void Apply()
         {
-            if (_analysisRule != null && _analysisRule.Expression != _expression.Text)
+            if (_analysisRule != null && _analysisRule.Expression != _editor.EquationText)
             {
-                _analysisRule.Expression = _expression.Text;
+                _analysisRule.Expression = _editor.EquationText;
             }
         }
     }

@@ -238,6 +238,10 @@ namespace OSIsoft.PI.Net
             {
                 throw new ArgumentException(Resources.Localizable.Buffer_CanCreateBuffer_Empty_role_list, nameof(service));
             }
+            if (service.Roles.Values.Any(role => !Guid.TryParse(role.Uid, out Guid _)))
+            {
+                throw new ArgumentException(Resources.Localizable.Buffer_CanCreateBuffer_Invalid_Server_Id, nameof(service));
+            }
             status = null;
             errorMessage = null;
             int threadId = Thread.CurrentThread.ManagedThreadId;
@@ -246,10 +250,6 @@ namespace OSIsoft.PI.Net
             {
                 foreach (RoleEntity role in service.Roles.Values)
                 {
-                    if (!Guid.TryParse(role.Uid, out Guid _))
-                    {
-                        throw new ArgumentException(Resources.Localizable.Buffer_CanCreateBuffer_Invalid_Server_Id, nameof(service));
-                    }
                     byte[] serverUid = role.Uid.ToByteArray();
                     byte[] serverPath = role.GetPath().ToByteArray();
                     byte[] version = role.Version.ToString().ToByteArray();
@@ -280,6 +280,19 @@ namespace OSIsoft.PI.Net
             {
                 PIStatus.ThrowIfBad(UnsafeNativeMethods.Buffer.GetVersion(result.Pointer, out int major, out int minor, out int build, out int revision));
                 return new Version(major, minor, build, revision);
+            }
+        }
+
+        /// <summary>
+        /// The version of the local buffer subsystem; null while it reports none (as right after
+        /// it starts).
+        /// </summary>
+        public static Version Version
+        {
+            get
+            {
+                Version version = GetVersion();
+                return version == new Version(0, 0, 0, 0) ? null : version;
             }
         }
 

@@ -1,3 +1,5 @@
+// Each part is built once: with FORMATTING (019's project) the Formatting parts, without it (web-service plug-in)
+// the rest. MERGED_COPY (never defined) marks copies of declarations built from their own files in 019 and 066.
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Notification;
@@ -18,6 +20,7 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
 
+#if !FORMATTING
 namespace OSIsoft.AF.Notification.DeliveryChannel
 {
     public interface IAFAdapter
@@ -134,6 +137,8 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
         REST = 7
     }
 }
+#endif
+#if MERGED_COPY
 namespace OSIsoft.AN.UI.WPF
 {
     public interface ILinkFormatEditorViewModel
@@ -143,6 +148,8 @@ namespace OSIsoft.AN.UI.WPF
         void SetParameterValueViewModel(LinkParameterViewModel parameterViewModel, OSIsoft.PINotifications.Formatting.ContentEvaluationInfo evalInfo);
     }
 }
+#endif
+#if !FORMATTING
 namespace OSIsoft.PINotifications.Client
 {
     internal interface IClientExtensionsImplementation
@@ -181,8 +188,10 @@ namespace OSIsoft.PINotifications.Client
         OperationCancelled = 4
     }
 }
+#endif
 namespace OSIsoft.PINotifications.Formatting
 {
+#if MERGED_COPY
     internal interface IAttributeValueProvider
     {
         AFValueContext GetValue(AFAttribute attribute);
@@ -196,12 +205,16 @@ namespace OSIsoft.PINotifications.Formatting
     {
         IAttributeValueProvider GetValueProvider();
     }
+#endif
+#if FORMATTING
     public interface IConfigurationProvider
     {
         bool TryGetValue(string key, out string value);
         bool CanWriteDataInConfigDB(out string errorMsg);
         void SaveConfigurationSetting(string key, string value);
     }
+#endif
+#if MERGED_COPY
     internal interface IContentConfigurationStore
     {
         ContentGlobalConfiguration GetContentConfiguration();
@@ -354,7 +367,9 @@ namespace OSIsoft.PINotifications.Formatting
         Content = 0,
         Value = 1
     }
+#endif
 }
+#if MERGED_COPY
 namespace OSIsoft.PINotifications.Formatting.Compatibility
 {
     internal interface ILegacyMessageConfigurationManager
@@ -389,8 +404,10 @@ namespace OSIsoft.AN.UI
         void DisplayErrorMessage(IWin32Window owner, string caption, string name, Exception ex);
     }
 }
+#endif
 namespace OSIsoft.PINotifications.Formatting
 {
+#if MERGED_COPY
     internal interface IANInlineContentConsumer
     {
         void Refresh(bool isReadOnly);
@@ -446,6 +463,8 @@ namespace OSIsoft.PINotifications.Formatting
         /// </summary>
         public const string PICoresight = "PI Coresight";
     }
+#endif
+#if FORMATTING
     internal static class RenderConstants
     {
         /// <summary>
@@ -456,4 +475,5 @@ namespace OSIsoft.PINotifications.Formatting
         public const string DefaultViewPortHeightAttribute = "PageRender|DefaultViewPortHeight";
         public const string TrustedSitesAttribute = "PageRender|TrustedSites";
     }
+#endif
 }
