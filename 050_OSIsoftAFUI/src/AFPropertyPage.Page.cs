@@ -329,11 +329,19 @@ namespace OSIsoft.AF.UI
                 }
                 else
                 {
-                    checkedOut = AFHelper.CheckOut(transactable);
+                    CurrentlyCheckingOut = true;
+                    try
+                    {
+                        checkedOut = AFHelper.CheckOut(transactable);
+                    }
+                    finally
+                    {
+                        CurrentlyCheckingOut = false;
+                    }
                     if (!checkedOut)
                         ShowEditCancelDueToCheckOut();
                 }
-                if (checkedOut && !UpdateImmediately)
+                if (checkedOut && (!UpdateImmediately || mbTreatEditAsDirty))
                     PageDirtyFlag = true;
             }
             catch (Exception ex)

@@ -967,8 +967,20 @@ namespace OSIsoft.AF.UI
 		public override bool Save()
 		{
 			foreach (AFPropertyPage page in HostedPages)
-				if (page.IsDirty && !page.Save())
-					return false;
+			{
+				if (!page.IsDirty)
+					continue;
+				page.SavingChanges = true;
+				try
+				{
+					if (!page.Save())
+						return false;
+				}
+				finally
+				{
+					page.SavingChanges = false;
+				}
+			}
 			PageDirtyFlag = false;
 			return true;
 		}

@@ -24,7 +24,7 @@ namespace OSIsoft.AF.UI.ActiveDirectory
         /// Creates an ADPicker object
         /// </summary>
         /// <param name="container">The container control.</param>
-		internal ADPicker(IContainer container)
+		internal unsafe ADPicker(IContainer container)
 		{
 			///
 			/// Required for Windows.Forms Class Composition Designer support
@@ -87,7 +87,7 @@ namespace OSIsoft.AF.UI.ActiveDirectory
         /// <summary>
         /// Creates an ADPicker object
         /// </summary>
-		internal ADPicker()
+		internal unsafe ADPicker()
 		{
 			InitializeComponent();
 

@@ -22,47 +22,24 @@ namespace PISDK
 
         internal static string Root
         {
-            get
-            {
-                string dir = Environment.GetEnvironmentVariable(DirectorySetting);
-                if (string.IsNullOrEmpty(dir))
-                    dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PISDK");
-                Directory.CreateDirectory(dir);
-                return dir;
-            }
+            get { return PISDKStandIn.KnownServersFile.Root; }
         }
 
-        /// <summary>The known servers: name, then the attributes kept for it.</summary>
+        /// <summary>The known servers (servers.xml, shared with the registry objects).</summary>
         internal static XDocument LoadServers()
         {
-            lock (Lock)
-            {
-                string file = Path.Combine(Root, "servers.xml");
-                if (File.Exists(file))
-                    return XDocument.Load(file);
-                string here = Environment.MachineName;
-                XDocument first = new XDocument(new XElement("servers", new XAttribute("default", here),
-                    new XElement("server", new XAttribute("name", here), new XAttribute("path", here), new XAttribute("id", Guid.NewGuid().ToString()))));
-                // Kept at once, so the server keeps the ID it was given.
-                first.Save(file);
-                return first;
-            }
+            return PISDKStandIn.KnownServersFile.Load();
         }
 
         internal static void SaveServers(XDocument servers)
         {
-            lock (Lock)
-            {
-                XElement root = servers.Root;
-                root.SetAttributeValue("changes", (int)(root.Attribute("changes") ?? new XAttribute("changes", 0)) + 1);
-                servers.Save(Path.Combine(Root, "servers.xml"));
-            }
+            PISDKStandIn.KnownServersFile.Save(servers);
         }
 
         /// <summary>How often the known servers were changed (it only grows).</summary>
         internal static int ServerChanges
         {
-            get { return (int)(LoadServers().Root.Attribute("changes") ?? new XAttribute("changes", 0)); }
+            get { return PISDKStandIn.KnownServersFile.Changes; }
         }
 
         internal static XDocument LoadServer(string name)
