@@ -433,12 +433,12 @@ namespace AFExport
 
                 if (appArgs.DefaultValues.Value)
                 {
-                    exportMode |= PIExportMode.ExportAttributeDefaultValues;
+                    exportMode |= PIExportMode.DefaultValues;
                 }
 
                 if (appArgs.Library.Value)
                 {
-                    exportMode |= PIExportMode.ExportReferencedTemplates;
+                    exportMode |= PIExportMode.Library;
                 }
 
                 // The sense here is inverted. Unique IDs are left out unless the user asks for
@@ -450,22 +450,22 @@ namespace AFExport
 
                 if (appArgs.Security.Value)
                 {
-                    exportMode |= PIExportMode.ExportEffectivePermissions;
+                    exportMode |= PIExportMode.Security;
                 }
 
                 if (appArgs.SimplifiedConfigStrings.Value)
                 {
-                    exportMode |= PIExportMode.SimplifiedConfigString;
+                    exportMode |= PIExportMode.SimplifiedConfigStrings;
                 }
 
                 if (appArgs.Flat.Value)
                 {
-                    exportMode |= PIExportMode.FlattenReferencedElements;
+                    exportMode |= PIExportMode.Flat;
                 }
 
                 if (appArgs.Paste.Value)
                 {
-                    exportMode |= PIExportMode.ExportForPaste;
+                    exportMode |= PIExportMode.PasteOperation;
                 }
 
                 if (appArgs.File.HasValue)
@@ -611,9 +611,9 @@ namespace AFExport
                     }
                 }
 
-                // NoRead is also treated as a point where the user may choose whether to continue,
+                // PromptForContinue is also treated as a point where the user may choose whether to continue,
                 // even though it is not printed as an error above.
-                if (args.Status == AFProgressStatus.Error || args.Status == AFProgressStatus.NoRead)
+                if (args.Status == AFProgressStatus.Error || args.Status == AFProgressStatus.PromptForContinue)
                 {
                     // Provides a means to prompt the user for whether the export should continue
                     if (args.CanContinue)

@@ -1168,10 +1168,10 @@ namespace OSIsoft.AF.UI
          bool retValue = false;
          switch (ExpandedModeAFIdentity)
          {
-            case AFIdentity.AFElementSearch:
+            case AFIdentity.ElementSearch:
                retValue = IsValidElementCommand(command);
                break;
-            case AFIdentity.AFEventFrameSearch:
+            case AFIdentity.EventFrameSearch:
                retValue = IsValidEventFrameCommand(command);
                break;
             case AFIdentity.PIPointSearch:

@@ -536,7 +536,7 @@ namespace OSIsoft.AF.UI
 
                         string operand = string.Empty;
                         AFSearchOperator afOperator = GetSearchOperator(operandSet, out operand);
-                        PIPointQuery newQuery = null;
+                        PIPointQuery newQuery = default(PIPointQuery);
                         // If no operator could be parsed out, the whole action becomes the value
                         // with an Equal operator. For example, "sinusoid*" becomes tag =
                         // sinusoid*.

@@ -985,7 +985,7 @@ namespace OSIsoft.AF.UI
                     {
                         bool isStandard = false;
                         // isStandard is required by the call but is not used afterward.
-                        entry = AFSeverityControl.GetSeverityQuery(severityString, ref isStandard);
+                        entry = AFSeverityControl.GetSeverityQuery(severityString, out isStandard);
                         // Duplicate severity commands produce duplicate entries, because nothing
                         // here removes them.
                         severity.Add(entry);

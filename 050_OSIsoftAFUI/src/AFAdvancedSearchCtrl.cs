@@ -436,7 +436,7 @@ namespace OSIsoft.AF.UI
         {
             // Copy and paste keys are caught at this level so the whole search is copied or
             // pasted, not just the selected text in the inner box.
-            AFMenu.MenuCommand cmd = AFMenu.KeyToCommand(keyData, forTextBox: false);
+            AFMenu.MenuCommand cmd = AFMenu.KeyToCommand(keyData, readOnly: false);
             if (cmd == AFMenu.MenuCommand.Copy)
             {
                 this.HandleCopy();
@@ -662,7 +662,7 @@ namespace OSIsoft.AF.UI
                                     // A repeated template verb is not marked as an error; instead
                                     // the last template named becomes the one used for attribute
                                     // value suggestions.
-                                    AFElementTemplate elementTemplate = AFHelper.GetElementTemplate(columnName, Database, AFHelper.GetSingularIdentity(this.ExpandedModeAFIdentity), partialNameOk: true);
+                                    AFElementTemplate elementTemplate = AFHelper.GetElementTemplate(columnName, Database, AFHelper.GetSingularIdentity(this.ExpandedModeAFIdentity), restrictedToIdentity: true);
                                     if (!object.Equals(elementTemplate, LastElementTemplateSelected))
                                     {
                                         LastElementTemplateSelected = elementTemplate;

@@ -345,7 +345,7 @@ namespace OSIsoft.AF.UI
 		/// Common method to find the attributes based on the criteria via the search workflow.
 		/// Fires the SearchUpdated event.
 		/// </summary>
-		public override void DoSearch(bool bInvokeSearchUpdated, SearchUpdatedEventArgs e)
+		public override void DoSearch(bool bInvokeSearchUpdated, SearchUpdatedEventArgs e = null)
 		{
 			// Searches driven by the master search object make no server call. They only prune
 			// deleted objects, and because base.DoSearch is skipped, SearchUpdated is not fired.
@@ -698,7 +698,7 @@ namespace OSIsoft.AF.UI
 		/// Common method to find the PIPoints based on the criteria via the search workflow.
 		/// Fires the SearchUpdated event.
 		/// </summary>
-		public override void DoSearch(bool bInvokeSearchUpdated, SearchUpdatedEventArgs e)
+		public override void DoSearch(bool bInvokeSearchUpdated, SearchUpdatedEventArgs e = null)
 		{
 			if (SpecialInternalUse)
 			{

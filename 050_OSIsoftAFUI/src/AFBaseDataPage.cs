@@ -915,5 +915,56 @@ namespace OSIsoft.AF.UI
         }
 
         #endregion
+
+        #region images of the value grids
+
+        /// <summary>A grid cell (or column header) shown as an image of the grid images rather than as text.</summary>
+        public class AFValueImage
+        {
+            public AFValueImage(int imageIndex, string text)
+            {
+                ImageIndex = imageIndex;
+                Text = text;
+            }
+
+            /// <summary>Index of the image among the grid images.</summary>
+            public int ImageIndex { get; private set; }
+
+            /// <summary>The text the image stands for (its tool tip and copied text).</summary>
+            public string Text { get; private set; }
+
+            public override string ToString()
+            {
+                return Text ?? string.Empty;
+            }
+        }
+
+        private static readonly Dictionary<string, AFValueImage> mValueImages = new Dictionary<string, AFValueImage>(StringComparer.CurrentCultureIgnoreCase);
+
+        /// <summary>Shows the column headers with the given text as the grid image.</summary>
+        internal static void SetValueImage(string text, int imageIndex)
+        {
+            if (!string.IsNullOrEmpty(text))
+                mValueImages[text] = new AFValueImage(imageIndex, text);
+        }
+
+        /// <summary>The image a header text is shown as, or null for text shown as text.</summary>
+        internal static AFValueImage GetValueImage(string text)
+        {
+            AFValueImage image;
+            return (text != null && mValueImages.TryGetValue(text, out image)) ? image : null;
+        }
+
+        /// <summary>An image of the grid images (the strip the grids draw their tree and sort marks from), or null.</summary>
+        internal static Image GetGridImage(int index)
+        {
+            if (imageList == null)
+                imageList = AFGridViewBase.GetGridImageList();
+            if (index < 0 || index >= imageList.Images.Count)
+                return null;
+            return imageList.Images[index];
+        }
+
+        #endregion
     }
 }

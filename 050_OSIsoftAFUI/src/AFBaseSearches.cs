@@ -1191,7 +1191,7 @@ namespace OSIsoft.AF.UI
             // An attribute search counts as event frame when it is qualified as one or when its
             // criteria carry event frame criteria; the other identity helpers follow the same
             // pattern for their kinds.
-            if (searchBase.SearchContentsIdentity == AFRelativeIdentity.AttributesWildcard)
+            if (searchBase.SearchContentsIdentity == AFIdentity.Attribute)
             {
                 AFAttributeSearch attributeSearch = searchBase as AFAttributeSearch;
                 if (attributeSearch == null)
@@ -1230,7 +1230,7 @@ namespace OSIsoft.AF.UI
                 return true;
             }
 
-            if (searchBase.SearchContentsIdentity == AFRelativeIdentity.AttributesWildcard)
+            if (searchBase.SearchContentsIdentity == AFIdentity.Attribute)
             {
                 AFAttributeSearch attributeSearch = searchBase as AFAttributeSearch;
                 if (attributeSearch == null)
@@ -1317,7 +1317,7 @@ namespace OSIsoft.AF.UI
                 return true;
             }
 
-            if (searchBase.SearchContentsIdentity == AFRelativeIdentity.AttributesWildcard)
+            if (searchBase.SearchContentsIdentity == AFIdentity.Attribute)
             {
                 AFAttributeSearch attributeSearch = searchBase as AFAttributeSearch;
                 if (attributeSearch == null)

@@ -72,7 +72,7 @@ namespace OSIsoft.AF.UI
         public AFIdentity Identity
         {
             // Always the same predefined identity, whatever the collection holds.
-            get { return AFIdentityPredefined.CategoriesAndOrCategory; }
+            get { return AFIdentity.CategoriesCollection; }
         }
 
 

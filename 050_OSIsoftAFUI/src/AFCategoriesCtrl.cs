@@ -589,7 +589,7 @@ namespace OSIsoft.AF.UI
                     {
                         if (removed == null)
                         {
-                            removed = new AF.StringList();
+                            removed = new StringList();
                         }
                         removed.Add(item);
                     }

@@ -24,6 +24,9 @@ namespace OSIsoft.AF.UI
         public event CommitEventHandler Commit;
         public event CancelEditEventHandler CancelEdit;
 
+        /// <summary>The tool tip of the box (derived boxes show the whole text of a shortened entry in it).</summary>
+        protected readonly ToolTip toolTip = new ToolTip();
+
         public AFComboBox()
         {
             FormattingEnabled = true;
@@ -406,6 +409,13 @@ namespace OSIsoft.AF.UI
             if (m.Msg == WM_GETOBJECT)
                 subscribed = true;
             return subscribed;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                toolTip.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

@@ -757,7 +757,7 @@ namespace OSIsoft.AF.UI
 
             DateTime theDateTime = (DateTime)e.Value;
 
-            e.Value = AFHelper.GetTimeStringWithMilliseconds(theDateTime, local: false);
+            e.Value = AFHelper.GetTimeStringWithMilliseconds(theDateTime, convertToLocal: false);
         }
 
         protected override void OnDataError(bool displayErrorDialogIfNoHandler, DataGridViewDataErrorEventArgs e)

@@ -28,7 +28,7 @@ namespace OSIsoft.AF.UI
     /// RestoreCriteria
     /// PersistedDataExists
     /// </remarks>
-    public class AFElementCriteria : AFBaseSearchCriteria, IElementAttributeParent
+    public partial class AFElementCriteria : AFBaseSearchCriteria, IElementAttributeParent
     {
         /// <summary>
         /// Construct a new instance of the AFElementCriteria class.

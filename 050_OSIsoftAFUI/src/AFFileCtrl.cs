@@ -11,6 +11,8 @@ using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using Microsoft.Win32;
 using Process = System.Diagnostics.Process;
+using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
+using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 using OSIsoft.AF.UI.Properties;
 
 namespace OSIsoft.AF.UI

@@ -788,7 +788,7 @@ namespace OSIsoft.AF.UI
 
                 if (refreshObjects != null && refreshObjects.Count > 0)
                 {
-                    if (rows != null && AFList.ItemIdentity == AFIdentity.AFAnalysisItem)
+                    if (rows != null && AFList.ItemIdentity == AFIdentity.AnalysisItem)
                     {
                         FindAnalysisOutputs(false);
                         UpdateAttributeValues(rows);
@@ -1125,7 +1125,7 @@ namespace OSIsoft.AF.UI
                     case AFIdentity.ElementTemplate:
                     case AFIdentity.Element:
                     case AFIdentity.EventFrame:
-                    case AFIdentity.AFEventFrameTemplate:
+                    case AFIdentity.EventFrameTemplate:
                     case AFIdentity.Transfer:
                         annotation = new AFAnnotation(AFListOwningObject as AFObject);
                         break;

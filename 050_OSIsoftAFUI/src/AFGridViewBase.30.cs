@@ -880,7 +880,7 @@ namespace OSIsoft.AF.UI
             // only supports AFDatabase, AFElement, and Librarylist
             if ((itemIdentity != AFIdentity.Database &&
                  itemIdentity != AFIdentity.Element &&
-                itemIdentity != AFIdentity.AFElementList)) return false;
+                itemIdentity != AFIdentity.ElementList)) return false;
 
             bool result = false;
 
@@ -1117,7 +1117,7 @@ namespace OSIsoft.AF.UI
             // only supports AFDatabase, AFElement, and Librarylist
             if ((itemIdentity != AFIdentity.Database &&
                  itemIdentity != AFIdentity.Element &&
-                itemIdentity != AFIdentity.AFElementList)) return null;
+                itemIdentity != AFIdentity.ElementList)) return null;
 
             List<AFBaseElement> result = new List<AFBaseElement>();
             bool leadingEmptyNames = true;
@@ -1281,7 +1281,7 @@ namespace OSIsoft.AF.UI
                     AFIdentity listIdentity = AFListIdentity;
                     AFIdentity selectionIdentity = AFHelper.GetIdentity(value);
                     if (MatchesItemIdentity(selectionIdentity) ||
-                        (listIdentity != AFIdentity.AFRoot && AFHelper.BelongsInCollection(listIdentity, selectionIdentity)) ||
+                        (listIdentity != AFIdentity.Root && AFHelper.BelongsInCollection(listIdentity, selectionIdentity)) ||
                         AFHelper.BelongsInCollection(AFList, selectionIdentity))
                     {
                         InitiallySelectedItem = value;
@@ -1305,7 +1305,7 @@ namespace OSIsoft.AF.UI
                 {
                     case AFIdentity.AFSecurityItem:
                     case AFIdentity.Database:
-                    case AFIdentity.AFElementList:
+                    case AFIdentity.ElementList:
                     case AFIdentity.EnumerationSet:
                     case AFIdentity.AFEnumerationValueList:
                         return true;

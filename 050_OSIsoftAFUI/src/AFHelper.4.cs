@@ -853,7 +853,7 @@ namespace OSIsoft.AF.UI
 
             AFIdentity identity = GetIdentity(afobject);
             // Plain lists and AF lists are renamable even though they are not named objects.
-            if ((identity == AFIdentity.IList) || (identity == AFIdentity.AFList))
+            if ((identity == AFIdentity.IList) || (identity == AFIdentity.List))
             {
                 return true;
             }
@@ -971,7 +971,7 @@ namespace OSIsoft.AF.UI
                 return null;
 
             AFIdentity idn = GetIdentity(afobject);
-            if (idn == AFIdentity.AFList || idn == AFIdentity.IList)
+            if (idn == AFIdentity.List || idn == AFIdentity.IList)
             {
                 idn = GetListIdentity(afobject as IAFList);
             }
@@ -1061,7 +1061,7 @@ namespace OSIsoft.AF.UI
             }
 
             AFIdentity idn = GetIdentity(inObj);
-            if (idn == AFIdentity.AFList || idn == AFIdentity.IList)
+            if (idn == AFIdentity.List || idn == AFIdentity.IList)
             {
                 IAFList list = inObj as IAFList;
                 if (list != null)

@@ -31,6 +31,12 @@ namespace OSIsoft.AF.UI
         private static bool mPianoChecked;
         private static bool mPianoExists;
 
+        /// <summary>The name of the kind of the object (element, attribute, list of elements ...).</summary>
+        public static string GetIdentityString(object afobject)
+        {
+            return GetIdentityString(GetIdentity(afobject));
+        }
+
         #region Windows token calls (IsNotLocalAdminBecauseOfUAC)
 
         private enum TOKEN_ELEVATION_TYPE

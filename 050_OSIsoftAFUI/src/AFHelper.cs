@@ -557,7 +557,7 @@ namespace OSIsoft.AF.UI
 					{
 						return afList.ItemIdentity;
 					}
-					else if (GetIdentity(list) == AFIdentity.AFCollection)
+					else if (GetIdentity(list) == AFIdentity.Collection)
 					{
 						if (list is AFNamedCollectionList<AFModel>)
 						{
@@ -706,7 +706,7 @@ namespace OSIsoft.AF.UI
 			switch (identity)
 			{
 				case AFIdentity.PISystemsCollection:
-				case AFIdentity.AFCollection:
+				case AFIdentity.Collection:
 				case AFIdentity.Systems:
 				case AFIdentity.UOMs:
 				case AFIdentity.UOMClasses:

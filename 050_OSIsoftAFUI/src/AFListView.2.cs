@@ -790,7 +790,7 @@ namespace OSIsoft.AF.UI
                         #region AFCategories
 
                         case AFIdentity.AFDataMethods:
-                        case AFIdentity.AFDataReferences:
+                        case AFIdentity.DataReferences:
                         case AFIdentity.AFStateSets:
                         case AFIdentity.AFStateTransitions:
                         case AFIdentity.ContactTemplates:
@@ -1216,7 +1216,7 @@ namespace OSIsoft.AF.UI
                             #endregion
 
                             #region AFCategories-AFDataReferences
-                            case AFIdentity.AFDataReferences:
+                            case AFIdentity.DataReferences:
 
                                 addColumnsIdentity = AFIdentity.DataReference;
                                 AddCategoryColumns();

@@ -81,7 +81,7 @@ namespace OSIsoft.AF.UI
                         break;
 
                     case AFIdentity.AFCategoriesDefault:
-                    case AFIdentity.AFCategories:
+                    case AFIdentity.Categories:
                         AddAFCategories(afobject as AFCategories);
                         break;
 
@@ -132,7 +132,7 @@ namespace OSIsoft.AF.UI
                         break;
 
                     case AFIdentity.ElementTemplate:
-                    case AFIdentity.AFEventFrameTemplate:
+                    case AFIdentity.EventFrameTemplate:
 						AddAFElementTemplate(afobject as AFElementTemplate);
                         break;
 
@@ -160,7 +160,7 @@ namespace OSIsoft.AF.UI
                         AddAFNotification(afobject as AFNotification);
                         break;
 
-                    case AFIdentity.AFPlugIns:
+                    case AFIdentity.PlugIns:
 						// AFPlugIns is added here as a single plug-in with no group.
 						AddAFPlugIn(afobject as AFPlugIn, null);       // since were adding individually
                         break;
@@ -615,7 +615,7 @@ namespace OSIsoft.AF.UI
                     break;
 
                 case AFIdentity.ElementTemplate:
-                case AFIdentity.AFEventFrameTemplate:
+                case AFIdentity.EventFrameTemplate:
                     UpdateAFElementTemplate(item, inObj as AFElementTemplate);
                     break;
 

@@ -112,7 +112,7 @@ namespace OSIsoft.AF.UI
 
 				if (mergeIndex == (int)AFMenu.MenuCommand.Import && menu != null &&
 					AFContext is AFAnalysis && (this.mCollectionIdentity == AFIdentity.Analysis || 
-												this.mCollectionIdentity == AFIdentity.AFAnalysisCollection))
+												this.mCollectionIdentity == AFIdentity.AnalysisCollection))
 				{
 					// Save the global import flag so the finally block always puts it back, even
 					// if the import throws.

@@ -495,8 +495,8 @@ namespace OSIsoft.AF.UI
 						return mCollection;
 					}
                     // 6. if the list contains a Null contact, null role or a null mapping entry, then return the entire collection
-                    else if (lObjectIdentity == AFIdentity.AFRole || lObjectIdentity == AFIdentity.Notification
-                            || lObjectIdentity == AFIdentity.AFSecurityEntry || lObjectIdentity == AFIdentity.AFMapping)
+                    else if (lObjectIdentity == AFIdentity.Role || lObjectIdentity == AFIdentity.Notification
+                            || lObjectIdentity == AFIdentity.SecurityEntry || lObjectIdentity == AFIdentity.Mapping)
                     {
                         return mCollection;
                     }

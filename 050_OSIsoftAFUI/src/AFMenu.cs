@@ -582,7 +582,7 @@ namespace OSIsoft.AF.UI
                         // example a list of attributes builds the AFAttribute menu in array mode.
                         identity = AFHelper.GetListIdentity((IList)afobject);
                     }
-                    else if (identity == AFIdentity.AFList || identity == AFIdentity.NamedCollectionList)
+                    else if (identity == AFIdentity.List || identity == AFIdentity.NamedCollectionList)
                     {
                         object owner = null;
                         IAFList aflist = afobject as IAFList;
@@ -644,17 +644,17 @@ namespace OSIsoft.AF.UI
                                 if (sid == AFIdentity.Transfer)
                                 {
                                     afobject = aflist;
-                                    identity = AFIdentity.AFTransferSearch;
+                                    identity = AFIdentity.TransferSearch;
                                 }
                                 else if (sid == AFIdentity.EventFrame)
                                 {
                                     afobject = aflist;
-                                    identity = AFIdentity.AFEventFrameSearch;
+                                    identity = AFIdentity.EventFrameSearch;
                                 }
                                 else if (sid == AFIdentity.Element)
                                 {
                                     afobject = aflist;
-                                    identity = AFIdentity.AFElementSearch;
+                                    identity = AFIdentity.ElementSearch;
                                 }
                             }
                             else
@@ -799,7 +799,7 @@ namespace OSIsoft.AF.UI
         {
             AFIdentity afIdentity = AFHelper.GetIdentity(afobject);
             // This runs only for generic lists. Other identities leave the menu unchanged.
-            if (afIdentity != AFIdentity.NamedCollectionList && afIdentity != AFIdentity.AFList)
+            if (afIdentity != AFIdentity.NamedCollectionList && afIdentity != AFIdentity.List)
             {
                 return;
             }
@@ -867,7 +867,7 @@ namespace OSIsoft.AF.UI
                     bool editSecurity = true;
                     switch (identity)
                     {
-                        case AFIdentity.AFServer:
+                        case AFIdentity.Server:
                             if (!isArray)
                             {
                                 PISystem pisys = afobject as PISystem;
@@ -1517,7 +1517,7 @@ namespace OSIsoft.AF.UI
                             AddRefresh(Items, true);
                             AddTransactableItems(Items, false);
                             break;
-                        case AFIdentity.AFList:
+                        case AFIdentity.List:
                         case AFIdentity.NamedCollectionList:
                             SetCollectionMenu(afobject);
                             break;
@@ -2259,11 +2259,11 @@ namespace OSIsoft.AF.UI
                                 AddRefresh(Items, false);
                                 break;
                             }
-                        case AFIdentity.AFParameters:
+                        case AFIdentity.Parameters:
                             AddCollectionItems(Items, false, false, false);
                             AddProperties(Items, false);
                             break;
-                        case AFIdentity.AFTransferSearches:
+                        case AFIdentity.TransferSearches:
                             AddMenuItem(Items, MenuCommand.NewSearch);
                             AddMenuItem(Items, MenuCommand.NewAttributeSearch);
                             if (!ReadOnly && !readOnly && afobject is AFTransferSearches)
@@ -2272,7 +2272,7 @@ namespace OSIsoft.AF.UI
                             }
                             AddRefresh(Items, false);
                             break;
-                        case AFIdentity.AFTransferSearch:
+                        case AFIdentity.TransferSearch:
                             if (!ReadOnly && !readOnly)
                             {
                                 AddMenuItem(Items, MenuCommand.NewTransfer);
@@ -2287,16 +2287,16 @@ namespace OSIsoft.AF.UI
                             }
                             AddCollectionItems(Items, true, true, !(afobject is AFNamedCollectionList<AFTransfer>));
                             break;
-                        case AFIdentity.AFElementSearches:
+                        case AFIdentity.ElementSearches:
                             AddMenuItem(Items, MenuCommand.NewSearch);
                             AddMenuItem(Items, MenuCommand.NewAttributeSearch);
                             AddRefresh(Items, false);
                             break;
-                        case AFIdentity.AFElementSearch:
+                        case AFIdentity.ElementSearch:
                             AddCollectionItems(Items, true, true, true);
                             AddProperties(Items, false);
                             break;
-                        case AFIdentity.AFEventFrameSearches:
+                        case AFIdentity.EventFrameSearches:
                             AddMenuItem(Items, MenuCommand.NewSearch);
                             AddMenuItem(Items, MenuCommand.NewAttributeSearch);
                             if (!ReadOnly && !readOnly && afobject is AFEventFrameSearches)
@@ -2305,7 +2305,7 @@ namespace OSIsoft.AF.UI
                             }
                             AddRefresh(Items, false);
                             break;
-                        case AFIdentity.AFEventFrameSearch:
+                        case AFIdentity.EventFrameSearch:
                             if (!ReadOnly && !readOnly)
                             {
                                 AddMenuItem(Items, MenuCommand.NewEventFrame);
@@ -2396,7 +2396,7 @@ namespace OSIsoft.AF.UI
                             AddMenuItem(Items, MenuCommand.CopyPath);
                             AddProperties(Items, false);
                             break;
-                        case AFIdentity.AFValue:
+                        case AFIdentity.Value:
                             if (AFBaseDataPage.PSETrendHostAvailable())
                             {
                                 AddMenuItem(this.Items, MenuCommand.Trend);
@@ -2419,7 +2419,7 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.AFUnit:
                             AddRefresh(Items, false);
                             break;
-                        case AFIdentity.AFUnitClass:
+                        case AFIdentity.UnitClass:
                             AddRefresh(Items, false);
                             break;
                         case AFIdentity.AFUnitClassServicesDirectory:
@@ -2821,7 +2821,7 @@ namespace OSIsoft.AF.UI
                 }
             }
             // Elements inside an element search cannot get siblings from the menu.
-            if (owner == AFIdentity.AFElementSearch)
+            if (owner == AFIdentity.ElementSearch)
             {
                 readOnly_element = true;
             }
@@ -2844,7 +2844,7 @@ namespace OSIsoft.AF.UI
 
                 // New sibling elements or models are not offered when the owner is a list, event
                 // frame or transfer.
-                if (!this.readOnlyCollection && !readOnly_element && owner != AFIdentity.AFList && owner != AFIdentity.EventFrame && owner != AFIdentity.Transfer)
+                if (!this.readOnlyCollection && !readOnly_element && owner != AFIdentity.List && owner != AFIdentity.EventFrame && owner != AFIdentity.Transfer)
                 {
                     AddMenuItem(newMenu.DropDownItems, MenuCommand.NewElement);
                     AddMenuItem(newMenu.DropDownItems, MenuCommand.NewModel);
@@ -2989,7 +2989,7 @@ namespace OSIsoft.AF.UI
                     AddMenuItem(newMenu.DropDownItems, MenuCommand.NewChildEventFrame);
                 }
 
-                if (!this.readOnlyCollection && owner != AFIdentity.AFList)
+                if (!this.readOnlyCollection && owner != AFIdentity.List)
                 {
                     AddMenuItem(newMenu.DropDownItems, MenuCommand.NewEventFrame);
                 }
@@ -3595,7 +3595,7 @@ namespace OSIsoft.AF.UI
                 else if (cnt <= 0)
                 {
                     AFIdentity afid = AFHelper.GetIdentity(afobject);
-                    if (afid == AFIdentity.AFList || afid == AFIdentity.NamedCollectionList)
+                    if (afid == AFIdentity.List || afid == AFIdentity.NamedCollectionList)
                     {
                         AddMenuItem(Items, MenuCommand.Delete);
                     }
@@ -3764,7 +3764,7 @@ namespace OSIsoft.AF.UI
                     AddSeparator(items);
                     // Delete Link replaces Delete for items reached through a parent element or a
                     // path, but not inside lists.
-                    if ((owner != AFIdentity.AFList && !(owner == AFIdentity.NamedCollectionList)) && deleteLink)
+                    if ((owner != AFIdentity.List && !(owner == AFIdentity.NamedCollectionList)) && deleteLink)
                     {
                         if ((this.AFContext is AFElement)
                             || (!string.IsNullOrEmpty(this.AFPath))
@@ -3777,7 +3777,7 @@ namespace OSIsoft.AF.UI
 
                     //If we're dealing with the SecurityIdentityServicesDirectory, we need to omit the "Remove" option if doing so would result
                     //in a PISystem without any SecurityIdentities.
-                    if (owner == AFIdentity.AFServer && this.AFObject is AFNamedCollectionList<AFSecurityIdentity>)
+                    if (owner == AFIdentity.Server && this.AFObject is AFNamedCollectionList<AFSecurityIdentity>)
                     {
                         AFNamedCollectionList<AFSecurityIdentity> selectedSecurityIdentities = this.AFObject as AFNamedCollectionList<AFSecurityIdentity>;
                         bool removingLastSecurityIdentity = true;
@@ -3805,7 +3805,7 @@ namespace OSIsoft.AF.UI
                     }
                     //If we're dealing with the SecurityMappingServicesDirectory, we need to omit the "Remove" option if doing so would result
                     //in a PISystem without any SecurityMappings.
-                    else if (owner == AFIdentity.AFServer && this.AFObject is AFNamedCollectionList<AFSecurityMapping>)
+                    else if (owner == AFIdentity.Server && this.AFObject is AFNamedCollectionList<AFSecurityMapping>)
                     {
                         AFNamedCollectionList<AFSecurityMapping> selectedSecurityMappings = this.AFObject as AFNamedCollectionList<AFSecurityMapping>;
                         bool removingLastSecurityMapping = true;

@@ -75,9 +75,9 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.CategoryAttribute:
                         case AFIdentity.AFDatabaseCategory:
                         case AFIdentity.CategoryElement:
-                        case AFIdentity.AFEventFrameCategory:
-                        case AFIdentity.AFTransferCategory:
-                        case AFIdentity.AFElementTemplateCategory:
+                        case AFIdentity.EventFrameCategory:
+                        case AFIdentity.TransferCategory:
+                        case AFIdentity.ElementTemplateCategory:
                             AFCategory.CheckOutCategories(system, ids);
                             LastOperation = DateTime.UtcNow;
                             return;

@@ -417,7 +417,7 @@ namespace OSIsoft.AF.UI
                 // Without a data reference, the attribute's current value, read in the default
                 // unit of measure, becomes the template default. The type's default object is used
                 // only when GetValue returns null.
-                object defaultValue = OSIsoft.AF.Asset.AFType.GetDefaultObject(attribute.Type);
+                object defaultValue = AFType.GetDefaultObject(attribute.Type);
                 OSIsoft.AF.Asset.AFValue afvalue = attribute.GetValue(template.DefaultUOM);
                 if (afvalue != null)
                 {
@@ -705,9 +705,9 @@ namespace OSIsoft.AF.UI
             {
                 PIPointSearch piPointSearch = searchBase as PIPointSearch;
                 // clone the criteria so the dialog can modify/use it
-                Search.PIPointCriteria criteria = (null != piPointSearch) ? piPointSearch.PIPointCriteria : null;
+                PIPointCriteria criteria = (null != piPointSearch) ? piPointSearch.PIPointCriteria : null;
 
-                Search.PIPointCriteria newCriteria = null;
+                PIPointCriteria newCriteria = null;
                 if (null == criteria)
                 {
                     newCriteria = new PIPointCriteria(database);

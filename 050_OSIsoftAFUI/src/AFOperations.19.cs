@@ -648,7 +648,7 @@ namespace OSIsoft.AF.UI
                 //  We also want to ignore AFDatabase because it is the valid classtype for AFObject
                 if (target is AFObject &&
                     targetIdentity != AFIdentity.Database &&
-                    targetIdentity != AFIdentity.AFEventFrameTemplate &&
+                    targetIdentity != AFIdentity.EventFrameTemplate &&
                     targetIdentity != AFIdentity.Element &&
                     targetIdentity != AFIdentity.Model)
                 {
@@ -657,7 +657,7 @@ namespace OSIsoft.AF.UI
                         // A rule can hold child rules only if its plug-in supports them; otherwise
                         // the drop is refused with an error and nothing is added.
                         case AFIdentity.AnalysisRule:
-                        case AFIdentity.AFAnalysisRuleTemplate:
+                        case AFIdentity.AnalysisRuleTemplate:
                             {
                                 object ownerObject = null;
 
@@ -761,7 +761,7 @@ namespace OSIsoft.AF.UI
 
                 return 1;
             }
-            else if ((targetIdentity == AFIdentity.AFTransfers || targetIdentity == AFIdentity.AFTransferSearch) && dropIdentity == AFIdentity.ElementTemplate)
+            else if ((targetIdentity == AFIdentity.Transfers || targetIdentity == AFIdentity.TransferSearch) && dropIdentity == AFIdentity.ElementTemplate)
             {
                 newObject = NewTransfer(window, AFHelper.GetDatabase(target), null, dropObject as AFElementTemplate, null, false);
                 if (newObject == null)
@@ -805,7 +805,7 @@ namespace OSIsoft.AF.UI
 
                 return 1;
             }
-            else if (targetIdentity == AFIdentity.AFEventFrameSearch && dropIdentity == AFIdentity.ElementTemplate)
+            else if (targetIdentity == AFIdentity.EventFrameSearch && dropIdentity == AFIdentity.ElementTemplate)
             {
                 newObject = NewEventFrame(window, AFHelper.GetDatabase(target), null, dropObject as AFElementTemplate, null, null, false);
                 if (newObject == null)
@@ -814,7 +814,7 @@ namespace OSIsoft.AF.UI
                 return 1;
             }
             // dropping an attribute onto attributes
-            else if (targetIdentity == AFIdentity.Attributes && dropIdentity == AFIdentity.AFPlugIn)
+            else if (targetIdentity == AFIdentity.Attributes && dropIdentity == AFIdentity.PlugIn)
             {
                 // The plug-in is assigned only after the new attribute exists; a cancelled
                 // creation returns 0.
@@ -825,7 +825,7 @@ namespace OSIsoft.AF.UI
                 if (newAttribute == null) return 0;
                 else return 1;
             }
-            else if (targetIdentity == AFIdentity.AttributeTemplates && dropIdentity == AFIdentity.AFPlugIn)
+            else if (targetIdentity == AFIdentity.AttributeTemplates && dropIdentity == AFIdentity.PlugIn)
             {
                 AFAttributeTemplate newAttributeTemplate = NewAttributeTemplate(window, target as AFAttributeTemplates, null, false, null);
                 if (newAttributeTemplate != null)
@@ -836,7 +836,7 @@ namespace OSIsoft.AF.UI
 
                 return 1;
             }
-            else if (targetIdentity == AFIdentity.AFAttributeSearch)
+            else if (targetIdentity == AFIdentity.AttributeSearch)
             {
                 AFAttributeSearch attributeSearch = target as AFAttributeSearch;
                 if (attributeSearch != null)
@@ -844,7 +844,7 @@ namespace OSIsoft.AF.UI
                     target = attributeSearch.Attributes;
                 }
             }
-            else if (targetIdentity == AFIdentity.AFTransferSearch)
+            else if (targetIdentity == AFIdentity.TransferSearch)
             {
                 AFTransferSearch transferSearch = target as AFTransferSearch;
                 if (transferSearch != null)
@@ -860,7 +860,7 @@ namespace OSIsoft.AF.UI
                     target = pipointSearch.PIPoints;
                 }
             }
-            else if (targetIdentity == AFIdentity.AFEventFrameSearch)
+            else if (targetIdentity == AFIdentity.EventFrameSearch)
             {
                 AFEventFrameSearch eventframeSearch = target as AFEventFrameSearch;
                 if (eventframeSearch != null)
@@ -868,7 +868,7 @@ namespace OSIsoft.AF.UI
                     target = eventframeSearch.EventFrames;
                 }
             }
-            else if (targetIdentity == AFIdentity.AFElementSearch)
+            else if (targetIdentity == AFIdentity.ElementSearch)
             {
                 AFElementSearch elementSearch = target as AFElementSearch;
                 if (elementSearch != null)

@@ -155,7 +155,7 @@ namespace OSIsoft.AF.UI
           break;
         case AFIdentity.AFCustomEvents:
           break;
-        case AFIdentity.AFDataReferences:
+        case AFIdentity.DataReferences:
           break;
         case AFIdentity.AFDistributions:
           break;

@@ -978,7 +978,7 @@ namespace OSIsoft.AF.UI
         /// <param name="displayProperties">True if the properties dialog should be shown, False if not.</param>
         /// <param name="category">The category for the new attribute.</param>
         /// <returns>The newly created attribute or null if a new attribute was not created.</returns>
-        public static AFAttribute NewAttribute(IWin32Window window, AFAttributes attributes, string name, bool displayProperties, AFCategory category)
+        public static AFAttribute NewAttribute(IWin32Window window, AFAttributes attributes, string name, bool displayProperties, AFCategory category = null)
         {
             if (attributes == null) { return null; }
             if (string.IsNullOrEmpty(name))

@@ -66,7 +66,7 @@ namespace OSIsoft.AF.UI
         /// <returns>
         /// Local AFAttributeTemplate object. This object is not saved
         /// </returns>
-        public static AFAttributeTemplate NewAttributeTemplate(IWin32Window window, AFAttributeTemplates attributeTemplates, string name, bool displayProperties, AFCategory category)
+        public static AFAttributeTemplate NewAttributeTemplate(IWin32Window window, AFAttributeTemplates attributeTemplates, string name, bool displayProperties, AFCategory category = null)
         {
             if (attributeTemplates == null)
             {

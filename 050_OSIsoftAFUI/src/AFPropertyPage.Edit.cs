@@ -138,6 +138,12 @@ namespace OSIsoft.AF.UI
             return Changed(value, (Control)textBox);
         }
 
+        /// <summary>Whether the time in the picker differs from the object's time.</summary>
+        protected bool Changed(OSIsoft.AF.Time.AFTime value, DateTime dateTime)
+        {
+            return value.LocalTime != dateTime;
+        }
+
         #endregion
 
         #region the name box

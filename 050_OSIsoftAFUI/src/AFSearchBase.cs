@@ -948,7 +948,7 @@ namespace OSIsoft.AF.UI
 		///     If passed as null, a new SearchUpdatedEventArgs will be created
 		///     with null parameter.
 		/// </param>
-		public virtual void DoSearch(bool bInvokeSearchUpdated, SearchUpdatedEventArgs e)
+		public virtual void DoSearch(bool bInvokeSearchUpdated, SearchUpdatedEventArgs e = null)
         {
 			if (SpecialInternalUse)
 			{

@@ -100,7 +100,7 @@ namespace OSIsoft.AF.UI
         #region Properties
         public AFIdentity Identity
         {
-            get { return AFIdentity.AFTemplateTypes; }
+            get { return AFIdentity.TemplateTypes; }
         }
         #endregion
 

@@ -35,7 +35,7 @@ namespace OSIsoft.AF.UI
                 return 0;
             }
             // the newly added event frames node goes before the transfer time frame search node
-            else if (identity == AFIdentity.AFEventFrameSearch)
+            else if (identity == AFIdentity.EventFrameSearch)
             {
                 AFTreeNodeBaseSearchCollection baseCollectionNode = afTreeView.FindBaseSearchCollection(AFIdentity.AFTransferSearchTimeFrame);
                 if (baseCollectionNode != null)
@@ -163,7 +163,7 @@ namespace OSIsoft.AF.UI
             // when the database has nothing checked out to the current user.
             try
             {
-                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.AFEventFrameSearch);
+                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.EventFrameSearch);
                 if (baseCollectionNode == null)
                 {
                     return null;
@@ -198,7 +198,7 @@ namespace OSIsoft.AF.UI
                 }
                 // Relocation runs on every call, so the newly added node is moved back in front of
                 // the transfer search node even if other root nodes were inserted meanwhile.
-                RelocateNode(Nodes, GetNewlyAddedIndexLocation(this, AFIdentity.AFEventFrameSearch), ret);
+                RelocateNode(Nodes, GetNewlyAddedIndexLocation(this, AFIdentity.EventFrameSearch), ret);
             }
             catch (System.Exception) { }
             return ret;
@@ -422,7 +422,7 @@ namespace OSIsoft.AF.UI
             if (checkedOutDatabaseItems == null)
             {
                 // find any database items that are checked out
-                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.AFEventFrameSearch);
+                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.EventFrameSearch);
                 if (baseCollectionNode != null)
                 {
                     AFDatabase database = baseCollectionNode.Database;
@@ -529,7 +529,7 @@ namespace OSIsoft.AF.UI
             IList<OSIsoft.AF.IAFTransactable> checkedOutDatabaseItems = null;
             try
             {
-                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.AFEventFrameSearch);
+                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.EventFrameSearch);
                 if (baseCollectionNode != null)
                 {
                     AFDatabase database = baseCollectionNode.Database;

@@ -203,7 +203,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeCase(afobject as AFCase, startingNode);
                         }
-                    case AFIdentity.AFCaseList:
+                    case AFIdentity.CaseList:
                         {
                             return FindNodeCaseSearch(afobject as AFCaseSearch, startingNode);
                         }
@@ -216,7 +216,7 @@ namespace OSIsoft.AF.UI
                             return FindNodeCategory(afobject, startingNode, afcontext, affilter, bFirstLevelOnly);
                         }
                     case AFIdentity.AFCategorySetList:
-                    case AFIdentity.AFCategoryList:
+                    case AFIdentity.CategoryList:
                     case AFIdentity.AFEnumerationSetsList:
                     case AFIdentity.AFElementTemplate_CategoryList:
                     case AFIdentity.AFAnalysisTemplateDependentCategoryList:
@@ -249,18 +249,18 @@ namespace OSIsoft.AF.UI
                             // Models are found the same way as elements.
                             return FindNodeElement(afobject as AFElement, startingNode, false, bFirstLevelOnly);
                         }
-                    case AFIdentity.AFElementList:
+                    case AFIdentity.ElementList:
                         {
                             return FindNodeElements(afobject as AFElements, startingNode);
                         }
                     case AFIdentity.ElementTemplate:
-                    case AFIdentity.AFEventFrameTemplate:
+                    case AFIdentity.EventFrameTemplate:
                     case AFIdentity.AFElementTemplate_ElementTemplateList:
                     case AFIdentity.AFElementTemplate_ChildrenElementTemplateList:
                         {
                             return FindNodeElementTemplate(afobject, startingNode, afcontext, affilter, false);
                         }
-                    case AFIdentity.AFElementTemplateList:
+                    case AFIdentity.ElementTemplateList:
                         {
                             // Like the analysis template list, this identity can be either a
                             // collection or a template type.
@@ -294,7 +294,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeEventFrames(afobject as AFNamedCollectionList<AFEventFrame>, startingNode);
                         }
-                    case AFIdentity.AFEventFrameSearch:
+                    case AFIdentity.EventFrameSearch:
                         {
                             return FindNodeEventFrameSearch(afobject as AFEventFrameSearch, startingNode);
                         }
@@ -325,7 +325,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodePorts(afobject as AFPorts, startingNode);
                         }
-                    case AFIdentity.AFPIPointSearch:
+                    case AFIdentity.PIPointSearch:
                         {
                             return FindNodePIPointSearch(afobject as PIPointSearch, startingNode);
                         }
@@ -353,7 +353,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeTableConnection(afobject as AFTableConnection, startingNode);
                         }
-                    case AFIdentity.AFTableConnectionList:
+                    case AFIdentity.TableConnectionList:
                         {
                             return FindNodeTableConnections(afobject as AFTableConnections, startingNode);
                         }
@@ -361,11 +361,11 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeTransfer(afobject as AFTransfer, startingNode);
                         }
-                    case AFIdentity.AFTransferList:
+                    case AFIdentity.TransferList:
                         {
                             return FindNodeTransfers(afobject as AFNamedCollectionList<AFTransfer>, startingNode);
                         }
-                    case AFIdentity.AFTransferSearch:
+                    case AFIdentity.TransferSearch:
                         {
                             return FindNodeTransferSearch(afobject as AFTransferSearch, startingNode);
                         }
@@ -393,7 +393,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeUOMClasses(afobject as UOMClasses, startingNode);
                         }
-                    case AFIdentity.AFUOMList:
+                    case AFIdentity.UOMList:
                         {
                             return FindNodeUOMs(afobject as UOMs, startingNode);
                         }
@@ -407,21 +407,21 @@ namespace OSIsoft.AF.UI
                             }
                             break;
                         }
-                    case AFIdentity.AFCategoriesCollection:
+                    case AFIdentity.CategoriesCollection:
                         return FindNodeCategoriesCollection(afobject as AFCategoriesCollection, startingNode);
                     case AFIdentity.AFTemplateTypesCollection:
                         return FindNodeTemplateTypesCollection(afobject as AFTemplateTypesCollection, startingNode);
-                    case AFIdentity.AFTemplateType:
+                    case AFIdentity.TemplateType:
                     case AFIdentity.AFElementTemplateType:
                     case AFIdentity.AFEventFrameTemplateType:
                     case AFIdentity.AFTransferTemplateType:
                     case AFIdentity.AFCaseTemplateType:
                         return FindNodeTemplateType(afobject as AFTemplateType, startingNode);
-                    case AFIdentity.AFElementSearch:
+                    case AFIdentity.ElementSearch:
                         return FindNodeElementSearch(afobject as AFElementSearch, startingNode);
                     case AFIdentity.AFElementSearchList:
                         return FindNodeElementSearches(afobject as AFElementSearches, startingNode);
-                    case AFIdentity.AFAttributeSearch:
+                    case AFIdentity.AttributeSearch:
                         return FindNodeAttributeSearch(afobject as AFAttributeSearch, startingNode);
                     default:
                         break;

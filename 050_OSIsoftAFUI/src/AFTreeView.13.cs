@@ -1209,7 +1209,7 @@ namespace OSIsoft.AF.UI
                             return treeNode;
                         }
                     }
-                    else if (afNode.Identity == AFIdentity.AFTrashCanCollection)
+                    else if (afNode.Identity == AFIdentity.TrashCanCollection)
                     {
                         AFTreeNode treeNode = null;
                         // The trash can is searched only when it is already loaded, which avoids
@@ -1269,7 +1269,7 @@ namespace OSIsoft.AF.UI
                         }
 
                     }
-                    else if (afNode.Identity == AFIdentity.AFTrashCanCollection)
+                    else if (afNode.Identity == AFIdentity.TrashCanCollection)
                     {
                         // Load the node in case it hasn't been expanded
                         afNode.Load();
@@ -1340,7 +1340,7 @@ namespace OSIsoft.AF.UI
                         }
 
                     }
-                    else if (afNode.Identity == AFIdentity.AFTrashCanCollection)
+                    else if (afNode.Identity == AFIdentity.TrashCanCollection)
                     {
                         return afNode;
                     }

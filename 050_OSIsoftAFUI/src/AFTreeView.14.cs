@@ -568,7 +568,7 @@ namespace OSIsoft.AF.UI
                             return FindNodeTransferSearches(afObj, node);
                         }
                     }
-                    else if (node.Identity == AFIdentity.AFTransferSearches)
+                    else if (node.Identity == AFIdentity.TransferSearches)
                     {
                         node.Load();
                         return FindNodeTransferSearches(afObj, node);
@@ -681,7 +681,7 @@ namespace OSIsoft.AF.UI
                             return FindNodeEventFrameSearches(afObj, node);
                         }
                     }
-                    else if (node.Identity == AFIdentity.AFSearches)
+                    else if (node.Identity == AFIdentity.Searches)
                     {
                         return node;
                     }
@@ -860,7 +860,7 @@ namespace OSIsoft.AF.UI
                             return FindNodeAttributeSearch(afObj, node);
                         }
                     }
-                    else if (node.Identity == AFIdentity.AFAttributeSearch)
+                    else if (node.Identity == AFIdentity.AttributeSearch)
                     {
                         AFAttributeSearch nodeObj = node.AFObject as AFAttributeSearch;
                         if (nodeObj != null && afObj != null && afObj.Name == nodeObj.Name)
@@ -874,13 +874,13 @@ namespace OSIsoft.AF.UI
                         node.Load();
                         return FindNodeAttributeSearch(afObj, node);
                     }
-                    else if (node.Identity == AFIdentity.AFSearches &&
-                        afObj.QualifiedIdentity == AFIdentity.AFEventFrameSearches)
+                    else if (node.Identity == AFIdentity.Searches &&
+                        afObj.QualifiedIdentity == AFIdentity.EventFrameSearches)
                     {
                         node.Load();
                         return FindNodeAttributeSearch(afObj, node);
                     }
-                    else if (node.Identity == AFIdentity.AFTransferSearches &&
+                    else if (node.Identity == AFIdentity.TransferSearches &&
                         afObj.QualifiedIdentity == AFIdentity.Transfer)
                     {
                         node.Load();
@@ -938,12 +938,12 @@ namespace OSIsoft.AF.UI
                             return FindNodeTransferSearch(afObj, node);
                         }
                     }
-                    else if (node.Identity == AFIdentity.AFTransferSearches)
+                    else if (node.Identity == AFIdentity.TransferSearches)
                     {
                         node.Load();
                         return FindNodeTransferSearch(afObj, node);
                     }
-                    else if (node.Identity == AFIdentity.AFAttributeSearch)
+                    else if (node.Identity == AFIdentity.AttributeSearch)
                     {
                         AFAttributeSearch nodeObj = node.AFObject as AFAttributeSearch;
                         if (nodeObj != null && afObj != null && afObj.Name == nodeObj.Name)
@@ -951,7 +951,7 @@ namespace OSIsoft.AF.UI
                             return node;
                         }
                     }
-                    else if (node.Identity == AFIdentity.AFTransferSearch)
+                    else if (node.Identity == AFIdentity.TransferSearch)
                     {
                         AFTransferSearch nodeObj = node.AFObject as AFTransferSearch;
                         if (nodeObj != null && afObj != null && afObj.Name == nodeObj.Name)
@@ -1054,7 +1054,7 @@ namespace OSIsoft.AF.UI
                             return tnResult;
                         }
                     }
-                    else if (node.Identity == AFIdentity.AFTransferSearches)
+                    else if (node.Identity == AFIdentity.TransferSearches)
                     {
                         AFTreeNode tnResult = null;
                         // Saved transfer searches are only searched when they are already loaded.
@@ -1181,7 +1181,7 @@ namespace OSIsoft.AF.UI
                             return tnResult;
                         }
                     }
-                    else if (node.Identity == AFIdentity.AFAttributeSearch)
+                    else if (node.Identity == AFIdentity.AttributeSearch)
                     {
                         AFTreeNode tnResult = null;
                         // Search result nodes are entered only when they are already loaded, so
@@ -1194,8 +1194,8 @@ namespace OSIsoft.AF.UI
                             }
                         }
                     }
-                    else if (node.Identity == AFIdentity.AFTransferSearches ||
-                        node.Identity == AFIdentity.AFTransferSearch)
+                    else if (node.Identity == AFIdentity.TransferSearches ||
+                        node.Identity == AFIdentity.TransferSearch)
                     {
                         AFTreeNode tnResult = null;
                         if (node.IsLoaded)

@@ -64,7 +64,7 @@ namespace OSIsoft.AF.UI
                         return this.FindNodeEventFrameSearch(afObj, node);
                     }
                 }
-                else if (node.Identity == AFIdentity.AFPlugIns)
+                else if (node.Identity == AFIdentity.PlugIns)
                 {
                     node.Load();
 
@@ -164,7 +164,7 @@ namespace OSIsoft.AF.UI
                         return foundNode;
                 }
                 else
-                    if (node.Identity == AFIdentity.AFPlugIns)
+                    if (node.Identity == AFIdentity.PlugIns)
                 {
                     AFTreeNode foundNode = null;
                     if (node.IsLoaded)
@@ -323,7 +323,7 @@ namespace OSIsoft.AF.UI
                             return foundNode;
                     }
                     else
-                        if (node.Identity == AFIdentity.AFPlugIns || node.Identity == AFIdentity.Notification)
+                        if (node.Identity == AFIdentity.PlugIns || node.Identity == AFIdentity.Notification)
                     {
                         AFTreeNode foundNode = null;
                         // AFPlugIns and AFNotification nodes are searched only if they are already
@@ -359,7 +359,7 @@ namespace OSIsoft.AF.UI
                             return node;
                     }
                     else
-                                if (node.Identity == AFIdentity.AFList)
+                                if (node.Identity == AFIdentity.List)
                     {
                         IAFList pList = node.AFObject as IAFList;
 
@@ -944,7 +944,7 @@ namespace OSIsoft.AF.UI
 
                 // The first categories collection node is returned without being compared against
                 // afObj. The database narrowing above is what ties it to the right database.
-                if (node.Identity == AFIdentity.AFCategoriesCollection)
+                if (node.Identity == AFIdentity.CategoriesCollection)
                 {
                     return node;
                 }
@@ -965,7 +965,7 @@ namespace OSIsoft.AF.UI
                 if (afobject == null)
                     return null;
 
-                if (AFHelper.GetIdentity(afobject) == AFIdentity.AFList)
+                if (AFHelper.GetIdentity(afobject) == AFIdentity.List)
                 {
                     AFIdentity listIdentity = AFHelper.GetListIdentity(afobject as IList);
 

@@ -234,7 +234,7 @@ namespace OSIsoft.AF.UI
             {
                 #region Lists
 
-                case AFIdentity.AFList:
+                case AFIdentity.List:
 
                     #region Notifications
 
@@ -411,7 +411,7 @@ namespace OSIsoft.AF.UI
 
                 #region Categories
 
-                case AFIdentity.AFCategoriesCollection:
+                case AFIdentity.CategoriesCollection:
                     node = CreateCategoriesCollection(parentNode, afobject as AFCategoriesCollection);
                     break;
 
@@ -505,14 +505,14 @@ namespace OSIsoft.AF.UI
 
                 #region PlugIns
 
-                case AFIdentity.AFPlugIns:
+                case AFIdentity.PlugIns:
                 case AFIdentity.PlugInsAnalysisRule:
                 case AFIdentity.PlugInsDataReference:
                 case AFIdentity.PlugInsDeliveryChannel:
                     node = CreatePlugIns(parentNode, afobject as AFPlugIns);
                     break;
 
-                case AFIdentity.AFPlugInsCollection:
+                case AFIdentity.PlugInsCollection:
                     node = CreatePlugInCollection(parentNode, afobject as AFPlugInsCollection);
                     break;
 

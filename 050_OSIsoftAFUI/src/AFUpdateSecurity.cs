@@ -511,12 +511,12 @@ namespace OSIsoft.AF.UI
                 {
                     if (!System.String.IsNullOrEmpty(SDDL))
                     {
-                        OSIsoft.AF.UI.AFIdentity objectToShow = OSIsoft.AF.UI.AFIdentity.None;
+                        OSIsoft.AF.AFIdentity objectToShow = OSIsoft.AF.AFIdentity.None;
                         AFSearchBase search = afobject as AFSearchBase;
-                        OSIsoft.AF.UI.AFIdentity objectIdentity = OSIsoft.AF.UI.AFHelper.GetIdentity(afobject);
+                        OSIsoft.AF.AFIdentity objectIdentity = OSIsoft.AF.UI.AFHelper.GetIdentity(afobject);
 
                         // Lists of analyses take the plural identity of their items.
-                        if (objectIdentity == OSIsoft.AF.UI.AFIdentity.Analyses)
+                        if (objectIdentity == OSIsoft.AF.AFIdentity.Analyses)
                         {
                             var list = afobject as IAFList;
                             // If the list is not valid, the identity stays Analyses.
@@ -533,7 +533,7 @@ namespace OSIsoft.AF.UI
                             // here.
                             objectToShow = AFHelper.GetPluralIdentity(search.SearchContentsIdentity);
                         }
-                        if (objectToShow == OSIsoft.AF.UI.AFIdentity.None)
+                        if (objectToShow == OSIsoft.AF.AFIdentity.None)
                         {
                             objectToShow = objectIdentity;
                         }
@@ -554,7 +554,7 @@ namespace OSIsoft.AF.UI
                         System.UInt32 siObject = (System.UInt32)(SIObjectInfoFlags.SIEditOwner | SIObjectInfoFlags.SIAdvanced |
                                                               SIObjectInfoFlags.SIEditEffective | SIObjectInfoFlags.SINoAdditionalPermission);
 
-                        bool bAdmin = (objectIdentity == OSIsoft.AF.UI.AFIdentity.Server);
+                        bool bAdmin = (objectIdentity == OSIsoft.AF.AFIdentity.Server);
                         // Without admin rights on the securable, or for the server itself, the
                         // flags are replaced outright rather than ORed. The dialog then opens
                         // read-only with the owner locked.

@@ -30,5 +30,9 @@ public enum AdvancedSearchControlType
 	SeverityQuery = 13,
 	DateQuery,
 	SingleDateQuery,
-	ValueQuery
+	ValueQuery,
+	/// <summary>
+	/// Criteria button that picks a security identity.
+	/// </summary>
+	SecurityIdentitySearch
 }

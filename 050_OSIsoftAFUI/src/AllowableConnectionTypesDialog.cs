@@ -337,7 +337,7 @@ namespace OSIsoft.AF.UI
 			{
 				// pickup what the user has specified
 				AFElementType newValue = AFElementType.None;
-				// Starts from Unknown, so with no box checked the result stays Unknown.
+				// Starts from None, so with no box checked the result stays None.
 				if (chkBoundary.Checked)
 					newValue |= AFElementType.Boundary;
 				if (chkFlow.Checked)

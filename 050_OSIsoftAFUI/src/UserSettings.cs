@@ -582,19 +582,19 @@ namespace OSIsoft.AF.UI
         /// Restores the properties saved by <see cref="SaveClass"/> into the object. With
         /// <paramref name="checkDatabase"/>, nothing is restored when the saved database is another one.
         /// </summary>
-        public static void RestoreClass(string name, Type type, object instance, bool checkDatabase = false, AFDatabase database = null)
+        public static object RestoreClass(string name, Type type, object instance, bool checkDatabase = false, AFDatabase database = null)
         {
             if (instance == null)
-                return;
+                return null;
             using (RegistryKey rkey = Open(CombineKeys(name, (type ?? instance.GetType()).Name), false))
             {
                 if (rkey == null)
-                    return;
+                    return instance;
                 if (checkDatabase && database != null)
                 {
                     string saved = rkey.GetValue("Database") as string;
                     if (!string.IsNullOrEmpty(saved) && !string.Equals(saved, database.GetPath(), StringComparison.OrdinalIgnoreCase))
-                        return;
+                        return instance;
                 }
                 foreach (PropertyInfo property in instance.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
                 {
@@ -613,6 +613,7 @@ namespace OSIsoft.AF.UI
                     }
                 }
             }
+            return instance;
         }
 
         private static object ParseValue(string text, Type type)

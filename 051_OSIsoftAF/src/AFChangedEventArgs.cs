@@ -247,7 +247,7 @@ namespace OSIsoft.AF
                 // On a PIServer only enumeration-set changes can be resolved; every other identity
                 // returns null.
                 if (Identity == AFIdentity.EnumerationSet)
-                    return piServer.StateSets[ID];
+                    return System.Linq.Enumerable.FirstOrDefault(piServer.StateSets, set => set.ID == ID);
                 return null;
             }
             // The query date keeps lookups at the same version as the sender, so a historical view

@@ -272,7 +272,7 @@ namespace OSIsoft.AF
                         // from the system.
                         PD piServer = afobject as PD;
                         if (piServer != null)
-                            return piServer.StateSets[id];
+                            return System.Linq.Enumerable.FirstOrDefault(piServer.StateSets, set => set.ID == id);
                         return AFEnumerationSet.FindEnumerationSet(system, id);
                     }
                 case AFIdentity.EnumerationValue:

@@ -21,6 +21,9 @@ using OSIsoft.AF.Notification;
 using OSIsoft.AF.Properties;
 using OSIsoft.AF.Time;
 
+// RegPlugIn (077) registers plug-ins through this class.
+[assembly: InternalsVisibleTo("RegPlugIn")]
+
 namespace OSIsoft.AF
 {
 	static class AFRegisterPlugIn

@@ -189,7 +189,7 @@ namespace OSIsoft.AF
                             {
                                 if (importInfo.HasEventHandler)
                                     canceled = importInfo.RaiseProgressEvent(this, new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_REQUIRED_HEADING_NOT_FOUND, CSV_PARENT_COL)),
-                                        importInfo.ReaderCurrentLineNumber - 1, (long)importInfo.ReaderCurrentPosition, true);
+                                        importInfo.ReaderCurrentLineNumber - 1, (int)importInfo.ReaderCurrentPosition, true);
                             }
                             else
                             {
@@ -431,7 +431,7 @@ namespace OSIsoft.AF
                                                 else // Name of DeliveryFormatProperty would be its key name and used to identify it at export/import time.
                                                 {
                                                     canceled = importInfo.RaiseProgressEvent(this, new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_IMPORT_OBJECT_NOT_FOUND, parentName, parentPath)),
-                                                                                             importInfo.ReaderCurrentLineNumber - 1, (long)importInfo.ReaderCurrentPosition, true);
+                                                                                             importInfo.ReaderCurrentLineNumber - 1, (int)importInfo.ReaderCurrentPosition, true);
                                                 }
                                             }
                                             else
@@ -452,13 +452,13 @@ namespace OSIsoft.AF
                                                 name = parentUniqueId;
 
                                             canceled = importInfo.RaiseProgressEvent(this, new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_IMPORT_OBJECT_NOT_FOUND, name, parentPath)),
-                                                                                     importInfo.ReaderCurrentLineNumber - 1, (long)importInfo.ReaderCurrentPosition, true);
+                                                                                     importInfo.ReaderCurrentLineNumber - 1, (int)importInfo.ReaderCurrentPosition, true);
                                         }
                                     }
                                     else if (importInfo != null && importInfo.HasEventHandler)
                                     {
                                         canceled = importInfo.RaiseProgressEvent(this, new ArgumentException(Properties.Resources.ERR_EXPORT_NO_NAME_OR_ID_SPECIFIED),
-                                                                                 importInfo.ReaderCurrentLineNumber - 1, (long)importInfo.ReaderCurrentPosition, true);
+                                                                                 importInfo.ReaderCurrentLineNumber - 1, (int)importInfo.ReaderCurrentPosition, true);
                                     }
                                 }
                                 else if (importInfo != null && importInfo.HasEventHandler)
@@ -478,23 +478,23 @@ namespace OSIsoft.AF
                                         {
                                             parentPathString = AFSupport.FormatString(Properties.Resources.ERR_IMPORT_PARENT_NOT_FOUND, parentPath + "\\" + AFAnalysisRule.GetParentRulePath(parentName));
                                         }
-                                        canceled = importInfo.RaiseProgressEvent(this, new ArgumentException(parentPathString), importInfo.ReaderCurrentLineNumber - 1, (long)importInfo.ReaderCurrentPosition, true);
+                                        canceled = importInfo.RaiseProgressEvent(this, new ArgumentException(parentPathString), importInfo.ReaderCurrentLineNumber - 1, (int)importInfo.ReaderCurrentPosition, true);
                                     }
                                     else if (!String.IsNullOrEmpty(parentPath))
                                     {
                                         canceled = importInfo.RaiseProgressEvent(this, new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_IMPORT_PARENT_NOT_FOUND, parentPath)),
-                                                                                 importInfo.ReaderCurrentLineNumber - 1, (long)importInfo.ReaderCurrentPosition, true);
+                                                                                 importInfo.ReaderCurrentLineNumber - 1, (int)importInfo.ReaderCurrentPosition, true);
                                     }
                                 }
                             }
                         }
                         else if (importInfo != null && importInfo.HasEventHandler)
                             canceled = importInfo.RaiseProgressEvent(this, new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_CSV_EXPORT_OF_OBJECT_TYPE_NOT_SUPPORTED, idString)),
-                                                                     importInfo.ReaderCurrentLineNumber - 1, (long)importInfo.ReaderCurrentPosition, true);
+                                                                     importInfo.ReaderCurrentLineNumber - 1, (int)importInfo.ReaderCurrentPosition, true);
                     }
                     else if (importInfo != null && importInfo.HasEventHandler)
                         canceled = importInfo.RaiseProgressEvent(this, new ArgumentException(Properties.Resources.ERR_EXPORT_NO_OBJECT_TYPE_SPECIFIED),
-                                                                 importInfo.ReaderCurrentLineNumber - 1, (long)importInfo.ReaderCurrentPosition, true);
+                                                                 importInfo.ReaderCurrentLineNumber - 1, (int)importInfo.ReaderCurrentPosition, true);
 
                     // The reader is advanced on every row, including rows that failed or were
                     // rejected, so one bad line never stalls the loop. A cancel request is honored

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
+using OSIsoft.PI.Net;
 
 namespace OSIsoft.Controls
 {
@@ -31,7 +32,7 @@ namespace OSIsoft.Controls
         /// Compares the logs.
         /// </summary>
         /// <param name="messageLogs">Collections of messages to build message log(s) from.</param>
-        public void CompareLogs(params ObservableCollection<PIMessage>[] messageLogs)
+        public void CompareLogs(params ObservableCollection<MessageEntry>[] messageLogs)
         {
             // A null or empty call leaves the grid and the main log untouched.
             if (messageLogs == null || messageLogs.Length == 0)

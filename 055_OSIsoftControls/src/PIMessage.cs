@@ -263,7 +263,7 @@ namespace OSIsoft.Controls
             System.Reflection.Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
             // The resource name has to match the assembly's default namespace plus the .xslt file
             // name. If it doesn't, the stream is null and the XmlTextReader below throws.
-            Stream stream = asm.GetManifestResourceStream("OSIsoft.Controls.PIMessage.xslt");
+            System.IO.Stream stream = asm.GetManifestResourceStream("OSIsoft.Controls.PIMessage.xslt");
             XmlTextReader textReader = new XmlTextReader(stream);
             transform.Load(textReader);
             // The reader is not used again after Load, so the resource stream can be closed here.
@@ -332,9 +332,9 @@ namespace OSIsoft.Controls
 
             // Determine if pimsgss.exe is version 3.4.380.12 or higher.
             // 3.4.380.12 is the version that introduced the XML formatted output
-            string fileDir = string.Format(@"{0}\bin", installPath);
+            string fileDir = Path.Combine(installPath, "bin");
             // A missing pimsgss.exe throws FileNotFoundException here.
-            FileVersionInfo fnfo = FileVersionInfo.GetVersionInfo(fileDir + @"\pimsgss.exe");
+            FileVersionInfo fnfo = FileVersionInfo.GetVersionInfo(Path.Combine(fileDir, "pimsgss.exe"));
             Version requiredVersion = new Version("3.4.380.12");
             Version actualVersion = new Version(fnfo.FileVersion);
 
@@ -368,7 +368,7 @@ namespace OSIsoft.Controls
                         @"-if ""{0}"" -mc {1} -st 0 -fx -oa -of ""{2}""",
                         fileInfo.FullName, Int32.MaxValue, xmlOutFile),
                     WorkingDirectory = fileDir,
-                    FileName = fileDir + @"\pimsgss.exe",
+                    FileName = Path.Combine(fileDir, "pimsgss.exe"),
                     CreateNoWindow = true,
                     WindowStyle = ProcessWindowStyle.Hidden,
                 },

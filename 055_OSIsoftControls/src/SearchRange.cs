@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Microsoft.Win32;
 using OSIsoft.Controls.Properties;
 using OSIsoft.PI.Net;
-using OSIsoft.Time;
 
 namespace OSIsoft.Controls
 {

@@ -52,6 +52,9 @@
  *     Update_GetDatabaseFlagAt numbers the change as the producer does (060's EventUpdateTypes), and
  *     Update_GetEventAt hands out a new event the caller frees. RequestUpdates3 with
  *     { "bInitEv": true } answers one snapshot event per point as the initial events.
+ *   - The server schema (SessionManager_CreateSession, and OperationPackage_DatabaseQuery for the
+ *     table of tables SessionManager_CreateServerSchemaQuery makes): "serverinfo", "collectivestructure"
+ *     and "collectivestatus", one standalone member named as the server was asked for.
  *   - Time queries (TimeQuery_*): "query" String "time", "coarsetime" or "timezone"; the answer is the
  *     first entry of the result table (Timestamp), or for "timezone" the entries PItzinfo_GetFromVT reads.
  */
@@ -228,5 +231,6 @@ int ops_execute(void *package, int session);
 int session_valid(int id);
 const char *session_server(int id);
 const char *session_user(int id);
+vtab *session_schema(int id);
 
 #endif

@@ -23,7 +23,7 @@ enum kind {
     K_TIME = 1, K_GETPOINTS, K_CREATE, K_CREATE2, K_EDIT, K_EDIT2, K_DELETE, K_CLASSES, K_SOURCES,
     K_GETSETS, K_CHSETS, K_DELSET, K_RENSET, K_SNAPSHOTS, K_ENDOFSTREAM, K_POINTSEVENT, K_POINTEVENTS,
     K_FILTERED, K_PLOT, K_SUMMARIES, K_FSUMMARIES, K_SNAPSHOT1, K_POINT1, K_ADDSNAPSHOTS, K_REPLACE,
-    K_REGISTER, K_UNREGISTER, K_REQUEST, K_CANCEL, K_SIGNUPS, K_GETUPDATES, K_ANNOTATIONS
+    K_REGISTER, K_UNREGISTER, K_REQUEST, K_CANCEL, K_SIGNUPS, K_GETUPDATES, K_ANNOTATIONS, K_DBQUERY
 };
 
 typedef struct pkg { int kind; void *a[8]; } pkg;
@@ -1440,6 +1440,8 @@ API pkg *OperationPackage_GetArchiveSummaries(vtab *q) { return package(K_SUMMAR
 API pkg *OperationPackage_GetFilteredSummaries(vtab *q) { return package(K_FSUMMARIES, q, 0, 0, 0, 0, 0); }
 API pkg *OperationPackage_GetSnapshotEvent(lquery *q) { return package(K_SNAPSHOT1, q, 0, 0, 0, 0, 0); }
 API pkg *OperationPackage_GetPointEvent(lquery *q) { return package(K_POINT1, q, 0, 0, 0, 0, 0); }
+API pkg *OperationPackage_DatabaseQuery(vtab *query, vtab *result) { return package(K_DBQUERY, query, result, 0, 0, 0, 0); }
+
 /* annotations travel with their events, so the annotation query already holds its answers */
 API pkg *OperationPackage_GetAnnotations(void *q) { return package(K_ANNOTATIONS, q, 0, 0, 0, 0, 0); }
 API pkg *OperationPackage_AddSnapshots(varr *events, u32arr *statuses) { return package(K_ADDSNAPSHOTS, events, statuses, 0, 0, 0, 0); }
@@ -1527,7 +1529,6 @@ API pkg *OperationPackage_GetConsumerSignups(void *producer, regkey *k, u32arr *
 
 int ops_execute(void *package_ptr, int session)
 {
-    (void)session;
     pkg *p = package_ptr;
     if (!p) return ST_BADARG;
     int writes = p->kind == K_CREATE || p->kind == K_CREATE2 || p->kind == K_EDIT || p->kind == K_EDIT2 ||
@@ -1578,6 +1579,15 @@ int ops_execute(void *package_ptr, int session)
     }
     case K_GETUPDATES: r = get_updates(p->a[0]); break;
     case K_ANNOTATIONS: r = 0; break;
+    case K_DBQUERY:
+        /* the one database query answered: the server schema (see session.c) */
+        if (vt_get(p->a[0], "schema") && p->a[1]) {
+            vtab *schema = session_schema(session), *result = p->a[1];
+            for (int i = 0; i < schema->n; i++) vt_put(result, schema->keys[i], var_copy(schema->vals[i]));
+            vt_free(schema);
+            r = 0;
+        }
+        break;
     }
     cache_reset();
     store_unlock();

@@ -266,7 +266,10 @@ API int SessionManager_GetLocalPIMsgSSVersion(manager *m, int *a, int *b, int *c
     sscanf(SERVER_VERSION, "%d.%d.%d.%d", a, b, c, d);
     return 0;
 }
-API int SessionManager_CreateServerSchemaQuery(vtab **q) { *q = vt_new(); vt_put(*q, "query", v_str("schema")); return 0; }
+/* a table of tables asking OperationPackage_DatabaseQuery for the server schema */
+API int SessionManager_CreateServerSchemaQuery(vtab **q) { *q = vt_new(); vt_put(*q, "schema", v_vt(vt_new())); return 0; }
+
+vtab *session_schema(int id) { return make_schema(session_server(id), session_valid(id) ? sessions[id].port : 5450); }
 
 /* I/O blocks: an asynchronous block's callback is told the result before the call returns */
 typedef void (*iob_cb)(int bypassed, int status);

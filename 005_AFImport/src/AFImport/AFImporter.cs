@@ -415,7 +415,7 @@ namespace AFImport
 
                 if (appArgs.CreateUpdatePI.Value)
                 {
-                    importMode |= PIImportMode.CreateOrUpdatePISystem;
+                    importMode |= PIImportMode.CreateConfig;
                 }
 
                 if (appArgs.PreserveUniqueIDs.Value)

@@ -14,7 +14,17 @@ using OSIsoft.AF.UI;
 
 namespace OSIsoft.AF.UI.PropertyPage
 {
-    public class AFAnnotationsPage : AFPropertyPage
+    /// <summary>The annotations of an object (element, event frame, transfer, case), one a row.</summary>
+    public class AFAnnotationsPage : AFObjectGridPage
     {
+        public AFAnnotationsPage()
+        {
+            Name = "AFAnnotationsPage";
+        }
+
+        protected override void ShowItems(AFGridPage gridPage, AFObject afobject)
+        {
+            gridPage.SetAnnotations(afobject);
+        }
     }
 }

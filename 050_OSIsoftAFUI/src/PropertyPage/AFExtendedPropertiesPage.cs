@@ -14,7 +14,17 @@ using OSIsoft.AF.UI;
 
 namespace OSIsoft.AF.UI.PropertyPage
 {
-    public class AFExtendedPropertiesPage : AFPropertyPage
+    /// <summary>The extended properties (name and value pairs) of an object, one a row.</summary>
+    public class AFExtendedPropertiesPage : AFObjectGridPage
     {
+        public AFExtendedPropertiesPage()
+        {
+            Name = "AFExtendedPropertiesPage";
+        }
+
+        protected override void ShowItems(AFGridPage gridPage, AFObject afobject)
+        {
+            gridPage.SetExtendedProperties(afobject);
+        }
     }
 }

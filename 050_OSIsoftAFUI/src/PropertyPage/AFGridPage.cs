@@ -1614,7 +1614,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 						case AFIdentity.AFAttributeAnalysisRules:
 						case AFIdentity.Attributes:
-						case AFIdentity.AFAttributeTraits:
+						case AFIdentity.AttributeTraits:
 						case AFIdentity.AFAttributeTraitTemplates:
 						case AFIdentity.AFAttributeTemplatesSorted:
 						case AFIdentity.AttributeTemplates:
@@ -1643,7 +1643,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 									enableInherited = true;
 									showInherited = true;
 									showExcludedLabel = true;
-								} else if (identity == AFIdentity.AFAttributeTraits)
+								} else if (identity == AFIdentity.AttributeTraits)
 								{
 									showExcludedLabel = true;
 								}
@@ -1955,7 +1955,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 			AFIdentity id = AFHelper.GetIdentity(this.AFList);
 			switch (id)
 			{
-			case AFIdentity.AFAttributeTraits:
+			case AFIdentity.AttributeTraits:
 			case AFIdentity.AFAttributeTraitTemplates:
 			case AFIdentity.AttributeTemplates:
 			case AFIdentity.AFTableColumnTemplates:
@@ -2654,7 +2654,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                         break;
 
                     case AFIdentity.Attributes:
-                    case AFIdentity.AFAttributeTraits:
+                    case AFIdentity.AttributeTraits:
                     case AFIdentity.AFAttributeTraitTemplates:
                         AFObject parent = AFHelper.GetParent(AFList);
                         if (parent != null && parent.Identity == AFIdentity.AttributeTemplate)
@@ -2662,7 +2662,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                             sFile = "AF.chm";
                             sTopic = "GUID-F4BCE5C0-46BF-4E84-91A7-7B7063F38115.html";
                         } else if (parent != null &&
-                                   (parent.Identity == AFIdentity.EventFrame || parent.Identity == AFIdentity.AFEventFrameTemplate))
+                                   (parent.Identity == AFIdentity.EventFrame || parent.Identity == AFIdentity.EventFrameTemplate))
                         {
                             sFile = "AF.chm";
                             sTopic = "GUID-893CB19A-323F-46B4-B328-20149757B2E4.html";
@@ -2683,7 +2683,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 						    sTopic = (elementTemplate != null && elementTemplate.InstanceType == typeof(AFTransfer))
 							    ? "GUID-0BEF841E-387A-4B2E-991D-29DCB824A80E.html"
 							    : "GUID-80E3D91F-C030-43C6-B07C-D04FB31A298C.html";
-                        } else if (parentOt != null && parentOt.Identity == AFIdentity.AFTransferTemplate)
+                        } else if (parentOt != null && parentOt.Identity == AFIdentity.TransferTemplate)
                         {
                             sFile = "AF.chm";
                             sTopic = "GUID-80E3D91F-C030-43C6-B07C-D04FB31A298C.html";
@@ -2698,7 +2698,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                         }
                         break;
 
-                    case AFIdentity.AFEventFrameAttribute:
+                    case AFIdentity.EventFrameAttribute:
                     case AFIdentity.AFEventFrameAttributes:
                         sFile = "AF.chm";
                         sTopic = "GUID-F4BCE5C0-46BF-4E84-91A7-7B7063F38115.html";
@@ -2752,7 +2752,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                         sTopic = "GUID-8EDE2B3E-0893-41E9-AB22-9688483AD2ED.html";
                         break;
 
-                    case AFIdentity.AFEventFrameHierarchy:
+                    case AFIdentity.EventFrameHierarchy:
                         sFile = "AF.chm";
                         sTopic = "GUID-8EDE2B3E-0893-41E9-AB22-9688483AD2ED.html";
                         break;

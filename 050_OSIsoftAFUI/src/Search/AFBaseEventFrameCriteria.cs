@@ -48,7 +48,6 @@ namespace OSIsoft.AF.UI.Search
         private string mStartTime = kStartTime;
         private string mEndTime = kEndTime;
         private string mAFStartTimeString = kStartTime;
-        private IList mReturnedListFromSearchDialog;
 
         public AFBaseEventFrameCriteria()
         {
@@ -141,25 +140,10 @@ namespace OSIsoft.AF.UI.Search
             }
         }
 
-        /// <summary>The list a search dialog found, kept so the search folder shows it without searching again.</summary>
-        public IList ReturnedListFromSearchDialog
-        {
-            get { return mReturnedListFromSearchDialog; }
-        }
-
-        /// <summary>Whether <see cref="ReturnedListFromSearchDialog"/> is to be shown.</summary>
-        public bool ReturnedListFromSearchDialogValid { get; set; }
-
-        public void SetReturnedListFromSearchDialog(IList list, bool searchDone)
-        {
-            mReturnedListFromSearchDialog = list;
-            ReturnedListFromSearchDialogValid = searchDone && list != null;
-        }
-
         /// <summary>
         /// Points the criteria at another database: template and category are looked up again by name there.
         /// </summary>
-        public void ReconcileDatabase(AFDatabase database)
+        public override void ReconcileDatabase(AFDatabase database)
         {
             if (database == null || database == Database)
                 return;
@@ -183,7 +167,7 @@ namespace OSIsoft.AF.UI.Search
         }
 
         /// <summary>Sets a single-time search to go forward or backward from its time.</summary>
-        protected void UpdateEventFrameSearchMode(bool forward)
+        internal void UpdateEventFrameSearchMode(bool forward)
         {
             if (InProgress)
                 EventFrameSearchMode = forward ? AFEventFrameSearchMode.ForwardInProgress : AFEventFrameSearchMode.BackwardInProgress;

@@ -137,6 +137,30 @@ namespace OSIsoft.AF.UI.Search
         public string LastAdvancedSearchQuery { get; set; }
 
         /// <summary>Whether the results come in more than one page.</summary>
+        private System.Collections.IList mReturnedListFromSearchDialog;
+
+        /// <summary>The list a search dialog found, kept so the search folder shows it without searching again.</summary>
+        public System.Collections.IList ReturnedListFromSearchDialog
+        {
+            get { return mReturnedListFromSearchDialog; }
+        }
+
+        /// <summary>Whether <see cref="ReturnedListFromSearchDialog"/> is to be shown.</summary>
+        public bool ReturnedListFromSearchDialogValid { get; set; }
+
+        public void SetReturnedListFromSearchDialog(System.Collections.IList list, bool searchDone)
+        {
+            mReturnedListFromSearchDialog = list;
+            ReturnedListFromSearchDialogValid = searchDone && list != null;
+        }
+
+        /// <summary>Points the criteria at another database (the derived criteria look their objects up again there).</summary>
+        public virtual void ReconcileDatabase(AFDatabase database)
+        {
+            if (database != null)
+                Database = database;
+        }
+
         public virtual bool Paged()
         {
             return TotalCount > MaximumQueryCount;

@@ -4440,7 +4440,7 @@ namespace OSIsoft.AF.Analysis
                             {
                                 foreach (dcElementReference eleRef in _addedElements)
                                 {
-                                    if (!_elements.ContainsItem(eleRef.ID, true))
+                                    if (_elements.GetItemTyped(eleRef.ID, true, false, true) == null)
                                     {
                                         AFElement addedElem = AFElement.FindElement(PISystem, eleRef.ID, queryDate);
                                         if (addedElem != null)
@@ -4460,7 +4460,7 @@ namespace OSIsoft.AF.Analysis
                             {
                                 foreach (dcTransferReference xferRef in _transfers.Values)
                                 {
-                                    if (!_elements.ContainsItem(xferRef.ID, true))
+                                    if (_elements.GetItemTyped(xferRef.ID, true, false, true) == null)
                                     {
                                         OSIsoft.AF.EventFrame.AFTransfer newTransfer = OSIsoft.AF.EventFrame.AFTransfer.FindTransfer(PISystem, xferRef.ID, queryDate);
                                         if (newTransfer != null)
@@ -4899,7 +4899,7 @@ namespace OSIsoft.AF.Analysis
                 foreach (Guid id in oldList)
                 {
                     // Remove the connections and eventually the elements if the transfer by that element is removed.
-                    AFBaseElement delElem = _elements.GetItemTyped(id, true);
+                    AFBaseElement delElem = _elements.GetItemTyped(id, true, false, true);
                     RemoveElementConnections(delElem, false, true);
 
                     // Run this not just for connections and transfers, but for all elements since ClearTransfers is being performed.

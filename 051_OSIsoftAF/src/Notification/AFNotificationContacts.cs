@@ -504,7 +504,7 @@ namespace OSIsoft.AF.Notification
       if (header == null || this.GetItem(header.Name, false, true, true) != null)
         return null;
       // A plain reference collection also skips unique IDs it already holds.
-      if (CollectionType.IsFlagSet(AFCollectionType.RefCollection) && !CollectionType.IsFlagSet(AFCollectionType.UserDefined) && ContainsItem(header.UniqueID, true))
+      if (CollectionType.IsFlagSet(AFCollectionType.RefCollection) && !CollectionType.IsFlagSet(AFCollectionType.UserDefined) && GetItemTyped(header.UniqueID, true, false, true) != null)
         return null;
       return CreateLoadItem(this, data, header, this.CollectionType);
     }

@@ -490,9 +490,9 @@ namespace OSIsoft.AF.Service
         LessThanOrEqual = 3,
         GreaterThan = 4,
         GreaterThanOrEqual = 5,
-        In = 6,
-        Like = 7,
-        NotLike = 8,
+        Like = 6,
+        NotLike = 7,
+        In = 8,
     }
 
     internal enum dcSearchTokenType : byte

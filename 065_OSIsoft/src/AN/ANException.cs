@@ -96,7 +96,7 @@ namespace OSIsoft.AN
             {
                 // With an ID other than NONE, the ID's name replaces any text message, matching
                 // GetString for the same ID.
-                if(_exceptionID == ANExceptionID.NONE)
+                if(_exceptionID == ANExceptionID.E_None)
                     return base.Message;
                 else
                     return "ANException: " + this._exceptionID.ToString();

@@ -1047,7 +1047,7 @@ namespace RegPlugIn
 
             // The load properties are shown only when they are set, so the two listing formats
             // take different argument lists.
-            if (plugin.AssemblyLoadProperties == LoadProperties.None)
+            if (plugin.AssemblyLoadProperties == AFPlugIn.LoadProperties.None)
                 WriteListHeaderLine(Resources.MSG_ASSEMBLY_LISTING, plugin.AssemblyFileName, plugin.AssemblyID, plugin.Version, plugin.AssemblyTime.LocalTime, plugin.CompatibilityVersion);
             else
                 WriteListHeaderLine(Resources.MSG_ASSEMBLY_LISTING_WITH_PROPERTIES, plugin.AssemblyFileName, plugin.AssemblyID, plugin.Version, plugin.AssemblyTime.LocalTime, plugin.AssemblyLoadProperties, plugin.CompatibilityVersion);
@@ -1131,7 +1131,7 @@ namespace RegPlugIn
 
                 foreach (AFPlugIn.SupportAssembly supportAssembly in sortedAssemblies)
                 {
-                    if (supportAssembly.LoadProperties == LoadProperties.None)
+                    if (supportAssembly.LoadProperties == AFPlugIn.LoadProperties.None)
                         WriteListInfoLine(Resources.MSG_LISTING_SUPPORTASSEMBLY, GetAssemblyName(supportAssembly.Directory, supportAssembly.FileName), supportAssembly.AssemblyID, supportAssembly.AssemblyTime.LocalTime, (String.IsNullOrEmpty(supportAssembly.Version)) ? Resources.FMT_NoVersion : supportAssembly.Version);
                     else
                         WriteListInfoLine(Resources.MSG_LISTING_SUPPORTASSEMBLY_WITH_PROPERTIES, GetAssemblyName(supportAssembly.Directory, supportAssembly.FileName), supportAssembly.AssemblyID, supportAssembly.AssemblyTime.LocalTime, (String.IsNullOrEmpty(supportAssembly.Version)) ? Resources.FMT_NoVersion : supportAssembly.Version, supportAssembly.LoadProperties);
@@ -1166,7 +1166,7 @@ namespace RegPlugIn
         static string GetAssemblyName (AFRegisterPlugIn.AssemblyInfo ai)
         {
             // Only assemblies with load properties are shown in the decorated name form.
-            if (ai.LoadProperties == LoadProperties.None)
+            if (ai.LoadProperties == AFPlugIn.LoadProperties.None)
                 return ai.FileName;
             
             return string.Format(CultureInfo.InvariantCulture, NonTranslatable.FMT_LIST_ASSEMBLYNAME_WITH_PROPERTIES, ai.FileName, ai.LoadProperties);

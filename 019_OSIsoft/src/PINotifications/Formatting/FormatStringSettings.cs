@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using OSIsoft.AN;
+using OSIsoft.AN.Constant;
 using OSIsoft.AF;
 using OSIsoft.PINotifications.Internal.Legacy;
 

@@ -47,6 +47,10 @@ namespace OSIsoft.PINotifications.Formatting
         /// <summary>
         /// Web Url
         /// </summary>
-        Web
+        Web,
+        /// <summary>
+        /// Notification event details page
+        /// </summary>
+        Notification
     }
 }

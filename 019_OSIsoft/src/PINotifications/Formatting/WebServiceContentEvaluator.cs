@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using NLog;
 using NLog.Fluent;
+using OSIsoft.PINotifications.Internal.Extensions;
 
 namespace OSIsoft.PINotifications.Formatting
 {

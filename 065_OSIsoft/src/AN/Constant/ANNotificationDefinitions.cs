@@ -461,6 +461,30 @@ namespace OSIsoft.AN.Constant
         {
             get { return "IntegerFormat"; }
         }
+
+        /// <summary>
+        /// Gets the config name used when looking up the separator placed between array values
+        /// </summary>
+        public static string ArrayValueSeparator
+        {
+            get { return "ArrayValueSeparator"; }
+        }
+
+        /// <summary>
+        /// Gets the config name used when looking up the text shown when a notification is closed
+        /// </summary>
+        public static string NotificationClosedMessage
+        {
+            get { return "NotificationClosedMessage"; }
+        }
+
+        /// <summary>
+        /// Gets the config name used when looking up the text inserted when content cannot be resolved
+        /// </summary>
+        public static string NotificationContentErrorMessage
+        {
+            get { return "NotificationContentErrorMessage"; }
+        }
     }
 
     /// <summary>

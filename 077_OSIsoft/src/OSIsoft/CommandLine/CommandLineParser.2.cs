@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
+using OSIsoft.AF.Time;
 
 namespace OSIsoft.CommandLine
 {
@@ -946,6 +947,16 @@ namespace OSIsoft.CommandLine
             }
             // The result is worked out once and cached for the rest of the process.
             return _isRedirected.GetValueOrDefault(true);
+        }
+
+        /// <summary>
+        /// Parses an AF time string, absolute or relative such as "*-1d", and returns it as a local
+        /// or a UTC time. A string that is no valid AF time throws.
+        /// </summary>
+        internal static DateTime ParseAFTime(string time, bool local)
+        {
+            AFTime afTime = AFTime.Parse(time, CultureInfo.CurrentCulture);
+            return local ? afTime.LocalTime : afTime.UtcTime;
         }
 
         static int GetConsoleWindowWidth()

@@ -378,7 +378,7 @@ namespace RegPlugIn.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to U.
+        ///   Looks up a localized string similar to e.
         /// </summary>
         internal static string PARAM_SHORTNAME_USER {
             get {

@@ -555,7 +555,7 @@ namespace RegPlugIn.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to User to connect to PI System as (--user:name or /U:name).
+        ///   Looks up a localized string similar to User to connect to PI System as (--user:name or /e:name).
         /// </summary>
         internal static string PARAM_HELPTEXT_USER {
             get {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using OSIsoft.PINotifications.Formatting;
+using OSIsoft.PINotifications.Internal.Extensions;
 
 namespace OSIsoft.AN.Notification
 {

@@ -13,6 +13,7 @@ using System.Windows.Markup;
 using System.Xml;
 
 using NLog;
+using NLog.Fluent;
 using Newtonsoft.Json;
 using OSIsoft.PINotifications.Formatting.Content.Metadata;
 using OSIsoft.PINotifications.Internal.Extensions;
@@ -77,7 +78,7 @@ namespace OSIsoft.PINotifications.Formatting
             {
                 // Only embedded image attribute contents with a persisted name are returned, since
                 // the name is what identifies the image.
-                if (content.PropertyId == (int)ContentProperty.EmbeddedImageAttribute)
+                if (content.PropertyId == (int)AN.Notification.Content.AttributeProperties.EmbeddedImage)
                 {
                     if (!string.IsNullOrEmpty(content.Name))
                         raw.Add(content);
@@ -158,7 +159,7 @@ namespace OSIsoft.PINotifications.Formatting
                                     continue;
                                 }
 
-                                if (linkInfo != null && linkInfo.ValueType == LinkParamValueType.ContentLink)
+                                if (linkInfo != null && linkInfo.ValueType == LinkContentValueType.Content)
                                     yield return linkInfo.ContentInfo;
                             }
                         }
@@ -523,7 +524,7 @@ namespace OSIsoft.PINotifications.Formatting
                             // placeholder is replaced by the error text.
                             LinkContentEvaluationInfo linkInfo = JsonConvert.DeserializeObject<LinkContentEvaluationInfo>(subReader.GetAttribute("ParamInfo").Replace("{}", string.Empty));
                             string strVal;
-                            if (linkInfo.ValueType == LinkParamValueType.ContentLink)
+                            if (linkInfo.ValueType == LinkContentValueType.Content)
                             {
                                 strVal = state.ContentResolver.GetFormattedResult(linkInfo.ContentInfo, formatSettings) ?? string.Empty;
                             }

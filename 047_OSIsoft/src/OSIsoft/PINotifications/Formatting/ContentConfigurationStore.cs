@@ -1,5 +1,6 @@
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
+using OSIsoft.AN.Constant;
 using OSIsoft.PINotifications.Internal;
 using OSIsoft.PINotifications.Internal.Extensions;
 using OSIsoft.PINotifications.Internal.Legacy;

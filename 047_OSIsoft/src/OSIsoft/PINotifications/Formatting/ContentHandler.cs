@@ -4,7 +4,7 @@ namespace OSIsoft.PINotifications.Formatting
     /// Typed base for content handlers; T is the property enum of the handler, and the untyped int
     /// property is cast to it.
     /// </summary>
-    internal abstract class ContentHandler<T> : IContentHandler
+    public abstract class ContentHandler<T> : IContentHandler
     {
         /// <summary>
         /// Gets the result of the content request.

@@ -216,7 +216,7 @@ namespace OSIsoft.PINotifications.Formatting
     /// <summary>
     /// A holder for per-delivery runtime values. It has no behaviour of its own.
     /// </summary>
-    internal class NotificationRuntimeInfo
+    public class NotificationRuntimeInfo
     {
         public int EscalationLevel { get; set; }
         public AFTime TriggerTime { get; set; }

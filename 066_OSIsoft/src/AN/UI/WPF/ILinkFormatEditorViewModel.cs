@@ -1,6 +1,7 @@
 using OSIsoft.PINotifications.Formatting;
 using OSIsoft.PINotifications.Formatting.UI;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 
 namespace OSIsoft.AN.UI.WPF
 {
@@ -9,7 +10,7 @@ namespace OSIsoft.AN.UI.WPF
     /// </summary>
     public interface ILinkFormatEditorViewModel
     {
-        IList<LinkParameterViewModel> Parameters { get; }
+        ObservableCollection<LinkParameterViewModel> Parameters { get; }
 
         void SetParameterValueViewModel(LinkParameterViewModel parameterViewModel, ContentEvaluationInfo evalInfo);
     }

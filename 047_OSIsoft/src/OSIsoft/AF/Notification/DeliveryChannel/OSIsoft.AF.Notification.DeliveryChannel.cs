@@ -3,9 +3,11 @@
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Notification;
+#if !FORMATTING
 using OSIsoft.PINotifications.WebService.Rest;
 using OSIsoft.PINotifications.WebService.Soap;
 using OSIsoft.PINotifications.WebService.Shared;
+#endif
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

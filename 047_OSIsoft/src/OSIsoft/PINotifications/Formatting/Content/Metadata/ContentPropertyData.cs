@@ -1,6 +1,6 @@
 namespace OSIsoft.PINotifications.Formatting.Content.Metadata
 {
-    internal class ContentPropertyData
+    public class ContentPropertyData
     {
         /// <summary>
         /// Shared instances reused across content types. Their ids, 0, 1, 2, 1000 and 1001, are the

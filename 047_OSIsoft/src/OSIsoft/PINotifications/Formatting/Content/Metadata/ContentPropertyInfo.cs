@@ -4,7 +4,7 @@ using System.Resources;
 
 namespace OSIsoft.PINotifications.Formatting.Content.Metadata
 {
-    internal class ContentPropertyInfo
+    public class ContentPropertyInfo
     {
         private readonly ContentTypeInfo _contentTypeInfo;
         private static readonly ResourceManager _DefaultResourceManager = ContentResources.ResourceManager;

@@ -5,7 +5,7 @@ namespace OSIsoft.PINotifications.Formatting.Content.Metadata
     /// <summary>
     /// Represents a fully resolved content type with all properties
     /// </summary>
-    internal class ContentType : ContentTypeInfo
+    public class ContentType : ContentTypeInfo
     {
         private IContentMetadataResolver _metadataResolver;
 

@@ -5,7 +5,7 @@ namespace OSIsoft.PINotifications.Formatting.Content.Metadata
     /// <summary>
     /// Represents a lightweight identifier for a PINotifications Content Type
     /// </summary>
-    internal class ContentTypeInfo
+    public class ContentTypeInfo
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="ContentTypeInfo" /> class.

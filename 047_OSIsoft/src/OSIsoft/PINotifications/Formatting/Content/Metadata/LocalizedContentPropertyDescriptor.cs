@@ -3,7 +3,7 @@ namespace OSIsoft.PINotifications.Formatting.Content.Metadata
     /// <summary>
     /// Represents localized descriptor for content property/
     /// </summary>
-    internal class LocalizedContentPropertyDescriptor
+    public class LocalizedContentPropertyDescriptor
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="LocalizedContentPropertyDescriptor"/> class.

@@ -1,0 +1,241 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Threading.Tasks;
+using Microsoft.CSharp;
+using OSIsoft.AF;
+using OSIsoft.AF.Asset;
+using Xunit;
+
+namespace CommandLineTools.Tests
+{
+    /// <summary>
+    /// Each tool run from its start (mono Tool.exe ...) in a folder of its own, against a server of the
+    /// asset server stand-in that only this test uses.
+    /// </summary>
+    public sealed class ToolRunTests : IDisposable
+    {
+        private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+        private readonly string _host = "cli-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "cli-tools-tests");
+        private readonly string _work = Path.Combine(Path.GetTempPath(), "cli-tools-" + Guid.NewGuid().ToString("N"));
+
+        public ToolRunTests()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            Directory.CreateDirectory(_work);
+            new PISystems().Add(_host);
+        }
+
+        public void Dispose()
+        {
+            var systems = new PISystems();
+            if (systems[_host] != null)
+                systems.Remove(_host);
+            Directory.Delete(_work, true);
+            if (Directory.Exists(Path.Combine(_data, _host)))
+                Directory.Delete(Path.Combine(_data, _host), true);
+        }
+
+        /// <summary>Runs a tool to its end; the exit code (-1 reads 255 here) and all it wrote.</summary>
+        private Tuple<int, string> Run(string tool, params string[] args)
+        {
+            // Single quotes keep the backslashes of \\server\database paths as they are.
+            string arguments = string.Join(" ", new[] { Path.Combine(Bin, tool + ".exe") }.Concat(args).Select(a => "'" + a.Replace("'", "'\\''") + "'"));
+            var start = new ProcessStartInfo("mono", arguments)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                RedirectStandardInput = true,
+                WorkingDirectory = _work,
+            };
+            using (Process process = Process.Start(start))
+            {
+                Task<string> output = process.StandardOutput.ReadToEndAsync();
+                Task<string> error = process.StandardError.ReadToEndAsync();
+                process.StandardInput.Close();
+                process.WaitForExit();
+                return Tuple.Create(process.ExitCode, output.Result + error.Result);
+            }
+        }
+
+        private PISystem Connect()
+        {
+            PISystem system = new PISystems()[_host];
+            system.Connect();
+            return system;
+        }
+
+        /// <summary>Checks in a database with element P-101 (template Pump, Flow = 12.5).</summary>
+        private void CreatePlant(string name)
+        {
+            AFDatabase db = Connect().Databases.Add(name);
+            AFElementTemplate template = db.ElementTemplates.Add("Pump");
+            template.AttributeTemplates.Add("Flow").Type = typeof(double);
+            AFElement pump = db.Elements.Add("P-101", template);
+            pump.Attributes["Flow"].SetValue(new AFValue(12.5));
+            db.CheckIn();
+        }
+
+        [Fact]
+        public void SetPISystem_AddsListsAndRemovesAServer()
+        {
+            string name = _host + "-set";
+            Tuple<int, string> added = Run("SetPISystem", "/name:" + name, "/host:" + name + ".local", "/port:5457", "/addalias:" + name + "-alias", "/list");
+            Assert.True(added.Item1 == 0, added.Item2);
+            Assert.Contains(name + ".local", added.Item2);
+            Assert.Contains(name + "-alias", added.Item2);
+
+            Tuple<int, string> removed = Run("SetPISystem", "/name:" + name, "/remove", "/list");
+            Assert.True(removed.Item1 == 0, removed.Item2);
+            Assert.DoesNotContain(name, removed.Item2);
+        }
+
+        [Fact]
+        public void UnknownSwitch_IsNamedAndEndsTheRunWithMinusOne()
+        {
+            Tuple<int, string> run = Run("SetPISystem", "/nosuchswitch");
+
+            Assert.Equal(255, run.Item1);
+            Assert.Contains("Unrecognized command line argument 'nosuchswitch'", run.Item2);
+        }
+
+        [Fact]
+        public void AFExport_WritesTheDatabaseToAFile()
+        {
+            CreatePlant("Plant");
+
+            Tuple<int, string> run = Run("AFExport", @"\\" + _host + @"\Plant", "/File:plant.xml");
+
+            Assert.True(run.Item1 == 0, run.Item2);
+            string xml = File.ReadAllText(Path.Combine(_work, "plant.xml"));
+            Assert.Contains("P-101", xml);
+            Assert.Contains("Pump", xml);
+        }
+
+        [Fact]
+        public void AFExport_UnknownObject_IsReportedNotFound()
+        {
+            Tuple<int, string> run = Run("AFExport", @"\\" + _host + @"\NoSuchDatabase", "/File:none.xml");
+
+            Assert.Equal(255, run.Item1);
+            Assert.Contains("was not found", run.Item2);
+        }
+
+        [Fact]
+        public void AFImport_CreatesTheDatabaseFromTheExport_ThatExportsTheSame()
+        {
+            CreatePlant("Plant");
+            Assert.Equal(0, Run("AFExport", @"\\" + _host + @"\Plant", "/File:plant.xml").Item1);
+
+            Tuple<int, string> run = Run("AFImport", @"\\" + _host + @"\Copy", "/File:plant.xml");
+
+            Assert.True(run.Item1 == 0, run.Item2);
+            AFElement pump = Connect().Databases["Copy"].Elements["P-101"];
+            Assert.Equal("Pump", pump.Template.Name);
+            Assert.Equal(12.5, Convert.ToDouble(pump.Attributes["Flow"].GetValue().Value));
+            Assert.Equal(0, Run("AFExport", @"\\" + _host + @"\Copy", "/File:copy.xml").Item1);
+            Assert.Equal(Comparable(File.ReadAllText(Path.Combine(_work, "plant.xml")), "Plant"),
+                Comparable(File.ReadAllText(Path.Combine(_work, "copy.xml")), "Copy"));
+        }
+
+        [Fact]
+        public void AFImport_MissingFile_EndsWithMinusOne()
+        {
+            CreatePlant("Plant");
+
+            Tuple<int, string> run = Run("AFImport", @"\\" + _host + @"\Plant", "/File:missing.xml");
+
+            Assert.Equal(255, run.Item1);
+            Assert.Contains("missing.xml", run.Item2);
+        }
+
+        private const string DataReferenceSource = @"
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using OSIsoft.AF.Asset;
+
+[Guid(""5B7D8B0E-3F4A-4C8B-9B57-1D2E6F0A9C31"")]
+[Description(""Test data reference: gives its configuration string."")]
+public sealed class CliTestDR : AFDataReference
+{
+    public override AFDataReferenceMethod SupportedMethods { get { return AFDataReferenceMethod.GetValue | AFDataReferenceMethod.CreateConfig; } }
+    public override void CreateConfig() { ConfigString = ""configured""; SaveConfigChanges(); }
+    public override AFValue GetValue(object context, object timeContext, AFAttributeList inputAttributes, AFValues inputValues) { return new AFValue(ConfigString); }
+}";
+
+        /// <summary>Compiles a strong-named data reference plug-in (CliTestDR.dll) into the run folder.</summary>
+        private string BuildDataReference()
+        {
+            string key = Path.Combine(_work, "key.snk");
+            using (var rsa = new RSACryptoServiceProvider(1024))
+                File.WriteAllBytes(key, rsa.ExportCspBlob(true));
+            var parameters = new CompilerParameters(new[] { "System.dll", Path.Combine(Bin, "OSIsoft.AFSDK.dll") }, Path.Combine(_work, "CliTestDR.dll"))
+            {
+                CompilerOptions = "/keyfile:\"" + key + "\"",
+            };
+            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, DataReferenceSource);
+            Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>()));
+            return "CliTestDR.dll";
+        }
+
+        [Fact]
+        public void RegPlugIn_RegistersListsAndUnregistersADataReference()
+        {
+            string dll = BuildDataReference();
+
+            Tuple<int, string> registered = Run("RegPlugIn", dll, "/pi-system:" + _host);
+            Assert.True(registered.Item1 == 0, registered.Item2);
+            Assert.Contains("CliTestDR", Connect().DataReferencePlugIns.Cast<AFPlugIn>().Select(p => p.Name));
+            Tuple<int, string> listed = Run("RegPlugIn", "/list", "/y:" + _host);
+            Assert.True(listed.Item1 == 0, listed.Item2);
+            Assert.Contains("CliTestDR", listed.Item2);
+
+            Tuple<int, string> unregistered = Run("RegPlugIn", dll, "/unregister", "/y:" + _host);
+
+            Assert.True(unregistered.Item1 == 0, unregistered.Item2);
+            Assert.DoesNotContain("CliTestDR", Connect().DataReferencePlugIns.Cast<AFPlugIn>().Select(p => p.Name));
+        }
+
+        [Fact]
+        public void RegPlugIn_MissingFile_IsReported()
+        {
+            Tuple<int, string> run = Run("RegPlugIn", "NoSuch.dll", "/y:" + _host);
+
+            Assert.Equal(255, run.Item1);
+            Assert.Contains("Unable to locate file: NoSuch.dll", run.Item2);
+        }
+
+        [Fact]
+        public void AFUpdatePlugInConfigurations_ListsThenRepairsTheDataReferenceAttributes()
+        {
+            Assert.Equal(0, Run("RegPlugIn", BuildDataReference(), "/y:" + _host).Item1);
+            CreatePlant("Plant");
+            PISystem system = Connect();
+            AFElement pump = system.Databases["Plant"].Elements["P-101"];
+            pump.Attributes.Add("Source").DataReferencePlugIn = system.DataReferencePlugIns["CliTestDR"];
+            pump.CheckIn();
+            string root = "/Root:\\\\" + _host + "\\Plant";
+
+            Tuple<int, string> listed = Run("AFUpdatePlugInConfigurations", root, "/List");
+            Assert.Contains(@"P-101|Source", listed.Item2);
+            Assert.Contains("Operations will be performed on 1 attributes", listed.Item2);
+            Run("AFUpdatePlugInConfigurations", root, "/Repair");
+
+            Assert.Equal("configured", Connect().Databases["Plant"].Elements["P-101"].Attributes["Source"].ConfigString);
+        }
+
+        /// <summary>An export without what tells two databases and two runs apart.</summary>
+        private static string Comparable(string xml, string database)
+        {
+            return string.Join("\n", xml.Split('\n')
+                .Where(line => !line.Contains("<ExportedDate") && !line.Contains("<ExportedBy") && !line.Contains("<Created"))
+                .Select(line => line.Replace(">" + database + "<", ">DB<").Replace("\\" + database + "\\", "\\DB\\")));
+        }
+    }
+}
