@@ -184,7 +184,7 @@ namespace OSIsoft.Context.Cog
         /// </summary>
         /// <param name="time">Required. The date and time.</param>
         /// <returns>Returns the time in UTC seconds</returns>
-        public static double ToUtcSeconds(DateTime time)
+        public static double ToUtcSeconds(this DateTime time)
         {
             // Local or Unspecified kinds are converted to UTC first, so the result is always
             // seconds since 1970 in UTC.

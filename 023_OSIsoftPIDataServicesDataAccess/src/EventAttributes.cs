@@ -66,6 +66,23 @@ namespace OSIsoft.PIDataServices.DataAccess
 		/// <summary>
 		/// Every bit is on.
 		/// </summary>
-		All = AttributeMask | ArchiveMask
+		All = AttributeMask | ArchiveMask,
+
+		// Names that later callers (052, 054 trends) use.
+
+		/// <summary>
+		/// A good value: IsGood.
+		/// </summary>
+		Good = IsGood,
+
+		/// <summary>
+		/// A bad value: no attribute.
+		/// </summary>
+		Bad = None,
+
+		/// <summary>
+		/// No attribute.
+		/// </summary>
+		Null = None
 	}
 }

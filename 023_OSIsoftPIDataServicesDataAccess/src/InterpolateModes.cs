@@ -14,6 +14,11 @@ namespace OSIsoft.PIDataServices.DataAccess
 		None = 0,
 
 		/// <summary>
+		/// Interpolated between the events on either side (what None does as well).
+		/// </summary>
+		Interpolated = 1,
+
+		/// <summary>
 		/// Cursor interpolate mode.
 		/// </summary>
 		CursorInterpolate = 2

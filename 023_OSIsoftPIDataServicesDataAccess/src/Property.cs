@@ -628,6 +628,18 @@ namespace OSIsoft.PIDataServices.DataAccess
         public const int EndOfIntervalTimeColumnID = 22013; 
         public const int PStdDevColumnID = 22014; 
         public const int CountColumnID= 22015; 
+
+        // Column type bands by the names later callers (054 analysis trends) use: a descriptor in
+        // [Unknown, Integer) is text, [Integer, Numeric) an integer (Enum is one: the last code of
+        // the band), [Numeric, Boolean) a number, and so on.
+        public const int Unknown = 20000;
+        public const int Integer = UserIntColumn;
+        public const int Enum = UserFloatColumn - 1;
+        public const int Numeric = UserFloatColumn;
+        public const int Boolean = UserBoolColumn;
+        public const int String = UserStringColumn;
+        public const int Decimal = UserDecimalColumn;
+        public const int Guid = UserGuidColumn;
         
         /// <summary>
         /// Filled lazily on first use and guarded by a lock; duplicate values keep the first field

@@ -356,7 +356,7 @@ namespace OSIsoft.AF.UI
 			}
 
 			// Find the Attributes
-			Attributes = FindAttributes();
+			Attributes = new AFNamedCollectionList<AFAttribute>(FindAttributes() ?? new AFAttributeList());
 
 			// Set the total found
 			if (mAttributes != null && AFAttributeCriteria != null)

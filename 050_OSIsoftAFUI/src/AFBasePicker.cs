@@ -349,6 +349,37 @@ namespace OSIsoft.AF.UI
             IssueSelectionChange();
         }
 
+        /// <summary>Adds an object (for example one just created) to the list of the combo box.</summary>
+        protected void AddTag(object item)
+        {
+            if (item == null || !AllowedInCombBox(item) || !IsValid(item))
+                return;
+            for (int i = 0; i < comboBox.Items.Count; i++)
+                if (Equals(GetTag(comboBox.Items[i]), item))
+                    return;
+            comboBox.Items.Add(item);
+            UpdateButtonsState();
+        }
+
+        /// <summary>Takes an object (for example one just deleted) off the list; when it was chosen, nothing is chosen any more.</summary>
+        protected void RemoveTheItem(object item)
+        {
+            for (int i = comboBox.Items.Count - 1; i >= 0; i--)
+            {
+                if (!Equals(GetTag(comboBox.Items[i]), item))
+                    continue;
+                bool selected = comboBox.SelectedIndex == i;
+                comboBox.Items.RemoveAt(i);
+                if (selected)
+                {
+                    comboBox.SelectedIndex = -1;
+                    IssueSelectionChange();
+                }
+            }
+            UpdateNoEntries();
+            UpdateButtonsState();
+        }
+
         protected void ClearComboBox(bool clearCollection)
         {
             SaveInitializingState(true);
@@ -631,15 +662,29 @@ namespace OSIsoft.AF.UI
                 IssueSelectionCommitted();
         }
 
+        /// <summary>A double click in the list dialog shows the properties of the item rather than choosing it.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool TreatDoubleClickAsShowProperties { get; set; }
+
+        /// <summary>The list dialog has no OK button; what is selected when it is closed is chosen.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool HideOKButton { get; set; }
+
+        /// <summary>How the last list dialog was closed.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public DialogResult SimulateListActionResult { get; protected set; }
+
         /// <summary>Shows the list of all objects and chooses the one picked there.</summary>
         public virtual void SimulateListAction()
         {
+            SimulateListActionResult = DialogResult.Cancel;
             if (Collection == null)
                 return;
             object selection = AFSelection;
             DialogResult result = AFOperations.ShowList(this, ListDialogToolTip ?? Caption, Collection, ListContext, ListFilter, null, false, ReadOnly, ref selection,
-                null, ToolStrip, null, true, false, ListHelpFile, ListHelpTopic);
-            if (result == DialogResult.OK && !ReadOnly)
+                null, ToolStrip, null, true, false, ListHelpFile, ListHelpTopic, false, null, TreatDoubleClickAsShowProperties, HideOKButton);
+            SimulateListActionResult = result;
+            if ((result == DialogResult.OK || HideOKButton) && !ReadOnly)
             {
                 AFSelection = selection;
                 IssueSelectionCommitted();

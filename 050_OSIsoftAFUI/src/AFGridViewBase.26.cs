@@ -1189,7 +1189,7 @@ namespace OSIsoft.AF.UI
             if (rows == null || rows.Count <= 0)
                 return null;
 
-            AFAttributeList list = new AFAttributeList(AFDatabase);
+            AFAttributeList list = new AFAttributeList();
             for (int i = 0; i < rows.Count; i++)
             {
                 AFGridViewRow row = rows[i];

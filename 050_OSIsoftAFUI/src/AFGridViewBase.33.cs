@@ -87,7 +87,7 @@ namespace OSIsoft.AF.UI
                             InitialSortIndex = 0;
                         // A column with a defined sort order keeps that direction; otherwise the
                         // default sort is used.
-                        if (Columns.Count > InitialSortIndex && Columns[InitialSortIndex].SortOrder != AFSortOrder.None)
+                        if (Columns.Count > InitialSortIndex && Columns[InitialSortIndex].SortOrder != SortOrder.None)
                             SortColumn(InitialSortIndex, Columns[InitialSortIndex].SortOrder);
                         else
                             SortColumn(InitialSortIndex);

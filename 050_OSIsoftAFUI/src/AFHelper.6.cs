@@ -904,6 +904,35 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>
+        /// All valid templates of the collection with an optional All/None/Any entry (first when
+        /// <paramref name="insertEntry"/>, else last), the templates ordered by
+        /// <paramref name="sortField"/> (by name for <see cref="AFSearchField.Name"/>, else in the
+        /// collection's order).
+        /// </summary>
+        internal static ArrayList ElementTemplates(AFElementTemplates templates, bool addAllEntry, bool addNoneEntry, bool addAnyEntry, AFSearchField sortField, bool insertEntry)
+        {
+            ArrayList list = ElementTemplates(templates, addAllEntry, addNoneEntry, addAnyEntry, AFIdentity.ElementTemplate, insertEntry);
+            if (sortField == AFSearchField.Name)
+            {
+                List<AFElementTemplate> sorted = new List<AFElementTemplate>();
+                foreach (object item in list)
+                {
+                    AFElementTemplate template = item as AFElementTemplate;
+                    if (template != null)
+                        sorted.Add(template);
+                }
+                sorted.Sort((a, b) => string.Compare(a.Name, b.Name, StringComparison.CurrentCultureIgnoreCase));
+                int next = 0;
+                for (int i = 0; i < list.Count; i++)
+                {
+                    if (list[i] is AFElementTemplate)
+                        list[i] = sorted[next++];
+                }
+            }
+            return list;
+        }
+
+        /// <summary>
         /// Get the specified AF categories.
         /// </summary>
         /// <param name="categories">

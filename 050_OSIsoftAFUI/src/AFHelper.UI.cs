@@ -124,9 +124,13 @@ namespace OSIsoft.AF.UI
             return GetParentPath(afobject, null);
         }
 
-        /// <summary>The path of the parent of the object, relative to <paramref name="relativeTo"/> when given.</summary>
-        internal static string GetParentPath(object afobject, AFObject relativeTo)
+        /// <summary>
+        /// The path of the parent of the object, relative to <paramref name="parent"/> when that is
+        /// an AF object (a collection or other parent gives the full path's parent part).
+        /// </summary>
+        internal static string GetParentPath(object afobject, object parent)
         {
+            AFObject relativeTo = parent as AFObject;
             AFObject obj = afobject as AFObject;
             if (obj == null)
                 return string.Empty;
@@ -180,11 +184,20 @@ namespace OSIsoft.AF.UI
             return element.Database;
         }
 
-        /// <summary>The path of the element below <paramref name="relativeParent"/>.</summary>
-        internal static string GetRelativePathsString(AFElement element, AFElement relativeParent)
+        /// <summary>The paths of the element (all of them, joined with semicolons), relative to <paramref name="relativeParent"/> when given.</summary>
+        internal static string GetRelativePathsString(AFBaseElement element, AFElement relativeParent)
         {
             if (element == null)
                 return string.Empty;
+            AFElement asElement = element as AFElement;
+            if (asElement != null)
+            {
+                // Every path that leads to the element (one per parent reference), relative to
+                // the parent's path when given; joined with semicolons.
+                string[] paths = asElement.GetPaths(relativeParent != null ? relativeParent.GetPath() : null);
+                if (paths != null && paths.Length > 0)
+                    return string.Join(";", paths);
+            }
             return (relativeParent != null) ? element.GetPath(relativeParent) : element.GetPath(element.Database);
         }
 

@@ -314,6 +314,33 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>
+        /// Positions of the images in the small-button strip (<see cref="ImageListSmallButton"/>),
+        /// as the pages and dialogs use them: 5 the browse button beside a text box, 6 New, 7
+        /// Delete, 8 Find, 14/15 down/up, 17 Refresh, ...
+        /// </summary>
+        public enum SmallButtonIndex
+        {
+            File = 4,
+            Browse = 5,
+            New = 6,
+            Delete = 7,
+            Search = 8,
+            HidePane = 10,
+            ShowPane = 12,
+            DownArrow = 14,
+            UpArrow = 15,
+            Refresh = 17,
+            MoveSelected = 19,
+            MoveAll = 21,
+            DeleteAll = 23,
+            SelectAttributes = 24,
+            /// <summary>The button that opens the server list (a browse button).</summary>
+            ManageServers = Browse,
+            /// <summary>The button that picks the account of a security mapping (a browse button).</summary>
+            SecurityMapping = Browse,
+        }
+
+        /// <summary>
         /// AFImageList.IsValidSmallButtonImageIndex
 		/// </summary>
         static public bool IsValidSmallButtonImageIndex(int imageIndex)

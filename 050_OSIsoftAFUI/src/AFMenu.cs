@@ -4289,7 +4289,7 @@ namespace OSIsoft.AF.UI
         {
             return attribute != null
                 && attribute.DataReference != null
-                && (attribute.DataReference.SupportedMethods & DataReferenceMethod.GenAnalysis) != 0;
+                && (attribute.DataReference.SupportedMethods & AFDataReferenceMethod.CreateConfig) != 0;
         }
 
         private bool SupportsCreateConfig(AFElement element)
@@ -4386,7 +4386,7 @@ namespace OSIsoft.AF.UI
             }
             else if (afAttribute != null)
             {
-                if (afAttribute.DataReference != null && ((afAttribute.DataReference.SupportedMethods & DataReferenceMethod.GenAnalysis) != 0))
+                if (afAttribute.DataReference != null && ((afAttribute.DataReference.SupportedMethods & AFDataReferenceMethod.CreateConfig) != 0))
                 {
                     addCreateConfig = true;
                     plugIn = afAttribute.DataReferencePlugIn;

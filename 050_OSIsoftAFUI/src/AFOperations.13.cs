@@ -1340,6 +1340,16 @@ namespace OSIsoft.AF.UI
     }
 
     /// <summary>
+    /// Displays the attribute query dialog (simple search) with the default help.
+    /// </summary>
+    public static DialogResult FindAttributes(IWin32Window window, AFDatabase database, out AFNamedCollectionList<AFAttribute> attributes,
+                                                bool multiSelect, bool allowPISystemSelection, bool allowDBSelection,
+                                                bool persistUserData, String persistDataName, bool userMustSelectBeforeLeaving)
+    {
+      return FindAttributes(window, database, out attributes, multiSelect, allowPISystemSelection, allowDBSelection, persistUserData, persistDataName, userMustSelectBeforeLeaving, null, null);
+    }
+
+    /// <summary>
     /// Displays the attribute query dialog (simple search).
     /// </summary>
     /// <param name="window">The window.</param>
@@ -1399,7 +1409,7 @@ namespace OSIsoft.AF.UI
           if (persistUserData)
             dlg.SaveSearchCriteria();
 
-          attributes = dlg.Attributes;
+          attributes = new AFNamedCollectionList<AFAttribute>(dlg.Attributes);
         }
       }
       catch (Exception exc)

@@ -25,6 +25,11 @@ namespace OSIsoft.AF.UI
             return ShowProperties(window, afobject, null, null, null, false, null, null, AFIdentity.None);
         }
 
+        public static DialogResult ShowProperties(IWin32Window window, object afobject, object afcontext, string afpath)
+        {
+            return ShowProperties(window, afobject, afcontext, afpath, null, false, null, null, AFIdentity.None);
+        }
+
         public static DialogResult ShowProperties(IWin32Window window, object afobject, object afcontext, string afpath, object affilter)
         {
             return ShowProperties(window, afobject, afcontext, afpath, affilter, false, null, null, AFIdentity.None);
@@ -48,6 +53,12 @@ namespace OSIsoft.AF.UI
         public static DialogResult ShowProperties(IWin32Window window, object afobject, object afcontext, string afpath, object affilter, bool readOnly, string helpFile, string helpTopic, AFIdentity tabPageIdentity)
         {
             return ShowPropertySheet(window, null, afobject, afcontext, afpath, affilter, null, readOnly, helpFile, helpTopic, tabPageIdentity);
+        }
+
+        /// <summary>Shows the properties of the object in a property sheet with the given help (first tab).</summary>
+        public static DialogResult ShowProperties(IWin32Window window, object afobject, object afcontext, string afpath, object affilter, bool readOnly, string helpFile, string helpTopic)
+        {
+            return ShowProperties(window, afobject, afcontext, afpath, affilter, readOnly, helpFile, helpTopic, AFIdentity.None);
         }
 
         /// <summary>Shows the properties of the object with an item of its lists selected (for example an attribute of an element).</summary>
@@ -166,7 +177,8 @@ namespace OSIsoft.AF.UI
         /// </summary>
         public static DialogResult ShowList(IWin32Window window, string title, object collection, object afcontext, object affilter, string afpath, bool multiSelect, bool readOnly, ref object selection,
             string defaultName = null, ToolStrip toolStrip = null, IAFListDialogAttachment attachment = null, bool isModal = true, bool deleteIncludesDependants = false,
-            string helpFile = null, string helpTopic = null, bool wrapIt = false, List<AFMenu.MenuCommand> menuCommandsToIgnore = null)
+            string helpFile = null, string helpTopic = null, bool wrapIt = false, List<AFMenu.MenuCommand> menuCommandsToIgnore = null,
+            bool treatDoubleClickAsShowProperties = false, bool hideOKButton = false)
         {
             if (collection == null)
                 return DialogResult.Cancel;
@@ -183,6 +195,9 @@ namespace OSIsoft.AF.UI
                 }
                 dlg.MultiSelect = multiSelect;
                 dlg.ReadOnly = readOnly;
+                dlg.TreatDoubleClickAsShowProperties = treatDoubleClickAsShowProperties;
+                if (hideOKButton)
+                    dlg.ShowOK = false;
                 dlg.AFSelection = selection;
                 if (toolStrip != null)
                     dlg.ToolStrip = toolStrip;
@@ -210,7 +225,8 @@ namespace OSIsoft.AF.UI
                     return DialogResult.None;
                 }
                 DialogResult result = dlg.ShowDialog(window);
-                if (result == DialogResult.OK)
+                // Without an OK button the dialog only closes; what is selected then counts.
+                if (result == DialogResult.OK || hideOKButton)
                     selection = dlg.AFSelection;
                 return result;
             }
@@ -330,8 +346,9 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>
-        /// The reference type for a child made from the template under the parent: the template's own
-        /// when it has one, else the one the user picks from the database's reference types.
+        /// The reference type for a child made from the template under the parent: the current one
+        /// when given, the only allowed one when the reference types leave one choice, else the one
+        /// the user picks (null when cancelled).
         /// </summary>
         internal static AFReferenceType GetReferenceType(IWin32Window window, AFDatabase database, AFReferenceType current, AFBaseElement parent, AFElementTemplate template)
         {
@@ -339,9 +356,67 @@ namespace OSIsoft.AF.UI
                 return current;
             if (database == null)
                 return null;
-            object selection = null;
-            if (ShowList(window, Properties.Resources.TITLE__ReferenceType, database.ReferenceTypes, database, null, null, false, true, ref selection) == DialogResult.OK)
-                return selection as AFReferenceType;
+            AFReferenceType best;
+            AFNamedCollectionList<AFReferenceType> allowed = ChooseReferenceTypeDialog.GetAllowedReferenceTypes(parent, template, out best);
+            if (allowed != null && allowed.Count == 1)
+                return allowed[0];
+            return ChooseReferenceType(window, database, parent, true, dialog => dialog.Template = template);
+        }
+
+        /// <summary>
+        /// The reference type for event frames added under the parent event frame (sub-frames):
+        /// the only allowed one, else the user's pick (null when cancelled).
+        /// </summary>
+        internal static AFReferenceType GetReferenceType(IWin32Window window, AFDatabase database, AFReferenceType current, AFEventFrame parent, List<AFEventFrame> children)
+        {
+            if (current != null)
+                return current;
+            if (database == null)
+                return null;
+            AFReferenceType best;
+            AFNamedCollectionList<AFReferenceType> allowed = ChooseReferenceTypeDialog.GetAllowedReferenceTypes(parent, children, out best);
+            if (allowed != null && allowed.Count == 1)
+                return allowed[0];
+            return ChooseReferenceType(window, database, parent, true, dialog => dialog.EventFrameChildren = children);
+        }
+
+        /// <summary>
+        /// The reference type for elements added (pasted, dropped) under the parent: the only
+        /// allowed one, else the user's pick (null when cancelled or when
+        /// <paramref name="children"/> is null, i.e. the contents were not all elements). Weak
+        /// (secondary) types are offered only when <paramref name="isSecondaryReferenceAllowed"/>.
+        /// </summary>
+        internal static AFReferenceType GetReferenceType(IWin32Window window, AFDatabase database, AFReferenceType current, AFBaseElement parent, List<AFBaseElement> children, bool isSecondaryReferenceAllowed)
+        {
+            if (current != null)
+                return current;
+            if (database == null || children == null)
+                return null;
+            AFReferenceType best;
+            AFNamedCollectionList<AFReferenceType> allowed = ChooseReferenceTypeDialog.GetAllowedReferenceTypes(parent, children, out best);
+            if (allowed != null)
+            {
+                List<AFReferenceType> usable = new List<AFReferenceType>();
+                foreach (AFReferenceType type in allowed)
+                {
+                    if (isSecondaryReferenceAllowed || type.Strength != AFReferenceStrength.Weak)
+                        usable.Add(type);
+                }
+                if (usable.Count == 1)
+                    return usable[0];
+            }
+            return ChooseReferenceType(window, database, parent, isSecondaryReferenceAllowed, dialog => dialog.Children = children);
+        }
+
+        /// <summary>Shows the reference type dialog set up by <paramref name="setUp"/>; null when cancelled.</summary>
+        private static AFReferenceType ChooseReferenceType(IWin32Window window, AFDatabase database, AFBaseElement parent, bool allowWeakReferences, Action<ChooseReferenceTypeDialog> setUp)
+        {
+            using (ChooseReferenceTypeDialog dialog = new ChooseReferenceTypeDialog(database, null, parent, allowWeakReferences))
+            {
+                setUp(dialog);
+                if (dialog.ShowDialog(window) == DialogResult.OK)
+                    return dialog.AFReferenceType;
+            }
             return null;
         }
 

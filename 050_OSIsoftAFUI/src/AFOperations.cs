@@ -1132,6 +1132,23 @@ namespace OSIsoft.AF.UI
 		private static OSIsoft.AF.UI.Dialog.AskWithRadioChoicesDialog.UserChoice mLastDeleteLinkUserChoice;
 
 		/// <summary>
+		/// Performs the menu command on the object (no context, path or filter), as the menu does.
+		/// </summary>
+		public static object PerformCommand(IWin32Window window, AFMenu.MenuCommand command, object afobject)
+		{
+			return PerformCommand(window, command, afobject, null, null);
+		}
+
+		/// <summary>
+		/// Performs the menu command on the object in the context (for example the collection
+		/// the object is shown in).
+		/// </summary>
+		public static object PerformCommand(IWin32Window window, AFMenu.MenuCommand command, object afobject, object afcontext)
+		{
+			return PerformCommand(window, command, afobject, afcontext, null);
+		}
+
+		/// <summary>
 		/// Used to in conjunction with the PerformCommand(IWin32Window window, AFMenu.MenuCommand command, object afobject) to add a context
 		/// to the command being run.
 		/// </summary>

@@ -380,6 +380,35 @@ namespace OSIsoft.AF.UI
             }
         }
 
+        /// <summary>
+        /// Empties a combo box of the page and gives it the single entry <paramref name="text"/>
+        /// (for example "Any"), selected; the page fills the real choices later.
+        /// </summary>
+        protected void IntializeComboBox(ComboBox comboBox, string text)
+        {
+            if (comboBox == null)
+                return;
+            SaveInitializingState(true);
+            try
+            {
+                comboBox.Items.Clear();
+                if (!string.IsNullOrEmpty(text))
+                {
+                    comboBox.Items.Add(text);
+                    comboBox.SelectedIndex = 0;
+                }
+                else
+                {
+                    comboBox.SelectedIndex = -1;
+                    comboBox.Text = string.Empty;
+                }
+            }
+            finally
+            {
+                RestoreInitializingState();
+            }
+        }
+
         /// <summary>Keeps a control (for example a view option) out of the dirty tracking of the page.</summary>
         protected void ExcludeDirtyEventControl(Control control)
         {

@@ -257,6 +257,13 @@ namespace OSIsoft.AF.UI
                 afCategories.Text = categories == null ? string.Empty : string.Join(AFHelper.ksListDelimiter, categories.Select(c => c.Name));
         }
 
+        /// <summary>Shows a categories text (names joined with the list delimiter) in the categories control.</summary>
+        protected void UpdateCategoriesText(AFCategoriesCtrl afCategories, string categoriesText)
+        {
+            if (afCategories != null)
+                afCategories.Text = categoriesText ?? string.Empty;
+        }
+
         /// <summary>
         /// Writes the categories typed in the control to the object's categories; true when they changed.
         /// Unknown names are reported and the control gets the focus back.

@@ -1030,7 +1030,7 @@ namespace OSIsoft.AF.UI
             {
                 // A pending layout request is run before painting so the first paint already shows
                 // the buttons in place.
-                if ((m.Msg == (int)WinMessages.WM_PAINT) && (UpdateTheSizeAndPositions == true)) HandlePostProcessEvent();
+                if ((m.Msg == (int)Win32.WinMessages.WM_PAINT) && (UpdateTheSizeAndPositions == true)) HandlePostProcessEvent();
             }
             catch (System.Exception) { }
             base.WndProc(ref m);

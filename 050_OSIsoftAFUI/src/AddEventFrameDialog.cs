@@ -50,7 +50,7 @@ namespace OSIsoft.AF.UI
     {
       try {
         this.InitializeComponent();
-        if (AFFormBase.AFValid((AFObject) eventFrames) && AFFormBase.AFValid((AFObject) eventFrames.Database))
+        if (AFFormBase.AFValid((object) eventFrames) && AFFormBase.AFValid((AFObject) eventFrames.Database))
         {
           this.AFReferenceType = referenceType;
           if (this.AFReferenceType == (AFReferenceType)null)
@@ -286,7 +286,7 @@ namespace OSIsoft.AF.UI
 
     private void btnOK_Click(object sender, EventArgs e)
     {
-      if (!AFFormBase.AFValid((AFObject) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
+      if (!AFFormBase.AFValid((object) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
         return;
       try {
         AFReferenceType referenceType = this.CurrentReferenceType;
@@ -365,7 +365,7 @@ namespace OSIsoft.AF.UI
 
     private void btnFindEventFrames_Click(object sender, EventArgs e)
     {
-      if (!AFFormBase.AFValid((AFObject) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
+      if (!AFFormBase.AFValid((object) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
         return;
       try {
         this.Cursor = Cursors.WaitCursor;
@@ -547,7 +547,7 @@ namespace OSIsoft.AF.UI
 
     private void AddEventFrame(AFEventFrame eventFrame)
     {
-      if (!AFFormBase.AFValid((AFObject) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
+      if (!AFFormBase.AFValid((object) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
         return;
       if (this.mEventFrames != null)
       {
@@ -612,7 +612,7 @@ namespace OSIsoft.AF.UI
 
     private void txtEventFrameSingleSelect_AFEventFrameUpdated(object sender, System.ComponentModel.CancelEventArgs e)
     {
-      if (!AFFormBase.AFValid((AFObject) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
+      if (!AFFormBase.AFValid((object) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
         return;
       AFEventFrame afEventFrame = this.txtEventFrameSingleSelect.AFEventFrame;
       // This returns without refreshing when nothing is selected. It also returns when the
@@ -627,7 +627,7 @@ namespace OSIsoft.AF.UI
     {
       // This rejects the parent, existing children, or an existing root (in root mode) before OK
       // can be used.
-      if (!AFFormBase.AFValid((AFObject) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
+      if (!AFFormBase.AFValid((object) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
         return;
       AFEventFrame afEventFrame = this.txtEventFrameSingleSelect.AFEventFrame;
       if (this.mEventFrames != null)

@@ -231,6 +231,22 @@ namespace OSIsoft.AF.UI
 		}
 
 		/// <summary>
+		/// The reference types allowed for event frames added under a parent given as a base
+		/// element: an event frame parent is handled as for sub-frames; any other parent (an
+		/// element) leaves the types unfiltered (null).
+		/// </summary>
+		internal static AFNamedCollectionList<AFReferenceType> GetAllowedReferenceTypes(AFBaseElement parent, IList<EventFrame.AFEventFrame> children, out AFReferenceType bestReferenceType)
+		{
+			bestReferenceType = null;
+			EventFrame.AFEventFrame parentEventFrame = parent as EventFrame.AFEventFrame;
+			if (parentEventFrame == null || children == null)
+			{
+				return null;
+			}
+			return GetAllowedReferenceTypes(parentEventFrame, new List<EventFrame.AFEventFrame>(children), out bestReferenceType);
+		}
+
+		/// <summary>
 		/// Returns false when some child's only non-weak link is to this parent. Returns true when
 		/// the parent is not an AFElement.
 		/// </summary>

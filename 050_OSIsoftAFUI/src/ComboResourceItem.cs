@@ -409,6 +409,18 @@ namespace OSIsoft.AF.UI
 			return indexFound;
 		}
 
+		/// <summary>The index of the first item with the tag (searching from the start); -1 when none.</summary>
+		public int FindTagIndex(object tag)
+		{
+			return FindTagIndex(tag, 0);
+		}
+
+		/// <summary>The text of the first item with the tag (searching from the start); empty when none.</summary>
+		public string FindText(object tag)
+		{
+			return FindText(tag, 0);
+		}
+
 		public int FindTagIndex(object tag, int startingIndex)
 		{
 			ComboResourceItem item = null;

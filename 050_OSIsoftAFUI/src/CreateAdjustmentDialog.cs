@@ -212,7 +212,7 @@ namespace OSIsoft.AF.UI
 
         protected override void OnHelpRequested(HelpEventArgs hevent)
         {
-            PopUp.AFHelp.ShowHelpTopic("AF.chm", "GUID-E7EC2CE3-7C19-4CAE-B74A-867661FCF15D.html");
+            AFHelp.ShowHelpTopic("AF.chm", "GUID-E7EC2CE3-7C19-4CAE-B74A-867661FCF15D.html");
             // Handled stops the help request from reaching parent controls.
             hevent.Handled = true;
         }

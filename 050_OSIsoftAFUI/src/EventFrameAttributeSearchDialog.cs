@@ -166,7 +166,7 @@ namespace OSIsoft.AF.UI
         private void InitializeClass()
         {
             btnSearch.ImageList = AFImageList.ImageListSmallButton;
-			btnSearch.ImageIndex = (int)AFImageListSmallButton.Search;
+			btnSearch.ImageIndex = (int)AFImageList.SmallButtonIndex.Search;
 
             lvwColumnSorter = new ListViewColumnSorter();
             afListView.ListViewItemSorter = lvwColumnSorter;
@@ -1523,7 +1523,7 @@ namespace OSIsoft.AF.UI
                 {
                     // The list is bound to the database current when it is first made; later calls
                     // only clear it.
-                    mAttributeList = new OSIsoft.AF.Asset.AFAttributeList(Database);
+                    mAttributeList = new OSIsoft.AF.Asset.AFAttributeList();
                 }
                 else
                 {
@@ -1542,7 +1542,7 @@ namespace OSIsoft.AF.UI
             {
                 if (mAttributeList == null)
                 {
-                    mAttributeList = new OSIsoft.AF.Asset.AFAttributeList(Database);
+                    mAttributeList = new OSIsoft.AF.Asset.AFAttributeList();
                 }
             }
         }

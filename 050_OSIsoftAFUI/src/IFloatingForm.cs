@@ -21,6 +21,7 @@ namespace OSIsoft.AF.UI
         bool IsVisible { get; }
         void HideFloatingForm();
         void SetToolTip(string text);
-        void Show(AFGridViewBase owner, Rectangle floatingFormRectangle);
+        /// <summary>Shows the window near (or in) the rectangle, owned by the window (the grid).</summary>
+        void Show(IWin32Window owner, Rectangle floatingFormRectangle);
     }
 }

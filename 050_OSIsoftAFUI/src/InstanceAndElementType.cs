@@ -41,5 +41,25 @@ namespace OSIsoft.AF.UI
         {
             return AFElementType.GetHashCode() ^ (InstanceType != null ? InstanceType.GetHashCode() : 0);
         }
+
+        /// <summary>
+        /// The name of the kind of object that a template with the instance type
+        /// <paramref name="instanceType"/> makes ("Element", "Event Frame", "Transfer", "Case",
+        /// "Model", "Notification"); null and unknown types name elements.
+        /// </summary>
+        public static string GetAFTypeString(Type instanceType)
+        {
+            if (instanceType == typeof(OSIsoft.AF.Analysis.AFCase))
+                return OSIsoft.AF.UI.Properties.Resources.IDENTITY_Case;
+            if (instanceType == typeof(OSIsoft.AF.EventFrame.AFTransfer))
+                return OSIsoft.AF.UI.Properties.Resources.IDENTITY_Transfer;
+            if (instanceType == typeof(OSIsoft.AF.EventFrame.AFEventFrame))
+                return OSIsoft.AF.UI.Properties.Resources.IDENTITY_EventFrame;
+            if (instanceType == typeof(OSIsoft.AF.Modeling.AFModel))
+                return OSIsoft.AF.UI.Properties.Resources.IDENTITY_Model;
+            if (instanceType == typeof(OSIsoft.AF.Notification.AFNotification))
+                return OSIsoft.AF.UI.Properties.Resources.IDENTITY_Notification;
+            return OSIsoft.AF.UI.Properties.Resources.IDENTITY_Element;
+        }
     }
 }

@@ -11,7 +11,7 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.UI.Properties;
-using AFException = OSIsoft.AF.AFException;
+using AFException = System.Exception;
 
 namespace OSIsoft.AF.UI
 {
@@ -35,7 +35,7 @@ namespace OSIsoft.AF.UI
             this.InitializeComponent();
 
             // set the icon used by the PIServer dropdown button.
-            this.btnPIServerList.SmallButtonImageIndex = (int)EnumButtonImage.ManageServers;
+            this.btnPIServerList.SmallButtonImageIndex = (int)AFImageList.SmallButtonIndex.ManageServers;
 
             // retrieve from registry the list of servers that were checked in the past.
             StringList allCheckedFromTheRegistry = new StringList(UserSettings.GetRegistryEntries(MultiPIServerCtrlKey, true));

@@ -375,6 +375,13 @@ namespace OSIsoft.AF.UI
             return entries;
         }
 
+        /// <summary>The strings saved as a list under the key; <paramref name="found"/> tells whether a list was saved there at all.</summary>
+        public static List<string> GetRegistryEntries(string key, bool subKey, ref bool found)
+        {
+            found = RegistryKeyExists(subKey ? CombineKeys(key, kEntries) : key);
+            return GetRegistryEntries(key, subKey);
+        }
+
         private static int ParseIndex(string name)
         {
             int index;

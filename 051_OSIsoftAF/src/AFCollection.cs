@@ -481,6 +481,22 @@ namespace OSIsoft.AF
 			return AFGuid.NewGuid (ItemIdentity, PISystem);
 		}
 
+		/// <summary>
+		/// Adding to or changing the collection needs write permission on the object that owns it.
+		/// </summary>
+		internal void CheckWritePermission ()
+		{
+			ParentObject?.CheckWritePermission();
+		}
+
+		/// <summary>
+		/// Removing an item needs delete permission on the item itself.
+		/// </summary>
+		internal void CheckDeletePermission (AFObject item)
+		{
+			item?.CheckDeletePermission();
+		}
+
 		internal AFSerialProxy GetProxy ()
 		{
 			// Falls back to the system when there is no parent. The result is null when neither

@@ -1144,7 +1144,7 @@ namespace OSIsoft.AF
 				_notificationCategories.ResetLastCollUpdate();
 		}
 
-		internal AFDatabase FindDatabase(object queryDate, bool autoRefresh)
+		internal AFDatabase FindDatabase(object queryDate, bool autoRefresh = false)
 		{
 			AFTime tQueryDate = AFTime.ResolveQueryDate(queryDate);
 			// A matching query date, or no PISystem, returns this instance unchanged.

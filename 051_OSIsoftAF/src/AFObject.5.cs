@@ -466,7 +466,7 @@ namespace OSIsoft.AF
 			return ToString();
 		}
 
-		internal string EncodeName(AFEncodeType encodeType, bool inLoad)
+		internal string EncodeName(AFEncodeType encodeType, bool inLoad = false)
 		{
 			if (encodeType == AFEncodeType.IDOnly)
 				return ID.ToString("B");

@@ -332,7 +332,7 @@ namespace OSIsoft.AF
         /// <param name="orgValue">The original string.</param>
         /// <param name="newValue">The candidate serialized byte array.</param>
         /// <param name="maxLength">The maximum allowed length.</param>
-        internal static void ValidateSerializedByteArray(string paramName, string orgValue, byte[] newValue, int maxLength)
+        internal static void ValidateSerializedByteArray(string paramName, string orgValue, byte[] newValue, int maxLength = 1024)
         {
             // A null byte array passes the check. The length is measured in bytes of the
             // serialized form, not in characters of orgValue.

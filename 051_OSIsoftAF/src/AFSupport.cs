@@ -42,6 +42,15 @@ namespace OSIsoft.AF
 		}
 
 		/// <summary>
+		/// Runs the action on the object when it is not null.
+		/// </summary>
+		internal static void IfNotNull<T>(this T obj, Action<T> action) where T : class
+		{
+			if (obj != null)
+				action(obj);
+		}
+
+		/// <summary>
 		/// Trims a string if not null.
 		/// </summary>
 		/// <param name="theString">The string.</param>

@@ -195,7 +195,7 @@ namespace OSIsoft.AF.UI.Dialog
         {
             InitializeComponent();
             btnRefresh.ImageList = AFImageList.ImageListSmallButton;
-            btnRefresh.ImageIndex = (int)AFImageList.SmallButtonIndices.Refresh;
+            btnRefresh.ImageIndex = (int)AFImageList.SmallButtonIndex.Refresh;
             pickerStartTime.Text = kDefaultStartTime;
             pickerEndTime.Text = kDefaultEndTime;
 
@@ -298,7 +298,7 @@ namespace OSIsoft.AF.UI.Dialog
                 return;
             // Only tags and attributes are accepted, and the add happens on the MouseMove
             // notification. Items must carry at least one path in the clipboard header.
-            if (this.ValidDrag(info)==true && info.DragType == AFTrend.DragDropInfo.DragTypeEnum.MouseMove)
+            if (this.ValidDrag(info)==true && info.DragType == AFTrend.DragDropInfo.DragTypeEnum.Drop)
             {
                 try
                 {
@@ -1049,7 +1049,7 @@ namespace OSIsoft.AF.UI.Dialog
                     mPIPointCriteria.RestoreCriteria("TREND:FIND_TAG");
                 }
                 // Nothing is added unless the search returns at least one point.
-                List<OSIsoft.AF.PI.PIPoint> pipoints = AFOperations.FindPIPoints(this, null, true, false, false, mPIPointCriteria, null);
+                List<OSIsoft.AF.PI.PIPoint> pipoints = AFOperations.FindPIPoints(this, null, true, false, false, mPIPointCriteria, null, null);
                 if (pipoints != null && pipoints.Count > 0)
                 {
                     mPIPointCriteria.SaveCriteria("TREND:FIND_TAG");

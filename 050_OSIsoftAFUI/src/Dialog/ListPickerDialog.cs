@@ -498,7 +498,7 @@ namespace OSIsoft.AF.UI.Dialog
     IAFList GetPiStateSetList(object context)
     {
       PIServer server = context as PIServer;
-      return server.StateSets;
+      return new AFNamedCollectionList<AFEnumerationSet>(server.StateSets);
     }
     #endregion
 

@@ -1600,7 +1600,7 @@ namespace OSIsoft.AF.UI.Dialog
 				if (mElementAttributes != null && mElementAttributes.Count > 0)
 				{
 					AddToAllAttributes(mElementAttributes, false);
-					StringList namesList = mElementAttributes.GetNames(false, true);
+					List<string> namesList = mElementAttributes.GetNames(false, true);
 					string nameString = AFHelper.GetDelimitedString(namesList);
 					this.LoadListViewAttributes(mElementAttributes, false);
 				}

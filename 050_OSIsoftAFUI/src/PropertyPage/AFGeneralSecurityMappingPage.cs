@@ -35,7 +35,7 @@ namespace OSIsoft.AF.UI.PropertyPage
             HelpTopic = "GUID-CA5D5F42-FFCD-49CB-A33F-CE246DDADF6D.html";
 
             btnSelectAccount.ImageList = AFImageList.ImageListSmallButton;
-            btnSelectAccount.ImageIndex = (int)AFImageListButton.SecurityMapping;
+            btnSelectAccount.ImageIndex = (int)AFImageList.SmallButtonIndex.SecurityMapping;
 
             txtName.AfterTextChanged += new AFTextBoxCtrl.AfterTextChangedEventHandler(txtName_AfterTextChanged);
             txtName.Validating += new CancelEventHandler(txtName_Validating);

@@ -490,7 +490,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 
                             if (sid != null)
                             {
-                                string accountName = OSIsoft.AF.Security.AFSecurity.GetAccountNameForSID(sid, false);
+                                string accountName = OSIsoft.AF.AFSecurity.GetAccountNameForSID(sid, false);
 
                                 if (!String.IsNullOrEmpty(accountName))
                                 {

@@ -5,6 +5,7 @@ using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.UI.Properties;
 using OSIsoft.AF.UI.PropertyPage;
+using OSIsoft.AF.UI.Search;
 
 namespace OSIsoft.AF.UI
 {

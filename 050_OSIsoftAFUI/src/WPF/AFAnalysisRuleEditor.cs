@@ -408,7 +408,7 @@ namespace OSIsoft.AF.UI.WPF
 			{
 				// Without DefineVariables support, the previous AnalysisRuleVariableDefinitions
 				// value stays in place.
-				if ((AnalysisRule.SupportedBehaviors & AFAnalysisRuleSupportedBehavior.DefineVariables) == AFAnalysisRuleSupportedBehavior.DefineVariables)
+				if (((AFAnalysisRuleSupportedBehaviors)AnalysisRule.SupportedBehaviors & AFAnalysisRuleSupportedBehaviors.DefineVariables) == AFAnalysisRuleSupportedBehaviors.DefineVariables)
 					UpdateAnalysisRuleVariableDefinitions();
 			}
 		}

@@ -97,13 +97,13 @@ namespace OSIsoft.AF.UI.WPF
                 // their rule supports AsynchronousEvent. Templates below have no status to filter
                 // on.
                 pareto = (targetWhoseAnalysisRulesShouldBeChecked as AFElement).Analyses
-                    .Where(a => !a.IsDeleted && !a.HasNotification && a.Status == AFStatus.Enabled && a.AnalysisRule != null && a.AnalysisRule != rootAnalysisRuleToIgnore && (a.AnalysisRule.SupportedBehaviors & AFAnalysisRuleSupportedBehaviors.AsynchronousEvent) == AFAnalysisRuleSupportedBehaviors.AsynchronousEvent)
+                    .Where(a => !a.IsDeleted && !a.HasNotification && a.Status == AFStatus.Enabled && a.AnalysisRule != null && a.AnalysisRule != rootAnalysisRuleToIgnore && ((AFAnalysisRuleSupportedBehaviors)a.AnalysisRule.SupportedBehaviors & AFAnalysisRuleSupportedBehaviors.AsynchronousEvent) == AFAnalysisRuleSupportedBehaviors.AsynchronousEvent)
                     .Select(a => Tuple.Create(a.AnalysisRule, a as IAFNamedObject));
             }
             else if (targetWhoseAnalysisRulesShouldBeChecked is AFElementTemplate)
             {
                 pareto = (targetWhoseAnalysisRulesShouldBeChecked as AFElementTemplate).AnalysisTemplates
-                    .Where(a => !a.IsDeleted && !a.HasNotificationTemplate && a.AnalysisRule != null && a.AnalysisRule != rootAnalysisRuleToIgnore && (a.AnalysisRule.SupportedBehaviors & AFAnalysisRuleSupportedBehaviors.AsynchronousEvent) == AFAnalysisRuleSupportedBehaviors.AsynchronousEvent)
+                    .Where(a => !a.IsDeleted && !a.HasNotificationTemplate && a.AnalysisRule != null && a.AnalysisRule != rootAnalysisRuleToIgnore && ((AFAnalysisRuleSupportedBehaviors)a.AnalysisRule.SupportedBehaviors & AFAnalysisRuleSupportedBehaviors.AsynchronousEvent) == AFAnalysisRuleSupportedBehaviors.AsynchronousEvent)
                     .Select(a => Tuple.Create(a.AnalysisRule, a as IAFNamedObject));
             }
             else

@@ -550,7 +550,7 @@ namespace OSIsoft.AF.UI.WPF
                     }
                     else
                     {
-                        apvm = new AFAttributePropertyViewModel(Target as AFElement, name, isWritable: true, allowAnalysisDR: AllowAnalysisDR());
+                        apvm = new AFAttributePropertyViewModel(Target as AFElement, name, piPointDR: true, allowAnalysisDR: AllowAnalysisDR());
                     }
                 }
                 else
@@ -562,7 +562,7 @@ namespace OSIsoft.AF.UI.WPF
                     }
                     else
                     {
-                        apvm = new AFAttributePropertyViewModel(Target as AFElementTemplate, name, isWritable: true, allowAnalysisDR: AllowAnalysisDR());
+                        apvm = new AFAttributePropertyViewModel(Target as AFElementTemplate, name, piPointDR: true, allowAnalysisDR: AllowAnalysisDR());
                     }
                 }
 

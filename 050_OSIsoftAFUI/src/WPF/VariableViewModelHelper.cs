@@ -45,7 +45,7 @@ namespace OSIsoft.AF.UI.WPF
 			{
 				// Excluded attributes are never wrapped. A target that is neither element nor
 				// template yields nothing.
-				foreach (var attribute in element.Attributes.Where(o => !o.IsExcluded))
+				foreach (var attribute in element.Attributes.Where<AFAttribute>(o => !o.IsExcluded))
 				{
 					yield return new AttributeViewModel(attribute);
 				}

@@ -15,6 +15,12 @@ namespace OSIsoft.AF.UI.Win32
         WM_MOUSEWHEEL = 0x020A,
     }
 
+    /// <summary>Window messages a text box handles itself.</summary>
+    public enum Msgs
+    {
+        WM_PASTE = 0x0302,
+    }
+
     /// <summary>
     /// Window helpers of the AF user interface. They are built on the managed window tree of
     /// Windows Forms; the few window-system calls (beep, capture, messages) are made only where the

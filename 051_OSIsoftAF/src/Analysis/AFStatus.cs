@@ -13,4 +13,8 @@ public enum AFStatus : byte
     Disabled = 1,
     Enabled = 2,
     Error = 3,
+    /// <summary>
+    /// A pasted analysis waits for its configuration to be checked before it runs.
+    /// </summary>
+    NotConfigured = 4,
 }

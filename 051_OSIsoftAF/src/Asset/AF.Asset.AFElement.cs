@@ -213,7 +213,7 @@ namespace OSIsoft.AF.Asset
         internal AFReferenceType? GetDatabaseReferenceType()
         {
             LoadHeader(true);
-            return AFReferenceType.GetReferenceTypeFromSystemID(Database, _databaseReferenceTypeID, resolvedOnly: false);
+            return AFReferenceType.GetReferenceTypeFromSystemID(Database, _databaseReferenceTypeID, inLoad: false);
         }
 
         internal bool AddElementReference(AFReferenceType refType, AFElement subElement)
@@ -354,7 +354,7 @@ namespace OSIsoft.AF.Asset
             // current parent.
             if (clearParent && subElement.ParentID == ID)
             {
-                subElement.ClearParent(removeSelf: true);
+                subElement.ClearParent(autoSetToRoot: true);
             }
             return ret;
         }
@@ -412,7 +412,7 @@ namespace OSIsoft.AF.Asset
                         if (elementRef.ChangeRowState == dcChangeType.Added)
                         {
                             // composition changed to be shared for the added elements
-                            if (AFReferenceType.IsCompositionReference(Database, elementRef, resolvedOnly: true))
+                            if (AFReferenceType.IsCompositionReference(Database, elementRef, inLoad: true))
                             {
                                 // Added composition references are treated as already saved when
                                 // composition auto check-out is on, so they are kept in the
@@ -424,7 +424,7 @@ namespace OSIsoft.AF.Asset
                         {
                             if (elementRef.ChangeRowState == dcChangeType.Removed || elementRef.ChangeRowState == dcChangeType.Deleted)
                             {
-                                if (AFReferenceType.IsCompositionReference(Database, elementRef, resolvedOnly: true))
+                                if (AFReferenceType.IsCompositionReference(Database, elementRef, inLoad: true))
                                 {
                                     removeItem = false;
                                     // Removed composition references are kept as Deleted so a
@@ -608,7 +608,7 @@ namespace OSIsoft.AF.Asset
             {
                 // Loading makes sure the child's parent fields are current before they are
                 // compared. inLoad skips this to avoid loading again during a load.
-                Load(loadChildrenLists: false);
+                Load(false);
             }
             return (subElement.ParentID == ID && subElement.ParentStrength == AFReferenceStrength.Composition);
         }
@@ -629,9 +629,9 @@ namespace OSIsoft.AF.Asset
                 {
                     foreach (dcTypedElementReference tref in _elementReferences.Values)
                     {
-                        if (AFReferenceType.IsCompositionReference(Database, tref, resolvedOnly: true))
+                        if (AFReferenceType.IsCompositionReference(Database, tref, inLoad: true))
                         {
-                            AFElement? subElement = this.PISystem.Manager!.Elements.FindObject(this, tref.ID, checkedOutIsAvailable: true);
+                            AFElement? subElement = this.PISystem.Manager!.Elements.FindObject(this, tref.ID);
                             if (subElement != null)
                             {
                                 if (subElement.IsDeleted)
@@ -641,7 +641,7 @@ namespace OSIsoft.AF.Asset
                                 }
                                 // Each composition child has its check-out undone along with this
                                 // element, with events suppressed.
-                                subElement.UndoCheckOutInternal(fireEvents: false);
+                                subElement.UndoCheckOutInternal(false);
                             }
                         }
                     }
@@ -670,7 +670,7 @@ namespace OSIsoft.AF.Asset
                 AFETWTrace.Write(NonTranslatable.ETW_ATTEMPT_LOAD_DELETED_OBJECT, this);
             }
             IsDeleted = true;
-            this.PISystem!.Manager!.Elements.RemoveObject(this, removeAddedItems: true);
+            this.PISystem!.Manager!.Elements.RemoveObject(this);
             AddChangedEvent(AFChangeAction.Delete);
             // The database is told the child is gone only when the parent is an element, not the
             // database itself.
@@ -723,7 +723,7 @@ namespace OSIsoft.AF.Asset
                         }
                     }
                     // use the loaded or checked out object first,
-                    AFElement? child = this.PISystem.Manager!.Elements.FindCheckedOutObject(tref.ID, Guid.Empty, checkedOutIsAvailable: true);
+                    AFElement? child = this.PISystem.Manager!.Elements.FindCheckedOutObject(tref.ID, Guid.Empty);
                     if (child == null)
                     {
                         child = tref.ElementReference;  // not checked out so check the snapshot on the reference
@@ -733,8 +733,8 @@ namespace OSIsoft.AF.Asset
                         // this is a composition but the child is not loaded
                         if (tref.ChangeRowState == dcChangeType.Removed || tref.ChangeRowState == dcChangeType.Deleted)
                         {
-                            child = new AFElement(AFIdentity.Element, Database!, tref.ID, AF.Properties.Resources.MSG_UNKNOWN); // need to assign some name
-                            child.AFTransactable.SetNewCheckOutInfo(clientOnly: false, checkedInThisThread: false);
+                            child = new AFElement(AFIdentity.Element, Database!, tref.ID, AF.Properties.Resources.MSG_UNKNOWN, null, true); // need to assign some name
+                            child.AFTransactable.SetNewCheckOutInfo(false, false);
                             child.AFTransactable.IsNew = false;
                             child.IsDeleted = true;  // assume it was deleted
                         }
@@ -749,7 +749,7 @@ namespace OSIsoft.AF.Asset
                                 int startIndex = 0;
                                 while (true)
                                 {
-                                    var versionChildren = AFVersion.GetChildrenImpl(AFSortField.Name, AFSortOrder.Ascending, startName, startIndex, queryPageSize, resolveAllAttributes: false, out int _);
+                                    var versionChildren = AFVersion.GetChildrenImpl(AFSortField.Name, AFSortOrder.Ascending, startName, startIndex, queryPageSize, false, out int _);
                                     if (versionChildren == null || versionChildren.Count <= 0)
                                     {
                                         break;
@@ -815,7 +815,7 @@ namespace OSIsoft.AF.Asset
             // so the child elements we be part of a transaction with the parent
             if (AnalysesCreated && _analyses == null)
             {
-                LoadAnalyses(resolveAllAttributes: true);
+                LoadAnalyses(false);
             }
             if (IsAnalysesLoaded)
             {
@@ -940,7 +940,7 @@ namespace OSIsoft.AF.Asset
             {
                 return null;
             }
-            var el = AFBaseElement.Create<AFElement>(this.PISystem, Database, null, newElement, newElement.Header, newQueryDate, null, forceLoad: true, addToCache: false);
+            var el = AFBaseElement.Create<AFElement>(this.PISystem, Database, null, newElement, newElement.Header, newQueryDate, null, addObjectManager: false, useExistingObject: false);
             // MinValue means the server sent no modify date, so the copy keeps its own.
             if (modifyDate != DateTime.MinValue)
             {
@@ -975,7 +975,7 @@ namespace OSIsoft.AF.Asset
                         // be null.
                         if (queryDate < AFTime.MaxValue)
                         {
-                            database = database!.FindDatabase(queryDate, resolveAllAttributes: false);
+                            database = database!.FindDatabase(queryDate, autoRefresh: false);
                         }
                         // database is null if this cannot be determined
                     }
@@ -996,7 +996,7 @@ namespace OSIsoft.AF.Asset
             {
                 newVersionIDs = proxy.ApplyChangesElement(changes, deletedIdentities, out dependencyIDs, out modifyDate);
             }
-            AFObject.UpdateChangedObjects(database.PISystem, checkIn: false, autoCheckOutChanged: false, changes, deletedIdentities, newVersionIDs, dependencyIDs, modifyDate);
+            AFObject.UpdateChangedObjects(database.PISystem, false, false, changes, deletedIdentities, newVersionIDs, dependencyIDs, modifyDate);
         }
 
         internal static void RemoteCheckInElement(AFDatabase database, dcElement[]? changes, dcObjectIdentity[]? deletedIdentities)
@@ -1010,7 +1010,7 @@ namespace OSIsoft.AF.Asset
             {
                 newVersionIDs = proxy.CheckInElement(changes, deletedIdentities, out autoCheckOutChanged, out dependencyIDs, out modifyDate);
             }
-            AFObject.UpdateChangedObjects(database.PISystem, checkIn: true, autoCheckOutChanged, changes, deletedIdentities, newVersionIDs, dependencyIDs, modifyDate);
+            AFObject.UpdateChangedObjects(database.PISystem, true, autoCheckOutChanged, changes, deletedIdentities, newVersionIDs, dependencyIDs, modifyDate);
         }
 
         /// <summary>
@@ -1037,7 +1037,7 @@ namespace OSIsoft.AF.Asset
                     // returned. Only elements and event frames are refreshed.
                     if (ident.ID != id)
                     {
-                        if (ident.Type == AFObjectType.Element || ident.Type == AFObjectType.EventFrame)
+                        if (ident.Type == (byte)dcTopObjects.Element || ident.Type == (byte)dcTopObjects.EventFrame)
                         {
                             serverOnlyIDs.Add(ident.ID);
                         }
@@ -1061,7 +1061,7 @@ namespace OSIsoft.AF.Asset
                     {
                         if (header != null && header.Header != null && header.Header.ID != Guid.Empty)
                         {
-                            var el = system.Manager!.Elements.FindObject(header.Header.ID, header.Header.VersionID, checkedOutIsAvailable: true);
+                            var el = system.Manager!.Elements.FindObject(header.Header.ID, header.Header.VersionID);
                             if (el?.AFTransactable != null)
                             {
                                 var coInfo = el.AFTransactable.GetCheckOutInfo(true);
@@ -1069,7 +1069,7 @@ namespace OSIsoft.AF.Asset
                                 // check-out was client-only.
                                 if (!el.IsDirty || coInfo?.CheckedOutClientOnly == true)
                                 {
-                                    el.UpdateData(header, header.Header, modifyProperties: true, inLoad: true);
+                                    el.UpdateData(header, header.Header, raiseEvents: true, inLoad: true);
                                     el.AFTransactable.ClearClientOnlyCheckOut();
                                     // The check-out owner is set to this thread only for a new
                                     // check-out, so an existing check-out keeps its version.
@@ -1086,7 +1086,7 @@ namespace OSIsoft.AF.Asset
                             {
                                 // this item is not in our cache but is an element so we add it so composition is synched up
                                 el = AFBaseElement.Create<AFElement>(system, null, null, header, header.Header,
-                                    queryDate, null, forceLoad: true, addToCache: true);
+                                    queryDate, null, addObjectManager: true, useExistingObject: false);
                                 if (!alreadyCheckedOut && el != null)
                                 {
                                     el.AFTransactable.UpdateCheckOutInfoThisThread(true);

@@ -170,8 +170,28 @@ namespace OSIsoft.AF.Asset
         /// Creates a dynamic attribute reading a PI Point that was already found.
         /// </summary>
         internal AFAttribute(AFDatabase relativeDatabase, PIPoint point, string configString)
-            : this(relativeDatabase, Guid.NewGuid(), point?.Name, AFDataReference.GetPIPointDataReference(relativeDatabase?.PISystem), configString)
+            : this(relativeDatabase, Guid.NewGuid(), point?.Name, AFDataReference.GetPIPointDataReference(relativeDatabase?.PISystem), PIPointConfigString(point, configString))
         {
+        }
+
+        /// <summary>
+        /// Creates a dynamic attribute reading a PI Point found by its path.
+        /// </summary>
+        internal AFAttribute(PIPoint point)
+            : this(null, point, null)
+        {
+        }
+
+        /// <summary>
+        /// The configuration of the PI Point data reference for a point: "\\Server\Tag", followed
+        /// by ";" and the options of a path, when there are any.
+        /// </summary>
+        private static string PIPointConfigString(PIPoint point, string options)
+        {
+            if (point == null)
+                return options;
+            string path = "\\\\" + point.Server?.Name + "\\" + point.Name;
+            return string.IsNullOrEmpty(options) ? path : path + ";" + options;
         }
 
         internal AFAttribute(AFDatabase relativeDatabase, Guid id, string name, string configString, PIPoint point)

@@ -209,13 +209,14 @@ namespace OSIsoft.AF.Asset
         /// <param name="pagingConfig">How the data archive calls are paged.</param>
         /// <param name="evaluateNow">True to evaluate all results before returning, false to
         /// evaluate them as they are enumerated.</param>
-        internal IEnumerable<T> MakeBulkCall<T>(Data.IDataQuery<T> query, PIPagingConfiguration pagingConfig, bool evaluateNow) where T : class
+        internal IEnumerable<T> MakeBulkCall<T>(Data.IAFBulkDataCallToPI<T> query, PIPagingConfiguration pagingConfig, bool evaluateNow) where T : class
         {
             if (query == null)
                 throw new ArgumentNullException(nameof(query));
 
-            Data.IExecutableDataQuery<T> executable = query.GetExecutableQuery();
-            IEnumerable<T> results = executable.ExecuteWithVisitor(ToArray(), AFDataProvider.Current, pagingConfig);
+            // The query asks the data reference's bulk method when it has one and otherwise each
+            // attribute in turn; an empty list gives no results.
+            IEnumerable<T> results = query.MakeBulkCall(ToArray(), pagingConfig) ?? Enumerable.Empty<T>();
             return evaluateNow ? results.ToList() : results;
         }
 

@@ -395,7 +395,7 @@ namespace OSIsoft.AF.Asset
             AFMeasurement measurement = AFMeasurementFactory.Create(orgValue, orgUOM);
             // The measurement is converted to the target type and UOM. UOM conversion is asked for
             // only when a target UOM is given.
-            AFValue afValue = AFValueConverter.ConvertTypeAndUom(measurement, attributeValueType, attributeValueTypeQualifier, desiredUOM, culture, (desiredUOM != null));
+            AFMeasurement afValue = AFValueConverter.ConvertTypeAndUom(measurement, attributeValueType, attributeValueTypeQualifier, desiredUOM, culture, (desiredUOM != null));
             return afValue.ObjectValue;
         }
         #endregion

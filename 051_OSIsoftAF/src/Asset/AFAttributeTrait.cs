@@ -514,13 +514,13 @@ namespace OSIsoft.AF.Asset
             AFAttribute attr = attribute as AFAttribute;
             if (attr != null)
             {
-                return attr.FriendlyName(attr.Element, longName: true);
+                return attr.FriendlyName(attr.Element);
             }
 
             AFAttributeTemplate attrTemp = attribute as AFAttributeTemplate;
             if (attrTemp != null)
             {
-                return attrTemp.FriendlyName(attrTemp.ElementTemplate, longName: true);
+                return attrTemp.FriendlyName(attrTemp.ElementTemplate);
             }
 
             return attribute.Name;
@@ -804,7 +804,7 @@ namespace OSIsoft.AF.Asset
                     {
                         if (!newDefaultUOM.Class.Equals(attribute.Parent?.DefaultUOM?.Class))
                         {
-                            errMsg = AFSupport.FormatString(Properties.Resources.ERR_TRAIT_REQUIRE_DEFAULTUOM, trait.Name, FriendlyName(attribute), newDefaultUOM.Class.FriendlyName(longName: true, includeSymbol: false));
+                            errMsg = AFSupport.FormatString(Properties.Resources.ERR_TRAIT_REQUIRE_DEFAULTUOM, trait.Name, FriendlyName(attribute), newDefaultUOM.Class.FriendlyName());
                             return false;
                         }
                     }                    
@@ -1001,7 +1001,7 @@ namespace OSIsoft.AF.Asset
                     UOM newDefaultUOM = trait.GetDefaultUOM(attribute.PISystem);
                     if (newDefaultUOM?.Class.Equals(newValue?.Class) == false)
                     {
-                        throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_TRAIT_UOM_DEFAULTUOM, FriendlyName(attribute), trait.Name, newDefaultUOM.Class.FriendlyName(longName: true, includeSymbol: false)));
+                        throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_TRAIT_UOM_DEFAULTUOM, FriendlyName(attribute), trait.Name, newDefaultUOM.Class.FriendlyName()));
                     }
                 }
             }

@@ -1177,6 +1177,18 @@ namespace OSIsoft.AF.Asset
             return RunAsync(() => FilteredSummaries(timeRange, summaryDuration, filterExpression, summaryType, calculationBasis, sampleType, sampleInterval, timeType), cancellationToken);
         }
 
+        /// <summary>Asynchronous <see cref="UpdateValues(AFValues, AFUpdateOption)"/>.</summary>
+        public virtual Task<AFErrors<AFValue>> UpdateValuesAsync(AFValues values, AFUpdateOption updateOption, CancellationToken cancellationToken)
+        {
+            return RunAsync(() => UpdateValues(values, updateOption), cancellationToken);
+        }
+
+        /// <summary>Asynchronous <see cref="ReplaceValues(AFTimeRange, AFValues)"/>.</summary>
+        public virtual Task<AFErrors<AFValue>> ReplaceValuesAsync(AFTimeRange timeRange, AFValues values, CancellationToken cancellationToken)
+        {
+            return RunAsync(() => ReplaceValues(timeRange, values), cancellationToken);
+        }
+
         /// <summary>Asynchronous <see cref="UpdateValues(AFValues, AFUpdateOption, AFBufferOption)"/>.</summary>
         public virtual Task<AFErrors<AFValue>> UpdateValuesAsync(AFValues values, AFUpdateOption updateOption, AFBufferOption bufferOption, CancellationToken cancellationToken = default(CancellationToken))
         {

@@ -39,7 +39,7 @@ namespace OSIsoft.AF.Asset
                 throw new ArgumentNullException("elements[0]");
             if (firstElem.Database == null)
                 throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_MUST_ADD_TO_COLLECTION, firstElem.FriendlyName(true, false)), "elements");
-            Debug.Assert(firstElem.AFTransactable.System != null);
+            Debug.Assert(firstElem.PISystem != null);
             PISystem system = firstElem.PISystem;
             AFObject.CheckNullOrDeleted("system", system);
             // The first element's query date applies to every element in the list. Elements with
@@ -187,7 +187,7 @@ namespace OSIsoft.AF.Asset
                 throw new ArgumentNullException("elements[0]");
             if (firstElem.Database == null)
                 throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_MUST_ADD_TO_COLLECTION, firstElem.FriendlyName(true, false)), "elements");
-            Debug.Assert(firstElem.AFTransactable.System != null);
+            Debug.Assert(firstElem.PISystem != null);
             PISystem system = firstElem.PISystem;
             AFObject.CheckNullOrDeleted("system", system);
             List<Guid> idList = new List<Guid>();
@@ -1094,7 +1094,7 @@ namespace OSIsoft.AF.Asset
             {
                 foreach (Guid systemID in sysRefTypeIDs)
                 {
-                    Guid id = AFGuid.SystemReferenceTypeIDToID(Database, systemID);
+                    Guid id = Support.AFGuid.SystemReferenceTypeIDToID(Database, systemID);
                     // Duplicate ids from the server and local lists collapse to one entry. Ids
                     // that do not resolve in this Database are dropped.
                     if (!result.Contains(id))
@@ -1155,7 +1155,7 @@ namespace OSIsoft.AF.Asset
             {
                 foreach (Guid systemID in sysRefTypeIDs)
                 {
-                    Guid id = AFGuid.SystemReferenceTypeIDToID(Database, systemID);
+                    Guid id = Support.AFGuid.SystemReferenceTypeIDToID(Database, systemID);
                     if (!result.Contains(id))
                     {
                         AFReferenceType refType = AFReferenceType.GetReferenceType(Database, id, false);

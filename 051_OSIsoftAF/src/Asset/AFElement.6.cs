@@ -226,6 +226,34 @@ namespace OSIsoft.AF.Asset
         #region AF Export/Import Methods
 
         /// <summary>
+        /// The CSV columns of elements, with the columns of the child object types asked for (all
+        /// of them when childObjTypes is null); built as for models.
+        /// </summary>
+        internal static AFCsvColumns GetCsvColumns(IList<Type> childObjTypes)
+        {
+            AFCsvColumns columns = GetCsvColumns(AFIdentity.Element);
+            if (columns != null)
+            {
+                AFCsvColumns optional = AFVersion.GetOptionalCsvColumns();
+                if (optional != null)
+                    columns.AddRange(optional);
+
+                optional = GetTransactibleDateCsvColumns(columns);
+                if (optional != null)
+                    columns.AddRange(optional);
+
+                optional = AFSecurity.GetOptionalCsvColumns();
+                if (optional != null)
+                    columns.AddRange(optional);
+
+                columns.SetType(typeof(AFElement));
+                GetChildCsvColumns(ref columns, AFIdentity.Element, childObjTypes);
+                columns.AddExtraTypes(new List<Type> { typeof(AFElements), typeof(AFReferenceTypes) });
+            }
+            return columns;
+        }
+
+        /// <summary>
         /// Climbs to the primary root through Parent, then builds the export list from there,
         /// keeping the top level only and skipping peers.
         /// </summary>

@@ -266,6 +266,32 @@ namespace OSIsoft.AF.Asset
         }
 
         /// <summary>
+        /// Shared body of the searches on one field (such as Categories): the query is matched
+        /// against that field of the elements below searchRoot.
+        /// </summary>
+        private static AFNamedCollectionList<AFElement> FindElementsImpl(AFDatabase database, AFElement searchRoot,
+                                                string query, AFSearchField searchField,
+                                                bool searchFullHierarchy,
+                                                AFSortField sortField, AFSortOrder sortOrder,
+                                                int startIndex, int maxCount, bool returnTotalCount, out int totalCount)
+        {
+            AFObject.CheckNullOrDeleted("database", database);
+            if (maxCount <= 0)
+                throw new ArgumentOutOfRangeException("maxCount", maxCount, Properties.Resources.ERR_MUST_BE_GREATER_THAN_ZERO);
+            AFObject.VerifyDatabaseParameter("searchRoot", database, searchRoot);
+
+            dcElementHeader[] result;
+            using (AFSerialProxy proxy = database.GetProxy())
+            {
+                result = proxy.FindElements(database, searchRoot, false, query, searchField, searchFullHierarchy,
+                    startIndex, sortField, sortOrder, maxCount, returnTotalCount, out totalCount);
+            }
+
+            return new AFNamedCollectionList<AFElement>(AFIdentity.SearchResult, AFCollectionType.NamedCollection,
+                    searchRoot ?? (AFObject) database, result);
+        }
+
+        /// <summary>
         /// Shared body of the name, description, category, template and type searches. The database
         /// must not be null or deleted, and searchRoot, elemCategory and elemTemplate, when given,
         /// must belong to that database.

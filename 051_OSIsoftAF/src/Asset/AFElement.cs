@@ -950,7 +950,7 @@ namespace OSIsoft.AF.Asset
                     {
                         // A missing PISystem counts as the threshold version, so the branch is
                         // skipped.
-                        if ((this.PISystem?.ServerCompatibilityNumber ?? (int)ProtocolVersions.AF_2_600_000) < (int)ProtocolVersions.AF_2_600_000)
+                        if ((this.PISystem?.ServerCompatibilityNumber ?? AFServerVersion.Version2600000) < AFServerVersion.Version2600000)
                         {
                             UpdateHasTargetedObjects(type, true);
                         }

@@ -2667,7 +2667,7 @@ return this.FindInstantiatedElements(includeDerived, sortField, sortOrder, 0, ma
 			} while (parentTemplate != null && parentTemplate != this);
 			return false;
 		}
-		internal static OSIsoft.AF.Asset.AFElementTemplate GetTemplate(AFObject owner, ref object templateOrID, bool inLoad) {
+		internal static OSIsoft.AF.Asset.AFElementTemplate GetTemplate(AFObject owner, ref object templateOrID, bool inLoad = false) {
 			if (owner == null || templateOrID == null)
 				return null;
 			AFDatabase database = owner.MyDatabase;

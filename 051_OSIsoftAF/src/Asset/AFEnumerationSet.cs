@@ -2552,7 +2552,7 @@ namespace OSIsoft.AF.Asset
                 // the import. Others are rethrown.
                 if (AFImportInfo.IsCatchableException(ex))
                 {
-                    if (importInfo.RaiseProgressEvent(this, ex, isFirstStep: true))
+                    if (importInfo.RaiseProgressEvent(this, ex, true))
                     {
                         return;
                     }
@@ -2634,7 +2634,7 @@ namespace OSIsoft.AF.Asset
                 {
                     if (AFImportInfo.IsCatchableException(ex))
                     {
-                        if (importInfo.RaiseProgressEvent(this, ex, isFirstStep: true))
+                        if (importInfo.RaiseProgressEvent(this, ex, true))
                         {
                             return null;
                         }

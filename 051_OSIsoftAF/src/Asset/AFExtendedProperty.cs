@@ -264,7 +264,7 @@ namespace OSIsoft.AF.Asset
             // Names are not validated when the owner is a table; an owner-less property is still
             // validated.
             if (ep == null || !(ep.ParentObject is AFTable))
-                ValidateName(ep, newName, "name");
+                ValidateName<AFExtendedProperty>(ep, newName, "name");
         }
 
         protected override void ChangeItemName(string oldName, string newName, bool force, bool inLoad)

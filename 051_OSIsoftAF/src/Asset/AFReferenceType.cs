@@ -1651,7 +1651,7 @@ namespace OSIsoft.AF.Asset
 		protected override void ValidateNameInParentCollection(string newName)
 		{
 			var refTypes = ParentCollection<AFReferenceTypes>();
-			ValidateName(refTypes, newName, "name");
+			ValidateName<AFReferenceType>(refTypes, newName, "name");
 		}
 
 		/// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UnitsOfMeasure;
+using OSIsoft.AF.Data.Measurement;
 
 namespace OSIsoft.AF.Asset
 {
@@ -268,7 +269,7 @@ namespace OSIsoft.AF.Asset
                 }
 
                 UOM originalUOM;
-                object measurement = afVal.Measurement;
+                AFMeasurement measurement = afVal.Measurement;
 
                 // Values are converted into _resultUOM, so every number summed in one interval
                 // shares a unit. When _resultUOM is still null, no conversion takes place.

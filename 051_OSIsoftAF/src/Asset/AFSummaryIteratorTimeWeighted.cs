@@ -186,8 +186,8 @@ namespace OSIsoft.AF.Asset
 
             // Falls back to holding the last value when either end is not good or the data is
             // stepped, so a bad status never enters the slope.
-            if (_lastscStatus != scEventStatus.evsGood ||
-                curStatus != scEventStatus.evsGood ||
+            if (_lastscStatus != scEventStatus.evsGoodNumeric ||
+                curStatus != scEventStatus.evsGoodNumeric ||
                 _isStep)
             {
                 dInterpolatedValue = _lastscValue;

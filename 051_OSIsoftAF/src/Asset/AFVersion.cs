@@ -686,7 +686,7 @@ namespace OSIsoft.AF.Asset
 					}
 
 					// reload the new version
-					ResolvedOwner.ReloadParents(false);
+					ResolvedOwner.ReloadParents(false, null);
 					if (ResolvedOwner is AFElement element)
 					{
 						this.PISystem.Manager.Elements.ResetParentOfChildren(element);
@@ -754,7 +754,7 @@ namespace OSIsoft.AF.Asset
 					trans.ClearCheckOutInfo(true);   // performs IsDirty = false
 				}
 				else
-					ResolvedOwner.AfterUndoCheckOut(false, true);
+					ResolvedOwner.AfterUndoCheckOut(false, true, false, null);
 
 				if (ResolvedOwner.MyDatabase != null)
 					ResolvedOwner.MyDatabase.UpdateCheckOutInfo(AFDatabase.UpdateAction.CheckIn);
@@ -859,7 +859,7 @@ namespace OSIsoft.AF.Asset
 								}
 							}
 
-							ResolvedOwner.ReloadParents(false);
+							ResolvedOwner.ReloadParents(false, null);
 							// Marked deleted only after the server confirmed the delete.
 							ResolvedOwner.IsDeleted = true;
 							ResolvedOwner.AddChangedEvent(AFChangeAction.VersionChange);

@@ -1986,7 +1986,7 @@ namespace OSIsoft.AF.Asset
 
     internal void SetUOM(UOM newValue)
     {
-      Measurement = _measurement.CloneWith(newValue, computeIsSubstituted: false);
+      Measurement = _measurement.CloneWith(newValue, false);
     }
 
     /// <summary>
@@ -2450,7 +2450,7 @@ namespace OSIsoft.AF.Asset
       {
         // Setting a UOM converts the value and recomputes the substituted flag, whereas SetUOM
         // only relabels and leaves the flag alone.
-        Measurement = _measurement.CloneWith(value, computeIsSubstituted: true);
+        Measurement = _measurement.CloneWith(value, true);
       }
     }
 
@@ -2616,7 +2616,7 @@ namespace OSIsoft.AF.Asset
       }
       else
       {
-        convertedMeasurement = _measurement.ConvertToUOM(uom, canThrow: false, clearAnnotation: true);
+        convertedMeasurement = _measurement.ConvertToUOM(uom, false, false);
       }
 
       return new AFValue(this.Timestamp, convertedMeasurement, _attributeOrPIPoint);

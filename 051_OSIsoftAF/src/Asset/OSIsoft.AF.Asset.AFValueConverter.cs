@@ -84,7 +84,7 @@ namespace OSIsoft.AF.Asset
 
         /// <summary> Updates both type and UOM on the AFValue</summary>
         internal static void UpdateTypeAndUom(this AFValue afValue,
-            Type attributeValueType, object attributeValueTypeQualifier, UOM desiredUOM, CultureInfo culture)
+            Type attributeValueType, object attributeValueTypeQualifier, UOM desiredUOM, CultureInfo culture = null)
         {
             if (afValue == null) { return; }
 

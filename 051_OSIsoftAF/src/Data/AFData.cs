@@ -2122,7 +2122,7 @@ namespace OSIsoft.AF.Data
 			AFDataReference dataRef = this.Attribute.DataReference;
 			if (dataRef == null)
 			{
-				throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_DATAREFERENCE_NOT_CONFIGURED, this.Attribute.FriendlyName(withRelationship : true, fullPath : false))).SetNotRetryable(false);
+				throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_DATAREFERENCE_NOT_CONFIGURED, this.Attribute.FriendlyName())).SetNotRetryable(false);
 			}
 
 			// method could be filter or write
@@ -2211,7 +2211,7 @@ namespace OSIsoft.AF.Data
 			AFDataReference dataRef = this.Attribute.DataReference;
 			if (dataRef == null)
 			{
-				throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_DATAREFERENCE_NOT_CONFIGURED, this.Attribute.FriendlyName(withRelationship : true, fullPath : false))).SetNotRetryable(false);
+				throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_DATAREFERENCE_NOT_CONFIGURED, this.Attribute.FriendlyName())).SetNotRetryable(false);
 			}
 
 			// method could be filter or write
@@ -2349,7 +2349,7 @@ namespace OSIsoft.AF.Data
 			AFDataReference dataRef = this.Attribute.DataReference;
 			if (dataRef == null)
 			{
-				throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_DATAREFERENCE_NOT_CONFIGURED, this.Attribute.FriendlyName(withRelationship : true, fullPath : false))).SetNotRetryable(false);
+				throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_DATAREFERENCE_NOT_CONFIGURED, this.Attribute.FriendlyName())).SetNotRetryable(false);
 			}
 
 			// method could be filter or write
@@ -2425,7 +2425,7 @@ namespace OSIsoft.AF.Data
 			AFDataReference dataRef = this.Attribute.DataReference;
 			if (dataRef == null)
 			{
-				throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_DATAREFERENCE_NOT_CONFIGURED, this.Attribute.FriendlyName(withRelationship : true, fullPath : false))).SetNotRetryable(false);
+				throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_DATAREFERENCE_NOT_CONFIGURED, this.Attribute.FriendlyName())).SetNotRetryable(false);
 			}
 
 			// method could be filter or write
@@ -2905,7 +2905,7 @@ namespace OSIsoft.AF.Data
 						AddRecordedGapValues(request, results, boundaryType, isReverse, isFirstArchiveRequest, maxCount);
 					else if (notSupportedFilter)
 					{
-						NotSupportedException nse = new NotSupportedException(AFSupport.FormatString(Properties.Resources.ERR_FILTERS_NOT_SUPPORTED, request.Attribute.FriendlyName(withRelationship : true, fullPath : false)));
+						NotSupportedException nse = new NotSupportedException(AFSupport.FormatString(Properties.Resources.ERR_FILTERS_NOT_SUPPORTED, request.Attribute.FriendlyName()));
 						if (!isReverse)
 						{
 							if (results.Count < maxCount)
@@ -3328,7 +3328,7 @@ namespace OSIsoft.AF.Data
 					else if (notSupportedFilter)
 					{
 						interpolatedValues = new AFValues();
-						NotSupportedException nse = new NotSupportedException(AFSupport.FormatString(Properties.Resources.ERR_FILTERS_NOT_SUPPORTED, request.Attribute.FriendlyName(withRelationship : true, fullPath : false)));
+						NotSupportedException nse = new NotSupportedException(AFSupport.FormatString(Properties.Resources.ERR_FILTERS_NOT_SUPPORTED, request.Attribute.FriendlyName()));
 						foreach (AFTime time in request.InterpolatedTimestamps)
 						{
 							interpolatedValues.Add(new AFValue(request.Attribute, nse, time));
@@ -3840,7 +3840,7 @@ namespace OSIsoft.AF.Data
 			if (!attribute.IsSupportedDataMethod(AFDataMethods.Filters)
 				&& !emptyFilterExpression)
 			{
-				throw new NotSupportedException(AFSupport.FormatString(Properties.Resources.ERR_FILTERS_NOT_SUPPORTED, attribute.FriendlyName(withRelationship : true, fullPath : false)));
+				throw new NotSupportedException(AFSupport.FormatString(Properties.Resources.ERR_FILTERS_NOT_SUPPORTED, attribute.FriendlyName()));
 			}
 			if (emptyFilterExpression)
 			{

@@ -356,7 +356,7 @@ namespace OSIsoft.AF.Data
 		/// <returns>KeyValuePairs containing the AFChangeInfo and its list (possibly empty) of related Attributes.</returns>
 		public IEnumerable <KeyValuePair<AFChangeInfo, IEnumerable<AFAttribute>>> GetRelatedAttributes(IEnumerable<AFChangeInfo> changes) {
 			lock(_upstreamPipe) {
-				return _upstreamPipe.GetRelatedAttributes(changes, NoRoutingInfo);
+				return _upstreamPipe.GetRelatedAttributes(changes, null);
 			}  
 		}
 		

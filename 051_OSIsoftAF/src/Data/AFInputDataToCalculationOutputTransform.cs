@@ -1568,7 +1568,7 @@ namespace OSIsoft.AF.Data
                 return inputInfo;
             }
 
-            AFException error = AFDataPipe.ValidateNewSignUp(input);
+            Exception error = AFDataPipe.ValidateNewSignUp(input);
             if (error != null)
             {
                 return null;

@@ -194,7 +194,7 @@ namespace OSIsoft.AF.Data
                 if ((_requestedSummaries & AFSummaryTypes.Total) != AFSummaryTypes.None)
                 {
                     // copy as a separate value
-                    totalWithUomValue = new AFValue(totalWithUomValue.Timestamp, totalWithUomValue.Measurement, attribute: totalWithUomValue.Attribute);
+                    totalWithUomValue = new AFValue(totalWithUomValue.Timestamp, totalWithUomValue.Measurement, totalWithUomValue.Attribute);
                     // totalWithUomValue is already a clone of the AFValue from data reference - we preserve it's attribute to
                     //  help associate the summary with it's attribute
                 }
@@ -224,7 +224,7 @@ namespace OSIsoft.AF.Data
                     AFValues newTotalValues = new AFValues(totalWithUomValues.Count);
                     newTotalValues.SetAttribute(totalWithUomValues.Attribute, false);
                     foreach (AFValue totalWithUomValue in totalWithUomValues)
-                        newTotalValues.Add(new AFValue(totalWithUomValue.Timestamp, totalWithUomValue.Measurement, attribute: totalWithUomValue.Attribute));
+                        newTotalValues.Add(new AFValue(totalWithUomValue.Timestamp, totalWithUomValue.Measurement, totalWithUomValue.Attribute));
 
                     valuesFromDataReference[AFSummaryTypes.TotalWithUOM] = newTotalValues;
                 }

@@ -679,7 +679,7 @@ namespace OSIsoft.AF.Data
     #region Private data members
     private readonly Dictionary<AFAttribute, streamRecord> _streamToMetadata = new Dictionary<AFAttribute, streamRecord>();
     private readonly List<streamRecord> _pendingAddSignup = new List<streamRecord>();
-    private readonly TopTimeConsumersTracker _topTimeConsumers = new TopTimeConsumersTracker(topCount: 4);
+    private readonly TopTimeConsumersTracker _topTimeConsumers = new TopTimeConsumersTracker(4);
 
     private static readonly TimeSpan DefaultRetrievalSpan = new TimeSpan(0, 0, 2, 0, 0);
 

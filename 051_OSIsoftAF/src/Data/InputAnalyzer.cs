@@ -419,7 +419,7 @@ namespace OSIsoft.AF.Data
 
 				// An unsupported data method is reported even when the data reference is null,
 				// because this check runs before the null check.
-				if (query.QueryDataMethod != DataMethods.None && !AFAttribute.IsSupportedDataMethod(dataReference, query.QueryDataMethod, out _))
+				if (query.QueryDataMethod != AFDataMethods.None && !AFAttribute.IsSupportedDataMethod(dataReference, query.QueryDataMethod, out _))
 				{
 					return new Error<TValue>(attribute, query, attribute.CreateDataMethodNotSupportedError(query.QueryDataMethod), DataErrorType.DataMethodNotSupported);
 				}
@@ -1140,7 +1140,7 @@ namespace OSIsoft.AF.Data
 
 			Exception IErrorSource.GetError()
 			{
-				string cyclePathString = ErrorPackager.GetPathAsString(CyclePathAttributes);
+				string cyclePathString = OSIsoft.AF.Data.Query.ErrorPackager.GetPathAsString(CyclePathAttributes);
 				return new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_CIRCULAR_REFERENCE_DETECTED_WITH_CYCLE, Attribute?.Name, cyclePathString));
 			}
 

@@ -269,17 +269,17 @@ namespace OSIsoft.AF.EventFrame
             {
                 case AFIdentity.Case:
                     {
-                        PISystem?.Manager.Cases.AddObject(this as AFCase, inLoad: true, upgradeRefType: true);
+                        PISystem?.Manager.Cases.AddObject(this as AFCase);
                         break;
                     }
                 case AFIdentity.Transfer:
                     {
-                        PISystem?.Manager.Transfers.AddObject(this as AFTransfer, inLoad: true, upgradeRefType: true);
+                        PISystem?.Manager.Transfers.AddObject(this as AFTransfer);
                         break;
                     }
                 default:
                     {
-                        PISystem?.Manager.EventFrames.AddObject(this, inLoad: true, upgradeRefType: true);
+                        PISystem?.Manager.EventFrames.AddObject(this);
                         break;
                     }
             }
@@ -644,7 +644,7 @@ namespace OSIsoft.AF.EventFrame
             if (DatabaseRefreshRequired)
             {
                 DatabaseRefreshRequired = false;
-                Database?.RefreshDatabase(undoCheckOut: false, includeUnchangedObjects: false);
+                Database?.RefreshDatabase(false, false, true);
             }
         }
 
@@ -682,7 +682,7 @@ namespace OSIsoft.AF.EventFrame
         /// </remarks>
         public void Refresh()
         {
-            _transactable.Refresh(typesRefreshed: false, fullObject: false);
+            _transactable.Refresh(false, false);
 
             AFAnalysis analysis = GetAnalysis(inLoad: true);
             analysis?.Refresh();
@@ -800,7 +800,7 @@ namespace OSIsoft.AF.EventFrame
             // parent collection fails, it is deleted directly without a permission check.
             if ((parentColl == null) || (parentColl.ParentObject == null))
             {
-                DeleteItem(parentObject: null, mode: mode, checkDeletePermission: true, destroyReferences: true);
+                DeleteItem(null, mode, true, true);
             }
             else if (!parentColl.RemoveItemInternal(this, mode))
             {
@@ -1176,16 +1176,16 @@ namespace OSIsoft.AF.EventFrame
                     }
                     foreach (Guid id in ids)
                     {
-                        AFEventFrame item = system.Manager.EventFrames.FindObject(id, inLoad: true);
+                        AFEventFrame item = system.Manager.EventFrames.FindObject(id, Guid.Empty);
                         // The server has already deleted the frames, so the local copies are
                         // removed without a permission check and with a Delete change queued
                         // against the parent or the database.
                         if (item?.IsDeleted == false)
                         {
                             // To remove the references from Database - clean up
-                            AFObject parentObject = item.GetParent(inLoad: true) ?? item.Database;
+                            AFObject parentObject = (AFObject)item.GetParent(true) ?? item.Database;
                             item.AFTransactable.AddChangedEvent(AFChangeAction.Delete, item.ParentID);
-                            item.DeleteItem(parentObject, checkDeletePermission: false, destroyReferences: true, raiseChangeEvents: true);
+                            item.DeleteItem(parentObject, raiseParentEvent: true, inLoad: false, fullDelete: true, setDirty: false);
                         }
                     }
                 }
@@ -2364,7 +2364,7 @@ namespace OSIsoft.AF.EventFrame
 
                         if (Database != null)
                         {
-                            AFChangeAction activity = _isRoot ? AFChangeAction.AddRoot : AFChangeAction.RemoveRoot;
+                            AFChangeAction activity = _isRoot ? AFChangeAction.SubObjectAdd : AFChangeAction.SubObjectRemove;
                             Database.AddSubObjectChangedEvent(activity, this.Identity, this.ID, Database.ID);
                             // Clearing IsRoot on a frame with no parent in either slot leaves it
                             // unreachable, so it is deleted; the delete checks permission and
@@ -2804,7 +2804,7 @@ namespace OSIsoft.AF.EventFrame
             VerifyDatabaseParameter("newRefType", Database, newRefType);
             VerifyDatabaseParameter("child", Database, child);
 
-            newRefType.CheckReferenceType(child.Name, "newRefType", this.Identity, this, child.Template);
+            newRefType.CheckReferenceType(child.Name, "newRefType", this.Identity, this, child.Template, true);
 
             bool needRaiseEvents = InitEventItems();
             try
@@ -2861,7 +2861,7 @@ namespace OSIsoft.AF.EventFrame
 
                     // Cached permissions are cleared because lock state changes what may be edited
                     // or annotated.
-                    ClearCachedPermissions(updateIdentities: true);
+                    ClearCachedPermissions(true);
                 }
                 finally
                 {
@@ -2896,7 +2896,7 @@ namespace OSIsoft.AF.EventFrame
                     }
 
                     _isLocked = false;
-                    ClearCachedPermissions(updateIdentities: true);
+                    ClearCachedPermissions(true);
                     // This is how clients know event frame has been unlocked.
                     AddChangedEvent(AFChangeAction.Refresh);
                 }
@@ -4259,7 +4259,7 @@ namespace OSIsoft.AF.EventFrame
                             }
                             else
                             {
-                                _elements.ConvertToWeakReference();
+                                _elements.ConvertToWeakReference(true);
                             }
                         }
                         break;
@@ -4274,7 +4274,7 @@ namespace OSIsoft.AF.EventFrame
                             }
                             else
                             {
-                                _eventFrames.ConvertToWeakReference();
+                                _eventFrames.ConvertToWeakReference(true);
                             }
                         }
                         break;
@@ -5513,7 +5513,7 @@ namespace OSIsoft.AF.EventFrame
                 if (!inLoad)
                 {
                     // The contents are marked dirty only if the frame was not already dirty.
-                    AutoCheckOut(dirtyContents: !this.IsDirty);
+                    AutoCheckOut(setDirty: !this.IsDirty);
 
                     // The element collection becomes a strong reference while references change,
                     // so it is not collected before check-in.
@@ -5563,7 +5563,7 @@ namespace OSIsoft.AF.EventFrame
                 {
                     if (!inLoad)
                     {
-                        AutoCheckOut(dirtyContents: !this.IsDirty);
+                        AutoCheckOut(setDirty: !this.IsDirty);
 
                         _elements?.ConvertToStrongReference();
                     }
@@ -5903,7 +5903,7 @@ namespace OSIsoft.AF.EventFrame
                     {
                         if (eventFrame != null)
                         {
-                            AFEventFrame eventFrameObj = system.Manager.EventFrames.FindObject(queryDate, eventFrame.Header.ID, inLoad: true);
+                            AFEventFrame eventFrameObj = system.Manager.EventFrames.FindObject(queryDate, eventFrame.Header.ID);
                             // A locally modified frame is not overwritten with server data.
                             if (eventFrameObj != null && eventFrameObj.IsDirty == false)
                             {
@@ -6417,7 +6417,7 @@ namespace OSIsoft.AF.EventFrame
             {
                 if (id != Guid.Empty)
                 {
-                    AFAnalysis analysis = system.Manager.Analyses.FindObject(queryDate, id, inLoad: true);
+                    AFAnalysis analysis = system.Manager.Analyses.FindObject(queryDate, id);
                     if (analysis != null)
                     {
                         _analysisOrID = analysis;

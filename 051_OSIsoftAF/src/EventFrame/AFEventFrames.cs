@@ -605,7 +605,7 @@ namespace OSIsoft.AF.EventFrame
             // unlike InsertItem, which throws for a duplicate.
             AFObject.CheckNullOrDeleted(nameof(item), item);
             AFObject.VerifyDatabaseParameter(nameof(item), Database, item);
-            AFObject.VerifyDatabaseParameter(nameof(refType), Database, refType, nullIsOk: true);
+            AFObject.VerifyDatabaseParameter(nameof(refType), Database, refType);
 
             if (!CheckDuplicateItem(item))
             {

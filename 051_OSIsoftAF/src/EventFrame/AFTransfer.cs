@@ -165,11 +165,11 @@ namespace OSIsoft.AF.EventFrame
         /// </summary>
         internal void CreateDefaultPorts()
         {
-            AFPort defInPort;
-            AFPort defOutPort;
-            AFPort defUndirPort;
+            AFPort defInPort = null;
+            AFPort defOutPort = null;
+            AFPort defUndirPort = null;
 
-            AFElementTemplate.CreateDefaultPorts(AFElementType.Transfer, Ports, out defInPort, out defOutPort, out defUndirPort);
+            AFElementTemplate.CreateDefaultPorts(AFElementType.Transfer, Ports, ref defInPort, ref defOutPort, ref defUndirPort);
             DefaultInputPort = defInPort;
             DefaultOutputPort = defOutPort;
             DefaultUndirectedPort = defUndirPort;
@@ -422,7 +422,7 @@ namespace OSIsoft.AF.EventFrame
                         AFTransfer trans = system.Manager.Transfers.FindObject(id, Guid.Empty, true);
                         if (trans == null || trans.IsDeleted) continue;
                         trans.AFTransactable.AddChangedEvent(AFChangeAction.Delete, Guid.Empty);
-                        trans.DeleteItem(trans.Database, false, true, true);
+                        trans.DeleteItem(trans.Database, true, false, true, false);
                     }
                 }
             }
@@ -530,7 +530,7 @@ namespace OSIsoft.AF.EventFrame
                 list.Add(trans);
             }
 
-            if (!findIDs.IsNullOrEmpty())
+            if (!LazyCollection.IsNullOrEmpty(findIDs))
             {
                 Guid[] ida = findIDs.ToArray();
 
@@ -1366,7 +1366,7 @@ namespace OSIsoft.AF.EventFrame
           Boolean forward, String nameFilter, AFBaseElement sourceFilter, AFBaseElement destinationFilter, AFCategory elemCategory,
           AFElementTemplate elemTemplate)
         {
-            AFEventFrameSearchMode searchMode = forward ? AFEventFrameSearchMode.StartInclusive : AFEventFrameSearchMode.BackwardStartInclusive;
+            AFEventFrameSearchMode searchMode = forward ? AFEventFrameSearchMode.ForwardFromStartTime : AFEventFrameSearchMode.BackwardFromStartTime;
             return FindTransfers(database, startTime, maxCount, searchMode, nameFilter, sourceFilter, destinationFilter, elemCategory, elemTemplate);
         }
 
@@ -1528,11 +1528,11 @@ namespace OSIsoft.AF.EventFrame
             if (!string.IsNullOrEmpty(pathToken.Name))
             {
                 AFTransfer item;
-                using (AFTransferSearch search = new AFTransferSearch(db, string.Empty,
+                using (AFTransferSearch search = new AFTransferSearch(db, string.Empty, new AFSearchTokenBase[] {
                       new AFSearchFilterToken(AFSearchFilter.Name, pathToken.Name, AFSearchOperator.Equal),
                       new AFSearchFilterToken(AFSearchFilter.Sandbox, bool.TrueString, AFSearchOperator.Equal),
                       new AFSearchFilterToken(AFSearchFilter.SortField, AFSortField.Name.ToString(), AFSearchOperator.Equal),
-                      new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal)))
+                      new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal) }))
                 {
                     // Only the first match, sorted by name, is taken, so duplicate names resolve
                     // to the alphabetically first transfer.
@@ -1818,7 +1818,7 @@ namespace OSIsoft.AF.EventFrame
         /// </summary>
         private void LoadSource(bool inLoad = false)
         {
-            if (!inLoad) LoadHeader();
+            if (!inLoad) LoadHeader(true);
 
             // if time relevant...
             AFTime queryDate = AFVersion.GetQueryDate(this);
@@ -1877,7 +1877,7 @@ namespace OSIsoft.AF.EventFrame
         /// </summary>
         private void LoadDestination(bool inLoad = false)
         {
-            if (!inLoad) LoadHeader();
+            if (!inLoad) LoadHeader(true);
 
             // if time relevant...
             AFTime queryDate = AFVersion.GetQueryDate(this);

@@ -108,7 +108,7 @@ namespace OSIsoft.AF.Modeling
 			// Templates are passed as null because each port's element supplies its own template
 			// in the full check.
 			return IsValidConnection(checkSourceMaxConnections, checkDestinationMaxConnections,
-				null, sourcePort,
+				(AFElementTemplate)null, sourcePort,
 				null, destinationPort,
 				out errMsg);
 		}
@@ -546,7 +546,7 @@ namespace OSIsoft.AF.Modeling
 
 			// Connections have no real names, so wildcard name filters are refused rather than
 			// matched against derived names.
-			if (filter.Type == AFPathFilterType.WildName)
+			if (filter.Type == AFPathFilterType.Name)
 				throw new NotSupportedException(AFSupport.FormatString(Resources.ERR_UNSUPPORTED_PATH_FILTER, filter.Type, Identity));
 
 			return base.FindItemsInCollection(items, ref pathToken, filter, returnFoundItems, relativeFrom);

@@ -730,7 +730,7 @@ namespace OSIsoft.AF.Modeling
 
 		protected override void ValidateNameInParentCollection(string newName)
 		{
-			ValidateName(ParentCollection<AFPorts>(), newName, "name");
+			ValidateName<AFPort>(ParentCollection<AFPorts>(), newName, "name");
 		}
 
 		protected override void ChangeItemName(string oldName, string newName, bool force, bool inLoad)

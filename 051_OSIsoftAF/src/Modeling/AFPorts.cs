@@ -151,7 +151,7 @@ namespace OSIsoft.AF.Modeling
 		internal static AFPort CreateLoadItem(AFCollection parentCollection, afservice.IdcObjectData data, afservice.IdcObjectHeader header, AFCollectionType collType)
 		{
 			var item = new AFPort(parentCollection, header.UniqueID, header.Name, true);
-			item.UpdateData(data, header, mergeDataItem: false, consolidateLoad: true);
+			item.UpdateData(data, header, raiseEvents: false, inLoad: true);
 
 			return item;
 		}

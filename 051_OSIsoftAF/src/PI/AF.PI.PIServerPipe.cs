@@ -238,7 +238,7 @@ namespace OSIsoft.AF.PI
                         {
                             //Use a special factory to map from Stream to PIPoint
                             PIPipePointListEventFactory pointListFactory = new PIPipePointListEventFactory(this);
-                            AFValues avlist = PIMDAHelper.StreamListGetEndOfStreamEvent(streamList, pointListFactory);
+                            IReadOnlyList<AFValue> avlist = PIMDAHelper.StreamListGetEndOfStreamEvent(streamList, pointListFactory);
                             // Only non-null values are counted.
                             foreach (AFValue afval in avlist)
                             {

@@ -24,6 +24,11 @@ namespace OSIsoft.AF.PI
 
         internal override AFBasicSecurityRights StorageForBasicSecurityRights { get; set; }
 
+        // A collective is held by its PIServer, not by a collection keyed by name.
+        protected override void ValidateNameInParentCollection(string newName) { }
+
+        protected override void ChangeItemName(string oldName, string newName, bool force, bool inLoad) { }
+
         private string _uniqueID;
         private PICollectiveMembers _members;
         private OSIsoft.PI.Net.Collective _collective;

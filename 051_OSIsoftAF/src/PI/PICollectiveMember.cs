@@ -51,6 +51,16 @@ namespace OSIsoft.AF.PI
 		/// </summary>
 		internal override AFBasicSecurityRights StorageForBasicSecurityRights { get; set; }
 
+		protected override void ValidateNameInParentCollection(string newName)
+		{
+			ValidateName<PICollectiveMember>(ParentCollection<PICollectiveMembers>(), newName, "name");
+		}
+
+		protected override void ChangeItemName(string oldName, string newName, bool force, bool inLoad)
+		{
+			ParentCollection<PICollectiveMembers>()?.ChangeItemName(this, newName);
+		}
+
 		/// <summary>
 		/// Members are built by PICollectiveMembers.Add; the parent may be null, in which case
 		/// Collective stays unset and IsConnected reports false.

@@ -770,8 +770,8 @@ namespace OSIsoft.AF.PI
                 {
                     // Each server security mode converts implicitly to the public option type; a
                     // duplicate key would throw on Add.
-                    PIAuthenticationOption key = kvp.Key;
-                    PIConnectionResult value = kvp.Value;
+                    PIAuthenticationOption key = (PIAuthenticationOption)kvp.Key;
+                    PIConnectionResult value = ToPIConnectionResult(kvp.Value);
                     Reason.Add(key, value);
                 }
             }
@@ -792,6 +792,22 @@ namespace OSIsoft.AF.PI
             return new PIAuthenticationException(piServer, message, statusCode, reasonConverted, innerException: innerException);
         }
 
+        /// <summary>
+        /// The data archive's connection results and the public ones carry the same names but
+        /// different numbers, so they are matched by name.
+        /// </summary>
+        private static PIConnectionResult ToPIConnectionResult(ConnectionResult result)
+        {
+            switch (result)
+            {
+                case ConnectionResult.Success: return PIConnectionResult.Success;
+                case ConnectionResult.NotAllowed: return PIConnectionResult.NotAllowed;
+                case ConnectionResult.NotTried: return PIConnectionResult.NotTried;
+                case ConnectionResult.NotSupported: return PIConnectionResult.NotSupported;
+                default: return PIConnectionResult.Fail;
+            }
+        }
+
         private static void ConvertReason(IDictionary<PISecurityMode, ConnectionResult> reason, out Dictionary<PIAuthenticationOption, PIConnectionResult> reasonConverted, out string message)
         {
             reasonConverted = new Dictionary<PIAuthenticationOption, PIConnectionResult>();
@@ -808,8 +824,8 @@ namespace OSIsoft.AF.PI
                 sb.Append(message).Append(" ");
                 foreach (var kvp in reason)
                 {
-                    PIAuthenticationOption key = kvp.Key;
-                    PIConnectionResult value = kvp.Value;
+                    PIAuthenticationOption key = (PIAuthenticationOption)kvp.Key;
+                    PIConnectionResult value = ToPIConnectionResult(kvp.Value);
                     reasonConverted.Add(key, value);
 
                     sb.Append(key.ToString()).Append(" ");

@@ -623,7 +623,7 @@ namespace OSIsoft.AF.PI
 			catch (OSIsoft.PI.Net.PIException ex)
 			{
 				throw PIException.ConvertToPIException(Server, ex, null,
-																			PIIdentity.CurrentCultureFormat(Properties.Resources.ERR_PI_Object_Fail_Create, AFIdentity.PIIdentity, piId.Name),
+																			AFObject.CurrentCultureFormat(Properties.Resources.ERR_PI_Object_Fail_Create, AFIdentity.PIIdentity, piId.Name),
 																			true);
 			}
 		}
@@ -640,7 +640,7 @@ namespace OSIsoft.AF.PI
 			catch (OSIsoft.PI.Net.PIException ex)
 			{
 				throw PIException.ConvertToPIException(Server, ex, null,
-																			PIIdentity.CurrentCultureFormat(Properties.Resources.ERR_PI_Object_Fail_Edit, AFIdentity.PIIdentity, piId.Name),
+																			AFObject.CurrentCultureFormat(Properties.Resources.ERR_PI_Object_Fail_Edit, AFIdentity.PIIdentity, piId.Name),
 																			true);
 			}
 		}
@@ -656,7 +656,7 @@ namespace OSIsoft.AF.PI
 			catch (OSIsoft.PI.Net.PIException ex)
 			{
 				throw PIException.ConvertToPIException(Server, ex, null,
-																			PIIdentity.CurrentCultureFormat(Properties.Resources.ERR_PI_Object_Fail_Rename, AFIdentity.PIIdentity, oldName, newName),
+																			AFObject.CurrentCultureFormat(Properties.Resources.ERR_PI_Object_Fail_Rename, AFIdentity.PIIdentity, oldName, newName),
 																			true);
 			}
 		}
@@ -676,14 +676,14 @@ namespace OSIsoft.AF.PI
 				if(errorIfNotExistInPI) // if not requested don't throw
 				{
 					throw PIException.ConvertToPIException(Server, ex, null,
-																			PIIdentity.CurrentCultureFormat(Properties.Resources.ERR_PI_Object_Fail_Delete, AFIdentity.PIIdentity, idName),
+																			AFObject.CurrentCultureFormat(Properties.Resources.ERR_PI_Object_Fail_Delete, AFIdentity.PIIdentity, idName),
 																			true);
 				}
 			}
 			catch (OSIsoft.PI.Net.PIException ex)
 			{
 				throw PIException.ConvertToPIException(Server, ex, null,
-																			PIIdentity.CurrentCultureFormat(Properties.Resources.ERR_PI_Object_Fail_Delete, AFIdentity.PIIdentity, idName),
+																			AFObject.CurrentCultureFormat(Properties.Resources.ERR_PI_Object_Fail_Delete, AFIdentity.PIIdentity, idName),
 																			true);
 			}
 		}

@@ -34,6 +34,7 @@ namespace OSIsoft.AF.PI
             Server = piServer;
             ID = identity.ID;
             _name = identity.Name;
+            _serverName = identity.Name;
             _description = identity.Description;
             _isEnabled = identity.IsEnabled;
             _canDelete = identity.CanDelete;
@@ -390,6 +391,7 @@ namespace OSIsoft.AF.PI
             // Each assignment goes through the public setter, so any field that differs sets
             // IsDirty and queues a change event. An unchanged field does neither.
             piId.Name = identity.Name;
+            piId._serverName = identity.Name;
             piId.Description = identity.Description;
             piId.IsEnabled = identity.IsEnabled;
             piId.CanDelete = identity.CanDelete;
@@ -480,6 +482,35 @@ namespace OSIsoft.AF.PI
         }
 
         public bool IsDirty { get; private set; }
+
+        /// <summary>
+        /// The name the server knows this identity by, so a rename is sent as one.
+        /// </summary>
+        private string _serverName;
+
+        /// <summary>
+        /// Saves the identity on its server: a new identity is created there (and takes the
+        /// server's ID), a changed one is renamed and edited. Nothing happens when nothing changed.
+        /// </summary>
+        internal void CheckIn()
+        {
+            if (Server == null || IsDeleted || !(IsNew || IsDirty))
+                return;
+
+            if (IsNew)
+            {
+                ID = Server.Identities.CreateIdentity(this).ID;
+            }
+            else
+            {
+                string serverName = _serverName ?? Name;
+                if (!serverName.Equals(Name, StringComparison.Ordinal))
+                    Server.Identities.RenameIdentity(serverName, Name);
+                Server.Identities.EditIdentity(this);
+            }
+            _serverName = Name;
+            IsDirty = false;
+        }
 
         internal void AddChangedEventOnPIServer(AFChangeAction action, PIServer piServer, AFIdentity identity, Guid id, Guid parentID, object sender = null)
         {

@@ -173,18 +173,19 @@ namespace OSIsoft.AF.PI
         /// </summary>
         /// <param name="piServer">The server that the mapping exists, will be the owner of this identity mapping</param>
         /// <param name="identityMapping">The <see cref="Net.Mapping"/> to load from</param>
-        internal PIIdentityMapping(PIServer piServer, Net.Mapping identityMapping)
+        internal PIIdentityMapping(PIServer piServer, OSIsoft.PI.Net.Mapping identityMapping)
         {
             Server = piServer;
 
             ID = identityMapping.ID;
             _name = identityMapping.Name;
+            _serverName = identityMapping.Name;
             _identity = identityMapping.Identity;
             _description = identityMapping.Description;
             _isEnabled = identityMapping.IsEnabled;
             PrincipalName = identityMapping.PrincipalName;
             Principal = identityMapping.Principal;
-            IdentityMappingType = identityMapping.MappingType;
+            IdentityMappingType = (PIIdentityMappingType)identityMapping.MappingType;
 
             // A mapping loaded from the server starts clean even though the field writes above
             // bypass the property setters.
@@ -273,12 +274,13 @@ namespace OSIsoft.AF.PI
         internal static void UpdateIdentityMapping(Mapping idMap, ref PIIdentityMapping piIdMap)
         {
             piIdMap.Name = idMap.Name;
+            piIdMap._serverName = idMap.Name;
             piIdMap.Identity = idMap.Identity;
             piIdMap.Description = idMap.Description;
             piIdMap.IsEnabled = idMap.IsEnabled;
             piIdMap.PrincipalName = idMap.PrincipalName;
             piIdMap.Principal = idMap.Principal;
-            piIdMap.IdentityMappingType = idMap.MappingType;
+            piIdMap.IdentityMappingType = (PIIdentityMappingType)idMap.MappingType;
         }
         #endregion
 
@@ -366,6 +368,35 @@ namespace OSIsoft.AF.PI
         /// attribute modified since the last save.
         /// </summary>
         public bool IsDirty { get; private set; }
+
+        /// <summary>
+        /// The name the server knows this mapping by, so a rename is sent as one.
+        /// </summary>
+        private string _serverName;
+
+        /// <summary>
+        /// Saves the mapping on its server: a new mapping is created there (and takes the server's
+        /// ID), a changed one is renamed and edited. Nothing happens when nothing changed.
+        /// </summary>
+        internal void CheckIn()
+        {
+            if (Server == null || IsDeleted || !(IsNew || IsDirty))
+                return;
+
+            if (IsNew)
+            {
+                ID = Server.IdentityMappings.CreateMapping(this).ID;
+            }
+            else
+            {
+                string serverName = _serverName ?? Name;
+                if (!serverName.Equals(Name, StringComparison.Ordinal))
+                    Server.IdentityMappings.RenameMapping(serverName, Name);
+                Server.IdentityMappings.EditMapping(this);
+            }
+            _serverName = Name;
+            IsDirty = false;
+        }
 
         /// <summary>
         /// Adds an event to PIServer's EventQueue by using the queueAction when checkin and the checkoutAction when checkout.

@@ -338,7 +338,7 @@ namespace OSIsoft.AF.PI
         /// </summary>
         private void AutoConnect()
         {
-            Server.AutoConnect(autoConnectSDK: true, checkVersion: false);
+            Server.AutoConnect(true, false);
         }
 
         /// <summary>
@@ -410,7 +410,7 @@ namespace OSIsoft.AF.PI
             {
                 throw new ArgumentNullException("name");
             }
-            name = AFSupport.TrimString(toTrim: name);
+            name = AFSupport.TrimString(name);
 
             lock (_lock)
             {
@@ -447,7 +447,7 @@ namespace OSIsoft.AF.PI
                     catch (OSIsoft.PI.Net.PIException ex)
                     {
                         piIdMap = null;
-                        throw PIException.ConvertToPIException(server: Server, ex);
+                        throw PIException.ConvertToPIException(Server, ex);
                     }
                 }
                 // True is also returned when the server gave back a null mapping without throwing,
@@ -489,14 +489,14 @@ namespace OSIsoft.AF.PI
             try
             {
                 // get the list of IDMaps
-                foreach (var name in OSIsoft.PI.Net.Mapping.Search(server: this.Server.Channel, name: "*"))
+                foreach (var name in OSIsoft.PI.Net.Mapping.Search(this.Server.Channel, "*"))
                 {
                     // throw out the bad names
                     if (string.IsNullOrEmpty(name))
                     {
                         if (AFETWTrace.IsErrorEnabled)
                         {
-                            AFETWTrace.WriteWarning(message: AFSupport.FormatString(OSIsoft.AF.Properties.Resources.ERR_PIIdentityMapping_Name_Invalid));
+                            AFETWTrace.WriteWarning(AFSupport.FormatString(OSIsoft.AF.Properties.Resources.ERR_PIIdentityMapping_Name_Invalid));
                         }
                         continue;
                     }
@@ -508,7 +508,7 @@ namespace OSIsoft.AF.PI
             }
             catch (OSIsoft.PI.Net.PIException ex)
             {
-                throw PIException.ConvertToPIException(server: Server, ex);
+                throw PIException.ConvertToPIException(Server, ex);
             }
             return idMaps;
         }
@@ -561,7 +561,7 @@ namespace OSIsoft.AF.PI
             }
             catch (OSIsoft.PI.Net.PIException ex)
             {
-                throw PIException.ConvertToPIException(server: Server, ex);
+                throw PIException.ConvertToPIException(Server, ex);
             }
 
             return idMaps;
@@ -621,9 +621,9 @@ namespace OSIsoft.AF.PI
                     var filters = new List<OSIsoft.PI.Net.BulkSearchFilter>()
                     {
                         new OSIsoft.PI.Net.BulkSearchFilter(
-                            field: OSIsoft.PI.Net.FilterField.ID, 
-                            value: id, 
-                            operatorToApply: OSIsoft.PI.Net.PIRelationalOperator.EQ)
+                            attributeName: OSIsoft.PI.Net.FilterField.ID, 
+                            filter: id, 
+                            comparisonType: OSIsoft.PI.Net.PIRelationalOperator.EQ)
                     };
 
                     // The result is filtered by ID again so only an exact match is returned from
@@ -673,7 +673,7 @@ namespace OSIsoft.AF.PI
 
             try
             {
-                OSIsoft.PI.Net.Mapping.Create(Server.Channel, piIdMap.Name, piIdMap.Identity, piIdMap.Description, piIdMap.IdentityMappingType, piIdMap.PrincipalName, piIdMap.IsEnabled);
+                OSIsoft.PI.Net.Mapping.Create(Server.Channel, piIdMap.Name, piIdMap.Identity, piIdMap.Description, (OSIsoft.PI.Net.MappingType)piIdMap.IdentityMappingType, piIdMap.PrincipalName, piIdMap.IsEnabled);
                 // The server is read back after creation so the caller gets the values it
                 // assigned, such as the ID.
                 return OSIsoft.PI.Net.Mapping.Get(Server.Channel, piIdMap.Name);
@@ -769,16 +769,16 @@ namespace OSIsoft.AF.PI
             {
                 throw new ArgumentNullException("identity");
             }
-            name = AFSupport.TrimString(toTrim: name);
-            principalName = AFSupport.TrimString(toTrim: principalName);
-            identity = AFSupport.TrimString(toTrim: identity);
+            name = AFSupport.TrimString(name);
+            principalName = AFSupport.TrimString(principalName);
+            identity = AFSupport.TrimString(identity);
 
             // create PIIdentityMapping
             PIIdentityMapping piIdMap = new PIIdentityMapping(
                 name: name, 
                 principalName: principalName, 
                 identity: identity, 
-                identityMappingType: PIIdentityMappingType.Windows);
+                type: OSIsoft.PI.Net.PIIdentityMappingType.Windows);
                 
             // add it to the collection
             Add(item: piIdMap);

@@ -56,7 +56,7 @@ namespace OSIsoft.AF.PI
                 // A null event still becomes a signup-established event, using Refresh as the
                 // action and a null value.
                 AFDataPipeAction action = data?.Action ?? AFDataPipeAction.Refresh;
-                object value = data?.Value;
+                AFValue value = data?.Value;
 
                 data = new AFDataPipeSignupEstablishedEvent(action, value);
             }

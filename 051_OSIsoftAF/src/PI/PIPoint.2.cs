@@ -1039,6 +1039,25 @@ namespace OSIsoft.AF.PI
             // We do not support sets on cached attributes. No op.
         }
 
+        /// <summary>
+        /// Reads one of the attributes the stream itself holds (tag, pointtype, pointid, step,
+        /// future), with an unsaved rename winning over the stream's name.
+        /// </summary>
+        private object GetStreamAttributeValue(string name)
+        {
+            if (name.Equals("tag", StringComparison.OrdinalIgnoreCase))
+                return _isNameDirty ? _dirtyName : Stream.Name;
+            if (name.Equals("pointtype", StringComparison.OrdinalIgnoreCase))
+                return (PIPointType)(int)Stream.Type;
+            if (name.Equals(PIPoint.CSV_POINTID_COL, StringComparison.OrdinalIgnoreCase))
+                return Stream.ID;
+            if (name.Equals("step", StringComparison.OrdinalIgnoreCase))
+                return Stream.IsStep;
+            if (name.Equals("future", StringComparison.OrdinalIgnoreCase))
+                return Stream.IsFuture;
+            return null;
+        }
+
         private void SetStreamAttributeValue(string name, object value, Boolean setOnStream = false)
         {
             // Handle the updating of tag changes.

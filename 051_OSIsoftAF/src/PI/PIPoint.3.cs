@@ -605,7 +605,7 @@ namespace OSIsoft.AF.PI
           PIPointList.ProcessAFValuesForExactTime(retVal, times, exactOnly: false);
         }
 
-        retVal.SetPIPoint(this, postNotification: false);
+        retVal.SetPIPoint(this);
       }
       catch (System.Exception ex)
       {

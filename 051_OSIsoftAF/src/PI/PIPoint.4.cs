@@ -157,13 +157,13 @@ namespace OSIsoft.AF.PI
             PIServer.IntervalDefinitionsToSummaryArrays(intervalDefinitions, out summaryTimes, out intervals, out timestamps);
 
             AFSummaryTypesHelper summaryHelper = new AFSummaryTypesHelper(summaryType);
-            CalculationBasis calcMethod = calcBasis;
+            CalculationBasis calcMethod = (CalculationBasis)calcBasis;
             // A backward event-weighted calculation is chosen only for reversed time with more
             // than two boundary timestamps, so forward and single-interval requests keep the
             // caller's calculation basis.
             if (reverseTime && (calcBasis == AFCalculationBasis.EventWeighted) && timestamps.Count > 2)
             {
-                calcMethod = MDA.EventWeighted_Backward;
+                calcMethod = CalculationBasis.ReverseEventWeighted;
             }
 
             // Connect to the PI Server.
@@ -837,11 +837,11 @@ namespace OSIsoft.AF.PI
                 {
                     ProcessAFValueForExactTime(rtnVal, time, true);
                 }
-                else if (arcMode == ArchiveMode.Previous)
+                else if (arcMode == ArchiveMode.Before)
                 {
                     ProcessAFValueForExactTime(rtnVal, time, false);
                 }
-                else if (arcMode == ArchiveMode.None)
+                else if (arcMode == ArchiveMode.Interpolated)
                 {
                     // Set the timestamp to our AFTime (that we passed in), not the timestamp returned by the server.
                     rtnVal.Timestamp = time;
@@ -904,7 +904,7 @@ namespace OSIsoft.AF.PI
         /// </exception>
         public Task<AFValue> InterpolatedValueAsync(AFTime time, CancellationToken cancellationToken = default(CancellationToken))
         {
-            return GetValueAsync(time, PISystem.ArchiveModeInterpolated, false, cancellationToken);
+            return GetValueAsync(time, ArchiveMode.Interpolated, false, cancellationToken);
         }
 
         /// <summary>

@@ -922,27 +922,11 @@ namespace OSIsoft.AF.PI
 			{
                 cancellationToken.ThrowIfCancellationRequested();
 
-                // This helper call is synchronous and not awaited. The whole method runs on the
-                // caller's thread, and the token is checked only before and after it.
-                IDictionary<AFSummaryTypes, IReadOnlyCollection<AFValue>> summaryResults = PIMDAHelper.FilteredSummaries(this.Stream, intervalDefinitions, filterExpression, summaryType,
-                    calculationBasis, timeType, AFFilteredSummariesHelper.ConvertSampleType(sampleType), sampleInterval, GetEventFactory());
+                // The filtered summaries are computed by the synchronous call on a worker thread;
+                // it already ties the values to this point and orders them as requested.
+                summaries = await Task.Run(() => FilteredSummaries(intervalDefinitions, reverseTime, filterExpression, summaryType,
+                    calculationBasis, sampleType, sampleInterval, timeType), cancellationToken).ConfigureAwait(false);
                 cancellationToken.ThrowIfCancellationRequested();
-
-                summaries = new Dictionary<AFSummaryTypes,AFValues>();
-                foreach(KeyValuePair<AFSummaryTypes, IReadOnlyCollection<AFValue>> summaryResult in summaryResults)
-                {
-                    AFValues values = AFValueCollectionToAFValues(summaryResult.Value);
-                    values.SetPIPoint(this, (false));
-
-                    // Each summary collection is reversed on its own, so every key keeps the same
-                    // direction as the requested range.
-                    if (reverseTime)
-                        values.Reverse();
-
-                    // The indexer is used instead of Add, so a repeated key from the helper
-                    // replaces the earlier entry and does not throw.
-                    summaries[summaryResult.Key] = values;
-                }
 
                 return summaries;
 			}
@@ -973,12 +957,14 @@ namespace OSIsoft.AF.PI
                 if (summaryType == (AFSummaryTypes.All | summaryTypeToSearchFor))
                     NumberOfCalculationToBeRequested += 1;
 
-            Dictionary<AFSummaryTypes, IReadOnlyCollection<AFValue>> afSummaryResults = await PIMDAHelper.SummariesAsync(this.Stream, intervalDefinitions, summaryType, calcBasis, timeType, GetEventFactory()).ConfigureAwait(false);
+            // The synchronous call runs on a worker thread and already orders the values as
+            // requested; they are copied and tied to this point below.
+            IDictionary<AFSummaryTypes, AFValues> afSummaryResults = await Task.Run(() => SummariesDR(intervalDefinitions, reverseTime, summaryType, calcBasis, timeType, null), ct).ConfigureAwait(false);
             
             ct.ThrowIfCancellationRequested();
 
             summaries = new Dictionary<AFSummaryTypes,AFValues>();
-            foreach(KeyValuePair<AFSummaryTypes, IReadOnlyCollection<AFValue>> afSummaryResult in afSummaryResults)
+            foreach(KeyValuePair<AFSummaryTypes, AFValues> afSummaryResult in afSummaryResults)
             {
                 // A null or empty result for a summary type is left out of the dictionary, so
                 // callers must use TryGetValue or ContainsKey rather than assume every requested
@@ -990,8 +976,6 @@ namespace OSIsoft.AF.PI
                 foreach (AFValue value in afSummaryResult.Value)
                     values.Add(value);
                 values.SetPIPoint(this, (false));
-                if (reverseTime)
-                    values.Reverse();
                 summaries.Add(afSummaryResult.Key, values);
 
                 // The early stop applies only when the count above is nonzero. Once that many
@@ -1052,7 +1036,7 @@ namespace OSIsoft.AF.PI
             using (Events events = new Events(1))
             {
                 AFUpdateOption opt = AFUpdateOption.NoReplace;
-                events.Add(this.Stream.ID, dt, state, ConvertAFUpdateOption(opt));
+                events.Add(this.Stream.ID, dt, state, ConvertAFUpdateOption(opt), false, null);
                 try
                 {
                     UpdateValueInternalForSecurityCheck(events, opt);

@@ -608,21 +608,21 @@ namespace OSIsoft.AF.PI
             if (columns != null)
             {
                 columns.Add(new AFCsvColumn(
-                    required: false,
-                    headingPrefix: String.Empty,
-                    headingID: "Error",
-                    headingDescription: Properties.Resources.CSVCOL_DESC_ERRORS,
-                    valueType: typeof(Exception),
-                    matchType: typeof(String)
+                    false,
+                    String.Empty,
+                    "Error",
+                    Properties.Resources.CSVCOL_DESC_ERRORS,
+                    typeof(Exception),
+                    typeof(String)
                     ));
                 String renamePointParam = useLegacyColumns ? "newtag" : "NewName";
                 columns.Add(new AFCsvColumn(
-                    required:false,
-                    headingPrefix: String.Empty,
-                    headingID: renamePointParam,
-                    headingDescription: Properties.Resources.CSVCOL_DESC_NEWNAME,
-                    valueType: typeof(PIPoint),
-                    matchType: typeof(String)
+                    false,
+                    String.Empty,
+                    renamePointParam,
+                    Properties.Resources.CSVCOL_DESC_NEWNAME,
+                    typeof(PIPoint),
+                    typeof(String)
                     ));
                 // The column set is tagged as describing PIPoint rows, which is done after every
                 // column has been added.
@@ -639,21 +639,21 @@ namespace OSIsoft.AF.PI
             if (columns != null)
             {
                 columns.Add(new AFCsvColumn(
-                    required: true,
-                    headingPrefix: String.Empty,
-                    headingID: PIPoint.CSV_ALTERNATE_SELECT_COL,
-                    headingDescription: Properties.Resources.CSVCOL_DESC_SELECTED,
-                    valueType: typeof(AFObject),
-                    matchType: typeof(Boolean)
+                    true,
+                    String.Empty,
+                    PIPoint.CSV_ALTERNATE_SELECT_COL,
+                    Properties.Resources.CSVCOL_DESC_SELECTED,
+                    typeof(AFObject),
+                    typeof(Boolean)
                     ));
 
                 columns.Add(new AFCsvColumn(
-                    required: true,
-                    headingPrefix: String.Empty,
-                    headingID: "tag",
-                    headingDescription: Properties.Resources.CSVCOL_DESC_NAME,
-                    valueType: typeof(AFObject),
-                    matchType: typeof(String)
+                    true,
+                    String.Empty,
+                    "tag",
+                    Properties.Resources.CSVCOL_DESC_NAME,
+                    typeof(AFObject),
+                    typeof(String)
                     ));
             }
             return columns;
@@ -666,30 +666,30 @@ namespace OSIsoft.AF.PI
             if (columns != null)
             {
                 columns.Add(new AFCsvColumn(
-                    required: true,
-                    headingPrefix: String.Empty,
-                    headingID: PIPoint.CSV_SELECTED_COL,
-                    headingDescription: Properties.Resources.CSVCOL_DESC_SELECTED,
-                    valueType: typeof(AFObject),
-                    matchType: typeof(Boolean)
+                    true,
+                    String.Empty,
+                    PIPoint.CSV_SELECTED_COL,
+                    Properties.Resources.CSVCOL_DESC_SELECTED,
+                    typeof(AFObject),
+                    typeof(Boolean)
                     ));
 
                 columns.Add(new AFCsvColumn(
-                    required: true,
-                    headingPrefix: String.Empty,
-                    headingID: "Name",
-                    headingDescription: Properties.Resources.CSVCOL_DESC_NAME,
-                    valueType: typeof(AFObject),
-                    matchType: typeof(String)
+                    true,
+                    String.Empty,
+                    "Name",
+                    Properties.Resources.CSVCOL_DESC_NAME,
+                    typeof(AFObject),
+                    typeof(String)
                     ));
 
                 columns.Add(new AFCsvColumn(
-                    required: true,
-                    headingPrefix: String.Empty,
-                    headingID: PIPoint.CSV_IDENTITY_COL,
-                    headingDescription: Properties.Resources.CSVCOL_DESC_IDENTITY,
-                    valueType: typeof(AFObject),
-                    matchType: typeof(AFIdentity)
+                    true,
+                    String.Empty,
+                    PIPoint.CSV_IDENTITY_COL,
+                    Properties.Resources.CSVCOL_DESC_IDENTITY,
+                    typeof(AFObject),
+                    typeof(AFIdentity)
                     ));
             }
             return columns;

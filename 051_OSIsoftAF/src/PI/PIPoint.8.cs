@@ -610,7 +610,7 @@ namespace OSIsoft.AF.PI
             }
         }
 
-        private class PIPointAttributeValues
+        internal class PIPointAttributeValues
         {
             public Dictionary<string, int> NameValueMappings { get; set; }
             public object[] AttributeValues { get; set; }

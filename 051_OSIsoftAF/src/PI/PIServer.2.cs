@@ -507,7 +507,7 @@ namespace OSIsoft.AF.PI
 			try
 			{
 
-				IList<PIStatistic<ArchiveStatistic>> list = ArchiveStatistics.Get(this.Channel);
+				IEnumerable<PIStatistic<ArchiveStatistic>> list = ArchiveStatistics.Get(this.Channel);
 
 				foreach (var stat in list)
 				{
@@ -555,7 +555,7 @@ namespace OSIsoft.AF.PI
 			try
 			{
 				var v = new Server(this.Channel);
-				return v.Block(subsystem, this.Channel.OperationTimeout);
+				return v.Block((Subsystem)subsystem, this.Channel.OperationTimeout);
 			}
 			catch (Exception ex)
 			{
@@ -770,7 +770,7 @@ namespace OSIsoft.AF.PI
 			}
 		}
 
-		internal override void AddSubObjectChangedEvent(AFChangeAction action, AFIdentity identity, Guid id, Guid parentID, bool setDirty)
+		internal override void AddSubObjectChangedEvent(AFChangeAction action, AFIdentity identity, Guid id, Guid parentID, bool setDirty = false)
 		{
 			if (!EventsEnabled) return;
 			if (_changed == null) return;
@@ -922,7 +922,7 @@ namespace OSIsoft.AF.PI
 					throw new InvalidOperationException(Resources.ERR_SubscriptionsCannotBeModifiedWhileChangesAreProcessed);
 
 				LazyCollection.Get(ref _pointChangesObservers);
-				_pointChangesObservers[unsubscriber] = new WeakReference<IObserver<ServerPointChanges>>(changesObserver);
+				_pointChangesObservers[unsubscriber] = new System.WeakReference<IObserver<ServerPointChanges>>(changesObserver);
 			}
 			return unsubscriber;
 		}

@@ -37,7 +37,7 @@ namespace OSIsoft.AF.PI
 				// receive the item's name.
 				dictionary.TryGetValue(nameHeader, out str);
 			}
-			reader = base.GetImportCancelNextEventArg(importInfo, afIdentity, str);
+			reader = GetImportCancelNextEventArg(importInfo, afIdentity, str);
 			if (reader)
 			{
 				return reader;
@@ -132,7 +132,7 @@ namespace OSIsoft.AF.PI
 				}
 				else
 				{
-					reader = base.HandleImportException(importInfo, obj, importInfo.ReaderCurrentLineNumber, exception);
+					reader = HandleImportException(importInfo, obj, importInfo.ReaderCurrentLineNumber, exception);
 				}
 			}
 			return reader;
@@ -300,7 +300,7 @@ namespace OSIsoft.AF.PI
 					this.Server = new OSIsoft.PI.Net.Server(this._channel);
 				}
 				this.Collective.UpdateRoleConnected(this._channel);
-				base.AddConnectChanged();
+				this.AddConnectChanged();
 			}
 			catch (Exception exception)
 			{
@@ -331,7 +331,7 @@ namespace OSIsoft.AF.PI
 					// or running out of retries, is recorded and rethrown at once.
 					if (num > numRetries || !pIConnectionException.IsSecurityException)
 					{
-						base.AddConnectFailed(pIConnectionException, numRetries == 0);
+						this.AddConnectFailed(pIConnectionException, numRetries == 0);
 						throw;
 					}
 					credential = AFPromptForCredential.ShowDialog(owner, this, ref authenticationMode, true, true, true);
@@ -451,11 +451,11 @@ namespace OSIsoft.AF.PI
 
 		internal void CheckConnectingAsSameUser()
 		{
-			PIServers parentPIServersCollection;
+			PIServersGlobal parentPIServersCollection;
 			if (AFGlobalSettings.CheckConnectAsDifferentUser)
 			{
 				string currentUserId = AFSupport.CurrentUserId;
-				PIServers parentPIServersCollection1 = this.ParentPIServersCollection;
+				PIServersGlobal parentPIServersCollection1 = this.ParentPIServersCollection;
 				if (parentPIServersCollection1 != null && parentPIServersCollection1.ParentCollection != null)
 				{
 					parentPIServersCollection = this.ParentPIServersCollection;
@@ -520,7 +520,7 @@ namespace OSIsoft.AF.PI
 					bool flag3 = num > numRetries;
 					if (!flag3)
 					{
-						PIAuthenticationOption pIAuthenticationOption = (authenticationMode == PIAuthenticationMode.WindowsAuthentication ? PIAuthenticationOption.TryPIKerberos : PIAuthenticationOption.TryPIBasic);
+						PIAuthenticationOption pIAuthenticationOption = (authenticationMode == PIAuthenticationMode.WindowsAuthentication ? PIAuthenticationOption.Windows : PIAuthenticationOption.Trust);
 						PIConnectionResult pIConnectionResult;
 						if (pIAuthenticationException.Reason.TryGetValue(pIAuthenticationOption, out pIConnectionResult) && (pIConnectionResult == PIConnectionResult.NotSupported || pIConnectionResult == PIConnectionResult.NotAllowed))
 						{
@@ -557,7 +557,7 @@ namespace OSIsoft.AF.PI
 					}
 					if (flag3)
 					{
-						base.AddConnectFailed(pIAuthenticationException, numRetries == 0);
+						this.AddConnectFailed(pIAuthenticationException, numRetries == 0);
 						throw;
 					}
 					else
@@ -628,7 +628,7 @@ namespace OSIsoft.AF.PI
 					this.Collective.IsDirectConnect = true;
 				}
 				this.UpdateRoleConnected(this._channel);
-				base.AddConnectChanged();
+				this.AddConnectChanged();
 			}
 			catch (Exception exception)
 			{
@@ -763,7 +763,7 @@ namespace OSIsoft.AF.PI
 				}
 				if (flag)
 				{
-					base.AddConnectChanged();
+					this.AddConnectChanged();
 				}
 			}
 			catch (Exception exception)

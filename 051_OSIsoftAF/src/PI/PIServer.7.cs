@@ -184,7 +184,7 @@ namespace OSIsoft.AF.PI
 
         internal AFValues CalculateAtRecordedValues(String expression, AFTimeRange timeRange)
         {
-            AutoConnect(allowUdt: true, asynchronous: false);
+            AutoConnect(true, false);
 
             try
             {
@@ -201,7 +201,7 @@ namespace OSIsoft.AF.PI
 
         internal AFValues CalculateAtIntervals(String expression, AFTimeRange timeRange, AFTimeSpan sampleInterval)
         {
-            AutoConnect(allowUdt: true, asynchronous: false);
+            AutoConnect(true, false);
 
             try
             {
@@ -256,7 +256,7 @@ namespace OSIsoft.AF.PI
 
         internal AFValues CalculateAtTimes(String expression, IList<AFTime> times)
         {
-            AutoConnect(allowUdt: true, asynchronous: false);
+            AutoConnect(true, false);
             try
             {
                 // The list is copied into DateTime values so it can be passed to the server call
@@ -280,7 +280,7 @@ namespace OSIsoft.AF.PI
 
         internal IDictionary<AFSummaryTypes, AFValues> CalculateSummaries(String expression, AFTimeRange timeRange, AFTimeSpan summaryDuration, AFSummaryTypes summaryType, AFCalculationBasis calcBasis, AFSampleType sampleType, AFTimeSpan sampleInterval, AFTimestampCalculation timeType)
         {
-            AutoConnect(allowUdt: true, asynchronous: false);
+            AutoConnect(true, false);
 
             var reverseOrder = timeRange.StartTime > timeRange.EndTime;
 
@@ -291,7 +291,7 @@ namespace OSIsoft.AF.PI
             IntervalDefinitionsToSummaryArrays(summaryDuration.GetEvenTimeIntervalDefinitions(timeRange), out intervalTimes, out numIntervals, out resultTimes);
             var summariesHelper = new AFSummaryTypesHelper(summaryType);
 
-            CalculationBasis piCalcBasis = calcBasis;
+            CalculationBasis piCalcBasis = (CalculationBasis)calcBasis;
             // A reversed range with more than one interval switches event weighting to the
             // discrete variant. Count > 2 in resultTimes means at least two intervals.
             if (reverseOrder && calcBasis == AFCalculationBasis.EventWeighted && resultTimes.Count > 2)
@@ -345,7 +345,7 @@ namespace OSIsoft.AF.PI
 
         internal AFValues CalculatePercentTrue(String expression, AFTimeRange timeRange, AFTimeSpan calculationInterval, AFTimeSpan MinSampleInterval, AFTimestampCalculation timeType, out AFValues PercentGoodResult)
         {
-            AutoConnect(allowUdt: true, asynchronous: false);
+            AutoConnect(true, false);
 
             try
             {
@@ -806,6 +806,17 @@ namespace OSIsoft.AF.PI
             return results;
         }
 
+
+        /// <summary>
+        /// Turns a status that the data archive reports for one item into the exception that the
+        /// library hands on for it, with the server's name and retry flag as for thrown errors.
+        /// </summary>
+        internal static Exception ConvertPIStatusToException(PIServer piServer, PIStatus status)
+        {
+            if (status == null)
+                return null;
+            return PIException.ConvertToPIException(piServer, status.ToException());
+        }
 
         /// <summary>
         /// Builds the arrays for a summary call from even interval definitions. IntervalTimes gets

@@ -38,12 +38,12 @@ namespace OSIsoft.AF.PI
                 // Each branch here is the inverse of a branch in ConvertArchiveMode, so these five
                 // modes round-trip unchanged.
                 case AFRetrievalMode.Auto: return ArchiveMode.Auto;
-                case AFRetrievalMode.After: return ArchiveMode.Next;
-                case AFRetrievalMode.AtOrAfter: return ArchiveMode.Interpolated;
-                case AFRetrievalMode.AtOrBefore: return ArchiveMode.Previous;
-                case AFRetrievalMode.Before: return ArchiveMode.Last;
+                case AFRetrievalMode.After: return ArchiveMode.Next;            // 3
+                case AFRetrievalMode.AtOrAfter: return ArchiveMode.After;       // 1
+                case AFRetrievalMode.AtOrBefore: return ArchiveMode.Before;     // -1
+                case AFRetrievalMode.Before: return ArchiveMode.Previous;       // -3
                 // Any unlisted AFRetrievalMode value is read as AtOrBefore.
-                default: return ArchiveMode.Previous;
+                default: return ArchiveMode.Before;
             }
         }
 
@@ -51,14 +51,13 @@ namespace OSIsoft.AF.PI
         {
             switch (afmode)
             {
-                case ArchiveMode.Last: return AFRetrievalMode.Before;          // -3
+                case ArchiveMode.Previous: return AFRetrievalMode.Before;      // -3
                 case ArchiveMode.Auto: return AFRetrievalMode.Auto;            // -2
-                case ArchiveMode.Previous: return AFRetrievalMode.AtOrBefore;  // -1
-                // None and ExactTime both become AtOrBefore, so converting back gives Previous,
-                // not the original mode.
-                case ArchiveMode.None: return AFRetrievalMode.AtOrBefore;      // 0
-                case ArchiveMode.Interpolated: return AFRetrievalMode.AtOrAfter; // 1
-                case ArchiveMode.ExactTime: return AFRetrievalMode.AtOrBefore; // 2
+                case ArchiveMode.Before: return AFRetrievalMode.AtOrBefore;    // -1
+                // Interpolated becomes AtOrBefore, so converting back gives Before, not the
+                // original mode.
+                case ArchiveMode.Interpolated: return AFRetrievalMode.AtOrBefore; // 0
+                case ArchiveMode.After: return AFRetrievalMode.AtOrAfter;      // 1
                 case ArchiveMode.Next: return AFRetrievalMode.After;           // 3
                 default: return AFRetrievalMode.AtOrBefore;
             }

@@ -57,7 +57,7 @@ namespace OSIsoft.AF.PI
         private Dictionary<string, string> _identityMappingPropNamesToDescriptions;
         private PointCache _pointCache;
         private bool _isPointCacheInitializing;
-        private Dictionary<Unsubscriber, WeakReference<IObserver<ServerPointChanges>>> _pointChangesObservers;
+        private Dictionary<Unsubscriber, System.WeakReference<IObserver<ServerPointChanges>>> _pointChangesObservers;
         private bool _isPointChangesInProgress;
         private PIPointClasses _piPointClasses;
         private PIStateSets _piStateSets;
@@ -108,7 +108,7 @@ namespace OSIsoft.AF.PI
                     PIServer clashingServer = ParentPIServersCollection[name];
                     if (clashingServer != null)
                     {
-                        ParentPIServersCollection.RemoveItem(clashingServer, unloadChildren: true, reportChange: true);
+                        ParentPIServersCollection.RemoveItem(clashingServer, raiseEvents: true);
                     }
                 }
                 SetMyName(name, true, false, true);
@@ -827,7 +827,7 @@ namespace OSIsoft.AF.PI
         /// <summary>Connect to the PI server.</summary>
         public void Connect(bool force = false)
         {
-            AutoConnect(autoPrompt: false, forceReconnect: force);
+            AutoConnect(true, force);
         }
 
         /// <summary>Connect to the PI server.</summary>
@@ -1204,7 +1204,7 @@ namespace OSIsoft.AF.PI
         {
             return CreateOrUpdatePIPoints(definitions, (ClientChannel chan, IDictionary<string, IDictionary<StreamAttributeIdentifier, object>> defs, out StreamOperationStatus stats) =>
             {
-                StreamList strmList = PIMDAHelper.StreamUpdateStreamAttributes(chan, defs, out stats);
+                StreamList strmList = PIMDAHelper.EditStreams(chan, defs, out stats);
                 return strmList;
             }, true);
         }

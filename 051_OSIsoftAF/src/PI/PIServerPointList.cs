@@ -920,7 +920,7 @@ namespace OSIsoft.AF.PI
 
 			// Unlike the other bulk checks, this one passes bFunctionAlreadySupportsSingleStream
 			// as true.
-			if (!Server.SupportsBulkRPC(bFunctionAlreadySupportsSingleStream: true))
+			if (!Server.SupportsBulkRPC(isSummariesCall: true))
 			{
 				return IterativeFilteredSummaries(intervalDefinitions, reverseTime, filterExpression, summaryType, calcBasis, sampleType, sampleInterval, timeType);
 			}
@@ -931,7 +931,7 @@ namespace OSIsoft.AF.PI
 			PIServer.IntervalDefinitionsToSummaryArrays(intervalDefinitions, out startTimesForStreams, out numberOfIntervalsForStreams, out endTimesForStreams);
 
 			AFSummaryTypesHelper summaryTypesHelper = new AFSummaryTypesHelper(summaryType);
-			OSIsoft.PI.Net.CalculationBasis piBasis = calcBasis;
+			OSIsoft.PI.Net.CalculationBasis piBasis = (OSIsoft.PI.Net.CalculationBasis)calcBasis;
 			BulkQueryConfiguration bulkPagingConfig = pagingConfig.ToBulkQueryConfig();
 
 			// PI is very picky when calculating inclusive summaries in reverse for event weighted basis.
@@ -980,7 +980,7 @@ namespace OSIsoft.AF.PI
 				throw;
 			}
 
-			return new PISummariesPage(query, _pointList, summaryTypesHelper, endTimesForStreams, isAutoTimestampCalculation: (timeType == AFTimestampCalculation.Auto), isReversed: reverseTime, pagingConfig: pagingConfig);
+			return new PISummariesPage(query, _pointList, summaryTypesHelper, endTimesForStreams, bAutoTime: (timeType == AFTimestampCalculation.Auto), reverseTime: reverseTime, config: pagingConfig);
 		}
 
 		IList<IDictionary<AFSummaryTypes, AFValues>> IterativeFilteredSummaries(IList<AFTimeIntervalDefinition> intervalDefinitions, bool reverseTime, string filterExpression, AFSummaryTypes summaryType, AFCalculationBasis calcBasis, AFSampleType sampleType, AFTimeSpan sampleInterval, AFTimestampCalculation timeType)
@@ -1041,7 +1041,7 @@ namespace OSIsoft.AF.PI
 				throw new ObjectDisposedException(GetType().Name);
 			}
 
-			if (!Server.SupportsBulkRPC(bFunctionAlreadySupportsSingleStream: true))
+			if (!Server.SupportsBulkRPC(isSummariesCall: true))
 			{
 				return IterativeSummaries(intervalDefinitions, reverseTime, summaryType, calcBasis, timeType);
 			}
@@ -1052,7 +1052,7 @@ namespace OSIsoft.AF.PI
 			PIServer.IntervalDefinitionsToSummaryArrays(intervalDefinitions, out startTimesForStreams, out numberOfIntervalsForStreams, out endTimesForStreams);
 
 			AFSummaryTypesHelper summaryTypesHelper = new AFSummaryTypesHelper(summaryType);
-			OSIsoft.PI.Net.CalculationBasis piBasis = calcBasis;
+			OSIsoft.PI.Net.CalculationBasis piBasis = (OSIsoft.PI.Net.CalculationBasis)calcBasis;
 			BulkQueryConfiguration bulkPagingConfig = pagingConfig.ToBulkQueryConfig();
 
 			// PI is very picky when calculating inclusive summaries in reverse for event weighted basis.
@@ -1080,7 +1080,7 @@ namespace OSIsoft.AF.PI
 				throw;
 			}
 
-			return new PISummariesPage(query, _pointList, summaryTypesHelper, endTimesForStreams, isAutoTimestampCalculation: (timeType == AFTimestampCalculation.Auto), isReversed: reverseTime, pagingConfig: pagingConfig);
+			return new PISummariesPage(query, _pointList, summaryTypesHelper, endTimesForStreams, bAutoTime: (timeType == AFTimestampCalculation.Auto), reverseTime: reverseTime, config: pagingConfig);
 		}
 
 		IList<IDictionary<AFSummaryTypes, AFValues>> IterativeSummaries(IList<AFTimeIntervalDefinition> intervalDefinitions, bool reverseTime, AFSummaryTypes summaryType, AFCalculationBasis calcBasis, AFTimestampCalculation timeType)

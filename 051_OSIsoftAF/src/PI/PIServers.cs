@@ -391,7 +391,7 @@ namespace OSIsoft.AF.PI
                 if (PIServersGlobal.PIDirectoryProvider != null)
                 {
                     foreach (PISecurityMode option in PIServersGlobal.PIDirectoryProvider.SecurityModes)
-                        tempList.Add(option);
+                        tempList.Add((PIAuthenticationOption)option);
 
                     // The login prompt flag is reported as AllowExplicit and is always added after
                     // the security modes, matching how the setter splits it back out.
@@ -426,7 +426,7 @@ namespace OSIsoft.AF.PI
                             if (i == PIAuthenticationOption.AllowExplicit)
                                 userAllowed = true;
                             else
-                                options.Add(i);
+                                options.Add((PISecurityMode)i);
                         }
                     }
 

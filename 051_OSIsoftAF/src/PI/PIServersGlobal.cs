@@ -959,7 +959,7 @@ namespace OSIsoft.AF.PI
 			foreach (var authenticationOption in PIServers.AuthenticationOptions)
 			{
 				if (authenticationOption != PIAuthenticationOption.AllowExplicit)
-					securityModes.Add(authenticationOption);
+					securityModes.Add((PISecurityMode)authenticationOption);
 			}
 			return securityModes;
 		}
@@ -1309,6 +1309,48 @@ namespace OSIsoft.AF.PI
 			{
 				_eventQueue.RaiseEventItems(eventsInit);
 			}
+		}
+
+		/// <summary>
+		/// Works out which server a directory connection stands for: its name (host), the
+		/// directory's server ID (broker) and the role of the member it reaches. The ID is the
+		/// server ID when the directory knows one; otherwise a server already loaded under that
+		/// name keeps its ID, and a new one gets a new ID.
+		/// </summary>
+		private ServiceEntity DetermineID(DomainTable domainTable, ConnectionEntity connection, out Guid id, out string broker, out string host, out RoleEntity role)
+		{
+			ServiceEntity service = connection.GetService(domainTable);
+			host = connection.Name;
+			broker = connection.ServiceUid ?? string.Empty;
+
+			role = service?.CurrentRole;
+			if (role == null && service != null)
+			{
+				foreach (RoleEntity candidate in service.Roles.Values)
+				{
+					if (candidate?.Host != null && string.Equals(candidate.Host.Path, connection.ServerPath, StringComparison.OrdinalIgnoreCase))
+					{
+						role = candidate;
+						break;
+					}
+				}
+			}
+
+			PIServer existing;
+			if (!string.IsNullOrEmpty(broker) && PIServer.TryConvertToServerID(broker, out id))
+			{
+				if (!_idCollection.TryGetValue(id, out existing) && _nameCollection.TryGetValue(host, out existing))
+					id = existing.ID;
+			}
+			else if (_nameCollection.TryGetValue(host, out existing))
+			{
+				id = existing.ID;
+			}
+			else
+			{
+				id = OSIsoft.AF.Support.AFGuid.NewGuid(AFIdentity.PIServer);
+			}
+			return service;
 		}
 
 		private PIServer FindServer(DomainTable domainTable, ConnectionEntity connection)

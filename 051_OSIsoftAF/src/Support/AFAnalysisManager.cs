@@ -34,7 +34,7 @@ namespace OSIsoft.AF.Support
             bool templateIsNew = template.AFTransactable.IsNewInSandbox;
             foreach (AFAnalysis analysis in matchingAnalyses)
             {
-                if (template.Equals(analysis.GetTemplate(throwTransitiveReferenceException: true)))
+                if (template.Equals(analysis.GetTemplate(true)))
                 {
                     // A kept analysis falls to the else branch, which still flags its target
                     // element.
@@ -111,7 +111,7 @@ namespace OSIsoft.AF.Support
             }
             foreach (AFAnalysis a in matchingAnalyses)
             {
-                if (template.Equals(a.GetTemplate(throwTransitiveReferenceException: true)))
+                if (template.Equals(a.GetTemplate(true)))
                 {
                     // Queues the analysis for refresh and raises a Refresh event, without deleting
                     // it.

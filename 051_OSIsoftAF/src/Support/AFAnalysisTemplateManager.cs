@@ -34,7 +34,7 @@ namespace OSIsoft.AF.Support
             {
                 // The target may need an ad hoc search to resolve, which is why the match is done
                 // outside the lock.
-                if (template.Equals(syna.GetTarget(runAdHocSearchIfNotLoaded: true)))
+                if (template.Equals(syna.GetTarget(true)))
                 {
                     // Analyses built from this template are deleted first, so they are processed
                     // while the template is still registered.

@@ -1824,7 +1824,7 @@ namespace OSIsoft.AF
         /// <summary>
         /// Hands on what was found: the first item, and with returnFoundItems all of them.
         /// </summary>
-        internal static AFObject AddFoundItems(IList<T> items, bool returnFoundItems, out IList<AFObject> foundItems)
+        internal static T AddFoundItems(IList<T> items, bool returnFoundItems, out IList<AFObject> foundItems)
         {
             foundItems = null;
             if (items == null || items.Count == 0)

@@ -70,7 +70,7 @@ namespace OSIsoft.AF.Support
                 // derive from derivedTemplate, counting its base, and must not be of
                 // excludeTemplate.
                 if (derivedTemplate == null ||
-                    (e.IsTypeOf(derivedTemplate, includeBase: true) && !e.IsTypeOf(excludeTemplate)))
+                    (e.IsTypeOf(derivedTemplate) && !e.IsTypeOf(excludeTemplate)))
                 {
                     e.UpdateAutoCreatedObjects(templateChanges, isBulkUpdate, true, raiseEvents);
                 }

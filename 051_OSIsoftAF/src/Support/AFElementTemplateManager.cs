@@ -35,7 +35,7 @@ namespace OSIsoft.AF.Support
                 // A notification template without an analysis template gives null, and the Equals
                 // check below is then false.
                 AFAnalysisTemplate analysisTemplate = syna.GetAnalysisTemplate(false, true);
-                if (template.Equals(analysisTemplate?.GetTarget(runAdHocSearchIfNotLoaded: true)))
+                if (template.Equals(analysisTemplate?.GetTarget(true)))
                 {
                     syna.IsDeleted = true;
                     syna.SetDirty(null, false, false);

@@ -992,7 +992,7 @@ namespace OSIsoft.AF.Support
         /// null each get their own branch. In CSV, null values and values whose type cannot be
         /// persisted write nothing, while XML still writes an empty element.
         /// </summary>
-        public void WriteElementValue(string valueColName, string typeColName, object value, AFObject relativeFrom, bool markAsDefaultValue)
+        public void WriteElementValue(string valueColName, string typeColName, object value, AFObject relativeFrom, bool markAsDefaultValue = false)
         {
             AFAttribute attr = relativeFrom as AFAttribute;
             AFAttributeTemplate attrTemplate = relativeFrom as AFAttributeTemplate;

@@ -353,19 +353,19 @@ namespace OSIsoft.AF.Support
                             case AFIdentity.Analysis:
                                 // For analyses, a target that is not an element becomes null and
                                 // so never matches.
-                                iTarget = ((AFAnalysis)obj).GetTarget(getMostRecent: true) as AFElement;
+                                iTarget = ((AFAnalysis)obj).GetTarget(true) as AFElement;
                                 break;
 
                             case AFIdentity.NotificationRule:
-                                iTarget = ((AFNotificationRule)obj).GetTarget(getMostRecent: true);
+                                iTarget = ((AFNotificationRule)obj).GetTarget(true);
                                 break;
 
                             case AFIdentity.AnalysisTemplate:
-                                iTarget = ((AFAnalysisTemplate)obj).GetTarget(getMostRecent: true);
+                                iTarget = ((AFAnalysisTemplate)obj).GetTarget(true);
                                 break;
 
                             case AFIdentity.NotificationRuleTemplate:
-                                iTarget = ((AFNotificationRuleTemplate)obj).GetTarget(getMostRecent: true);
+                                iTarget = ((AFNotificationRuleTemplate)obj).GetTarget(true);
                                 break;
                         }
 
@@ -413,9 +413,9 @@ namespace OSIsoft.AF.Support
                         // Only analyses created automatically, still new and not deleted, and
                         // built from this exact template are taken. Their element is taken only
                         // when it has analyses created.
-                        if (obj is AFAnalysis { AutoCreated: true, IsDeleted: false, IsNew: true } analysis && template.Equals(analysis.GetTemplate(getMostRecent: true)))
+                        if (obj is AFAnalysis { AutoCreated: true, IsDeleted: false, IsNew: true } analysis && template.Equals(analysis.GetTemplate(true)))
                         {
-                            AFElement? element = analysis.GetTarget(getMostRecent: true) as AFElement;
+                            AFElement? element = analysis.GetTarget(true) as AFElement;
                             if (element != null)
                             {
                                 if (element.AnalysesCreated)
@@ -435,9 +435,9 @@ namespace OSIsoft.AF.Support
                         {
                             // The same rule is applied to notification rules, keyed on
                             // NotificationRulesCreated.
-                            if (obj is AFNotificationRule { AutoCreated: true, IsDeleted: false, IsNew: true } rule && template.Equals(rule.GetTemplate(getMostRecent: true)))
+                            if (obj is AFNotificationRule { AutoCreated: true, IsDeleted: false, IsNew: true } rule && template.Equals(rule.GetTemplate(true)))
                             {
-                                AFElement? element = rule.GetTarget(getMostRecent: true);
+                                AFElement? element = rule.GetTarget(true);
                                 if (element != null)
                                 {
                                     if (element.NotificationRulesCreated)
@@ -484,7 +484,7 @@ namespace OSIsoft.AF.Support
                         {
                             if (obj is AFAnalysis { IsNew: true, AutoCreated: true, IsDeleted: false } analysis && database.Equals(analysis.MyDatabase))
                             {
-                                AFElement? element = analysis.GetTarget(getMostRecent: true) as AFElement;
+                                AFElement? element = analysis.GetTarget(true) as AFElement;
                                 if (element != null && element.AnalysesCreated)
                                 {
                                     // The HashSet already ignores duplicates, so each element ID
@@ -501,7 +501,7 @@ namespace OSIsoft.AF.Support
                         {
                             if (obj is AFNotificationRule { IsNew: true, AutoCreated: true, IsDeleted: false } rule && database.Equals(rule.MyDatabase))
                             {
-                                AFElement? element = rule.GetTarget(getMostRecent: true) as AFElement;
+                                AFElement? element = rule.GetTarget(true) as AFElement;
                                 if (element != null && element.NotificationRulesCreated)
                                 {
                                     if (!guids.Contains(element.ID))
@@ -769,7 +769,7 @@ namespace OSIsoft.AF.Support
 
                 foreach (dcCheckOutInfo info in _checkOutInfoList)
                 {
-                    if (mode == AFCheckedOutMode.AllCheckedOutObjects ||
+                    if (mode == AFCheckedOutMode.AllObjects ||
                         (mode == AFCheckedOutMode.ObjectsCheckedOutToMe && info.IsCheckedOutToMe) ||
                         (mode == AFCheckedOutMode.ObjectsCheckedOutThisSession && info.IsCheckedOutThisSession) ||
                         (mode == AFCheckedOutMode.ObjectsCheckedOutThisThread && info.CheckedOutThreadId == managedThreadId))
@@ -1257,7 +1257,7 @@ namespace OSIsoft.AF.Support
 
                         // Only mark as checked out to me if this version is the one that I have checked out.
                         var isCheckedOutToMe = ((info.VersionID == Guid.Empty) || (info.VersionID == version)) && info.IsCheckedOutToMe;
-                        altObj.SetCheckOutInfo(isCheckedOut: true, info.CheckedOutClientOnly, isCheckedOutToMe, info.IsCheckedOutThisSession,
+                        altObj.SetCheckOutInfo(true, info.CheckedOutClientOnly, isCheckedOutToMe, info.IsCheckedOutThisSession,
                             info.CheckedOutThreadId, info.CheckOutUserName, info.CheckOutMachineName, info.CheckOutDate, info.RevisionNumber);
                     }
                 }

@@ -29,7 +29,7 @@ namespace OSIsoft.AF.Support
             bool templateIsNew = template.AFTransactable.IsNewInSandbox;
             foreach (AFNotificationRule notificationRule in matchingNotificationRules)
             {
-                if (template.Equals(notificationRule.GetTemplate(throwTransitiveReferenceException: true)))
+                if (template.Equals(notificationRule.GetTemplate(true)))
                 {
                     if (!templateIsNew || notificationRule.AFTransactable.IsNewInSandbox)
                     {
@@ -103,7 +103,7 @@ namespace OSIsoft.AF.Support
             }
             foreach (AFNotificationRule n in matchingNotifications)
             {
-                if (template.Equals(n.GetTemplate(throwTransitiveReferenceException: true)))
+                if (template.Equals(n.GetTemplate(true)))
                 {
                     Manager.AddRefreshTransactableItem(n);
                     n.AddChangedEvent(AFChangeAction.Refresh);

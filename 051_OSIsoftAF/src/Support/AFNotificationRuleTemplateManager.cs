@@ -51,7 +51,7 @@ namespace OSIsoft.AF.Support
 
             foreach (AFNotificationRuleTemplate syna in matchingTemplates)
             {
-                if (template.Equals(syna.GetTarget(runAdHocSearchIfNotLoaded: true)))
+                if (template.Equals(syna.GetTarget(true)))
                 {
                     // Notification rules from this template are deleted first, while the template
                     // is still registered.

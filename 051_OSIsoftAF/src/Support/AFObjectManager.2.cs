@@ -1153,11 +1153,11 @@ namespace OSIsoft.AF.Support
             }
             if (systemsItems != null)
             {
-               PISystem.ProcessSystemChanges(AFProcessChangesList.ProcessMode.ApplyChanges, AFCheckedOutMode.ObjectsCheckedOutToMe, systemsItems);
+               PISystem.ProcessSystemChanges(AFProcessChangesList.ProcessMode.ApplyChanges, AFCheckedOutMode.ObjectsCheckedOutToMe, systemsItems, null);
             }
             if (database != null)
             {
-               database.ProcessDatabaseChanges(AFProcessChangesList.ProcessMode.ApplyChanges, AFCheckedOutMode.ObjectsCheckedOutToMe, dbItems, null);
+               database.ProcessDatabaseChanges(AFProcessChangesList.ProcessMode.ApplyChanges, AFCheckedOutMode.ObjectsCheckedOutToMe, dbItems, null, null);
             }
          }
 
@@ -1216,7 +1216,7 @@ namespace OSIsoft.AF.Support
          }
          // Template instance types with no specific manager fall through to Elements through the
          // default case.
-         var identity = Asset.AFBaseElement.ElementTypeToIdentity(template.GetInstanceType());
+         var identity = Asset.AFBaseElement.ElementTypeToIdentity(template.GetInstanceType(false));
          switch (identity)
          {
             case AFIdentity.Case:
@@ -1309,7 +1309,7 @@ namespace OSIsoft.AF.Support
          {
             return;
          }
-         var identity = Asset.AFBaseElement.ElementTypeToIdentity(template.GetInstanceType());
+         var identity = Asset.AFBaseElement.ElementTypeToIdentity(template.GetInstanceType(false));
          switch (identity)
          {
             case AFIdentity.Case:
@@ -1452,7 +1452,7 @@ namespace OSIsoft.AF.Support
       {
          if (afObject?.AFTransactable != null)
          {
-            var checkOutInfo = afObject.AFTransactable.GetCheckOutInfo();
+            var checkOutInfo = afObject.AFTransactable.GetCheckOutInfo(true);
             if (checkOutInfo != null)
             {
                if (checkOutInfo.IsCheckedOutToMe)
@@ -1605,7 +1605,7 @@ namespace OSIsoft.AF.Support
                   {
                      item.AFTransactable.IsNew = false;
                      item.AFTransactable.RevisionNumber = 1; // the revision number may have the wrong value set by the serializer. Flip it now.
-                     item.AfterUndoCheckOut(false, true);  // resets the security object incase a new object is added to a parent AND checked in.
+                     item.AfterUndoCheckOut(false, true, false, null);  // resets the security object incase a new object is added to a parent AND checked in.
                   }
                }
                else if (inLoad == false)  // do not consider parents for a fake load / snapshot.
@@ -1632,8 +1632,8 @@ namespace OSIsoft.AF.Support
                      parent = FindObject(queryDate, change.ParentID);
                   }
 
-                  item.DeleteItem(parent, true, inLoad);
-                  item.ReloadParents(true);
+                  item.DeleteItem(parent, true, inLoad, true, false);
+                  item.ReloadParents(true, null);
                }
                if (!inLoad)
                {

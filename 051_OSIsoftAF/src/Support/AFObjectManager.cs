@@ -499,7 +499,7 @@ namespace OSIsoft.AF.Support
 				AFTime effectiveDate, obsoleteDate;
 				// When checked out, the version's effective window bounds which per-date tables
 				// can share the transactable. Otherwise every table is visited.
-				if ((item.AFTransactable.GetCheckOutInfo(doCleanUp: true) != null) && (item.AFVersion != null))
+				if ((item.AFTransactable.GetCheckOutInfo(true) != null) && (item.AFVersion != null))
 				{
 					// need to visit all items stored with this AFVersionID as they all referenced the same transactable
 					effectiveDate = item.AFVersion.EffectiveDate;
@@ -569,7 +569,7 @@ namespace OSIsoft.AF.Support
 				// now refresh baddatabases that may have references to changed elements
 				foreach (AFDatabase db in databaseRefreshList)
 				{
-					db.RefreshDatabase(refreshDatabaseSecurity: false, doLockObject: true, force: true);
+					db.RefreshDatabase(false, true, true);
 				}
 			}
 
@@ -1396,7 +1396,7 @@ namespace OSIsoft.AF.Support
 		{
 			if (afObject?.AFTransactable != null)
 			{
-				AFCheckOutInfo coInfo = afObject.AFTransactable.GetCheckOutInfo(doCleanUp: true);
+				AFCheckOutInfo coInfo = afObject.AFTransactable.GetCheckOutInfo(true);
 				if (coInfo != null)
 				{
 					if (coInfo.IsCheckedOutToMe)
@@ -1512,18 +1512,18 @@ namespace OSIsoft.AF.Support
 
 			if (tableItem?.AFTransactable != null)
 			{
-				AFCheckOutInfo coInfo = item.AFTransactable.GetCheckOutInfo(doCleanUp: true);
+				AFCheckOutInfo coInfo = item.AFTransactable.GetCheckOutInfo(true);
 
 				if (coInfo != null && (tableItem.AFVersion != null) && (item.AFVersion != null) && (tableItem.AFVersion.VersionID != item.AFVersion.VersionID))
 				{
 					if (!coInfo.IsCheckedOutToMe)
 						return;
 
-					coInfo = new AFCheckOutInfo(info: coInfo, makeFake: true);
+					coInfo = new AFCheckOutInfo(coInfo, clearCheckedOutToMe: true);
 				}
 
 				// Note the comparison uses the Equality method to ensure sameness
-				if (!object.Equals(tableItem.AFTransactable.GetCheckOutInfo(doCleanUp: true), coInfo))
+				if (!object.Equals(tableItem.AFTransactable.GetCheckOutInfo(true), coInfo))
 				{
 					if (AFETWTrace.IsCacheEnabled)
 						AFObjectManager<T>.WriteUpdateCheckOutInfo(key, table, tableItem, coInfo);
@@ -1675,7 +1675,7 @@ namespace OSIsoft.AF.Support
 		{
 			if (item != null)
 			{
-				if (!this.Manager.CheckQueryDate(tableQueryDate, item, suppressMessage: false))
+				if (!this.Manager.CheckQueryDate(tableQueryDate, item, raiseError: true))
 					buffer.Append(Properties.NonTranslatable.ETW_OM_OBJECT_PREFIX);
 				buffer.AppendLine(AFETWTrace.Format(item));
 			}
@@ -1687,7 +1687,7 @@ namespace OSIsoft.AF.Support
 		{
 			foreach (T item in _defaultTable)
 			{
-				this.Manager.CheckQueryDate(AFTime.MaxValue, item, suppressMessage: true);
+				this.Manager.CheckQueryDate(AFTime.MaxValue, item, raiseError: false);
 			}
 
 			if (_tableList != null)
@@ -1699,7 +1699,7 @@ namespace OSIsoft.AF.Support
 					{
 						foreach (T item in kvp.Value)
 						{
-							this.Manager.CheckQueryDate(tableQueryDate, item, suppressMessage: true);
+							this.Manager.CheckQueryDate(tableQueryDate, item, raiseError: false);
 						}
 					}
 				}

@@ -353,6 +353,14 @@ namespace OSIsoft.AF.Support
             _nameDictionary[name] = NewDictItem(item);
         }
 
+        /// <summary>
+        /// Name entries hold the item weakly, as the ID entries of the base collection do.
+        /// </summary>
+        private static AFWeakReference<T> NewDictItem(T item)
+        {
+            return new AFWeakReference<T>(item, false);
+        }
+
         private bool UnprotectedRemoveKey(string name)
         {
             return _nameDictionary.Remove(name);

@@ -551,7 +551,7 @@ namespace OSIsoft.AF.Support
                 if (RelativeFrom == null)
                     throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_INVALID_PATH, Path), "path");
 
-                AFPathToken token = new AFPathToken(identity, ".", default(Guid?), selfIsDefault: true);
+                AFPathToken token = new AFPathToken(identity, ".", default(Guid?), nameIsPreferred: true);
                 PrevIdentity = identity;
                 Identity = AFPath.NextDefaultChildIdentity(identity, RelativeFrom, PreferredIdentity);
                 return token;
@@ -568,7 +568,7 @@ namespace OSIsoft.AF.Support
                 if (RelativeFrom == null)
                     throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_INVALID_PATH, Path), "path");
 
-                AFPathToken token = new AFPathToken(identity, "..", default(Guid?), selfIsDefault: true);
+                AFPathToken token = new AFPathToken(identity, "..", default(Guid?), nameIsPreferred: true);
                 PrevIdentity = identity;
                 Identity = AFPath.NextDefaultChildIdentity(identity, RelativeFrom, PreferredIdentity);
                 return token;
@@ -2089,7 +2089,7 @@ namespace OSIsoft.AF.Support
 
                 // An empty path resolves to relativeFrom itself through a '.' token. Without
                 // relativeFrom there is nothing to resolve, so the path is rejected.
-                pathResult.AddToken(new AFPathToken(relativeFrom.Identity, ".", null, selfIsDefault: false, attributeIsDefault: false));
+                pathResult.AddToken(new AFPathToken(relativeFrom.Identity, ".", null, nameIsPreferred: false, attributeIsPreferred: false));
                 return pathResult;
             }
 
@@ -2290,7 +2290,7 @@ namespace OSIsoft.AF.Support
                         else
                         {
                             AFPathFilter filter = pathTest.Filters[0];
-                            if (AFSearch.IsAFPattern(filter.Expression, caseSensitive: false))
+                            if (AFSearch.IsAFPattern(filter.Expression, false))
                             {
                                 wildCardFound = true;
                                 if (filter.HasIndex)

@@ -101,7 +101,7 @@ namespace OSIsoft.AF.Support
             return false;
         }
 
-        public bool AddReference(AFObject item, bool addReferencedObjects)
+        public bool AddReference(AFObject item, bool addReferencedObjects = true)
         {
             if (item == null)
             {
@@ -294,7 +294,7 @@ namespace OSIsoft.AF.Support
 
             // Check-in releases check-out entries; apply and refresh record them.
             AFDatabase.UpdateAction action = (mode == ProcessMode.CheckIn) ?
-                AFDatabase.UpdateAction.Remove : AFDatabase.UpdateAction.Add;
+                AFDatabase.UpdateAction.CheckIn : AFDatabase.UpdateAction.ApplyChanges;
 
             foreach (var dbItemValue in Values)
             {

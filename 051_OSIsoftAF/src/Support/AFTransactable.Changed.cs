@@ -88,7 +88,7 @@ namespace OSIsoft.AF.Support
     /// Properly handle sub object check outs.
     /// </summary>
     /// <param name="parentID">The parent unique ID.</param>
-    internal void AddSubObjectChangedEvent(AFChangeAction action, AFIdentity identity, Guid id, Guid parentID, bool setDirty)
+    internal void AddSubObjectChangedEvent(AFChangeAction action, AFIdentity identity, Guid id, Guid parentID, bool setDirty = false)
     {
       // !IsDirty is evaluated before SetDirty runs, so the Change event is queued only on the
       // first transition to dirty.

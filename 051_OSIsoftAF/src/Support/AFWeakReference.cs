@@ -35,7 +35,7 @@ namespace OSIsoft.AF.Support
         /// <param name="wrItem">The AFWeakReference.</param>
         /// <param name="cache">Sponsor object most recently used.</param>
         /// <returns>Returns the target of the reference typed as T.</returns>
-        public static T GetTarget(AFWeakReference<T> wrItem, bool cache)
+        public static T GetTarget(AFWeakReference<T> wrItem, bool cache = false)
         {
             // A null wrapper or a dead reference gives null without any call into AFCache.
             if (wrItem == null || !wrItem.IsAlive)

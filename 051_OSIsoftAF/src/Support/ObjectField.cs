@@ -39,7 +39,7 @@ namespace OSIsoft.AF.Support
         {
             Create(AFObjectField.Analysis, "Analysis", new ComparableConverter<string>(), (AFEventFrame ef) => ef.Analysis?.Name ?? ""),
             Create(AFObjectField.AnalysisID, "AnalysisID", new DiscreteConverter<Guid>(), (AFEventFrame ef) => ef.AnalysisID),
-            Create(AFObjectField.Categories, "Categories", new ComparableConverter<string>(), GetCategories),
+            Create<AFObject, string>(AFObjectField.Categories, "Categories", new ComparableConverter<string>(), GetCategories),
             Create(AFObjectField.Destination, "Destination", new ComparableConverter<string>(), (AFTransfer trans) => trans.Destination?.Name ?? ""),
             Create(AFObjectField.DestinationID, "DestinationID", new DiscreteConverter<Guid>(), (AFTransfer trans) => trans.Destination?.ID ?? Guid.Empty),
             Create(AFObjectField.Duration, "Duration", TimeSpanValueConverter.Instance, (AFEventFrame ef) => ef.Duration),
@@ -82,8 +82,8 @@ namespace OSIsoft.AF.Support
         private static object GetTarget(AFObject obj)
         {
             return (obj as AFAnalysis)?.Target
-                ?? (obj as AFNotificationRule)?.Target
-                    ?? (obj as AFAnalysisTemplate)?.Target
+                ?? (object)(obj as AFNotificationRule)?.Target
+                    ?? (object)(obj as AFAnalysisTemplate)?.Target
                         ?? (obj as AFNotificationRuleTemplate)?.Target
                             ?? null;
         }

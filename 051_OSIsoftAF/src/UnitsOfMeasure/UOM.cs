@@ -76,7 +76,7 @@ namespace OSIsoft.AF.UnitsOfMeasure
         {
             UOM newObj = new UOM(parentCollection, id, name, inLoad);
 
-            AFPISystem piSystem = newObj.PISystem;
+            PISystem piSystem = newObj.PISystem;
             return piSystem?.Manager.FindObject<UOM>(AFTime.MaxValue, AFIdentity.UOM, newObj.ID) ?? newObj;
         }
 

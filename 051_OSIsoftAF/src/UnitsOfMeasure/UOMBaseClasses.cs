@@ -30,7 +30,7 @@ namespace OSIsoft.AF.UnitsOfMeasure
         internal UOMBaseClasses(AFCollectionType collectionType, UOMClass uomClass)
             : base(AFIdentity.UOMBaseClasses, collectionType, uomClass)
         {
-            CheckNullOrDeleted("uomClass", uomClass);
+            AFObject.CheckNullOrDeleted("uomClass", uomClass);
 
             _uomClass = uomClass;
         }
@@ -53,7 +53,7 @@ namespace OSIsoft.AF.UnitsOfMeasure
         /// <returns>The newly created unit of measure base.</returns>
         public UOMBaseClass Add(UOMClass baseClass, short power)
         {
-            CheckNullOrDeleted("baseClass", baseClass);
+            AFObject.CheckNullOrDeleted("baseClass", baseClass);
             // A direct self reference is rejected here. Longer cycles are caught in InsertItem
             // through CheckBaseUOM.
             if (baseClass == _uomClass)

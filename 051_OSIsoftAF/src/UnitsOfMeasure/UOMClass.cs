@@ -284,7 +284,7 @@ namespace OSIsoft.AF.UnitsOfMeasure
         protected override void ValidateNameInParentCollection(string newName)
         {
             UOMClasses collection = this.ParentCollection<UOMClasses>();
-            this.ValidateName(collection, newName, "name");
+            this.ValidateName<UOMClass>(collection, newName, "name");
         }
 
         protected override void ChangeItemName(string oldName, string newName, bool force, bool inLoad)

@@ -67,7 +67,7 @@ namespace OSIsoft.AF.UnitsOfMeasure
 				// An empty canonical ID means the caller chose none, so a new one is made; callers
 				// passing a known ID keep it.
 				if (canonicalID == Guid.Empty)
-					canonicalID = NewGuid(PISystem, AFIdentity.UOM);
+					canonicalID = OSIsoft.AF.Support.AFGuid.NewGuid(AFIdentity.UOM, PISystem);
 				
 				// Add the canonical unit.
 				Database.UOMs.AddCanonical(item, canonicalUnit, canonicalAbbreviation, canonicalID);

@@ -67,7 +67,7 @@ namespace OSIsoft.AF.UnitsOfMeasure
 			var uomGroup = new UOMGroup(parentCollection, id, name, inLoad);
 
 			// If already persisted, return that instead
-			return uomGroup.PISystem?.Manager.FindObject<UOMGroup>(AFTime.MaxValue, AFIdentity.UOMGroup, uomGroup.ID, checkPISystem: true) ?? uomGroup;
+			return uomGroup.PISystem?.Manager.FindObject<UOMGroup>(AFTime.MaxValue, AFIdentity.UOMGroup, uomGroup.ID) ?? uomGroup;
 		}
 
 		internal static UOMGroup Create(AFCollection parentCollection, IdcObjectData data, IdcObjectHeader header)
@@ -77,7 +77,7 @@ namespace OSIsoft.AF.UnitsOfMeasure
 			// A persisted instance is returned untouched, so its state is never overwritten by
 			// this header's data.
 			var persisted = uomGroup.PISystem?.Manager.FindObject<UOMGroup>(AFTime.MaxValue,
-				AFIdentity.UOMGroup, uomGroup.ID, checkPISystem: true);
+				AFIdentity.UOMGroup, uomGroup.ID);
 			if (persisted != null)
 			{
 				return persisted;
@@ -273,7 +273,7 @@ namespace OSIsoft.AF.UnitsOfMeasure
 		protected override void ValidateNameInParentCollection(string newName)
 		{
 			//		Parent will be the UOMGroups collection
-			this.ValidateName(this.ParentCollection<UOMGroups>(), newName, "name");
+			this.ValidateName<UOMGroup>(this.ParentCollection<UOMGroups>(), newName, "name");
 		}
 
 		/// <summary>

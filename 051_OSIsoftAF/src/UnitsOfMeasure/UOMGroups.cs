@@ -87,7 +87,7 @@ namespace OSIsoft.AF.UnitsOfMeasure
 
 		internal static UOMGroup CreateLoadItem(PISystem system, AFCollection parentCollection, IdcObjectData data, IdcObjectHeader header, AFCollectionType collType)
 		{
-			var existingObj = system.Manager.FindObject<UOMGroup>(AFTime.MaxValue, AFIdentity.UOMGroup, header.UniqueID, checkPISystem: true);
+			var existingObj = system.Manager.FindObject<UOMGroup>(AFTime.MaxValue, AFIdentity.UOMGroup, header.UniqueID);
 			if (existingObj != null)
 			{
 				existingObj.UpdateHeaderIfNewer(data, header);

@@ -7,11 +7,12 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Data;
 using OSIsoft.PIDataServices.DataAccess;
-using OSIsoft.PISymbols.Data;
 using OSIsoft.PISymbols.DataAccess;
 using OSIsoft.PISymbols.Symbols;
 using OSIsoft.PISymbols.Utilities;
 using OSIsoft.Context.Cog;
+using Properties = OSIsoft.PIDataServices.DataAccess.Properties;
+using Property = OSIsoft.PIDataServices.DataAccess.Property;
 
 namespace AFTrendControl
 {
@@ -122,7 +123,7 @@ namespace AFTrendControl
             }
 
             traceData.EngineeringUnits = afTraceSet.EngineeringUnits;
-            traceData.DataType = afTraceSet.ValueColumnType;
+            traceData.DataType = (DataType)afTraceSet.ValueColumnType;
 
             traceData.IsUpdating = false;
             traceData.MarkersOn = afTraceSet.ShowTraceMarkers;

@@ -9,6 +9,7 @@ using System.Windows;
 using OSIsoft.Context.Cog;
 using OSIsoft.PIDataServices.DataAccess;
 using OSIsoft.PISymbols.DataAccess.Resources;
+using OSIsoft.PISymbols.DataLibrary;
 
 namespace OSIsoft.PISymbols.DataAccess
 {

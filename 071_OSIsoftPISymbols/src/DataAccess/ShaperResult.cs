@@ -6,6 +6,7 @@ using System.Xml;
 using System.Collections.ObjectModel;
 using OSIsoft.PISymbols.LogManager;
 using OSIsoft.Context.Cog;
+using OSIsoft.PISymbols.DataLibrary;
 
 namespace OSIsoft.PISymbols.DataAccess
 {

@@ -27,7 +27,10 @@ namespace OSIsoft.PISymbols.Symbols
             Autorange = 1,
 
             /// <summary>Retrieved from database</summary>
-            Database = 2
+            Database = 2,
+
+            /// <summary>The whole absolute range (the name the time scale uses for Absolute)</summary>
+            All = Absolute
         }
 
         /// <summary>Lets parent component know to create a placeholder for its name</summary>
@@ -1562,9 +1565,9 @@ namespace OSIsoft.PISymbols.Symbols
 
             for (var i = 0; i < ScaleItemsList.Count; ++i)
             {
-                // ScaleItem.CheckVisibility returns false when the item fits inside the clip rect,
-                // which is why false means keep it.
-                if (((ScaleItemsList[i].Priority & (priority)) != 0) && ScaleItemsList[i].CheckVisibility(clipParentRect, Orientation) == false &&
+                // ScaleItem.CheckVisibility returns Visible when the item fits inside the clip
+                // rect, which means keep it.
+                if (((ScaleItemsList[i].Priority & (priority)) != 0) && ScaleItemsList[i].CheckVisibility(clipParentRect, Orientation) == Visibility.Visible &&
                     CheckVisibility(ScaleItemsList[i], listVisibleScaleItem, false))
                 {
                     ScaleItemsList[i].SetVisibility();
@@ -1837,7 +1840,7 @@ namespace OSIsoft.PISymbols.Symbols
                 if (items == i)
                 {
                     // Is ith item check in clipping boundaries
-                    if (ScaleItemsList[i].CheckVisibility(clipPoint, Orientation) == false)
+                    if (ScaleItemsList[i].CheckVisibility(clipPoint, Orientation) == Visibility.Visible)
                     {
                         // Is ith item overlapping with any other visible items
                         if (CheckVisibility(ScaleItemsList[i], listVisibleItems, false))

@@ -1,6 +1,5 @@
 using System.Windows ;
 using System.Windows.Controls ;
-using OSIsoft.PISymbols.Utility;
 
 
 namespace OSIsoft.PISymbols.Symbols
@@ -46,7 +45,7 @@ namespace OSIsoft.PISymbols.Symbols
                         if (ScaleSize.Height <= panel.ActualHeight)
                         {
                             if (ScaleItemDisplayElement != null)
-                                RelRect = new RelativeRectangle(ScaleItemDisplayElement, panel);
+                                RelRect = new Utility.RelativeRectangle(ScaleItemDisplayElement, panel);
                         }
                     }
                 }

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
-using OSIsoft.PISymbols.Data;
 using OSIsoft.PISymbols.DataAccess;
 using OSIsoft.PISymbols.Utilities;
 

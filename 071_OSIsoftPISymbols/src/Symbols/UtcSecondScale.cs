@@ -11,6 +11,7 @@ using OSIsoft.Context.Cog;
 using System.Windows.Markup;
 using System.Collections.Generic;
 using static OSIsoft.Context.Cog.TimeUtilities;
+using OSIsoft.PISymbols.DataLibrary;
 
 namespace OSIsoft.PISymbols.Symbols
 {

@@ -3,6 +3,7 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
+using OSIsoft.PISymbols.DataLibrary;
 
 namespace OSIsoft.PISymbols.Symbols
 {

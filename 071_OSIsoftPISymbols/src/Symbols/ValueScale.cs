@@ -267,7 +267,7 @@ namespace OSIsoft.PISymbols.Symbols
                 {
                     throw
                         new ArgumentOutOfRangeException("ScaleFactor",
-                            string.Format(CultureInfo.CurrentUICulture, Resources.PROPERTY_OUTOFRANGE_EXCLUDE_MINIMUM, newValue,
+                            string.Format(CultureInfo.CurrentUICulture, Properties.Resources.PROPERTY_OUTOFRANGE_EXCLUDE_MINIMUM, newValue,
                                 0, double.MaxValue));
                 }
                 // The scale items are regenerated first, and then the scaled minimum and maximum

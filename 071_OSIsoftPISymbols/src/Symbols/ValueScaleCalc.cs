@@ -4,7 +4,6 @@ using System.Dynamic;
 using System.Diagnostics;
 using System.Globalization;
 using OSIsoft.PIDataServices.DataAccess;
-using OSIsoft.PISymbols.DataSource;
 using OSIsoft.PISymbols.DataAccess;
 using OSIsoft.PISymbols.Utilities;
 using OSIsoft.PISymbols.LogManager;
@@ -103,7 +102,7 @@ namespace OSIsoft.PISymbols.Symbols
                     return true;
                 }
                 else
-                    return PrimaryCalc.Logarithmic;
+                    return ((LinearScaleCalc)PrimaryCalc).Logarithmic;
             }
             set
             {

@@ -1,5 +1,4 @@
 using System;
-using OSIsoft.PISymbols.Data;
 
 namespace OSIsoft.PISymbols.Symbols
 {

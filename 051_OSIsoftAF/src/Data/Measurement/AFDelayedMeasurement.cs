@@ -70,7 +70,7 @@ namespace OSIsoft.AF.Data.Measurement
                     object val = delayedValue.Value;
                     // Loaded exceptions are marked Bad when the header has a concrete type.
                     // Otherwise the stored status is kept.
-                    AFValueStatus status = delayedValue.Header.ActualType != AFDBValueType.None && val is System.Exception ?
+                    AFValueStatus status = (byte)delayedValue.Header.ActualType != 0 && val is System.Exception ?
                         AFValueStatus.Bad : _status;
                     // throwIfInvalid is false, so a unit that does not fit is dropped rather than
                     // thrown.

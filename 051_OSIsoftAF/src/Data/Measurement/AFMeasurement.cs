@@ -102,9 +102,8 @@ namespace OSIsoft.AF.Data.Measurement
             object additionalInfo = retainAdditionalInfo ? AdditionalInfo : null;
             if (!tryConvertToOriginalType)
             {
-                // This path and the one below pass AdditionalInfo even when retainAdditionalInfo
-                // is false. The result is always a double reading.
-                return AFMeasurementFactory.Create(doubleValue, convertToUOM, Status, AdditionalInfo);
+                // The result is always a double reading.
+                return AFMeasurementFactory.Create(doubleValue, convertToUOM, Status, additionalInfo);
             }
 
             // Typed subclasses narrow back to their own type. The base class returns null here.
@@ -116,7 +115,7 @@ namespace OSIsoft.AF.Data.Measurement
 
             if (!SupportsUOM)
             {
-                return AFMeasurementFactory.Create(doubleValue, convertToUOM, Status, AdditionalInfo);
+                return AFMeasurementFactory.Create(doubleValue, convertToUOM, Status, additionalInfo);
             }
 
             // Converts to the original type using the current culture. It can throw if the type

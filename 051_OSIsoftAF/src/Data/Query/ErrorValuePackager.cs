@@ -21,3 +21,22 @@ namespace OSIsoft.AF.Data.Query
         }
     }
 }
+
+namespace OSIsoft.AF.Data.Query
+{
+    /// <summary>
+    /// Text for the errors the input analysis reports.
+    /// </summary>
+    internal static class ErrorPackager
+    {
+        /// <summary>
+        /// The attributes of a path (such as a reference cycle) as their paths, joined by " -> ".
+        /// </summary>
+        internal static string GetPathAsString(System.Collections.Generic.IEnumerable<AFAttribute> attributes)
+        {
+            if (attributes == null)
+                return string.Empty;
+            return string.Join(" -> ", System.Linq.Enumerable.Select(attributes, a => a?.GetPath() ?? string.Empty));
+        }
+    }
+}

@@ -20,19 +20,19 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
         private const string PlugInGuid = "194caabd-7307-4e86-b25e-4ddbdc370d2c";
 
         /// <summary>The configuration constant for the email subject.</summary>
-        internal static readonly string SubjectConstant = OSIsoft.PINotifications.Internal.Constants.Subject;
+        internal static readonly string SubjectConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.Subject;
 
         /// <summary>The configuration constant for the email message body.</summary>
-        internal static readonly string BodyConstant = OSIsoft.PINotifications.Internal.Constants.Body;
+        internal static readonly string BodyConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.Body;
 
         /// <summary>The configuration constant for the email embedded images.</summary>
-        internal static readonly string BodyImagesConstant = OSIsoft.PINotifications.Internal.Constants.BodyImages;
+        internal static readonly string BodyImagesConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.BodyImages;
 
         /// <summary>The configuration constant for the email attachments.</summary>
-        internal static readonly string AttachmentsConstant = OSIsoft.PINotifications.Internal.Constants.Attachments;
+        internal static readonly string AttachmentsConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.Attachments;
 
         /// <summary>The configuration constant for the email importance level.</summary>
-        internal static readonly string ImportanceConstant = OSIsoft.PINotifications.Internal.Constants.Importance;
+        internal static readonly string ImportanceConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.Importance;
 
         /// <summary>
         /// Specifies whether the notification acknowledgment link will be included in notification emails.
@@ -65,7 +65,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
         /// <summary>
         /// Constructs a new Email instance.
         /// </summary>
-        public Email() { _configParser = new PINotifications.Internal.Legacy.ConfigParser(); }
+        public Email() { _configParser = new AN.ANConfigStringParser(); }
 
         /// <inheritdoc />
         public override bool CanBeAcknowledged
@@ -458,7 +458,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
         /// </summary>
         internal static String GetTestConfigString(String baseConfig, String smtpServer, String fromEmail, String toEmail, String subject)
         {
-            PINotifications.Internal.Legacy.ConfigParser newConfigParser = new PINotifications.Internal.Legacy.ConfigParser();
+            AN.ANConfigStringParser newConfigParser = new AN.ANConfigStringParser();
             if (!String.IsNullOrEmpty(baseConfig))
                 newConfigParser.Configuration = baseConfig;
             if (!String.IsNullOrEmpty(smtpServer))
@@ -488,7 +488,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
         /// </summary>
         internal static String GetTestConfigString(String baseConfig, String smtpServer, String fromEmail, String toEmail, String subject, String smtpServerPort)
         {
-            PINotifications.Internal.Legacy.ConfigParser newConfigParser = new PINotifications.Internal.Legacy.ConfigParser();
+            AN.ANConfigStringParser newConfigParser = new AN.ANConfigStringParser();
             newConfigParser.Configuration = GetTestConfigString(baseConfig, smtpServer, fromEmail, toEmail, subject);
 
             if (!String.IsNullOrEmpty(smtpServerPort))
@@ -499,7 +499,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
 
         internal static String GetTestConfigString(String baseConfig, String smtpServer, String fromEmail, String toEmail, String subject, String smtpServerPort, Boolean enableSSL)
         {
-            PINotifications.Internal.Legacy.ConfigParser newConfigParser = new PINotifications.Internal.Legacy.ConfigParser();
+            AN.ANConfigStringParser newConfigParser = new AN.ANConfigStringParser();
             newConfigParser.Configuration = GetTestConfigString(baseConfig, smtpServer, fromEmail, toEmail, subject, smtpServerPort);
             // The SSL flag is always written, even when it is false, unlike the string overrides,
             // which are skipped when empty.
@@ -510,7 +510,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
 
         internal static String GetTestConfigString(String baseConfig, String smtpServer, String fromEmail, String toEmail, String subject, String smtpServerPort, Boolean enableSSL, SmtpHost primaryOrBackup)
         {
-            PINotifications.Internal.Legacy.ConfigParser newConfigParser = new PINotifications.Internal.Legacy.ConfigParser();
+            AN.ANConfigStringParser newConfigParser = new AN.ANConfigStringParser();
             newConfigParser.Configuration = GetTestConfigString(baseConfig, smtpServer, fromEmail, toEmail, subject, smtpServerPort, enableSSL);
 
             // Only Backup is recorded; when the entry is absent, the primary host is implied.
@@ -555,7 +555,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
             // even if it is empty.
             if (contactDefinition != null)
             {
-                PINotifications.Internal.Legacy.ConfigParser configParserContactDef = new PINotifications.Internal.Legacy.ConfigParser(contactDefinition.ConfigString);
+                AN.ANConfigStringParser configParserContactDef = new AN.ANConfigStringParser(contactDefinition.ConfigString);
                 if (configParserContactDef.ContainsName(SubjectConstant))
                     return configParserContactDef.GetValue(SubjectConstant);
             }
@@ -630,20 +630,20 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
                 if (contact.ContactDefinition != null)
                 {
 
-                    PINotifications.Internal.Legacy.ConfigParser configParserContactDef = new PINotifications.Internal.Legacy.ConfigParser(contact.ContactDefinition.ConfigString);
+                    AN.ANConfigStringParser configParserContactDef = new AN.ANConfigStringParser(contact.ContactDefinition.ConfigString);
 
                     result = configParserContactDef.GetValue(parameter);
 
                     if (String.IsNullOrEmpty(result))
                     {
-                        PINotifications.Internal.Legacy.ConfigParser configParserTemplate = new PINotifications.Internal.Legacy.ConfigParser(contact.ContactDefinition.Template.ConfigString);
+                        AN.ANConfigStringParser configParserTemplate = new AN.ANConfigStringParser(contact.ContactDefinition.Template.ConfigString);
 
                         result = configParserTemplate.GetValue(parameter);
                     }
                 }
                 else if (contact.Template != null)
                 {
-                    PINotifications.Internal.Legacy.ConfigParser configParserTemplate = new PINotifications.Internal.Legacy.ConfigParser(contact.Template.ConfigString);
+                    AN.ANConfigStringParser configParserTemplate = new AN.ANConfigStringParser(contact.Template.ConfigString);
 
                     result = configParserTemplate.GetValue(parameter);
                 }
@@ -776,19 +776,19 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
         }
         #endregion
 
-        private static readonly String FromEmailConstant = OSIsoft.PINotifications.Internal.Constants.FromEmail;
-        private static readonly String ToEmailConstant = OSIsoft.PINotifications.Internal.Constants.ToEmail;
-        private static readonly String SMTPServerOverrideConstant = OSIsoft.PINotifications.Internal.Constants.SMTPServerOverride;
-        private static readonly String SMTPServerPortOverrideConstant = OSIsoft.PINotifications.Internal.Constants.SMTPServerPortOverride;
-        private static readonly String SMTPServerSSLOverrideConstant = OSIsoft.PINotifications.Internal.Constants.SMTPServerSSLOverride;
-        private static readonly String SMTPHostOverrideConstant = OSIsoft.PINotifications.Internal.Constants.SMTPHostOverride;
+        private static readonly String FromEmailConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.FromEmail;
+        private static readonly String ToEmailConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.ToEmail;
+        private static readonly String SMTPServerOverrideConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.SMTPServerOverride;
+        private static readonly String SMTPServerPortOverrideConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.SMTPServerPortOverride;
+        private static readonly String SMTPServerSSLOverrideConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.SMTPServerSSLOverride;
+        private static readonly String SMTPHostOverrideConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.SMTPHostOverride;
 
-        private static readonly string UseGlobalFromEmailConstant = OSIsoft.PINotifications.Internal.Constants.UseGlobalFromEmail;
-        private static readonly string UseHtmlConstant = OSIsoft.PINotifications.Internal.Constants.UseHtml;
-        private static readonly string IncludeAcknowledgmentLinkConstant = OSIsoft.PINotifications.Internal.Constants.IncludeAcknowledgmentLink;
-        private static readonly String IsToEmailAttributeConstant = OSIsoft.PINotifications.Internal.Constants.IsToEmailAttribute;
+        private static readonly string UseGlobalFromEmailConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.UseGlobalFromEmail;
+        private static readonly string UseHtmlConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.UseHtml;
+        private static readonly string IncludeAcknowledgmentLinkConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.IncludeAcknowledgmentLink;
+        private static readonly String IsToEmailAttributeConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.IsToEmailAttribute;
 
-        private OSIsoft.PINotifications.Internal.Legacy.ConfigParser _configParser;
+        private OSIsoft.AN.ANConfigStringParser _configParser;
 
         /// <summary>
         /// The shim is chosen once per process, when the type is first used, and is shared by every

@@ -1,6 +1,7 @@
 namespace OSIsoft.AF.Notification.DeliveryChannel
 {
     using NLog;
+    using NLog.Fluent;
     using System;
     using System.IO;
     using System.Reflection;

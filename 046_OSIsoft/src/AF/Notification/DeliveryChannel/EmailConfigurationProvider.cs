@@ -48,9 +48,9 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
             // absent and when the lookup throws.
             try
             {
-                if (bt.ContainsString(_piSystem, AFPlugIn.PlugInType.Notification, Email.PlugInId, key))
+                if (AN.ANConfigurationManager.ContainsString(_piSystem, AFPlugIn.PlugInType.DeliveryChannel, Email.PlugInId, key))
                 {
-                    return bt.GetString(_piSystem, AFPlugIn.PlugInType.Notification, Email.PlugInId, key);
+                    return AN.ANConfigurationManager.GetString(_piSystem, AFPlugIn.PlugInType.DeliveryChannel, Email.PlugInId, key);
 
                 }
             }
@@ -71,7 +71,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
             {
                 // A failed save is only logged. The caller gets no sign that the value was not
                 // stored.
-                bt.AddString(_piSystem, AFPlugIn.PlugInType.Notification, Email.PlugInId, parameter, value, true);
+                AN.ANConfigurationManager.AddString(_piSystem, AFPlugIn.PlugInType.DeliveryChannel, Email.PlugInId, parameter, value, true);
             }
             catch (System.Exception ex)
             {

@@ -198,8 +198,8 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
         {
             try
             {
-                return (OSIsoft.PINotifications.Internal.Legacy.bt.ContainsString(_deliveryChannel.PISystem, AFPlugIn.PlugInType.DeliveryChannel, Email.PlugInId, name)
-                            ? OSIsoft.PINotifications.Internal.Legacy.bt.GetString(_deliveryChannel.PISystem, AFPlugIn.PlugInType.DeliveryChannel, Email.PlugInId, name)
+                return (OSIsoft.AN.ANConfigurationManager.ContainsString(_deliveryChannel.PISystem, AFPlugIn.PlugInType.DeliveryChannel, Email.PlugInId, name)
+                            ? OSIsoft.AN.ANConfigurationManager.GetString(_deliveryChannel.PISystem, AFPlugIn.PlugInType.DeliveryChannel, Email.PlugInId, name)
                             : defaultValue);
             }
             catch (Exception ex)

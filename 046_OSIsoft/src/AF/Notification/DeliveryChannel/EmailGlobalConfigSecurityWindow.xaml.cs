@@ -1,5 +1,4 @@
 using System.Windows;
-using OSIsoft.AF.Asset.Analytic.Email;
 using OSIsoft.AF.UI;
 using OSIsoft.AF;
 using OSIsoft.AF.Search;

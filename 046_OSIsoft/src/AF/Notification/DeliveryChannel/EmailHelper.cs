@@ -102,7 +102,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
 
             try
             {
-                string sendTimeoutSeconds = GetConfigurationParameter(bz.SMTPSendTimeout);
+                string sendTimeoutSeconds = GetConfigurationParameter(AN.Constant.EmailParameters.SMTPSendTimeout);
 
                 if (!string.IsNullOrEmpty(sendTimeoutSeconds))
                 {
@@ -120,7 +120,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
 
             try
             {
-                string backupFailBackTimeSeconds = GetConfigurationParameter(bz.SMTPBackupFailBackTime);
+                string backupFailBackTimeSeconds = GetConfigurationParameter(AN.Constant.EmailParameters.SMTPBackupFailBackTime);
 
                 if (!string.IsNullOrEmpty(backupFailBackTimeSeconds))
                 {
@@ -136,10 +136,10 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
 
             try
             {
-                string name = GetConfigurationParameter(bz.SMTPServer);
+                string name = GetConfigurationParameter(AN.Constant.EmailParameters.SMTPServer);
                 // int.TryParse sets port to 0 on failure, so it is restored from the current port.
                 int port = _smtpServerPort;
-                if (!int.TryParse(GetConfigurationParameter(bz.SMTPServerPort), out port))
+                if (!int.TryParse(GetConfigurationParameter(AN.Constant.EmailParameters.SMTPServerPort), out port))
                     port = _smtpServerPort;
 
                 // Clients are rebuilt only when name or port change; a changed timeout alone does
@@ -159,9 +159,9 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
 
             try
             {
-                string backupName = GetConfigurationParameter(bz.BackupSMTPServer);
+                string backupName = GetConfigurationParameter(AN.Constant.EmailParameters.BackupSMTPServer);
                 int backupPort = _smtpServerBackupPort;
-                if (!int.TryParse(GetConfigurationParameter(bz.BackupSMTPServerPort), out backupPort))
+                if (!int.TryParse(GetConfigurationParameter(AN.Constant.EmailParameters.BackupSMTPServerPort), out backupPort))
                     backupPort = _smtpServerBackupPort;
 
                 if (_smtpServerBackupName != backupName || _smtpServerBackupPort != backupPort)
@@ -176,7 +176,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
 
             try
             {
-                string from = GetConfigurationParameter(bz.SenderEmail);
+                string from = GetConfigurationParameter(AN.Constant.EmailParameters.SenderEmail);
 
                 if (_fromEmail != from)
                 {
@@ -214,9 +214,9 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
             {
                 // Read failures are logged at debug level and give the default, so callers cannot
                 // tell a missing value from a failed read.
-                if (bt.ContainsString(_system, OSIsoft.AF.AFPlugIn.PlugInType.Notifications, Email.PlugInId, name))
+                if (AN.ANConfigurationManager.ContainsString(_system, OSIsoft.AF.AFPlugIn.PlugInType.DeliveryChannel, Email.PlugInId, name))
                 {
-                    return bt.GetString(_system, OSIsoft.AF.AFPlugIn.PlugInType.Notifications, Email.PlugInId, name);
+                    return AN.ANConfigurationManager.GetString(_system, OSIsoft.AF.AFPlugIn.PlugInType.DeliveryChannel, Email.PlugInId, name);
                 }
             }
             catch(Exception ex)
@@ -238,11 +238,14 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
             {
                 // Timeout 10 seconds becomes 10000 ms; UseDefaultCredentials sends the process's
                 // Windows credentials.
-                return new SmtpClient(smtpServerName, port)
+                var smtpClient = new SmtpClient(smtpServerName, port)
                 {
                     Timeout = timeoutSeconds * 1000,
-                    UseDefaultCredentials = true,
                 };
+                // Mono has no default network credentials and refuses the setting; the server then
+                // gets no credentials, as with UseDefaultCredentials left false.
+                try { smtpClient.UseDefaultCredentials = true; } catch (NotImplementedException) { }
+                return smtpClient;
             }
 
             return null;

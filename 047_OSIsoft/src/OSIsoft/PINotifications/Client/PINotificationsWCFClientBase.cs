@@ -7,7 +7,6 @@ using System.ServiceModel;
 using System.ServiceModel.Security;
 using System.Threading;
 using OSIsoft.PINotifications.Common;
-using OSIsoft.PINotifications.Common.Configuration;
 namespace OSIsoft.PINotifications.Client
 {
     /// <summary>

@@ -24,12 +24,18 @@ namespace OSIsoft.PINotifications.WCF
         const string TcpBaseAddressFormat = "net.tcp://{0}:{1}";
         const string TcpRelativeAddress = "/Notifications/";
 
+        /// <summary>
+        /// Setting (environment variable) naming the binding's security mode; unset means Transport
+        /// (Windows) security. "None" serves a service host without Windows security, such as Mono's.
+        /// </summary>
+        const string SecurityModeSetting = "PINOTIFICATIONS_WCF_SECURITY";
+
         public static ChannelFactory<IClientToManagerWCFContract> GetChannelFactory(string hostName)
         {
             if (!string.IsNullOrEmpty(hostName))
             {
                 string tcpAddress = GetNotificationsServiceAddress(hostName);
-                var binding = new NetTcpBinding(SecurityMode.Transport);
+                var binding = new NetTcpBinding(GetSecurityMode());
                 binding.MaxReceivedMessageSize = MaxMessageSize;
                 // An empty SPN identity is passed so that no particular service identity is
                 // required.
@@ -47,7 +53,7 @@ namespace OSIsoft.PINotifications.WCF
         public static void ConfigureServiceHost(ServiceHost host)
         {
             string tcpAddress = GetNotificationsServiceAddress(GetFullMachineNameOfService());
-            var binding = new NetTcpBinding(SecurityMode.Transport);
+            var binding = new NetTcpBinding(GetSecurityMode());
             binding.MaxReceivedMessageSize = MaxMessageSize;
 
             host.AddServiceEndpoint(typeof(IClientToManagerWCFContract), binding, tcpAddress);
@@ -109,6 +115,13 @@ namespace OSIsoft.PINotifications.WCF
         {
             // Whitespace around "." still counts as local; null does not.
             return AreHostNamesEqual(".", name?.Trim());
+        }
+
+        private static SecurityMode GetSecurityMode()
+        {
+            return Enum.TryParse(Environment.GetEnvironmentVariable(SecurityModeSetting), true, out SecurityMode mode)
+                ? mode
+                : SecurityMode.Transport;
         }
 
         private static string GetNotificationsBaseAddress(string hostName)

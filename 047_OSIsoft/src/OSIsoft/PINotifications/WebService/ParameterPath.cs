@@ -12,7 +12,7 @@ namespace OSIsoft.PINotifications.WebService
     {
         private const int DefaultCacheSize = 100;
         private static readonly string[] _Delimiters = { "." };
-        private static readonly MostRecentlyUsedCache<string, ParameterPath> _Cache = new MostRecentlyUsedCache<string, ParameterPath>(maxSize: DefaultCacheSize);
+        private static readonly MostRecentlyUsedCache<string, ParameterPath> _Cache = new MostRecentlyUsedCache<string, ParameterPath>(capacity: DefaultCacheSize);
 
         private PathSegment[] _segments;
 

@@ -7,7 +7,6 @@ using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.UI;
 using OSIsoft.AN;
 using OSIsoft.AN.Constant;
-using OSIsoft.AN.Exceptions;
 using OSIsoft.AN.Notification;
 using OSIsoft.AN.UI;
 
@@ -341,7 +340,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel.Legacy
                 // Every setting is stored under this fixed plug-in id, not under _plugin.UniqueID.
                 // Failures are only traced, so the caller goes on and the dialog still closes with
                 // OK.
-                ANConfigurationManager.AddString(this._plugin.PISystem, OSIsoft.AF.AFPlugIn.PlugInType.Notification, new Guid("194caabd-7307-4e86-b25e-4ddbdc370d2c"), paramater, value, true);
+                ANConfigurationManager.AddString(this._plugin.PISystem, OSIsoft.AF.AFPlugIn.PlugInType.DeliveryChannel, new Guid("194caabd-7307-4e86-b25e-4ddbdc370d2c"), paramater, value, true);
             }
             catch (Exception ex)
             {

@@ -6,7 +6,6 @@ using OSIsoft.AF.Notification;
 #if !FORMATTING
 using OSIsoft.PINotifications.WebService.Rest;
 using OSIsoft.PINotifications.WebService.Soap;
-using OSIsoft.PINotifications.WebService.Shared;
 #endif
 using System;
 using System.Collections.Generic;

@@ -25,11 +25,11 @@ namespace OSIsoft.AF.Notification.DeliveryChannel {
         /// Keys for the config string are taken from shared constants so they match what other
         /// components read and write.
         /// </summary>
-        private static readonly string WebServiceURLConstant = OSIsoft.PINotifications.Internal.bv.WebServiceURL;
-        private static readonly string WebServiceNameConstant = OSIsoft.PINotifications.Internal.bv.WebServiceName;
-        private static readonly string WebServiceMethodConstant = OSIsoft.PINotifications.Internal.bv.WebServiceMethod;
-        private static readonly string WebServiceMethodParametersConstant = OSIsoft.PINotifications.Internal.bv.WebServiceMethodParameters;
-        private static readonly string AuthenticationOptionConstant = OSIsoft.PINotifications.Internal.bv.AuthenticationOption;
+        private static readonly string WebServiceURLConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.WebServiceURL;
+        private static readonly string WebServiceNameConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.WebServiceName;
+        private static readonly string WebServiceMethodConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.WebServiceMethod;
+        private static readonly string WebServiceMethodParametersConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.WebServiceMethodParameters;
+        private static readonly string AuthenticationOptionConstant = OSIsoft.PINotifications.Internal.DeliveryChannelConfigConstants.AuthenticationOption;
         /// <summary>
         /// Chosen once per process; EditorType always reports this shim's editor.
         /// </summary>
@@ -181,8 +181,8 @@ namespace OSIsoft.AF.Notification.DeliveryChannel {
                 // Each assignment below may save on its own, so one incoming string can cause
                 // several saves; equality skips all of them.
                 if (ConfigString != value) {
-                    cg wsConfig = new cg(value);
-                    // Keys absent from the incoming string are written as whatever cg returns for
+                    OSIsoft.AN.ANConfigStringParser wsConfig = new OSIsoft.AN.ANConfigStringParser(value);
+                    // Keys absent from the incoming string are written as whatever OSIsoft.AN.ANConfigStringParser returns for
                     // them, which overwrites the current values.
                     WebServiceURL = wsConfig.GetValue(WebServiceURLConstant);
 

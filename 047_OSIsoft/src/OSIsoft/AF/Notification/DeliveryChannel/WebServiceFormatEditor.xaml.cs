@@ -2,7 +2,6 @@ using NLog;
 using OSIsoft.AF.Notification.DeliveryChannel;
 using OSIsoft.AF.UI;
 using OSIsoft.AN.UI.WPF;
-using OSIsoft.PIAnalytics.Common;
 using OSIsoft.PINotifications.DuckTypes;
 using OSIsoft.PINotifications.Formatting;
 using OSIsoft.PINotifications.Formatting.UI;

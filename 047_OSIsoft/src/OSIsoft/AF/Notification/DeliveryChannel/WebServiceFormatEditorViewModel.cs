@@ -15,6 +15,7 @@ using System.Windows.Interop;
 using System.Windows.Input;
 using Newtonsoft.Json;
 using NLog;
+using OSIsoft.AN.UI.WPF;
 using OSIsoft.PINotifications.Client;
 using OSIsoft.PINotifications.Formatting;
 using OSIsoft.PINotifications.Formatting.UI;
@@ -860,7 +861,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
                 var serviceNotFoundErrorMessage = Resources.ServiceNotFound(endpointInfo.WebServiceAddress);
                 // If webInfo is null here, the call above must have thrown, so errorException is
                 // set at this point. The exception is flattened to text for the details pane.
-                return Tuple.Create(ResultType.Error, serviceNotFoundErrorMessage, methodInfo, errorException.FlattenException());
+                return Tuple.Create(ResultType.Error, serviceNotFoundErrorMessage, methodInfo, ExceptionHelper.FlattenException(errorException));
             }
 
             // Service and method names are matched exactly and case-sensitively. The first match
@@ -941,7 +942,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
                 ParameterType = evalInfo.ParameterType,
             };
 
-            if (evalInfo.ValueType == WebServiceValueType.EndpointContent)
+            if (evalInfo.ValueType == WebServiceContentValueType.Content)
             {
                 SetParameterValueViewModel(parameterViewModel, evalInfo.ContentInfo);
             }

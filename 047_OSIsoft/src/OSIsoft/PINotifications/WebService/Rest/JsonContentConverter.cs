@@ -69,7 +69,7 @@ namespace OSIsoft.PINotifications.WebService.Rest
                 catch (Exception ex) when (LogException(ex, entry.Key)) { }
             }
 
-            return root.ToString(Formatting.None);
+            return root.ToString(Newtonsoft.Json.Formatting.None);
         }
         #endregion
 
@@ -262,7 +262,7 @@ namespace OSIsoft.PINotifications.WebService.Rest
         private static readonly Logger _Logger = LogManager.GetCurrentClassLogger();
 
         // Double check Newtonsoft documentation if you are modifying the JsonSerializer.
-        private static readonly JsonSerializer _Serializer = new JsonSerializer {Converters = {new AFTimeConverter()}, Formatting = Formatting.None};
+        private static readonly JsonSerializer _Serializer = new JsonSerializer {Converters = {new AFTimeConverter()}, Formatting = Newtonsoft.Json.Formatting.None};
         #endregion Private Data Members
     }
 }
