@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Security;
+using OSIsoft.AF;
 using OSIsoft.AF.UI.Properties;
 using OSIsoft.AF.Time;
 

@@ -8,7 +8,7 @@ using System.Drawing;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.Security;
+using OSIsoft.AF;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.Modeling;

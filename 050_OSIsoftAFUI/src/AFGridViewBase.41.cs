@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
-using OSIsoft.AF.Security;
+using OSIsoft.AF;
 using OSIsoft.AF.UI;
 using OSIsoft.AF.UI.Properties;
 

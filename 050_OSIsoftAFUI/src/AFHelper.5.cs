@@ -5,7 +5,7 @@ namespace OSIsoft.AF.UI
   using System;
   using OSIsoft.AF;
   using OSIsoft.AF.Search;
-  using OSIsoft.AF.Security;
+  using OSIsoft.AF;
   using OSIsoft.AF.Asset;
   using OSIsoft.AF.Analysis;
   using OSIsoft.AF.Notification;

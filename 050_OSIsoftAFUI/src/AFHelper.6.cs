@@ -715,7 +715,7 @@ namespace OSIsoft.AF.UI
             {
                 AFPortType.Input,
                 AFPortType.Output,
-                AFPortType.NotSet
+                AFPortType.Undirected
             };
         }
 

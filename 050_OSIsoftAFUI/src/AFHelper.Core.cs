@@ -27,6 +27,23 @@ namespace OSIsoft.AF.UI
             Index,
             ManualDataEntry,
             Forecast,
+            // The other traits, named as the traits are (AFAttributeTrait.Name), so that a menu item
+            // of the properties drop-down stands for the trait it names.
+            LimitMinimum,
+            LimitLoLo,
+            LimitLo,
+            LimitTarget,
+            LimitHi,
+            LimitHiHi,
+            LimitMaximum,
+            LocationLatitude,
+            LocationLongitude,
+            LocationAltitude,
+            Reason,
+            HealthScore,
+            HealthStatus,
+            AnalysisStartTriggerName,
+            AnalysisStartTriggerExpression,
         }
 
         /// <summary>An entry of the ready-made time ranges combo box.</summary>
@@ -98,7 +115,27 @@ namespace OSIsoft.AF.UI
         /// <summary>The trait an attribute property stands for, or null for the plain properties.</summary>
         public static AFAttributeTrait GetTrait(this AFAttributePropertyValues value)
         {
-            return value == AFAttributePropertyValues.Forecast ? AFAttributeTrait.Forecast : null;
+            if (value < AFAttributePropertyValues.Forecast)
+                return null;
+            return AFAttributeTrait.FindAttributeTrait(value.ToString());
+        }
+
+        /// <summary>The attribute property (menu value) that stands for the trait.</summary>
+        public static AFAttributePropertyValues GetEnum(this AFAttributeTrait trait)
+        {
+            AFAttributePropertyValues value;
+            if (trait != null && Enum.TryParse(trait.Name, out value) && value >= AFAttributePropertyValues.Forecast)
+                return value;
+            throw new ArgumentException(string.Format(CultureInfo.CurrentCulture, "'{0}' is not an attribute trait the properties list offers.", trait));
+        }
+
+        /// <summary>The tooltip that explains the trait (its name when there is no text for it).</summary>
+        public static string GetToolTip(this AFAttributeTrait trait)
+        {
+            if (trait == null)
+                return string.Empty;
+            string tip = Properties.Resources.ResourceManager.GetString("TT_Trait_" + trait.Name, Properties.Resources.Culture);
+            return string.IsNullOrEmpty(tip) ? trait.Name : tip;
         }
 
         /// <summary>Whether an object can be used: it exists and, for an AF object, is not deleted.</summary>

@@ -10,7 +10,7 @@ using Microsoft.CSharp;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Data;
-using AFSecurity = OSIsoft.AF.Security;
+using AFSecurity = OSIsoft.AF.AFSecurity;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.UI.Properties;
 using OSIsoft.AF.UI.Dialog;

@@ -11,7 +11,7 @@ using System.DirectoryServices.AccountManagement;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.UI.Win32;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Security;
+using OSIsoft.AF;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.UI.PropertyPage;
 using OSIsoft.AF.UI.Dialog;

@@ -346,7 +346,18 @@ namespace OSIsoft.AF
 			get
 			{
 				using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
-					return identity.User.ToString();
+				{
+					try
+					{
+						return identity.User.ToString();
+					}
+					catch (NotImplementedException)
+					{
+						// Mono gives no security identifier for the user; the account name
+						// identifies the user there.
+						return identity.Name;
+					}
+				}
 			}
 		}
 

@@ -80,5 +80,7 @@ namespace OSIsoft.AF
         Append = 0x0800,
         AppendNew = 0x1000,
         AutoCreate = 0x2000,
+        // The spreadsheet add-in's (076) base mode for its element template attribute rows.
+        ElementTemplateAttribute = 0x4000,
     }
 }

@@ -63,6 +63,11 @@ public enum PISystemFeatures
     TableConnections = TableConnection,
     Traits = AttributeTrait,
     UOMGroups = UomGroup,
+    UOMGroup = UomGroup,
+    // The notification contacts and notification rule categories come with the notification
+    // features of the server.
+    NotificationContacts = Notification,
+    AFNotificationRuleCategories = NotificationRule,
     ExcludedAndHidden = HiddenAndExcludedAttributes,
     // Names the UI (050) tells apart that this library has no counterpart for (new values, never aliases; the library ignores them). Supports() answers false for them.
     AF_2_9_1_Annotations = 12,

@@ -137,5 +137,52 @@ namespace OSIsoft.SMT.Controls
 			pStg.hGlobal = block;
 			pStg.pUnk = IntPtr.Zero;
 		}
+#if AFUI_DIRECTORY_PICKER
+
+		// 050 declares the whole OLE IDataObject; the selection is only read through GetData, so the
+		// rest answers as a read-only, single-format data object does.
+		private const int E_NOTIMPL = unchecked((int)0x80004001);
+		private const int DV_E_FORMATETC = unchecked((int)0x80040064);
+		private const int OLE_E_ADVISENOTSUPPORTED = unchecked((int)0x80040003);
+
+		public void GetDataHere(ref formatetc pFormatc, ref stgMedium pStg)
+		{
+			Marshal.ThrowExceptionForHR(DV_E_FORMATETC);
+		}
+
+		public void QueryGetData(ref formatetc pFormatc)
+		{
+		}
+
+		public void GetCanonicalFormatEtc(ref formatetc pFormatcIn, ref formatetc pFormatcOut)
+		{
+			pFormatcOut = pFormatcIn;
+		}
+
+		public void SetData(ref formatetc pFormatc, ref stgMedium pStg, bool fRelease)
+		{
+			Marshal.ThrowExceptionForHR(E_NOTIMPL);
+		}
+
+		public void EnumFormatEtc(int dwDirection, ref IntPtr ppEnumFormat)
+		{
+			Marshal.ThrowExceptionForHR(E_NOTIMPL);
+		}
+
+		public void DAdvise(ref formatetc pFormat, int advf, ref IntPtr pAdvSink, ref int pdfConnection)
+		{
+			Marshal.ThrowExceptionForHR(OLE_E_ADVISENOTSUPPORTED);
+		}
+
+		public void DUnadvise(int dwConnection)
+		{
+			Marshal.ThrowExceptionForHR(OLE_E_ADVISENOTSUPPORTED);
+		}
+
+		public void EnumDAdvise(ref IntPtr ppEnumAdvise)
+		{
+			Marshal.ThrowExceptionForHR(OLE_E_ADVISENOTSUPPORTED);
+		}
+#endif
 	}
 }

@@ -201,6 +201,7 @@ point *store_find_name(pointlist *l, const char *name);
 int store_point_type(const point *p);
 int store_step(const point *p);
 int store_create_point(vtab *def, const char *name, vtab *errors, int *newid);
+vtab *store_class_defaults(const char *name, int id);
 int store_edit_point(point *p, vtab *def, vtab *errors);
 int store_delete_point(int id);
 int store_save_point(point *p);

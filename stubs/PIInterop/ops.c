@@ -1083,25 +1083,15 @@ static int delete_points(vtab *tags, vtab *results)
 static int point_classes(const char *mask, int flags, vtab *results)
 {
     if (!wildmatch(mask && *mask ? mask : "*", "classic")) return ST_NOTFOUND;
-    vtab *def = vt_new();
-    int id;
-    vtab *errs = vt_new();
-    /* the class's attributes with their defaults, taken from a point made and dropped again */
-    vtab *none = vt_new();
-    store_create_point(none, "\001classdefaults", errs, &id);
-    pointlist l = store_points();
-    point *p = store_find_id(&l, id);
-    if (p) {
-        for (int i = 0; i < p->attrs->n; i++) {
-            const char *k = p->attrs->keys[i];
-            if (!strcmp(k, "pointid") || !strcmp(k, "recno") || !strcmp(k, "tag") || !strcmp(k, "creationdate") ||
-                !strcmp(k, "changedate") || !strcmp(k, "creator") || !strcmp(k, "changer")) continue;
-            vt_put(def, k, (flags & 1) ? var_new(VT_NULL) : var_copy(p->attrs->vals[i]));
-        }
-        store_delete_point(id);
+    /* the class's attributes and their defaults, without the ones each point has for itself */
+    vtab *defaults = store_class_defaults("", 0), *def = vt_new();
+    static const char *own[] = { "pointid", "recno", "tag", "creationdate", "changedate", "creator", "changer" };
+    for (int i = 0; i < defaults->n; i++) {
+        int skip = 0;
+        for (size_t k = 0; k < sizeof own / sizeof *own; k++) skip |= !strcmp(defaults->keys[i], own[k]);
+        if (!skip) vt_put(def, defaults->keys[i], (flags & 1) ? var_new(VT_NULL) : var_copy(defaults->vals[i]));
     }
-    pointlist_free(&l);
-    vt_free(none); vt_free(errs);
+    vt_free(defaults);
     vt_put(results, "classic", v_vt(def));
     return 0;
 }
@@ -1545,7 +1535,7 @@ int ops_execute(void *package_ptr, int session)
     case K_EDIT: r = edit_points(p->a[0], p->a[1], 0); break;
     case K_EDIT2: r = edit_points(p->a[0], p->a[1], p->a[2] && *(int *)p->a[2]); break;
     case K_DELETE: r = delete_points(p->a[0], p->a[1]); break;
-    case K_CLASSES: store_unlock(); store_lock(1); r = point_classes(pistr_cstr(p->a[0]), p->a[1] ? *(int *)p->a[1] : 0, p->a[2]); break;
+    case K_CLASSES: r = point_classes(pistr_cstr(p->a[0]), p->a[1] ? *(int *)p->a[1] : 0, p->a[2]); break;
     case K_SOURCES: r = point_sources(p->a[0] ? *(int *)p->a[0] : 1, p->a[1]); break;
     case K_GETSETS: r = store_statesets(p->a[1], pistr_cstr(p->a[0]), p->a[2] && *(unsigned char *)p->a[2]); break;
     case K_CHSETS: r = change_sets(p->a[0], p->a[1] && *(unsigned char *)p->a[1], p->a[2]); break;

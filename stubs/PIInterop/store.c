@@ -404,24 +404,14 @@ static const char *os_user(void)
     return u && *u ? u : "piadmin";
 }
 
-int store_create_point(vtab *def, const char *name, vtab *errors, int *newid)
+/* the classic point class: every attribute with its default (the point's own ones included) */
+vtab *store_class_defaults(const char *name, int id)
 {
-    pointlist all = store_points();
-    int exists = store_find_name(&all, name) != NULL;
-    pointlist_free(&all);
-    if (exists) {
-        vtab *perr = vt_new();
-        vt_put(perr, "tag", v_status(ST_TAGEXISTS));
-        vt_put(errors, name, v_vt(perr));
-        return ST_TAGEXISTS;
-    }
-    point p;
-    p.id = read_counter("nextid", 1);
-    p.attrs = vt_new();
+    vtab *attrs = vt_new();
     i64 now = now_ticks();
     const char *sec = "piadmin: A(r,w) | piadmins: A(r,w) | PIWorld: A(r)";
     struct { const char *n; var *v; } defaults[] = {
-        { "pointid", v_uint32((u32)p.id) }, { "recno", v_uint32((u32)p.id) }, { "ptclassid", v_uint32(1) },
+        { "pointid", v_uint32((u32)id) }, { "recno", v_uint32((u32)id) }, { "ptclassid", v_uint32(1) },
         { "ptclassrev", v_uint32(1) }, { "ptclassname", v_str("classic") }, { "tag", v_str(name) },
         { "ptowner", v_str("piadmin") }, { "ptgroup", v_str("piadmins") }, { "ptaccess", v_str("o:rw g:rw w:r") },
         { "ptsecurity", v_str(sec) }, { "dataowner", v_str("piadmin") }, { "datagroup", v_str("piadmins") },
@@ -443,9 +433,26 @@ int store_create_point(vtab *def, const char *name, vtab *errors, int *newid)
     };
     for (size_t i = 0; i < sizeof defaults / sizeof *defaults; i++) {
         int a = attr_index(defaults[i].n);
-        vt_put(p.attrs, defaults[i].n, coerce_attr(attr_types[a], defaults[i].v));
+        vt_put(attrs, defaults[i].n, coerce_attr(attr_types[a], defaults[i].v));
         var_free(defaults[i].v);
     }
+    return attrs;
+}
+
+int store_create_point(vtab *def, const char *name, vtab *errors, int *newid)
+{
+    pointlist all = store_points();
+    int exists = store_find_name(&all, name) != NULL;
+    pointlist_free(&all);
+    if (exists) {
+        vtab *perr = vt_new();
+        vt_put(perr, "tag", v_status(ST_TAGEXISTS));
+        vt_put(errors, name, v_vt(perr));
+        return ST_TAGEXISTS;
+    }
+    point p;
+    p.id = read_counter("nextid", 1);
+    p.attrs = store_class_defaults(name, p.id);
     int bad = set_attrs(&p, def, errors, name);
     int r = bad ? ST_POINTFAILED : store_save_point(&p);
     vt_free(p.attrs);

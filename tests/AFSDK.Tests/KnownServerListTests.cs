@@ -84,7 +84,7 @@ namespace AFSDK.Tests
             systems.Add(name);
             try
             {
-                Assert.ThrowsAny<ArgumentException>(() => systems.Add(name));
+                Assert.Throws<InvalidOperationException>(() => systems.Add(name));
                 Assert.Single(SystemsInFile(out _), e => (string)e.Attribute("name") == name);
             }
             finally

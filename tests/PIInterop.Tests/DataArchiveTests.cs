@@ -9,14 +9,16 @@ using Xunit;
 namespace PIInterop.Tests
 {
     /// <summary>
-    /// A channel to the data archive on this machine, over a store of its own in a temporary folder.
+    /// The data archive on this machine over a store of its own in a temporary folder (and the COM
+    /// client stand-in's known servers beside it), shared by the tests of the collection.
     /// </summary>
     public sealed class ArchiveFixture : IDisposable
     {
         public ArchiveFixture()
         {
             StorePath = Path.Combine(Path.GetTempPath(), "piinterop-tests-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("PIINTEROP_STORE", StorePath);
+            Environment.SetEnvironmentVariable("PIINTEROP_STORE", Path.Combine(StorePath, "archive"));
+            Environment.SetEnvironmentVariable("PISDK_STANDIN_DIR", Path.Combine(StorePath, "pisdk"));
             Channel = ClientChannel.BindToServer("localhost", 5450, null, TimeSpan.FromSeconds(30), null, false);
         }
 
@@ -37,7 +39,13 @@ namespace PIInterop.Tests
         }
     }
 
-    public class DataArchiveTests : IClassFixture<ArchiveFixture>
+    [CollectionDefinition("archive")]
+    public class ArchiveCollection : ICollectionFixture<ArchiveFixture>
+    {
+    }
+
+    [Collection("archive")]
+    public class DataArchiveTests
     {
         private static readonly DateTime Start = new DateTime(2024, 3, 1, 0, 0, 0, DateTimeKind.Utc);
 

@@ -7,7 +7,7 @@ using System.DirectoryServices.AccountManagement;
 
 using OSIsoft.AF;
 using OSIsoft.AF.UI;
-using OSIsoft.AF.Security;
+using OSIsoft.AF;
 
 namespace OSIsoft.AF.UI.PropertyPage
 {

@@ -1,4 +1,4 @@
-using OSIsoft.AF.Security;
+using OSIsoft.AF;
 using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;

@@ -1,7 +1,7 @@
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.PI;
-using OSIsoft.AF.Security;
+using OSIsoft.AF;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UI;
 using System;

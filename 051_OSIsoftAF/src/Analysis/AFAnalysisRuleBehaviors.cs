@@ -13,4 +13,16 @@ public enum AFAnalysisRuleBehaviors
     SupportsStatePassing = 0x02,
     OutputCorrectAfterSkipping = 0x04,
     SupportsRecoveringState = 0x08,
+    /// <summary>
+    /// The rule only writes its outputs and keeps no results of its own.
+    /// </summary>
+    WriteOutputsOnly = 0x40,
+    /// <summary>
+    /// The rule gives no result for each trigger.
+    /// </summary>
+    NoResultsPerTrigger = 0x80,
+    /// <summary>
+    /// The rule's results cannot be modified with force.
+    /// </summary>
+    NoModifyResultsWithForce = 0x100,
 }

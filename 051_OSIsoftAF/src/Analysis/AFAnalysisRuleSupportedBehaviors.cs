@@ -23,4 +23,8 @@ public enum AFAnalysisRuleSupportedBehaviors
     /// The rule can check a configuration before it is saved.
     /// </summary>
     SupportsConfigurationValidation = 0x20,
+    /// <summary>
+    /// The rule defines variables that an editor shows and reloads with its configuration.
+    /// </summary>
+    DefineVariables = 0x200,
 }

@@ -17,4 +17,8 @@ public enum AFStatus : byte
     /// A pasted analysis waits for its configuration to be checked before it runs.
     /// </summary>
     NotConfigured = 4,
+    /// <summary>
+    /// Stands for every status, where a status is asked for a set of analyses as a whole.
+    /// </summary>
+    All = 254,
 }

@@ -184,11 +184,13 @@ namespace OSIsoft.AF.Asset
 
         /// <summary>
         /// The configuration of the PI Point data reference for a point: "\\Server\Tag", followed
-        /// by ";" and the options of a path, when there are any.
+        /// by ";" and the options of a path, when there are any. A configuration that starts with
+        /// "\\" already names the point and is kept.
         /// </summary>
         private static string PIPointConfigString(PIPoint point, string options)
         {
-            if (point == null)
+            // Null point, or a configuration that already names the point.
+            if (point == null || (options != null && options.StartsWith("\\\\", StringComparison.Ordinal)))
                 return options;
             string path = "\\\\" + point.Server?.Name + "\\" + point.Name;
             return string.IsNullOrEmpty(options) ? path : path + ";" + options;

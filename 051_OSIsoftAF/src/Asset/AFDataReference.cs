@@ -494,6 +494,15 @@ namespace OSIsoft.AF.Asset
         }
 
         /// <summary>
+        /// Gets the type of the editor the user interface shows for the attribute's value, or null
+        /// when the value has no editor of its own.
+        /// </summary>
+        public virtual Type ValueEditorType
+        {
+            get { return null; }
+        }
+
+        /// <summary>
         /// Gets whether the data reference is configured well enough to give values.
         /// </summary>
         public virtual bool IsConfigured

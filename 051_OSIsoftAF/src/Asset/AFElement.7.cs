@@ -136,6 +136,54 @@ namespace OSIsoft.AF.Asset
         }
 
         /// <summary>
+        /// Queries an AF database for elements whose search field (name, description, categories,
+        /// template...) matches the query.
+        /// </summary>
+        /// <param name="database">The AF database.  Cannot be null.</param>
+        /// <param name="searchRoot">The search root, or null for the root elements.</param>
+        /// <param name="query">The text the field is matched with; * and ? are wildcards.</param>
+        /// <param name="searchField">The field that is matched.</param>
+        /// <param name="searchFullHierarchy">Search below the children as well.</param>
+        /// <param name="sortField">How results should be sorted.</param>
+        /// <param name="sortOrder">Sort order.</param>
+        /// <param name="maxCount">Maximum results to return.</param>
+        /// <returns>A collection of AFElement objects if the query succeeds.</returns>
+        public static AFNamedCollectionList<AFElement> FindElements(AFDatabase database, AFElement searchRoot,
+                                                                    string query, AFSearchField searchField,
+                                                                    bool searchFullHierarchy,
+                                                                    AFSortField sortField, AFSortOrder sortOrder,
+                                                                    int maxCount)
+        {
+            return FindElementsImpl(database, searchRoot, query, searchField,
+                    searchFullHierarchy, sortField, sortOrder, 0, maxCount, false, out int returnedTotalCount);
+        }
+
+        /// <summary>
+        /// Queries an AF database for elements whose search field matches the query, one page at
+        /// a time.
+        /// </summary>
+        /// <param name="database">The AF database.  Cannot be null.</param>
+        /// <param name="searchRoot">The search root, or null for the root elements.</param>
+        /// <param name="query">The text the field is matched with; * and ? are wildcards.</param>
+        /// <param name="searchField">The field that is matched.</param>
+        /// <param name="searchFullHierarchy">Search below the children as well.</param>
+        /// <param name="sortField">How results should be sorted.</param>
+        /// <param name="sortOrder">Sort order.</param>
+        /// <param name="startIndex">The start of the query.</param>
+        /// <param name="maxCount">Maximum results to return.</param>
+        /// <param name="totalCount">Total number of results.</param>
+        /// <returns>A collection of AFElement objects if the query succeeds.</returns>
+        public static AFNamedCollectionList<AFElement> FindElements(AFDatabase database, AFElement searchRoot,
+                                                                    string query, AFSearchField searchField,
+                                                                    bool searchFullHierarchy,
+                                                                    AFSortField sortField, AFSortOrder sortOrder,
+                                                                    int startIndex, int maxCount, out int totalCount)
+        {
+            return FindElementsImpl(database, searchRoot, query, searchField,
+                    searchFullHierarchy, sortField, sortOrder, startIndex, maxCount, true, out totalCount);
+        }
+
+        /// <summary>
         /// Queries an AF database for elements that meet search filters.
         /// </summary>
         /// <param name="database">The AF database.  When null, the root will be used to find the database.</param>

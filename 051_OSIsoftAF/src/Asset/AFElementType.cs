@@ -15,6 +15,9 @@ public enum AFElementType
     Transfer = 0x10,
     Boundary = 0x20,
     PIPoint = 0x40,
+    Model = 0x80,
+    Event = 0x100,
+    Attribute = 0x200,
     /// <summary>
     /// Any is -1, which has all bits set and so matches every type.
     /// </summary>

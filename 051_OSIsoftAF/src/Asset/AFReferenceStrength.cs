@@ -11,4 +11,9 @@ public enum AFReferenceStrength : byte
     Strong,
     Weak,
     Composition,
+    /// <summary>
+    /// A strength between strong and weak that the UI offers; the library gives it no meaning of
+    /// its own.
+    /// </summary>
+    Medium,
 }

@@ -934,9 +934,19 @@ namespace OSIsoft.AF.Asset
             get
             {
                 string connection = ExternalConnection;
-                return _externalPersist ? AFTableConnection.GetTableConnectionFromConnectionString(this, connection) : null;
+                return _externalPersist ? AFTableConnection.GetTableConnectionFromConnectionString(this, connection) : _chosenTableConnection;
+            }
+            set
+            {
+                // A table that is not linked yet keeps the choice for LinkExternal; a linked table
+                // reads its data through the chosen connection from now on.
+                _chosenTableConnection = value;
+                if (ExternalPersist && value != null && !string.Equals(_connection, value.ReferenceConnection, StringComparison.Ordinal))
+                    SetField(() => _connection = value.ReferenceConnection);
             }
         }
+
+        private AFTableConnection _chosenTableConnection;
 
         /// <summary>
         /// The rows of the table. For a linked table they are read from the data source through the
@@ -1064,7 +1074,31 @@ namespace OSIsoft.AF.Asset
         /// <param name="adapter">The adapter with the connection and select command, or null to unlink.</param>
         /// <param name="impersonateUser">True for the server to read the source as the calling user.</param>
         /// <param name="password">The password for the connection string, or null.</param>
-        public void LinkExternal(IDbDataAdapter adapter, bool impersonateUser, string password)
+        public void LinkExternal(IDbDataAdapter adapter, bool impersonateUser, SecureString password)
+        {
+            LinkExternal(adapter, impersonateUser, ToPlainText(password));
+        }
+
+        private static string ToPlainText(SecureString password)
+        {
+            if (password == null)
+                return null;
+            IntPtr text = System.Runtime.InteropServices.Marshal.SecureStringToGlobalAllocUnicode(password);
+            try
+            {
+                return System.Runtime.InteropServices.Marshal.PtrToStringUni(text);
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.ZeroFreeGlobalAllocUnicode(text);
+            }
+        }
+
+        /// <summary>
+        /// Links the table to an external data source, or unlinks it (see the overload taking the
+        /// password as a SecureString).
+        /// </summary>
+        private void LinkExternal(IDbDataAdapter adapter, bool impersonateUser, string password)
         {
             if (adapter == null)
             {

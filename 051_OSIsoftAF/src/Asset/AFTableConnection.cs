@@ -645,6 +645,12 @@ namespace OSIsoft.AF.Asset
         }
 
         /// <summary>
+        /// The select command being edited for a table linked through this connection. It is kept
+        /// in this session only: each table stores its own command on the server.
+        /// </summary>
+        public string Command { get; set; }
+
+        /// <summary>
         /// The database of the connection.
         /// </summary>
         public AFDatabase Database

@@ -119,7 +119,23 @@ namespace OSIsoft.AF.Data
       /// Events are delivered in time order only: an event at or before the end of the last
       /// retrieval is dropped, so no event arrives out of order.
       /// </summary>
-      ForwardOnly = 3
+      ForwardOnly = 3,
+      /// <summary>
+      /// Events up to the newest one of the data (next newer recorded value).
+      /// </summary>
+      NNR = 4,
+      /// <summary>
+      /// Events as they change.
+      /// </summary>
+      OnChange = 5,
+      /// <summary>
+      /// Events at the pipe's heartbeat.
+      /// </summary>
+      Heartbeat = 6,
+      /// <summary>
+      /// Events up to the current time.
+      /// </summary>
+      Now = 7
    }
 
    /// <summary>

@@ -17,6 +17,10 @@ namespace OSIsoft.AF.Diagnostics
 		/// </summary>
 		None = 0,
 		/// <summary>
+		/// Nothing is traced, as <see cref="None"/>.
+		/// </summary>
+		Off = None,
+		/// <summary>
 		/// Error and exception tracing.
 		/// </summary>
 		Error = 0x1,
@@ -52,6 +56,10 @@ namespace OSIsoft.AF.Diagnostics
 		/// Detail tracing with minimal level impact.
 		/// </summary>
 		Detail = 0x100,
+		/// <summary>
+		/// The most detailed level, as <see cref="Detail"/>.
+		/// </summary>
+		Verbose = Detail,
 		/// <summary>
 		/// For data tracing.
 		/// </summary>

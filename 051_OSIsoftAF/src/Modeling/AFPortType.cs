@@ -17,6 +17,18 @@ namespace OSIsoft.AF.Modeling
 		/// <summary>
 		/// The port type is an output.
 		/// </summary>
-		Output = 2
+		Output = 2,
+		/// <summary>
+		/// The port is reached on another server.
+		/// </summary>
+		Remote = 3,
+		/// <summary>
+		/// The port is reached by a remote procedure call.
+		/// </summary>
+		RPC = 4,
+		/// <summary>
+		/// The port is reached in the same process.
+		/// </summary>
+		Local = 5
 	} // enum
 } // namespace

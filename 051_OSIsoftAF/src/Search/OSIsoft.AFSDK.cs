@@ -903,10 +903,13 @@ namespace OSIsoft.AF.Search {
             System.Collections.Generic.List<AFSearchTokenBase> tokens = new System.Collections.Generic.List<AFSearchTokenBase>();
             switch (searchMode) {
             case OSIsoft.AF.Asset.AFSearchMode.StartInclusive:
+            case OSIsoft.AF.Asset.AFSearchMode.BackwardFromStartTime:
+            case OSIsoft.AF.Asset.AFSearchMode.ForwardFromStartTime:
                 tokens.Add(new AFSearchFilterToken(AFSearchFilter.Start, start, AFSearchOperator.GreaterThanOrEqual));
                 tokens.Add(new AFSearchFilterToken(AFSearchFilter.Start, end, AFSearchOperator.LessThan));
                 break;
             case OSIsoft.AF.Asset.AFSearchMode.EndInclusive:
+            case OSIsoft.AF.Asset.AFSearchMode.ForwardFromEndTime:
                 tokens.Add(new AFSearchFilterToken(AFSearchFilter.End, start, AFSearchOperator.GreaterThan));
                 tokens.Add(new AFSearchFilterToken(AFSearchFilter.End, end, AFSearchOperator.LessThanOrEqual));
                 break;
@@ -915,6 +918,7 @@ namespace OSIsoft.AF.Search {
                 tokens.Add(new AFSearchFilterToken(AFSearchFilter.End, end, AFSearchOperator.LessThanOrEqual));
                 break;
             case OSIsoft.AF.Asset.AFSearchMode.Overlapped:
+            case OSIsoft.AF.Asset.AFSearchMode.EventFrameQuery:
                 tokens.Add(new AFSearchFilterToken(AFSearchFilter.End, start, AFSearchOperator.GreaterThan));
                 tokens.Add(new AFSearchFilterToken(AFSearchFilter.Start, end, AFSearchOperator.LessThan));
                 break;

@@ -937,8 +937,9 @@ namespace OSIsoft.CommandLine
                 try
                 {
                     // Reading the cursor visibility throws if the console is being redirected.
+                    // Mono does not throw there, so the redirection is also asked for directly.
                     bool cursorVisible = Console.CursorVisible;
-                    _isRedirected = false;
+                    _isRedirected = Console.IsOutputRedirected;
                 }
                 catch
                 {

@@ -497,7 +497,18 @@ namespace OSIsoft.PINotifications.Client
         /// </summary>
         private TContract CreateOrUpdateProxy()
         {
-            var newChannel = _channelFactory.CreateChannel();
+            TContract newChannel;
+            try
+            {
+                newChannel = _channelFactory.CreateChannel();
+            }
+            catch (ObjectDisposedException)
+            {
+                // Mono's WCF closes the factory's shared inner factory together with any channel
+                // aborted before (as TestConnection does); a factory with the same credential is built.
+                InitializeClient(_channelFactory.Credentials.Windows.ClientCredential);
+                newChannel = _channelFactory.CreateChannel();
+            }
 
             // Another thread may have already initialized it while
             // we were creating a channel in the current thread.

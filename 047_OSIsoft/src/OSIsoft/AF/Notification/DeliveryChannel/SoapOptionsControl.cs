@@ -15,10 +15,10 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
     {
         private static readonly SoapWebServiceClient _SoapClient = new SoapWebServiceClient();
 
-        private readonly TextBox _urlTextBox = new TextBox { Dock = DockStyle.Fill };
-        private readonly ComboBox _serviceComboBox = new ComboBox { Dock = DockStyle.Fill };
-        private readonly ComboBox _methodComboBox = new ComboBox { Dock = DockStyle.Fill };
-        private readonly Label _messageLabel = new Label { AutoSize = true, ForeColor = System.Drawing.Color.DarkRed };
+        private readonly TextBox _urlTextBox = new TextBox { Name = "webServiceUrlTextBox", Dock = DockStyle.Fill };
+        private readonly ComboBox _serviceComboBox = new ComboBox { Name = "webServiceComboBox", Dock = DockStyle.Fill };
+        private readonly ComboBox _methodComboBox = new ComboBox { Name = "webMethodComboBox", Dock = DockStyle.Fill };
+        private readonly Label _messageLabel = new Label { Name = "messageLabel", AutoSize = true, ForeColor = System.Drawing.Color.DarkRed };
         private readonly AuthenticationControl _authenticationControl = new AuthenticationControl { Dock = DockStyle.Fill };
         private ISoapOptions _options;
         private IClientToManagerWCFContract _client;

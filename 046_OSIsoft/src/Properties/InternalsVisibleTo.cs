@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The notifications tests drive the e-mail channel's configuration and test-send helpers.
+[assembly: InternalsVisibleTo("Notifications.Tests")]
