@@ -24,5 +24,9 @@ namespace OSIsoft.AF
 
         /// <summary>The item was renamed.</summary>
         Rename = 3,
+        /// <summary>Same as <see cref="Added"/>.</summary>
+        Add = Added,
+        /// <summary>Same as <see cref="Removed"/>.</summary>
+        Remove = Removed,
     }
 }

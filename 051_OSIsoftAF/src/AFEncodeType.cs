@@ -47,7 +47,9 @@ public enum AFEncodeType
     /// <summary>The ID alone: the same value as <see cref="ID"/>.</summary>
     IDOnly = ID,
     /// <summary>The form used for directory (Active Directory) paths.</summary>
-    ActiveDirectory,
+    ActiveDirectory = FriendlyName + 1,
     /// <summary>No encoding chosen.</summary>
     None,
+    /// <summary>The name inside its collection's name, as "Collection[name]".</summary>
+    Collection,
 }

@@ -68,6 +68,8 @@ public enum PISystemFeatures
     // features of the server.
     NotificationContacts = Notification,
     AFNotificationRuleCategories = NotificationRule,
+    AFNotificationRules = NotificationRule,
+    AFAnnotations = AF_2_9_1_Annotations,
     ExcludedAndHidden = HiddenAndExcludedAttributes,
     // Names the UI (050) tells apart that this library has no counterpart for (new values, never aliases; the library ignores them). Supports() answers false for them.
     AF_2_9_1_Annotations = 12,

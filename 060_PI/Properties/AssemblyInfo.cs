@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 // The core library calls internal members of this assembly (no key is used for either).
 [assembly: InternalsVisibleTo("OSIsoft.AFSDK")]
 [assembly: InternalsVisibleTo("PINet.Tests")]
+[assembly: InternalsVisibleTo("PIInterop.Tests")]
 
 namespace System.Runtime.CompilerServices
 {

@@ -41,17 +41,16 @@ namespace AFUI.Tests
         }
 
         /// <summary>
-        /// "Plant" with a template "Pump" and the elements Area1 (with Pump1 and Pump2 below it), Pump3 at
-        /// the top and Tank1 at the top.
+        /// "Plant" with the elements Area1 (with Pump1 and Pump2 below it), Pump3 at the top and Tank1 at
+        /// the top.
         /// </summary>
         private static AFDatabase CreatePlant(PISystem system)
         {
             AFDatabase db = system.Databases.Add("Plant");
-            AFElementTemplate pump = db.ElementTemplates.Add("Pump");
             AFElement area = db.Elements.Add("Area1");
-            area.Elements.Add("Pump1", pump);
-            area.Elements.Add("Pump2", pump);
-            db.Elements.Add("Pump3", pump);
+            area.Elements.Add("Pump1");
+            area.Elements.Add("Pump2");
+            db.Elements.Add("Pump3");
             db.Elements.Add("Tank1");
             db.CheckIn();
             return db;

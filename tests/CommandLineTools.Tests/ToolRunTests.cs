@@ -1,11 +1,8 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Threading.Tasks;
-using Microsoft.CSharp;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using Xunit;
@@ -147,47 +144,23 @@ namespace CommandLineTools.Tests
         [Fact]
         public void AFImport_MissingFile_EndsWithMinusOne()
         {
-            CreatePlant("Plant");
-
             Tuple<int, string> run = Run("AFImport", @"\\" + _host + @"\Plant", "/File:missing.xml");
 
             Assert.Equal(255, run.Item1);
             Assert.Contains("missing.xml", run.Item2);
         }
 
-        private const string DataReferenceSource = @"
-using System.ComponentModel;
-using System.Runtime.InteropServices;
-using OSIsoft.AF.Asset;
-
-[Guid(""5B7D8B0E-3F4A-4C8B-9B57-1D2E6F0A9C31"")]
-[Description(""Test data reference: gives its configuration string."")]
-public sealed class CliTestDR : AFDataReference
-{
-    public override AFDataReferenceMethod SupportedMethods { get { return AFDataReferenceMethod.GetValue | AFDataReferenceMethod.CreateConfig; } }
-    public override void CreateConfig() { ConfigString = ""configured""; SaveConfigChanges(); }
-    public override AFValue GetValue(object context, object timeContext, AFAttributeList inputAttributes, AFValues inputValues) { return new AFValue(ConfigString); }
-}";
-
-        /// <summary>Compiles a strong-named data reference plug-in (CliTestDR.dll) into the run folder.</summary>
-        private string BuildDataReference()
+        /// <summary>Puts the data reference plug-in CliTestDR.dll (CliTestDR/, built beside the tests) into the run folder.</summary>
+        private string CopyDataReference()
         {
-            string key = Path.Combine(_work, "key.snk");
-            using (var rsa = new RSACryptoServiceProvider(1024))
-                File.WriteAllBytes(key, rsa.ExportCspBlob(true));
-            var parameters = new CompilerParameters(new[] { "System.dll", Path.Combine(Bin, "OSIsoft.AFSDK.dll") }, Path.Combine(_work, "CliTestDR.dll"))
-            {
-                CompilerOptions = "/keyfile:\"" + key + "\"",
-            };
-            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, DataReferenceSource);
-            Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>()));
+            File.Copy(Path.Combine(Bin, "CliTestDR.dll"), Path.Combine(_work, "CliTestDR.dll"));
             return "CliTestDR.dll";
         }
 
         [Fact]
         public void RegPlugIn_RegistersListsAndUnregistersADataReference()
         {
-            string dll = BuildDataReference();
+            string dll = CopyDataReference();
 
             Tuple<int, string> registered = Run("RegPlugIn", dll, "/pi-system:" + _host);
             Assert.True(registered.Item1 == 0, registered.Item2);
@@ -214,7 +187,7 @@ public sealed class CliTestDR : AFDataReference
         [Fact]
         public void AFUpdatePlugInConfigurations_ListsThenRepairsTheDataReferenceAttributes()
         {
-            Assert.Equal(0, Run("RegPlugIn", BuildDataReference(), "/y:" + _host).Item1);
+            Assert.Equal(0, Run("RegPlugIn", CopyDataReference(), "/y:" + _host).Item1);
             CreatePlant("Plant");
             PISystem system = Connect();
             AFElement pump = system.Databases["Plant"].Elements["P-101"];

@@ -49,6 +49,14 @@ namespace PIInterop.Tests
     {
         private static readonly DateTime Start = new DateTime(2024, 3, 1, 0, 0, 0, DateTimeKind.Utc);
 
+        /// <summary>
+        /// Events.Add(stream id, time, value, mode, questionable, annotation): the internal call the core
+        /// library writes values with (060 shows its internals to 051 only).
+        /// </summary>
+        private static readonly System.Reflection.MethodInfo AddEvent = typeof(Events).GetMethod("Add",
+            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public, null,
+            new[] { typeof(int), typeof(DateTime), typeof(object), typeof(EventWriteMode), typeof(bool), typeof(object) }, null);
+
         private readonly ClientChannel _channel;
 
         public DataArchiveTests(ArchiveFixture fixture)
@@ -71,9 +79,7 @@ namespace PIInterop.Tests
             {
                 for (int i = 0; i < hourlyValues.Length; i++)
                 {
-                    typeof(Events).GetMethod("Add", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public, null,
-                        new[] { typeof(int), typeof(DateTime), typeof(object), typeof(EventWriteMode), typeof(bool), typeof(object) }, null)
-                        .Invoke(events, new object[] { stream.ID, Start.AddHours(i), hourlyValues[i], mode, false, null });
+                    AddEvent.Invoke(events, new object[] { stream.ID, Start.AddHours(i), hourlyValues[i], mode, false, null });
                 }
                 var status = events.Write(_channel);
                 Assert.Null(status.Warnings);

@@ -11,4 +11,5 @@ public enum AFAnalysisErrorSeverity
     Suspension,
     /// <summary>The same value as <see cref="Error"/>.</summary>
     Severe = Error,
+    Suspended = Suspension,
 }

@@ -14,4 +14,8 @@ public enum AFAnalysisInputType
     MultipleValues = 4,
     Data = 5,
     EventFrame = 6,
+    /// <summary>
+    /// The input is the values of a list of attributes (the same number as AFAnalysisOutputType.Value).
+    /// </summary>
+    Value = 8,
 }

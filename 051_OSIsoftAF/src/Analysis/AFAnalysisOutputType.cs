@@ -17,4 +17,11 @@ public enum AFAnalysisOutputType
     /// The output is a value of any type, kept as it is.
     /// </summary>
     Value = 8,
+    /// <summary>
+    /// The analysis writes values (events) rather than event frames.
+    /// </summary>
+    Events = 9,
+    Scalar = SingleValue,
+    Single = SingleValue,
+    EventFrames = EventFrame,
 }

@@ -330,6 +330,30 @@ namespace OSIsoft.AF.Asset
         #region Static Methods
 
         /// <summary>
+        /// Finds the table connections of a database whose field matches the query.
+        /// </summary>
+        /// <param name="database">The database to search.</param>
+        /// <param name="query">The query text; "*" matches any text.</param>
+        /// <param name="field">The field the query is compared with.</param>
+        /// <param name="sortField">The field the result is sorted by.</param>
+        /// <param name="sortOrder">The sort order.</param>
+        /// <param name="maxCount">The maximum number of connections to return.</param>
+        /// <returns>The table connections found.</returns>
+        public static AFNamedCollectionList<AFTableConnection> FindTableConnections(AFDatabase database, string query, AFSearchField field, AFSortField sortField, AFSortOrder sortOrder, int maxCount)
+        {
+            AFObject.CheckNullOrDeleted("database", database);
+            if (maxCount <= 0)
+                throw new ArgumentOutOfRangeException(nameof(maxCount), maxCount, Resources.ERR_MUST_BE_GREATER_THAN_ZERO);
+
+            dcTableConnectionHeader[] headers;
+            using (var proxy = database.GetProxy())
+            {
+                headers = proxy.FindTableConnections(database, query, field, sortField, sortOrder, maxCount);
+            }
+            return new AFNamedCollectionList<AFTableConnection>(AFIdentity.TableConnection, AFCollectionType.NoAutoCheckOutUserDefined, database, headers);
+        }
+
+        /// <summary>
         /// Finds a table connection by its ID.
         /// </summary>
         /// <param name="system">The PI System to search.</param>

@@ -100,6 +100,40 @@ namespace OSIsoft.AF.Data
       /// <summary>
       /// Supports values of any type, not only numeric ones.
       /// </summary>
-      AnyType = 0x20000000
+      AnyType = 0x20000000,
+      // Methods the PI Point data reference (044) reports that have no counterpart above (new
+      // flags), and the names it gives to methods above.
+      /// <summary>
+      /// Recorded values of a time range that is not aligned to the data (ad hoc).
+      /// </summary>
+      RecordedValuesAdHoc = 0x0000000100000000,
+      /// <summary>
+      /// A summary over an ad hoc time range.
+      /// </summary>
+      SummaryAdHoc = 0x0000000200000000,
+      /// <summary>
+      /// Deletes a value.
+      /// </summary>
+      DeleteValue = 0x0000000400000000,
+      /// <summary>
+      /// Deletes values.
+      /// </summary>
+      DeleteValues = 0x0000000800000000,
+      /// <summary>
+      /// Deletes the values of an ad hoc time range.
+      /// </summary>
+      DeleteValuesAdHoc = 0x0000001000000000,
+      /// <summary>
+      /// Deletes the values of a range and replaces them.
+      /// </summary>
+      DeleteReplaceValues = 0x0000002000000000,
+      /// <summary>
+      /// Methods of the data reference's own kind.
+      /// </summary>
+      Custom = 0x0000004000000000,
+      FutureData = Future,
+      GetRecordedValue = RecordedValue,
+      GetRecordedValues = RecordedValues,
+      GetPlotValues = PlotValues
    }
 }

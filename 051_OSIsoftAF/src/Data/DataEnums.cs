@@ -94,7 +94,11 @@ namespace OSIsoft.AF.Data
       /// <summary>
       /// Updated manually by range.
       /// </summary>
-      ManualRange = 2
+      ManualRange = 2,
+      /// <summary>
+      /// Updated manually, the values of a range replacing those cached (as ManualRange).
+      /// </summary>
+      Replace = ManualRange
    }
 
    /// <summary>

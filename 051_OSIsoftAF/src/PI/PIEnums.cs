@@ -12,7 +12,7 @@ namespace OSIsoft.AF.PI
     /// to and from <see cref="OSIsoft.PI.Net.PointType"/> without a table.
     /// </summary>
     [TypeConverter(typeof(AFEnumConverter))]
-    public enum PIPointType
+    public enum PIPointType : byte
     {
         /// <summary>The point type is not set.</summary>
         Null = 0,

@@ -230,5 +230,12 @@ namespace OSIsoft.AF.Search
         ElementCategory = 55,
         ResourceType = 56,
         TemplateIsTransfer = 57,
+        // Names the analytics UI (053, 054) uses: new values the library ignores, and synonyms.
+        Disabled = 58,
+        UserToken = 59,
+        Wildcard = 60,
+        Invalid = None,
+        IsSandbox = Sandbox,
+        IsEnabled = Status,
     }
 }

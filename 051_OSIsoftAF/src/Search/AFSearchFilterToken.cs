@@ -45,7 +45,7 @@ namespace OSIsoft.AF.Search
         /// <summary>
         /// A filter token without values, for a token that holds nested tokens instead.
         /// </summary>
-        internal AFSearchFilterToken(AFSearchFilter filter)
+        public AFSearchFilterToken(AFSearchFilter filter)
             : base(filter)
         {
             Operator = AFSearchOperator.Equal;

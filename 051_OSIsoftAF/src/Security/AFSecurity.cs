@@ -593,6 +593,32 @@ namespace OSIsoft.AF
             return result;
         }
 
+        /// <summary>
+        /// The security identities of the PI System that the user is mapped to.
+        /// </summary>
+        /// <param name="system">The PI System.</param>
+        /// <param name="userIdentity">The Windows user.</param>
+        public static IList<AFSecurityIdentity> GetUserIdentities(PISystem system, WindowsIdentity userIdentity)
+        {
+            AFObject.CheckNullOrDeleted("system", system);
+            if (userIdentity == null)
+                throw new ArgumentNullException(nameof(userIdentity));
+
+            Guid[] ids;
+            using (AFSerialProxy proxy = system.GetProxy(false))
+            {
+                proxy.GetSecurityRightsAndIdentities(userIdentity, new long[0], out ids);
+            }
+            var identities = new List<AFSecurityIdentity>();
+            foreach (Guid id in ids ?? new Guid[0])
+            {
+                AFSecurityIdentity identity = AFSecurityIdentity.FindSecurityIdentity(system, id);
+                if (identity != null)
+                    identities.Add(identity);
+            }
+            return identities;
+        }
+
         #endregion
 
         #region Import and export

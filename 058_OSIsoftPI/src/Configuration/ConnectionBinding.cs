@@ -69,13 +69,13 @@ namespace OSIsoft.PI.Configuration
         public BindingBehaviorType BindingBehaviorType { get; set; }
 
         /// <summary>
-        /// The settings of each member of a collective, keyed by the member's role; empty for a
-        /// single server.
+        /// The settings of each member of a collective, keyed by the member's role; null when none
+        /// were given (a single server).
         /// </summary>
         [DataMember(Order = 4)]
         public RoleSettingsList RoleSettings
         {
-            get { return _roleSettings ?? (_roleSettings = new RoleSettingsList()); }
+            get { return _roleSettings; }
             set { _roleSettings = value; }
         }
 

@@ -8,7 +8,7 @@ namespace OSIsoft.PI.Net
     /// <summary>
     /// The data type of a point (the "pointtype" attribute).
     /// </summary>
-    public enum PointType
+    public enum PointType : byte
     {
         /// <summary>The type is not known yet.</summary>
         Undefined = 0,
@@ -22,7 +22,7 @@ namespace OSIsoft.PI.Net
         Timestamp = 104,
         String = 105,
         /// <summary>The server reported a type this library does not know.</summary>
-        Bad = -1,
+        Bad = 255,
         /// <summary>The server reported a type this library does not know.</summary>
         Error = Bad
     }
