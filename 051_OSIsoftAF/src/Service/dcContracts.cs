@@ -6,6 +6,9 @@ namespace OSIsoft.AF.Service
     // Data contracts of the asset server's operations that no other file holds. Each carries the
     // members the client reads or sets; what else the server sends is kept in ExtensionData.
 
+    // A data contract itself (with no members), so that the DataContractSerializer accepts the
+    // contracts derived from it.
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/OSIsoft.AF.Service")]
     internal abstract class dcExtensibleData : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
