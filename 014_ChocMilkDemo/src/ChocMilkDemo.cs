@@ -85,7 +85,7 @@ namespace ChocMilkDemo
                                 // fetched by name from the current system.
                                 if (F.DB == null)
                                     F.DB = F.MySystem.Databases["Chocolate Milk Tutorial"];
-                                eventSim.Simulate(new object[] { F.MySystem, F.DB, null });
+                                eventSim.Simulate(new MyContext { sys = F.MySystem, db = F.DB, action = F.ReportProgress });
                             }
 
                         }

@@ -423,7 +423,7 @@ namespace OSIsoft.AF.Time.TimeRule
 
                     switch (ri.InputType)
                     {
-                        case AFAnalysisInputType.AttributeList:
+                        case AFAnalysisInputType.MultipleValues:
                             // this is the list analyses input
 
                             if (ri.AttributeList == null)
@@ -438,9 +438,9 @@ namespace OSIsoft.AF.Time.TimeRule
                             };                            
                             continue;
                         case AFAnalysisInputType.Attribute:
-                        case AFAnalysisInputType.AttributeTemplate:
-                        case AFAnalysisInputType.Template:
-                            if (ri.Attribute.IsIncludedForProcessing(true))
+                        case AFAnalysisInputType.SingleValue:
+                        case AFAnalysisInputType.Data:
+                            if (ANAttributeHelper.IsIncludedForProcessing(ri.Attribute, true))
                             {
                                 var inputAttr = ri.Attribute;
                                 var quality = ValidateInput(inputAttr, outputs);
@@ -857,7 +857,7 @@ namespace OSIsoft.AF.Time.TimeRule
 
                     switch (ri.InputType)
                     {
-                        case AFAnalysisInputType.AttributeList:
+                        case AFAnalysisInputType.MultipleValues:
                             // this is the list analyses input
 
                             if (!IsTriggeringInput(ri.AttributeList, analysisRuleConfiguration.Target, ri.Description, ri.MappedPath))
@@ -869,8 +869,8 @@ namespace OSIsoft.AF.Time.TimeRule
                             }
                             continue;
                         case AFAnalysisInputType.Attribute:
-                        case AFAnalysisInputType.AttributeTemplate:
-                        case AFAnalysisInputType.Template:
+                        case AFAnalysisInputType.SingleValue:
+                        case AFAnalysisInputType.Data:
                             if (IsTriggeringInput(ri.Attribute, analysisRuleConfiguration.Target, ri.Description, ri.MappedPath))
                                 yield return ri.Attribute;
                             continue;

@@ -52,4 +52,10 @@ public enum AFEncodeType
     None,
     /// <summary>The name inside its collection's name, as "Collection[name]".</summary>
     Collection,
+    /// <summary>Object names as with <see cref="Name"/>, for paths their callers enclose in double quotes.</summary>
+    DoubleQuoted,
+    /// <summary>Object names as with <see cref="Name"/>, for relative paths their callers enclose in double quotes.</summary>
+    DoubleQuotedRelative,
+    /// <summary>Object names as with <see cref="Name"/>, for paths shown in messages.</summary>
+    Hex,
 }

@@ -42,4 +42,5 @@ public enum AFSearchField
     // Names callers written against other SDK versions use.
     Category = Categories,
     ElementTemplate = Template,
+    TemplateName = Template,
 }

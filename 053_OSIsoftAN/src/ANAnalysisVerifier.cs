@@ -9,7 +9,7 @@ using OSIsoft.AF.PI;
 using OSIsoft.AF.Time;
 using OSIsoft.AN;
 using OSIsoft.AN.Analysis.Calculation;
-using static OSIsoft.AN.Constants;
+using OSIsoft.AN.Constants;
 
 namespace OSIsoft.AN
 {
@@ -755,13 +755,13 @@ namespace OSIsoft.AN
                     !this.HasEventFrameOutput)
                 {
                     error = CalculationErrorSupport.BuildInvalidOutputException(
-                        invalidOutputs.Select(i => (i.name, i.ex)), eventFramesConfigured: true);
+                        invalidOutputs.Select(i => (i.name, i.ex)), isError: true);
                     this.AddError(error);
                 }
                 else
                 {
                     error = CalculationErrorSupport.BuildInvalidOutputException(
-                        invalidOutputs.Select(i => (i.name, i.ex)), eventFramesConfigured: false);
+                        invalidOutputs.Select(i => (i.name, i.ex)), isError: false);
                     this.AddWarning(error);
                 }
             }

@@ -33,5 +33,11 @@ namespace OSIsoft.AN
         /// Analysis Service 2018 SP3 code.
         /// </summary>
         Client2018SP3,
+
+        /// <summary>
+        /// The analysis service 4.0 clients (2018): from these on, suspended analyses are counted
+        /// apart from those in error.
+        /// </summary>
+        V4_0 = Client2018,
     }
 }

@@ -23,6 +23,11 @@ namespace OSIsoft.AN
         /// <summary>
         /// The error came from a time rule.
         /// </summary>
-        TimeRule
+        TimeRule,
+
+        /// <summary>
+        /// An error raised by a console program; its raw message is kept.
+        /// </summary>
+        ConsoleApp
     }
 }

@@ -306,7 +306,7 @@ namespace OSIsoft.AN
             AFElement storeRootElement = this.GetOrCreateStoreRootElement(permitRefresh: false, permitCheckOut: false);
             if (storeRootElement != null)
             {
-                storeRootElement.UndoCheckOut(keepArchiveReference: false);
+                storeRootElement.UndoCheckOut(force: false);
             }
         }
 
@@ -425,7 +425,7 @@ namespace OSIsoft.AN
             // added by other clients.
             if (childElement == null && permitRefresh)
             {
-                elements.Parent.Refresh();
+                elements.Refresh();
                 childElement = elements[childElementName];
             }
 

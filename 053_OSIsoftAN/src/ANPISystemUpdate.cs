@@ -75,7 +75,7 @@ namespace OSIsoft.AN
             try
             {
                 object lastUpdateCookie;
-                systemChanges = _piSystem.FindChangedItems(recursive: false, maxCount: Int32.MaxValue, lastCookie: _lastUpdateCookie, lastID: out lastUpdateCookie);
+                systemChanges = _piSystem.FindChangedItems(searchSandbox: false, maxCount: Int32.MaxValue, cookie: _lastUpdateCookie, nextCookie: out lastUpdateCookie);
                 _lastUpdateCookie = lastUpdateCookie;
                 if (systemChanges.Count > 0)
                 {
@@ -99,7 +99,7 @@ namespace OSIsoft.AN
                 }
 
                 // Check for updates to database elements
-                if (change.Identity == AFIdentity.AFDatabase)
+                if (change.Identity == AFIdentity.Database)
                 {
                     if (change.Action == AFChangeInfoAction.Add)
                     {

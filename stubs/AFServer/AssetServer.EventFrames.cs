@@ -3,7 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OSIsoft.AF.EventFrame;
+using OSIsoft.AF.Asset;
 using OSIsoft.AF;
 using OSIsoft.AF.Service;
 
@@ -115,27 +115,29 @@ namespace AFServerStandIn
         }
 
         /// <summary>
-        /// The event frames by time (AFEventFrameSearchMode): None finds those overlapping start..end; the
-        /// backward/forward modes those starting (or ending) before/after the start time, nearest first; the
-        /// in-progress modes those not yet ended; with name, category, template and duration filters.
+        /// The event frames by time (OSIsoft.AF.Asset.AFSearchMode): start (StartInclusive), end (EndInclusive) or
+        /// both (Inclusive) within start..end, overlapping it (Overlapped, None), started in it and not ended
+        /// (InProgress), or starting before / starting after / ending after the start time, nearest first; with name,
+        /// category, template and duration filters.
         /// </summary>
         public dcEventFrameHeader[] FindEventFramesByTime2(out dcServerError err, int clientVersion, dcObjectIdentity parent, bool recurseHierarchy, byte searchMode, dcQueryOptions queryOptions, DateTime startTime, DateTime endTime, string nameFilter, string referencedElementNameFilter, Guid CategoryID, Guid TemplateID, Guid referencedElementTemplateID, dcDurationQuery[] durationQuery)
         {
             return Run(out err, false, (data, reply) =>
             {
-                var mode = (AFEventFrameSearchMode)searchMode;
+                var mode = (AFSearchMode)searchMode;
                 var found = EventFramesBelow(data, parent, recurseHierarchy).Where(f =>
                 {
                     dcEventFrameHeader h = ((dcEventFrame)f.Value).Header;
                     bool inTime;
                     switch (mode)
                     {
-                        case AFEventFrameSearchMode.BackwardFromStartTime: inTime = h.StartTime <= startTime; break;
-                        case AFEventFrameSearchMode.ForwardFromStartTime: inTime = h.StartTime >= startTime; break;
-                        case AFEventFrameSearchMode.BackwardFromEndTime: inTime = h.EndTime <= startTime; break;
-                        case AFEventFrameSearchMode.ForwardFromEndTime: inTime = h.EndTime >= startTime && h.EndTime != DateTime.MaxValue; break;
-                        case AFEventFrameSearchMode.BackwardInProgress: inTime = h.EndTime == DateTime.MaxValue && h.StartTime <= startTime; break;
-                        case AFEventFrameSearchMode.ForwardInProgress: inTime = h.EndTime == DateTime.MaxValue && h.StartTime >= startTime; break;
+                        case AFSearchMode.StartInclusive: inTime = h.StartTime >= startTime && h.StartTime <= endTime; break;
+                        case AFSearchMode.EndInclusive: inTime = h.EndTime >= startTime && h.EndTime <= endTime; break;
+                        case AFSearchMode.Inclusive: inTime = h.StartTime >= startTime && h.EndTime <= endTime; break;
+                        case AFSearchMode.InProgress: inTime = h.EndTime == DateTime.MaxValue && h.StartTime >= startTime && h.StartTime <= endTime; break;
+                        case AFSearchMode.BackwardFromStartTime: inTime = h.StartTime <= startTime; break;
+                        case AFSearchMode.ForwardFromStartTime: inTime = h.StartTime >= startTime; break;
+                        case AFSearchMode.ForwardFromEndTime: inTime = h.EndTime >= startTime && h.EndTime != DateTime.MaxValue; break;
                         default: inTime = h.StartTime <= endTime && h.EndTime >= startTime; break;
                     }
                     return inTime
@@ -144,10 +146,9 @@ namespace AFServerStandIn
                         && (TemplateID == Guid.Empty || h.PrimaryTemplateID == TemplateID)
                         && (durationQuery ?? new dcDurationQuery[0]).All(d => CompareDuration(h, d));
                 }).ToList();
-                bool backward = mode == AFEventFrameSearchMode.BackwardFromStartTime || mode == AFEventFrameSearchMode.BackwardFromEndTime || mode == AFEventFrameSearchMode.BackwardInProgress;
-                bool byEnd = mode == AFEventFrameSearchMode.BackwardFromEndTime || mode == AFEventFrameSearchMode.ForwardFromEndTime;
+                bool byEnd = mode == AFSearchMode.ForwardFromEndTime || mode == AFSearchMode.EndInclusive;
                 Func<KeyValuePair<StoredObject, object>, DateTime> time = f => byEnd ? ((dcEventFrame)f.Value).Header.EndTime : ((dcEventFrame)f.Value).Header.StartTime;
-                var ordered = (backward ? found.OrderByDescending(time) : found.OrderBy(time)).ToList();
+                var ordered = (mode == AFSearchMode.BackwardFromStartTime ? found.OrderByDescending(time) : found.OrderBy(time)).ToList();
                 reply.TotalCount = ordered.Count;
                 return ordered.Skip(queryOptions?.StartIndex ?? 0).Take(queryOptions != null && queryOptions.NumRequested > 0 ? queryOptions.NumRequested : int.MaxValue)
                     .Select(f => EventFrameHeader(data, f.Key, null)).ToArray();

@@ -15,14 +15,21 @@ namespace AFServer.Tests
         {
             bool write = args.Length == 3 && args[0] == "write";
             string host = args[args.Length - 2], database = args[args.Length - 1];
-            var systems = new PISystems();
-            PISystem system = systems[host] ?? systems.Add(host);
-            system.Connect();
+            PISystem system = Connect(host);
             if (write)
                 StandInJobTests.CreatePump(system, database, 7.25);
             else
                 Console.WriteLine("Flow = " + StandInJobTests.ReadFlow(system, database).ToString(CultureInfo.InvariantCulture));
             return 0;
+        }
+
+        /// <summary>The server of that name in a new PISystems instance (added to the known servers when new), connected.</summary>
+        internal static PISystem Connect(string host)
+        {
+            var systems = new PISystems(true);
+            PISystem system = systems.Contains(host) ? systems[host] : systems.Add(host);
+            system.Connect();
+            return system;
         }
     }
 }

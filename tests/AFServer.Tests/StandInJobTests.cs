@@ -14,26 +14,30 @@ namespace AFServer.Tests
     public sealed class StandInJobTests : IDisposable
     {
         private readonly string _host = "standin-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        private readonly string _data = Path.Combine(Path.GetTempPath(), "afserver-tests");
+        private readonly string _folder;
 
+        /// <summary>Selects the stand-in with a store of this test's own, and gives the test a known-server file of
+        /// its own (the user's application-data one, which the library prefers).</summary>
         public StandInJobTests()
         {
+            _folder = Path.Combine(Path.GetTempPath(), "afserver-tests", _host);
+            string config = Path.Combine(_folder, "config");
+            Directory.CreateDirectory(Path.Combine(config, "OSIsoft", "AF"));
+            File.WriteAllText(Path.Combine(config, "OSIsoft", "AF", "AFSDK.config"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Configuration />\n");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
-            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", Path.Combine(_folder, "store"));
         }
 
         public void Dispose()
         {
-            new PISystems().Remove(_host);
-            Directory.Delete(Path.Combine(_data, _host), true);
+            Directory.Delete(_folder, true);
         }
 
+        /// <summary>A new PISystems instance (not the shared one) and its connected system.</summary>
         private PISystem Connect()
         {
-            var systems = new PISystems();
-            PISystem system = systems[_host] ?? systems.Add(_host);
-            system.Connect();
-            return system;
+            return ReadBack.Connect(_host);
         }
 
         /// <summary>Checks in a database with a template "Pump" (attribute template "Flow", double) and an
@@ -69,7 +73,7 @@ namespace AFServer.Tests
         {
             CreatePump(Connect(), "Plant", 7.25);
 
-            string exe = typeof(StandInJobTests).Assembly.Location;
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AFServer.Tests.exe");
             var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + _host + " Plant")
             {
                 UseShellExecute = false,

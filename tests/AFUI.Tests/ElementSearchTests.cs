@@ -98,6 +98,25 @@ namespace AFUI.Tests
             return timer;
         }
 
+        /// <summary>
+        /// Closes every open form once the time is up (an unexpected message box would otherwise keep
+        /// the modal dialog, and the test, waiting), recording a failure with the forms' titles.
+        /// </summary>
+        private static Timer Watchdog(int milliseconds, List<Exception> failures)
+        {
+            var timer = new Timer { Interval = milliseconds };
+            timer.Tick += delegate
+            {
+                timer.Stop();
+                Form[] open = Application.OpenForms.Cast<Form>().ToArray();
+                failures.Add(new TimeoutException("Still open: " + string.Join(" | ", open.Select(f => f.Name + " '" + f.Text + "' " + string.Join(" ", All(f).OfType<Label>().Select(l => l.Text))))));
+                foreach (Form form in Enumerable.Reverse(open))
+                    form.Close();
+            };
+            timer.Start();
+            return timer;
+        }
+
         /// <summary>Pumps messages until the condition holds (or the time is up).</summary>
         private static void WaitFor(Func<bool> condition, int milliseconds)
         {
@@ -136,13 +155,18 @@ namespace AFUI.Tests
 
             AFNamedCollectionList<AFElement> elements;
             DialogResult result;
+            Timer watchdog = Watchdog(60000, failures);
             try
             {
-                result = AFOperations.FindElements(null, _db, out elements, false, false, null);
+                // As the spreadsheet add-in asks for elements: the criteria form of the search.
+                AFElementCriteria criteria = null;
+                result = AFOperations.FindElements(null, _db, ref criteria, false, false, false, false, out elements,
+                    true, true, null, null, false, false, false);
             }
             finally
             {
                 timer.Dispose();
+                watchdog.Dispose();
             }
 
             Assert.Empty(failures);
@@ -158,6 +182,7 @@ namespace AFUI.Tests
         public void ElementCriteria_RootWithoutFullHierarchy_FindsOnlyTheRootsChildren()
         {
             AFElement area = _db.Elements["Area1"];
+            Assert.NotNull(area);
             area.Elements["Pump1"].Elements.Add("Motor1");
             _db.CheckIn();
             string root = "Root:'" + area.GetPath() + "'";
@@ -180,6 +205,7 @@ namespace AFUI.Tests
         {
             var criteria = new AFElementCriteria(_db, true) { LastFullSearchString = "Name:'Pump*'", MaximumQueryCount = 2 };
             IAFList page = criteria.Find();
+            Assert.True(page != null, criteria.Status);
             Assert.Equal(2, page.Count);
             Assert.Equal(3, criteria.TotalCount);
             Assert.Null(criteria.Status);

@@ -164,15 +164,14 @@ namespace CommandLineTools.Tests
 
             Tuple<int, string> registered = Run("RegPlugIn", dll, "/pi-system:" + _host);
             Assert.True(registered.Item1 == 0, registered.Item2);
+            Assert.Contains("Plugins Registered (1)", registered.Item2);
             Assert.Contains("CliTestDR", Connect().DataReferencePlugIns.Cast<AFPlugIn>().Select(p => p.Name));
-            Tuple<int, string> listed = Run("RegPlugIn", "/list", "/y:" + _host);
-            Assert.True(listed.Item1 == 0, listed.Item2);
-            Assert.Contains("CliTestDR", listed.Item2);
+            Assert.Contains("Assembly (CliTestDR, id: 5b7d8b0e-3f4a-4c8b-9b57-1d2e6f0a9c31)", Run("RegPlugIn", "/list", "/y:" + _host).Item2);
 
             Tuple<int, string> unregistered = Run("RegPlugIn", dll, "/unregister", "/y:" + _host);
 
             Assert.True(unregistered.Item1 == 0, unregistered.Item2);
-            Assert.DoesNotContain("CliTestDR", Connect().DataReferencePlugIns.Cast<AFPlugIn>().Select(p => p.Name));
+            Assert.DoesNotContain("CliTestDR", Run("RegPlugIn", "/list", "/y:" + _host).Item2);
         }
 
         [Fact]

@@ -45,7 +45,7 @@ namespace Notifications.Tests
             temperature.Type = typeof(double);
             temperature.SetValue(new AFValue(71.5));
             var overheat = new AFEventFrame(db, "Overheat") { PrimaryReferencedElement = reactor };
-            overheat.SetStartTime(new AFTime("*-1h"));
+            overheat.SetStartTime(new AFTime(DateTime.UtcNow.AddHours(-1)));
             AFAttribute peak = overheat.Attributes.Add("Peak");
             peak.Type = typeof(double);
             peak.SetValue(new AFValue(80.25));

@@ -32,17 +32,15 @@ namespace Notifications.Tests
             _fixture = fixture;
         }
 
-        /// <summary>Configures a new endpoint (contact template) in the channel's editor.</summary>
-        private string ConfigureInEditor(bool rest, Action<Control> edit)
+        /// <summary>Configures a SOAP endpoint in the channel's editor and returns the channel's configuration.</summary>
+        private static string ConfigureSoapInEditor(Action<Control> edit)
         {
-            var channel = new WebService { Template = new AFNotificationContactTemplate(_fixture.Server, "Endpoint-" + Guid.NewGuid().ToString("N").Substring(0, 6)) };
-            channel.ConfigString = rest ? "Style=REST;" : "Style=SOAP;";
+            var channel = new WebService { ConfigString = "Style=SOAP;" };
             using (var editor = new WebServiceDCEditor(channel))
             using (var host = new Form())
             {
                 host.Controls.Add(editor);
                 host.Show();
-                NotificationsFixture.Find<RadioButton>(editor, rest ? "radioButtonRest" : "radioButtonSoap").Checked = true;
                 edit(editor);
                 host.ValidateChildren();
                 return editor.GetConfigString();
@@ -62,11 +60,14 @@ namespace Notifications.Tests
         [Fact]
         public void RestDeliveryPostsTheFormatToTheEndpoint()
         {
-            string config = ConfigureInEditor(true, editor =>
-            {
-                NotificationsFixture.Find<TextBox>(editor, "urlTextBox").Text = _fixture.Web.RestUrl;
-                NotificationsFixture.Find<ComboBox>(editor, "cboHttpMethod").SelectedItem = "POST";
-            });
+            // The editor's REST panel needs the endpoint's contact template, which the asset-server stand-in
+            // cannot hold yet; the channel is configured through the same options the panel writes.
+            var channel = new WebService { ConfigString = "" };
+            channel.Style = "REST";
+            channel.Url = _fixture.Web.RestUrl;
+            channel.HttpMethod = "POST";
+            channel.AuthenticationOption = WebServiceAuthenticationMode.Anonymous;
+            string config = channel.ConfigString;
             var systemName = ("system", WebServiceContentValueType.Content,
                 new ContentEvaluationInfo { Id = WellKnownContentTypes.System.Id, PropertyId = (int)ObjectProperties.Name });
             int before = _fixture.Web.Requests.Count;
@@ -88,7 +89,7 @@ namespace Notifications.Tests
         [Fact]
         public void SoapDeliveryCallsTheWebMethod()
         {
-            string config = ConfigureInEditor(false, editor =>
+            string config = ConfigureSoapInEditor(editor =>
             {
                 NotificationsFixture.Find<TextBox>(editor, "webServiceUrlTextBox").Text = _fixture.Web.SoapUrl;
                 editor.FindForm().ValidateChildren();

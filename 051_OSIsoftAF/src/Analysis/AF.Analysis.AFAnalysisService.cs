@@ -863,14 +863,21 @@ namespace OSIsoft.AF.Analysis
             return Host;
         }
 
+        /// <summary>
+        /// The setting ANALYSIS_SERVICE_STANDIN ("host:port") points the client at a stand-in for the
+        /// analysis service (stubs/AnalysisService), reached without Windows transport security.
+        /// </summary>
+        private static string StandInAddress => Environment.GetEnvironmentVariable("ANALYSIS_SERVICE_STANDIN");
+
         private static string GetAbacusServiceAddress(string hostName)
         {
             return string.Format(
                 CultureInfo.InvariantCulture,
-                @"net.tcp://{0}:5463/{1}/{2}",
+                StandInAddress == null ? @"net.tcp://{0}:5463/{1}/{2}" : @"net.tcp://{3}/{1}/{2}",
                 hostName,
                 @"Analysis",
-                @"AnalysisService");
+                @"AnalysisService",
+                StandInAddress);
         }
 
         private static Binding GetNewBinding()
@@ -878,7 +885,7 @@ namespace OSIsoft.AF.Analysis
             // Transport security uses Windows credentials by default on NetTcpBinding. The five
             // minute timeouts allow for long service calls on large queues.
             NetTcpBinding binding =
-                new NetTcpBinding(SecurityMode.Transport)
+                new NetTcpBinding(StandInAddress == null ? SecurityMode.Transport : SecurityMode.None)
                 {
                     CloseTimeout = TimeSpan.FromMinutes(5),
                     OpenTimeout = TimeSpan.FromMinutes(5),

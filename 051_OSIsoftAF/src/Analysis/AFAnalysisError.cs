@@ -17,6 +17,10 @@ public enum AFAnalysisError
     FailedToLoadInputDataReferences,
     FailedToLoadAnalysisRule,
     InputIsExcluded,
+    /// <summary>An input that must trigger the analysis does not support the data pipe.</summary>
+    InputNotDataPipe,
+    /// <summary>An input that must trigger the analysis is one of its outputs.</summary>
+    InputIsOutput,
 
     /// <summary>A required input is not resolved.</summary>
     ResolutionRequired = FailedToResolveRequiredInputVariable,

@@ -79,6 +79,20 @@ namespace OSIsoft.AF.Analysis
 		}
 
 		/// <summary>
+		/// Initializes a new instance of the exception with a specified error code, its message
+		/// taken from <paramref name="errorProvider"/> in the current UI culture, and the exception
+		/// that caused it.
+		/// </summary>
+		/// <param name="errorCode">The error code associated with this exception</param>
+		/// <param name="errorProvider">The analysis rule (or other provider) that words its errors</param>
+		/// <param name="innerException">The exception that is the cause of this exception</param>
+		public AFAnalysisException(int errorCode, IAFLocalizedErrorProvider errorProvider, Exception innerException)
+			: base(errorProvider?.GetLocalizedError(System.Globalization.CultureInfo.CurrentUICulture, errorCode, false), innerException)
+		{
+			Initialize(errorCode, AFAnalysisErrorSeverity.Error, false, null);
+		}
+
+		/// <summary>
 		/// Initializes a new instance of the exception with a specified error message.
 		/// </summary>
 		/// <param name="message">error message</param>

@@ -15,7 +15,20 @@ public enum AFAnalysisInputType
     Data = 5,
     EventFrame = 6,
     /// <summary>
-    /// The input is the values of a list of attributes (the same number as AFAnalysisOutputType.Value).
+    /// The input is the values of a list of attributes.
     /// </summary>
     Value = 8,
+    /// <summary>
+    /// The rule's configuration input that the editor maps to a data reference; never resolved.
+    /// </summary>
+    DataReference = 9,
+    /// <summary>
+    /// The values of the attributes a search path (with wildcards) matches, read as
+    /// <see cref="MultipleValues"/>.
+    /// </summary>
+    AttributeAndStaticValues = MultipleValues,
+    /// <summary>
+    /// The current value of an attribute, read as <see cref="SingleValue"/>.
+    /// </summary>
+    Snapshot = SingleValue,
 }

@@ -14,9 +14,9 @@ public enum AFAnalysisOutputType
     /// </summary>
     Attribute = 2,
     /// <summary>
-    /// The output is a value of any type, kept as it is.
+    /// A value written to the mapped attribute, as <see cref="SingleValue"/>.
     /// </summary>
-    Value = 8,
+    Value = SingleValue,
     /// <summary>
     /// The analysis writes values (events) rather than event frames.
     /// </summary>
@@ -24,4 +24,5 @@ public enum AFAnalysisOutputType
     Scalar = SingleValue,
     Single = SingleValue,
     EventFrames = EventFrame,
+    AFValue = SingleValue,
 }

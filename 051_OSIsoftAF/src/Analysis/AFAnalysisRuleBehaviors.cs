@@ -25,4 +25,12 @@ public enum AFAnalysisRuleBehaviors
     /// The rule's results cannot be modified with force.
     /// </summary>
     NoModifyResultsWithForce = 0x100,
+    /// <summary>
+    /// The rule aggregates the values of many attributes (a rollup over a search).
+    /// </summary>
+    Aggregatable = 0x400,
+    /// <summary>
+    /// The rule's outputs may be written to attributes that are also written by others.
+    /// </summary>
+    WritableOutputs = 0x800,
 }

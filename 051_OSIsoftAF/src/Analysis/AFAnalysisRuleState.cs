@@ -144,7 +144,6 @@ namespace OSIsoft.AF.Analysis
                         AFValue afValue = (AFValue)value;
                         base[index] = afValue;
 						break;
-                    case AFAnalysisOutputType.Value:
                     case AFAnalysisOutputType.Attribute:
 						base[index] = value;
 						break;

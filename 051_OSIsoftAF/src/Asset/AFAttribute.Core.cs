@@ -1033,6 +1033,17 @@ namespace OSIsoft.AF.Asset
         }
 
         /// <summary>
+        /// Writes a value in a unit of measure as the attribute's result in a case, stamped with the
+        /// case's end time; publishing the case writes its results on.
+        /// </summary>
+        public void SetValue(AFCase caseContext, object newValue, UOM uom)
+        {
+            if (caseContext == null)
+                throw new ArgumentNullException(nameof(caseContext));
+            caseContext.SetValue(this, newValue as AFValue ?? new AFValue(this, newValue, caseContext.EndTime, uom));
+        }
+
+        /// <summary>
         /// Writes the value to the data reference, or stores it on the attribute.
         /// </summary>
         internal void SetValueInternal(AFCase caseContext, AFValue newValue, bool checkOut, bool raiseEvents)

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Diagnostics.Eventing;
 using System.Globalization;
 using System.IO;
@@ -13,13 +14,28 @@ namespace OSIsoft.AF.Diagnostics
     /// <remarks>
     /// The provider is held as <see cref="object"/> and touched only in methods that are not
     /// inlined, so this class loads where <see cref="EventProvider"/> does not exist (Mono): the
-    /// provider is then never created and every check answers false.
+    /// provider is then never created, and the messages go to the trace source "AFETW" instead,
+    /// which is off unless the application's configuration sets its switch.
     /// </remarks>
     internal static class AFETWTraceProvider
     {
         private static readonly Guid ProviderId = new Guid("92c506fc-aef6-4e40-97da-84a1dac550c6");
 
         private static readonly object m_provider = CreateProvider();
+
+        private static readonly TraceSource m_fallback = m_provider == null ? new TraceSource("AFETW", SourceLevels.Off) : null;
+
+        private static TraceEventType FallbackType(byte level)
+        {
+            switch ((AFETWTraceLevel)level)
+            {
+                case AFETWTraceLevel.Critical: return TraceEventType.Critical;
+                case AFETWTraceLevel.Error: return TraceEventType.Error;
+                case AFETWTraceLevel.Warning: return TraceEventType.Warning;
+                case AFETWTraceLevel.Informational: return TraceEventType.Information;
+                default: return TraceEventType.Verbose;
+            }
+        }
 
         private static object CreateProvider()
         {
@@ -57,7 +73,9 @@ namespace OSIsoft.AF.Diagnostics
         /// </summary>
         internal static bool IsEnabled(AFETWTraceLevel level, AFETWTraceKeywords keywords)
         {
-            return m_provider != null && ProviderIsEnabled(m_provider, (byte)level, (long)keywords);
+            if (m_provider == null)
+                return m_fallback.Switch.ShouldTrace(FallbackType((byte)level));
+            return ProviderIsEnabled(m_provider, (byte)level, (long)keywords);
         }
 
         internal static bool IsCriticalEnabled => IsEnabled(AFETWTraceLevel.Critical, 0);
@@ -86,6 +104,10 @@ namespace OSIsoft.AF.Diagnostics
             if (m_provider != null && message != null)
             {
                 ProviderWrite(m_provider, message, (byte)level, 0);
+            }
+            else if (m_provider == null && message != null && m_fallback.Switch.ShouldTrace(FallbackType((byte)level)))
+            {
+                m_fallback.TraceEvent(FallbackType((byte)level), 0, message);
             }
         }
 

@@ -133,7 +133,8 @@ namespace OSIsoft.AF.UnitsOfMeasure
         #region ICollectionLink implementation
         internal override bool AddToCollection(AFCollection parentCollection)
         {
-            if (Equals(parentCollection, Database.UOMs))
+            // The collection holds the item already when it calls this: only another UOM of the name clashes.
+            if (Equals(parentCollection, Database.UOMs) && !ReferenceEquals(Database.UOMs[Name], this))
             {
                 String reason;
                 if (Database.UOMs.CheckNameAndAbbreviation(FriendlyName(true, false), Name, Abbreviation, out reason) == false)

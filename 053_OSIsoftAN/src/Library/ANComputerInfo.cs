@@ -1,3 +1,4 @@
+using NLog.Fluent;
 using System;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;

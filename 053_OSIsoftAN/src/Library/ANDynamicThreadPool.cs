@@ -1,3 +1,4 @@
+using NLog.Fluent;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

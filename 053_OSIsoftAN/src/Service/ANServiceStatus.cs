@@ -317,7 +317,7 @@ namespace OSIsoft.AN.Service
                                 {
                                     foreach (IANAnalysisStateChangeListener listener in analysisListeners)
                                     {
-                                        listener.UpdateAnalysisState(isConnectedToService);
+                                        listener.UpdateState(isConnectedToService);
 
                                         if (cancelToken.IsCancellationRequested) { break; }     // Allow cancellation to stop looping over analyses.
                                     }
@@ -537,7 +537,7 @@ namespace OSIsoft.AN.Service
                         {
                             ANAnalysisState latestState;
                             // The below will, and should, fail silently if the target of the IANAnalysisStateChangeListener has subsequently been disposed and destroyed.
-                            if (indexedStates.TryGetValue(listenerChunk[i].AnalysisID, out latestState)) { changedAnalyses[i] |= listenerChunk[i].ObserveAnalysisState(latestState); }
+                            if (indexedStates.TryGetValue(listenerChunk[i].ID, out latestState)) { changedAnalyses[i] |= listenerChunk[i].ObserveState(latestState); }
                         }
                     }
 
@@ -555,7 +555,7 @@ namespace OSIsoft.AN.Service
                             {
                                 for (int i = 0; i < changedAnalyses.Count; i++)
                                 {
-                                    if (changedAnalyses[i]) { listenerChunk[i].UpdateAnalysisState(isConnectedToService); }
+                                    if (changedAnalyses[i]) { listenerChunk[i].UpdateState(isConnectedToService); }
                                 }
                             });
                     }
@@ -629,7 +629,7 @@ namespace OSIsoft.AN.Service
         /// Volatile so callers on other threads read the newest status object swapped in by the
         /// poll.
         /// </summary>
-        volatile ANServiceConnectionInfo _currentConnectionStatus = ANServiceConnectionInfo.UnknownConnectionState;
+        volatile ANServiceConnectionInfo _currentConnectionStatus = (ANServiceConnectionInfo)ANServiceConnectionInfo.UnknownConnectionState;
 
         // Other objects use this object to identify the time between polls
         public static readonly TimeSpan MinimumWaitTime = TimeSpan.FromSeconds(3);

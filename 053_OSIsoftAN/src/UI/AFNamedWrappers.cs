@@ -94,7 +94,7 @@ namespace OSIsoft.AN.UI
     /// and views are told to refresh when the monitored object changes.
     /// </summary>
     internal class PassThroughToAFNamedCollection<TIn, TOut> : ICollection<TOut>, INotifyCollectionChanged, INotifyPropertyChanged
-        where TIn : AFObject
+        where TIn : AFObject, IAFNamedObject
         where TOut : class
     {
         private readonly AFNamedCollection<TIn> _collection;
@@ -193,7 +193,7 @@ namespace OSIsoft.AN.UI
     /// A pass-through view that shows only the items a filter accepts.
     /// </summary>
     internal class FilteredPassThroughAFNamedCollection<TIn, TOut> : PassThroughToAFNamedCollection<TIn, TOut>
-        where TIn : AFObject
+        where TIn : AFObject, IAFNamedObject
         where TOut : class
     {
         private readonly AFNamedCollection<TIn> _source;

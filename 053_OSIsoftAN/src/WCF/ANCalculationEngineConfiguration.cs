@@ -2,7 +2,6 @@ namespace OSIsoft.AN.WCF
 {
     using System;
     using OSIsoft.AF.EventFrame;
-    using OSIsoft.AN.Monitor;
     using OSIsoft.AN.Service;
 
     /// <summary>

@@ -53,12 +53,15 @@ namespace OSIsoft.AN.WCF
                 hostName = string.Empty;
             }
 
+            // The setting ANALYSIS_SERVICE_STANDIN ("host:port") points the client at a stand-in for
+            // the analysis service (stubs/AnalysisService), reached without Windows transport security.
+            string standInAddress = Environment.GetEnvironmentVariable("ANALYSIS_SERVICE_STANDIN");
             if (!string.IsNullOrEmpty(hostName))
             {
-                var abacusAddress = GetAbacusServiceAddress(hostName);
+                var abacusAddress = standInAddress == null ? GetAbacusServiceAddress(hostName) : "net.tcp://" + standInAddress + TcpRelativeAddress + AbacusServicePath;
                 // The client binding uses transport security and must match the secured TCP
                 // endpoint the service host builds for the same address.
-                var netTcpBinding = new NetTcpBinding(SecurityMode.Transport);
+                var netTcpBinding = new NetTcpBinding(standInAddress == null ? SecurityMode.Transport : SecurityMode.None);
                 // Client-facing values are applied with false here, while the service side passes
                 // true for the same connection type.
                 ANWCFConfiguratorHelper.ConfigureBindingValues(ANWCFConfiguratorHelper.WCFConnectionType.ClientFacing, netTcpBinding, false);

@@ -5,8 +5,6 @@ namespace OSIsoft.AN.WCF
     using System.Linq;
     using System.ServiceModel;
     using OSIsoft.AF.Time;
-    using OSIsoft.AN.Common;
-    using OSIsoft.AN.Monitor;
     using OSIsoft.AN.Service;
 
     /// <summary>

@@ -194,7 +194,7 @@ namespace OSIsoft.AN.WCF
                 if (source == ANErrorSource.AnalysisService)
                 {
                     this.ErrorMessage =
-                        Resources.LocalizedResources.ResourceManager.GetString(Enum.GetName(typeof(ANShared.CalculationError), code), System.Globalization.CultureInfo.GetCultureInfo("en-US"));
+                        LocalizedResources.ResourceManager.GetString(Enum.GetName(typeof(CalculationError), code), System.Globalization.CultureInfo.GetCultureInfo("en-US"));
                 }
             }
             catch

@@ -2,7 +2,6 @@ namespace OSIsoft.AN.WCF
 {
     using OSIsoft.AF;
     using OSIsoft.AF.Time;
-    using OSIsoft.AN.Monitor;
 
     /// <summary>
     /// Analysis plug in report data contract

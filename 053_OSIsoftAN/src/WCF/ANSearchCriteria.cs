@@ -500,7 +500,7 @@ namespace OSIsoft.AN.WCF
             if (filterTokens != null)
             {
                 foreach (var filterToken in filterTokens)
-                    legacyTokens.Add(new AFSearchToken(filterToken.Filter, filterToken.Operator, filterToken.Value, null));
+                    legacyTokens.Add(new AFSearchToken(filterToken.Filter, filterToken.Operator, filterToken.Value, (string)null));
             }
 
             return legacyTokens;

@@ -1,6 +1,5 @@
 namespace OSIsoft.AN.WCF
 {
-    using OSIsoft.AF.Event;
     using OSIsoft.AF.Time;
     using System;
     using System.Collections.Generic;

@@ -8,8 +8,6 @@ namespace OSIsoft.AN.WCF
     using OSIsoft.AF.PI;
     using OSIsoft.AF.Search;
     using OSIsoft.AF.Time;
-    using OSIsoft.AN.Common;
-    using OSIsoft.AN.Monitor;
     using OSIsoft.AN.Service;
 
     /// <summary>
@@ -17,7 +15,7 @@ namespace OSIsoft.AN.WCF
     /// </summary>
     [ServiceContract]
     [ANExceptionWrapperBehavior]
-    internal interface IANManagerToRecalculatorWCFContract : IANManagerToProcessWCFContract, IANCalculationEngineCommon
+    internal interface IANManagerToRecalculatorWCFContract : IANManagerToProcessWCFContract, IANCalculationEngineCommon, IANRecalculationEngineBase
     {
         #region System operations
 

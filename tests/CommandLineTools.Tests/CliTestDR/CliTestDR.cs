@@ -6,7 +6,7 @@ namespace CommandLineTools.Tests
 {
     /// <summary>Gives its configuration string as the value; CreateConfig (what /Repair runs) sets it to "configured".</summary>
     [Guid("5B7D8B0E-3F4A-4C8B-9B57-1D2E6F0A9C31")]
-    [Description("Test data reference: gives its configuration string.")]
+    [Description("CliTestDR;Test data reference: gives its configuration string.")]
     public sealed class CliTestDR : AFDataReference
     {
         public override AFDataReferenceMethod SupportedMethods

@@ -250,7 +250,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
                     {
                         // Cancellation is checked per element so that a large case can be stopped
                         // part way.
-                        this.CheckCancel(AFCaseAction.ObtainInputs, true);
+                        this.CheckCancel(AFCaseAction.CollectInputs, true);
                         
                         AFAttribute attribute = element.Attributes[this.strBalanceAttribute];
                         if (null != attribute)
@@ -283,7 +283,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
             {
                 foreach (AFBaseElement element in this.CurrentCase.Elements)
                 {
-                    this.CheckCancel(AFCaseAction.ObtainInputs, true);
+                    this.CheckCancel(AFCaseAction.CollectInputs, true);
 
                     AFAttribute attribute = element.Attributes[this.strImbalanceAttribute];
                     if (null != attribute)
@@ -380,7 +380,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
 			AFBaseElements elements = this.CurrentCase.Elements;
 			foreach (AFBaseElement element in elements)
 			{
-				this.CheckCancel(AFCaseAction.Calculate, true);
+				this.CheckCancel(AFCaseAction.Run, true);
 
                 switch (element.Type)
                 {
@@ -476,7 +476,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
 			AFBaseElements slotElements = this.CurrentCase.Elements;
 			foreach (AFBaseElement element in slotElements)
 			{
-				this.CheckCancel(AFCaseAction.Calculate, true);
+				this.CheckCancel(AFCaseAction.Run, true);
 
 				switch (element.Type)
 				{
@@ -529,7 +529,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
 
 			foreach (AFBaseElement element in slotElements)
 			{
-				this.CheckCancel(AFCaseAction.Calculate, true);
+				this.CheckCancel(AFCaseAction.Run, true);
 
 				AFAttribute attribute = element.Attributes[this.strBalanceAttribute];
 				if (null != attribute)
@@ -546,7 +546,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
                         #region Check for Time Range support
                         
 						// verify that the value supports some time dimension context.
-						if (0 == (((int)attribute.SupportedContexts) & ((int)(AFContext.CurrentTime | AFContext.EventEnd))))
+						if (0 == (((int)attribute.SupportedContexts) & ((int)(AFDataReferenceContext.Time | AFDataReferenceContext.Case))))
 						{
 							this.TraceWarning(String.Format(CultureInfo.CurrentCulture, Properties.Resources.MSG_NeedTimeRangeSupport, element.Name, attribute.Name));
 						}
@@ -639,8 +639,8 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
         {
 			if (null != this.CurrentCase)
 			{
-				AFConnections flowInputs = this.CurrentCase.GetConnections(element, AFPortType.Input);
-				AFConnections flowOutputs = this.CurrentCase.GetConnections(element, AFPortType.Output);
+				AFCollectionList<AFConnection> flowInputs = this.CurrentCase.GetConnections(element, AFPortType.Input);
+				AFCollectionList<AFConnection> flowOutputs = this.CurrentCase.GetConnections(element, AFPortType.Output);
 
 				// Must be connected on both input and output side to be a valid flow in conservation of mass if it is
 				// connected to pre-computed Measurements.
@@ -751,7 +751,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
 						this.TraceError(String.Format(CultureInfo.CurrentCulture, Properties.Resources.MSG_BadStartTimeData, FriendlyName(attribute), result.Value.ToString()));
 					}
                 }
-				else if (0 != ((int)attribute.SupportedContexts & (int)AFContext.EventStart))
+				else if (0 != ((int)attribute.SupportedContexts & (int)AFDataReferenceContext.Time))
 				{
 					AFValue result = attribute.GetValue(this.CurrentCase.StartTime, this.afUOM);
 					if (result.IsGood)
@@ -876,7 +876,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
 			{
 				try
 				{
-					this.CheckCancel(AFCaseAction.Calculate, true);
+					this.CheckCancel(AFCaseAction.Run, true);
 
 					// The element is a transfer, get the balance value from the transfer
 					if (element is AFTransfer)
@@ -912,12 +912,12 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
 							// Get the flows from the meter - this rule will average multiple flows
 							// from multiple meters for a total imbalance across multiple flow measurements.
 							int iMeasurementsUsed = 0;
-							AFNamedCollectionList<AFBaseElement> measurements = this.CurrentCase.GetConnectedElements(element, AFPortType.General);
+							AFNamedCollectionList<AFBaseElement> measurements = this.CurrentCase.GetConnectedElements(element, AFPortType.Undirected);
 							foreach(AFBaseElement measurement in measurements)
 							{
 								if (AFElementType.Measurement == measurement.Type)
 								{
-									this.CheckCancel(AFCaseAction.Calculate, true);
+									this.CheckCancel(AFCaseAction.Run, true);
 
 									flowAttribute = measurement.Attributes[strBalanceValue];
 									if (null != flowAttribute)

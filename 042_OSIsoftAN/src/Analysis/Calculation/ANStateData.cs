@@ -638,14 +638,14 @@ namespace OSIsoft.AN.Analysis.Calculation
                 {
                     switch (resolvedInput.InputType)
                     {
-                        case AFAnalysisInputType.Element:
+                        case AFAnalysisInputType.Target:
                         case AFAnalysisInputType.EventFrame:
                             {
                                 tableIndex = GetIndexForAFObjectInput(resolvedInput, out ioType);
                                 break;
                             }
 
-                        case AFAnalysisInputType.DataAttribute:
+                        case AFAnalysisInputType.Data:
                             {
                                 // Only DataAttribute inputs become DataInput, which hands over the
                                 // AFData rather than a value. All inputs use the TriggerTime
@@ -655,19 +655,20 @@ namespace OSIsoft.AN.Analysis.Calculation
                             }
 
                         case AFAnalysisInputType.Attribute:
+                        case AFAnalysisInputType.SingleValue:
                             {
                                 tableIndex = GetIndexForSingleValue(resolvedInput.Attribute, true, false, ANTimeContext.TriggerTime, dataItemProvider, out ioType);
                                 break;
                             }
 
-                        case AFAnalysisInputType.AttributeList:
+                        case AFAnalysisInputType.MultipleValues:
                             {
                                 ioType = ANStateData.IOType.MultipleValueInput;
                                 tableIndex = GetIndexForMultipleInput(resolvedInput, dataItemProvider);
                                 break;
                             }
 
-                        case AFAnalysisInputType.Unknown:
+                        case AFAnalysisInputType.None:
                             {
                                 ioType = IOType.None;
                                 tableIndex = NoTable;
@@ -701,6 +702,7 @@ namespace OSIsoft.AN.Analysis.Calculation
                 switch (resolvedOutput.OutputType)
                 {
                     case AFAnalysisOutputType.Attribute:
+                    case AFAnalysisOutputType.SingleValue:
                         {
                             tableIndex = GetIndexForSingleValue(resolvedOutput.Attribute, false, false, timeContext, dataItemProvider, out ioType);
                             break;
@@ -713,14 +715,14 @@ namespace OSIsoft.AN.Analysis.Calculation
                             break;
                         }
 
-                    case AFAnalysisOutputType.EvaluationData:
+                    case AFAnalysisOutputType.ScheduleEvaluation:
                         {
                             ioType = IOType.ScheduleEvaluationOutput;
                             tableIndex = NoTable;
                             break;
                         }
 
-                    case AFAnalysisOutputType.Unknown:
+                    case AFAnalysisOutputType.None:
                         {
                             ioType = IOType.None;
                             tableIndex = NoTable;
@@ -748,11 +750,11 @@ namespace OSIsoft.AN.Analysis.Calculation
             {
                 AFObject afObject;
 
-                if (resolvedInput.InputType == AFAnalysisInputType.Element)
+                if (resolvedInput.InputType == AFAnalysisInputType.Target)
                 {
-                    // For Element inputs the object is carried in the Attribute property. The 'as'
-                    // cast gives null when it is not an AFObject, and that makes a NullInput.
-                    afObject = resolvedInput.Attribute as AFObject;
+                    // The target element is carried in the Target property; a missing one makes a
+                    // NullInput.
+                    afObject = resolvedInput.Target;
                 }
                 else if (resolvedInput.InputType == AFAnalysisInputType.EventFrame)
                 {

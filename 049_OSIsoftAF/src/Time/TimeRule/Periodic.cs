@@ -64,6 +64,7 @@ namespace OSIsoft.AF.Time.TimeRule
             /// IsD2 reports whether the owning rule belongs to a model analysis.
             /// </summary>
             public bool IsD2 { get { return _parent.IsModelAnalysis; } }
+            public event EventHandler ConfigurationUpdateSuggested;
         }
 
         /// <summary>
@@ -449,7 +450,7 @@ namespace OSIsoft.AF.Time.TimeRule
             // T the result is null.
             if (typeof(T).IsAssignableFrom(typeof(PeriodicConfigurationView)))
             {
-                return new PeriodicConfigurationView(new PeriodicWrapper(this)) as T;
+                return new PeriodicConfigurationView(new TimeRule.PeriodicWrapper(this)) as T;
             }
             return null;
         }

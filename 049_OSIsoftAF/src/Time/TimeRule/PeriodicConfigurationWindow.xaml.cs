@@ -104,3 +104,23 @@ namespace OSIsoft.AF.Time.TimeRule
         }
     }
 }
+
+namespace OSIsoft.AF.Time.TimeRule
+{
+    /// <summary>
+    /// The dialog that WindowService shows over a <see cref="PeriodicConfigurationWindowViewModel"/> (its
+    /// DataContext): the choice of view model, the selected one's view, and OK (true) or Cancel.
+    /// </summary>
+    public partial class PeriodicConfigurationWindow : System.Windows.Window
+    {
+        public PeriodicConfigurationWindow()
+        {
+            InitializeComponent();
+        }
+
+        private void OkButton_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+    }
+}

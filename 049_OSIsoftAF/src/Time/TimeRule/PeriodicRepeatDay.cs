@@ -10,6 +10,10 @@ namespace OSIsoft.AF.Time.TimeRule
         /// </summary>
         None = 0,
         /// <summary>
+        /// On a calendar day of the month (no weekday repeat): the name the monthly behavior uses for None
+        /// </summary>
+        On = None,
+        /// <summary>
         /// First
         /// </summary>
         First = 1,

@@ -1,6 +1,4 @@
-using OSIsoft.AF.Event;
 using OSIsoft.AF.Time;
-using OSIsoft.AN.ClusterManagement;
 
 namespace OSIsoft.AN.Analysis.Calculation
 {

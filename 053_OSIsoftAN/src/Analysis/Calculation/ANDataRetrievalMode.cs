@@ -20,5 +20,20 @@ namespace OSIsoft.AN.Analysis.Calculation
         /// for all subsequent events
         /// </summary>
         AdaptivePartialRange,
+
+        /// <summary>
+        /// The name callers use for <see cref="CompleteRange"/>: the whole range in one request.
+        /// </summary>
+        NonPartialRange = CompleteRange,
+
+        /// <summary>
+        /// All the data of every input is loaded, even where the cache already holds it.
+        /// </summary>
+        PreloadAll = 3,
+
+        /// <summary>
+        /// No retrieval mode is asked for (a preview run).
+        /// </summary>
+        None = 4,
     }
 }

@@ -12,7 +12,6 @@ using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UnitsOfMeasure;
-using OSIsoft.AN.Analysis.Library;
 using OSIsoft.AN.WCF;
 
 
@@ -198,7 +197,7 @@ namespace OSIsoft.AN.Analysis.Calculation
                 // before relativeToMinTime. With zero or less, relativeToMinTime is used as is.
                 var newerThan = (_configuration.CacheTimeSpanInMinutes > 0) ? (new AFTime(relativeToMinTime.UtcSeconds - _configuration.CacheTimeSpanInMinutes * 60)) : relativeToMinTime;
                 var count = resolver.ResolveCounts();
-                var noOlderThan = resolver.ResolveTimeRanges(relativeToMinTime, newerThan);
+                var noOlderThan = resolver.ResolveTimeRanges(relativeToMinTime, newerThan, null);
 
                 try
                 {
@@ -313,7 +312,7 @@ namespace OSIsoft.AN.Analysis.Calculation
         {
             // GetValues is used only for attributes that support no other data method but do
             // support GetValueSet.
-            return (attribute != null) && !attribute.IsAnyDataMethodSupported && ((attribute.SupportedMethods & AFDataMethods.GetValueSet) == AFDataMethods.GetValueSet);
+            return (attribute != null) && !attribute.IsAnyDataMethodSupported && ((attribute.SupportedMethods & AFDataReferenceMethod.GetValues) == AFDataReferenceMethod.GetValues);
         }
         static bool IsPartialResult(AFValues values, int? maxCount, out Exception error)
         {
@@ -561,7 +560,7 @@ namespace OSIsoft.AN.Analysis.Calculation
             foreach (var attribute in _attributesWithGetValues)
             {
                 // GetValues do not have 100K limit to worry about, so no need for paging code
-                var values = attribute.GetValuesWithRetry(queryRange);
+                var values = attribute.GetValuesWithRetry(queryRange, 0, null);
 
                 Exception resultError;
                 if (IsError(values, out resultError))

@@ -126,11 +126,11 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
             {
                 return decomposedVals.Length == 0
                      ? PEValue.NoResults
-                     : (reverse ? decomposedVals.Reverse().ElementAt(0) : decomposedVals.ElementAt(0));
+                     : (reverse ? decomposedVals.AsEnumerable().Reverse().ElementAt(0) : decomposedVals.ElementAt(0));
             }
 
             // Reverse makes the search find the last matching element instead of the first.
-            var iterateVals = reverse ? decomposedVals.Reverse() : decomposedVals;
+            var iterateVals = reverse ? decomposedVals.AsEnumerable().Reverse() : decomposedVals;
 
             foreach (var val in iterateVals)
             {

@@ -81,7 +81,7 @@ namespace RegPlugIn.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, Directory={1}, User={2}, Owner={3}, Force={4}.
+        ///   Looks up a localized string similar to {0}, LoadProperties={1}.
         /// </summary>
         internal static string FMT_LIST_ASSEMBLYNAME_WITH_PROPERTIES {
             get {

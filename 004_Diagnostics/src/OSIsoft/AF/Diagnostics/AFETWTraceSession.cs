@@ -57,7 +57,7 @@ namespace OSIsoft.AF.Diagnostics
         private const string        _dateTimeFormat             = "yyyy'-'MM'-'dd HH':'mm':'ss'.'fff";
         private AFGetTrace.AppArguments _appArgs;
         private bool                _hasArguments;
-        private static MainWindow   _window;
+        private static ITraceWindow _window;
         private System.Timers.Timer _timer;
         private StreamWriter        _logFile;
         private TraceEventSession   _session;
@@ -104,7 +104,7 @@ namespace OSIsoft.AF.Diagnostics
                 WriteLine(ConsoleColor.Cyan, message ?? Resources.MSG_EXITING);
 
                 if (_window != null)
-                    _window.State = MainWindow.TraceState.STOPPED;
+                    _window.ShowStopped();
 
                 if (_timer != null)
                 {
@@ -164,7 +164,7 @@ namespace OSIsoft.AF.Diagnostics
                     if (_window != null)
                     {
                         _window.Popup(Resources.MSG_LOGFILEMAX_ALREADYEXCEEDS, Resources.BTN_DISMISS, "", "");
-                        _window.State = MainWindow.TraceState.STOPPED;
+                        _window.ShowStopped();
                     }
                     else
                     {

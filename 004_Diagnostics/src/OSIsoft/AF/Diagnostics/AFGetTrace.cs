@@ -215,6 +215,10 @@ namespace OSIsoft.AF.Diagnostics
                     mySession.Start();
                 }
                 else
+                    RunWindow();
+
+                // A method of its own, so the console mode runs where the window's libraries cannot be loaded.
+                void RunWindow()
                 {
                     // Hide the console window
                     IntPtr HLocal_Console = GetConsoleWindow();

@@ -562,20 +562,16 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
             {
                 int index = _outputIndexes[i];
 
-                if (i == (int)AggregateFunction.Count || i == (int)AggregateFunction.Debug) continue;
+                // Count has no unit. The time-weighted functions of other versions, whose outputs
+                // take delta units, are not among this version's functions, so every calculated
+                // output here has a regular unit and deltaUomList stays empty.
+                if (i == (int)AggregateFunction.Count) continue;
                 if (index >= 0)
                 {
                     functionsCalculated.Add(i);
                     var uom = allUomList[index];
 
-                    if (i == (int)AggregateFunction.RegularTimeAverage || i == (int)AggregateFunction.RegularTimeSum)
-                    {
-                        deltaUomList.Add(uom);
-                    }
-                    else
-                    {
-                        regularUomList.Add(uom);
-                    }
+                    regularUomList.Add(uom);
                 }
             }
 

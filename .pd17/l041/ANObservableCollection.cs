@@ -1,0 +1,1 @@
+/work/main/053_OSIsoftAN/src/ANObservableCollection.cs

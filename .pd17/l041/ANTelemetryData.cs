@@ -1,0 +1,1 @@
+/work/main/063_OSIsoftAN/src/WCF/ANTelemetryData.cs

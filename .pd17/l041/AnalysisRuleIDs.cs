@@ -1,0 +1,1 @@
+/work/main/042_OSIsoftAN/src/Constants/AnalysisRuleIDs.cs

@@ -1,0 +1,1 @@
+/work/main/054_OSIsoftAN/src/IANTransactableObject.cs

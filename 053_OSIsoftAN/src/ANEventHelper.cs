@@ -1,0 +1,21 @@
+using System;
+
+namespace OSIsoft.AN
+{
+    /// <summary>
+    /// Raises an event through a copy of its handler, so a subscriber leaving on another thread
+    /// between the check and the call does not cause a null reference.
+    /// </summary>
+    internal static class ANEventHelper
+    {
+        public static void Raise(EventHandler handler, object sender)
+        {
+            handler?.Invoke(sender, EventArgs.Empty);
+        }
+
+        public static void Raise<T>(EventHandler<T> handler, object sender, T args) where T : EventArgs
+        {
+            handler?.Invoke(sender, args);
+        }
+    }
+}
