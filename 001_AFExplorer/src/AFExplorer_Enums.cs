@@ -25,6 +25,7 @@ namespace AFExplorer
         UserAddedThroughDialog,
         UserAddedDueToSplitterSizing,
         AddedDueToControlSizing,
+        FirmlyPlacedInNavigator,
     }
 
 } // end of namespace AFExplorer

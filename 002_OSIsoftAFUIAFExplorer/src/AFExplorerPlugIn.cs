@@ -470,6 +470,15 @@ namespace OSIsoft.AF.UI.AFExplorer
     }
 
     /// <summary>
+    /// Activates the navigator of the object and shows the object without context, path or selection.
+    /// </summary>
+    /// <param name="afobject"></param>
+    public void ActivateObject(object afobject)
+    {
+      ActivateObject(afobject, null, null, null);
+    }
+
+    /// <summary>
     /// Activates the navigator, creates a history entry based on the supplied parameters, and accepts the history state
     /// as the Navigators current history state.
     /// </summary>

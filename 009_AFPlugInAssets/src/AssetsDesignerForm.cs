@@ -21,8 +21,9 @@ using OSIsoft.AF.Notification;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.UnitsOfMeasure;
-using AFOutlookBarPlugIn;
 using OSIsoft.AF.UI.AFExplorer;
+// The property page namespace, named short in CheckStatusText.
+using PropertyPage = OSIsoft.AF.UI.PropertyPage;
 
 namespace AFPlugInAssets
 {
@@ -46,7 +47,7 @@ namespace AFPlugInAssets
         private DateTime statusBarUpdate = DateTime.MinValue;
         private bool mIgnoreCheckChange = false;
         protected AFSearchField mAFSearchField = AFSearchField.Name;
-        protected AFUITextSearchOption mAFTextSearchOption = AFUITextSearchOption.NameContains;
+        protected AFUITextSearchOption mAFTextSearchOption = AFUITextSearchOption.Contains;
         protected bool mAddAFSearchFieldToMenu = false;
         protected bool mResetToolTip = false;
         private delegate void SetWaitCursorDelegate(Control control, bool bShowWaitCursor);
@@ -91,23 +92,23 @@ namespace AFPlugInAssets
             // One AFMenu is created only to borrow its stock command images and is disposed
             // straight after; the images stay referenced by the buttons and the cached fields.
             AFMenu menu = new AFMenu();
-            tsItemNewElement.Image = menuItemNewElement.Image = menu.GetMenuItem(AFMenu.MenuCommand.ElementNew).Image;
-            tsItemNewModel.Image = menuItemNewModel.Image = menu.GetMenuItem(AFMenu.MenuCommand.ModelNew).Image;
-            tsItemNewCategory.Image = menuItemNewCategory.Image = menu.GetMenuItem(AFMenu.MenuCommand.CategoryNew).Image;
-            tsItemNewTemplate.Image = menuItemNewElementTemplate.Image = menu.GetMenuItem(AFMenu.MenuCommand.ElementTemplateNew).Image;
-            tsItemNewEnumerationSet.Image = menuItemNewEnumerationSet.Image = menu.GetMenuItem(AFMenu.MenuCommand.EnumerationSetNew).Image;
-            tsItemNewReferenceType.Image = menuItemNewReferenceType.Image = menu.GetMenuItem(AFMenu.MenuCommand.ReferenceTypeNew).Image;
-            tsItemNewTable.Image = menuItemNewTable.Image = menu.GetMenuItem(AFMenu.MenuCommand.TableNew).Image;
-            tsItemNewTableConnection.Image = menuItemNewTableConnection.Image = menu.GetMenuItem(AFMenu.MenuCommand.TableConnectionNew).Image;
-            btnNewElement.Image = menu.GetMenuItem(AFMenu.MenuCommand.ElementNew).Image;
-            btnNewEventFrame.Image = menuItemNewEventFrame.Image = menu.GetMenuItem(AFMenu.MenuCommand.EventFrameNew).Image;
-            btnNewTransfer.Image = menuItemNewTransfer.Image = menu.GetMenuItem(AFMenu.MenuCommand.TransferNew).Image;
-            menuItemImport.Image = menu.GetMenuItem(AFMenu.MenuCommand.DatabaseImport).Image;
-            menuItemExport.Image = menu.GetMenuItem(AFMenu.MenuCommand.DatabaseExport).Image;
-            imageNewAttribute = menu.GetMenuItem(AFMenu.MenuCommand.AttributeNew).Image;
-            imageNewAttributeTemplate = menu.GetMenuItem(AFMenu.MenuCommand.AttributeTemplateNew).Image;
-            imageNewLayer = menu.GetMenuItem(AFMenu.MenuCommand.LayerNew).Image;
-            imageNewPort = menu.GetMenuItem(AFMenu.MenuCommand.PortNew).Image;
+            tsItemNewElement.Image = menuItemNewElement.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewElement).Image;
+            tsItemNewModel.Image = menuItemNewModel.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewModel).Image;
+            tsItemNewCategory.Image = menuItemNewCategory.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewCategory).Image;
+            tsItemNewTemplate.Image = menuItemNewElementTemplate.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewElementTemplate).Image;
+            tsItemNewEnumerationSet.Image = menuItemNewEnumerationSet.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewEnumerationSet).Image;
+            tsItemNewReferenceType.Image = menuItemNewReferenceType.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewReferenceType).Image;
+            tsItemNewTable.Image = menuItemNewTable.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewTable).Image;
+            tsItemNewTableConnection.Image = menuItemNewTableConnection.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewTableConnection).Image;
+            btnNewElement.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewElement).Image;
+            btnNewEventFrame.Image = menuItemNewEventFrame.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewEventFrame).Image;
+            btnNewTransfer.Image = menuItemNewTransfer.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewTransfer).Image;
+            menuItemImport.Image = menu.GetMenuItem(AFMenu.MenuCommand.Import).Image;
+            menuItemExport.Image = menu.GetMenuItem(AFMenu.MenuCommand.Export).Image;
+            imageNewAttribute = menu.GetMenuItem(AFMenu.MenuCommand.NewAttribute).Image;
+            imageNewAttributeTemplate = menu.GetMenuItem(AFMenu.MenuCommand.NewAttributeTemplate).Image;
+            imageNewLayer = menu.GetMenuItem(AFMenu.MenuCommand.NewLayer).Image;
+            imageNewPort = menu.GetMenuItem(AFMenu.MenuCommand.NewPort).Image;
             menu.Dispose();
 
             // Application_Idle drives deferred selection, pending selections and status refresh;
@@ -904,9 +905,9 @@ namespace AFPlugInAssets
                 case AFIdentity.Attribute:
                     // Text and image are set only when the command changes; the enabled state is
                     // checked every time because it depends on the current viewer state.
-                    if (this.newButtonThingCommand != AFMenu.MenuCommand.AttributeNew)
+                    if (this.newButtonThingCommand != AFMenu.MenuCommand.NewAttribute)
                     {
-                        this.newButtonThingCommand = AFMenu.MenuCommand.AttributeNew;
+                        this.newButtonThingCommand = AFMenu.MenuCommand.NewAttribute;
                         this.btnNewThing.Text = AFMenu.GetMenuText(this.newButtonThingCommand, true);
                         this.btnNewThing.Image = this.imageNewAttribute;
                         // this looks better with it resized
@@ -916,9 +917,9 @@ namespace AFPlugInAssets
                     this.btnNewThing.Enabled = viewer.IsMenuCommandEnabled(this.newButtonThingCommand);
                     break;
                 case AFIdentity.AttributeTemplate:
-                    if (this.newButtonThingCommand != AFMenu.MenuCommand.AttributeTemplateNew)
+                    if (this.newButtonThingCommand != AFMenu.MenuCommand.NewAttributeTemplate)
                     {
-                        this.newButtonThingCommand = AFMenu.MenuCommand.AttributeTemplateNew;
+                        this.newButtonThingCommand = AFMenu.MenuCommand.NewAttributeTemplate;
                         this.btnNewThing.Text = AFMenu.GetMenuText(this.newButtonThingCommand, true);
                         this.btnNewThing.Image = this.imageNewAttributeTemplate;
                         this.btnNewThing.Visible = true;
@@ -926,9 +927,9 @@ namespace AFPlugInAssets
                     this.btnNewThing.Enabled = viewer.IsMenuCommandEnabled(this.newButtonThingCommand);
                     break;
                 case AFIdentity.Layer:
-                    if (this.newButtonThingCommand != AFMenu.MenuCommand.LayerNew)
+                    if (this.newButtonThingCommand != AFMenu.MenuCommand.NewLayer)
                     {
-                        this.newButtonThingCommand = AFMenu.MenuCommand.LayerNew;
+                        this.newButtonThingCommand = AFMenu.MenuCommand.NewLayer;
                         this.btnNewThing.Text = AFMenu.GetMenuText(this.newButtonThingCommand, true);
                         this.btnNewThing.Image = imageNewLayer;
                         this.btnNewThing.Visible = true;
@@ -936,9 +937,9 @@ namespace AFPlugInAssets
                     this.btnNewThing.Enabled = viewer.IsMenuCommandEnabled(this.newButtonThingCommand);
                     break;
                 case AFIdentity.Port:
-                    if (this.newButtonThingCommand != AFMenu.MenuCommand.PortNew)
+                    if (this.newButtonThingCommand != AFMenu.MenuCommand.NewPort)
                     {
-                        this.newButtonThingCommand = AFMenu.MenuCommand.PortNew;
+                        this.newButtonThingCommand = AFMenu.MenuCommand.NewPort;
                         this.btnNewThing.Text = AFMenu.GetMenuText(this.newButtonThingCommand, true);
                         this.btnNewThing.Image = this.imageNewPort;
                         this.btnNewThing.Visible = true;
@@ -1193,7 +1194,7 @@ namespace AFPlugInAssets
                 {
                     // New transfers and event frames from a search view are created in the
                     // search's database and then shown inside that search's results.
-                    if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.TransferNew)
+                    if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.NewTransfer)
                     {
                         object afobject = this.afViewer.AFSelection;
                         AFTransferSearch transferSearch = afobject as AFTransferSearch;
@@ -1234,7 +1235,7 @@ namespace AFPlugInAssets
                         if (nextToShow != null)
                             AddNewPendingObjectToBrowser(nextToShow);
                     }
-                    else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.EventFrameNew)
+                    else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.NewEventFrame)
                     {
                         object afobject = this.afViewer.AFSelection;
                         AFEventFrame nextToShow = null;
@@ -1544,19 +1545,19 @@ namespace AFPlugInAssets
                 if (this.focus != this.FOCUS_ON_TREE && (afobject is AFElement || afobject is AFElements))
                 {
                     this.afViewer.Focus();
-                    this.afViewer.MenuSelect(AFMenu.MenuCommand.ElementNew);
+                    this.afViewer.MenuSelect(AFMenu.MenuCommand.NewElement);
                 }
                 else
                 {
                     this.afBrowser.Focus();
-                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.ElementNew);
+                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.NewElement);
                 }
                 this.afViewer.Focus();
                 this.UpdateStatusSoon();
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.ElementNew, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.NewElement, true), null, ex);
             }
         }
 
@@ -1571,19 +1572,19 @@ namespace AFPlugInAssets
                 if (afobject is AFElement || afobject is AFElements)
                 {
                     this.afViewer.Focus();
-                    this.afViewer.MenuSelect(AFMenu.MenuCommand.ModelNew);
+                    this.afViewer.MenuSelect(AFMenu.MenuCommand.NewModel);
                 }
                 else
                 {
                     this.afBrowser.Focus();
-                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.ModelNew);
+                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.NewModel);
                 }
                 this.afViewer.Focus();
                 this.UpdateStatusSoon();
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.ModelNew, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.NewModel, true), null, ex);
             }
         }
 
@@ -1604,12 +1605,12 @@ namespace AFPlugInAssets
                 if (this.AFBrowser.AFSelection is AFCategoriesCollection && this.AFViewer.AFSelection is AFCategories)
                 {
                     this.afViewer.Focus();
-                    this.afViewer.MenuSelect(AFMenu.MenuCommand.CategoryNew);
+                    this.afViewer.MenuSelect(AFMenu.MenuCommand.NewCategory);
                 }
                 else if (this.AFBrowser.AFSelection is AFCategories)
                 {
                     this.afBrowser.Focus();
-                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.CategoryNew);
+                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.NewCategory);
                 }
                 else if (this.plugin.Database != null)
                 {
@@ -1636,7 +1637,7 @@ namespace AFPlugInAssets
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.CategoryNew, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.NewCategory, true), null, ex);
             }
         }
 
@@ -1656,7 +1657,7 @@ namespace AFPlugInAssets
                     if (this.afBrowser.AFSelection is AFAnalysisTemplates || this.afBrowser.AFSelection is AFAnalysisTemplate || this.afBrowser.AFSelection is AFNamedCollectionList<AFAnalysisTemplate>)
                         this.afBrowser.MenuSelect(AFMenu.MenuCommand.AnalysisTemplatesOpenWizard);
                     else
-                        this.afBrowser.MenuSelect(AFMenu.MenuCommand.ElementTemplateNew);
+                        this.afBrowser.MenuSelect(AFMenu.MenuCommand.NewElementTemplate);
                 }
                 else if (this.AFBrowser.AFSelection is AFAnalysisTemplates || this.afBrowser.AFSelection is AFAnalysisTemplate)
                 {
@@ -1670,7 +1671,7 @@ namespace AFPlugInAssets
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.ElementTemplateNew, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.NewElementTemplate, true), null, ex);
             }
         }
 
@@ -1684,7 +1685,7 @@ namespace AFPlugInAssets
                 if ((this.newButtonActive == tsItemNewEnumerationSet) || this.AFBrowser.AFSelection is AFDatabase)
                 {
                     this.afBrowser.Focus();
-                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.EnumerationSetNew);
+                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.NewEnumerationSet);
                 }
                 else
                     AFOperations.NewEnumerationSet(this.HostForm, plugin.Database.EnumerationSets, null, true);
@@ -1693,7 +1694,7 @@ namespace AFPlugInAssets
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.EnumerationSetNew, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.NewEnumerationSet, true), null, ex);
             }
         }
         
@@ -1707,7 +1708,7 @@ namespace AFPlugInAssets
                 if ((this.newButtonActive == tsItemNewReferenceType) || this.AFBrowser.AFSelection is AFDatabase)
                 {
                     this.afBrowser.Focus();
-                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.ReferenceTypeNew);
+                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.NewReferenceType);
                 }
                 else
                     AFOperations.NewReferenceType (this.HostForm, plugin.Database.ReferenceTypes, null, null, null, true);
@@ -1716,7 +1717,7 @@ namespace AFPlugInAssets
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.ReferenceTypeNew, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.NewReferenceType, true), null, ex);
             }
         }
 
@@ -1730,7 +1731,7 @@ namespace AFPlugInAssets
                 if ((this.newButtonActive == tsItemNewTable) || this.AFBrowser.AFSelection is AFDatabase)
                 {
                     this.afBrowser.Focus();
-                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.TableNew);
+                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.NewTable);
                 }
                 else
                     AFOperations.NewTable(this.HostForm, plugin.Database.Tables, null, true);
@@ -1739,7 +1740,7 @@ namespace AFPlugInAssets
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.TableNew, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.NewTable, true), null, ex);
             }
         }
 
@@ -1761,7 +1762,7 @@ namespace AFPlugInAssets
                     }
 
                     this.afBrowser.Focus();
-                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.TableConnectionNew);
+                    this.afBrowser.MenuSelect(AFMenu.MenuCommand.NewTableConnection);
                 }
                 else
                 {
@@ -1775,7 +1776,7 @@ namespace AFPlugInAssets
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.TableConnectionNew, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.NewTableConnection, true), null, ex);
             }
         }
 
@@ -1787,13 +1788,13 @@ namespace AFPlugInAssets
                     return;
 
                 this.afBrowser.Focus();
-                this.afBrowser.MenuSelect(AFMenu.MenuCommand.TransferNew);
+                this.afBrowser.MenuSelect(AFMenu.MenuCommand.NewTransfer);
                 this.afViewer.Focus();
                 this.UpdateStatusSoon();
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.TransferNew, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.NewTransfer, true), null, ex);
             }
         }
         private void btnNewEventFrame_Click(object sender, EventArgs e)
@@ -1804,13 +1805,13 @@ namespace AFPlugInAssets
                     return;
 
                 this.afBrowser.Focus();
-                this.afBrowser.MenuSelect(AFMenu.MenuCommand.EventFrameNew);
+                this.afBrowser.MenuSelect(AFMenu.MenuCommand.NewEventFrame);
                 this.afViewer.Focus();
                 this.UpdateStatusSoon();
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.EventFrameNew, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(this.HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.NewEventFrame, true), null, ex);
             }
         }
 

@@ -9,7 +9,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.PI;
 using OSIsoft.AF.UI;
 using OSIsoft.AF.UI.AFExplorer;
-using OSIsoft.AF.UI.Filters;
 
 namespace AFPlugInAssets
 {

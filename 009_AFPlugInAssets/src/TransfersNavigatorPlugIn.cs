@@ -10,6 +10,10 @@ using OSIsoft.AF.Search;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UI;
 using OSIsoft.AF.UI.AFExplorer;
+// The search nodes of the browser (the core library's searches share these names).
+using AFEventFrameSearch = OSIsoft.AF.UI.AFEventFrameSearch;
+using AFTransferSearch = OSIsoft.AF.UI.AFTransferSearch;
+using AFAttributeSearch = OSIsoft.AF.UI.AFAttributeSearch;
 
 namespace AFPlugInAssets
 {
@@ -757,7 +761,7 @@ namespace AFPlugInAssets
 
           if (DialogResult.OK == attributeSearchDialog.ShowDialog(window))
           {
-            foundAttributes = new AFNamedCollectionList<AFAttribute>(AFIdentity.AnyAttribute, attributeSearchDialog.Database);
+            foundAttributes = new AFNamedCollectionList<AFAttribute>(AFIdentity.Attribute, attributeSearchDialog.Database);
             if (attributeSearchDialog.Attributes != null)
             {
               foreach (AFAttribute attribute in attributeSearchDialog.Attributes)
@@ -840,7 +844,7 @@ namespace AFPlugInAssets
 
           if (DialogResult.OK == attributeSearchDialog.ShowDialog(window))
           {
-            foundAttributes = new AFNamedCollectionList<AFAttribute>(AFIdentity.AnyAttribute, attributeSearchDialog.Database);
+            foundAttributes = new AFNamedCollectionList<AFAttribute>(AFIdentity.Attribute, attributeSearchDialog.Database);
             if (attributeSearchDialog.Attributes != null)
             {
               foreach (AFAttribute attribute in attributeSearchDialog.Attributes)

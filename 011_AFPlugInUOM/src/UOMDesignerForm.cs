@@ -34,9 +34,9 @@ namespace AFPlugInUOM
             AFMenu menu = new AFMenu();
             menuItemImport.Image = menu.GetMenuItem(AFMenu.MenuCommand.Import).Image;
             menuItemExport.Image = menu.GetMenuItem(AFMenu.MenuCommand.Export).Image;
-            btnNewUOMClass.Image = menuItemNewUOMClass.Image = menu.GetMenuItem(AFMenu.MenuCommand.New_UOMClass).Image;
-            btnNewUOM.Image = menuItemNewUOM.Image = menu.GetMenuItem(AFMenu.MenuCommand.New_UOM).Image;
-            btnSecurity.Image = menuItemSecurity.Image = menu.GetMenuItem(AFMenu.MenuCommand.Edit_Security).Image;
+            btnNewUOMClass.Image = menuItemNewUOMClass.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewUOMClass).Image;
+            btnNewUOM.Image = menuItemNewUOM.Image = menu.GetMenuItem(AFMenu.MenuCommand.NewUOM).Image;
+            btnSecurity.Image = menuItemSecurity.Image = menu.GetMenuItem(AFMenu.MenuCommand.EditSecurity).Image;
             btnUOMGroups.Image = menuItemUOMGroups.Image = AFImageList.ImageListAFObject16.Images[AFImageList.ImageIndex(AFIdentity.UOMDatabase)];
             menu.Dispose();
 
@@ -519,11 +519,11 @@ namespace AFPlugInUOM
                     }
                     else if (plugin.UomDatabase != null)
                     {
-                        strViewerHeaderText = AFHelper.GetName(plugin.UomDatabase.PISystem) + " " + AFHelper.GetIdentityString(AFIdentity.UOMDatabases_UOMDatabase);
+                        strViewerHeaderText = AFHelper.GetName(plugin.UomDatabase.PISystem) + " " + AFHelper.GetIdentityString(AFIdentity.UOMDatabase);
                     }
                     else
                     {
-                        strViewerHeaderText = AFHelper.GetIdentityString(AFIdentity.UOMDatabases_UOMDatabase);
+                        strViewerHeaderText = AFHelper.GetIdentityString(AFIdentity.UOMDatabase);
                     }
                     plugin.HostPlugIn.ViewerHeaderText = strViewerHeaderText;
                 }
@@ -651,7 +651,7 @@ namespace AFPlugInUOM
                 if (AFBrowser.AFSelection is UOMClass)
                 {
                     AFBrowser.Focus();
-                    AFBrowser.MenuSelect(AFMenu.MenuCommand.New_UOMClass);
+                    AFBrowser.MenuSelect(AFMenu.MenuCommand.NewUOMClass);
                 }
                 else
                 {
@@ -663,7 +663,7 @@ namespace AFPlugInUOM
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.New_UOMClass, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.NewUOMClass, true), null, ex);
             }
         }
 
@@ -688,7 +688,7 @@ namespace AFPlugInUOM
                 {
                     MessageBox.Show(HostForm, 
                         Properties.Resources.MSG_MustSelectBeforeCreate, 
-                        AFMenu.GetMenuText(AFMenu.MenuCommand.New_UOM, true));
+                        AFMenu.GetMenuText(AFMenu.MenuCommand.NewUOM, true));
                 }
 
                 // StateImageList for the afViewerListView is built once at the beginning and not
@@ -705,7 +705,7 @@ namespace AFPlugInUOM
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.New_UOM, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.NewUOM, true), null, ex);
             }
         }
 
@@ -805,7 +805,7 @@ namespace AFPlugInUOM
             }
             catch (Exception ex)
             {
-                DrawingHelper.DisplayErrorMessage(HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.Edit_Security, true), null, ex);
+                DrawingHelper.DisplayErrorMessage(HostForm, AFMenu.GetMenuText(AFMenu.MenuCommand.EditSecurity, true), null, ex);
             }
         }
 
@@ -2117,7 +2117,7 @@ namespace AFPlugInUOM
 
         #region Fields
 
-        protected AFUITextSearchOption mAFTextSearchOption = AFUITextSearchOption.BeginningWithor;
+        protected AFUITextSearchOption mAFTextSearchOption = AFUITextSearchOption.StartsWith;
         /// <summary>
         /// Time of the last status refresh, compared against AFOperations.LastOperation.
         /// </summary>

@@ -757,8 +757,8 @@ namespace OSIsoft.AF.Asset.DataReference
                             // result is always 0 and only status carries the value.
                             this.GetToken();
                             FunctionParser.EvaluateDigState(
-                                inputNumber: 1, // DigState is assumed to have first argument as input.
-                                input: functionInputString,
+                                numParams: 1, // DigState is assumed to have first argument as input.
+                                param1: functionInputString,
                                 status: out status);
                             // At most two arguments are accepted. A third comma leads to
                             // UNBALPARENS.

@@ -633,7 +633,7 @@ namespace OSIsoft.AF.Asset.DataReference
 		{
 			// GetTableWithParameters is tried first; only a missing method falls back to
 			// LoadWithParameters, and any other error is raised as InvalidOperationException.
-			using (AFETWTraceWrapper.TraceRegion(ETWTraceLevel.Informative, ETWTraceKeywords.Data, "TableLookupDR.GetTableWithParameters: {0}", newTable.Name))
+			using (AFETWTraceWrapper.TraceRegion(ETWTraceLevel.Informational, ETWTraceKeywords.Data, "TableLookupDR.GetTableWithParameters: {0}", newTable.Name))
 			{
 				try
 				{

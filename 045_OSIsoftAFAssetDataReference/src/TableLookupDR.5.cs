@@ -2,7 +2,6 @@ using OSIsoft.AF.Data;
 using OSIsoft.AF.UnitsOfMeasure;
 using OSIsoft.AF.UI;
 using OSIsoft.AF.Time;
-using OSIsoft.AF.Collections;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,11 +13,8 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.Time.Internal;
 using OSIsoft.AF.Asset.DataReference;
-using OSIsoft.AF.Data.Internal;
 using OSIsoft.AF.PI;
-using OSIsoft.AF.Reflection;
 
 
 

@@ -377,7 +377,7 @@ namespace OSIsoft.AF.Asset.DataReference
             try
             {
                 inGetValueThread = Thread.CurrentThread;
-                return Calculate(evalConfig, timeContext, inputValues, interpolateTimeValues, ref values, count, forward: forward, exactMatch: exactMatch, inputTimeStamp: inputTimeStamp);
+                return Calculate(evalConfig, timeContext, inputValues, interpolateTimeValues, ref values, count, forward: forward, exactMatch: exactMatch, inputTimestamp: inputTimeStamp);
             }
             catch
             {

@@ -811,7 +811,7 @@ namespace OSIsoft.AF.Asset.DataReference
 
                 public void ChangeHandler(object sender, AFChangedEventArgs e)
                 {
-                    if (e.Action == AFChangeAction.Removed || e.Action == AFChangeAction.Changed)
+                    if (e.Action == AFChangeAction.Removed || e.Action == AFChangeAction.Change)
                         Interlocked.Increment(ref _tableRefreshCount); // refresh buffer after next UpdateRetrievalStatistic
                 }
             }

@@ -365,7 +365,7 @@ namespace OSIsoft.AF.Asset.DataReference
         {
             object selected = AFOperations.PerformCommand(
                 this,
-                AFMenu.MenuCommand.Create,
+                AFMenu.MenuCommand.NewTable,
                 Database.Tables,
                 null,
                 null);

@@ -69,12 +69,13 @@ namespace OSIsoft.AF.UI
 		{
 			[System.Diagnostics.DebuggerStepThrough]
 			get { return mExpandedModeAFIdentity; }
-			// The value is stored in its plural form, so setting the singular and the plural of
-			// one identity compares equal and does nothing the second time.
+			// The value is stored in its singular form (the form every reader compares with), so
+			// setting the singular and the plural of one identity compares equal and does nothing
+			// the second time.
 			set 
 			{
 				// Set the correct value
-				AFIdentity intValue = AFHelper.GetPluralIdentity(value);
+				AFIdentity intValue = AFHelper.GetSingularIdentity(value);
 				
 				// Check if the value has changed
 				if(intValue != mExpandedModeAFIdentity)

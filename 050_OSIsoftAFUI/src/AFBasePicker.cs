@@ -670,6 +670,10 @@ namespace OSIsoft.AF.UI
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool HideOKButton { get; set; }
 
+        /// <summary>The list dialog offers its links (such as the one for a new object) even while the collection is empty.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool AllowEmptyListLinks { get; set; }
+
         /// <summary>How the last list dialog was closed.</summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public DialogResult SimulateListActionResult { get; protected set; }
@@ -682,7 +686,7 @@ namespace OSIsoft.AF.UI
                 return;
             object selection = AFSelection;
             DialogResult result = AFOperations.ShowList(this, ListDialogToolTip ?? Caption, Collection, ListContext, ListFilter, null, false, ReadOnly, ref selection,
-                null, ToolStrip, null, true, false, ListHelpFile, ListHelpTopic, false, null, TreatDoubleClickAsShowProperties, HideOKButton);
+                null, ToolStrip, null, true, false, ListHelpFile, ListHelpTopic, false, null, TreatDoubleClickAsShowProperties, HideOKButton, AllowEmptyListLinks);
             SimulateListActionResult = result;
             if ((result == DialogResult.OK || HideOKButton) && !ReadOnly)
             {

@@ -152,7 +152,7 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>The parent the element was reached by along the path (the object whose path is the path without the element).</summary>
-        internal static object GetParentFromPath(AFBaseElement element, string path)
+        public static object GetParentFromPath(AFBaseElement element, string path)
         {
             if (element == null)
                 return null;

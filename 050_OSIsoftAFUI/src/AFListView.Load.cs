@@ -454,7 +454,7 @@ namespace OSIsoft.AF.UI
         /// Finds the row that shows the object (also through an AFDisabledListViewItem wrapper),
         /// including rows still waiting to be added.
         /// </summary>
-        internal ListViewItem FindTag(object inObj)
+        public ListViewItem FindTag(object inObj)
         {
             if (inObj == null)
             {

@@ -5928,6 +5928,26 @@ namespace OSIsoft.AF.UI
             RenameElementToPITag = 397,
             Multiselect = 398,
             SelectAll = 399,
+            // Commands the explorer's plug-ins (009, 011) test for or send that this menu does not offer.
+            AttributeTix = 400,
+            ElementTemplatesPaste = 401,
+            ElementsPaste = 402,
+            ElementsTix = 403,
+            EnumerationSetsPaste = 404,
+            EnumerationValueTix = 405,
+            ModelTix = 406,
+            ReferenceTypesPaste = 407,
+            TablesPaste = 408,
+            TableConnectionsPaste = 409,
+            AttributeMultipleUnitTix = 410,
+            AttributeTemplateMultipleUnitTix = 411,
+            Cancel = 412,
+            Pending = 413,
+            PermissionsEditor = 414,
+            ElementsOpenConfigForReferenceList = 415,
+            AnalysisTemplatesOpenWizard = 416,
+            CancelDragDrop = 417,
+            ManageUOMDatabaseAuditTrail = 418,
         }
 
         #endregion Enumerations

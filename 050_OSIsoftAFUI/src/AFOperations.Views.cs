@@ -178,7 +178,7 @@ namespace OSIsoft.AF.UI
         public static DialogResult ShowList(IWin32Window window, string title, object collection, object afcontext, object affilter, string afpath, bool multiSelect, bool readOnly, ref object selection,
             string defaultName = null, ToolStrip toolStrip = null, IAFListDialogAttachment attachment = null, bool isModal = true, bool deleteIncludesDependants = false,
             string helpFile = null, string helpTopic = null, bool wrapIt = false, List<AFMenu.MenuCommand> menuCommandsToIgnore = null,
-            bool treatDoubleClickAsShowProperties = false, bool hideOKButton = false)
+            bool treatDoubleClickAsShowProperties = false, bool hideOKButton = false, bool allowEmptyListLinks = false)
         {
             if (collection == null)
                 return DialogResult.Cancel;
@@ -196,6 +196,7 @@ namespace OSIsoft.AF.UI
                 dlg.MultiSelect = multiSelect;
                 dlg.ReadOnly = readOnly;
                 dlg.TreatDoubleClickAsShowProperties = treatDoubleClickAsShowProperties;
+                dlg.AllowEmptyListLinks = allowEmptyListLinks;
                 if (hideOKButton)
                     dlg.ShowOK = false;
                 dlg.AFSelection = selection;

@@ -23,6 +23,19 @@ namespace OSIsoft.AF.UI
     {
         private bool mIsDirty;
 
+        public AFPlugInControl()
+        {
+        }
+
+        /// <summary>An editor for the given plug-in (the derived editor keeps and checks it).</summary>
+        public AFPlugInControl(object plugIn) : this()
+        {
+        }
+
+        /// <summary>The editor is filling its controls from the plug-in: their change events are no user edits.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        protected bool IsInitializing { get; set; }
+
         /// <summary>The editor's configuration was changed or saved.</summary>
         public event EventHandler IsDirtyChanged;
 

@@ -196,6 +196,12 @@ namespace OSIsoft.AF.UI
       }
 
 
+      /// <summary>Sets the root of the tree with no context or path.</summary>
+      public void SetAFRoot(object root)
+      {
+         SetAFRoot(root, null, null);
+      }
+
       public void SetAFRoot(object root, object rootcontext, string rootpath)
       {
          // The saved root stack is dropped, so a root set from outside starts a new navigation

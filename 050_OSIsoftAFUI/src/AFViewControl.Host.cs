@@ -233,6 +233,12 @@ namespace OSIsoft.AF.UI
 			AFSetObject(afobject, afcontext, null, null);
 		}
 
+		/// <summary>Shows the object reached in the context along the path, with no filter.</summary>
+		public void AFSetObject(object afobject, object afcontext, string afpath)
+		{
+			AFSetObject(afobject, afcontext, afpath, null);
+		}
+
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public override object AFObject
 		{

@@ -355,8 +355,8 @@ namespace OSIsoft.AF
 		internal AFNamedCollectionList(AFIdentity itemIdentity, AFCollectionType collectionType, AFObject parent, OSIsoft.AF.Service.IdcObjectHeader[] headers, AFTime queryDate)
 			: base(AFIdentity.NamedCollectionList, collectionType | AFCollectionType.AllowDuplicateNames | AFCollectionType.AllowDuplicateIDs, parent)
 		{
-			// Initialize the ItemIdentity
-			if (itemIdentity != AFIdentity.Unknown)
+			// Initialize the ItemIdentity; a search result's identity names the list, its items are of T.
+			if (itemIdentity != AFIdentity.Unknown && itemIdentity != AFIdentity.SearchResult && itemIdentity != AFIdentity.EventFrameSearchResult)
 				_itemIdentity = itemIdentity;
 
 			// Remember the query date so that the individual time series can query the data with the same query date.

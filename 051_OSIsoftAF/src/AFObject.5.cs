@@ -805,6 +805,9 @@ namespace OSIsoft.AF
 				case AFIdentity.AttributeTemplate:
 				case AFIdentity.AttributeTemplates:
 					return FindChildAttributes(ref pathToken, handlePathInName, returnFoundItems, excludedOption, out foundItems);
+				case AFIdentity.System:
+				case AFIdentity.Systems:
+					return AFPath.FindItemsInSystemsCollection(ref pathToken, this, returnFoundItems, out foundItems);
 			}
 
 			AFCollection collection = GetChildCollection(pathToken.Identity);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using OSIsoft.AF.Analysis;
@@ -43,6 +44,42 @@ namespace OSIsoft.AN
                 }
             }
             return ex.Message;
+        }
+
+        /// <summary>
+        /// The exception and its inner exceptions in order, an aggregate's inner exceptions expanded,
+        /// each non-aggregate exception once.
+        /// </summary>
+        public static IEnumerable<Exception> FlattenError(Exception ex)
+        {
+            var seen = new HashSet<Exception>();
+            var pending = new Stack<Exception>();
+            if (ex != null)
+            {
+                pending.Push(ex);
+            }
+            while (pending.Count > 0)
+            {
+                Exception current = pending.Pop();
+                var aggregate = current as AggregateException;
+                if (aggregate != null)
+                {
+                    for (int i = aggregate.InnerExceptions.Count - 1; i >= 0; i--)
+                    {
+                        pending.Push(aggregate.InnerExceptions[i]);
+                    }
+                    continue;
+                }
+                if (!seen.Add(current))
+                {
+                    continue;
+                }
+                yield return current;
+                if (current.InnerException != null)
+                {
+                    pending.Push(current.InnerException);
+                }
+            }
         }
     }
 }

@@ -35,7 +35,7 @@ namespace SetupDialogs
                 return base.SelectTemplate(item, container);
             }
 
-            if (variableViewModel.DataTemplateView == MSIVariableViewModel.DataView.FolderBrowserTemplate)
+            if (variableViewModel.DataTemplateView == MSIVariableViewModel.DataView.SelectFolderTemplate)
             {
                 return SelectFolderTemplate;
             }

@@ -16,7 +16,7 @@ namespace SetupDialogs
     /// names to keep running, and the processes and services holding checklist files in use.
     /// Service dictionaries are keyed by lowercased service name, so lookups ignore case.
     /// </summary>
-    public class ServiceAndProcessListModel : BaseModel
+    public partial class ServiceAndProcessListModel : BaseModel
     {
         WizardViewModel m_Wizard;
 

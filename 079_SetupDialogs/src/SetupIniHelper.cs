@@ -15,10 +15,16 @@ namespace SetupDialogs
     public static class SetupIniHelper
     {
 
-        [DllImport("kernel32")]
-        private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath);
-        [DllImport("kernel32", SetLastError = true)]
-        private static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
+        // The kernel32 profile calls, through the buffering configuration's NativeMethods, which answer
+        // them off Windows as well.
+        private static int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath)
+        {
+            return (int)OSIsoft.SMT.Buffering.Configuration.NativeMethods.GetPrivateProfileString(section, key, def, retVal, (uint)size, filePath);
+        }
+        private static long WritePrivateProfileString(string section, string key, string val, string filePath)
+        {
+            return OSIsoft.SMT.Buffering.Configuration.NativeMethods.WritePrivateProfileString(section, key, val, filePath) ? 1 : 0;
+        }
         [DllImport("shell32.dll", SetLastError = true)]
         private static extern IntPtr CommandLineToArgvW([MarshalAs(UnmanagedType.LPWStr)] string lpCmdLine, out int pNumArgs);
 
@@ -27,7 +33,10 @@ namespace SetupDialogs
         {
             // Substring(0, 3) takes the drive root of the system directory. For
             // "C:\Windows\system32" it gives "C:\", so the file is "C:\pisetup.ini".
-            _SetupIniFullPath = System.IO.Path.Combine(Environment.SystemDirectory.Substring(0, 3), "pisetup.ini");
+            // Off Windows there is no system drive: the PISETUP_INI setting names the file there.
+            string systemDirectory = Environment.SystemDirectory;
+            _SetupIniFullPath = string.IsNullOrEmpty(systemDirectory) ? Environment.GetEnvironmentVariable("PISETUP_INI")
+                : System.IO.Path.Combine(systemDirectory.Substring(0, 3), "pisetup.ini");
         }
 
         public static void AppendSetupKitParameter(String name, String value)

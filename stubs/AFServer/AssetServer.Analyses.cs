@@ -17,6 +17,15 @@ namespace AFServerStandIn
             return o => Get<Guid>(HeaderOf(o), "TargetID") == parent.ID;
         }
 
+        /// <summary>The element an analysis targets says so in its header (HasAnalyses), so that the client asks for
+        /// the element's analyses.</summary>
+        private static void MarkTarget(StoreData data, dcAnalysis analysis, string machineName)
+        {
+            StoredObject target = FindByID(data, dcTopObjects.Element, analysis.Header.TargetID, analysis.Header.DatabaseID);
+            foreach (dcElement element in new[] { target?.Committed, target?.Pending }.OfType<dcElement>())
+                element.Header.HasAnalyses = true;
+        }
+
         #region Analysis templates
 
         public dcAnalysisTemplate GetAnalysisTemplate(out dcServerError err, int clientVersion, dcObjectIdentity objectID, bool checkOut, string machineName)
@@ -80,12 +89,12 @@ namespace AFServerStandIn
 
         public int[] ApplyChangesAnalysis(out dcServerError err, int clientVersion, dcAnalysis[] changed, dcObjectIdentity[] deleted, string machineName)
         {
-            return Save(out err, dcTopObjects.Analysis, changed, deleted, machineName, false);
+            return Save(out err, dcTopObjects.Analysis, changed, deleted, machineName, false, MarkTarget);
         }
 
         public int[] CheckInAnalysis(out dcServerError err, int clientVersion, dcAnalysis[] changed, dcObjectIdentity[] deleted, string machineName)
         {
-            return Save(out err, dcTopObjects.Analysis, changed, deleted, machineName, true);
+            return Save(out err, dcTopObjects.Analysis, changed, deleted, machineName, true, MarkTarget);
         }
 
         public dcAnalysisHeader[] GetAnalysisList(out bool bFullUpdate, out DateTime returnTime, out dcServerError err, int clientVersion, dcObjectIdentity parent, DateTime sinceTime, dcQueryOptions query)
@@ -96,6 +105,15 @@ namespace AFServerStandIn
         public dcAnalysisHeader[] FindAnalyses(out dcServerError err, int clientVersion, dcObjectIdentity rootObject, string queryString, int fields, dcQueryOptions query)
         {
             return FindOf<dcAnalysisHeader>(out err, dcTopObjects.Analysis, rootObject, query, a => Matches(a, queryString, fields));
+        }
+
+        /// <summary>The cases of an analysis (or of the database) whose name or description matches; the stand-in
+        /// runs no analysis, so only cases a client checked in are there.</summary>
+        public dcCaseHeader[] FindCases(out dcServerError err, int clientVersion, dcObjectIdentity rootObject, string queryString, int fields, dcQueryOptions query)
+        {
+            bool ofAnalysis = rootObject != null && (dcTopObjects)rootObject.Type == dcTopObjects.Analysis;
+            return FindOf<dcCaseHeader>(out err, dcTopObjects.Case, rootObject, query,
+                c => (!ofAnalysis || Get<Guid>(HeaderOf(c), "AnalysisID") == rootObject.ID) && Matches(c, queryString, fields));
         }
 
         public dcAnalysisHeader[] FindAnalysesByTarget(out dcServerError err, int clientVersion, dcObjectIdentity targetObject, dcQueryOptions query)

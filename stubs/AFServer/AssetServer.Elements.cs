@@ -223,6 +223,19 @@ namespace AFServerStandIn
             return templates;
         }
 
+        /// <summary>Whether the element's template (fields 8) or one of its categories (fields 4) has a name that
+        /// matches the search pattern.</summary>
+        private static bool MatchesTemplateOrCategory(StoreData data, object element, string pattern, int fields)
+        {
+            var header = ((dcElement)element).Header;
+            if ((fields & 8) != 0 && header.PrimaryTemplateID != Guid.Empty
+                && Like(NameOf(Visible(FindByID(data, dcTopObjects.ElementTemplate, header.PrimaryTemplateID, header.DatabaseID), null)), pattern))
+                return true;
+            return (fields & 4) != 0 && (((IdcBaseElement)element).CategoriesElement ?? new dcCategoryReference[0])
+                .Select(c => Visible(FindByID(data, dcTopObjects.Category, c.ID, header.DatabaseID), null))
+                .Any(c => c != null && Like(NameOf(c), pattern));
+        }
+
         private static bool HasCategory(object element, Guid category)
         {
             return (((IdcBaseElement)element).CategoriesElement ?? new dcCategoryReference[0]).Any(c => c.ID == category);
@@ -434,7 +447,7 @@ namespace AFServerStandIn
                     ? Elements(data, DatabaseOf(root), null)
                     : recurse ? Descendants(data, root, null) : Children(data, root, Guid.Empty, null);
                 var found = scope.Where(e =>
-                    Matches(e.Value, nameQuery, fields)
+                    (Matches(e.Value, nameQuery, fields) || MatchesTemplateOrCategory(data, e.Value, nameQuery, fields))
                     && (string.IsNullOrEmpty(descriptionQuery) || Like(((dcElement)e.Value).Header.Description, descriptionQuery))
                     && (category == Guid.Empty || HasCategory(e.Value, category))
                     && (template == Guid.Empty || ((dcElement)e.Value).Header.PrimaryTemplateID == template)).ToList();

@@ -146,9 +146,14 @@ namespace AFServerStandIn
                         && (TemplateID == Guid.Empty || h.PrimaryTemplateID == TemplateID)
                         && (durationQuery ?? new dcDurationQuery[0]).All(d => CompareDuration(h, d));
                 }).ToList();
-                bool byEnd = mode == AFSearchMode.ForwardFromEndTime || mode == AFSearchMode.EndInclusive;
+                // The order asked for (start or end time, descending) wins over the one the mode implies.
+                var sortField = (AFSortField)(queryOptions?.SortField ?? 0);
+                bool byEnd = sortField == AFSortField.EndTime
+                    || (sortField != AFSortField.StartTime && (mode == AFSearchMode.ForwardFromEndTime || mode == AFSearchMode.EndInclusive));
+                bool descending = mode == AFSearchMode.BackwardFromStartTime
+                    || ((sortField == AFSortField.StartTime || sortField == AFSortField.EndTime) && (AFSortOrder)queryOptions.SortOrder == AFSortOrder.Descending);
                 Func<KeyValuePair<StoredObject, object>, DateTime> time = f => byEnd ? ((dcEventFrame)f.Value).Header.EndTime : ((dcEventFrame)f.Value).Header.StartTime;
-                var ordered = (mode == AFSearchMode.BackwardFromStartTime ? found.OrderByDescending(time) : found.OrderBy(time)).ToList();
+                var ordered = (descending ? found.OrderByDescending(time) : found.OrderBy(time)).ToList();
                 reply.TotalCount = ordered.Count;
                 return ordered.Skip(queryOptions?.StartIndex ?? 0).Take(queryOptions != null && queryOptions.NumRequested > 0 ? queryOptions.NumRequested : int.MaxValue)
                     .Select(f => EventFrameHeader(data, f.Key, null)).ToArray();

@@ -21,6 +21,7 @@ namespace AFServerStandIn
                         && string.Equals(a.Header.DirectoryName ?? string.Empty, header.DirectoryName ?? string.Empty, StringComparison.OrdinalIgnoreCase)));
                 data.Assemblies.Add(assembly);
                 data.System.Header.LastModifyDate = reply.ModifyDate;
+                SystemChanged(data);
                 return new dcObjectIdentity(dcTopObjects.Assemblys, header.ID, header.Name);
             });
         }
@@ -33,6 +34,21 @@ namespace AFServerStandIn
                 if (data.Assemblies.RemoveAll(a => a.Header.ID == assembly.ID || a.Header.ParentID == assembly.ID) == 0)
                     throw Fail(dcErrorNumber.ObjectDoesNotExistOnDelete, dcTopObjects.Assemblys, assembly.ID, assembly.Name);
                 data.System.Header.LastModifyDate = reply.ModifyDate;
+                SystemChanged(data);
+            });
+        }
+
+        /// <summary>Logs a change of the system object itself (its plug-ins), so that a client's refresh reloads it.</summary>
+        private static void SystemChanged(StoreData data)
+        {
+            data.System.Header.LastModifyID = ++data.LastChangeID;
+            data.Changes.Add(new ChangeRecord
+            {
+                ID = data.LastChangeID,
+                Time = DateTime.UtcNow,
+                Kind = dcTopObjects.System,
+                ObjectID = data.System.Header.ID,
+                Action = AFChangeInfoAction.Updated,
             });
         }
 

@@ -78,6 +78,8 @@ namespace AFServerStandIn
                     return AnyText(categories.Select(c => c.ID.ToString("B")), op, token.Values, true);
                 case AFSearchFilter.CategoryName:
                     return AnyText((Get<string>(header, "CategoriesString") ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries), op, token.Values, false);
+                case AFSearchFilter.Target:
+                    return CompareText(Get<Guid>(header, "TargetID").ToString("B"), op, token.Values, guid: true);
                 case AFSearchFilter.Type:
                     return CompareNumber(Get<byte>(header, "TypeOfElement"), op, token.Values);
                 case AFSearchFilter.Start:
@@ -229,6 +231,16 @@ namespace AFServerStandIn
             bool last = true;
             dcElementHeader[] headers = Run(out err, false, (data, reply) =>
                 SearchPage(SearchObjects(data, database, (byte)AFIdentity.Element, tokens), options, reply, out last).Select(f => ElementHeader(f.Key, null)).ToArray());
+            lastPage = last;
+            return headers;
+        }
+
+        public dcAnalysisHeader[] SearchAnalyses(out dcServerError err, out bool lastPage, int clientVersion, dcObjectIdentity database, dcSearchOptions options, dcSearchToken[] tokens)
+        {
+            bool last = true;
+            dcAnalysisHeader[] headers = Run(out err, false, (data, reply) =>
+                SearchPage(SearchObjects(data, database, (byte)AFIdentity.Analysis, tokens), options, reply, out last)
+                    .Select(f => Present<dcAnalysis>(f.Key, f.Value, null).Header).ToArray());
             lastPage = last;
             return headers;
         }

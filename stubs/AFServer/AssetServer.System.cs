@@ -15,10 +15,11 @@ namespace AFServerStandIn
         internal const int ServerVersion = 210000090;
         private const string ServerVersionString = "2.10.0.90";
 
-        /// <summary>What the stand-in answers for: sandboxes (check-out), event frames, element searches by
-        /// attribute, table connections and parameters, security identities, hidden/excluded attributes,
-        /// query searches and attribute traits.</summary>
-        private const dcServerFeatures Features = dcServerFeatures.EventFrame | dcServerFeatures.FindElementsByAttribute
+        /// <summary>What the stand-in answers for: analyses, (legacy) notifications, models, sandboxes (check-out),
+        /// event frames with captured values, element searches by attribute, table connections and parameters,
+        /// security identities, hidden/excluded attributes, query searches and attribute traits.</summary>
+        private const dcServerFeatures Features = dcServerFeatures.Analysis | dcServerFeatures.Notification | dcServerFeatures.NotificationTemplate
+            | dcServerFeatures.Model | dcServerFeatures.EventFrame | dcServerFeatures.EFAttributeValueCapture | dcServerFeatures.FindElementsByAttribute
             | dcServerFeatures.EndTimeSearch | dcServerFeatures.TableTimeColumn | dcServerFeatures.TableConnection
             | dcServerFeatures.TableParameters | dcServerFeatures.InProgressSearch | dcServerFeatures.SecurityIdentity
             | dcServerFeatures.HiddenAndExcludedAttributes | dcServerFeatures.QuerySearch | dcServerFeatures.AttributeTrait;

@@ -439,6 +439,7 @@ namespace AFServerStandIn
                 case dcTopObjects.TableConnection:
                 case dcTopObjects.SecurityIdentity:
                 case dcTopObjects.SecurityMapping:
+                case dcTopObjects.NotificationContactTemplate:
                     return true;
                 default:
                     return false;

@@ -42,7 +42,7 @@ namespace AnalysisServiceStandIn
         public ANServiceStatusDataContract GetServiceStatus()
         {
             return new ANServiceStatusDataContract(_hostName, ANServiceVersion.Analysis2018SP3, _startTime,
-                ANServiceRunningStatus.Running, _startTime, ANCalculationServiceStatus.Running);
+                ANServiceRunningStatus.Running, _startTime, ANCalculationServiceStatus.Calculating);
         }
 
         public ANCalculationEngineStatisticsDataContract GetServiceStatistics() => ANCalculationEngineStatisticsDataContract.NoData;

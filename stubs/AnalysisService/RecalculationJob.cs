@@ -145,7 +145,7 @@ namespace AnalysisServiceStandIn
             _evaluated = evaluated;
             if (!_calculation.TryInitialize(out var errors))
             {
-                Error = new ANExceptionWrapper(new AFAnalysisException(CalculationErrorSupport.BuildTraceString(errors)));
+                Error = new ANExceptionWrapper(new AFAnalysisException(CalculationErrorSupport.BuildTraceString(errors, null)));
                 return;
             }
             if (mode == ANRecalculationMode.DeleteArchiveData)

@@ -30,6 +30,14 @@ namespace AnalysisServiceStandIn
         /// </summary>
         public static AnalysisServiceHost Start(PISystem system, string address, string hostName)
         {
+            // A server's configuration database holds the root element "OSIsoft" that the service
+            // configuration is kept under; one made on the asset server stand-in lacks it.
+            AFDatabase configurationDatabase = system.Databases.ConfigurationDatabase;
+            if (configurationDatabase.Elements["OSIsoft"] == null)
+            {
+                configurationDatabase.Elements.Add("OSIsoft");
+                configurationDatabase.CheckIn();
+            }
             var configuration = new ANServiceConfigurationManager(system);
             configuration.RegisteredHosts.SetMainHost(hostName);
             configuration.Save();

@@ -14,7 +14,8 @@ namespace NotificationsServiceStandIn
 {
     public sealed class NotificationsServiceHost : IDisposable
     {
-        private const string ConfigurationElementPath = @"Configuration\OSIsoft\PIANO\Notifications\Service";
+        // Elements below the database "Configuration" (the setting's path \Configuration\OSIsoft\...).
+        private const string ConfigurationElementPath = @"OSIsoft\PIANO\Notifications\Service";
         private const string ConfigurationAttributeName = "Configuration";
 
         private readonly ServiceHost _host;

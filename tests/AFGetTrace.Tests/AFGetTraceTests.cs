@@ -13,6 +13,18 @@ namespace AFGetTrace.Tests
     {
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
         private readonly string _work = Path.Combine(Path.GetTempPath(), "afgettrace-" + Guid.NewGuid().ToString("N"));
+        private readonly string _host = "trace-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        /// <summary>The known-server list of this run (AFSDK.config under XDG_CONFIG_HOME, which Mono reads as the
+        /// application-data folder).</summary>
+        private static readonly string Config = Path.Combine(Path.GetTempPath(), "afgettrace-config-" + Guid.NewGuid().ToString("N"));
+
+        static AFGetTraceTests()
+        {
+            Directory.CreateDirectory(Path.Combine(Config, "OSIsoft", "AF"));
+            File.WriteAllText(Path.Combine(Config, "OSIsoft", "AF", "AFSDK.config"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Configuration>\n  <PISystems />\n</Configuration>\n");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Config);
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(Config, true);
+        }
 
         public AFGetTraceTests()
         {
@@ -20,10 +32,14 @@ namespace AFGetTrace.Tests
             Environment.SetEnvironmentVariable("ETW_STANDIN_DIR", Path.Combine(_work, "etw"));
             Environment.SetEnvironmentVariable("PIINTEROP_STORE", Path.Combine(_work, "archive"));
             Environment.SetEnvironmentVariable("PISDK_STANDIN_DIR", Path.Combine(_work, "pisdk"));
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", Path.Combine(_work, "af"));
+            new OSIsoft.AF.PISystems().Add(_host);
         }
 
         public void Dispose()
         {
+            new OSIsoft.AF.PISystems().Remove(_host);
             if (Directory.Exists(_work))
                 Directory.Delete(_work, true);
         }
@@ -69,11 +85,11 @@ namespace AFGetTrace.Tests
 
                 var operation = new StringBuilder();
                 int pid;
-                using (Process traced = Start("AFGetTrace.Tests.exe", "", operation))
+                using (Process traced = Start("AFGetTrace.Tests.exe", _host, operation))
                 {
                     pid = traced.Id;
                     traced.WaitForExit();
-                    Assert.Equal(0, traced.ExitCode);
+                    Assert.True(traced.ExitCode == 0, operation.ToString());
                 }
                 header = "[mono-sgen(" + pid + "):";
                 Assert.True(WaitFor(trace, t => t.Contains(header) && t.Contains("Execution Response")), trace.ToString());
@@ -84,6 +100,9 @@ namespace AFGetTrace.Tests
                 Assert.Equal(0, tool.ExitCode);
             }
             string[] lines = trace.ToString().Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+            // The AF provider: the core library's own trace of the system it fetched.
+            Assert.Contains(lines, l => l.Contains(header) && l.Contains("]: GETSYSTEM ObjectIdentity(Type=System,Name='" + _host + "',"));
+            // The PI provider.
             Assert.Contains(lines, l => l.Contains(header) && l.EndsWith("(Information): PISDK Reg Execution Response ISDKServers.Default Server get.root, root, Success, 1"));
             // At the tool's default level the PI provider is enabled up to informational: its verbose lines stay out.
             Assert.DoesNotContain(lines, l => l.Contains("(Verbose)"));

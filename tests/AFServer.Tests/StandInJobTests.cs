@@ -3,6 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
+using OSIsoft.AF.EventFrame;
+using OSIsoft.AF.Time;
+using OSIsoft.AF.UnitsOfMeasure;
 using Xunit;
 
 namespace AFServer.Tests
@@ -11,7 +14,7 @@ namespace AFServer.Tests
     /// The core library's jobs against an asset server served by the stand-in (AF_SERVER_STANDIN), each test with
     /// a server of its own name and a store folder of its own.
     /// </summary>
-    public sealed class StandInJobTests : IDisposable
+    public sealed partial class StandInJobTests : IDisposable
     {
         private readonly string _host = "standin-" + Guid.NewGuid().ToString("N").Substring(0, 8);
         private readonly string _folder;
@@ -23,7 +26,7 @@ namespace AFServer.Tests
             _folder = Path.Combine(Path.GetTempPath(), "afserver-tests", _host);
             string config = Path.Combine(_folder, "config");
             Directory.CreateDirectory(Path.Combine(config, "OSIsoft", "AF"));
-            File.WriteAllText(Path.Combine(config, "OSIsoft", "AF", "AFSDK.config"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Configuration />\n");
+            File.WriteAllText(Path.Combine(config, "OSIsoft", "AF", "AFSDK.config"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Configuration>\n  <PISystems />\n</Configuration>\n");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", Path.Combine(_folder, "store"));
@@ -66,6 +69,44 @@ namespace AFServer.Tests
             CreatePump(Connect(), "Plant", 12.5);
 
             Assert.Equal(12.5, ReadFlow(Connect(), "Plant"));
+        }
+
+        [Fact]
+        public void UndoneCheckOut_LeavesTheCheckedInValue()
+        {
+            CreatePump(Connect(), "Plant", 12.5);
+            AFElement pump = Connect().Databases["Plant"].Elements["P-101"];
+            pump.Attributes["Flow"].SetValue(new AFValue(99.0));
+            pump.Database.ApplyChanges();
+
+            pump.UndoCheckOut(false);
+
+            Assert.Equal(12.5, ReadFlow(Connect(), "Plant"));
+        }
+
+        [Fact]
+        public void ServedUnitsOfMeasure_Convert()
+        {
+            UOMs uoms = Connect().UOMDatabase.UOMs;
+
+            Assert.Equal(3.28084, uoms["ft"].Convert(1.0, uoms["m"]), 5);
+            Assert.Equal(212.0, uoms["degF"].Convert(100.0, uoms["degC"]), 9);
+        }
+
+        [Fact]
+        public void CheckedInEventFrame_IsFoundByTimeThroughAnotherPISystems()
+        {
+            AFDatabase db = Connect().Databases.Add("Plant");
+            var run = new AFEventFrame(db, "Batch 1");
+            run.SetStartTime(new AFTime("2024-01-01T00:00:00Z"));
+            run.SetEndTime(new AFTime("2024-01-01T01:00:00Z"));
+            db.CheckIn();
+
+            AFNamedCollectionList<AFEventFrame> found = AFEventFrame.FindEventFrames(Connect().Databases["Plant"], null,
+                AFSearchMode.Overlapped, new AFTime("2024-01-01T00:30:00Z"), new AFTime("2024-01-02T00:00:00Z"),
+                null, null, null, null, null, false, AFSortField.Name, AFSortOrder.Ascending, 0, 10);
+
+            Assert.Equal("Batch 1", Assert.Single(found).Name);
         }
 
         [Fact]

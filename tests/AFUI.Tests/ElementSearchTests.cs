@@ -135,9 +135,12 @@ namespace AFUI.Tests
             string[] shown = null;
             Timer timer = DriveWhenShown("ElementQueryDialog", dialog =>
             {
+                // Let the dialog finish loading and painting before the user types.
+                WaitFor(() => false, 500);
                 Control search = Find<Control>(dialog, "txtSearchText");
                 Assert.NotNull(search);
                 search.Text = "Pump*";
+                WaitFor(() => false, 300);
                 Button searchButton = Find<Button>(dialog, "btnSearch");
                 Assert.NotNull(searchButton);
                 searchButton.PerformClick();
@@ -185,18 +188,19 @@ namespace AFUI.Tests
             Assert.NotNull(area);
             area.Elements["Pump1"].Elements.Add("Motor1");
             _db.CheckIn();
-            string root = "Root:'" + area.GetPath() + "'";
+            string root = "Root:'" + area.GetPath(_db) + "'";
 
             var childrenOnly = new AFElementCriteria(_db, false) { RootElement = area, LastFullSearchString = root };
-            Assert.Equal(new[] { "Pump1", "Pump2" }, Names(childrenOnly.Find()));
+            Assert.Equal(new[] { "Pump1", "Pump2" }, Names(childrenOnly));
 
             var whole = new AFElementCriteria(_db, true) { RootElement = area, LastFullSearchString = root };
-            Assert.Equal(new[] { "Motor1", "Pump1", "Pump2" }, Names(whole.Find()));
+            Assert.Equal(new[] { "Motor1", "Pump1", "Pump2" }, Names(whole));
         }
 
-        private static string[] Names(IAFList list)
+        private static string[] Names(AFElementCriteria criteria)
         {
-            Assert.NotNull(list);
+            IAFList list = criteria.Find();
+            Assert.True(list != null, criteria.Status);
             return list.Cast<AFElement>().Select(e => e.Name).OrderBy(n => n).ToArray();
         }
 

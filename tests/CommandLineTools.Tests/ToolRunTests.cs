@@ -9,21 +9,43 @@ using Xunit;
 
 namespace CommandLineTools.Tests
 {
+    /// <summary>This run's own folder: the known-server list (AFSDK.config under XDG_CONFIG_HOME, which Mono
+    /// reads as the application-data folder) and the stand-in's stores, for the tests and the tools they start.</summary>
+    public sealed class ToolRunFolder : IDisposable
+    {
+        public readonly string Root = Path.Combine(Path.GetTempPath(), "cli-tools-" + Guid.NewGuid().ToString("N"));
+
+        public ToolRunFolder()
+        {
+            string config = Path.Combine(Root, "config", "OSIsoft", "AF");
+            Directory.CreateDirectory(config);
+            File.WriteAllText(Path.Combine(config, "AFSDK.config"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Configuration>\n  <PISystems />\n</Configuration>\n");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", Path.Combine(Root, "data"));
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Root, true);
+        }
+    }
+
     /// <summary>
     /// Each tool run from its start (mono Tool.exe ...) in a folder of its own, against a server of the
     /// asset server stand-in that only this test uses.
     /// </summary>
-    public sealed class ToolRunTests : IDisposable
+    public sealed class ToolRunTests : IClassFixture<ToolRunFolder>, IDisposable
     {
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
         private readonly string _host = "cli-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        private readonly string _data = Path.Combine(Path.GetTempPath(), "cli-tools-tests");
-        private readonly string _work = Path.Combine(Path.GetTempPath(), "cli-tools-" + Guid.NewGuid().ToString("N"));
+        private readonly string _data;
+        private readonly string _work;
 
-        public ToolRunTests()
+        public ToolRunTests(ToolRunFolder folder)
         {
-            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
-            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            _data = Path.Combine(folder.Root, "data");
+            _work = Path.Combine(folder.Root, "run-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_work);
             new PISystems().Add(_host);
         }
@@ -80,12 +102,12 @@ namespace CommandLineTools.Tests
         }
 
         [Fact]
-        public void SetPISystem_AddsListsAndRemovesAServer()
+        public void SetPISystem_AddsMakesDefaultListsAndRemovesAServer()
         {
             string name = _host + "-set";
-            Tuple<int, string> added = Run("SetPISystem", "/name:" + name, "/host:" + name + ".local", "/port:5457", "/addalias:" + name + "-alias", "/list");
+            Tuple<int, string> added = Run("SetPISystem", "/name:" + name, "/host:" + name + ".local", "/port:5457", "/addalias:" + name + "-alias", "/defaultpisystem", "/list");
             Assert.True(added.Item1 == 0, added.Item2);
-            Assert.Contains(name + ".local", added.Item2);
+            Assert.Contains("[{True}] " + name + " " + name + ".local", added.Item2);
             Assert.Contains(name + "-alias", added.Item2);
 
             Tuple<int, string> removed = Run("SetPISystem", "/name:" + name, "/remove", "/list");
@@ -100,6 +122,60 @@ namespace CommandLineTools.Tests
 
             Assert.Equal(255, run.Item1);
             Assert.Contains("Unrecognized command line argument 'nosuchswitch'", run.Item2);
+        }
+
+        [Theory]
+        [InlineData("/port:many", "Input string was not in a correct format.")]
+        [InlineData("/protocol:Carrier", "Requested value 'Carrier' was not found.")]
+        public void Parser_RefusesAValueOfTheWrongType_BeforeAnyChange(string badArgument, string message)
+        {
+            string name = _host + "-bad";
+            Tuple<int, string> run = Run("SetPISystem", "/name:" + name, badArgument);
+
+            Assert.Equal(255, run.Item1);
+            Assert.Contains(message, run.Item2);
+            Assert.DoesNotContain(name, Run("SetPISystem", "/list").Item2);
+        }
+
+        [Fact]
+        public void Parser_RequiredArgumentMissing_IsNamedUnlessAnOverridingSwitchIsGiven()
+        {
+            Tuple<int, string> run = Run("RegPlugIn", "/y:" + _host);
+
+            Assert.Equal(255, run.Item1);
+            Assert.Contains("Required argument 'files' was not specified.", run.Item2);
+            Assert.Equal(0, Run("RegPlugIn", "/list", "/y:" + _host).Item1);
+        }
+
+        [Fact]
+        public void Parser_ReadsArgumentsFromAResponseFile_SkippingComments()
+        {
+            string name = _host + "-rsp";
+            File.WriteAllLines(Path.Combine(_work, "args.rsp"), new[] { "# one argument a line", "/name:" + name, "/host:" + name + ".local", "/list" });
+
+            Tuple<int, string> run = Run("SetPISystem", "@args.rsp");
+            Tuple<int, string> missing = Run("SetPISystem", "@missing.rsp");
+
+            Assert.True(run.Item1 == 0, run.Item2);
+            Assert.Contains(name + ".local", run.Item2);
+            Assert.Equal(255, missing.Item1);
+            Assert.Contains("missing.rsp", missing.Item2);
+        }
+
+        [Fact]
+        public void Parser_TrailingMinusTurnsABooleanSwitchOff()
+        {
+            Assert.Equal("", Run("RegPlugIn", "/list", "/y:" + _host, "/silent").Item2.Trim());
+            Assert.Contains("PI System " + _host, Run("RegPlugIn", "/list", "/y:" + _host, "/silent-").Item2);
+        }
+
+        [Fact]
+        public void AFUpdatePlugInConfigurations_EventFramesTimeThatIsNoAFTime_StopsTheRun()
+        {
+            Tuple<int, string> run = Run("AFUpdatePlugInConfigurations", "/Root:\\\\" + _host, "/EventFrames:notatime;*", "/List");
+
+            Assert.Contains("notatime", run.Item2);
+            Assert.DoesNotMatch(@"performed on \d", run.Item2);
         }
 
         [Fact]
@@ -132,11 +208,10 @@ namespace CommandLineTools.Tests
 
             Tuple<int, string> run = Run("AFImport", @"\\" + _host + @"\Copy", "/File:plant.xml");
 
+            // Checked from a process of its own (this one keeps the server's list of databases it loaded).
             Assert.True(run.Item1 == 0, run.Item2);
-            AFElement pump = Connect().Databases["Copy"].Elements["P-101"];
-            Assert.Equal("Pump", pump.Template.Name);
-            Assert.Equal(12.5, Convert.ToDouble(pump.Attributes["Flow"].GetValue().Value));
             Assert.Equal(0, Run("AFExport", @"\\" + _host + @"\Copy", "/File:copy.xml").Item1);
+            Assert.Contains("<Value type=\"Double\">12.5</Value>", File.ReadAllText(Path.Combine(_work, "copy.xml")));
             Assert.Equal(Comparable(File.ReadAllText(Path.Combine(_work, "plant.xml")), "Plant"),
                 Comparable(File.ReadAllText(Path.Combine(_work, "copy.xml")), "Copy"));
         }
@@ -153,6 +228,14 @@ namespace CommandLineTools.Tests
         /// <summary>Puts the data reference plug-in CliTestDR.dll (CliTestDR/, built beside the tests) into the run folder.</summary>
         private string CopyDataReference()
         {
+            // The library loads a plug-in from its download folder when a copy of the same version is there
+            // (every build here is 0.0.0.0): drop an earlier build's copy, so this build is downloaded.
+            string downloads = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "OSIsoft", "AF", "PlugIns");
+            if (Directory.Exists(downloads))
+            {
+                foreach (string copy in Directory.GetFiles(downloads, "CliTestDR.dll", SearchOption.AllDirectories))
+                    File.Delete(copy);
+            }
             File.Copy(Path.Combine(Bin, "CliTestDR.dll"), Path.Combine(_work, "CliTestDR.dll"));
             return "CliTestDR.dll";
         }
@@ -187,11 +270,10 @@ namespace CommandLineTools.Tests
         public void AFUpdatePlugInConfigurations_ListsThenRepairsTheDataReferenceAttributes()
         {
             Assert.Equal(0, Run("RegPlugIn", CopyDataReference(), "/y:" + _host).Item1);
-            CreatePlant("Plant");
             PISystem system = Connect();
-            AFElement pump = system.Databases["Plant"].Elements["P-101"];
-            pump.Attributes.Add("Source").DataReferencePlugIn = system.DataReferencePlugIns["CliTestDR"];
-            pump.CheckIn();
+            AFDatabase db = system.Databases.Add("Plant");
+            db.Elements.Add("P-101").Attributes.Add("Source").DataReferencePlugIn = system.DataReferencePlugIns["CliTestDR"];
+            db.CheckIn();
             string root = "/Root:\\\\" + _host + "\\Plant";
 
             Tuple<int, string> listed = Run("AFUpdatePlugInConfigurations", root, "/List");
@@ -199,14 +281,15 @@ namespace CommandLineTools.Tests
             Assert.Contains("Operations will be performed on 1 attributes", listed.Item2);
             Run("AFUpdatePlugInConfigurations", root, "/Repair");
 
-            Assert.Equal("configured", Connect().Databases["Plant"].Elements["P-101"].Attributes["Source"].ConfigString);
+            Assert.Equal(0, Run("AFExport", @"\\" + _host + @"\Plant", "/File:repaired.xml").Item1);
+            Assert.Contains("<ConfigString>configured</ConfigString>", File.ReadAllText(Path.Combine(_work, "repaired.xml")));
         }
 
-        /// <summary>An export without what tells two databases and two runs apart.</summary>
+        /// <summary>An export without what tells two databases and two runs apart (the header's names, ids and times).</summary>
         private static string Comparable(string xml, string database)
         {
             return string.Join("\n", xml.Split('\n')
-                .Where(line => !line.Contains("<ExportedDate") && !line.Contains("<ExportedBy") && !line.Contains("<Created"))
+                .Where(line => !line.StartsWith("<AF "))
                 .Select(line => line.Replace(">" + database + "<", ">DB<").Replace("\\" + database + "\\", "\\DB\\")));
         }
     }

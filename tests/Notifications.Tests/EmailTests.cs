@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Resources;
 using System.Windows.Forms;
+using OSIsoft.AF.Notification;
 using OSIsoft.AF.Notification.DeliveryChannel;
+using OSIsoft.AN.UI;
 using Xunit;
 
 namespace Notifications.Tests
@@ -67,8 +69,15 @@ namespace Notifications.Tests
         [Fact]
         public void ContactWithoutRecipientIsNotConfigured()
         {
-            var channel = new Email();
-            using (var editor = new EmailDCEditor(channel))
+            // As the explorer does: the plug-in registered on the server, a contact template using it, and
+            // the editor its channel names (both from the plug-in assembly the server hands out).
+            _fixture.Server.UploadPlugInAssembly(typeof(Email).Assembly.Location, true);
+            _fixture.Server.Refresh();
+            var template = new AFNotificationContactTemplate(_fixture.Server, "Ops-" + Guid.NewGuid().ToString("N").Substring(0, 6))
+                { DeliveryChannelPlugIn = _fixture.Server.DeliveryChannelPlugIns["Email"] };
+            AFDeliveryChannel channel = template.DeliveryChannel;
+            Assert.Equal("Email", channel.GetType().Name);
+            using (var editor = (PlugInEditor)Activator.CreateInstance(channel.EditorType, channel))
             using (var host = new Form())
             {
                 host.Controls.Add(editor);

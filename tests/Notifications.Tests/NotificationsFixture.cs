@@ -33,6 +33,8 @@ namespace Notifications.Tests
             Server = systems[_host] ?? systems.Add(_host);
             Server.Connect();
             NotificationsServiceHost.Register(Server);
+            // Editors of channels without a contact template fall back to the default system.
+            systems.DefaultPISystem = Server;
 
             Service = new NotificationsServiceHost(Server);
             Smtp = new SmtpSink(0, null);
@@ -68,9 +70,21 @@ namespace Notifications.Tests
 
         public static T Find<T>(Control parent, string name) where T : Control
         {
-            Control[] found = parent.Controls.Find(name, true);
-            Assert.NotEmpty(found);
-            return (T)found[0];
+            T found = FindOrNull<T>(parent, name);
+            Assert.True(found != null, "No " + typeof(T).Name + " named " + name);
+            return found;
+        }
+
+        private static T FindOrNull<T>(Control parent, string name) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child is T match && child.Name == name)
+                    return match;
+                if (child.HasChildren && FindOrNull<T>(child, name) is T inner)
+                    return inner;
+            }
+            return null;
         }
 
         public void Dispose()

@@ -27,6 +27,9 @@ namespace TimeRules.Tests
         /// <summary>Registers the plug-in assembly of the given type on the server, as RegPlugIn does.</summary>
         protected void Register(Type plugInType)
         {
+            // The library loads a plug-in from its download folder when a copy of the same version is there
+            // (every build here is 0.0.0.0): drop an earlier build's copy, so this build is downloaded.
+            DropDownloadedCopy(plugInType);
             if (System.UploadPlugInAssembly(plugInType.Assembly.Location, true) <= 0)
             {
                 throw new InvalidOperationException("no plug-in registered from " + plugInType.Assembly.Location);
@@ -34,6 +37,18 @@ namespace TimeRules.Tests
             // The programs that use a plug-in connect after it is registered.
             System.Disconnect();
             System.Connect();
+        }
+
+        private static void DropDownloadedCopy(Type plugInType)
+        {
+            string downloads = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "OSIsoft", "AF", "PlugIns");
+            if (Directory.Exists(downloads))
+            {
+                foreach (string copy in Directory.GetFiles(downloads, Path.GetFileName(plugInType.Assembly.Location), SearchOption.AllDirectories))
+                {
+                    File.Delete(copy);
+                }
+            }
         }
 
         public void Dispose()

@@ -155,7 +155,7 @@ namespace OSIsoft.AF.Asset
         /// so on, then every other attribute of the element. The validAttribute filter is optional;
         /// when null, every path is kept.
         /// </summary>
-        public static string[] GetAttributePaths(AFAttribute theAttribute, ValidAttributeDelegate validAttribute)
+        public static string[] GetAttributePaths(AFAttribute theAttribute, ValidAttributeDelegate validAttribute = null)
         {
             List<string> paths = new List<string>();
             AFNamedCollection<AFAttribute> attributes;
@@ -213,7 +213,7 @@ namespace OSIsoft.AF.Asset
             return paths.ToArray();
         }
 
-        public static string[] GetEventFramePrimaryElementAttributes(AF.EventFrame.AFEventFrame eventFrame, ValidAttributeDelegate validAttribute)
+        public static string[] GetEventFramePrimaryElementAttributes(AF.EventFrame.AFEventFrame eventFrame, ValidAttributeDelegate validAttribute = null)
         {
             List<string> paths = new List<string>();
 
@@ -226,7 +226,7 @@ namespace OSIsoft.AF.Asset
             return paths.ToArray();
         }
 
-        public static string[] GetPrimaryParentAttributes(AFBaseElement baseElement, ValidAttributeDelegate validAttribute)
+        public static string[] GetPrimaryParentAttributes(AFBaseElement baseElement, ValidAttributeDelegate validAttribute = null)
         {
             List<string> paths = new List<string>();
 
@@ -251,7 +251,7 @@ namespace OSIsoft.AF.Asset
         /// Same order as the attribute overload, then adds attributes inherited from base templates
         /// that no derived template redefines.
         /// </summary>
-        public static string[] GetAttributePaths(AFAttributeTemplate theAttribute, ValidAttributeTemplateDelegate validAttribute)
+        public static string[] GetAttributePaths(AFAttributeTemplate theAttribute, ValidAttributeTemplateDelegate validAttribute = null)
         {
             List<string> paths = new List<string>();
             AFNamedCollection<AFAttributeTemplate> attributes;

@@ -8,8 +8,7 @@ namespace ListBoxEx
 {
     /// <summary>
     /// List box whose rows can be edited in place by laying another control over a row. Starting
-    /// and ending an edit both call UpdatePreview on the parent, so the parent must be a
-    /// StringBuilderDRConfig or the cast throws.
+    /// and ending an edit both call UpdatePreview on the parent (the String Builder editor) where it has one.
     /// </summary>
     public class ListBoxEx : System.Windows.Forms.ListBox
     {
@@ -287,7 +286,7 @@ namespace ListBoxEx
             // Store the control reference and subitem for later release by user
             _editingControl = (Control)control;
             _editItem = index;
-            ((OSIsoft.AF.Asset.DataReference.StringBuilderDRConfig)Parent).UpdatePreview();
+            UpdateParentPreview();
         }
 
         private void control_KeyDownEventHandler(object sender, PreviewKeyDownEventArgs e)
@@ -304,13 +303,34 @@ namespace ListBoxEx
             }
         }
 
+        // The Formula editor (043) shares this list box and has no preview.
+        private void UpdateParentPreview()
+        {
+            Parent?.GetType().GetMethod("UpdatePreview")?.Invoke(Parent, null);
+        }
+
+        /// <summary>
+        /// Only child VScrollBar controls are counted.
+        /// </summary>
+        public bool VerticalScrollBarPresent()
+        {
+            foreach (Control control in Controls)
+            {
+                if (control is VScrollBar && control.Visible)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         #region Editing functions
         /// <summary>
         /// The parent preview is refreshed on every call, even when nothing is being edited.
         /// </summary>
         public void EndEditing(bool acceptChanges)
         {
-            ((OSIsoft.AF.Asset.DataReference.StringBuilderDRConfig)Parent).UpdatePreview();
+            UpdateParentPreview();
             if (_editingControl == null)
             {
                 return;

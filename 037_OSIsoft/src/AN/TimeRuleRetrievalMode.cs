@@ -1,6 +1,5 @@
 using OSIsoft.AF;
 using OSIsoft.AF.Analysis;
-using OSIsoft.AF.Analysis.Diagnostics;
 using OSIsoft.AN.Constants;
 
 namespace OSIsoft.AN

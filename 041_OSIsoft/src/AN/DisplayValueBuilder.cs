@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using OSIsoft.AF.Asset;
+using OSIsoft.AF.Time;
 
 namespace OSIsoft.AN
 {

@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
 
-// The notifications tests drive the e-mail channel's configuration and test-send helpers.
-[assembly: InternalsVisibleTo("Notifications.Tests")]
+// The notifications tests drive the e-mail channel's configuration and test-send helpers (signed with this
+// assembly's key, since the plug-in is strong-named).
+[assembly: InternalsVisibleTo("Notifications.Tests, PublicKey=00240000048000009400000006020000002400005253413100040000010001001924d33c1bd01d39916f18abe282a9f5fe9019dded3869ee4630e2d7fcb4ce0e956520c91ec77e5fd3724759d413f8631a025d9808eb506f940cd1382b40187b2eed0a99a7c6357fcd272f3c42632eb7a46d7ca18890dc4a50546420b54c8224f89c13ebe07eac73b1ac099a0bdcaa39ea418c4657ec07a03aa8a42d32b55fa4")]

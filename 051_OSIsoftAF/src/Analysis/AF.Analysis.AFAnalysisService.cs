@@ -896,11 +896,24 @@ namespace OSIsoft.AF.Analysis
             return binding;
         }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void SetCacheAlwaysOn()
+        {
+            ClientBase<IANClientToManagerWCFContract>.CacheSetting = CacheSetting.AlwaysOn;
+        }
+
         private Client GetNewClient()
         {
             // AlwaysOn caching is a static setting on ClientBase of this contract, so it applies
             // to every client of this contract in the AppDomain, not only the one built here.
-            ClientBase<IANClientToManagerWCFContract>.CacheSetting = CacheSetting.AlwaysOn;
+            try
+            {
+                SetCacheAlwaysOn();
+            }
+            catch (TypeLoadException)
+            {
+                // Mono's System.ServiceModel has no CacheSetting; its clients are built uncached.
+            }
             try
             {
                 var binding = GetNewBinding();

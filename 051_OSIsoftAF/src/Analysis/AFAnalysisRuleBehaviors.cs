@@ -33,4 +33,12 @@ public enum AFAnalysisRuleBehaviors
     /// The rule's outputs may be written to attributes that are also written by others.
     /// </summary>
     WritableOutputs = 0x800,
+    /// <summary>
+    /// The rule sets the timestamps of its outputs itself.
+    /// </summary>
+    UserDefinedOutputTimestamp = 0x1000,
+    /// <summary>
+    /// The rule reads its inputs itself.
+    /// </summary>
+    UserDefinedInputRetrieval = 0x2000,
 }

@@ -1677,6 +1677,20 @@ namespace OSIsoft.AF.Asset
                 }
             }
 
+            // What the operations changed is checked in, database by database.
+            foreach (AFDatabase database in attributes.Where(a => a?.DataReference != null).Select(a => a.Database).Where(d => d != null).Distinct())
+            {
+                try
+                {
+                    database.CheckIn();
+                }
+                catch (Exception ex)
+                {
+                    errors++;
+                    Report(root, eventHandler, importInfo, new AFProgressEventArgs(AFProgressStatus.HasError, AFIdentity.Database, database.ID, ex.Message));
+                }
+            }
+
             AFProgressStatus status = errors == 0 ? AFProgressStatus.Complete : AFProgressStatus.CompleteWithErrors;
             Report(root, eventHandler, importInfo, new AFProgressEventArgs(status, AFIdentity.Attribute, Guid.Empty, Properties.Resources.MSG_ACTION_COMPLETE));
         }

@@ -1128,6 +1128,7 @@ namespace OSIsoft.AF.Asset
             [DebuggerStepThrough]
             get
             {
+                Load();
                 return _items[index];
             }
             set
@@ -1142,6 +1143,7 @@ namespace OSIsoft.AF.Asset
             [DebuggerStepThrough]
             get
             {
+                Load();
                 return _items[name];
             }
         }
@@ -1152,6 +1154,7 @@ namespace OSIsoft.AF.Asset
             [DebuggerStepThrough]
             get
             {
+                Load();
                 return _items[id];
             }
         }
@@ -1227,6 +1230,7 @@ namespace OSIsoft.AF.Asset
             [DebuggerStepThrough]
             get
             {
+                Load();
                 return _items.Count;
             }
         }
@@ -1289,12 +1293,14 @@ namespace OSIsoft.AF.Asset
         [DebuggerStepThrough]
         public IEnumerator<AFEnumerationValue> GetEnumerator()
         {
+            Load();
             return _items.GetEnumerator();
         }
 
         [DebuggerStepThrough]
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
+            Load();
             return ((System.Collections.IEnumerable)_items).GetEnumerator();
         }
 

@@ -6,3 +6,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("OSIsoft.AF.Asset.DataReference.Formula")]
 [assembly: InternalsVisibleTo("OSIsoft.AF.Asset.DataReference.PIPoint")]
 [assembly: InternalsVisibleTo("OSIsoft.AF.Asset.DataReference.TableLookup")]
+[assembly: InternalsVisibleTo("OSIsoft.AF.Asset.DataReference.StringBuilder")]

@@ -123,17 +123,17 @@ namespace OSIsoft.AF.Search
         /// </summary>
         Name,
         /// <summary>
-        /// Sets whether names are sorted as numbers where they hold digits.
+        /// The field the results are sorted by (the same filter as <see cref="SortField"/>).
         /// </summary>
-        NameSorting,
+        NameSorting = SortField,
         /// <summary>
-        /// Sets the order of the name sorting.
+        /// The order of the sorting (the same filter as <see cref="SortOrder"/>).
         /// </summary>
-        NameSortingOrder,
+        NameSortingOrder = SortOrder,
         /// <summary>
         /// Sets the fields returned for each match.
         /// </summary>
-        ObjectFields,
+        ObjectFields = Name + 3,
         /// <summary>
         /// Returns only the objects that need client-side evaluation.
         /// </summary>

@@ -33,8 +33,8 @@ namespace OSIsoft.AF.Search
 		/// "Name:" all resolve to the same filter.
 		/// </summary>
 		private static readonly Dictionary<string, AFSearchFilter> _filterNames =
-			((AFSearchFilter[])Enum.GetValues(typeof(AFSearchFilter)))
-			.ToDictionary(k => k.ToString(), v => v, StringComparer.OrdinalIgnoreCase);
+			Enum.GetNames(typeof(AFSearchFilter))
+			.ToDictionary(k => k, v => (AFSearchFilter)Enum.Parse(typeof(AFSearchFilter), v), StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>
 		/// A null entry stands for any whitespace character; Peek(char?) tests Char.IsWhiteSpace

@@ -452,16 +452,17 @@ namespace OSIsoft.AF
         }
 
         /// <summary>
-        /// Inserts the item at the index.
+        /// Inserts the item at the index; -1 adds it at the end.
         /// </summary>
         public void Insert(int index, T item)
         {
             CheckReadOnly();
             AFObject.CheckNullOrDeleted("item", item);
             LoadIfNeeded();
-            if (index < 0 || index > _storage.Count)
+            if (index < -1 || index > _storage.Count)
                 throw new ArgumentOutOfRangeException("index");
-            if (CheckDuplicateItem(item))
+            // An item the collection already holds (e.g. mirrored back by a partner list) is left as it is.
+            if (ReferenceEquals(GetItem(item.ID, false, IsUserDefined), item) || CheckDuplicateItem(item))
                 return;
 
             bool raiseEvents = InitEventItems();
@@ -968,8 +969,9 @@ namespace OSIsoft.AF
                         T item = FindLoadedItem(header.UniqueID, previous);
                         if (item != null)
                         {
-                            if (!IsRefCollection)
-                                item.UpdateDataIfNewer(null, header, raiseEvents, true);
+                            // A list brings headers only: the item's header is updated, its data stays.
+                            if (!IsRefCollection && item.UpdateHeaderIfNewer(null, header) && raiseEvents)
+                                item.AddChangedEvent(false);
                         }
                         else
                         {
@@ -1236,12 +1238,12 @@ namespace OSIsoft.AF
         }
 
         /// <summary>
-        /// Checks out the owner of the collection before a change, and returns the mode the change
-        /// is made in.
+        /// Checks out the owner of the collection before a change (on the client only for a
+        /// collection made with AutoCheckOutClientOnly), and returns the mode the change is made in.
         /// </summary>
-        internal AFCollectionMode AutoCheckOut(bool clientOnly, bool setDirty)
+        internal AFCollectionMode AutoCheckOut(bool raiseEvents, bool setDirty)
         {
-            return AutoCheckOut(clientOnly, setDirty, true);
+            return AutoCheckOut(false, setDirty, raiseEvents);
         }
 
         internal virtual AFCollectionMode AutoCheckOut(bool clientOnly, bool setDirty, bool raiseEvents)
@@ -1336,6 +1338,11 @@ namespace OSIsoft.AF
                 throw new ArgumentNullException("item");
 
             bool inLoad = IsInLoadMode(mode);
+            // Items of a list made by the user keep their own owner. The item joins (and its name is
+            // checked) before it is on the page, so the check does not find the item itself.
+            if (!IsUserDefined && !IsRefCollection)
+                item.AddToCollection(this);
+
             lock (LockObject)
             {
                 int page = (list == null) ? (PagedStorage != null ? AddedItemsPage : UnknownPage) : FindPageNumber(list);
@@ -1347,10 +1354,6 @@ namespace OSIsoft.AF
                 else
                     target.Insert(index, item, inLoad);
             }
-
-            // Items of a list made by the user keep their own owner.
-            if (!IsUserDefined && !IsRefCollection)
-                item.AddToCollection(this);
 
             if (AutoAddObjectManager && !IsObjectManagerAdded(mode) && PISystem != null)
                 PISystem.Manager.AddObject(item);
@@ -1532,7 +1535,7 @@ namespace OSIsoft.AF
             bool raiseEvents = InitEventItems();
             try
             {
-                AutoCheckOut(false, true);
+                AutoCheckOut(true, true);
                 lock (LockObject)
                     PrimaryPage.SwapItems(firstIndex, secondIndex);
                 ParentObject?.AddSubObjectChangedEvent(AFChangeAction.SubObjectRefresh, ItemIdentity, Guid.Empty, ParentObject.ID, true);
@@ -1546,18 +1549,18 @@ namespace OSIsoft.AF
         /// <summary>
         /// Sorts the items by their default order.
         /// </summary>
-        internal void Sort()
+        public void Sort()
         {
             Sort(Comparer<T>.Create((x, y) => x == null ? (y == null ? 0 : -1) : x.CompareTo(y)));
         }
 
-        internal void Sort(IComparer<T> comparer)
+        public void Sort(IComparer<T> comparer)
         {
             LoadIfNeeded();
             Sort(0, _storage.Count, comparer);
         }
 
-        internal void Sort(int index, int count, IComparer<T> comparer)
+        public void Sort(int index, int count, IComparer<T> comparer)
         {
             LoadIfNeeded();
             lock (LockObject)
@@ -1585,10 +1588,12 @@ namespace OSIsoft.AF
                     return;
                 if (!removeOnly)
                 {
-                    // The saved items now count on the server.
+                    // The saved items now count on the server; its pages are read again to hold them.
                     AdjustCount(added.Count);
                 }
                 paged.RemovePage(AddedItemsPage);
+                if (!removeOnly)
+                    ResetLastCollUpdate();
             }
         }
 
@@ -1606,7 +1611,10 @@ namespace OSIsoft.AF
             {
                 IAFCollectionPage<T> added = FindPage(AddedItemsPage);
                 if (added != null && added.Remove(item, true) && !removeOnly)
+                {
                     AdjustCount(1);
+                    ResetLastCollUpdate();
+                }
             }
         }
 

@@ -192,7 +192,7 @@ namespace SetupDialogs.SetupXml
                                                                 installModule.SetupIniModuleInfo.Name,
                                                                 variableElement.Name,
                                                                 variableElement.MSIProperty,
-                                                                installModule.SetupIniModuleInfo.GetInstallationType() == SetupIniModule.TypeEnum.Upgrade ? MSIVariableViewModel.InstallationTypeEnum.Upgrade : MSIVariableViewModel.InstallationTypeEnum.Install)
+                                                                installModule.SetupIniModuleInfo.GetInstallationType() == SetupIniModule.TypeEnum.Upgrade ? MSIVariableViewModel.InstallationTypeEnum.Upgrade : MSIVariableViewModel.InstallationTypeEnum.NewInstall)
                                                                 , parentlist, wizard);
 
                         // A variable of another type never claims its name, so a later same-named

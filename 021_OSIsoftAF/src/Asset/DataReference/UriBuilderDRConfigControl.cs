@@ -105,7 +105,7 @@ namespace OSIsoft.AF.Asset.DataReference
       txtPath.SelectAll();
     }
 
-    private void lvQuery_SubitemClicked(object sender, SubitemClickEventArgs e)
+    private void lvQuery_SubitemClicked(object sender, global::ListViewEx.SubitemClickEventArgs e)
     {
       try
       {
@@ -118,7 +118,7 @@ namespace OSIsoft.AF.Asset.DataReference
       }
     }
 
-    private void lvQuery_SubitemChanged(object sender, SubitemClickEventArgs e)
+    private void lvQuery_SubitemChanged(object sender, global::ListViewEx.SubitemClickEventArgs e)
     {
       _config.Query = GetQueryParameters();
       EnsureLastQueryRowEditable();

@@ -62,7 +62,7 @@ namespace OSIsoft.AF.Analysis
 
             // Captured before TryOpenOrUpdate changes the state, so a return to Normal can be
             // detected as the end of an alarm.
-            bool wasAlarming = (privateData.CurrentState != SQCPatternCode.Normal);
+            bool wasAlarming = (privateData.CurrentState != AnalysisSQC.PrivateData.State.Closed);
 
             string description;
             AFValue resultValue = ComposeAFValueFromObject(state, value, out description);

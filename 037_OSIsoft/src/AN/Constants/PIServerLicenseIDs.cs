@@ -1,15 +1,12 @@
 using OSIsoft.AF;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Analysis.AnalysisRule;
-using OSIsoft.AF.Analysis.AnalysisRule.Diagnostics;
-using OSIsoft.AF.Analysis.Diagnostics;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Time;
 using OSIsoft.AN;
 using OSIsoft.AN.Constants;
 using OSIsoft.AN.Library;
-using OSIsoft.AN.License;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Versioning;
 

@@ -1,6 +1,5 @@
 using OSIsoft.AF;
 using OSIsoft.AF.Analysis;
-using OSIsoft.AF.Analysis.Diagnostics;
 using OSIsoft.AN.Library;
 using System;
 using System.Collections.Generic;

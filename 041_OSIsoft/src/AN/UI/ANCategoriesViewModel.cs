@@ -102,7 +102,7 @@ namespace OSIsoft.AN.UI
 			if (change != null)
 			{
 				// Only category changes refresh the string; other change kinds are ignored.
-				if (change.Identity == AFIdentity.Category || change.Identity == AFIdentity.AttributeCategory)
+				if (change.Identity == AFIdentity.Category || change.Identity == AFIdentity.CategoryAttribute)
 				{
 					Refresh();
 				}

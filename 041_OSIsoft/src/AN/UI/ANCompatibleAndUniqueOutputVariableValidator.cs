@@ -125,14 +125,14 @@ namespace OSIsoft.AN.UI
 					// edit is skipped so it never conflicts with itself. Templates are not
 					// filtered on enabled status, unlike element analyses below.
 					analysisRules = from a in elementTemplate.AnalysisTemplates
-						where !a.IsDeleted && !a.HasNotificationTemplate && a.AnalysisRule != null && a.AnalysisRule != rootAnalysisRuleToIgnore && (a.AnalysisRule.SupportedBehaviors & AnalysisBehavior.Replay) == AnalysisBehavior.Replay
+						where !a.IsDeleted && !a.HasNotificationTemplate && a.AnalysisRule != null && a.AnalysisRule != rootAnalysisRuleToIgnore && ((AFAnalysisRuleSupportedBehaviors)a.AnalysisRule.SupportedBehaviors & AFAnalysisRuleSupportedBehaviors.AsynchronousEvent) == AFAnalysisRuleSupportedBehaviors.AsynchronousEvent
 						select Tuple.Create<AFAnalysisRule, IAFNamedObject>(a.AnalysisRule, a);
 				}
 			}
 			else
 			{
 				analysisRules = from a in element.Analyses
-					where !a.IsDeleted && !a.HasNotification && a.Status == AFStatus.Enabled && a.AnalysisRule != null && a.AnalysisRule != rootAnalysisRuleToIgnore && (a.AnalysisRule.SupportedBehaviors & AnalysisBehavior.Replay) == AnalysisBehavior.Replay
+					where !a.IsDeleted && !a.HasNotification && a.Status == AFStatus.Enabled && a.AnalysisRule != null && a.AnalysisRule != rootAnalysisRuleToIgnore && ((AFAnalysisRuleSupportedBehaviors)a.AnalysisRule.SupportedBehaviors & AFAnalysisRuleSupportedBehaviors.AsynchronousEvent) == AFAnalysisRuleSupportedBehaviors.AsynchronousEvent
 					select Tuple.Create<AFAnalysisRule, IAFNamedObject>(a.AnalysisRule, a);
 			}
 			foreach (Tuple<AFAnalysisRule, IAFNamedObject> tuple in analysisRules)

@@ -47,7 +47,7 @@ namespace OSIsoft.AN.UI
         /// <summary>
         /// Gets the element's display path.
         /// </summary>
-        public override string DisplayPath => AFObject.IsDeleted ? AFObject.Name : AFObject.GetPath(AFPathType.AllSlashes, AFObject.Database);
+        public override string DisplayPath => AFObject.IsDeleted ? AFObject.Name : AFObject.GetPath(AFEncodeType.None, AFObject.Database);
 
         /// <summary>
         /// Gets the child elements of this asset.
@@ -71,7 +71,7 @@ namespace OSIsoft.AN.UI
                         // non-paged lists are sorted by reference.
                         if (!OSIsoft.AF.UI.AFHelper.PagedCollection(childElements))
                         {
-                            childElements.Sort(OSIsoft.AF.UI.AFHelper.GetNumericComparer(AFSortField.Reference));
+                            childElements.Sort(OSIsoft.AF.UI.AFHelper.GetNumericComparer(AFIdentity.Element));
                         }
                         // The AF list is cast to named objects; if the cast yields null, AddRange
                         // receives null.
@@ -98,7 +98,7 @@ namespace OSIsoft.AN.UI
                 if (_attributes == null)
                 {
                     // Cached after the first read, like the child elements.
-                    _attributes = ANAttributeHelper.FilterAndSort(AFObject, AFObject.Attributes, ANAttributeViewModel.WrapAttribute, true);
+                    _attributes = ANAttributeHelper.FilterAndSort<AFAttribute, IANAttributeViewModel>(AFObject, AFObject.Attributes, ANAttributeViewModel.WrapAttribute, true);
                 }
                 return _attributes;
             }
@@ -124,7 +124,7 @@ namespace OSIsoft.AN.UI
                     // empty.
                     if (firstChildElementCollection != null && firstChildElementCollection.Count > 0)
                     {
-                        IEnumerable<AFAttribute> attributesOfChildElement = ANAttributeHelper.FilterAndSort(firstChildElementCollection[0].Attributes,
+                        IEnumerable<AFAttribute> attributesOfChildElement = ANAttributeHelper.FilterAndSort<AFAttribute>(firstChildElementCollection[0].Attributes,
                                                                                                             ANAttributeHelper.SortInputOption.NewDotNetList, true);
                         // The cast assumes the NewDotNetList option returns an IList; another
                         // return type would make this a null dereference.
@@ -151,7 +151,7 @@ namespace OSIsoft.AN.UI
             // Non-element input leaves the current collection unchanged.
             if ((childElement = inputChildElement as AFElement) != null)
             {
-                IEnumerable<ANAttributeViewModel> attributes = ANAttributeHelper.FilterAndSort(childElement.Attributes, ANAttributeHelper.SortInputOption.NewDotNetList, true)
+                IEnumerable<ANAttributeViewModel> attributes = ANAttributeHelper.FilterAndSort<AFAttribute>(childElement.Attributes, ANAttributeHelper.SortInputOption.NewDotNetList, true)
                                                                                 .Select(attr => new ANAttributeViewModel(attr));
 
                 // Create an observable collection out of the data collection for data binding.
@@ -194,7 +194,7 @@ namespace OSIsoft.AN.UI
             if ((inputChildElement as AFElement) != null)
             {
                 // Get the filtered dataset that matches the Xpath
-                IList<AFObject> masterAttributes = AFObject.FindObjects(xpath, inputChildElement);
+                IList<AFObject> masterAttributes = OSIsoft.AF.AFObject.FindObjects(xpath, inputChildElement);
 
                 // We  have got the filtered dataset 
                 // Out of them find  attributes alone. 

@@ -39,7 +39,7 @@ namespace OSIsoft.AN.UI
         /// <summary>
         /// Gets the element's display path.
         /// </summary>
-        public override string DisplayPath => AFObject.IsDeleted ? AFObject.Name : AFObject.GetPath(AFPathType.AllSlashes, AFObject.Database);
+        public override string DisplayPath => AFObject.IsDeleted ? AFObject.Name : AFObject.GetPath(AFEncodeType.None, AFObject.Database);
 
         /// <summary>
         /// Gets the child elements of this asset.
@@ -73,7 +73,7 @@ namespace OSIsoft.AN.UI
                 {
                     // Wraps attribute templates rather than attributes; cached after the first
                     // read.
-                    _attributes = ANAttributeHelper.FilterAndSort(AFObject, AFObject.AttributeTemplates, ANAttributeTemplateViewModel.WrapAttributeTemplate, true);
+                    _attributes = ANAttributeHelper.FilterAndSort<AFAttributeTemplate, IANAttributeViewModel>(AFObject, AFObject.AttributeTemplates, ANAttributeTemplateViewModel.WrapAttributeTemplate, true);
                 }
                 return _attributes;
             }
@@ -105,7 +105,7 @@ namespace OSIsoft.AN.UI
             if ((inputElement as AFElementTemplate) != null)
             {
                 // Get the filtered dataset that matches the Xpath
-                IList<AFObject> masterAttributes = AFObject.FindObjects(xpath, inputElement);
+                IList<AFObject> masterAttributes = OSIsoft.AF.AFObject.FindObjects(xpath, inputElement);
 
                 // We  have got the filtered dataset 
                 // Out of them find  attributes alone. 

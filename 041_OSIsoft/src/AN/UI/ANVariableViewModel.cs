@@ -1402,7 +1402,7 @@ namespace OSIsoft.AN.UI
                             // database rather than as a template reference.
                             if (elementTempTarget != null && elementTempTarget.InstanceType == typeof(AFEventFrame))
                             {
-                                variableMap[Name] = new AFVariableMappingData(((attr as AFObject).GetPath(relativeToObject: attr.Database)));
+                                variableMap[Name] = new AFVariableMappingData(((attr as AFObject).GetPath(attr.Database)));
                                 return;
                             }
                         }

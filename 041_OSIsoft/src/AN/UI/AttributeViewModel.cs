@@ -9,7 +9,6 @@ using OSIsoft.AF.UI.WPF;
 using System.Windows.Controls;
 using System.Windows;
 using OSIsoft.AF.UI;
-using OSIsoft.AF.UI.WPF.Commands;
 using System.Windows.Media;
 
 namespace OSIsoft.AN.UI

@@ -22,6 +22,10 @@ namespace OSIsoft.AF.Asset.DataReference
         /// <summary>
         /// 32; the byte base leaves room for two more flag bits.
         /// </summary>
-        TimeRangeOverrideWithRelativeTime = 1 << 5
+        TimeRangeOverrideWithRelativeTime = 1 << 5,
+        // Tag-matching and exception configurations of the PI Point Array; nothing here sets them.
+        Exception                   = 1 << 6,
+        Matching                    = 1 << 7,
+        Deprecated                  = Exception | Matching
     }
 }

@@ -199,6 +199,21 @@ namespace OSIsoft.AF.Asset.DataReference
             }
         }
 
+        // The example element whose attribute of this template is previewed is picked with the element search.
+        private void lnkExampleElement_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            using (var dialog = new OSIsoft.AF.UI.ElementSearchDialog())
+            {
+                dialog.Database = m_dataReference.Database;
+                if (dialog.ShowDialog(this) == DialogResult.OK && dialog.Elements != null && dialog.Elements.Count > 0)
+                {
+                    m_ExampleElement = dialog.Elements[0];
+                    lnkExampleElement.Text = m_ExampleElement.Name;
+                    Evaluate();
+                }
+            }
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null)

@@ -967,7 +967,7 @@ namespace OSIsoft.AF.Asset.DataReference
                     sumType = AFSummaryTypes.Total;
                 }
 
-                AFValue value =  dr.GetValueSummary(resolvedConfig, TimeRange.StartTime, TimeRange.EndTime, sumType, config.TimeRangeBasis, config.TimeRangeMinPercentGood);
+                AFValue value =  dr.GetValueSummary(resolvedConfig, TimeRange.StartTime, TimeRange.EndTime, sumType, (AFCalculationBasis)config.TimeRangeBasis, config.TimeRangeMinPercentGood);
                 if (resolvedConfig.UseRateConversion && resolvedConfig.RateUOM != null)
                 {
                     if (value.IsGood)
@@ -1541,7 +1541,7 @@ namespace OSIsoft.AF.Asset.DataReference
             return AFTime.Now;
         }
 
-        protected AFValue GetValueHandleException(object context, object timeContextArg, AFAttributeList inputAttributes, AFValues inputValues)
+        protected AFValue GetValueHandleException(object context, object timeContextArg, AFAttributeList inputAttributes = null, AFValues inputValues = null)
         {
             try
             {

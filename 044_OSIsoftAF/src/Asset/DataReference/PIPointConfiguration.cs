@@ -396,7 +396,7 @@ namespace OSIsoft.AF.Asset.DataReference
         /// true to get a display version 
         /// false to get the actual value.
         /// </param>
-        public string GetConfigString(IDataReference dataReference, bool forDisplay)
+        public string GetConfigString(IDataReference dataReference, bool forDisplay = false)
         {
             //Note: The order that these get assembled in is important!
             StringBuilder buff = new StringBuilder();

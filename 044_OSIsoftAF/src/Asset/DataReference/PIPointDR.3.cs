@@ -27,7 +27,7 @@ namespace OSIsoft.AF.Asset.DataReference
             UOM rateUnits = resolvedConfig.RateUOM;
 
             AFSummaryTypes type = ConvertToSummaryType(timeRangeMethod);
-            AFCalculationBasis calcBasis = config.TimeRangeBasis;
+            AFCalculationBasis calcBasis = (AFCalculationBasis)config.TimeRangeBasis;
 
             bool rateConversionIsRequested = resolvedConfig.UseRateConversion && resolvedConfig.RateUOM != null;
             // Time-weighted totals are computed as an average times the range length in days: the

@@ -19,37 +19,9 @@ namespace OSIsoft.AF.Asset.DataReference
 	/// <summary>
 	/// Data reference to natively read and write values to PI Points.
 	/// </summary>
-	[Serializable]
-	[Guid("221A1E7D-45C9-4724-BD85-EA5935A74705")]
-	[Description("PI Point;Read and write values to PI Points.")]
-	public class PIPointDR : PIBaseDR
+	// Attributes, SinglePIPointConfiguration, Zero and PIPoint: see PIPointDR.cs, .2.cs and .5.cs.
+	public partial class PIPointDR : PIBaseDR
 	{
-		internal SinglePIPointConfiguration SinglePIPointConfiguration { get { return Configuration as SinglePIPointConfiguration; } }
-
-		/// <summary>
-		/// Overridden: see <see cref="AFDataReference.Zero" />.
-		/// </summary>
-		public override double Zero
-		{
-			get { return 0; }
-		}
-
-		/// <summary>
-		/// Overridden: see <see cref="AFDataReference.PIPoint" />.
-		/// </summary>
-		public override OSIsoft.AF.PI.PIPoint PIPoint
-		{
-			get
-			{
-				return DataReferenceAssistance.GetPIPointFromConfiguration(null, SinglePIPointConfiguration, true);
-			}
-
-			set
-			{
-				DataReferenceAssistance.SetPIPointInConfiguration(Configuration, value);
-			}
-		}
-
 
 		/// <summary>
 		/// Builds summary values for a summary-type configuration, one value per interval, each
@@ -168,7 +140,7 @@ namespace OSIsoft.AF.Asset.DataReference
 				var timeList = new List<AFTimeIntervalDefinition>();
 				timeList.Add(timeInterval);
 				
-				IDictionary<AFSummaryTypes, AFValues> values = pt.Summaries(timeList, false, sumType2, basis, tsType);
+				IDictionary<AFSummaryTypes, AFValues> values = pt.Summaries(timeList, false, sumType2, (AFCalculationBasis)basis, tsType);
 				values.TryGetValue(sumType, out rawValues);
 				values.TryGetValue(AFSummaryTypes.PercentGood, out pgValues);
 			}
@@ -180,7 +152,7 @@ namespace OSIsoft.AF.Asset.DataReference
 				// the end time is returned instead of a summary.
 				if (AdjustSummaryTimeRange(timeContext, workingRelativeTime, isPositiveDuration, out range, out timespan))
 				{
-					IDictionary<AFSummaryTypes, AFValues> values = pt.Summaries(range, timespan, sumType2, basis, tsType);
+					IDictionary<AFSummaryTypes, AFValues> values = pt.Summaries(range, timespan, sumType2, (AFCalculationBasis)basis, tsType);
 					values.TryGetValue(sumType, out rawValues);
 					values.TryGetValue(AFSummaryTypes.PercentGood, out pgValues);
 				}
@@ -349,7 +321,7 @@ namespace OSIsoft.AF.Asset.DataReference
 			}
 			else if (exactTime)
 			{
-				rtnVal = pt.RecordedValues(localTimeContext, Data.AFBoundaryType.Inside, null, false, 0);
+				rtnVal = pt.RecordedValues(localTimeContext, OSIsoft.AF.Data.AFBoundaryType.Inside, null, false, 0);
 				AFEnumerationValue noResults = AFEnumerationSet.GetBySystemStateCode(AFSystemStateCode.NoData);
 
 				// If all values are before the start time then add the NoResults
@@ -368,7 +340,7 @@ namespace OSIsoft.AF.Asset.DataReference
 			}
 			else
 			{
-				rtnVal = pt.RecordedValues(localTimeContext, Data.AFBoundaryType.Interpolated, null, false, 0);
+				rtnVal = pt.RecordedValues(localTimeContext, OSIsoft.AF.Data.AFBoundaryType.Interpolated, null, false, 0);
 			}
 
 			if (reldataRef) { ApplyRelativeTimeToValues(rtnVal, offset); }
@@ -571,7 +543,7 @@ namespace OSIsoft.AF.Asset.DataReference
 		/// </summary>
 		public override AFValues RecordedValues(
 			AFTimeRange timeRange, 
-			Data.AFBoundaryType boundaryType, 
+			OSIsoft.AF.Data.AFBoundaryType boundaryType, 
 			string filterExpression, 
 			bool includeFilteredValues, 
 			AFAttributeList inputAttributes, 
@@ -623,7 +595,7 @@ namespace OSIsoft.AF.Asset.DataReference
 			AFTime startTime, 
 			int count, 
 			bool forward, 
-			Data.AFBoundaryType boundaryType, 
+			OSIsoft.AF.Data.AFBoundaryType boundaryType, 
 			string filterExpression, 
 			bool includeFilteredValues, 
 			AFAttributeList inputAttributes, 
@@ -932,15 +904,15 @@ namespace OSIsoft.AF.Asset.DataReference
 					// Calculate the bounds
 					if (spiConfig.TimeMethod == RetrievalType.After && adjustedTimes[adjustedTimes.Count - 1] != AFTime.MaxValue)
 					{
-						bndryVals = pt.RecordedValues(new AFTimeRange(adjustedTimes[0], AFTime.Parse("+1s", adjustedTimes[adjustedTimes.Count - 1])), Data.AFBoundaryType.Outside, pifilter, includeFilteredValues, 0);
+						bndryVals = pt.RecordedValues(new AFTimeRange(adjustedTimes[0], AFTime.Parse("+1s", adjustedTimes[adjustedTimes.Count - 1])), OSIsoft.AF.Data.AFBoundaryType.Outside, pifilter, includeFilteredValues, 0);
 					}
 					else if (spiConfig.TimeMethod == RetrievalType.Before && adjustedTimes[0] != AFTime.MinValue)
 					{
-						bndryVals = pt.RecordedValues(new AFTimeRange(AFTime.Parse("-1s", adjustedTimes[0]), adjustedTimes[adjustedTimes.Count - 1]), Data.AFBoundaryType.Outside, pifilter, includeFilteredValues, 0);
+						bndryVals = pt.RecordedValues(new AFTimeRange(AFTime.Parse("-1s", adjustedTimes[0]), adjustedTimes[adjustedTimes.Count - 1]), OSIsoft.AF.Data.AFBoundaryType.Outside, pifilter, includeFilteredValues, 0);
 					}
 					else
 					{
-						bndryVals = pt.RecordedValues(new AFTimeRange(adjustedTimes[0], adjustedTimes[adjustedTimes.Count - 1]), Data.AFBoundaryType.Outside, pifilter, includeFilteredValues, 0);
+						bndryVals = pt.RecordedValues(new AFTimeRange(adjustedTimes[0], adjustedTimes[adjustedTimes.Count - 1]), OSIsoft.AF.Data.AFBoundaryType.Outside, pifilter, includeFilteredValues, 0);
 					}
 
 					// Find the best time match based on configured retrieval method.

@@ -19,25 +19,9 @@ namespace OSIsoft.AF.Asset.DataReference
     /// <summary>
     /// Provide access to a PIPoint. Supports read and write.
     /// </summary>
-    [Guid("221A1E7D-45C9-4724-BD85-EA5935A74705")]
-    [Description("PI Point;Read and write values to PI Points.")]
-    [Serializable()]
-    public class PIPointDR : PIBaseDR
+    // Attributes, Config and SinglePIPointConfiguration: see PIPointDR.cs and PIPointDR.2.cs.
+    public partial class PIPointDR : PIBaseDR
     {
-        /// <summary>
-        /// PIPointConfiguration object that represents the configuration settings for this data reference.
-        /// </summary>
-        internal override PIPointConfiguration Config
-        {
-            get;
-            set;
-        }
-
-        /// <summary>
-        /// Gets the data reference configuration typecast to the subtype associated with this data reference.
-        /// </summary>
-        /// <remarks>Use this property in place of typecasting the Config property.</remarks>
-        internal SinglePIPointConfiguration SinglePIPointConfiguration { get => (SinglePIPointConfiguration)Config; }
 
         #region "AF 2.x Methods"
 

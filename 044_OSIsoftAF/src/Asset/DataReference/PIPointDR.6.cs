@@ -11,9 +11,6 @@ namespace OSIsoft.AF.Asset.DataReference
     /// <summary>
     /// Data Reference to a PI Point
     /// </summary>
-    [Serializable]
-    [Guid("221A1E7D-45C9-4724-BD85-EA5935A74705")]
-    [Description("PI Point;Read and write values to PI Points.")]
     public partial class PIPointDR : PIBaseDR
     {
         /// <summary>
@@ -60,7 +57,7 @@ namespace OSIsoft.AF.Asset.DataReference
         /// <summary>
         /// Tasks from this shared factory run at most 4 at a time across all instances.
         /// </summary>
-        private static TaskFactory s_taskFactory = new TaskFactory(new LimitedConcurrencyLevelTaskScheduler(4));
+        private static TaskFactory s_taskFactory = new TaskFactory(new PIServer.LimitedConcurrencyLevelTaskScheduler(4));
 
         /// <summary>
         /// A null value gives a null attribute instead of a NullReferenceException.

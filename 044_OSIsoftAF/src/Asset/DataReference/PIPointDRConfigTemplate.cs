@@ -293,7 +293,7 @@ namespace OSIsoft.AF.Asset.DataReference
 				{
 					SinglePIPointConfiguration configuration = (SinglePIPointConfiguration)e.ConfigurationToPreview;
 					var resolvedConfiguration = SinglePIPointResolvedConfiguration.Resolve(dr, configuration);
-					e.ConfigString = resolvedConfiguration.Configuration.GetConfigString(dr, fullyResolveServer: true);
+					e.ConfigString = resolvedConfiguration.Configuration.GetConfigString(dr, forDisplay: true);
 					e.ResolvedConfigurationToEvaluate = resolvedConfiguration;
 				}
 				catch (Exception ex)
@@ -312,7 +312,7 @@ namespace OSIsoft.AF.Asset.DataReference
 			try
 			{
 				SinglePIPointResolvedConfiguration resolvedConfiguration = (SinglePIPointResolvedConfiguration)e.ResolvedConfigurationToEvaluate;
-				e.PreviewValue = _dataReference.GetValueInternal(null, null, resolvedConfiguration);
+				e.PreviewValue = _dataReference.GetValueInternal((object)null, null, resolvedConfiguration);
 				// The returned value is labelled with the resolved configuration's UOM.
 				e.PreviewValue.UOM = resolvedConfiguration.UOM;
 			}

@@ -92,7 +92,7 @@ namespace OSIsoft.AF.Asset.DataReference
                 contexts |= AFDataReferenceContext.Time;
             }
 
-            if (config.CaseMethod != RangeRetrievalType.NotSupported)
+            if (config.TimeRangeMethod != RangeRetrievalType.NotSupported)
             {
                 contexts |= AFDataReferenceContext.TimeRange;
             }

@@ -62,10 +62,10 @@ namespace OSIsoft.AF.Asset.DataReference
                 dataReference,
                 config.ServerName,
                 config.ServerId,
-                resolvedServerName: out resolvedServerName,
-                resolvedServerId: out resolvedServerId,
-                pathIsFullyResolved: out pathIsFullyResolved,
-                isServerInvalid: out tagIdsAreInvalid);
+                out resolvedServerName,
+                out resolvedServerId,
+                out pathIsFullyResolved,
+                out tagIdsAreInvalid);
             // When the server came from a fallback rather than the configured path, the resolved
             // name and id are saved so later resolves find it directly.
             if (!pathIsFullyResolved)

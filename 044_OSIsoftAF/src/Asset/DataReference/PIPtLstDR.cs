@@ -783,7 +783,7 @@ namespace OSIsoft.AF.Asset.DataReference
                 if (pointServer != null && !String.IsNullOrEmpty(arrayConfig.TagNames) && !string.IsNullOrEmpty(arrayConfig.AutoCreate))
                 {
                     // Create Tags specified
-                    ParseAutoCreate(this, arrayConfig.AutoCreate, pointServer.Name, out var createTag, out var createOtherParams);
+                    ParseAutoCreate((IDataReference)this, arrayConfig.AutoCreate, pointServer.Name, out var createTag, out var createOtherParams);
                     if (!createOtherParams.ContainsKey("ptclassname"))
                     {
                         // The point class defaults to PIBase when the options do not name one.
@@ -869,7 +869,7 @@ namespace OSIsoft.AF.Asset.DataReference
                         {
                             createPointAttributeConfig = SubstituteParameters(null, arrayConfig.AutoCreate);
                         }
-                        ParseAutoCreate(this, createPointAttributeConfig, resolvedConfig.PIServer.Name, out var createTag, out var createOtherParams);
+                        ParseAutoCreate((IDataReference)this, createPointAttributeConfig, resolvedConfig.PIServer.Name, out var createTag, out var createOtherParams);
 
                         PIPoint point;
                         for (var i = 0; i < resolvedConfig.PointArray.Count; i++)

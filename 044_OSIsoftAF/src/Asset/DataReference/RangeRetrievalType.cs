@@ -54,5 +54,8 @@ namespace OSIsoft.AF.Asset.DataReference
         /// Not exposed.
         /// </summary>
         StartTime = 12,
+        Sustained = 6,
+        All = 9,
+        None = NotSupported,
     }
 }

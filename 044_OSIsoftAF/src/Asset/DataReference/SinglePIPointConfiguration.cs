@@ -3,7 +3,6 @@ namespace OSIsoft.AF.Asset.DataReference
     using System;
     using System.Globalization;
     using System.Text;
-    using Common;
     using OSIsoft.AF.PI;
 
     /// <summary>

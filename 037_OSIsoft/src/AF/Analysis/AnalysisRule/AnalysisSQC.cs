@@ -104,7 +104,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
             set
             {
                 // A null value clears the category. Any other value must be an element category.
-                if (value != null && value.Identity != AFIdentity.ElementCategory)
+                if (value != null && value.Identity != AFIdentity.CategoryElement)
                 {
                     throw new InvalidOperationException("Category identity is not of the element categories.");
                 }
@@ -776,7 +776,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
             if (excludedAttributes.Any())
             {
                 analysisRuleConfiguration.ConfigurationExceptions.Add(SQCErrorSupport.CreateError(
-                    SQCError.HasUnhandledExcluded, AFAnalysisErrorSeverity.Info,
+                    SQCError.HasUnhandledExcluded, AFAnalysisErrorSeverity.Information,
                     string.Join(", ", excludedAttributes.Select(ex => $"'{ex.Attribute.Name}'"))));
             }
         }

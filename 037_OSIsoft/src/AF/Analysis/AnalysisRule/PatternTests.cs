@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
+using OSIsoft.AF.Time;
 using OSIsoft.AN;
 
 namespace OSIsoft.AF.Analysis.AnalysisRule

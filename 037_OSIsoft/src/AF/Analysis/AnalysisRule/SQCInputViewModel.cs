@@ -80,7 +80,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
       var inputFriendlyName=UIResources.ResourceManager.GetString("N_SQCInput_" + sqcInput.ToString() + "_DisplayName")+ ":";
 
       //Create SQC input definition
-      return new AFAnalysisRuleInputDefinition(sqcInput.ToString(), AFAnalysisInputType.DataReference, inputFriendlyName, helpString: null, isVariableSupported: false);
+      return new AFAnalysisRuleInputDefinition(sqcInput.ToString(), AFAnalysisInputType.DataReference, inputFriendlyName, description: null, isOptional: false);
 
     }
 

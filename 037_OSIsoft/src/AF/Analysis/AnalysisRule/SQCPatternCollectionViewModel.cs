@@ -673,7 +673,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
 
             // On an invalid configuration, Info-severity exceptions are shown as errors along with
             // Error severity. Every other severity goes to the warning text.
-            if (exception.Severity == AFAnalysisErrorSeverity.Info ||
+            if (exception.Severity == AFAnalysisErrorSeverity.Information ||
                 exception.Severity == AFAnalysisErrorSeverity.Error)
             {
               trappedErrorText.Append(string.Format(CultureInfo.CurrentUICulture, "{0}{1}", Environment.NewLine, exceptionDescription));

@@ -210,7 +210,7 @@ namespace OSIsoft.AF.Asset.DataReference.Data
 
                                                 if (isSnapshot)
                                                 {
-                                                    value = dr.GetValue(null, null, null);
+                                                    value = dr.GetValue(null, null, null, null);
                                                 }
                                                 else if (mode == (int)AFRetrievalMode.Interpolated)
                                                 {

@@ -389,8 +389,13 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
 
                 // This runs only after the minimum is fixed. Column 1, which holds the server and
                 // sender fields, then takes the extra width when the form is widened.
-                tlpAll.ColumnStyles[1].SizeType = SizeType.Percent;
-                tlpAll.ColumnStyles[1].Width = 100;
+                // Column styles would come from the form's resources (tlpAll.LayoutSettings), which Mono's
+                // Windows Forms cannot apply, so the resources hold none; the columns then size themselves.
+                if (tlpAll.ColumnStyles.Count > 1)
+                {
+                    tlpAll.ColumnStyles[1].SizeType = SizeType.Percent;
+                    tlpAll.ColumnStyles[1].Width = 100;
+                }
                 tlpAll.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             }
         }

@@ -368,12 +368,13 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
 
         private void HideCursor(object sender, EventArgs e)
         {
-            NativeMethods.HideCaret(txtBoxStatus.Handle);
+            // Mono's Windows Forms has no user32 caret functions; the status box then keeps its caret.
+            try { NativeMethods.HideCaret(txtBoxStatus.Handle); } catch (EntryPointNotFoundException) { }
         }
 
         private void HideCursor(object sender, MouseEventArgs e)
         {
-            NativeMethods.HideCaret(txtBoxStatus.Handle);
+            try { NativeMethods.HideCaret(txtBoxStatus.Handle); } catch (EntryPointNotFoundException) { }
         }
 
         private void CredentialForm_FormClosing(object sender, FormClosingEventArgs e)

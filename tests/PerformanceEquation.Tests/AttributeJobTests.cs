@@ -13,12 +13,12 @@ namespace PerformanceEquation.Tests
     /// Equations over attribute values of an element on the asset server stand-in (AF_SERVER_STANDIN):
     /// evaluated by the engine against its target, and run by the analysis rule plug-in.
     /// </summary>
-    public sealed class StandInTests : IDisposable
+    public sealed class AttributeJobTests : IDisposable
     {
         private readonly string _host = "pe-" + Guid.NewGuid().ToString("N").Substring(0, 8);
         private readonly string _data = Path.Combine(Path.GetTempPath(), "pe-tests");
 
-        public StandInTests()
+        public AttributeJobTests()
         {
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);

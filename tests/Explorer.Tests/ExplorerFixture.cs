@@ -1,0 +1,69 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using OSIsoft.AF;
+using OSIsoft.AF.Asset;
+
+namespace Explorer.Tests
+{
+    /// <summary>
+    /// A server of the asset server stand-in that only this test uses (its own host name, store and known-server
+    /// list in a temporary folder), holding database Plant with element Area1\P-101 (template Pump, Flow = 12.5).
+    /// </summary>
+    public sealed class ExplorerFixture : IDisposable
+    {
+        internal static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+        internal readonly string Host = "explorer-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        internal readonly string Folder;
+
+        public ExplorerFixture()
+        {
+            Folder = Path.Combine(Path.GetTempPath(), "explorer-tests", Host);
+            string config = Path.Combine(Folder, "config", "OSIsoft", "AF");
+            Directory.CreateDirectory(config);
+            File.WriteAllText(Path.Combine(config, "AFSDK.config"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Configuration>\n  <PISystems />\n</Configuration>\n");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Folder, "config"));
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", Path.Combine(Folder, "store"));
+
+            var systems = new PISystems(true);
+            PISystem system = systems.Contains(Host) ? systems[Host] : systems.Add(Host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFElementTemplate pump = db.ElementTemplates.Add("Pump");
+            pump.AttributeTemplates.Add("Flow").Type = typeof(double);
+            AFElement area = db.Elements.Add("Area1");
+            area.Elements.Add("P-101", pump).Attributes["Flow"].SetValue(new AFValue(12.5));
+            db.CheckIn();
+        }
+
+        /// <summary>The test's database, read through a new PISystems instance.</summary>
+        internal AFDatabase Database()
+        {
+            PISystem system = new PISystems(true)[Host];
+            system.Connect();
+            return system.Databases["Plant"];
+        }
+
+        /// <summary>Pumps the window messages until the condition holds or the time is up.</summary>
+        internal static bool PumpUntil(Func<bool> condition, int seconds)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.Elapsed.TotalSeconds < seconds)
+            {
+                Application.DoEvents();
+                if (condition())
+                    return true;
+                Thread.Sleep(50);
+            }
+            return condition();
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(Folder, true); } catch (IOException) { }
+        }
+    }
+}

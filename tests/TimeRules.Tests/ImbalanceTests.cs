@@ -1,0 +1,82 @@
+using System;
+using OSIsoft.AF;
+using OSIsoft.AF.Analysis;
+using OSIsoft.AF.Analysis.AnalysisRule;
+using OSIsoft.AF.Asset;
+using OSIsoft.AF.Modeling;
+using OSIsoft.AF.Time;
+using OSIsoft.AF.UnitsOfMeasure;
+using Xunit;
+
+namespace TimeRules.Tests
+{
+    /// <summary>
+    /// The Imbalance model analysis rule, loaded by the library from the server, run over a case of a small
+    /// model: Supply -> Feed -> Tank -> Draw -> Sink.
+    /// </summary>
+    public sealed class ImbalanceTests : StandIn
+    {
+        private static AFElementTemplate Template(AFDatabase db, string name, AFElementType type, UOM m3, bool withImbalance)
+        {
+            AFElementTemplate template = db.ElementTemplates.Add(name);
+            template.Type = type;
+            template.Ports.Add("In", "in", AFPortType.Input, false);
+            template.Ports.Add("Out", "out", AFPortType.Output, false);
+            AFAttributeTemplate volume = template.AttributeTemplates.Add("Volume");
+            volume.Type = typeof(double);
+            volume.DefaultUOM = m3;
+            if (withImbalance)
+            {
+                AFAttributeTemplate imbalance = template.AttributeTemplates.Add("Volume Imbalance");
+                imbalance.Type = typeof(double);
+                imbalance.DefaultUOM = m3;
+            }
+            return template;
+        }
+
+        [Fact]
+        public void Run_WritesEachNodesImbalanceInTheConfiguredUOM()
+        {
+            Register(typeof(Imbalance));
+            AFPlugIn plugIn = System.AnalysisRulePlugIns["Imbalance"];
+            Assert.NotNull(plugIn);
+
+            UOMClass volumeClass = System.UOMDatabase.UOMClasses.Add("Volume", "cubic meter", "m3");
+            UOM m3 = volumeClass.CanonicalUOM;
+            UOM gallon = System.UOMDatabase.UOMs.Add("US gallon", "US gal", m3, 0.003785411784, 0);
+
+            AFDatabase db = System.Databases.Add("Plant");
+            AFElementTemplate node = Template(db, "Node", AFElementType.Node, m3, true);
+            AFElementTemplate flow = Template(db, "Flow", AFElementType.Flow, m3, false);
+            AFModel model = db.Models.Add("Balance", null);
+            AFElement supply = model.Elements.Add("Supply", node);
+            AFElement feed = model.Elements.Add("Feed", flow);
+            AFElement tank = model.Elements.Add("Tank", node);
+            AFElement draw = model.Elements.Add("Draw", flow);
+            AFElement sink = model.Elements.Add("Sink", node);
+            foreach (var pair in new[] { new[] { supply, feed }, new[] { feed, tank }, new[] { tank, draw }, new[] { draw, sink } })
+            {
+                model.Connections.Add(pair[0], pair[0].Ports["Out"], pair[1], pair[1].Ports["In"]);
+            }
+            supply.Attributes["Volume"].SetValue(500.0, m3);
+            tank.Attributes["Volume"].SetValue(40.0, m3);
+            sink.Attributes["Volume"].SetValue(0.0, m3);
+            feed.Attributes["Volume"].SetValue(0.3785411784, m3);
+            draw.Attributes["Volume"].SetValue(0.1135623535, m3);
+
+            AFAnalysis analysis = db.Analyses.Add("Tank balance");
+            analysis.Target = model;
+            analysis.AnalysisRulePlugIn = plugIn;
+            analysis.AnalysisRule.ConfigString = "Balance=Volume;Imbalance=Volume Imbalance;UOM=US gal";
+
+            var theCase = new AFCase(analysis, new AFTime("1-Jan-2020"), new AFTime("2-Jan-2020"));
+            Assert.True(theCase.CollectElements());
+            Assert.True(theCase.Run());
+
+            // Feed 100 gal, draw 30 gal; the static volumes do not change over the case: imbalance = out - in.
+            Assert.Equal(100.0, Convert.ToDouble(theCase.GetResult(supply.Attributes["Volume Imbalance"], gallon).Value), 6);
+            Assert.Equal(-70.0, Convert.ToDouble(theCase.GetResult(tank.Attributes["Volume Imbalance"], gallon).Value), 6);
+            Assert.Equal(-30.0, Convert.ToDouble(theCase.GetResult(sink.Attributes["Volume Imbalance"], gallon).Value), 6);
+        }
+    }
+}
