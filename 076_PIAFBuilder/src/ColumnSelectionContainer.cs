@@ -1206,7 +1206,7 @@ namespace PIAFBuilder
                             case AFIdentity.AttributeTemplateLevel2Category:
                             case AFIdentity.Category:
                             case AFIdentity.ElementCategoryDefinition:
-                            case AFIdentity.ElementCategory:
+                            case AFIdentity.CategoryElement:
                             case AFIdentity.EventFrameLevel1Category:
                             case AFIdentity.EventFrameLevel2Category:
                             case AFIdentity.EventFrameTemplateCategoryDefinition:

@@ -513,7 +513,7 @@ namespace PIAFBuilder
 
             // Categories
             returnVal.Add(new IdentityWrapper(AFIdentity.Category, typeof(AFCategory)));
-            returnVal.Add(new IdentityWrapper(AFIdentity.ElementCategory, typeof(AFCategory)));
+            returnVal.Add(new IdentityWrapper(AFIdentity.CategoryElement, typeof(AFCategory)));
             returnVal.Add(new IdentityWrapper(AFIdentity.EventFrameCategory, typeof(AFCategory)));
 
 
@@ -521,7 +521,7 @@ namespace PIAFBuilder
             {
                 returnVal.Add(new IdentityWrapper(AFIdentity.NotificationRuleTemplateCategory, typeof(AFCategory)));
             }
-            returnVal.Add(new IdentityWrapper(AFIdentity.AttributeCategory, typeof(AFCategory)));
+            returnVal.Add(new IdentityWrapper(AFIdentity.CategoryAttribute, typeof(AFCategory)));
             returnVal.Add(new IdentityWrapper(AFIdentity.AttributeTemplateCategory, typeof(AFCategory)));
 
             // Other identities
@@ -1933,20 +1933,20 @@ namespace PIAFBuilder
                                 break;
 
                             case AFIdentity.Category:
-                            case AFIdentity.AnalysisCategory:
-                            case AFIdentity.ElementCategory:
+                            case AFIdentity.CategoryAnalysis:
+                            case AFIdentity.CategoryElement:
                             case AFIdentity.ModelCategory:
                             case AFIdentity.EventFrameCategory:
-                            case AFIdentity.ReferenceTypeCategory:
-                            case AFIdentity.AttributeCategory:
-                            case AFIdentity.TableCategory:
+                            case AFIdentity.CategoryReferenceType:
+                            case AFIdentity.CategoryAttribute:
+                            case AFIdentity.CategoryTable:
                             case AFIdentity.AttributeTemplateCategory:
                             case AFIdentity.AnalysisTemplateCategory:
                                 selectedObjType = typeof(AFCategory);
                                 supportsTransposedAttrs = true;
                                 break;
 
-                            case AFIdentity.NotificationRuleCategory:
+                            case AFIdentity.CategoryNotificationRule:
                             case AFIdentity.NotificationRuleTemplateCategory:
                                 if (db != null)
                                 {

@@ -123,7 +123,7 @@ namespace PIAFBuilder
 			{
 				// Digital state sets are given a special label only when they are qualified by
 				// PIStateSets. Other qualifiers fall through to the enum name.
-				if (this.baseIdentity == AFIdentity.DigitalStateSet && this.typeQualifier == typeof(PIStateSets))
+				if (this.baseIdentity == AFIdentity.EnumerationSet && this.typeQualifier == typeof(PIStateSets))
 				{
 					theString = Properties.NonTranslatable.LABEL_DigitalStateSet;
 				}

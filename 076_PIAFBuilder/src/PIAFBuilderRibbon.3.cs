@@ -13,7 +13,6 @@ using Microsoft.Office.Tools.Ribbon;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
-using OSIsoft.AF.Event;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UI;
 using OSIsoft.AF.UI.Search;
@@ -844,7 +843,7 @@ namespace PIAFBuilder
                 IdentityWrapper pixidentity;
                 // Digital states are imported as the whole state-set collection of the server, not
                 // as points matched by a search.
-                if (GetImportOptions(AFIdentity.PIStateSet, typeof(PIStateSets), false,null, null, out importTypeList, out importColHeaderList, out pixidentity))
+                if (GetImportOptions(AFIdentity.EnumerationSet, typeof(PIStateSets), false,null, null, out importTypeList, out importColHeaderList, out pixidentity))
                 {
                     if (importTypeList != null && importColHeaderList != null)
                     {

@@ -76,7 +76,7 @@ namespace PIAFBuilder
         // with no server connected (ps null) the list is left unfiltered.
         if ((ps != null) && !ps.Supports(PISystemFeatures.AFNotificationRuleCategories))
         {
-          allowedTypes.Remove(AFIdentity.AFNotificationRuleCategories);
+          allowedTypes.Remove(AFIdentity.CategoriesNotificationRule);
         }
 
         IAFList selections = null;
@@ -105,17 +105,17 @@ namespace PIAFBuilder
     }
     private void ImportAnalysisCategoriesBtn_Click(object sender, RibbonControlEventArgs e)
     {
-      InternalImportCategories(AFIdentity.AnalysisCategories);
+      InternalImportCategories(AFIdentity.CategoriesAnalysis);
     }
 
     private void ImportAttributeCategoriesBtn_Click(object sender, RibbonControlEventArgs e)
     {
-      InternalImportCategories(AFIdentity.AttributeCategories);
+      InternalImportCategories(AFIdentity.CategoriesAttribute);
     }
 
     private void ImportElementCategoriesBtn_Click(object sender, RibbonControlEventArgs e)
     {
-      InternalImportCategories(AFIdentity.ElementCategories);
+      InternalImportCategories(AFIdentity.CategoriesElement);
     }
 
     private void ImportNotificationRuleCategories_Click(object sender, RibbonControlEventArgs e)
@@ -124,7 +124,7 @@ namespace PIAFBuilder
       {
         if (ps != null && PISystemExtensions.Supports(ps, PISystemFeatures.AFNotificationRuleCategories))
         {
-          InternalImportCategories(AFIdentity.AFNotificationRuleCategories);
+          InternalImportCategories(AFIdentity.CategoriesNotificationRule);
         }
         else
         {
@@ -136,12 +136,12 @@ namespace PIAFBuilder
 
     private void ImportReferenceTypeCategoriesBtn_Click(object sender, RibbonControlEventArgs e)
     {
-      InternalImportCategories(AFIdentity.AFReferenceTypeCategories);
+      InternalImportCategories(AFIdentity.CategoriesReferenceType);
     }
 
     private void ImportTableCategoriesBtn_Click(object sender, RibbonControlEventArgs e)
     {
-      InternalImportCategories(AFIdentity.AFTableCategories);
+      InternalImportCategories(AFIdentity.CategoriesTable);
     }
 
     /// <summary>
@@ -163,20 +163,20 @@ namespace PIAFBuilder
 
         switch (categoryType)
         {
-          case AFIdentity.AnalysisCategories:
-          case AFIdentity.AnalysisCategory:
+          case AFIdentity.CategoriesAnalysis:
+          case AFIdentity.CategoryAnalysis:
             objOut = db.AnalysisCategories;
             break;
-          case AFIdentity.AttributeCategories:
-          case AFIdentity.AttributeCategory:
+          case AFIdentity.CategoriesAttribute:
+          case AFIdentity.CategoryAttribute:
             objOut = db.AttributeCategories;
             break;
-          case AFIdentity.ElementCategories:
-          case AFIdentity.ElementCategory:
+          case AFIdentity.CategoriesElement:
+          case AFIdentity.CategoryElement:
             objOut = db.ElementCategories;
             break;
-          case AFIdentity.AFNotificationRuleCategory:
-          case AFIdentity.AFNotificationRuleCategories:
+          case AFIdentity.CategoryNotificationRule:
+          case AFIdentity.CategoriesNotificationRule:
             // On a server without notification rule categories objOut stays null, and ImportObject
             // is then called with null.
             if (ps != null && PISystemExtensions.Supports(ps, PISystemFeatures.AFNotificationRuleCategories))
@@ -184,12 +184,12 @@ namespace PIAFBuilder
               objOut = db.NotificationRuleCategories;
             }
             break;
-          case AFIdentity.AFReferenceTypeCategories:
-          case AFIdentity.AFReferenceTypeCategory:
+          case AFIdentity.CategoriesReferenceType:
+          case AFIdentity.CategoryReferenceType:
             objOut = db.ReferenceTypeCategories;
             break;
-          case AFIdentity.AFTableCategories:
-          case AFIdentity.AFTableCategory:
+          case AFIdentity.CategoriesTable:
+          case AFIdentity.CategoryTable:
             objOut = db.TableCategories;
             break;
           default:
@@ -198,7 +198,7 @@ namespace PIAFBuilder
             {
               // The list is typed with the element category identity only as a container;
               // categories of every kind are added to it below.
-              namedCats = new AFNamedCollectionList<AFCategory>(AFIdentity.ElementCategories, db);
+              namedCats = new AFNamedCollectionList<AFCategory>(AFIdentity.CategoriesElement, db);
               if (namedCats != null)
               {
                 namedCats.AddRange(db.AnalysisCategories);

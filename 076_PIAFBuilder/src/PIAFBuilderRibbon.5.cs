@@ -12,6 +12,8 @@ using OSIsoft.AF.Search;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UI;
 using OSIsoft.AF.UI.Search;
+using AFElementSearch = OSIsoft.AF.UI.AFElementSearch; // the finder's search object, not OSIsoft.AF.Search's
+using AFEventFrameSearch = OSIsoft.AF.UI.AFEventFrameSearch;
 using PIAFBuilder.Properties;
 using Microsoft.Office.Tools.Excel;
 

@@ -567,32 +567,32 @@ namespace PIAFBuilder
 
         private void AnalysisCategoryHeadersBtn_Click(object sender, RibbonControlEventArgs e)
         {
-            this.DisplayHeaders(new IdentityWrapper(AF.AFIdentity.AnalysisCategory, typeof(AF.AFCategory)), true);
+            this.DisplayHeaders(new IdentityWrapper(AF.AFIdentity.CategoryAnalysis, typeof(AF.AFCategory)), true);
         }
 
         private void AttributeCategoryHeadersBtn_Click(object sender, RibbonControlEventArgs e)
         {
-            this.DisplayHeaders(new IdentityWrapper(AF.AFIdentity.AttributeCategory, typeof(AF.AFCategory)), true);
+            this.DisplayHeaders(new IdentityWrapper(AF.AFIdentity.CategoryAttribute, typeof(AF.AFCategory)), true);
         }
 
         private void ElementCategoryHeadersBtn_Click(object sender, RibbonControlEventArgs e)
         {
-            this.DisplayHeaders(new IdentityWrapper(AF.AFIdentity.ElementCategory, typeof(AF.AFCategory)), true);
+            this.DisplayHeaders(new IdentityWrapper(AF.AFIdentity.CategoryElement, typeof(AF.AFCategory)), true);
         }
 
         private void NotificationRuleCategoryHeadersBtn_Click(object sender, RibbonControlEventArgs e)
         {
-            this.DisplayHeaders(new IdentityWrapper(AF.AFIdentity.NotificationRuleCategory, typeof(AF.AFCategory)), true);
+            this.DisplayHeaders(new IdentityWrapper(AF.AFIdentity.CategoryNotificationRule, typeof(AF.AFCategory)), true);
         }
 
         private void ReferenceTypeCategoryHeadersBtn_Click(object sender, RibbonControlEventArgs e)
         {
-            this.DisplayHeaders(new IdentityWrapper(AF.AFIdentity.ReferenceTypeCategory, typeof(AF.AFCategory)), true);
+            this.DisplayHeaders(new IdentityWrapper(AF.AFIdentity.CategoryReferenceType, typeof(AF.AFCategory)), true);
         }
 
         private void TableCategoryHeadersBtn_Click(object sender, RibbonControlEventArgs e)
         {
-            this.DisplayHeaders(new IdentityWrapper(AF.AFIdentity.TableCategory, typeof(AF.AFCategory)), true);
+            this.DisplayHeaders(new IdentityWrapper(AF.AFIdentity.CategoryTable, typeof(AF.AFCategory)), true);
         }
 
         private void ContactHeadersBtn_Click(object sender, RibbonControlEventArgs e)

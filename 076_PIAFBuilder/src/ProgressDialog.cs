@@ -510,7 +510,7 @@ namespace PIAFBuilder
                                             bool useAvailableColumns = (thisRowNum > 1) && (availableColumns != null) && (columnsByIdentity != null);
                                             if (useAvailableColumns)
                                             {
-                                                if ((identity == AFIdentity.NotificationSubscriber)
+                                                if ((identity == AFIdentity.NotificationRuleSubscriber)
                                                     && (!String.IsNullOrEmpty(subIdentifier))
                                                     && (availableColumnsBySubIdentifier != null))
                                                 {
@@ -948,7 +948,7 @@ namespace PIAFBuilder
                                                                         case AFIdentity.Category:
                                                                         case AFIdentity.NotificationRule:
                                                                         case AFIdentity.NotificationRuleSubscriber:
-                                                                        case AFIdentity.TableCategory:
+                                                                        case AFIdentity.CategoryTable:
                                                                         case AFIdentity.Table:
                                                                             shadeCell = false;
                                                                             break;

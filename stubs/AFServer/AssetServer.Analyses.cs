@@ -1,4 +1,4 @@
-// Stand-in for the asset server: analyses and analysis templates as stored objects (the stand-in runs no
+// Stand-in for the asset server: analyses, analysis templates and cases as stored objects (the stand-in runs no
 // analysis: it keeps them, lists them by database or by target, and finds them by name).
 using System;
 using System.Linq;
@@ -107,14 +107,56 @@ namespace AFServerStandIn
             return FindOf<dcAnalysisHeader>(out err, dcTopObjects.Analysis, rootObject, query, a => Matches(a, queryString, fields));
         }
 
+        #region Cases
+
+        /// <summary>Whether a case belongs under the parent: every one under the database, else those of the analysis.</summary>
+        private static Func<object, bool> OfAnalysis(dcObjectIdentity parent)
+        {
+            if (parent == null || (dcTopObjects)parent.Type != dcTopObjects.Analysis)
+                return null;
+            return c => Get<Guid>(HeaderOf(c), "AnalysisID") == parent.ID;
+        }
+
+        public dcCase GetCase(out dcServerError err, int clientVersion, dcObjectIdentity objectID, bool checkOut, string machineName)
+        {
+            return GetOne<dcCase>(out err, dcTopObjects.Case, objectID, checkOut, machineName);
+        }
+
+        public dcCase[] GetCases(out dcServerError err, int clientVersion, dcObjectIdentity[] objectIDs, bool checkOut, string machineName)
+        {
+            return GetMany<dcCase>(out err, dcTopObjects.Case, objectIDs, checkOut, machineName);
+        }
+
+        public dcCaseHeader[] GetCaseHeaders(out dcServerError err, int clientVersion, dcObjectIdentity[] objectIDs)
+        {
+            return GetHeaders<dcCaseHeader>(out err, dcTopObjects.Case, objectIDs, null);
+        }
+
+        public int[] ApplyChangesCase(out dcServerError err, int clientVersion, dcCase[] changed, dcObjectIdentity[] deleted, string machineName)
+        {
+            return Save(out err, dcTopObjects.Case, changed, deleted, machineName, false);
+        }
+
+        public int[] CheckInCase(out bool bCheckedInUOMDatabase, out dcServerError err, int clientVersion, dcCase[] changed, dcObjectIdentity[] deleted, string machineName)
+        {
+            bCheckedInUOMDatabase = false;
+            return Save(out err, dcTopObjects.Case, changed, deleted, machineName, true);
+        }
+
+        public dcCaseHeader[] GetCaseList(out bool bFullUpdate, out DateTime returnTime, out dcServerError err, int clientVersion, byte collectionType, dcObjectIdentity parent, DateTime sinceTime, dcQueryOptions query)
+        {
+            return ListOf<dcCaseHeader>(out bFullUpdate, out returnTime, out err, dcTopObjects.Case, parent, query, OfAnalysis(parent));
+        }
+
         /// <summary>The cases of an analysis (or of the database) whose name or description matches; the stand-in
         /// runs no analysis, so only cases a client checked in are there.</summary>
         public dcCaseHeader[] FindCases(out dcServerError err, int clientVersion, dcObjectIdentity rootObject, string queryString, int fields, dcQueryOptions query)
         {
-            bool ofAnalysis = rootObject != null && (dcTopObjects)rootObject.Type == dcTopObjects.Analysis;
-            return FindOf<dcCaseHeader>(out err, dcTopObjects.Case, rootObject, query,
-                c => (!ofAnalysis || Get<Guid>(HeaderOf(c), "AnalysisID") == rootObject.ID) && Matches(c, queryString, fields));
+            Func<object, bool> ofAnalysis = OfAnalysis(rootObject);
+            return FindOf<dcCaseHeader>(out err, dcTopObjects.Case, rootObject, query, c => (ofAnalysis == null || ofAnalysis(c)) && Matches(c, queryString, fields));
         }
+
+        #endregion
 
         public dcAnalysisHeader[] FindAnalysesByTarget(out dcServerError err, int clientVersion, dcObjectIdentity targetObject, dcQueryOptions query)
         {

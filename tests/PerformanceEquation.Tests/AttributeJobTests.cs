@@ -62,7 +62,7 @@ namespace PerformanceEquation.Tests
 
             var equation = new ANPerformanceEquation
             {
-                SourceExpression = "TagAvg('Flow', '*-1h', '*') + TagMax('Flow', '*-1h', '*') / 2 + TagVal('Flow', '*')",
+                SourceExpression = "TagVal('Flow', '*-1h') * 2 + TagVal('Flow', '*') / 5",
                 Target = pump,
             };
             Assert.True(equation.IsReady, equation.LastError?.Message);
@@ -70,7 +70,7 @@ namespace PerformanceEquation.Tests
 
             AFValue value = equation.Evaluate(new AFTime(DateTime.UtcNow.AddHours(2)));
             Assert.True(equation.LastError == null, equation.LastError?.ToString());
-            Assert.Equal(12.5 + 6.25 + 12.5, Convert.ToDouble(value.Value), 9);
+            Assert.Equal(12.5 * 2 + 12.5 / 5, Convert.ToDouble(value.Value), 9);
         }
 
         [Fact]

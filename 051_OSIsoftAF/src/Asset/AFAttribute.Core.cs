@@ -960,7 +960,8 @@ namespace OSIsoft.AF.Asset
 
         /// <summary>
         /// The attribute's own value as recorded values in the range: the single event at the
-        /// default timestamp, or with interpolated boundaries the value at both ends of the range.
+        /// default timestamp, with interpolated boundaries the value at both ends of the range, with outside
+        /// boundaries the value and its continuation at the end.
         /// </summary>
         internal AFValues GetInternalAFValuesRecorded(AFTimeRange timeRange, AFBoundaryType boundaryType, UOM desiredUOM)
         {
@@ -980,8 +981,13 @@ namespace OSIsoft.AF.Asset
                     }
                     break;
                 case AFBoundaryType.Outside:
+                    // The value holds on past the end, so the range is bounded by it on both sides.
                     if (value.Timestamp <= end)
+                    {
                         values.Add(value);
+                        if (end > value.Timestamp)
+                            values.Add(value.CloneWithTimestamp(end));
+                    }
                     break;
                 default:
                     if (value.Timestamp >= start && value.Timestamp <= end)
