@@ -34,6 +34,8 @@ namespace OSIsoft.AF.UI
         protected bool mbPageDirtyFlag;
         private bool mIsSecurityReadOnly;
         private bool mPostProcessPending;
+        private bool mInPostProcess;
+        private bool mPostProcessWhenVisible;
         private string mCaption;
 
         public event CommitEventHandler Commit;
@@ -296,8 +298,17 @@ namespace OSIsoft.AF.UI
         protected virtual void HandlePostProcessEvent()
         {
             mPostProcessPending = false;
-            if (!IsDisposed)
+            if (IsDisposed)
+                return;
+            mInPostProcess = true;
+            try
+            {
                 ExecutePostProcessEvent();
+            }
+            finally
+            {
+                mInPostProcess = false;
+            }
         }
 
         /// <summary>
@@ -308,6 +319,12 @@ namespace OSIsoft.AF.UI
         {
             if (mPostProcessPending || IsDisposed)
                 return;
+            // Asked again from its own run while hidden (deferred layout): waits until the control is shown.
+            if (mInPostProcess && !Visible)
+            {
+                mPostProcessWhenVisible = true;
+                return;
+            }
             mPostProcessPending = true;
             if (IsHandleCreated)
             {
@@ -414,6 +431,16 @@ namespace OSIsoft.AF.UI
                 }
             }
             return right;
+        }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (mPostProcessWhenVisible && Visible)
+            {
+                mPostProcessWhenVisible = false;
+                SetPostProcessEvent();
+            }
         }
 
         protected override void OnLoad(EventArgs e)

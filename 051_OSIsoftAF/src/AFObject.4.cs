@@ -295,7 +295,8 @@ namespace OSIsoft.AF
 			}
 			else if (database != null)
 			{
-				this.ObjectContext = database;
+				// A database is not its own context: it would ask itself for its PISystem.
+				this.ObjectContext = ReferenceEquals(this, database) ? new AFObjectContext(piSystem, database, null) : (IAFObjectContext)database;
 			}
 			else
 			{

@@ -2695,7 +2695,7 @@ namespace PIAFBuilder
                             if (colCount2Clear < column)
                                 colCount2Clear = column;
 
-                            Microsoft.Office.Interop.Excel.Range hdrCells = activeWorksheet.Cells.Range[activeWorksheet.Cells[rowToStartWriting, column], activeWorksheet.Cells[rowToStartWriting, colCount2Clear]];
+                            Microsoft.Office.Interop.Excel.Range hdrCells = activeWorksheet.Cells.Range[(object)activeWorksheet.Cells[rowToStartWriting, column], (object)activeWorksheet.Cells[rowToStartWriting, colCount2Clear]];
                             if (hdrCells != null)
                             {
                                 hdrCells.Interior.Pattern = Microsoft.Office.Interop.Excel.XlPattern.xlPatternNone;
@@ -2708,7 +2708,7 @@ namespace PIAFBuilder
                                 // below the headers is cleared and then refilled.
                                 rowToStartWriting++;
 
-                                Microsoft.Office.Interop.Excel.Range identityCells = activeWorksheet.Cells.Range[activeWorksheet.Cells[rowToStartWriting, 1], activeWorksheet.Cells[rowToStartWriting, colCount2Clear]];
+                                Microsoft.Office.Interop.Excel.Range identityCells = activeWorksheet.Cells.Range[(object)activeWorksheet.Cells[rowToStartWriting, 1], (object)activeWorksheet.Cells[rowToStartWriting, colCount2Clear]];
                                 if (identityCells != null)
                                 {
                                     identityCells.Interior.Pattern = Microsoft.Office.Interop.Excel.XlPattern.xlPatternNone;

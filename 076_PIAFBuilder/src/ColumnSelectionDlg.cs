@@ -4762,7 +4762,7 @@ namespace PIAFBuilder
                             }
 
                             // Clear the cells after the headings.
-                            Range theRange = thisWorksheet.Range[thisWorksheet.Cells[rowIndex, i], thisWorksheet.Cells[rowIndex, count]];
+                            Range theRange = thisWorksheet.Range[(object)thisWorksheet.Cells[rowIndex, i], (object)thisWorksheet.Cells[rowIndex, count]];
                             if (theRange != null)
                             {
                                 theRange.Interior.Pattern = XlPattern.xlPatternNone;
@@ -4775,7 +4775,7 @@ namespace PIAFBuilder
                             {
                                 ++rowIndex;
 
-                                Range theRange2 = thisWorksheet.Range[thisWorksheet.Cells[rowIndex, 1], thisWorksheet.Cells[rowIndex, count]];
+                                Range theRange2 = thisWorksheet.Range[(object)thisWorksheet.Cells[rowIndex, 1], (object)thisWorksheet.Cells[rowIndex, count]];
                                 if (theRange2 != null)
                                 {
                                     theRange2.Interior.Pattern = XlPattern.xlPatternNone;

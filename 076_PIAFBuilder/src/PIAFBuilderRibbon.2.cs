@@ -78,7 +78,7 @@ namespace PIAFBuilder {
                                 // Clear out any previous errors
                                 int errorColumnIndex = ThisAddIn.GetColumnIndex(activeWorksheet, PIAFBuilder.Properties.NonTranslatable.COL_HDG_Error);
                                 if ((errorColumnIndex > 0)) {
-                                    Excel.Range errorRange = activeWorksheet.Range[activeWorksheet.Cells[2, errorColumnIndex], activeWorksheet.Cells[rowContentsCount, errorColumnIndex]];
+                                    Excel.Range errorRange = activeWorksheet.Range[(object)activeWorksheet.Cells[2, errorColumnIndex], (object)activeWorksheet.Cells[rowContentsCount, errorColumnIndex]];
                                     if ((errorRange != null)) {
                                         errorRange.Clear();
                                     }
@@ -104,7 +104,7 @@ namespace PIAFBuilder {
                             int parentColumnIndex = 0;
                             int tagColumnIndex = 0;
                             while (startRowIndex <= rowContentsCount) {
-                                Excel.Range chunkRange = activeWorksheet.Range[activeWorksheet.Cells[startRowIndex, 1], activeWorksheet.Cells[endRowIndex, colCount]];
+                                Excel.Range chunkRange = activeWorksheet.Range[(object)activeWorksheet.Cells[startRowIndex, 1], (object)activeWorksheet.Cells[endRowIndex, colCount]];
                                 if ((chunkRange != null)) {
                                     int rowCount2 = chunkRange.Rows.Count;
                                     // Reads a whole chunk in one interop call instead of cell by

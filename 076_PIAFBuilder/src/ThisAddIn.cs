@@ -305,9 +305,11 @@ namespace PIAFBuilder
                     {
                         if (rowNumber > 0 && columnCount > 0 && cellValues != null)
                         {
+                            // The corner cells are passed as object: Mono's dynamic binder cannot call the named
+                            // indexed property Range with dynamic arguments.
                             Excel.Range selectedRange = 
-                                    activeWorksheet.Cells.Range[cells[rowNumber, 1], 
-                                                                cells[rowNumber, columnCount]];
+                                    activeWorksheet.Cells.Range[(object)cells[rowNumber, 1], 
+                                                                (object)cells[rowNumber, columnCount]];
                             if (selectedRange != null)
                             {
                                 object excelValue =

@@ -2,9 +2,10 @@
 // do for it, and no more. It creates the in-memory workbook (stubs/Office), fills it from a CSV file if
 // one is given, creates ThisAddIn and its ribbon, clicks the ribbon controls named on the command line
 // and prints the sheet as CSV.
-//   AddInHost [--sheet in.csv] Control[/Item] ...
-//   e.g. AddInHost AFServerMenu/myhost AFDBMenu/Plant ImportAllElementsBtn
-// "Menu/Item" opens a dynamic menu and clicks its item with that label.
+//   AddInHost [--sheet in.csv] Control[/Item] ... [@Button ...]
+//   e.g. AddInHost AFServerMenu/myhost AFDBMenu/Plant ImportAllElementsBtn @Done
+// "Menu/Item" opens a dynamic menu and clicks its item with that label. "@Button" plays the user at the
+// add-in's dialogs: in turn, each waits for an enabled button with that text on an open dialog and clicks it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +35,25 @@ static class Program
             }
             clicks.RemoveRange(sheetArg, 2);
         }
+
+        Queue<string> answers = new Queue<string>(clicks.Where(c => c.StartsWith("@")).Select(c => c.Substring(1)));
+        clicks.RemoveAll(c => c.StartsWith("@"));
+        // Ticks while a dialog's modal loop runs.
+        System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
+        user.Tick += (sender, e) =>
+        {
+            if (answers.Count == 0)
+                return;
+            System.Windows.Forms.Button button = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>()
+                .Where(f => f.Visible).SelectMany(f => Buttons(f))
+                .FirstOrDefault(b => b.Visible && b.Enabled && b.Text.Replace("&", "") == answers.Peek());
+            if (button != null)
+            {
+                answers.Dequeue();
+                button.PerformClick();
+            }
+        };
+        user.Start();
 
         PIAFBuilder.ThisAddIn addIn = new PIAFBuilder.ThisAddIn(new ApplicationFactory(excel), null);
         addIn.Start();
@@ -72,6 +92,17 @@ static class Program
         foreach (RibbonControl item in items.ToList())
             foreach (RibbonControl inner in Flatten(item))
                 yield return inner;
+    }
+
+    static IEnumerable<System.Windows.Forms.Button> Buttons(System.Windows.Forms.Control parent)
+    {
+        foreach (System.Windows.Forms.Control child in parent.Controls)
+        {
+            if (child is System.Windows.Forms.Button button)
+                yield return button;
+            foreach (System.Windows.Forms.Button inner in Buttons(child))
+                yield return inner;
+        }
     }
 
     static void PrintSheet(SheetWorksheet sheet)

@@ -107,6 +107,14 @@ namespace AFServerStandIn
                         && (referenceType == Guid.Empty || ((dcElement)e.Value).Header.DatabaseReferenceTypeID == referenceType))
                     .ToList();
             }
+            if ((dcTopObjects)parent.Type == dcTopObjects.EventFrame)
+            {
+                // The elements an event frame references.
+                var eventFrame = Visible(Find(data, dcTopObjects.EventFrame, parent.ID, parent.Name, parent.DatabaseID, machine), machine) as dcEventFrame;
+                return (eventFrame?.ReferencedElements ?? new dcElementReference[0])
+                    .Select(r => FindByID(data, dcTopObjects.Element, r.ID, Guid.Empty)).Where(o => Visible(o, machine) != null).Distinct()
+                    .Select(o => new KeyValuePair<StoredObject, object>(o, Visible(o, machine))).ToList();
+            }
             var element = Visible(Find(data, dcTopObjects.Element, parent.ID, parent.Name, parent.DatabaseID, machine), machine) as dcElement;
             var result = new List<KeyValuePair<StoredObject, object>>();
             foreach (dcTypedElementReference r in element?.Elements ?? new dcTypedElementReference[0])

@@ -14,6 +14,8 @@ namespace AFServerStandIn
         public dcEventFrame GetEventFrame(out dcObjectIdentity[] checkedOutObjects, out dcServerError err, int clientVersion, dcObjectIdentity objectID, bool checkOut, string machineName)
         {
             dcEventFrame eventFrame = GetOne<dcEventFrame>(out err, dcTopObjects.EventFrame, objectID, checkOut, machineName);
+            if (eventFrame != null)
+                eventFrame.Header.HasChildElements = eventFrame.ReferencedElements != null && eventFrame.ReferencedElements.Length > 0;
             checkedOutObjects = checkOut && eventFrame != null
                 ? new[] { new dcObjectIdentity(eventFrame.Header.DatabaseID, dcTopObjects.EventFrame, eventFrame.Header.ID, eventFrame.Header.Name) }
                 : new dcObjectIdentity[0];
@@ -22,7 +24,10 @@ namespace AFServerStandIn
 
         public dcEventFrame[] GetEventFrames(out dcServerError err, int clientVersion, dcObjectIdentity[] objectIDs, bool checkOut, string machineName)
         {
-            return GetMany<dcEventFrame>(out err, dcTopObjects.EventFrame, objectIDs, checkOut, machineName);
+            dcEventFrame[] eventFrames = GetMany<dcEventFrame>(out err, dcTopObjects.EventFrame, objectIDs, checkOut, machineName);
+            foreach (dcEventFrame eventFrame in eventFrames ?? new dcEventFrame[0])
+                eventFrame.Header.HasChildElements = eventFrame.ReferencedElements != null && eventFrame.ReferencedElements.Length > 0;
+            return eventFrames;
         }
 
         public dcEventFrameHeader[] GetEventFrameHeaders(out dcServerError err, int clientVersion, dcObjectIdentity[] objectIDs)
@@ -63,6 +68,7 @@ namespace AFServerStandIn
             dcEventFrameHeader header = DataCopy.Clone(eventFrame.Header);
             Stamp(o, header, machine);
             header.IsRoot = header.ParentID == Guid.Empty;
+            header.HasChildElements = eventFrame.ReferencedElements != null && eventFrame.ReferencedElements.Length > 0;
             header.HasChildEventFrames = VisibleObjects(data, dcTopObjects.EventFrame, o.DatabaseID, machine)
                 .Any(f => ((dcEventFrame)f.Value).Header.ParentID == o.ID);
             return header;

@@ -1,4 +1,4 @@
-// Stand-in for the asset server: notification contact templates (of the system) and notifications (of a
+// Stand-in for the asset server: contacts (read only) and notification contact templates (of the system) and notifications (of a
 // database) as stored objects, and models, which it keeps and hands out as the elements they are (the stand-in sends
 // no notification: it keeps them, lists them and finds them by name).
 using System;
@@ -12,6 +12,21 @@ namespace AFServerStandIn
 {
     internal sealed partial class AssetServer
     {
+        #region Contacts
+
+        /// <summary>A contact of the system by id or name (none for a user with no contact: null, as a server answers).</summary>
+        public dcContact GetContact(out dcServerError err, int clientVersion, dcObjectIdentity objectID, bool checkOut, string machineName)
+        {
+            return GetOne<dcContact>(out err, dcTopObjects.Contact, objectID, checkOut, machineName);
+        }
+
+        public dcContact[] GetContacts(out dcServerError err, int clientVersion, dcObjectIdentity[] objectIDs, bool checkOut, string machineName)
+        {
+            return GetMany<dcContact>(out err, dcTopObjects.Contact, objectIDs, checkOut, machineName);
+        }
+
+        #endregion
+
         #region Notification contact templates
 
         public dcNotificationContactTemplate GetNotificationContactTemplate(out dcServerError err, int clientVersion, dcObjectIdentity objectID, bool checkOut, string machineName)

@@ -385,6 +385,14 @@ namespace OfficeStandIn
                         SetCellValue(A[0] + r, A[1] + c, array.GetValue(rowBase + r, colBase + c));
                 return;
             }
+            if (value is Array row && row.Rank == 1)
+            {
+                // A one-dimensional array lies across the columns of every row of the range.
+                for (int r = A[0]; r <= A[2]; r++)
+                    for (int c = 0; c < Math.Min(row.Length, Width); c++)
+                        SetCellValue(r, A[1] + c, row.GetValue(row.GetLowerBound(0) + c));
+                return;
+            }
             for (int r = A[0]; r <= A[2]; r++)
                 for (int c = A[1]; c <= A[3]; c++)
                     SetCellValue(r, c, value);

@@ -133,6 +133,35 @@ namespace AFServer.Tests
         }
 
         [Fact]
+        public void DatabaseRemovedThroughAnotherPISystems_IsGoneAfterRefresh()
+        {
+            PISystem system = Connect();
+            system.Databases.Add("Plant").CheckIn();
+            Assert.NotNull(system.Databases["Plant"]);
+
+            Connect().Databases.Remove("Plant");
+            system.Refresh();
+
+            Assert.Null(system.Databases["Plant"]);
+        }
+
+        [Fact]
+        public void EventFrameReferencedElements_ReadBackThroughAnotherPISystems()
+        {
+            AFDatabase db = Connect().Databases.Add("Plant");
+            AFElement pump = db.Elements.Add("P-101"), valve = db.Elements.Add("V-1");
+            db.CheckIn();
+            var run = new OSIsoft.AF.EventFrame.AFEventFrame(db, "Batch 1") { PrimaryReferencedElement = pump };
+            run.ReferencedElements.Add(valve);
+            db.CheckIn();
+
+            var read = OSIsoft.AF.EventFrame.AFEventFrame.FindEventFrame(Connect(), run.ID);
+
+            Assert.Equal(new[] { "P-101", "V-1" }, read.ReferencedElements.Select(e => e.Name).OrderBy(n => n));
+            Assert.Equal("P-101", read.PrimaryReferencedElement.Name);
+        }
+
+        [Fact]
         public void CheckedInContactTemplate_ReadsBackThroughAnotherPISystems()
         {
             new AFNotificationContactTemplate(Connect(), "Operators").CheckIn();
