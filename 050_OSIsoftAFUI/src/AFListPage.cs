@@ -28,6 +28,7 @@ namespace OSIsoft.AF.UI
         private readonly Label txtParentName;
         private readonly AFSimpleSearchInputCtrl afSimpleSearchInputCtrl;
         private readonly AFListView afListView;
+        private readonly AFSplitContainer splitContainer;
         private bool mHideSearchControl;
         private bool mContainerOverridesAddRemoves;
         private bool mEnsureLastItemSelected;
@@ -53,7 +54,7 @@ namespace OSIsoft.AF.UI
 
             afListView = new AFListView();
             afListView.Dock = DockStyle.Fill;
-            afListView.Name = "afListView";
+            afListView.Name = "listView";
             afListView.View = View.Details;
             afListView.FullRowSelect = true;
             afListView.HideSelection = false;
@@ -64,7 +65,6 @@ namespace OSIsoft.AF.UI
             afListView.UpdateStatus += new EventHandler<AFListView.StatusArgs>(afListView_UpdateStatus);
 
             afSimpleSearchInputCtrl = new AFSimpleSearchInputCtrl();
-            afSimpleSearchInputCtrl.Dock = DockStyle.Top;
             afSimpleSearchInputCtrl.Name = "afSimpleSearchInputCtrl";
             afSimpleSearchInputCtrl.SearchChanged += new AFSimpleSearchInputCtrl.SearchChangedEventHandler(afSimpleSearchInputCtrl_SearchChanged);
             afSimpleSearchInputCtrl.SearchCleared += new AFSimpleSearchInputCtrl.SearchClearedEventHandler(afSimpleSearchInputCtrl_SearchCleared);
@@ -76,8 +76,23 @@ namespace OSIsoft.AF.UI
             txtParentName.Height = 18;
             txtParentName.Name = "txtParentName";
 
-            Controls.Add(afListView);
-            Controls.Add(afSimpleSearchInputCtrl);
+            // The search box sits in the upper panel of a split container and the list in the lower
+            // one (callers such as the units-of-measure calculator reach the list by these names).
+            splitContainer = new AFSplitContainer();
+            splitContainer.Name = "splitContainer";
+            splitContainer.Dock = DockStyle.Fill;
+            splitContainer.Orientation = Orientation.Horizontal;
+            splitContainer.FixedPanel = FixedPanel.Panel1;
+            splitContainer.IsSplitterFixed = true;
+            splitContainer.SplitterWidth = 1;
+            splitContainer.Size = new Size(300, 250);
+            splitContainer.Panel1MinSize = 0;
+            splitContainer.SplitterDistance = afSimpleSearchInputCtrl.Height;
+            afSimpleSearchInputCtrl.Dock = DockStyle.Fill;
+            splitContainer.Panel1.Controls.Add(afSimpleSearchInputCtrl);
+            splitContainer.Panel2.Controls.Add(afListView);
+
+            Controls.Add(splitContainer);
             Controls.Add(txtParentName);
             Name = "AFListPage";
             Size = new Size(300, 250);
@@ -253,6 +268,7 @@ namespace OSIsoft.AF.UI
             {
                 mHideSearchControl = value;
                 afSimpleSearchInputCtrl.Visible = !value;
+                splitContainer.Panel1Collapsed = value;
             }
         }
 

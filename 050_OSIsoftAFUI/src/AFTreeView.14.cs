@@ -90,9 +90,9 @@ namespace OSIsoft.AF.UI
                 nodeCollection = parentNode.Nodes;
             }
 
-            // In the full search, the first child that is an Element, RootElement or EventFrame is
-            // loaded and its result is returned as-is, even when that result is null. Siblings
-            // after it are never examined.
+            // In the full search, an Element or RootElement child matches by ID; otherwise (while the
+            // parent is not yet known) it is loaded and searched, and a miss goes on with its siblings.
+            // The first EventFrame child is loaded and its result is returned as-is.
             for (int i = 0; i < nodeCollection.Count; i++)
             {
                 AFTreeNode node = nodeCollection[i] as AFTreeNode;
@@ -111,8 +111,17 @@ namespace OSIsoft.AF.UI
                         if (node.Identity == AFIdentity.Element ||
                             node.Identity == AFIdentity.RootElement)
                         {
-                            node.Load();
-                            return FindNodeElement(afObj, node, false);
+                            if (node.AFObject != null && afObj.ID == AFHelper.GetID(node.AFObject))
+                                return node;
+                            if (!bParentFound)
+                            {
+                                AFTreeNode tnResult = null;
+                                node.Load();
+                                if ((tnResult = FindNodeElement(afObj, node, false)) != null)
+                                {
+                                    return tnResult;
+                                }
+                            }
                         }
                         else if (node.Identity == AFIdentity.EventFrame)
                         {
@@ -139,7 +148,8 @@ namespace OSIsoft.AF.UI
                             }
                         }
                         else if (node.Identity == AFIdentity.CategoriesElement ||
-                            node.Identity == AFIdentity.EventFrameCategories)
+                            node.Identity == AFIdentity.EventFrameCategories ||
+                            node.Identity == AFIdentity.Elements)
                         {
                             AFTreeNode tnResult = null;
                             //make sure ElementCategory is loaded 

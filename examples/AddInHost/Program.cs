@@ -3,7 +3,7 @@
 // one is given, creates ThisAddIn and its ribbon, clicks the ribbon controls named on the command line
 // and prints the sheet as CSV.
 //   AddInHost [--sheet in.csv] Control[/Item] ... [@Button ...]
-//   e.g. AddInHost AFServerMenu/myhost AFDBMenu/Plant ImportAllElementsBtn @Done
+//   e.g. AddInHost --sheet headers.csv ImportAllElementsBtn @Done      (sheet.csv: PublishBtn @OK @Done)
 // "Menu/Item" opens a dynamic menu and clicks its item with that label. "@Button" plays the user at the
 // add-in's dialogs: in turn, each waits for an enabled button with that text on an open dialog and clicks it.
 using System;

@@ -64,5 +64,32 @@ namespace AFUI.Tests
                 Assert.Equal(new[] { "Plant", "  Elements", "    Area1", "      Pump1", "    Pump3" }, Lines(tree.Nodes, string.Empty).ToArray());
             }
         }
+
+        [Fact]
+        public void AFSelect_ElementBelowAnotherElement_SelectsItsNodeUnderTheDatabase()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            db.Elements.Add("Area0").Elements.Add("Pump0");
+            var pump = db.Elements.Add("Area1").Elements.Add("Pump1");
+            db.CheckIn();
+
+            using (var form = new Form())
+            {
+                var tree = new AFTreeView { Dock = DockStyle.Fill };
+                form.Controls.Add(tree);
+                form.Show();
+                tree.SetAFRoot(db, null, null);
+                Application.DoEvents();
+
+                tree.AFSelect(pump, null, null, @"Area1\Pump1");
+                Application.DoEvents();
+
+                Assert.Equal(pump.ID, (tree.SelectedNode as AFTreeNode)?.AFObject is OSIsoft.AF.Asset.AFElement e ? e.ID : Guid.Empty);
+            }
+        }
     }
 }
