@@ -87,8 +87,9 @@ namespace OSIsoft.AF.UI
             splitContainer.SplitterWidth = 1;
             splitContainer.Size = new Size(300, 250);
             splitContainer.Panel1MinSize = 0;
-            splitContainer.SplitterDistance = afSimpleSearchInputCtrl.Height;
-            afSimpleSearchInputCtrl.Dock = DockStyle.Fill;
+            afSimpleSearchInputCtrl.Dock = DockStyle.Top;
+            // The upper panel keeps the height of the search box.
+            afSimpleSearchInputCtrl.SizeChanged += delegate { splitContainer.SplitterDistance = afSimpleSearchInputCtrl.Height; };
             splitContainer.Panel1.Controls.Add(afSimpleSearchInputCtrl);
             splitContainer.Panel2.Controls.Add(afListView);
 

@@ -168,6 +168,12 @@ namespace OSIsoft.AF.UI
 
 			Controls.Add(tabControl);
 			Controls.Add(lblPath);
+			// The list page is a (hidden) child from the start, so its list can be reached by name
+			// ("afListPage") before a collection is shown.
+			AFListPage listPage = ListPage;
+			listPage.Visible = false;
+			listPage.Dock = DockStyle.Fill;
+			Controls.Add(listPage);
 			Name = "AFViewControl";
 			Size = new Size(400, 300);
 			ContextMenuStrip = afmenu;
@@ -287,7 +293,11 @@ namespace OSIsoft.AF.UI
 				return false;
 			if (afobject is PISystems || afobject is PIServers)
 				return true;
-			return !(afobject is IAFList);
+			// The grid has no display for units of measure: their collections are listed.
+			IAFList list = afobject as IAFList;
+			if (list != null && (list.ItemIdentity == AFIdentity.UOMClass || list.ItemIdentity == AFIdentity.UOM))
+				return true;
+			return list == null;
 		}
 
 		private void ShowCollection(object afobject, object afcontext, string afpath, object affilter)

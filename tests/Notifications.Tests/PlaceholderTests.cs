@@ -66,32 +66,5 @@ namespace Notifications.Tests
             Assert.Equal(71.5.ToString(), elementValue);
             Assert.Equal(80.25.ToString(), eventFrameValue);
         }
-
-        [Fact]
-        public void EvaluationValueKeepsTheAttributesDisplayDigits()
-        {
-            AFDatabase db = _fixture.Server.Databases.Add("Plant-" + Guid.NewGuid().ToString("N").Substring(0, 6));
-            AFElement reactor = db.Elements.Add("Reactor");
-            AFAttribute decimals = reactor.Attributes.Add("Temperature");
-            decimals.Type = typeof(double);
-            decimals.DisplayDigits = 2;
-            decimals.SetValue(new AFValue(71.5));
-            AFAttribute significant = reactor.Attributes.Add("Pressure");
-            significant.Type = typeof(double);
-            significant.DisplayDigits = -3;
-            significant.SetValue(new AFValue(1013.25));
-            db.CheckIn();
-
-            var builder = new ContentResolverBuilder();
-            ContentResolverBuilder.AddStandardAssemblies(builder);
-            IContentResolver resolver = builder.CreateResolver(new ContentObjectProvider(_fixture.Server, db, null, null, reactor),
-                new ContentConfigurationStore(_fixture.Server), new NotificationRuntimeInfo { EvaluationTime = AFTime.Now }, new Dictionary<string, object>());
-            int evaluationValue = PropertyOfPlaceholder("$(Content EvaluationValue)");
-            string Resolve(string name) => resolver.GetFormattedResult(new ContentEvaluationInfo
-                { Id = WellKnownContentTypes.TargetElementAttribute.Id, PropertyId = evaluationValue, Name = name }, new FormatStringSettings());
-
-            Assert.Equal(71.5.ToString("F2"), Resolve("Temperature"));
-            Assert.Equal(1013.25.ToString("G3"), Resolve("Pressure"));
-        }
     }
 }

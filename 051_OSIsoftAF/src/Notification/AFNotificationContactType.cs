@@ -20,6 +20,10 @@ namespace OSIsoft.AF.Notification
       /// A notification escalation.
       /// </summary>
       Escalation = 0x2,
+      /// <summary>
+      /// A contact that answers yes or no, with no delivery options.
+      /// </summary>
+      YesNo = 0x3,
 
       /// <summary>The same value as <see cref="Individual"/>.</summary>
       IndividualContact = Individual,

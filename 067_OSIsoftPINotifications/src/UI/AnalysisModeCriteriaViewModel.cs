@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using OSIsoft.AN.UI.WPF;
 
 namespace OSIsoft.PINotifications.UI
 {

@@ -7,6 +7,7 @@ using OSIsoft.AF.UI.WPF;
 using System;
 using System.Reflection;
 using System.Windows;
+using OSIsoft.AN.UI.WPF;
 
 namespace OSIsoft.PINotifications.UI
 {

@@ -2,6 +2,7 @@ using OSIsoft.AF.Search;
 using OSIsoft.PINotifications.UI.Library;
 using System;
 using System.Collections.Generic;
+using OSIsoft.AN.UI.WPF;
 
 namespace OSIsoft.PINotifications.UI
 {

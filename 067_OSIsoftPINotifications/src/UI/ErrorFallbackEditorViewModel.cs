@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using OSIsoft.AN.UI.WPF;
 
 namespace OSIsoft.PINotifications.UI
 {

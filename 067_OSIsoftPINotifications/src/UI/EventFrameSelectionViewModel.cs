@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using OSIsoft.AN.UI.WPF;
 
 namespace OSIsoft.PINotifications.UI
 {

@@ -3,6 +3,7 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Notification;
 using System.Windows.Input;
 using System.Windows.Media;
+using OSIsoft.AN.UI.WPF;
 
 namespace OSIsoft.PINotifications.UI
 {

@@ -3,6 +3,7 @@ using OSIsoft.AF.Notification;
 using OSIsoft.PINotifications.Internal;
 using System;
 using System.Collections.Generic;
+using OSIsoft.AN.UI.WPF;
 
 namespace OSIsoft.PINotifications.UI
 {

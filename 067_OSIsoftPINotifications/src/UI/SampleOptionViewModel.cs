@@ -3,6 +3,7 @@ namespace OSIsoft.PINotifications.UI
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using OSIsoft.AN.UI.WPF;
 
     /// <summary>
     /// The sample option view model

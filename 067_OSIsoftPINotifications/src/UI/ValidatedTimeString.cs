@@ -1,4 +1,5 @@
 using OSIsoft.AF.Notification;
+using OSIsoft.AN;
 using OSIsoft.PINotifications.UI.LibraryComponent.DefinitionsUC;
 using System;
 

@@ -869,7 +869,7 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
                     NotificationContactDragObject ncDragObject = (NotificationContactDragObject)SelectedContact;
 
                     // We don't allow setting the security for anything but afnotificationcontacts today 
-                    if (ncDragObject.Property == NotificationContactDragObjectProperty.none)
+                    if (ncDragObject.Property == AFContactProperty.None)
                     {
                         ANSecurityHelper.EditSecurity(this, ncDragObject.Contact);
                     }

@@ -5,6 +5,7 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
   using System.Windows.Forms;
   using NLog;
   using OSIsoft.AF;
+  using OSIsoft.AN.Constant;
   using OSIsoft.AF.Notification;
   using OSIsoft.AF.UI;
   using OSIsoft.PINotifications.Internal.Legacy;
@@ -218,7 +219,7 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
         if (selectedContact is NotificationContactDragObject)
         {
           NotificationContactDragObject noti = (NotificationContactDragObject)selectedContact;
-          if (noti.Property == NotificationContactDragObject.DragProperty.Contact
+          if (noti.Property == AFContactProperty.None
             && noti.DeliveryChannelPlugIn == null)
           {
             aObject = noti.Contact;

@@ -7,6 +7,7 @@ using System.Drawing;
 using NLog;
 
 using OSIsoft.AF;
+using OSIsoft.AN.Constant;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.UI.AFExplorer;
 using OSIsoft.PINotifications.Legacy.Common;

@@ -178,7 +178,7 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
                                 // leave no editor visible.
                                 switch (afContact.ContactType)
                                 {
-                                    case AFContactType.Person:
+                                    case AFContactType.Individual:
                                         // The person editor is loaded undocked while the viewer
                                         // autosizes. It is docked to Fill again only after
                                         // SelectedContact is set, and that Fill dock must be
@@ -234,7 +234,7 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
                                 {
                                     switch (afContact.ContactType)
                                     {
-                                        case AFContactType.Person:
+                                        case AFContactType.Individual:
                                             _afContactViewControl.Visible = true;
                                             _afContactViewControl.SelectedContact = afContact;
                                             break;

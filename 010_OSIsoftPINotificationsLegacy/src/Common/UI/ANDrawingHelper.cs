@@ -33,6 +33,14 @@ internal class ANDrawingHelper : IDrawingHelper {
 		Instance.DisplayErrorMessage(owner, caption, name, ex);
 	}
 
+	public static void DisplayErrorMessage(IWin32Window owner, System.Exception ex) {
+		DisplayErrorMessage(owner, null, null, ex);
+	}
+
+	public static void DisplayErrorMessage(IWin32Window owner, string message) {
+		DisplayErrorMessage(owner, null, null, message);
+	}
+
 	public static void DisplayErrorMessage(IWin32Window owner, string caption, string name, string message) {
 		Instance.DisplayErrorMessage(owner, caption, name, message);
 	}

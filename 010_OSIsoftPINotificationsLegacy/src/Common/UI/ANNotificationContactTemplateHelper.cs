@@ -59,7 +59,7 @@ public static class ANNotificationContactTemplateHelper {
 		foundMsg = string.Format(Resx.N_NestedEscalationNotAllowed, GetNctContactTypeText(droppedNct), droppedNct.Name);
 
 		// (1)
-		if (currentNct.ContactType == NCType.EscalationTeam && droppedNct.ContactType == NCType.EscalationTeam) {
+		if (currentNct.ContactType == NCType.Escalation && droppedNct.ContactType == NCType.Escalation) {
 			return true;
 		}
 
@@ -94,7 +94,7 @@ public static class ANNotificationContactTemplateHelper {
 			return false;
 		}
 
-		IEnumerable<NCT> allEscalationNct = all.Where(item => item.ContactType == NCType.EscalationTeam);
+		IEnumerable<NCT> allEscalationNct = all.Where(item => item.ContactType == NCType.Escalation);
 		foreach (NCT escalNct in allEscalationNct) {
 			bool pathExists; // parent path to target exists
 			bool nestedEscalationExistsInAnyValidPath;
@@ -123,7 +123,7 @@ public static class ANNotificationContactTemplateHelper {
 			return;
 		}
 
-		if (current.ContactType == NCType.EscalationTeam) {
+		if (current.ContactType == NCType.Escalation) {
 			// Counts escalation teams on this path, including the start. It is passed by value, so
 			// sibling branches do not share counts. E.g. Esc A -> Group -> Esc B (target) reaches
 			// 2, which means nesting.
@@ -168,14 +168,14 @@ public static class ANNotificationContactTemplateHelper {
 		}
 
 		// escalExists records any escalation team visited, even when none is nested.
-		if (current.ContactType == NCType.EscalationTeam) {
+		if (current.ContactType == NCType.Escalation) {
 			escalExists = true;
 			if (escalationAncestorExists) {
 				return true;
 			}
 		}
 
-		escalationAncestorExists |= current.ContactType == NCType.EscalationTeam; // Delay assignment until later to check earlier, since it's itself this time
+		escalationAncestorExists |= current.ContactType == NCType.Escalation; // Delay assignment until later to check earlier, since it's itself this time
 
 		foreach (NCT child in current.NotificationContactTemplates) {
 			if (HasAnyNestedEscalationImpl(child, ref escalExists, escalationAncestorExists)) {
@@ -199,11 +199,11 @@ public static class ANNotificationContactTemplateHelper {
 			return false;
 		}
 
-		if (current.ContactType == NCType.EscalationTeam && escalationAncestorExists) {
+		if (current.ContactType == NCType.Escalation && escalationAncestorExists) {
 			return true;
 		}
 
-		escalationAncestorExists |= current.ContactType == NCType.EscalationTeam; // Delay assignment until later to check earlier, since it's itself this time
+		escalationAncestorExists |= current.ContactType == NCType.Escalation; // Delay assignment until later to check earlier, since it's itself this time
 
 		foreach (NCT child in current.NotificationContactTemplates) {
 			if (HasAnyNestedEscalation(child, escalationAncestorExists)) {
@@ -222,11 +222,11 @@ public static class ANNotificationContactTemplateHelper {
 			return string.Empty;
 		}
 
-		if (nct.ContactType == NCType.EscalationTeam) {
+		if (nct.ContactType == NCType.Escalation) {
 			return Resx.N_EscalationTeam_lowercase;
 		}
 
-		if(nct.ContactType == NCType.GroupContact) {
+		if(nct.ContactType == NCType.Group) {
 			return Resx.N_Group_lowercase;
 		}
 

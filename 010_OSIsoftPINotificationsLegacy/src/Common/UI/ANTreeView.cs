@@ -1,4 +1,5 @@
 using OSIsoft.AF;
+using OSIsoft.AN;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.Search;
@@ -574,7 +575,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           if (data.Tag is NotificationContactDragObject)
           {
             AFContactProperty property = ((NotificationContactDragObject) data.Tag).Property;
-            if (property == AFContactProperty.Unknown || property == AFContactProperty.Email)
+            if (property == AFContactProperty.None || property == AFContactProperty.Email)
             {
               e.Effect = DragDropEffects.Copy;
               return;
@@ -728,7 +729,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       {
         if (e.Node.Tag is NotificationContactDragObject)
         {
-          if (((NotificationContactDragObject) e.Node.Tag).Property != AFContactProperty.Unknown)
+          if (((NotificationContactDragObject) e.Node.Tag).Property != AFContactProperty.None)
             return;
         }
         else if (!(e.Node.Tag is AFContact))
@@ -1359,7 +1360,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         if (this.HideInternalObjects && !contact.IsDeleted)
         {
           flag = contact.Contact != (AFContact) null;
-          if (flag && node1.Parent != null && node1.Parent.Tag is NotificationContactDragObject && ((NotificationContactDragObject) node1.Parent.Tag).Property == AFContactProperty.Unknown)
+          if (flag && node1.Parent != null && node1.Parent.Tag is NotificationContactDragObject && ((NotificationContactDragObject) node1.Parent.Tag).Property == AFContactProperty.None)
             flag = false;
         }
         if (contact.IsDeleted | flag)

@@ -12,7 +12,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     public sealed class EscalationContactOptionsControl : ContactOptionsControl
     {
         private IContainer components;
-        private TimeSpanControl tscEscalationPeriod;
+        private OSIsoft.AN.UI.TimeSpanControl tscEscalationPeriod;
         private Label lblEscalationPeriod;
         private ToolTip toolTip1;
         private TableLayoutPanel tlpOverall;
@@ -294,7 +294,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         {
             components = new Container();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(EscalationContactOptionsControl));
-            tscEscalationPeriod = new TimeSpanControl();
+            tscEscalationPeriod = new OSIsoft.AN.UI.TimeSpanControl();
             lblEscalationPeriod = new Label();
             toolTip1 = new ToolTip(components);
             tlpOverall = new TableLayoutPanel();

@@ -47,7 +47,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             this.lblName = new System.Windows.Forms.Label();
             this.lblDescription = new System.Windows.Forms.Label();
             this.lblTimeout = new System.Windows.Forms.Label();
-            this.tscTimeOut = new OSIsoft.PINotifications.Legacy.Common.UI.TimeSpanControl();
+            this.tscTimeOut = new OSIsoft.AN.UI.TimeSpanControl();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.optActionCycle = new System.Windows.Forms.RadioButton();
             this.tlpOptions = new System.Windows.Forms.TableLayoutPanel();
@@ -338,7 +338,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         private System.Windows.Forms.Label lblTimeout;
         private System.Windows.Forms.ContextMenuStrip cmsContact;
         private System.Windows.Forms.ToolStripMenuItem tsmiContactDelete;
-        private TimeSpanControl tscTimeOut;
+        private OSIsoft.AN.UI.TimeSpanControl tscTimeOut;
         private System.Windows.Forms.ToolStripContainer toolStripContainer1;
         private ANTreeView tvxContacts;
         private System.Windows.Forms.ToolStripMenuItem tsmiContactOptions;

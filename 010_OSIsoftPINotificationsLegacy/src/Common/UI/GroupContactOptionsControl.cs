@@ -1,11 +1,9 @@
 using NLog;
 using OSIsoft.AF.Notification;
-using OSIsoft.PINotifications.Extensions;
 using OSIsoft.PINotifications.Formatting;
 using OSIsoft.PINotifications.UI;
 using System;
 using System.Windows.Forms;
-using static OSIsoft.PINotifications.Constants;
 
 namespace OSIsoft.PINotifications.Legacy.Common.UI
 {

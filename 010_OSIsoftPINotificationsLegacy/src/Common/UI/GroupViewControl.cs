@@ -1,12 +1,9 @@
 using NLog;
 using OSIsoft.AF.Notification;
-using OSIsoft.PINotifications.Extensions;
-using OSIsoft.PINotifications.Legacy.Common.UI.Extensions;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using static OSIsoft.PINotifications.Constants;
 
 namespace OSIsoft.PINotifications.Legacy.Common.UI
 {

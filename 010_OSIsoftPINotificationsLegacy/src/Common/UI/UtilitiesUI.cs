@@ -1,6 +1,5 @@
 using NLog;
 using OSIsoft.AF;
-using OSIsoft.PINotifications.Legacy.Plugin;
 using System;
 using System.Collections;
 using System.DirectoryServices;

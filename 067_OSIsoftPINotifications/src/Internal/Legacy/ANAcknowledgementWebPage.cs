@@ -2,6 +2,8 @@ using System;
 using OSIsoft.AF;
 using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Notification;
+using OSIsoft.AN;
+using OSIsoft.AN.Constant;
 
 namespace OSIsoft.PINotifications.Internal.Legacy
 {
