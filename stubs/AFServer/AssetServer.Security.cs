@@ -150,7 +150,12 @@ namespace AFServerStandIn
 
         public dcSecurityDescriptor[] GetSDCollection(out dcServerError err, int clientVersion, int startIndex, int maxCount, bool returnTotalCount)
         {
-            return GetACLCollection(out err, clientVersion, startIndex, maxCount, returnTotalCount);
+            return Run(out err, false, (data, reply) =>
+            {
+                reply.TotalCount = data.SecurityDescriptors.Count;
+                return data.SecurityDescriptors.Skip(startIndex).Take(maxCount > 0 ? maxCount : int.MaxValue)
+                    .Select(d => { var copy = DataCopy.Clone(d); copy.SecurityDescriptor = SddlOf(data, d.SecurityDescriptor); return copy; }).ToArray();
+            });
         }
 
         public int GetACL(out string SD, out long SDID, out dcServerError err, int clientVersion, dcObjectIdentity objectID, byte securityItem)
@@ -171,21 +176,33 @@ namespace AFServerStandIn
         public int GetSD(out string SD, out dcServerError err, int clientVersion, dcObjectIdentity objectID, byte securityItem)
         {
             long id;
-            return GetACL(out SD, out id, out err, clientVersion, objectID, securityItem);
+            return GetSD2(out SD, out id, out err, clientVersion, objectID, securityItem);
         }
 
+        /// <summary>The descriptor in SDDL form.</summary>
         public int GetSD2(out string SD, out long SDID, out dcServerError err, int clientVersion, dcObjectIdentity objectID, byte securityItem)
         {
-            return GetACL(out SD, out SDID, out err, clientVersion, objectID, securityItem);
+            string sd = null;
+            long id = 0;
+            int rights = Run(out err, false, (data, reply) =>
+            {
+                id = DescriptorOf(data, objectID, securityItem);
+                sd = SddlOf(data, data.SecurityDescriptors.First(d => d.ID == id).SecurityDescriptor);
+                return AllRights;
+            });
+            SD = sd;
+            SDID = id;
+            return rights;
         }
 
-        /// <summary>Gives the object's security item (0: the object itself) a descriptor, and the item of its
-        /// children too when asked.</summary>
+        /// <summary>Gives the object's security item (0: the object itself) a descriptor (a security string or
+        /// SDDL), and the item of its children too when asked.</summary>
         public int SetSD(out dcServerError err, int clientVersion, dcObjectIdentity objectID, byte securityItem, string SD, bool applyToChildren)
         {
             return Run(out err, true, (data, reply) =>
             {
-                long id = DescriptorFor(data, SD);
+                long id = DescriptorFor(data, IsSddl(SD) ? AclOf(data, SD) : SD);
+                reply.SecurityId = new[] { id };
                 data.ObjectSecurity[SecurityKey(objectID.ID, securityItem)] = id;
                 if (applyToChildren)
                 {
@@ -240,6 +257,67 @@ namespace AFServerStandIn
             long id = data.SecurityDescriptors.Max(d => d.ID) + 1;
             data.SecurityDescriptors.Add(new dcSecurityDescriptor { ID = id, SecurityDescriptor = sd, OwnerRights = AllRights });
             return id;
+        }
+
+        /// <summary>The right tokens of a security string; token i is the access-mask bit 1 &lt;&lt; i.</summary>
+        private static readonly string[] RightTokens = { "r", "w", "d", "x", "a", "rd", "wd", "s", "so", "an" };
+
+        private static bool IsSddl(string sd)
+        {
+            string text = (sd ?? "").TrimStart();
+            return text.StartsWith("O:", StringComparison.Ordinal) || text.StartsWith("G:", StringComparison.Ordinal) || text.StartsWith("D:", StringComparison.Ordinal);
+        }
+
+        /// <summary>The SID an identity stands under in SDDL: built from its ID.</summary>
+        private static string SidOf(Guid id)
+        {
+            byte[] b = id.ToByteArray();
+            return "S-1-5-21-" + string.Join("-", Enumerable.Range(0, 4).Select(i => BitConverter.ToUInt32(b, i * 4).ToString(System.Globalization.CultureInfo.InvariantCulture)));
+        }
+
+        private static IEnumerable<dcSecurityIdentity> Identities(StoreData data)
+        {
+            return VisibleObjects(data, dcTopObjects.SecurityIdentity, Guid.Empty, null).Select(o => (dcSecurityIdentity)o.Value);
+        }
+
+        /// <summary>A security string ("World:A(r,rd)|...") as SDDL, each identity under its SID.</summary>
+        private static string SddlOf(StoreData data, string acl)
+        {
+            var sddl = new System.Text.StringBuilder("O:BAG:BAD:");
+            foreach (string entry in (acl ?? "").Split('|'))
+            {
+                int colon = entry.LastIndexOf(':');
+                int open = entry.IndexOf('(', colon + 1);
+                if (colon <= 0 || open < 0)
+                    continue;
+                string name = entry.Substring(0, colon).Trim();
+                dcSecurityIdentity identity = Identities(data).FirstOrDefault(i => string.Equals(i.Name, name, StringComparison.OrdinalIgnoreCase));
+                uint mask = 0;
+                foreach (string token in entry.Substring(open + 1).TrimEnd(')').Split(','))
+                {
+                    int bit = Array.IndexOf(RightTokens, token.Trim());
+                    if (bit >= 0)
+                        mask |= 1u << bit;
+                }
+                sddl.AppendFormat("({0};;0x{1:x};;;{2})", char.ToUpperInvariant(entry[colon + 1]) == 'D' ? "D" : "A", mask, identity != null ? SidOf(identity.ID) : name);
+            }
+            return sddl.ToString();
+        }
+
+        /// <summary>SDDL as a security string, each SID under its identity's name.</summary>
+        private static string AclOf(StoreData data, string sddl)
+        {
+            int dacl = sddl.IndexOf("D:", StringComparison.Ordinal);
+            var descriptor = new System.Security.AccessControl.RawSecurityDescriptor(sddl.Substring(dacl));
+            var entries = new List<string>();
+            foreach (var ace in (descriptor.DiscretionaryAcl ?? new System.Security.AccessControl.RawAcl(2, 0)).OfType<System.Security.AccessControl.CommonAce>())
+            {
+                string sid = ace.SecurityIdentifier.Value;
+                dcSecurityIdentity identity = Identities(data).FirstOrDefault(i => SidOf(i.ID) == sid);
+                string rights = string.Join(",", RightTokens.Where((t, bit) => (ace.AccessMask & (1 << bit)) != 0));
+                entries.Add((identity != null ? identity.Name : sid) + (ace.AceQualifier == System.Security.AccessControl.AceQualifier.AccessDenied ? ":D(" : ":A(") + rights + ")");
+            }
+            return string.Join("|", entries);
         }
 
         #endregion

@@ -64,7 +64,7 @@ namespace Analytics.Tests
 
             var sw = Stopwatch.StartNew();
             AFAttribute sum = area.Attributes["Sum"];
-            while (sum.GetValue().Value is double == false && sw.Elapsed < TimeSpan.FromSeconds(60))
+            while (Convert.ToDouble(sum.GetValue().Value) == 0 && sw.Elapsed < TimeSpan.FromSeconds(60))
             {
                 Thread.Sleep(200);
                 db.Refresh();

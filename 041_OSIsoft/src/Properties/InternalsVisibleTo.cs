@@ -1,4 +1,4 @@
 using System.Runtime.CompilerServices;
 
 // The SQC rule (037) builds its editor on this assembly's analytics view models (ANVariableViewModel...).
-[assembly: InternalsVisibleTo("OSIsoft.AF.Analysis.AnalysisRule.SQC")]
+[assembly: InternalsVisibleTo("OSIsoft.AF.Analysis.AnalysisRule.SQC, PublicKey=002400000480000094000000060200000024000052534131000400000100010053417db1bfca4fd6df2d6976a9da42d8451d08855dd244d0098cf9d3886c72241b14c54d84f50a1bfb1debc73ddc7fe1283ecffe4efddefe23ecda5b993a7aa84e3a3e7f4302ced9dc49f3478127560589a7dd7f7f867e42ce4c0d5020a2b69c1cd3825ad62193335ef041be9e0e75c8d70ed409c88769e6e089a0f0e1d97799")]

@@ -12,7 +12,7 @@ namespace OSIsoft.AN.UI
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
     using System.Windows;
-    using static OSIsoft.AN.Constants;
+    using OSIsoft.AN.Constants;
     using Media = System.Windows.Media;
 
     /// <summary>
@@ -666,7 +666,7 @@ namespace OSIsoft.AN.UI
                 // that follow rebuild it lazily against the changed configuration instead of
                 // reading stale validation results.
                 this.ClearValidationResult();
-                if (afEvent.Action == AFChangeAction.Modify)
+                if (afEvent.Action == AFChangeAction.Change)
                 {
                     // A modify refreshes every property but skips the server round trip, because
                     // the change event already reflects the local object's state.
@@ -685,7 +685,7 @@ namespace OSIsoft.AN.UI
                     this.OnPropertyChanged(nameof(this.IsDeleted));
                 }
 
-                if (afEvent.Identity == AFIdentity.AnalysisTimeRule)
+                if (afEvent.Identity == AFIdentity.TimeRule)
                 {
                     this.OnPropertyChanged(nameof(this.ScheduleString));
                     this.OnPropertyChanged(nameof(this.TimeRule));

@@ -108,7 +108,7 @@ namespace OSIsoft.AN.UI
                 ANProgressReportTemplate reportTemplate = new ANProgressReportTemplate(operation, id, submitTime, UserName);
                 // The first report is shown before the possibly slow search-result load so the
                 // user sees progress at 0 percent and can cancel.
-                _operationStatuses.Update(new ANProgressReport(reportTemplate, progressPercent: 0.0, isCancellable: true));
+                _operationStatuses.Update(new ANProgressReport(reportTemplate, 0.0));
                 
                 try
                 {

@@ -336,7 +336,7 @@ namespace OSIsoft.AN.UI
                 // Only analyses without a notification and not of the model type are wrapped.
                 // Change IDs for excluded analyses are still consumed and cleared below, so they
                 // will not be reported again.
-                List<AFAnalysis> analyses = AFAnalysis.LoadAnalyses(AFObject.PISystem, analysesChanges.Select(s => s.ID).ToArray()).Where(a => !a.HasNotification && !(a is AFModelAnalysis)).ToList();
+                List<AFAnalysis> analyses = AFAnalysis.LoadAnalyses(AFObject.PISystem, analysesChanges.Select(s => s.ID).ToArray(), null).Where(a => !a.HasNotification && !(a is AFModelAnalysis)).ToList();
                 analysesViewModel.AddRange(analyses.Select(x => new ANAnalysisViewable(this, x)));
 
                 token.ThrowIfCancellationRequested();

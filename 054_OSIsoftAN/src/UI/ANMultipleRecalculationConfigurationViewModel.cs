@@ -126,7 +126,7 @@ namespace OSIsoft.AN.UI
                     _loadingCirclesViewModel.StopSpin();
                     _endTimeOption = value;
 
-                    if (_endTimeOption == EndTimeOption.None)
+                    if (_endTimeOption == EndTimeOption.ArchiveData)
                     {
                         OnPropertyChanged(nameof(EndTimeOption));
                         // Clearing the end time through its setter also reruns
@@ -989,7 +989,7 @@ namespace OSIsoft.AN.UI
                         if (StartTime.DateTime != null)
                         {
                             // First case is for backfilling on older servers (3.4.8 or newer).
-                            if (IsClientSideValidationRequired || EndTimeOption == EndTimeOption.None)
+                            if (IsClientSideValidationRequired || EndTimeOption == EndTimeOption.ArchiveData)
                             {
                                 IList<IANAnalysisViewable> analysesList = null;
                                 if (IsSelectAllOptionEnabled)
@@ -1022,7 +1022,7 @@ namespace OSIsoft.AN.UI
             if (analyses != null && analyses.Count > 0)
             {
                 DateTime startTime = StartTime.DateTime.Value.ToUniversalTime();
-                if ( EndTimeOption == EndTimeOption.None )
+                if ( EndTimeOption == EndTimeOption.ArchiveData )
                 {
                     _loadingCirclesViewModel.StartSpin();
                     _recalculationServant.GetRecalculationSetListWithValidationAsync(analyses, startTime);

@@ -38,7 +38,7 @@ namespace OSIsoft.AN.UI
             // ArgumentNullException rather than a null dereference.
             Validate.NotNull(analysis, nameof(analysis));
             _analysisVerifier = new ANStateAnalysisVerifier(analysis);
-            this.Target = analysis.Target;
+            this.Target = analysis.Target as AFObject;
             this.ID = analysis.ID;
             this.Name = analysis.GetPath();
             // Preview has no persisted start time, so the construction moment is used for both
@@ -242,7 +242,7 @@ namespace OSIsoft.AN.UI
             AFTime? outputTime;
             // Output time is evaluated after Run because it may depend on the state the rule just
             // produced.
-            ANExceptionWrapper outputTimeError = _analysisVerifier.TryEvaluateOutputTime(time, out outputTime, _analysisState);
+            Exception outputTimeError = _analysisVerifier.TryEvaluateOutputTime(time, out outputTime, _analysisState);
             //Set to MinValue to avoid error during preview for Event Frames
             if (outputTimeError != null)
             {

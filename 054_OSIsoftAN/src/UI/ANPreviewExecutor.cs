@@ -116,9 +116,9 @@ namespace OSIsoft.AN.UI
 
         protected override void OnEvaluationCompleted(ANExecutionProgressStatus completionStatus)
         {
-            // Any completion status other than EvaluationCompleted is shown to the user as
+            // Any completion status other than Completed is shown to the user as
             // Cancelled.
-            ANPreviewProgressStatus previewStatus = completionStatus == ANExecutionProgressStatus.EvaluationCompleted ? ANPreviewProgressStatus.Completed : ANPreviewProgressStatus.Cancelled;
+            ANPreviewProgressStatus previewStatus = completionStatus == ANExecutionProgressStatus.Completed ? ANPreviewProgressStatus.Completed : ANPreviewProgressStatus.Cancelled;
             ReportProgress(previewStatus);
         }
 
@@ -139,7 +139,7 @@ namespace OSIsoft.AN.UI
             {
                 // All verifier errors are folded into one trace string, and the data cache is
                 // never initialized in this case.
-                Error = new ANExceptionWrapper(new AFAnalysisException(CalculationErrorSupport.BuildTraceString(errors)));
+                Error = new ANExceptionWrapper(new AFAnalysisException(CalculationErrorSupport.BuildTraceString(errors, null)));
                 return;
             }
             // The cache must exist before the runtime state is built, because it is passed in as

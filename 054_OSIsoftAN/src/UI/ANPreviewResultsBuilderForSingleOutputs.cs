@@ -329,7 +329,7 @@ namespace OSIsoft.AN.UI
                         {
                             afValue = afData.InterpolatedValue(time, null);
                         }
-                        else if ((attribute.SupportedMethods & AFAttributeMethods.GetValue) != 0)
+                        else if ((attribute.SupportedMethods & AFDataReferenceMethod.GetValue) != 0)
                         {
                             afValue = afData.Attribute.GetValue(time);
                         }

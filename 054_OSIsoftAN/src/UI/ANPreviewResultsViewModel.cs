@@ -417,7 +417,7 @@ namespace OSIsoft.AN.UI
                     // Removes every character not allowed in file names; an empty result drops the
                     // trailing underscore too.
                     const string escapeInvalidCharacters = @"[{0}]"; // User may have invalid characters in Analysis name, need to strip.
-                    var fileNameRemoveInvalidChars = Path.GetInvalidFileNameChars();
+                    var fileNameRemoveInvalidChars = System.IO.Path.GetInvalidFileNameChars();
                     var unusedFileNameChars = Regex.Escape(new string(fileNameRemoveInvalidChars));
                     Regex r = new Regex(string.Format(escapeInvalidCharacters, unusedFileNameChars));
                     name = r.Replace(name, string.Empty);

@@ -5,7 +5,7 @@ using OSIsoft.PIDataServices.DataAccess;
 using OSIsoft.PISymbols.DataAccess;
 using OSIsoft.PISymbols.DataLibrary;
 using OSIsoft.PISymbols.Symbols;
-using OSIsoft.PISymbols.Symbols.Scale;
+using ScaleRange = OSIsoft.PISymbols.Symbols.Scale.ScaleRange;
 using OSIsoft.PISymbols.SymbolsLite;
 using OSIsoft.PISymbols.Utilities;
 using System;

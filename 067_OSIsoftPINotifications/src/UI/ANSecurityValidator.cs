@@ -50,21 +50,21 @@ namespace OSIsoft.PINotifications.UI
             // is read from it without a null check.
             var database = AFHelper.GetDatabase(afObject);
 
-            return CreateWriteAccessValidationResult(database, LocalizedResources.N_Categories, AFSecurityItem.ENCategory);
+            return CreateWriteAccessValidationResult(database, LocalizedResources.N_Categories, AFSecurityItem.Category);
         }
 
         public ANValidationResult CanWriteNotificationRules(object afObject)
         {
             var database = AFHelper.GetDatabase(afObject);
 
-            return CreateWriteAccessValidationResult(database, LocalizedResources.N_NotificationRules, AFSecurityItem.ENNotificationRule);
+            return CreateWriteAccessValidationResult(database, LocalizedResources.N_NotificationRules, AFSecurityItem.NotificationRule);
         }
 
         public ANValidationResult CanWriteNotificationRuleTemplates(object afObject)
         {
             var database = AFHelper.GetDatabase(afObject);
 
-            return CreateWriteAccessValidationResult(database, LocalizedResources.N_NotificationRuleTemplates, AFSecurityItem.ENNotificationRuleTemplate);
+            return CreateWriteAccessValidationResult(database, LocalizedResources.N_NotificationRuleTemplates, AFSecurityItem.NotificationRuleTemplate);
         }
 
         public ANValidationResult CanEditDatabaseObject<T>(T afObject) where T : AFObject, IAFTransactable, IAFNamedObject

@@ -1,4 +1,3 @@
-using OSIsoft.AF.UI.Serializer;
 using System;
 using System.ComponentModel;
 using System.IO;

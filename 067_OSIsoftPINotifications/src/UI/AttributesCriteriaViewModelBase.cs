@@ -1,6 +1,5 @@
 using OSIsoft.PINotifications.UI;
 using OSIsoft.PINotifications.UI.Library;
-using OSIsoft.PINotifications.UI.Library.Behaviors;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

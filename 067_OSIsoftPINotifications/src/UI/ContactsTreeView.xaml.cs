@@ -1,6 +1,4 @@
 using OSIsoft.AF.Notification;
-using OSIsoft.PINotifications.Formatting.MicroFormatting;
-using OSIsoft.PINotifications.UI.TemplateGeneration;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -105,7 +105,7 @@ namespace OSIsoft.PINotifications.UI
                 if (_escalationTeamsFolder == null)
                 {
                     var escalationTeams = new ObservableCollection<ITreeNodeViewModel>(NotificationContactTemplates
-                        .Where(nct => nct.ContactType == AFNotificationContactType.EscalationTeam)
+                        .Where(nct => nct.ContactType == AFNotificationContactType.Escalation)
                         .Select(nct => new NotificationContactTemplateViewModel(nct, _pseContext))
                         );
                     _escalationTeamsFolder = new FolderViewModel()
@@ -201,7 +201,7 @@ namespace OSIsoft.PINotifications.UI
             var eventArgs = e as AFChangedEventArgs;
             // Only Modify actions are handled, so added or deleted templates leave the tree
             // unchanged. Every event reports itself handled, whatever it contains.
-            if (eventArgs != null && eventArgs.Action == AFChangeAction.Modify)
+            if (eventArgs != null && eventArgs.Action == AFChangeAction.Change)
             {
                 var modifiedObject = eventArgs.FindObject(sender) as AFNotificationContactTemplate;
                 if (modifiedObject != null)

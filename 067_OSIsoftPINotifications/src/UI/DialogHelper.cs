@@ -6,7 +6,6 @@ using System.Windows.Interop;
 using OSIsoft.AF;
 using OSIsoft.AF.EventFrame;
 using OSIsoft.AF.UI;
-using OSIsoft.PINotifications.UI.ViewModels.Formatting;
 
 namespace OSIsoft.PINotifications.UI
 {

@@ -10,6 +10,7 @@ using System.Text;
 using System.Windows.Controls;
 using System.Windows.Input;
 using OSIsoft.AN.UI.WPF;
+using OSIsoft.AN.Constant;
 
 namespace OSIsoft.PINotifications.UI
 {

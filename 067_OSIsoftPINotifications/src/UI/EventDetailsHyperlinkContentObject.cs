@@ -28,7 +28,7 @@ namespace OSIsoft.PINotifications.UI
             {
                 // The content type is fixed, so this object always refers to the event details
                 // hyperlink, whatever name is set.
-                return Internal.Legacy.NotificationContent.EventDetailsHyperlinkContentGuid;
+                return OSIsoft.AN.Constant.NotificationContent.EventDetailsHyperlinkContentGuid;
             }
         }
 

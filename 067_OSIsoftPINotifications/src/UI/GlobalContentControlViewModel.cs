@@ -10,7 +10,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using OSIsoft.PINotifications.UI.Library;
-using OSIsoft.PINotifications.UI.Library.Behaviors;
 using OSIsoft.AN.UI.WPF;
 
 namespace OSIsoft.PINotifications.UI

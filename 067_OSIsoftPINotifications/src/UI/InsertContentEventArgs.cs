@@ -1,4 +1,3 @@
-using OSIsoft.PINotifications.UI.ViewModels.Formatting;
 using System;
 
 namespace OSIsoft.PINotifications.UI

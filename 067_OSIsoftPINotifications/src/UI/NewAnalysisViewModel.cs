@@ -31,7 +31,7 @@ namespace OSIsoft.PINotifications.UI
             get
             {
                 // Every type other than EventFrame maps to the SQC analysis rule.
-                return Type == AnalysisType.EventFrame ? AnalysisRuleIDs.EventFrame : AnalysisRuleIDs.AnalysisSQC;
+                return Type == AnalysisType.EventFrameGeneration ? AnalysisRuleIDs.EventFrame : AnalysisRuleIDs.AnalysisSQC;
             }
         }
     }

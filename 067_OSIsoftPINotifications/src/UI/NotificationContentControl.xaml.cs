@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using dt = OSIsoft.PINotifications.DuckTypes;
-using f = OSIsoft.PINotifications.Formatting.New;
 
 namespace OSIsoft.PINotifications.UI
 {

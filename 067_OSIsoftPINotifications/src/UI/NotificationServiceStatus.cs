@@ -1,6 +1,5 @@
 using NLog;
 using OSIsoft.PINotifications.Client;
-using OSIsoft.PINotifications.DuckTypes.Utilities;
 using OSIsoft.PINotifications.WCF;
 using System;
 using System.Collections.Generic;

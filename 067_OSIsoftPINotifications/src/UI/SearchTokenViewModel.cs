@@ -18,8 +18,8 @@ namespace OSIsoft.PINotifications.UI
         private List<AFSearchFilter> _orderedSupportedFilters = new List<AFSearchFilter> { AFSearchFilter.Name, 
                                                                                    AFSearchFilter.Template,
                                                                                    AFSearchFilter.Category,
-                                                                                   AFSearchFilter.AnalysisRule,
-                                                                                   AFSearchFilter.AnalysisRulePlugIn }; //should not show anything else than this 5 criteria
+                                                                                   AFSearchFilter.Analysis,
+                                                                                   AFSearchFilter.PlugIn }; //should not show anything else than this 5 criteria
         /// <summary>
         /// Constructs a new search token view model from a search filter token and sets isOnTemplate
         /// </summary>
@@ -60,10 +60,10 @@ namespace OSIsoft.PINotifications.UI
                             case AFSearchFilter.Template:
                             case AFSearchFilter.Category:
                                 return AFHelper.GetEnumTypeString(_token.Filter);
-                            case AFSearchFilter.AnalysisRule:
+                            case AFSearchFilter.Analysis:
                                 return (_isOnTemplate) ? LocalizedResources.N_AnalysisTemplate : LocalizedResources.N_Analysis;
                             default:
-                                // AnalysisRulePlugIn is in the ordered list but has no display
+                                // PlugIn is in the ordered list but has no display
                                 // name here, so reading DisplayName for it throws.
                                 throw new NotSupportedException();
                         }

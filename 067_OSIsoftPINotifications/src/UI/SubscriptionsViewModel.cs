@@ -1,6 +1,5 @@
 using NLog.Fluent;
 using OSIsoft.AF.Notification;
-using OSIsoft.PINotifications.UI.LibraryComponent.SubscriptionsUC;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -10,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Input;
 using OSIsoft.AN.UI.WPF;
+using OSIsoft.AN;
 
 namespace OSIsoft.PINotifications.UI
 {
@@ -52,11 +52,11 @@ namespace OSIsoft.PINotifications.UI
             // Unsubscribe is only enabled for a top-level subscriber node; the command
             // re-validates whenever SelectedNotificationRuleSubscriber changes.
             this.DeleteSubscriptionCommand = new ANCommand(
-                caption: LocalizedResources.N_Unsubscribe,
-                commandAction: (unused) => { RemoveSelectedSubscription(); },
-                validateAction: (unused) => { return SelectedNotificationRuleSubscriber != null && (SelectedNotificationRuleSubscriber as NotificationSubscriberItemViewModel).IsTopLevel ? NewValidationResult() : ANCommand.InvalidResult; },
-                notifyPropertyChanged: this,
-                watchedPropertyNames: new string[] { nameof(this.SelectedNotificationRuleSubscriber) });
+                displayName: LocalizedResources.N_Unsubscribe,
+                executionAction: (unused) => { RemoveSelectedSubscription(); },
+                canExecute: (unused) => { return SelectedNotificationRuleSubscriber != null && (SelectedNotificationRuleSubscriber as NotificationSubscriberItemViewModel).IsTopLevel ? NewValidationResult() : ANCommand.InvalidResult; },
+                objectToObserve: this,
+                propertiesToUpdateOn: new string[] { nameof(this.SelectedNotificationRuleSubscriber) });
 
             // Editing is only raised when the rule has a message view model; the event carries the
             // owning rule ID so the listener can match it to this rule.

@@ -1,6 +1,5 @@
 using OSIsoft.AF.Notification;
 using OSIsoft.AN;
-using OSIsoft.PINotifications.UI.LibraryComponent.DefinitionsUC;
 using System;
 
 namespace OSIsoft.PINotifications.UI
