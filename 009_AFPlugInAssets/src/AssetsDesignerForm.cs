@@ -1655,7 +1655,7 @@ namespace AFPlugInAssets
                 {
                     this.afBrowser.Focus();
                     if (this.afBrowser.AFSelection is AFAnalysisTemplates || this.afBrowser.AFSelection is AFAnalysisTemplate || this.afBrowser.AFSelection is AFNamedCollectionList<AFAnalysisTemplate>)
-                        this.afBrowser.MenuSelect(AFMenu.MenuCommand.AnalysisTemplatesOpenWizard);
+                        this.afBrowser.MenuSelect(AFMenu.MenuCommand.NewAnalysisTemplate);
                     else
                         this.afBrowser.MenuSelect(AFMenu.MenuCommand.NewElementTemplate);
                 }

@@ -711,7 +711,7 @@ namespace AFPlugInUOM
 
         private void menuItemUOMAuditTrailEvents_Click(object sender, EventArgs e)
         {
-            AFOperations.PerformCommand(HostForm, OSIsoft.AF.UI.AFMenu.MenuCommand.ManageUOMDatabaseAuditTrail, plugin.UomDatabase, null,
+            AFOperations.PerformCommand(HostForm, OSIsoft.AF.UI.AFMenu.MenuCommand.AuditTrailEvents, plugin.UomDatabase, null,
                 "", false);
         }
 

@@ -5945,9 +5945,7 @@ namespace OSIsoft.AF.UI
             Pending = 413,
             PermissionsEditor = 414,
             ElementsOpenConfigForReferenceList = 415,
-            AnalysisTemplatesOpenWizard = 416,
             CancelDragDrop = 417,
-            ManageUOMDatabaseAuditTrail = 418,
         }
 
         #endregion Enumerations

@@ -14,8 +14,6 @@ namespace AFServerStandIn
         public dcEventFrame GetEventFrame(out dcObjectIdentity[] checkedOutObjects, out dcServerError err, int clientVersion, dcObjectIdentity objectID, bool checkOut, string machineName)
         {
             dcEventFrame eventFrame = GetOne<dcEventFrame>(out err, dcTopObjects.EventFrame, objectID, checkOut, machineName);
-            if (eventFrame != null)
-                eventFrame.Header.HasChildElements = eventFrame.ReferencedElements != null && eventFrame.ReferencedElements.Length > 0;
             checkedOutObjects = checkOut && eventFrame != null
                 ? new[] { new dcObjectIdentity(eventFrame.Header.DatabaseID, dcTopObjects.EventFrame, eventFrame.Header.ID, eventFrame.Header.Name) }
                 : new dcObjectIdentity[0];
@@ -24,10 +22,7 @@ namespace AFServerStandIn
 
         public dcEventFrame[] GetEventFrames(out dcServerError err, int clientVersion, dcObjectIdentity[] objectIDs, bool checkOut, string machineName)
         {
-            dcEventFrame[] eventFrames = GetMany<dcEventFrame>(out err, dcTopObjects.EventFrame, objectIDs, checkOut, machineName);
-            foreach (dcEventFrame eventFrame in eventFrames ?? new dcEventFrame[0])
-                eventFrame.Header.HasChildElements = eventFrame.ReferencedElements != null && eventFrame.ReferencedElements.Length > 0;
-            return eventFrames;
+            return GetMany<dcEventFrame>(out err, dcTopObjects.EventFrame, objectIDs, checkOut, machineName);
         }
 
         public dcEventFrameHeader[] GetEventFrameHeaders(out dcServerError err, int clientVersion, dcObjectIdentity[] objectIDs)

@@ -160,12 +160,18 @@ namespace AFServerStandIn
 
         public int GetACL(out string SD, out long SDID, out dcServerError err, int clientVersion, dcObjectIdentity objectID, byte securityItem)
         {
+            return ReadDescriptor(out SD, out SDID, out err, objectID, securityItem, (data, acl) => acl);
+        }
+
+        /// <summary>The object's security item's descriptor, in the form the conversion gives it.</summary>
+        private int ReadDescriptor(out string SD, out long SDID, out dcServerError err, dcObjectIdentity objectID, byte securityItem, Func<StoreData, string, string> form)
+        {
             string sd = null;
             long id = 0;
             int rights = Run(out err, false, (data, reply) =>
             {
                 id = DescriptorOf(data, objectID, securityItem);
-                sd = data.SecurityDescriptors.First(d => d.ID == id).SecurityDescriptor;
+                sd = form(data, data.SecurityDescriptors.First(d => d.ID == id).SecurityDescriptor);
                 return AllRights;
             });
             SD = sd;
@@ -182,17 +188,7 @@ namespace AFServerStandIn
         /// <summary>The descriptor in SDDL form.</summary>
         public int GetSD2(out string SD, out long SDID, out dcServerError err, int clientVersion, dcObjectIdentity objectID, byte securityItem)
         {
-            string sd = null;
-            long id = 0;
-            int rights = Run(out err, false, (data, reply) =>
-            {
-                id = DescriptorOf(data, objectID, securityItem);
-                sd = SddlOf(data, data.SecurityDescriptors.First(d => d.ID == id).SecurityDescriptor);
-                return AllRights;
-            });
-            SD = sd;
-            SDID = id;
-            return rights;
+            return ReadDescriptor(out SD, out SDID, out err, objectID, securityItem, SddlOf);
         }
 
         /// <summary>Gives the object's security item (0: the object itself) a descriptor (a security string or

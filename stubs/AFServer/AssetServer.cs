@@ -223,11 +223,14 @@ namespace AFServerStandIn
         }
 
         /// <summary>A copy of the object for the caller, its header stamped with the server's fields:
-        /// check-out, revision, dates and rights.</summary>
+        /// check-out, revision, dates and rights; an event frame's header says whether it references elements.</summary>
         internal static T Present<T>(StoredObject o, object view, string machine) where T : class
         {
             object copy = DataCopy.Clone(view);
             Stamp(o, HeaderOf(copy), machine);
+            var eventFrame = copy as dcEventFrame;
+            if (eventFrame != null)
+                eventFrame.Header.HasChildElements = eventFrame.ReferencedElements != null && eventFrame.ReferencedElements.Length > 0;
             return copy as T;
         }
 

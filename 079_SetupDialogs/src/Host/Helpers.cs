@@ -6,7 +6,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Management;
+using System.Runtime.InteropServices;
 using System.ServiceProcess;
+using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
@@ -79,10 +81,23 @@ namespace SetupDialogs
             return true;
         }
 
-        /// <summary>The full form of the path (without a trailing separator).</summary>
+        [DllImport("kernel32.dll", EntryPoint = "GetLongPathNameW", CharSet = CharSet.Unicode, SetLastError = true)]
+        private static extern uint NativeGetLongPathName(string shortPath, StringBuilder longPath, uint bufferLength);
+
+        /// <summary>The full form of the path, 8.3 short names expanded where the file exists (without a trailing separator).</summary>
         public static string GetLongPathName(string path)
         {
-            return Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            string fullPath = Path.GetFullPath(path);
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            {
+                var longPath = new StringBuilder(32767);
+                uint length = NativeGetLongPathName(fullPath, longPath, (uint)longPath.Capacity);
+                if (length > 0 && length < longPath.Capacity)
+                {
+                    fullPath = longPath.ToString();
+                }
+            }
+            return fullPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
         }
 
         public static bool ArePathsIdentical(string path1, string path2)
