@@ -59,13 +59,17 @@ namespace OSIsoft.PI.Net
 		}
 
 		/// <summary>
-		/// Gets the id of the message you are logging
+		/// Gets or sets the id of the message you are logging
 		/// </summary>
 		public int? ID
 		{
 			get
 			{
 				return _id;
+			}
+			set
+			{
+				_id = value;
 			}
 		}
 
@@ -86,7 +90,7 @@ namespace OSIsoft.PI.Net
 		}
 
 		/// <summary>
-		/// Gets the message logged
+		/// Gets or sets the message logged
 		/// </summary>
 		public String Message
 		{
@@ -94,16 +98,24 @@ namespace OSIsoft.PI.Net
 			{
 				return _message;
 			}
+			set
+			{
+				_message = value;
+			}
 		}
 
 		/// <summary>
-		/// Gets the name of the program that logged the message
+		/// Gets or sets the name of the program that logged the message
 		/// </summary>
 		public String ProgramName
 		{
 			get
 			{
 				return _progName;
+			}
+			set
+			{
+				_progName = value;
 			}
 		}
 
@@ -187,13 +199,17 @@ namespace OSIsoft.PI.Net
 		}
 
 		/// <summary>
-		/// Gets the process id that logged the message
+		/// Gets or sets the process id that logged the message
 		/// </summary>
 		public Nullable<UInt32> ProcessID
 		{
 			get
 			{
 				return _pid;
+			}
+			set
+			{
+				_pid = value;
 			}
 		}
 
@@ -214,7 +230,7 @@ namespace OSIsoft.PI.Net
 		}
 
 		/// <summary>
-		/// Gets the host of the process that logged the message
+		/// Gets or sets the host of the process that logged the message
 		/// </summary>
 		public String ProcessHost
 		{
@@ -222,10 +238,14 @@ namespace OSIsoft.PI.Net
 			{
 				return _processHost;
 			}
+			set
+			{
+				_processHost = value;
+			}
 		}
 
 		/// <summary>
-		/// Gets the operating system user id associated with the process that logged the message
+		/// Gets or sets the operating system user id associated with the process that logged the message
 		/// </summary>
 		public String ProcessOSUser
 		{
@@ -233,16 +253,24 @@ namespace OSIsoft.PI.Net
 			{
 				return _processOSUser;
 			}
+			set
+			{
+				_processOSUser = value;
+			}
 		}
 
 		/// <summary>
-		/// Gets the PI user id associated with the process that logged the message
+		/// Gets or sets the PI user id associated with the process that logged the message
 		/// </summary>
 		public String ProcessPIUser
 		{
 			get
 			{
 				return _processPIUser;
+			}
+			set
+			{
+				_processPIUser = value;
 			}
 		}
 

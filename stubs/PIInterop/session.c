@@ -3,7 +3,10 @@
  * PIInterop.h): the session manager, credentials and login, the server schema (ID, version,
  * collective members), I/O blocks, time and time-zone queries and the small request packages.
  * A session is opened with the store of the named server on this machine (store.c); nothing goes
- * over the network.
+ * over the network. A server answers only at the hosts it is set to serve: $PIINTEROP_SERVERS lists
+ * their names (separated by commas or spaces; empty: no server runs); unset, one server runs on this
+ * machine and answers at every name that resolves to it. Any other host gets "no connection", as
+ * when nothing listens there.
  */
 #include "PIInterop.h"
 #include <stdlib.h>
@@ -13,6 +16,11 @@
 #include <unistd.h>
 #include <pwd.h>
 #include <pthread.h>
+#include <strings.h>
+#include <netdb.h>
+#include <ifaddrs.h>
+#include <netinet/in.h>
+#include <sys/socket.h>
 
 /* the server version reported: below 3.4.390.16, so 060 keeps the bulk entry points off */
 #define SERVER_VERSION "3.4.385.77"
@@ -178,6 +186,53 @@ static vtab *make_schema(const char *server, int port)
     return schema;
 }
 
+/* whether an address is one of this machine's: a loopback address or one of its interfaces' */
+static int local_address(const struct sockaddr *a, struct ifaddrs *ifs)
+{
+    if (a->sa_family == AF_INET) {
+        const struct in_addr *v4 = &((const struct sockaddr_in *)a)->sin_addr;
+        if ((ntohl(v4->s_addr) >> IN_CLASSA_NSHIFT) == IN_LOOPBACKNET) return 1;
+        for (struct ifaddrs *i = ifs; i; i = i->ifa_next)
+            if (i->ifa_addr && i->ifa_addr->sa_family == AF_INET &&
+                ((struct sockaddr_in *)i->ifa_addr)->sin_addr.s_addr == v4->s_addr) return 1;
+    } else if (a->sa_family == AF_INET6) {
+        const struct in6_addr *v6 = &((const struct sockaddr_in6 *)a)->sin6_addr;
+        if (IN6_IS_ADDR_LOOPBACK(v6)) return 1;
+        for (struct ifaddrs *i = ifs; i; i = i->ifa_next)
+            if (i->ifa_addr && i->ifa_addr->sa_family == AF_INET6 &&
+                memcmp(&((struct sockaddr_in6 *)i->ifa_addr)->sin6_addr, v6, sizeof *v6) == 0) return 1;
+    }
+    return 0;
+}
+
+/* whether a server answers at this host name (see the top of this file) */
+static int host_served(const char *name)
+{
+    const char *list = getenv("PIINTEROP_SERVERS");
+    if (list) {
+        size_t n = strlen(name);
+        for (const char *p = list; *p; ) {
+            size_t len = strcspn(p, ", \t");
+            if (len == n && n && strncasecmp(p, name, n) == 0) return 1;
+            p += len;
+            p += strspn(p, ", \t");
+        }
+        return 0;
+    }
+    char host[256] = { 0 };
+    if (gethostname(host, sizeof host - 1) == 0 && strcasecmp(host, name) == 0) return 1;
+    struct addrinfo hints = { 0 }, *res = NULL;
+    hints.ai_socktype = SOCK_STREAM;
+    if (!*name || getaddrinfo(name, NULL, &hints, &res) != 0) return 0;
+    struct ifaddrs *ifs = NULL;
+    if (getifaddrs(&ifs) != 0) ifs = NULL;
+    int local = 0;
+    for (struct addrinfo *r = res; r && !local; r = r->ai_next) local = local_address(r->ai_addr, ifs);
+    if (ifs) freeifaddrs(ifs);
+    freeaddrinfo(res);
+    return local;
+}
+
 API int SessionManager_CreateSession(manager *m, const char *server, int n, int port, cred *c, int tid, int timeout,
                                      protores **results, int *sessionId, int *contextId, int *isProtected,
                                      int **userToken, void **identities, void **principal, int *authType,
@@ -189,6 +244,10 @@ API int SessionManager_CreateSession(manager *m, const char *server, int n, int 
     *results = pr;
     *sessionId = 0; *contextId = 0; *isProtected = 0; *userToken = NULL; *identities = NULL; *principal = NULL;
     *authType = 0; *schema = NULL; *isPre375 = 0;
+    if (!host_served(name)) {
+        free(name);
+        return ST_NOCONNECTION;
+    }
 
     pthread_mutex_lock(&sess_mutex);
     store_set_server(name);
