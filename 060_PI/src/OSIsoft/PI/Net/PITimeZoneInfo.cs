@@ -4,42 +4,25 @@ using OSIsoft.PI.Net.UnsafeNativeMethods;
 namespace OSIsoft.PI.Net
 {
     /// <summary>
-    /// A server's time zone: its names, its offset and its daylight saving change rules.
-    /// </summary>
-    internal interface ITimeZoneInfo : IDisposable
-    {
-        string ZoneName { get; }
-        string StandardTimeName { get; }
-        string DaylightSavingTimeName { get; }
-
-        /// <summary>
-        /// The offset of standard time, positive west of UTC (the server's sign convention).
-        /// </summary>
-        TimeSpan DifferenceFromUtc { get; }
-
-        ushort RuleCount { get; }
-
-        PITimeZoneRule GetRuleAt(ushort index);
-    }
-
-    /// <summary>
     /// One daylight saving change of a time zone, in force from <see cref="StartYear"/> to
     /// <see cref="EndYear"/>. Week 1 to 5 (5 = last) with Day 1 to 7 (Sunday to Saturday) gives a
-    /// floating date; week 0 gives the fixed Day of the Month.
+    /// floating date; week 0 gives the fixed Day of the Month. It holds no native handle.
     /// </summary>
-    internal sealed class PITimeZoneRule
+    internal sealed class PITimeZoneRule : ITimeChangeRule
     {
-        public int StartYear { get; set; }
-        public int EndYear { get; set; }
-        public int Month { get; set; }
-        public int Week { get; set; }
-        public int Day { get; set; }
+        public short StartYear { get; set; }
+        public short EndYear { get; set; }
+        public short Month { get; set; }
+        public short Week { get; set; }
+        public short Day { get; set; }
         public TimeSpan TimeOfChange { get; set; }
 
         /// <summary>
         /// Negative when the clocks go forward (the server's sign convention).
         /// </summary>
         public TimeSpan DifferenceFromStandardTime { get; set; }
+
+        public void Dispose() { }
     }
 
     /// <summary>
@@ -53,6 +36,7 @@ namespace OSIsoft.PI.Net
             PItzinfo.GetDetails(pointer, out ushort ruleCount, out int isJanStdTime, out IntPtr zoneName,
                 out IntPtr stdTimeName, out IntPtr dstName, out int timeZoneOffset);
             RuleCount = ruleCount;
+            IsJanuaryStandard = isJanStdTime != 0;
             ZoneName = zoneName.AsString();
             StandardTimeName = stdTimeName.AsString();
             DaylightSavingTimeName = dstName.AsString();
@@ -73,8 +57,9 @@ namespace OSIsoft.PI.Net
         public string DaylightSavingTimeName { get; }
         public TimeSpan DifferenceFromUtc { get; }
         public ushort RuleCount { get; }
+        public bool IsJanuaryStandard { get; }
 
-        public PITimeZoneRule GetRuleAt(ushort index)
+        public ITimeChangeRule GetRuleAt(ushort index)
         {
             PIStatus.ThrowIfBad(PItzinfo.GetChangeRuleInfo(Pointer, index, out short startYear, out short endYear,
                 out short month, out short week, out short day, out short timeOfChange, out short difference));
