@@ -237,6 +237,11 @@ namespace AnalysisServiceStandIn
             {
                 job.Cancel();
             }
+            // The service stops once the running evaluations have ended.
+            foreach (var job in _jobs.Values)
+            {
+                job.Wait(TimeSpan.FromSeconds(30));
+            }
         }
 
         private string FieldOf(AFAnalysis analysis, string field)

@@ -15,7 +15,8 @@ public enum AFAnalysisInputType
     Data = 5,
     EventFrame = 6,
     /// <summary>
-    /// The input is the values of a list of attributes.
+    /// An attribute whose values the rule reads itself (over its input ranges): resolved and
+    /// handed over as <see cref="Data"/>, the attribute's AFData.
     /// </summary>
     Value = 8,
     /// <summary>

@@ -85,6 +85,7 @@ namespace OSIsoft.AF.Analysis
 							break;
 						}
 					case AFAnalysisInputType.Data:
+					case AFAnalysisInputType.Value:
 						{
                             var attribute = _stateObj.Configuration.ResolvedInputs[index].Attribute as AFAttribute;
 						    // Data inputs need a concrete AFAttribute; an attribute template gives
@@ -167,6 +168,7 @@ namespace OSIsoft.AF.Analysis
 						normalizedValue = (AFAttribute)value;
 						break;
 					case AFAnalysisInputType.Data:
+					case AFAnalysisInputType.Value:
 						normalizedValue = (AFData)value;
 						break;
 					case AFAnalysisInputType.MultipleValues:

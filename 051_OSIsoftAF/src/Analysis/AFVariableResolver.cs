@@ -72,6 +72,7 @@ namespace OSIsoft.AF.Analysis
                 case AFAnalysisInputType.SingleValue:
                 case AFAnalysisInputType.Attribute:
                 case AFAnalysisInputType.Data:
+                case AFAnalysisInputType.Value:
                     if (variableMapping == null) throw new ArgumentNullException(nameof(variableMapping));
 
                     // try to resolve by ID first
@@ -156,6 +157,7 @@ namespace OSIsoft.AF.Analysis
                 case AFAnalysisInputType.SingleValue:
                 case AFAnalysisInputType.Attribute:
                 case AFAnalysisInputType.Data:
+                case AFAnalysisInputType.Value:
                     return ValidateAttribute(mappedItem);
                 case AFAnalysisInputType.MultipleValues:
                     // A non-enumerable item becomes null through the 'as' cast, and non-attribute

@@ -1756,6 +1756,9 @@ namespace OSIsoft.AF
                 return item;
             }
 
+            // A filter is matched against every item, so the collection is loaded first, as
+            // enumerating it does.
+            LoadIfNeeded();
             IList<T> items = ToArray(true).Where(i => i != null && !i.IsDeleted).ToList();
             foreach (AFPathFilter filter in pathToken.Filters)
             {

@@ -646,6 +646,7 @@ namespace OSIsoft.AN.Analysis.Calculation
                             }
 
                         case AFAnalysisInputType.Data:
+                        case AFAnalysisInputType.Value:
                             {
                                 // Only DataAttribute inputs become DataInput, which hands over the
                                 // AFData rather than a value. All inputs use the TriggerTime
