@@ -233,7 +233,7 @@ namespace OSIsoft.AN.Client
                                       {
                                           if (authenticated.Result == true)
                                           {
-                                              serviceStatus.RequestUpdate();
+                                              serviceStatus.RequestUpdate(System.Threading.CancellationToken.None);
                                           }
                                           else
                                           {
@@ -320,7 +320,7 @@ namespace OSIsoft.AN.Client
         private void RefreshInternal(bool reloadExistingViewModel = false)
         {
             // look at the current target, determine whether we need a new ViewModel for database, to allow read and updates
-            var afDatabase = GetDatabase(AFObject);
+            var afDatabase = AFHelper.GetDatabase(AFObject);
             if (afDatabase != null)
             {
                 // The ID comparison keeps one service connection per database. With no database
@@ -416,7 +416,7 @@ namespace OSIsoft.AN.Client
             if (AnalysesForTargetViewModel != null)
             {
                 // update the view model to show all analyses that are on the target
-                AnalysesForTargetViewModel.AnalysesViewModel.Reload(forceRefresh: reloadExistingViewModel && (changedTarget == false));
+                AnalysesForTargetViewModel.AnalysesViewModel.Reload(getServerChanges: reloadExistingViewModel && (changedTarget == false));
 
                 // Views come from the database's cache, and the database is set on the view on
                 // every refresh.

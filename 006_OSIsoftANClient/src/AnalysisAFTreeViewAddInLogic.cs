@@ -64,13 +64,13 @@ namespace OSIsoft.AN.Client
 
             try
             {
-                if (afIdentity == AFIdentity.AnalysisCollection)
+                if (afIdentity == AFIdentity.Analyses)
                 {
-                    ToolStripMenuItem newMenuItem = menu.FindMenuItem(AFMenu.MenuCommand.kNewMenu);
+                    ToolStripMenuItem newMenuItem = menu.FindMenuItem(AFMenu.MenuCommand.New);
                     // Nothing is added when the host menu has no New submenu.
                     if (newMenuItem != null)
                     {
-                        createMenuItem = CreateMenuItem(LocalizedResources.N_NewAnalysis, AFImageList.AFImageMenu.Images[18], AFMenu.MenuCommand.kNewAnalysis);
+                        createMenuItem = CreateMenuItem(LocalizedResources.N_NewAnalysis, AFImageList.AFImageMenu.Images[18], AFMenu.MenuCommand.NewAnalysis);
                         newMenuItem.DropDownItems.Add(createMenuItem);
 
                         // The item is always added. When creation is not allowed it is disabled
@@ -79,16 +79,16 @@ namespace OSIsoft.AN.Client
                         createMenuItem.SetEnabledAndTooltip(result);
                     }
                 }
-                else if (afIdentity == AFIdentity.AnalysisTemplateCollection)
+                else if (afIdentity == AFIdentity.AnalysisTemplates)
                 {
-                    ToolStripMenuItem newMenuItem = menu.FindMenuItem(AFMenu.MenuCommand.kNewMenu);
+                    ToolStripMenuItem newMenuItem = menu.FindMenuItem(AFMenu.MenuCommand.New);
                     if (newMenuItem != null)
                     {
-                        createMenuItem = CreateMenuItem(LocalizedResources.N_NewAnalysisTemplate, AFImageList.AFImageMenu.Images[61], AFMenu.MenuCommand.kNewAnalysisTemplate);
+                        createMenuItem = CreateMenuItem(LocalizedResources.N_NewAnalysisTemplate, AFImageList.AFImageMenu.Images[61], AFMenu.MenuCommand.NewAnalysisTemplate);
 
                         // Placed after New Element Template when that item exists; otherwise
                         // appended at the end.
-                        if (!AFMenu.InsertTheMenuItemAfter(newMenuItem.DropDownItems, createMenuItem, AFMenu.MenuCommand.kNewElementTemplate))
+                        if (!AFMenu.InsertTheMenuItemAfter(newMenuItem.DropDownItems, createMenuItem, AFMenu.MenuCommand.NewElementTemplate))
                         {
                             newMenuItem.DropDownItems.Add(createMenuItem);
                         }
@@ -115,12 +115,12 @@ namespace OSIsoft.AN.Client
             }
 
             AFIdentity afIdentity = _objectIdentifier.GetIdentity(menu.AFObject);
-            if (afIdentity == AFIdentity.AnalysisCollection || afIdentity == AFIdentity.AnalysisTemplateCollection)
+            if (afIdentity == AFIdentity.Analyses || afIdentity == AFIdentity.AnalysisTemplates)
             {
                 // The command comes from MergeIndex, which CreateMenuItem sets. Other items carry
                 // their own values and fall through.
                 AFMenu.MenuCommand afMenuCommand = (AFMenu.MenuCommand)menuItemClickedArgs.ClickedItem.MergeIndex;
-                if (afMenuCommand == AFMenu.MenuCommand.kNewAnalysis || afMenuCommand == AFMenu.MenuCommand.kNewAnalysisTemplate)
+                if (afMenuCommand == AFMenu.MenuCommand.NewAnalysis || afMenuCommand == AFMenu.MenuCommand.NewAnalysisTemplate)
                 {
                     // Marked handled before navigation is checked, so the host never runs these
                     // commands itself, even when navigation is missing.
@@ -129,7 +129,7 @@ namespace OSIsoft.AN.Client
                     if (navigation != null)
                     {
                         // switch to Analysis tab first
-                        string tabName = (afMenuCommand == AFMenu.MenuCommand.kNewAnalysisTemplate) ? LocalizedResources.N_AnalysisTemplates : LocalizedResources.N_Analyses_String;
+                        string tabName = (afMenuCommand == AFMenu.MenuCommand.NewAnalysisTemplate) ? LocalizedResources.N_AnalysisTemplates : LocalizedResources.N_Analyses_String;
                         navigation.SetCurrentPlugInTab(tabName);
 
                         // try to create an analysis

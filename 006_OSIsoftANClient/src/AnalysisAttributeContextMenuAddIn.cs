@@ -107,7 +107,7 @@ namespace OSIsoft.AN.Client
             // time.
             var isoutputattributeOrTemplate = IsOutputAttributeOrTemplate(objType, menu.AFObject, out var owningAnalysisOrTemplate);
 
-            if (e.MenuAction == MenuEventEventArgs.MenuActionEventType.BuildingContextMenu)
+            if (e.MenuAction == MenuEventEventArgs.MenuActionEventType.Opening)
             {
                 if (isoutputattributeOrTemplate)
                 {
@@ -118,7 +118,7 @@ namespace OSIsoft.AN.Client
                     AddNewAnalysisItemToContextMenu(menu);
                 }
             }
-            else if (e.MenuAction == MenuEventEventArgs.MenuActionEventType.MenuItemSelected)
+            else if (e.MenuAction == MenuEventEventArgs.MenuActionEventType.MenuItemClicked)
             {
                 if (e.AFMenuEventArgs is MenuItemClickedEventArgs afmenuargs)
                 {
@@ -475,7 +475,7 @@ namespace OSIsoft.AN.Client
                 {
                     return false;
                 }
-                Dictionary<AFAttribute, AFAnalysis> dict = AFAnalysisRule.GetOutputsForAnalyses(elem.Analyses);
+                IDictionary<AFAttribute, AFAnalysis> dict = AFAnalysisRule.GetOutputsForAnalyses(elem.Analyses).Results;
                 // When the attribute is not an output, the lookup leaves aen null, so AFValid
                 // returns false.
                 dict.TryGetValue(attr, out var aen);
@@ -496,7 +496,7 @@ namespace OSIsoft.AN.Client
                 {
                     return false;
                 }
-                Dictionary<AFAttributeTemplate, AFAnalysisTemplate> dict = AFAnalysisRule.GetOutputsForAnalysisTemplates(temp.AnalysisTemplates);
+                IDictionary<AFAttributeTemplate, AFAnalysisTemplate> dict = AFAnalysisRule.GetOutputsForAnalysisTemplates(temp.AnalysisTemplates).Results;
                 dict.TryGetValue(attr, out var aen);
                 var ret = AFValid(aen);
                 owningAnalysisOrTemplate = aen;

@@ -311,6 +311,21 @@ namespace OSIsoft.AF.UI
             return server ?? string.Empty;
         }
 
+        /// <summary>
+        /// Saves the data archive server suggested for the output attributes of all analyses; with
+        /// <paramref name="createPIPoint"/> false no server is suggested.
+        /// </summary>
+        public static void SetAnalysisOutputAttributeSuggestion(string server, bool createPIPoint)
+        {
+            SaveRegistryString(kAnalysisOutputServer, kAnalysisOutputServer, createPIPoint ? server ?? string.Empty : string.Empty);
+        }
+
+        /// <summary>Whether the open key holds a value of that name.</summary>
+        public static bool RegistryValueExists(RegistryKey key, string name)
+        {
+            return key != null && key.GetValue(name) != null;
+        }
+
         #endregion
 
         #region sub keys and saved searches

@@ -38,6 +38,24 @@ namespace OSIsoft.AN
             return Add(AFSearchFilter.Analysis, analysis.ID.ToString());
         }
 
+        /// <summary>
+        /// Analyses made from the template (by its name); a null template finds analyses made from none.
+        /// </summary>
+        public AFSearchTokenBuilder AddAnalysisTemplateToken(AFAnalysisTemplate template)
+        {
+            return Add(AFSearchFilter.Template, template?.Name ?? string.Empty);
+        }
+
+        public AFSearchTokenBuilder AddCategoryNameToken(string categoryName)
+        {
+            return Add(AFSearchFilter.CategoryName, categoryName ?? string.Empty);
+        }
+
+        public AFSearchTokenBuilder AddCategoryToken(string category)
+        {
+            return Add(AFSearchFilter.Category, category ?? string.Empty);
+        }
+
         public AFSearchTokenBuilder AddSortFieldToken(AFSortField sortField)
         {
             return Add(AFSearchFilter.SortField, sortField.ToString());

@@ -28,6 +28,11 @@ namespace OSIsoft.AN
         /// <summary>
         /// An error raised by a console program; its raw message is kept.
         /// </summary>
-        ConsoleApp
+        ConsoleApp,
+
+        /// <summary>
+        /// Raised in the client itself, e.g. the management UI's preview.
+        /// </summary>
+        Client
     }
 }

@@ -8,7 +8,7 @@ namespace OSIsoft.AN
     /// </summary>
     internal static class ANEventHelper
     {
-        public static void Raise(EventHandler handler, object sender)
+        public static void Raise(this EventHandler handler, object sender)
         {
             handler?.Invoke(sender, EventArgs.Empty);
         }
@@ -16,6 +16,11 @@ namespace OSIsoft.AN
         public static void Raise<T>(EventHandler<T> handler, object sender, T args) where T : EventArgs
         {
             handler?.Invoke(sender, args);
+        }
+
+        public static void Raise(System.ComponentModel.PropertyChangedEventHandler handler, object sender, string propertyName)
+        {
+            handler?.Invoke(sender, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
         }
     }
 }

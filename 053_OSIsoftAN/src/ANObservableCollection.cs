@@ -1,9 +1,11 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace OSIsoft.AN
 {
@@ -64,6 +66,75 @@ namespace OSIsoft.AN
             OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
             OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+
+        /// <summary>
+        /// Property changes (Count, IsLoading) for callers that hold the collection by its own type.
+        /// </summary>
+        public new event PropertyChangedEventHandler PropertyChanged
+        {
+            add { base.PropertyChanged += value; }
+            remove { base.PropertyChanged -= value; }
+        }
+
+        /// <summary>
+        /// True while AddRangeAsync or ReplaceAsync is loading items.
+        /// </summary>
+        public bool IsLoading { get; private set; }
+
+        public T ItemAt(int index)
+        {
+            return this[index];
+        }
+
+        /// <summary>
+        /// Loads the items on a worker thread, then adds them on the caller's thread (its
+        /// synchronization context, if any) and runs completed.
+        /// </summary>
+        public void AddRangeAsync(Func<IEnumerable<T>> load, Action completed)
+        {
+            LoadAsync(load, completed, false);
+        }
+
+        /// <summary>
+        /// As AddRangeAsync, but the loaded items replace the current ones.
+        /// </summary>
+        public void ReplaceAsync(Func<IEnumerable<T>> load, Action completed)
+        {
+            LoadAsync(load, completed, true);
+        }
+
+        private void LoadAsync(Func<IEnumerable<T>> load, Action completed, bool replace)
+        {
+            var context = SynchronizationContext.Current;
+            SetIsLoading(true);
+            Task.Run(load).ContinueWith(task =>
+            {
+                SendOrPostCallback finish = _ =>
+                {
+                    SetIsLoading(false);
+                    if (replace)
+                    {
+                        Clear();
+                    }
+                    AddRange(task.Result);
+                    completed?.Invoke();
+                };
+                if (context != null)
+                {
+                    context.Post(finish, null);
+                }
+                else
+                {
+                    finish(null);
+                }
+            });
+        }
+
+        private void SetIsLoading(bool isLoading)
+        {
+            IsLoading = isLoading;
+            OnPropertyChanged(new PropertyChangedEventArgs(nameof(IsLoading)));
         }
 
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)

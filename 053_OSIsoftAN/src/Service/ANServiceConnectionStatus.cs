@@ -19,5 +19,10 @@ namespace OSIsoft.AN.Service
         /// The service is not connected.
         /// </summary>
         Disconnected,
+
+        /// <summary>
+        /// The connection was lost and is being tried again.
+        /// </summary>
+        IsRetrying,
     }
 }

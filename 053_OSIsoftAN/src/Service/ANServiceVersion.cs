@@ -55,5 +55,10 @@ namespace OSIsoft.AN.Service
         /// This version of an Analysis Engine Service represents Analysis 2018 SP3 behavior
         /// </summary>
         Analysis2018SP3,
+
+        /// <summary>
+        /// No service answered, so its version is not known (below every version; the management UI).
+        /// </summary>
+        Unavailable = -1,
     }
 }

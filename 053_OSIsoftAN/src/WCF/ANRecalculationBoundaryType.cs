@@ -27,5 +27,9 @@ namespace OSIsoft.AN.WCF
         /// Exclude start and end times from calculation
         /// </summary>
         ExcludeBoth,
+        /// <summary>
+        /// Evaluate every trigger in the range, boundaries included, without narrowing
+        /// </summary>
+        BruteForce,
     }
 }

@@ -29,5 +29,9 @@ namespace OSIsoft.AN.WCF
         /// Signifies that the user wants the recalculation to fill gaps for the output tag
         /// </summary>
         FillGapsForSingleScalarOutput = 4,
+        /// <summary>
+        /// Signifies that the service picks the mode (the client could not learn its version)
+        /// </summary>
+        Auto = 5,
     }
 }

@@ -49,5 +49,10 @@ namespace OSIsoft.AN.WCF
         /// Indicates that there were error(s) encountered when saving output
         /// </summary>
         Warning,
+
+        /// <summary>
+        /// A cancellation was asked for and the recalculation is stopping.
+        /// </summary>
+        Cancelling,
     }
 }

@@ -19,5 +19,9 @@ namespace OSIsoft.AN.WCF
         /// Users want to use the snapshot value timestamps to search backward in time from the starting time in the time ranges
         /// </summary>
         Backward,
+        /// <summary>
+        /// Users want the widest range the data of the inputs allows
+        /// </summary>
+        MaximalRange,
     }
 }

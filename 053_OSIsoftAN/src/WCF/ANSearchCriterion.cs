@@ -33,6 +33,8 @@ namespace OSIsoft.AN.WCF
             Template,
             /// <summary>Search category name</summary>
             Category,
+            /// <summary>Search item name</summary>
+            ItemName,
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace OSIsoft.AN.Management
         // thread.
         if (_instance == null)
         {
-          _instance = new ANMultipleFilterCriteria(ANSearchItemType.AnalysisInst, new ANAnalysisSearches(),
+          _instance = new ANMultipleFilterCriteria(ANSearchItemType.Analysis, new ANAnalysisSearches(),
                 new ANAnalysisSearchConfigurationViewModel());
 
         }

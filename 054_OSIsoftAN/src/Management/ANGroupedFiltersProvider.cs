@@ -15,7 +15,7 @@ namespace OSIsoft.AN.Management
         /// </summary>
         public ANGroupedFiltersProvider()
         {
-            ItemType = ANSearchItemType.All;
+            ItemType = ANSearchItemType.Analysis;
 
             AddFilterCriteria(ANAnalysisGroupedFilterCriteria.Instance);
             AddFilterCriteria(ANNotificationGroupedFilterCriteria.Instance);

@@ -68,7 +68,7 @@ namespace OSIsoft.AN.Management
                 }
 
                 // An unknown (null) version is treated like one older than v8.
-                if (_serviceStatus.ServiceVersion == null || _serviceStatus.ServiceVersion < AnalysisServiceVersion.v8)
+                if (_serviceStatus.ServiceVersion == null || _serviceStatus.ServiceVersion < ANServiceVersion.Analysis2018)
                 {
                     return new ValidationResult(false, LocalizedResources.InvalidAnalysisServiceVersionForBulkRecalculationCancellation);
                 }
@@ -149,7 +149,7 @@ namespace OSIsoft.AN.Management
         public void CheckForOrphanedOperations(IEnumerable<Guid> responseIds)
         {
             // Operations that the server reported on count as alive. Of the rest, only cancellable
-            // or cancellation operations still in Participating get the stale warning.
+            // or cancellation operations still without a result get the stale warning.
             var completeOperations = PendingOperations.Where(res => responseIds.Contains(res.OperationID));
             var pausedOperations = PendingOperations
                 .Except(completeOperations)
@@ -157,7 +157,7 @@ namespace OSIsoft.AN.Management
             // ToList takes a snapshot of the filtered rows before the loop sets warnings on them.
             foreach (var operation in pausedOperations.ToList())
             {
-                if (operation.Status == OSIsoft.AN.OperationState.Participating)
+                if (operation.Status == OperationStatus.Unknown)
                 {
                     operation.Warning = LocalizedResources.StaleOperationWarning;
                 }

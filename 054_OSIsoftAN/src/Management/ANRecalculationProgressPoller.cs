@@ -76,10 +76,10 @@ namespace OSIsoft.AN.Management
                 return 0.0;
             }
 
-            int completeCount = stateCounts.GetValueOrDefault(ANRecalculationStatus.Complete);
+            int completeCount = stateCounts.GetValueOrDefault(ANRecalculationStatus.Completed);
             int errorCount = stateCounts.GetValueOrDefault(ANRecalculationStatus.Error);
-            int warningCount = stateCounts.GetValueOrDefault(ANRecalculationStatus.WarningNoData);
-            int cancelCount = stateCounts.GetValueOrDefault(ANRecalculationStatus.Cancel);
+            int warningCount = stateCounts.GetValueOrDefault(ANRecalculationStatus.Warning);
+            int cancelCount = stateCounts.GetValueOrDefault(ANRecalculationStatus.Cancelled);
             int progressCount = stateCounts.GetValueOrDefault(ANRecalculationStatus.InProgress);
             double progress = 100.0 * (completeCount + errorCount + warningCount + cancelCount + 0.5 * progressCount) / totalCount;
 
@@ -92,15 +92,15 @@ namespace OSIsoft.AN.Management
             {
                 // A total of 0 uses the plural text with no count.
                 case 0:
-                    return jobType == ANJobTypeEnum.Recalculation
+                    return jobType == ANJobTypeEnum.Recalculate
                             ? LocalizedResources.N_RecalculatingAnalyses
                             : LocalizedResources.N_BackfillingAnalyses;
                 case 1:
-                    return jobType == ANJobTypeEnum.Recalculation
+                    return jobType == ANJobTypeEnum.Recalculate
                             ? LocalizedResources.N_RecalculatingAnalysis
                             : LocalizedResources.N_BackfillingAnalysis;
                 default:
-                    return jobType == ANJobTypeEnum.Recalculation
+                    return jobType == ANJobTypeEnum.Recalculate
                             ? string.Format(LocalizedResources.P_RecalculatingNAnalyses, totalCount)
                             : string.Format(LocalizedResources.P_BackfillingNAnalyses, totalCount);
             }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using OSIsoft.PINotifications.UI;
 
 namespace OSIsoft.AN.UI
 {
@@ -231,7 +232,7 @@ internal class ANAnalysesViewModel : ANNotifyPropertyChanged, IANWritable
 		get
 		{
 			// Only analyses report a status; analysis templates do not.
-			return _analysisSearchCriteria.AnalysisIdentity == AFID.AFAnalysis;
+			return _analysisSearchCriteria.AnalysisIdentity == AFIdentity.Analysis;
 		}
 	}
 
@@ -358,7 +359,7 @@ internal class ANAnalysesViewModel : ANNotifyPropertyChanged, IANWritable
 	{
 		// Templates paste onto element templates and analyses onto elements, so the clipboard is
 		// checked against that target type.
-		var targetAFIdentity = _analysisSearchCriteria.AnalysisIdentity == AFID.AFAnalysisTemplate ? AFID.AFElementTemplate : AFID.AFElement;
+		var targetAFIdentity = _analysisSearchCriteria.AnalysisIdentity == AFIdentity.AnalysisTemplate ? AFIdentity.ElementTemplate : AFIdentity.Element;
 		var canPaste = _clipboard.CanPasteToTarget(targetAFIdentity);
 
 		// PropertyChanged is raised only when the result changes, which limits re-evaluation of

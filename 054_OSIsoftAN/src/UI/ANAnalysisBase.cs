@@ -4,7 +4,6 @@ namespace OSIsoft.AN.UI
     using OSIsoft.AF.Analysis;
     using OSIsoft.AF.Asset;
     using OSIsoft.AF.Time;
-    using OSIsoft.AN.Interop;
     using OSIsoft.AN.WCF;
     using System;
     using System.Collections.Generic;
@@ -176,6 +175,11 @@ namespace OSIsoft.AN.UI
                 return this.AFObject.RevisionNumber == 0;
             }
         }
+
+        /// <summary>
+        /// Gets whether the analysis was deleted (raised when AF reports its deletion).
+        /// </summary>
+        public bool IsDeleted => this.AFObject.IsDeleted;
 
         /// <summary>
         /// Gets the override

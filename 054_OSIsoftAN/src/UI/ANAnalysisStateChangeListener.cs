@@ -87,7 +87,7 @@ namespace OSIsoft.AN.UI
             // While invalidated, the service status reads as Unknown. Otherwise it comes from the
             // last service report, or is null if no report has arrived yet.
             var analysisInService = _currentServiceStatusInvalid
-                ? AnalysisStatusInService.Unknown
+                ? AnalysisStatusInService.None
                 : ((_lastStateFromService != null)
                     ? _lastStateFromService.AnalysisRuntimeStatus.Status
                     : (AnalysisStatusInService?)null);

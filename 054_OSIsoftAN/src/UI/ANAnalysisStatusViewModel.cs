@@ -2,7 +2,6 @@ using OSIsoft.AF.Analysis;
 
 namespace OSIsoft.AN.UI
 {
-using Infrastructure;
 
 /// <summary>
 /// Encapsulates the analysis status and service status (if connected) into one

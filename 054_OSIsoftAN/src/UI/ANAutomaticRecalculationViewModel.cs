@@ -475,7 +475,7 @@ namespace OSIsoft.AN.UI
                 var version = database?.ServiceStatus?.ServiceVersion;
                 // A version error is added only when the version is known and below ANv2_2; an
                 // unknown version adds no error.
-                if (version.HasValue && version < ANServiceVersion.ANv2_2)
+                if (version.HasValue && version < ANServiceVersion.Analysis2016R2)
                 {
                     errors.Add(LocalizedResources.InvalidAnalysisServiceVersionForAutoRecalculation);
                 }

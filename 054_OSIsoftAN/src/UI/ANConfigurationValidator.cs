@@ -267,7 +267,7 @@ namespace OSIsoft.AN.UI
                 // The server version is checked first so the slower service query is skipped on
                 // older servers.
                 return database.PISystem.ServerVersion.Version >= MinimumAFVersionForNewSearch &&
-                    CheckMinimumAnalysisServiceVersion(database, MinimumAFVersionForNewSearch, ANServiceVersion.NewSearchSupport);
+                    CheckMinimumAnalysisServiceVersion(database, MinimumAFVersionForNewSearch, ANServiceVersion.Analysis2016R2);
             }
             catch (Exception genericException)
             {

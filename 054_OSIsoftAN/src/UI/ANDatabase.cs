@@ -9,7 +9,6 @@ using OSIsoft.AF.Asset;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.Search;
 using OSIsoft.AF.UI;
-using OSIsoft.AN.Core;
 using OSIsoft.AN.Service;
 using OSIsoft.AN.Telemetry;
 using OSIsoft.AN.WCF;
@@ -279,7 +278,7 @@ namespace OSIsoft.AN.UI
                 .GetTokens();
 
             // The search is scoped to this database on this PI System, with no paging cap.
-            var criteria = new ANSearchCriteria(ANSearchItemType.IncludeAnalysesUnderDatabase, AFObject.PISystem.ID, AFObject.ID, 0, 0, tokens,0,int.MaxValue);
+            var criteria = new ANSearchCriteria(ANSearchItemType.Analysis, AFObject.PISystem.ID, AFObject.ID, 0, 0, tokens,0,int.MaxValue);
             var response = ANUniversalFinder.FindItems<AFAnalysis>(criteria, CancellationToken.None, AFObject);
             // Targets are loaded for the whole batch at once, before each analysis is wrapped.
             AFAnalysis.LoadTargets(response.Items.ToList(), false);

@@ -91,7 +91,7 @@ namespace OSIsoft.AN.UI
                 // template's attribute templates are not picked up by this cached collection.
                 if (_attributes == null)
                 {
-                    _attributes = ANAttributeHelper.FilterAndSort(AFObject, AFObject.AttributeTemplates, ANAttributeTemplateViewModel.WrapAttributeTemplate, true);
+                    _attributes = ANAttributeHelper.FilterAndSort<AFAttributeTemplate, IANAttributeViewModel>(AFObject, AFObject.AttributeTemplates, ANAttributeTemplateViewModel.WrapAttributeTemplate, true);
                 }
 
                 return _attributes;
@@ -116,16 +116,16 @@ namespace OSIsoft.AN.UI
                 // always receive a sequence.
                 filteredChildAttributes = new ANObservableCollection<IANAttributeViewModel>(
                 ANAttributeHelper.FilterAndSort(OSIsoft.AF.AFObject.FindObjects(xpath, inputElement)?.OfType<AFAttributeTemplate>() ?? Enumerable.Empty<AFAttributeTemplate>(), ANAttributeHelper.SortInputOption.NewDotNetList, true).Select(att => new ANAttributeTemplateViewModel(att))
-                                                            , sorted: true
-                                                            , readerSafe: true);
+                                                            , notifyOnCreatingThread: false
+                                                            , isReadOnly: true);
 
             }
             else
             {
                 filteredChildAttributes = new ANObservableCollection<IANAttributeViewModel>(
                                     Enumerable.Empty<IANAttributeViewModel>()
-                                                                , sorted: true
-                                                                , readerSafe: true);
+                                                                , notifyOnCreatingThread: false
+                                                                , isReadOnly: true);
             }
 
 

@@ -179,7 +179,7 @@ namespace OSIsoft.AN.UI
             }  
         }
 
-        public bool CanRecalculateDependent => ReplaceMode == RecalculationMode.Replace && _serviceVersion >= ANServiceVersion.V7;
+        public bool CanRecalculateDependent => ReplaceMode == RecalculationMode.Replace && _serviceVersion >= ANServiceVersion.Analysis2017R2;
 
         public bool RecalculateDependent
         {
@@ -253,7 +253,7 @@ namespace OSIsoft.AN.UI
         {
             // The event-frame warning applies only to non-Replace modes on V4 or later servers
             // when event-frame analyses, or a select-all search, are involved.
-            get { return ConnectedToService && _serviceVersion >= ANServiceVersion.V4 && !IsRecalculateSelected && IsEFItemsSelected; }
+            get { return ConnectedToService && _serviceVersion >= ANServiceVersion.Analysis2015R2 && !IsRecalculateSelected && IsEFItemsSelected; }
         }
 
         public bool IsEFWarningAck
@@ -384,7 +384,7 @@ namespace OSIsoft.AN.UI
         public bool ShowEndTimeOptions
         {
             get {
-                if (_serviceVersion <= ANServiceVersion.V1)
+                if (_serviceVersion <= ANServiceVersion.Analysis2014)
                 {
                     return true;
                 }
@@ -448,14 +448,14 @@ namespace OSIsoft.AN.UI
         /// Below V2 the client validates time ranges itself and builds RecalculationItems, and
         /// queuing sends those validated items.
         /// </summary>
-        private bool IsClientSideValidationRequired => _serviceVersion < ANServiceVersion.V2;
-        private bool IsServiceBulkBackfillingSupported => _serviceVersion >= ANServiceVersion.V3;
-        private bool IsServiceBulkRecalculationSupported => _serviceVersion >= ANServiceVersion.V4;
+        private bool IsClientSideValidationRequired => _serviceVersion < ANServiceVersion.Analysis2014R2;
+        private bool IsServiceBulkBackfillingSupported => _serviceVersion >= ANServiceVersion.Analysis2015;
+        private bool IsServiceBulkRecalculationSupported => _serviceVersion >= ANServiceVersion.Analysis2015R2;
         /// <summary>
         /// Bulk cancellation needs V8. Below that, the Cancel command reports an
         /// unsupported-version message.
         /// </summary>
-        private bool IsServiceBulkRecalculationCancellationSupported => _serviceVersion >= ANServiceVersion.V8;
+        private bool IsServiceBulkRecalculationCancellationSupported => _serviceVersion >= ANServiceVersion.Analysis2018;
         private bool IsSelectAllOptionEnabled => ManagementViewModel.IsSearchCriteriaSelectionUsed && ManagementViewModel.SearchCriteriaSelection != null;
 
         /// <summary>
@@ -699,7 +699,7 @@ namespace OSIsoft.AN.UI
             InformationalText = null;
             if (IsRecalculateSelected)
             {
-                if (_serviceVersion >= ANServiceVersion.V4)
+                if (_serviceVersion >= ANServiceVersion.Analysis2015R2)
                 {
                     InformationalText = LocalizedResources.RecalculationDeleteMessage;
                 }
@@ -714,11 +714,11 @@ namespace OSIsoft.AN.UI
             else
             {
                 IsOldServiceWarningEnabled = false;
-                if (_serviceVersion < ANServiceVersion.V2)
+                if (_serviceVersion < ANServiceVersion.Analysis2014R2)
                 {
                     InformationalText = LocalizedResources.BackfillGapsNotSupported;
                 }
-                else if (_serviceVersion >= ANServiceVersion.V2 && _serviceVersion < ANServiceVersion.V4)
+                else if (_serviceVersion >= ANServiceVersion.Analysis2014R2 && _serviceVersion < ANServiceVersion.Analysis2015R2)
                 {
                     InformationalText = LocalizedResources.BackfillDeleteExistingEventFramesFor2015Version;
                 }
@@ -815,7 +815,7 @@ namespace OSIsoft.AN.UI
             if (serviceVersion != null)
             {
                 // The messages are chosen from the newly reported version before it is stored.
-                if (serviceVersion < ANServiceVersion.V1)
+                if (serviceVersion < ANServiceVersion.Analysis2014)
                 {
                     if (!IsRecalculateSelected)
                     {
@@ -823,7 +823,7 @@ namespace OSIsoft.AN.UI
                         OnPropertyChanged(nameof(ShowWarningForEF));
                     }
                 }
-                else if (serviceVersion == ANServiceVersion.V1)
+                else if (serviceVersion == ANServiceVersion.Analysis2014)
                 {
                     if (!IsRecalculateSelected)
                     {
@@ -831,18 +831,18 @@ namespace OSIsoft.AN.UI
                         OnPropertyChanged(nameof(ShowWarningForEF));
                     }
                 }
-                else if (serviceVersion >= ANServiceVersion.V2)
+                else if (serviceVersion >= ANServiceVersion.Analysis2014R2)
                 {
                     if (!IsRecalculateSelected)
                     {
-                        if (serviceVersion < ANServiceVersion.V4)
+                        if (serviceVersion < ANServiceVersion.Analysis2015R2)
                         {
                             InformationalText = LocalizedResources.BackfillDeleteExistingEventFramesFor2015Version;
                         }
                     }
                     else
                     {
-                        if (serviceVersion >= ANServiceVersion.V4)
+                        if (serviceVersion >= ANServiceVersion.Analysis2015R2)
                         {
                             InformationalText = LocalizedResources.RecalculationDeleteMessage;
                         }

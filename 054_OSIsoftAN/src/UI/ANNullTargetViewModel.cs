@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Media;
 using OSIsoft.AF;
-using OSIsoft.AN.UI.Properties;
 
 namespace OSIsoft.AN.UI
 {

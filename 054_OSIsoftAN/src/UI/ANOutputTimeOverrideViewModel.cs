@@ -420,12 +420,12 @@ namespace OSIsoft.AN.UI
                 }
                 else if (ANTimeContextParser.IsDynamicTime(ANTimeContextParser.GetTimeContext(_analysis.OutputTimeOverride)))
                 {
-                    return ANTimeContext.VariableTime;
+                    return ANTimeContext.Dynamic;
                 }
                 else if (!string.IsNullOrEmpty(_analysis.OutputTimeOverride))
                 {
                     // Any other non-empty stored text counts as relative time.
-                    return ANTimeContext.RelativeTime;
+                    return ANTimeContext.ValidOtherTime;
                 }
 
                 return ANTimeContext.TriggerTime;
@@ -587,8 +587,8 @@ namespace OSIsoft.AN.UI
             _isOutputTimeOverrideAllowedFromVariable = true;
             RadioBtnToolTip[(int)ANTimeContext.TriggerTime] = LocalizedResources.TriggerTimeOverrideDescription;
             RadioBtnToolTip[(int)ANTimeContext.ExecutionTime] = LocalizedResources.ExecutionTimeOverrideDescription;
-            RadioBtnToolTip[(int)ANTimeContext.RelativeTime] = LocalizedResources.RelativeToTimeOverrideDescription;
-            RadioBtnToolTip[(int)ANTimeContext.VariableTime] = LocalizedResources.VariableTimeOverrideDescription;
+            RadioBtnToolTip[(int)ANTimeContext.ValidOtherTime] = LocalizedResources.RelativeToTimeOverrideDescription;
+            RadioBtnToolTip[(int)ANTimeContext.Dynamic] = LocalizedResources.VariableTimeOverrideDescription;
 
 
             ANValidationResult output_time_reason = _validator.SupportsOutputTimeOverride(_analysis.Database);
@@ -626,7 +626,7 @@ namespace OSIsoft.AN.UI
                 {
                     _failedConnection = true;
                 }
-                else if (service_version.Value < ANServiceVersion.Version2015)
+                else if (service_version.Value < ANServiceVersion.Analysis2015)
                 {
                     _isOutputTimeOverrideAllowed = false;
                     this.SetRadioButtonsToolTip(LocalizedResources.TT_AnalysisServiceLessThan2015);
@@ -637,10 +637,10 @@ namespace OSIsoft.AN.UI
                 ANServiceVersion? service_version = _analysis?.Database?.ServiceStatus?.ServiceVersion;
                 // Variable time is blocked only for a known version below VersionThundercat7; an
                 // unknown version leaves it allowed.
-                if (service_version.HasValue && service_version.Value < ANServiceVersion.VersionThundercat7)
+                if (service_version.HasValue && service_version.Value < ANServiceVersion.Analysis2017R2)
                 {
                     _isOutputTimeOverrideAllowedFromVariable = false;
-                    RadioBtnToolTip[(int)ANTimeContext.VariableTime] = LocalizedResources.TT_AnalysisServiceLessThan2018;
+                    RadioBtnToolTip[(int)ANTimeContext.Dynamic] = LocalizedResources.TT_AnalysisServiceLessThan2018;
                 }
             }
 

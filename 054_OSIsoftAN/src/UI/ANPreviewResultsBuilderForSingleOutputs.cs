@@ -522,7 +522,9 @@ namespace OSIsoft.AN.UI
             {
                 AFAnalysisRuleResolvedOutput resolvedOutput = _resolvedOutputs[i];
                 _outputIndexToRowIndex[i] = new Tuple<int, ANColumnInfo>(-1, null);
-                if (resolvedOutput.OutputType != AFAnalysisOutputType.Attribute)
+                // Single-value outputs (the outputs this builder is chosen for) are written to
+                // their mapped attribute as attribute outputs are.
+                if (resolvedOutput.OutputType != AFAnalysisOutputType.Attribute && resolvedOutput.OutputType != AFAnalysisOutputType.Single)
                     continue;
 
                 string displayName = resolvedOutput.DisplayName;

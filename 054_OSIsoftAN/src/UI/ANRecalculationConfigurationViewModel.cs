@@ -165,7 +165,7 @@ namespace OSIsoft.AN.UI
             get
             {
                 // Dependent recalculation needs Replace mode and a service at Version170 or later.
-                return ReplaceMode == RecalculationMode.Replace && _serviceVersion >= ANServiceVersion.Version170;
+                return ReplaceMode == RecalculationMode.Replace && _serviceVersion >= ANServiceVersion.Analysis2018;
             }
         }
 
@@ -201,7 +201,7 @@ namespace OSIsoft.AN.UI
                 {
                     // The event frame tooltip depends on whether the service is at Version140 or
                     // later.
-                    if (_serviceVersion >= ANServiceVersion.Version140)
+                    if (_serviceVersion >= ANServiceVersion.Analysis2016R2)
                     {
                         return LocalizedResources.BackfillDeleteExistingEventFrames;
                     }
@@ -333,13 +333,13 @@ namespace OSIsoft.AN.UI
             if (version.HasValue)
             {
                 _serviceVersion = version.Value;
-                if (_analysis.AnalysisVerifier.HasScalarOutput && _serviceVersion >= ANServiceVersion.Version140)
+                if (_analysis.AnalysisVerifier.HasScalarOutput && _serviceVersion >= ANServiceVersion.Analysis2016R2)
                 {
                     InformationalMessage = null;
                 }
                 else
                 {
-                    if (_analysis.AnalysisVerifier.HasScalarOutput && _serviceVersion < ANServiceVersion.Version110)
+                    if (_analysis.AnalysisVerifier.HasScalarOutput && _serviceVersion < ANServiceVersion.Analysis2014R2)
                     {
                         InformationalMessage = LocalizedResources.BackfillGapsNotSupported;
                     }
@@ -366,7 +366,7 @@ namespace OSIsoft.AN.UI
 
             // Services before Version120 are asked to validate from the analysis alone. Newer
             // services validate the chosen time range.
-            if (_serviceVersion < ANServiceVersion.Version120)
+            if (_serviceVersion < ANServiceVersion.Analysis2015)
             {
                _recalculationServant.GetRecalculationSetListWithValidationAsync(new List<IANAnalysisViewable>{_analysis});
             }
@@ -410,7 +410,7 @@ namespace OSIsoft.AN.UI
         {
             if (_analysis.AnalysisVerifier.HasScalarOutput)
             {
-                if (_serviceVersion >= ANServiceVersion.Version140)
+                if (_serviceVersion >= ANServiceVersion.Analysis2016R2)
                 {
                     InformationalMessage = null;
                 }
@@ -428,7 +428,7 @@ namespace OSIsoft.AN.UI
                         CanQueueAnalysesForRecalculation = true;
                         IsError = false;
 
-                        if (_serviceVersion < ANServiceVersion.Version110)
+                        if (_serviceVersion < ANServiceVersion.Analysis2014R2)
                         {
                             InformationalMessage = LocalizedResources.BackfillGapsNotSupported;
                         }
@@ -484,7 +484,7 @@ namespace OSIsoft.AN.UI
             // Setting the item also refreshes the output server list through the property setter.
             RecalculationItemViewModel = GetRecalculationItem(e.RecalculationSetList);
 
-            if (e.TaskType == RecalculationRequestType.Validate && RecalculationItemViewModel != null)
+            if (e.TaskType == RecalculationAsyncWorkerTaskType.VerifyTimeRange && RecalculationItemViewModel != null)
             {
                 // For validation results, the shown range becomes midnight to the returned end
                 // time. For example, an end of 14:30 gives a start of 00:00 that day, and an end

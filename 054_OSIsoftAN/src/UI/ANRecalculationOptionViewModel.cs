@@ -206,7 +206,7 @@ namespace OSIsoft.AN.UI
                     // and only the warning is shown.
                     _failedConnection = true;
                 }
-                else if (analysisServiceVersion < Service.ANServiceVersion.R2)
+                else if (analysisServiceVersion < Service.ANServiceVersion.Analysis2014R2)
                 {
                     CanEdit = false;
                     ReadOnlyReason = LocalizedResources.InvalidAnalysisServiceVersionForAutoRecalculation;

@@ -1,4 +1,5 @@
 using NLog;
+using OSIsoft.AF;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Time;
 using OSIsoft.AN.Service;
@@ -66,8 +67,8 @@ namespace OSIsoft.AN.UI
                     // without any range to recalculate.
                     var ef = new ANValidatedRecalculationSet(group.Select(a => a.Analysis.ID).ToList())
                     {
-                        TimeSearchMode = ANRecalculationTimeSearchMode.ExactMatch,
-                        Mode = ANRecalculationMode.Replace
+                        TimeSearchMode = ANRecalculationTimeSearchMode.None,
+                        Mode = ANRecalculationMode.ReplaceArchiveData
                     };
 
                     // add valid items
@@ -86,7 +87,7 @@ namespace OSIsoft.AN.UI
                     {
                         var items = new ANValidatedRecalculationSet(modeGroup.Select(a => a.Analysis.ID).ToList())
                         {
-                            TimeSearchMode = ANRecalculationTimeSearchMode.ExactMatch,
+                            TimeSearchMode = ANRecalculationTimeSearchMode.None,
                             Mode = modeGroup.Key// use replace mode defined for each group
                         };
 
@@ -120,9 +121,9 @@ namespace OSIsoft.AN.UI
             {
                 var items = new ANValidatedRecalculationSet(group.Select(a => a.ID).ToList())
                 {
-                    Mode = GetSupportedMode(version, group.Key.Equals(AFAnalysisOutputType.EventFrame), mode != RecalculationMode.Remove),
-                    TimeSearchMode = ANRecalculationTimeSearchMode.ExactMatch,
-                    BoundaryType = ANRecalculationBoundaryType.Inside,
+                    Mode = GetSupportedMode(version, group.Key.Equals(AFAnalysisOutputType.EventFrame), mode == RecalculationMode.Replace),
+                    TimeSearchMode = ANRecalculationTimeSearchMode.None,
+                    BoundaryType = ANRecalculationBoundaryType.IncludeBoth,
                     RecalculateDependentAnalyses = recalDep
                 };
 
@@ -221,7 +222,7 @@ namespace OSIsoft.AN.UI
                         // Conditional.
                         foreach (var grouping in analyses.GroupBy(a => GetSupportedMode(version, a.AnalysisVerifier.HasEventFrameOutput)))
                         {
-                            var criteria = new ANRecalculationTriggerDataContract(grouping.Select(a => a.ID),ExplicitPropertyFilterTypes.ID|ExplicitPropertyFilterTypes.DependencyData)
+                            var criteria = new ANRecalculationTriggerDataContract(grouping.Select(a => a.ID), AFIdentity.Analysis)
                             {
                                 StartTime = startTime,
                                 EndTime = ANDateTimeHelperFunctions.GetCurrentUTCTime(),
@@ -289,7 +290,7 @@ namespace OSIsoft.AN.UI
                             {
                                 SearchCriteria = new ANRecalculationSearchCriteria
                                 {
-                                    TimeSearchMode = ANRecalculationTimeSearchMode.ExactMatch,
+                                    TimeSearchMode = ANRecalculationTimeSearchMode.None,
                                     ProposedStartTime = startTime,
                                     ProposedEndTime = endTime,
                                     Mode = grouping.Key // use mode defined within each group
@@ -410,28 +411,28 @@ namespace OSIsoft.AN.UI
             }
             // Every RecalculationMode other than Replace, Remove included, is mapped to Additive
             // here before the version check.
-            ANRecalculationMode recalMode = mode.Equals(RecalculationMode.Replace) ? ANRecalculationMode.Replace : ANRecalculationMode.Additive;
+            ANRecalculationMode recalMode = mode.Equals(RecalculationMode.Replace) ? ANRecalculationMode.ReplaceArchiveData : ANRecalculationMode.NoArchiveData;
             _backgroundWorker.SetNextWorkToProcessAsync(() =>
             {
                 ANServiceVersion version;
                 if (IsServiceRunning(out version))
                 {
                     //backward compatible
-                    if (recalMode == ANRecalculationMode.Additive && version >= ANServiceVersion.Version4)
+                    if (recalMode == ANRecalculationMode.NoArchiveData && version >= ANServiceVersion.Analysis2015R2)
                     {
                         // recalMode is a captured local, so this change stays in place for the
                         // rest of this one queued task only; each call to the method gets its own
                         // copy.
-                        recalMode = ANRecalculationMode.Conditional;
+                        recalMode = ANRecalculationMode.FillGapsForSingleOutput;
                     }
 
                     var recalCriteria = new ANRecalculationCriteria(criteria)
                     {
                         TimeRange = timeRange,
                         Mode = recalMode,
-                        EFOutputMode = ANRecalculationMode.Replace,
-                        TimeSearchMode = ANRecalculationTimeSearchMode.ExactMatch,
-                        BoundaryType = ANRecalculationBoundaryType.Inside,
+                        EFOutputMode = ANRecalculationMode.ReplaceArchiveData,
+                        TimeSearchMode = ANRecalculationTimeSearchMode.None,
+                        BoundaryType = ANRecalculationBoundaryType.IncludeBoth,
                         CreateJobTracker = trackJob,
                         RequestingUser = requestingUser,
                         RecalculateDependentAnalyses = recalDep
@@ -490,11 +491,11 @@ namespace OSIsoft.AN.UI
             // Event frame analyses always get Replace from Version2 on, whatever replaceMode says,
             // so event frame sets never run in additive or conditional mode against a service that
             // can replace them.
-            if (hasEFOutput && version >= ANServiceVersion.Version2) return ANRecalculationMode.Replace;
+            if (hasEFOutput && version >= ANServiceVersion.Analysis2014R2) return ANRecalculationMode.ReplaceArchiveData;
             // if we don't know whether the analysis has EF output, use conditional when possible
-            if (version >= ANServiceVersion.Version4 && replaceMode) return ANRecalculationMode.Replace;
-            if (version >= ANServiceVersion.Version4) return ANRecalculationMode.Conditional;
-            return ANRecalculationMode.Additive;
+            if (version >= ANServiceVersion.Analysis2015R2 && replaceMode) return ANRecalculationMode.ReplaceArchiveData;
+            if (version >= ANServiceVersion.Analysis2015R2) return ANRecalculationMode.FillGapsForSingleOutput;
+            return ANRecalculationMode.NoArchiveData;
         }
 
         /// <summary>
@@ -507,7 +508,7 @@ namespace OSIsoft.AN.UI
             {
                 // Bulk cancellation is refused below Version8 with a localized error, and the
                 // service is not called.
-                if (version < ANServiceVersion.Version8)
+                if (version < ANServiceVersion.Analysis2018)
                 {
                     return new RecalculationAsyncWorkerArguments { TaskType = RecalculationAsyncWorkerTaskType.CancelAnalyses, Error = LocalizedResources.InvalidAnalysisServiceVersionForBulkRecalculationCancellation };
                 }
@@ -638,7 +639,7 @@ namespace OSIsoft.AN.UI
                     var statusContract = _client.GetServiceStatus();
                     // The version is read only after the status, so a failure to get the status
                     // leaves the version as Unavailable.
-                    isRunning = statusContract.ServiceState.Status == ANServiceRunningStatus.Good;
+                    isRunning = statusContract.ServiceState.Status == ANServiceRunningStatus.Running;
                     version = statusContract.EffectiveServiceVersion;
                     _Logger.Debug("Service version:{0}", version.ToString());
                 }

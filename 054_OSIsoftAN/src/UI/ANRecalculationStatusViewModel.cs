@@ -204,7 +204,7 @@ namespace OSIsoft.AN.UI
         {
             get
             {
-                return _recalculationState != null && this._recalculationState.Type != OSIsoft.AN.WCF.RecalculationType.Undefined;
+                return _recalculationState != null && this._recalculationState.Type != OSIsoft.AN.WCF.ANRecalculationType.Unknown;
             }
         }
 

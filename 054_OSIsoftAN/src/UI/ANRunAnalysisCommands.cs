@@ -51,7 +51,7 @@ namespace OSIsoft.AN.UI
                 _analysis,
                 LocalizedResources.N_CannotEnableCheckedOut,
                 LocalizedResources.Q_WouldYouLikeToCheckInAndEnable,
-                checkInBeforeShowingMessage: true))
+                showAnalysisName: false))
             {
                 _analysis.Status = AFStatus.Enabled;
             }

@@ -4,7 +4,6 @@ using System.Collections.Concurrent;
 
 namespace OSIsoft.AN.UI
 {
-using Globalization;
 
 /// <summary>
 /// This class maps various statuses into one overall runtime status for an analysis.

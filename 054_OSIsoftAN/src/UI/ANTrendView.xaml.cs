@@ -1,4 +1,3 @@
-using OSIsoft.Analytics;
 using OSIsoft.AF.Time;
 using OSIsoft.Context.Cog;
 using OSIsoft.PIDataServices.DataAccess;
@@ -115,8 +114,8 @@ namespace OSIsoft.AN.UI
                     var eventSet = piTrend.Shaper.Results[0].EventDataSet;
                     if (eventSet != null)
                     {
-                        DateTime startTime = eventSet.StartTime.FromUtcSeconds().ToLocalTime();
-                        DateTime endTime = eventSet.EndTime.FromUtcSeconds().ToLocalTime();
+                        DateTime startTime = TimeUtilities.FromUtcSeconds(eventSet.StartTime).ToLocalTime();
+                        DateTime endTime = TimeUtilities.FromUtcSeconds(eventSet.EndTime).ToLocalTime();
                         return new Range(startTime, endTime);
                     }
 

@@ -1,12 +1,13 @@
 using System;
 using System.IO;
+using OSIsoft.PINotifications.UI;
 
 namespace OSIsoft.AN.UI
 {
 	internal class ANVisibleColumnUserSettingsFromFileProvider : IANUserSettingsProvider<ObservableDictionary<string, bool>>
 	{
 		private static readonly NLog.Logger _Logger = NLog.LogManager.GetCurrentClassLogger();
-		private static readonly ANDataIO.Serialization<ObservableDictionary<string, bool>> Serializer = ANDataIO.GetSerializer<ObservableDictionary<string, bool>>(ANDataIO.SerializerTypes.JSON);
+		private static readonly ANDataIO.Serialization<ObservableDictionary<string, bool>> Serializer = ANDataIO.GetSerializer<ObservableDictionary<string, bool>>(ANDataIO.SerializerTypes.IXmlSerializable);
 
 		private ObservableDictionary<string, bool> _defaultSettings;
 		private ObservableDictionary<string, bool> _settings;
@@ -46,7 +47,7 @@ namespace OSIsoft.AN.UI
 
 		public void SaveUserSettings(ObservableDictionary<string, bool> data)
 		{
-			var result = Serializer.SerializeToFile(data, ANDataIO.Folder.Local, _settingsFile);
+			var result = Serializer.SerializeToFile(data, ANDataIO.Folder.UserLocal, _settingsFile);
 			if (!result.IsGood)
 			{
 				_Logger.Error("Error saving column settings data: {0}", result.ErrorMessage);
@@ -60,7 +61,7 @@ namespace OSIsoft.AN.UI
 
 		private ObservableDictionary<string, bool> RetrieveUserSettingsFromFile()
 		{
-			var result = Serializer.DeserializeFromFile(ANDataIO.Folder.Local, _settingsFile);
+			var result = Serializer.DeserializeFromFile(ANDataIO.Folder.UserLocal, _settingsFile, 0);
 			if (result.IsGood)
 			{
 				return result.Deserialized;

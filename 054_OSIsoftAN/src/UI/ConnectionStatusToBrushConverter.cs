@@ -28,11 +28,11 @@ namespace OSIsoft.AN.UI
                 // and non-status values to the same red as HasStopped.
                 switch ((ANServiceConnectionStatus)value)
                 {
-                    case ANServiceConnectionStatus.IsConnected:
+                    case ANServiceConnectionStatus.Connected:
                         return Brushes.DarkGreen;
                     case ANServiceConnectionStatus.IsRetrying:
                         return Brushes.Gold;
-                    case ANServiceConnectionStatus.HasStopped:
+                    case ANServiceConnectionStatus.Disconnected:
                     default:
                         return Brushes.DarkRed;
                 }

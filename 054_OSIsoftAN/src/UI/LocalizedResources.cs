@@ -94,12 +94,14 @@ namespace OSIsoft.AN.UI
         internal static string N_CancellingRecalculation => ResourceManager.GetString("N_CancellingRecalculation", Culture);
         internal static string N_CannotEnableCheckedOut => ResourceManager.GetString("N_CannotEnableCheckedOut", Culture);
         internal static string N_CheckIn => ResourceManager.GetString("N_CheckIn", Culture);
+        internal static string N_CouldNotCreateNotification => ResourceManager.GetString("N_CouldNotCreateNotification", Culture);
         internal static string N_CouldNotCreateNotificationTemplate => ResourceManager.GetString("N_CouldNotCreateNotificationTemplate", Culture);
         internal static string N_CreateANewAnalysis => ResourceManager.GetString("N_CreateANewAnalysis", Culture);
         internal static string N_CreateANewAnalysisTemplate => ResourceManager.GetString("N_CreateANewAnalysisTemplate", Culture);
         internal static string N_DefaultAnalysisName => ResourceManager.GetString("N_DefaultAnalysisName", Culture);
         internal static string N_DefaultAnalysisTemplateName => ResourceManager.GetString("N_DefaultAnalysisTemplateName", Culture);
         internal static string N_DeleteInstance_ContextMenuOnly => ResourceManager.GetString("N_DeleteInstance_ContextMenuOnly", Culture);
+        internal static string N_DisableAnalysis => ResourceManager.GetString("N_DisableAnalysis", Culture);
         internal static string N_Duration => ResourceManager.GetString("N_Duration", Culture);
         internal static string N_EffectiveRuntimeStatus_Disabled => ResourceManager.GetString("N_EffectiveRuntimeStatus_Disabled", Culture);
         internal static string N_EffectiveRuntimeStatus_Enabled => ResourceManager.GetString("N_EffectiveRuntimeStatus_Enabled", Culture);
@@ -122,6 +124,7 @@ namespace OSIsoft.AN.UI
         internal static string N_NewAnalysis => ResourceManager.GetString("N_NewAnalysis", Culture);
         internal static string N_NewAnalysisTemplate => ResourceManager.GetString("N_NewAnalysisTemplate", Culture);
         internal static string N_NewInstance_ContextMenuOnly => ResourceManager.GetString("N_NewInstance_ContextMenuOnly", Culture);
+        internal static string N_NewNotification => ResourceManager.GetString("N_NewNotification", Culture);
         internal static string N_NewNotificationTemplate => ResourceManager.GetString("N_NewNotificationTemplate", Culture);
         internal static string N_NoAnalsisTemplatesConfigured => ResourceManager.GetString("N_NoAnalsisTemplatesConfigured", Culture);
         internal static string N_NoAnalysesConfigured => ResourceManager.GetString("N_NoAnalysesConfigured", Culture);
@@ -233,6 +236,7 @@ namespace OSIsoft.AN.UI
         internal static string WARNING_PreviewResults_Trend_MoreTrendDataExistThanThreshold_General => ResourceManager.GetString("WARNING_PreviewResults_Trend_MoreTrendDataExistThanThreshold_General", Culture);
         internal static string WARNING_PreviewResults_Trend_MoreTrendDataThanThreshold_ForInputAndOutput => ResourceManager.GetString("WARNING_PreviewResults_Trend_MoreTrendDataThanThreshold_ForInputAndOutput", Culture);
         internal static string WORD_Lowercase_Input => ResourceManager.GetString("WORD_Lowercase_Input", Culture);
+        internal static string WORD_Lowercase_Notification => ResourceManager.GetString("WORD_Lowercase_Notification", Culture);
         internal static string WORD_Lowercase_NotificationTemplate => ResourceManager.GetString("WORD_Lowercase_NotificationTemplate", Culture);
         internal static string WORD_Lowercase_Output => ResourceManager.GetString("WORD_Lowercase_Output", Culture);
     }

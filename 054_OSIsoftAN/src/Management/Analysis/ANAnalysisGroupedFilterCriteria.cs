@@ -3,7 +3,6 @@ namespace OSIsoft.AN.Management.Analysis
     using OSIsoft.AF;
     using OSIsoft.AF.Analysis;
     using OSIsoft.AF.Search;
-    using OSIsoft.AN.Management.Analysis.Collections;
     using OSIsoft.AN.Service;
     using OSIsoft.AN.UI;
     using OSIsoft.AN.WCF;
@@ -43,7 +42,7 @@ namespace OSIsoft.AN.Management.Analysis
                 if (_instance == null)
                 {
                     _instance = new ANGroupedFilterCriteria(
-                        ANSearchItemType.AFAnalysis,
+                        ANSearchItemType.Analysis,
                         new IANFilterTypeViewModel[]
                         {
                             NoneFilterType,
@@ -105,12 +104,12 @@ namespace OSIsoft.AN.Management.Analysis
         {
             // A name token with an empty pattern is used as the "all analyses" filter.
             var allNameFilter = AFSearchTokenBuilder.Create().AddNameToken(string.Empty).GetTokens();
-            if (ANUniversalFinder.FindItems<AFAnalysis>(new ANSearchCriteria(ANSearchItemType.AFAnalysis, database.PISystem.ID, database.ID, 0, 0, allNameFilter, 0, 1), CancellationToken.None, database, null, true).CountInformation.TotalCount > ANUniversalFinder.AnalysesLimitForBelowAF27)
+            if (ANUniversalFinder.FindItems<AFAnalysis>(new ANSearchCriteria(ANSearchItemType.Analysis, database.PISystem.ID, database.ID, 0, 0, allNameFilter, 0, 1), CancellationToken.None, database, null, true).CountInformation.TotalCount > ANUniversalFinder.AnalysesLimitForBelowAF27)
             {
                 throw new NotSupportedException();
             }
             //Set maxCount to get all analyses
-            return ANUniversalFinder.FindItems<AFAnalysis>(new ANSearchCriteria(ANSearchItemType.AFAnalysis, database.PISystem.ID, database.ID, 0, 0, allNameFilter, 0, int.MaxValue), CancellationToken.None, database, null, true).Items
+            return ANUniversalFinder.FindItems<AFAnalysis>(new ANSearchCriteria(ANSearchItemType.Analysis, database.PISystem.ID, database.ID, 0, 0, allNameFilter, 0, int.MaxValue), CancellationToken.None, database, null, true).Items
                         .GroupBy(an => an.Status)
                         .ToDictionary(g => g.Key, g => g.Count());
         }
@@ -147,7 +146,7 @@ namespace OSIsoft.AN.Management.Analysis
                         at is T && !at.IsDeleted)
                     {
                         var searchFilterTokens = AFSearchTokenBuilder.Create().AddAnalysisTemplateToken(at).GetTokens();
-                        var searchCriteria = new ANSearchCriteria(ANSearchItemType.AFAnalysis, database.PISystem.ID,
+                        var searchCriteria = new ANSearchCriteria(ANSearchItemType.Analysis, database.PISystem.ID,
                             database.ID, 0, 0, searchFilterTokens, 0, 1);
                         // The list cast is valid because T is AFAnalysisTemplate in this branch.
                         // Only positive counts are added.
@@ -157,7 +156,7 @@ namespace OSIsoft.AN.Management.Analysis
 
                 //FilterTokens for Empty Template filter
                 var emptyTemplateTokens = AFSearchTokenBuilder.Create().AddAnalysisTemplateToken(null).GetTokens();
-                var emptyTemplateCriteria = new ANSearchCriteria(ANSearchItemType.AFAnalysis, database.PISystem.ID, database.ID, 0, 0, emptyTemplateTokens, 0, 1);
+                var emptyTemplateCriteria = new ANSearchCriteria(ANSearchItemType.Analysis, database.PISystem.ID, database.ID, 0, 0, emptyTemplateTokens, 0, 1);
                 // The null key stands for "no template". GetCountsFromAF maps it to Guid.Empty.
                 ResolveCount(null as AFAnalysisTemplate, notUsed => ANUniversalFinder.FindItems<AFAnalysis>(emptyTemplateCriteria, CancellationToken.None, database, null, true).CountInformation.TotalCount, counts as List<KeyValuePair<AFAnalysisTemplate, int>>);
             }
@@ -175,7 +174,7 @@ namespace OSIsoft.AN.Management.Analysis
                     if (ac is T && !ac.IsDeleted)
                     {
                         var searchFilterTokens = AFSearchTokenBuilder.Create().AddCategoryNameToken(ac.Name).GetTokens();
-                        var searchCriteria = new ANSearchCriteria(ANSearchItemType.AFAnalysis, database.PISystem.ID,
+                        var searchCriteria = new ANSearchCriteria(ANSearchItemType.Analysis, database.PISystem.ID,
                             database.ID, 0, 0, searchFilterTokens, 0, 1);
                         ResolveCount(ac, t => ANUniversalFinder.FindItems<AFAnalysis>(searchCriteria, CancellationToken.None, database, null, true).CountInformation.TotalCount, counts as List<KeyValuePair<AFCategory, int>>);
                     }
@@ -183,7 +182,7 @@ namespace OSIsoft.AN.Management.Analysis
 
                 //FilterTokens for Empty Category filter
                 var emptyCategoryTokens = AFSearchTokenBuilder.Create().AddCategoryToken(string.Empty).GetTokens();
-                var emptyCategoryCriteria = new ANSearchCriteria(ANSearchItemType.AFAnalysis, database.PISystem.ID, database.ID, 0, 0, emptyCategoryTokens, 0, 1);
+                var emptyCategoryCriteria = new ANSearchCriteria(ANSearchItemType.Analysis, database.PISystem.ID, database.ID, 0, 0, emptyCategoryTokens, 0, 1);
                 // The null key stands for "no category" and becomes Guid.Empty.
                 ResolveCount(null as AFCategory, t => ANUniversalFinder.FindItems<AFAnalysis>(emptyCategoryCriteria, CancellationToken.None, database, null, true).CountInformation.TotalCount, counts as List<KeyValuePair<AFCategory, int>>);
             }
@@ -217,7 +216,7 @@ namespace OSIsoft.AN.Management.Analysis
             bool mixedAnalyses = ANUniversalFinder.HasMixedAFAnalyses(database);
             var response = ANUniversalFinder.FindItems<AFAnalysis>(
                 new ANSearchCriteria(
-                    ANSearchItemType.AFAnalysis,
+                    ANSearchItemType.Analysis,
                     database.PISystem.ID,
                     database.ID,
                     ANSearchCriterion.All,
@@ -263,7 +262,7 @@ namespace OSIsoft.AN.Management.Analysis
                 // In every other case, including a service context of another type, configuration
                 // counts from AF are used.
                 if (analysisService.ServiceStatus.ServiceConnectionStatus.IsConnected &&
-                    analysisService.ServiceStatus.ServiceVersion >= ANServiceVersion.Version27)
+                    analysisService.ServiceStatus.ServiceVersion >= ANServiceVersion.Analysis2015R2)
                 {
                     return GetRuntimeStatusFilteredGroup(database, analysisService);
                 }
@@ -335,7 +334,7 @@ namespace OSIsoft.AN.Management.Analysis
             if (generatedGroups == null || generatedGroups.Count() == 0)
             {
                 // At least one "All" entry should be returned
-                var analysesResponse = ANUniversalFinder.FindItems<AFAnalysis>(new ANSearchCriteria(ANSearchItemType.AFAnalysis,
+                var analysesResponse = ANUniversalFinder.FindItems<AFAnalysis>(new ANSearchCriteria(ANSearchItemType.Analysis,
                             database.PISystem.ID, database.ID, ANSearchCriterion.All, 0, 1), CancellationToken.None, database, null, true);
                 int allAnalysesTotalNum = analysesResponse != null ? analysesResponse.CountInformation.TotalCount : 0;
                 // The dictionary was just built by ToDictionary, so it is never null here, and the
@@ -364,7 +363,7 @@ namespace OSIsoft.AN.Management.Analysis
                 // falls back to the total already in hand.
                 if (count != null && count > 0 && count <= ANAnalysisGroupedFilterCriteria.CountLimit * 2)
                 {
-                    allAnalysesForCount = ANUniversalFinder.FindItems<AFAnalysis>(new ANSearchCriteria(ANSearchItemType.AFAnalysis,
+                    allAnalysesForCount = ANUniversalFinder.FindItems<AFAnalysis>(new ANSearchCriteria(ANSearchItemType.Analysis,
                             database.PISystem.ID, database.ID, ANSearchCriterion.All, 0, ANAnalysisGroupedFilterCriteria.CountLimit), CancellationToken.None, database, null, true);
                     allFilteredGroup = ANFilteredGroup.AllFilterWithCount(allAnalysesForCount.CountInformation.TotalCount, allAnalysesForCount.CountInformation.IsTotalCountApproximate);
                 }
@@ -429,10 +428,10 @@ namespace OSIsoft.AN.Management.Analysis
                     if (targetCount > 0 && targetCount <= ANAnalysisGroupedFilterCriteria.CountLimit * 2)
                     {
                         //"\\" is AFDBPath.PathDelimiter
-                        searchCriterion = new ANSearchCriterion(ANSearchCriterion.Field.TemplateName, getTargetName(tpl) + tpl.Name);
+                        searchCriterion = new ANSearchCriterion(ANSearchCriterion.Field.Template, getTargetName(tpl) + tpl.Name);
                         response = ANUniversalFinder.FindItems<AFAnalysis>(
                                                        new ANSearchCriteria(
-                                                           ANSearchItemType.AFAnalysis,
+                                                           ANSearchItemType.Analysis,
                                                            database.PISystem.ID,
                                                            database.ID,
                                                            searchCriterion,
@@ -446,22 +445,22 @@ namespace OSIsoft.AN.Management.Analysis
                         // reported a positive count.
                         if (response.CountInformation.TotalCount > 0)
                         {
-                            generatedGroups.Add(new ANFilteredGroup(getTargetName(tpl) + tpl.Name, new ANSearchCriterion(ANSearchCriterion.Field.TemplateName, getTargetName(tpl) + tpl.Name), response.CountInformation.TotalCount, response.CountInformation.IsTotalCountApproximate, ifFromBelowAF27));
+                            generatedGroups.Add(new ANFilteredGroup(getTargetName(tpl) + tpl.Name, new ANSearchCriterion(ANSearchCriterion.Field.Template, getTargetName(tpl) + tpl.Name), response.CountInformation.TotalCount, response.CountInformation.IsTotalCountApproximate, ifFromBelowAF27));
                         }
                     }
                     else if (targetCount != 0)
                     {
-                        generatedGroups.Add(new ANFilteredGroup(getTargetName(tpl) + tpl.Name, new ANSearchCriterion(ANSearchCriterion.Field.TemplateName, getTargetName(tpl) + tpl.Name), targetCount, true, ifFromBelowAF27));
+                        generatedGroups.Add(new ANFilteredGroup(getTargetName(tpl) + tpl.Name, new ANSearchCriterion(ANSearchCriterion.Field.Template, getTargetName(tpl) + tpl.Name), targetCount, true, ifFromBelowAF27));
                     }
                 }
                 //Empty Template filter
                 targetCount = GetCount(counts, Guid.Empty);
                 if (targetCount > 0 && targetCount <= ANAnalysisGroupedFilterCriteria.CountLimit * 2)
                 {
-                    searchCriterion = new ANSearchCriterion(ANSearchCriterion.Field.TemplateName, string.Empty);
+                    searchCriterion = new ANSearchCriterion(ANSearchCriterion.Field.Template, string.Empty);
                     response = ANUniversalFinder.FindItems<AFAnalysis>(
                                                    new ANSearchCriteria(
-                                                       ANSearchItemType.AFAnalysis,
+                                                       ANSearchItemType.Analysis,
                                                        database.PISystem.ID,
                                                        database.ID,
                                                        searchCriterion,
@@ -471,11 +470,11 @@ namespace OSIsoft.AN.Management.Analysis
                                                    database,
                                                    null,
                                                    true);
-                    noTemplateFilterGroup = new ANFilteredGroup(NoTemplateKey, LocalizedResources.N_NoTemplate, new ANSearchCriterion(ANSearchCriterion.Field.TemplateName, string.Empty), response.CountInformation.TotalCount, response.CountInformation.IsTotalCountApproximate);
+                    noTemplateFilterGroup = new ANFilteredGroup(NoTemplateKey, LocalizedResources.N_NoTemplate, new ANSearchCriterion(ANSearchCriterion.Field.Template, string.Empty), response.CountInformation.TotalCount, response.CountInformation.IsTotalCountApproximate);
                 }
                 else
                 {
-                    noTemplateFilterGroup = new ANFilteredGroup(NoTemplateKey, LocalizedResources.N_NoTemplate, new ANSearchCriterion(ANSearchCriterion.Field.TemplateName, string.Empty), targetCount, targetCount > 0);
+                    noTemplateFilterGroup = new ANFilteredGroup(NoTemplateKey, LocalizedResources.N_NoTemplate, new ANSearchCriterion(ANSearchCriterion.Field.Template, string.Empty), targetCount, targetCount > 0);
                 }
                 // The "no template" group always comes first, even with a count of zero, so the
                 // list is never empty.
@@ -489,7 +488,7 @@ namespace OSIsoft.AN.Management.Analysis
                     new ANFilteredGroup(
                         NoTemplateKey,
                         LocalizedResources.N_NoTemplate,
-                        new ANSearchCriterion(ANSearchCriterion.Field.TemplateName, string.Empty),
+                        new ANSearchCriterion(ANSearchCriterion.Field.Template, string.Empty),
                         GetCount(counts, Guid.Empty),
                         hasMixedAnalyses);
 
@@ -500,7 +499,7 @@ namespace OSIsoft.AN.Management.Analysis
                             database.AnalysisTemplates.Where(t => GetCount(counts, t.ID) != 0)
                                 .Select(
                                     t =>
-                                    new ANFilteredGroup(getTargetName(t) + t.Name, new ANSearchCriterion(ANSearchCriterion.Field.TemplateName, getTargetName(t) + t.Name),
+                                    new ANFilteredGroup(getTargetName(t) + t.Name, new ANSearchCriterion(ANSearchCriterion.Field.Template, getTargetName(t) + t.Name),
                                         GetCount(counts, t.ID),
                                         hasMixedAnalyses, ifFromBelowAF27)));
             }
@@ -527,10 +526,10 @@ namespace OSIsoft.AN.Management.Analysis
                     // are shown as approximate without a query.
                     if (categoryCount > 0 && categoryCount <= ANAnalysisGroupedFilterCriteria.CountLimit * 2)
                     {
-                        searchCriterion = new ANSearchCriterion(ANSearchCriterion.Field.CategoryName, category.Name);
+                        searchCriterion = new ANSearchCriterion(ANSearchCriterion.Field.Category, category.Name);
                         response = ANUniversalFinder.FindItems<AFAnalysis>(
                                                        new ANSearchCriteria(
-                                                           ANSearchItemType.AFAnalysis,
+                                                           ANSearchItemType.Analysis,
                                                            database.PISystem.ID,
                                                            database.ID,
                                                            searchCriterion,
@@ -542,22 +541,22 @@ namespace OSIsoft.AN.Management.Analysis
                                                        true);
                         if (response.CountInformation.TotalCount > 0)
                         {
-                            generatedGroups.Add(new ANFilteredGroup(category.Name, new ANSearchCriterion(ANSearchCriterion.Field.CategoryName, category.Name), response.CountInformation.TotalCount, response.CountInformation.IsTotalCountApproximate));
+                            generatedGroups.Add(new ANFilteredGroup(category.Name, new ANSearchCriterion(ANSearchCriterion.Field.Category, category.Name), response.CountInformation.TotalCount, response.CountInformation.IsTotalCountApproximate));
                         }
                     }
                     else if (categoryCount != 0)
                     {
-                        generatedGroups.Add(new ANFilteredGroup(category.Name, new ANSearchCriterion(ANSearchCriterion.Field.CategoryName, category.Name), categoryCount, true));
+                        generatedGroups.Add(new ANFilteredGroup(category.Name, new ANSearchCriterion(ANSearchCriterion.Field.Category, category.Name), categoryCount, true));
                     }
                 }
                 //Empty Category filter
                 categoryCount = GetCount(counts, Guid.Empty);
                 if (categoryCount > 0 && categoryCount <= ANAnalysisGroupedFilterCriteria.CountLimit * 2)
                 {
-                    searchCriterion = new ANSearchCriterion(ANSearchCriterion.Field.CategoryName, string.Empty);
+                    searchCriterion = new ANSearchCriterion(ANSearchCriterion.Field.Category, string.Empty);
                     response = ANUniversalFinder.FindItems<AFAnalysis>(
                                                    new ANSearchCriteria(
-                                                       ANSearchItemType.AFAnalysis,
+                                                       ANSearchItemType.Analysis,
                                                        database.PISystem.ID,
                                                        database.ID,
                                                        searchCriterion,
@@ -567,11 +566,11 @@ namespace OSIsoft.AN.Management.Analysis
                                                    database,
                                                    null,
                                                    true);
-                    noCategoryFilterGroup = new ANFilteredGroup(NoCategoryKey, LocalizedResources.N_NoCategory, new ANSearchCriterion(ANSearchCriterion.Field.CategoryName, string.Empty), response.CountInformation.TotalCount, response.CountInformation.IsTotalCountApproximate);
+                    noCategoryFilterGroup = new ANFilteredGroup(NoCategoryKey, LocalizedResources.N_NoCategory, new ANSearchCriterion(ANSearchCriterion.Field.Category, string.Empty), response.CountInformation.TotalCount, response.CountInformation.IsTotalCountApproximate);
                 }
                 else
                 {
-                    noCategoryFilterGroup = new ANFilteredGroup(NoCategoryKey, LocalizedResources.N_NoCategory, new ANSearchCriterion(ANSearchCriterion.Field.CategoryName, string.Empty), categoryCount, categoryCount > 0);
+                    noCategoryFilterGroup = new ANFilteredGroup(NoCategoryKey, LocalizedResources.N_NoCategory, new ANSearchCriterion(ANSearchCriterion.Field.Category, string.Empty), categoryCount, categoryCount > 0);
                 }
                 return new ANFilteredGroup[] { noCategoryFilterGroup }.Concat(generatedGroups);
             }
@@ -581,7 +580,7 @@ namespace OSIsoft.AN.Management.Analysis
                     new ANFilteredGroup(
                         NoCategoryKey,
                         LocalizedResources.N_NoCategory,
-                        new ANSearchCriterion(ANSearchCriterion.Field.CategoryName, string.Empty),
+                        new ANSearchCriterion(ANSearchCriterion.Field.Category, string.Empty),
                         GetCount(counts, Guid.Empty),
                         hasMixedAnalyses);
 
@@ -593,7 +592,7 @@ namespace OSIsoft.AN.Management.Analysis
                             database.AnalysisCategories.Where(t => GetCount(counts, t.ID) != 0)
                                 .Select(
                                     t =>
-                                    new ANFilteredGroup(t.ID, t.Name, new ANSearchCriterion(ANSearchCriterion.Field.CategoryName, t.Name),
+                                    new ANFilteredGroup(t.ID, t.Name, new ANSearchCriterion(ANSearchCriterion.Field.Category, t.Name),
                                         GetCount(counts, t.ID),
                                         hasMixedAnalyses)));
             }
@@ -621,7 +620,7 @@ namespace OSIsoft.AN.Management.Analysis
                         searchCriterion = new ANSearchCriterion(ANSearchCriterion.Field.Status, status.ToString());
                         response = ANUniversalFinder.FindItems<AFAnalysis>(
                                                         new ANSearchCriteria(
-                                                            ANSearchItemType.AFAnalysis,
+                                                            ANSearchItemType.Analysis,
                                                             database.PISystem.ID,
                                                             database.ID,
                                                             searchCriterion,
@@ -653,7 +652,7 @@ namespace OSIsoft.AN.Management.Analysis
                     if (totalCount > 0 && totalCount <= ANAnalysisGroupedFilterCriteria.CountLimit * 2)
                     {
                         response = ANUniversalFinder.FindItems<AFAnalysis>(new ANSearchCriteria(
-                                    ANSearchItemType.AFAnalysis,
+                                    ANSearchItemType.Analysis,
                                     database.PISystem.ID,
                                     database.ID,
                                     ANSearchCriterion.All,

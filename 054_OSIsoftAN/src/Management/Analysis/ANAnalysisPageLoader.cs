@@ -144,9 +144,8 @@ namespace OSIsoft.AN.Management.Analysis
                 db = _getDatabase();
             }
 
-            // throwIfSearchFails makes search errors arrive as exceptions, which the callers turn
-            // into error pages.
-            return ANUniversalFinder.FindItems(searchCriteria, cancellationToken, db?.AFObject, _serviceAnalysisFinder, throwIfSearchFails: true);
+            // Search errors arrive as exceptions, which the callers turn into error pages.
+            return ANUniversalFinder.FindItems(searchCriteria, cancellationToken, db?.AFObject, _serviceAnalysisFinder);
         }
 
         /// <summary>

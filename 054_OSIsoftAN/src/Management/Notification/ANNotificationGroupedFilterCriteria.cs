@@ -125,7 +125,7 @@ namespace OSIsoft.AN.Management.Notification
                 yield return new ANFilteredGroup(
                     AFStatus.Enabled.ToString(),
                     LocalizedResources.N_EffectiveRuntimeStatus_Enabled,
-                    new ANSearchCriterion(ANSearchCriterion.Field.NotificationRuleEffStatus, AFStatus.Enabled.ToString()),
+                    new ANSearchCriterion(ANSearchCriterion.Field.RuntimeStatus, AFStatus.Enabled.ToString()),
                     statusCount,
                     false,
                     null);
@@ -137,7 +137,7 @@ namespace OSIsoft.AN.Management.Notification
                 yield return new ANFilteredGroup(
                     AFStatus.Disabled.ToString(),
                     LocalizedResources.N_EffectiveRuntimeStatus_Disabled,
-                    new ANSearchCriterion(ANSearchCriterion.Field.NotificationRuleEffStatus, AFStatus.Disabled.ToString()),
+                    new ANSearchCriterion(ANSearchCriterion.Field.RuntimeStatus, AFStatus.Disabled.ToString()),
                     statusCount,
                     false,
                     null);
@@ -149,7 +149,7 @@ namespace OSIsoft.AN.Management.Notification
                 yield return new ANFilteredGroup(
                     AFStatus.Error.ToString(),
                     LocalizedResources.N_EffectiveRuntimeStatus_Error,
-                    new ANSearchCriterion(ANSearchCriterion.Field.NotificationRuleEffStatus, AFStatus.Error.ToString()),
+                    new ANSearchCriterion(ANSearchCriterion.Field.RuntimeStatus, AFStatus.Error.ToString()),
                     statusCount,
                     false,
                     null);
@@ -180,7 +180,7 @@ namespace OSIsoft.AN.Management.Notification
             ANFilteredGroup noCategory = new ANFilteredGroup(
                 NoCategoryKey,
                 LocalizedResources.N_NoCategory,
-                new ANSearchCriterion(ANSearchCriterion.Field.NotificationRuleCategoryName, string.Empty),
+                new ANSearchCriterion(ANSearchCriterion.Field.Category, string.Empty),
                 countList.FirstOrDefault(kvp => kvp.Key == null).Value,
                 false,
                 null);
@@ -193,7 +193,7 @@ namespace OSIsoft.AN.Management.Notification
                 .Select(t => new ANFilteredGroup(
                     t.Key.ID,
                     t.Key.Name,
-                    new ANSearchCriterion(ANSearchCriterion.Field.NotificationRuleCategoryName, t.Key.Name),
+                    new ANSearchCriterion(ANSearchCriterion.Field.Category, t.Key.Name),
                     t.Value,
                     false,
                     null)));
@@ -221,7 +221,7 @@ namespace OSIsoft.AN.Management.Notification
             ANFilteredGroup noTemplate = new ANFilteredGroup(
                 NoTemplateKey,
                 LocalizedResources.N_NoTemplate,
-                new ANSearchCriterion(ANSearchCriterion.Field.NotificationRuleTemplateName, string.Empty),
+                new ANSearchCriterion(ANSearchCriterion.Field.Template, string.Empty),
                 countList.FirstOrDefault(kvp => kvp.Key == null).Value,
                 false,
                 null);
@@ -234,7 +234,7 @@ namespace OSIsoft.AN.Management.Notification
                 .OrderBy(t => getTargetName(t.Key) + t.Key.Name)
                 .Select(t => new ANFilteredGroup(
                     getTargetName(t.Key) + t.Key.Name,
-                new ANSearchCriterion(ANSearchCriterion.Field.NotificationRuleTemplateName, getTargetName(t.Key) + t.Key.Name),
+                new ANSearchCriterion(ANSearchCriterion.Field.Template, getTargetName(t.Key) + t.Key.Name),
                     t.Value,
                     false,
                     null)));

@@ -181,7 +181,7 @@ namespace OSIsoft.AN.Management.Notification
             // the parsed status. The connection state is passed in separately below.
             if (!Enum.TryParse(statusInService, true, out parsedStatus))
             {
-                parsedStatus = AnalysisStatusInService.Unknown;
+                parsedStatus = AnalysisStatusInService.None;
             }
 
             Explicit.ANEffectiveRuntimeStatus newEffectiveStatus = ANRuntimeStatusLogic.GetEffectiveStatus(

@@ -73,7 +73,7 @@ namespace OSIsoft.AN.Management.Searching
         /// One XML serializer is shared by all searches; it turns the token list into the single
         /// string stored as a registry value.
         /// </summary>
-        private static readonly ANDataIO.Serialization<ObservableCollection<ANSearchToken>> Serializer = ANDataIO.GetSerializer<ObservableCollection<ANSearchToken>>(ANDataIO.SerializerTypes.XML);
+        private static readonly ANDataIO.Serialization<ObservableCollection<ANSearchToken>> Serializer = ANDataIO.GetSerializer<ObservableCollection<ANSearchToken>>(ANDataIO.SerializerTypes.Xml);
         private static readonly Logger _Logger = LogManager.GetCurrentClassLogger();
         #endregion
 

@@ -337,7 +337,7 @@ namespace OSIsoft.AN.Management.Searching
                 // The runtime status criterion must stand alone. It cannot be added once other
                 // tokens exist, and once it is present nothing else can be added. When there is no
                 // search, every choice is allowed.
-                if (ANSearchLocalizedStringHelper.ConvertLocalizedCriteriaToToken(criteria) == ANSearchCriterion.Field.EffectiveRuntimeStatus.ToString() && SearchTokens.Count > 0)
+                if (ANSearchLocalizedStringHelper.ConvertLocalizedCriteriaToToken(criteria) == ANSearchCriterion.Field.RuntimeStatus.ToString() && SearchTokens.Count > 0)
                 {
                     //Can't combine this search attribute with other search attributes
                     return new ValidationResult(false, LocalizedResources.Search_CannotCombineOtherCriteriaWithStatus);

@@ -11,6 +11,7 @@ using OSIsoft.AF.Search;
 using OSIsoft.AF.UI;
 using OSIsoft.AN.UI;
 using OSIsoft.AN.WCF;
+using UserSettingsConstants = OSIsoft.AN.UI.UserSettingsConstants;
 
 namespace OSIsoft.AN.Management.Searching
 {
@@ -33,7 +34,7 @@ namespace OSIsoft.AN.Management.Searching
         /// the serializer for reading search tokens from strings.
         /// </summary>
         private static readonly ANDataIO.Serialization<ObservableCollection<ANSearchToken>> Serializer =
-        ANDataIO.GetSerializer<ObservableCollection<ANSearchToken>>(ANDataIO.SerializerTypes.DataContractSerializer);
+        ANDataIO.GetSerializer<ObservableCollection<ANSearchToken>>(ANDataIO.SerializerTypes.DataContract);
 
         /// <summary>
         /// Logger

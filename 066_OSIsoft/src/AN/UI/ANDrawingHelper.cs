@@ -8,7 +8,7 @@ namespace OSIsoft.AN.UI
     /// Sends message boxes through a replaceable IDrawingHelper so another implementation can stand
     /// in for the real dialogs.
     /// </summary>
-    internal class ANDrawingHelper:IDrawingHelper
+    internal partial class ANDrawingHelper:IDrawingHelper
     {
         private static IDrawingHelper _drawingHelper;
 
