@@ -36,14 +36,14 @@ namespace OSIsoft.AN
 
             // Applying the behavior more than once still adds only one inspector per client
             // runtime.
-            foreach ( var inspector in clientRuntime.ClientMessageInspectors )
+            foreach ( var inspector in clientRuntime.MessageInspectors )
             {
                 if ( inspector is ANMessageInspector )
                 {
                     return;
                 }
             }
-            clientRuntime.ClientMessageInspectors.Add(new ANMessageInspector());
+            clientRuntime.MessageInspectors.Add(new ANMessageInspector());
         }
 
         /// <summary>
