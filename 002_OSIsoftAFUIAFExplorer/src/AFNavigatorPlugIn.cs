@@ -674,6 +674,8 @@ namespace OSIsoft.AF.UI.AFExplorer
 					// Tag = this marks the items this plug-in moved, and MyRevertMergeMenu relies
 					// on that mark to find them again.
 					hostItems.Add(mergeItem);
+					// Adding an item to another collection takes it from its owner on .NET, not on Mono: take it here.
+					if (mergeItems.Contains(mergeItem)) mergeItems.Remove(mergeItem);
 					++hostIndex;
 				}
 				else
@@ -712,6 +714,7 @@ namespace OSIsoft.AF.UI.AFExplorer
 						// Insert merge item
 						mergeItem.Tag = this;
 						hostItems.Insert(hostIndex, mergeItem);
+						if (mergeItems.Contains(mergeItem)) mergeItems.Remove(mergeItem);
 						++hostIndex;
 					}
 					else
@@ -745,6 +748,7 @@ namespace OSIsoft.AF.UI.AFExplorer
 					{
 						// remaining merged items should all be added back.
 						mergeItems.Add(hostItem);
+						if (hostItems.Contains(hostItem)) hostItems.Remove(hostItem);
 						++mergeIndex;
 					}
 					else
@@ -754,6 +758,7 @@ namespace OSIsoft.AF.UI.AFExplorer
 						if (hostItem.MergeIndex < mergeItem.MergeIndex)
 						{
 							mergeItems.Insert(mergeIndex, hostItem);
+							if (hostItems.Contains(hostItem)) hostItems.Remove(hostItem);
 							++mergeIndex;
 						}
 						else

@@ -13,3 +13,4 @@ using System.Runtime.InteropServices;
 [assembly: AssemblyProductVersion("2.10")]
 [assembly: AssemblyBuildLabel("")]
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Explorer.Tests")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("NotificationsUI.Tests")]

@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("OSIsoft.PINotifications.Formatting.UI")]
 [assembly: InternalsVisibleTo("OSIsoft.AF.Notification.DeliveryChannel.WebService")]
 [assembly: InternalsVisibleTo("OSIsoft.AF.Notification.DeliveryChannel.Email")]
+[assembly: InternalsVisibleTo("OSIsoft.PINotifications")]
 [assembly: InternalsVisibleTo("NotificationsServiceStandIn")]
 [assembly: InternalsVisibleTo("Notifications.Tests")]
 // Duck-typed proxies of this library's internal interfaces (DuckType.Create) are built by Castle

@@ -358,6 +358,12 @@ namespace OSIsoft.AF.Notification
             bool raiseEvents = (!AFCollection.IsInLoadMode(mode) && this.InitEventItems());
             try
             {
+                // The removed item is checked in below, and only a checked-out item is sent: it is
+                // checked out first, as AFContact.Delete does.
+                if (!AFCollection.IsInLoadMode(mode) && AFCollection.IsFullMode(mode) && !IsUserDefined && !IsRefCollection)
+                {
+                    item.AutoCheckOut();
+                }
                 bool removed = base.RemoveItem(page, item, mode);
                 // Only a full-mode, non-load removal from a collection that is neither
                 // user-defined nor a reference collection checks in the removed item; other

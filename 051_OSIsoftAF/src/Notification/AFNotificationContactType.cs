@@ -24,6 +24,7 @@ namespace OSIsoft.AF.Notification
       /// A contact that answers yes or no, with no delivery options.
       /// </summary>
       YesNo = 0x3,
+      Handler = 0x4,
 
       /// <summary>The same value as <see cref="Individual"/>.</summary>
       IndividualContact = Individual,

@@ -11,6 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using OSIsoft.AN.UI.WPF;
 using OSIsoft.AN.Constant;
+using OSIsoft.AN.UI;
 
 namespace OSIsoft.PINotifications.UI
 {
@@ -367,7 +368,7 @@ namespace OSIsoft.PINotifications.UI
 
             // Same numbering as for analyses, e.g. with "Temp_<suffix>1" and "Temp_<suffix>2"
             // present the next is "...3".
-            var nctMatchingNewEPName = _pseContext.PISystem.NotificationContactTemplates.Where(
+            var nctMatchingNewEPName = _pseContext.PISystem.NotificationContactTemplates.Where<AFNotificationContactTemplate>(
                 nct => nct.Name.StartsWith(newNameWithoutIndex)).Select(nct => nct.Name.Substring(newNameWithoutIndex.Length));
 
             int maxIndexNumber = 0;

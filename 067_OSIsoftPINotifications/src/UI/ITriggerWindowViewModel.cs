@@ -1,3 +1,4 @@
+using NotificationsTriggerCriteriaUC;
 using OSIsoft.AF.Notification;
 
 namespace OSIsoft.PINotifications.UI

@@ -49,6 +49,11 @@ namespace OSIsoft.AN.UI
         public string NameCannotBeEmpty { get; set; }
 
         /// <summary>
+        /// The characters a name may not hold; _defaultBlockedChars when not set.
+        /// </summary>
+        public char[] BlockedCharacters { get; set; }
+
+        /// <summary>
         /// Validates the string value does not contains any invalid characters as defined by _defaultBlockedChars.
         /// </summary>
         /// <param name="value"></param>
@@ -64,7 +69,7 @@ namespace OSIsoft.AN.UI
                 int blockedIdx = 0;
                 // Only the first blocked character in the string is reported. For "a;b*", the
                 // message names ';'.
-                blockedIdx = strValue.IndexOfAny(_defaultBlockedChars);
+                blockedIdx = strValue.IndexOfAny(BlockedCharacters ?? _defaultBlockedChars);
                 // IndexOfAny returns -1 if no matches were found.
                 if (blockedIdx >= 0)
                 {

@@ -169,7 +169,7 @@ namespace OSIsoft.PINotifications.Client
         ClientConfiguration Configuration { get; }
         string StorePath { get; }
     }
-    internal interface IPINotificationsWCFClientManager : OSIsoft.PINotifications.WCF.IClientToManagerWCFContract
+    public interface IPINotificationsWCFClientManager : OSIsoft.PINotifications.WCF.IClientToManagerWCFContract
     {
         Uri ServiceUri { get; }
     }
