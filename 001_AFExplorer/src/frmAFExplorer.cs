@@ -18,7 +18,7 @@ namespace AFExplorer
     /// shows the navigator and object the command line names, keeps the navigation history, and checks
     /// in or undoes the changes of the database.
     /// </summary>
-    public partial class frmAFExplorer : Form, ITrendHost
+    public partial class frmAFExplorer : Form, ITrendHost, IPaletteInfo, IPlugInNavigation
     {
         private readonly List<AFExplorerPlugIn> mPlugIns = new List<AFExplorerPlugIn>();
         private readonly List<AFHistoryItem> mHistory = new List<AFHistoryItem>();
@@ -174,18 +174,8 @@ namespace AFExplorer
             if (!string.IsNullOrEmpty(mSelection))
                 selection = (mDatabase != null) ? AFObject.FindObject(mSelection, mDatabase) : AFObject.FindObject(mSelection);
 
-            if (afobject != null)
-            {
-                foreach (AFExplorerPlugIn plugIn in mPlugIns)
-                {
-                    AFNavigatorPlugIn objectNavigator = (navigator != null && plugIn.PlugInSupportsObject(navigator, afobject)) ? navigator : plugIn.GetNavigatorPlugIn(afobject.GetType());
-                    if (objectNavigator != null)
-                    {
-                        plugIn.ActivateNavigatorPlugIn(objectNavigator, afobject, null, mPath, selection);
-                        return;
-                    }
-                }
-            }
+            if (afobject != null && ShowObject(navigator, afobject, mPath, selection))
+                return;
             if (navigator != null && !string.IsNullOrEmpty(mPath))
             {
                 // A path the database does not resolve is handed to the navigator, which reads it
@@ -195,6 +185,24 @@ namespace AFExplorer
             }
             if (navigator != null)
                 navigator.Activate();
+        }
+
+        /// <summary>
+        /// Shows the object in <paramref name="navigator"/> when it takes such objects, else in the navigator
+        /// of the object's type. False when no navigator takes it.
+        /// </summary>
+        private bool ShowObject(AFNavigatorPlugIn navigator, object afobject, string path, object selection)
+        {
+            foreach (AFExplorerPlugIn plugIn in mPlugIns)
+            {
+                AFNavigatorPlugIn objectNavigator = (navigator != null && plugIn.PlugInSupportsObject(navigator, afobject)) ? navigator : plugIn.GetNavigatorPlugIn(afobject.GetType());
+                if (objectNavigator != null)
+                {
+                    plugIn.ActivateNavigatorPlugIn(objectNavigator, afobject, null, path, selection);
+                    return true;
+                }
+            }
+            return false;
         }
 
         private void UpdateTitle()
@@ -517,6 +525,115 @@ namespace AFExplorer
         private void btnForward_Click(object sender, EventArgs e)
         {
             GoToHistory(mHistoryIndex + 1);
+        }
+
+        #endregion
+
+        #region IPaletteInfo, IPlugInNavigation
+
+        /// <summary>The palette last chosen in the palette panel.</summary>
+        public AFPalettePlugIn LastPalettePlugInLoaded
+        {
+            get { return dragPanel.LastPalettePluginLoaded; }
+        }
+
+        /// <summary>The navigator shown now (its button is checked in the spine).</summary>
+        private AFNavigatorPlugIn CurrentNavigator
+        {
+            get
+            {
+                ToolStripButton checkedButton = browserSpine.CheckedButton;
+                return (checkedButton != null) ? checkedButton.Tag as AFNavigatorPlugIn : null;
+            }
+        }
+
+        /// <summary>The tab control of the viewer shown now (null when the viewer has no tabs).</summary>
+        private TabControl CurrentViewTabControl
+        {
+            get
+            {
+                foreach (Control control in splitContainer2.Panel1.Controls)
+                {
+                    if (control.Visible && control is AFViewControl)
+                        return control.Controls["tabControl"] as TabControl;
+                }
+                return null;
+            }
+        }
+
+        /// <summary>Shows the navigator of that name (or text).</summary>
+        public void SetCurrentPlugIn(string plugInName)
+        {
+            foreach (AFExplorerPlugIn plugIn in mPlugIns)
+            {
+                AFNavigatorPlugIn navigator = plugIn.GetNavigatorPlugIn(plugInName);
+                if (navigator != null)
+                {
+                    navigator.Activate();
+                    return;
+                }
+            }
+        }
+
+        /// <summary>Shows the object in the current navigator (else in its own), then calls <paramref name="completed"/>.</summary>
+        public void SetCurrentBrowserSelection(object afobject, BrowserSelectionCompleted completed, object userData)
+        {
+            if (afobject != null)
+                ShowObject(CurrentNavigator, afobject, null, null);
+            if (completed != null)
+                completed(this, userData);
+        }
+
+        /// <summary>The tabs of the viewer shown now, by their text, with the page each holds.</summary>
+        public void GetCurrentViewTabs(out Dictionary<string, object> tabs)
+        {
+            tabs = new Dictionary<string, object>();
+            TabControl tabControl = CurrentViewTabControl;
+            if (tabControl == null)
+                return;
+            foreach (TabPage tab in tabControl.TabPages)
+                tabs[tab.Text] = (tab.Controls.Count > 0) ? tab.Controls[0] : null;
+        }
+
+        /// <summary>Shows the viewer's tab of that text.</summary>
+        public void SetCurrentPlugInTab(string tabName)
+        {
+            TabControl tabControl = CurrentViewTabControl;
+            if (tabControl == null)
+                return;
+            foreach (TabPage tab in tabControl.TabPages)
+            {
+                if (tab.Text == tabName)
+                {
+                    tabControl.SelectedTab = tab;
+                    return;
+                }
+            }
+        }
+
+        /// <summary>The page of the viewer's tab shown now (null when none).</summary>
+        public object GetCurrentPlugInTabControl()
+        {
+            TabControl tabControl = CurrentViewTabControl;
+            TabPage tab = (tabControl != null) ? tabControl.SelectedTab : null;
+            return (tab != null && tab.Controls.Count > 0) ? tab.Controls[0] : null;
+        }
+
+        /// <summary>The current navigator's viewer menu opens or an item of it is clicked.</summary>
+        public event EventHandler<MenuEventEventArgs> ViewerMenuActive
+        {
+            add
+            {
+                AFNavigatorPlugIn navigator = CurrentNavigator;
+                if (navigator != null)
+                    navigator.ViewerMenuActive += value;
+            }
+            remove
+            {
+                AFNavigatorPlugIn navigator = CurrentNavigator;
+                if (navigator != null)
+                    navigator.ViewerMenuActive -= value;
+            }
         }
 
         #endregion

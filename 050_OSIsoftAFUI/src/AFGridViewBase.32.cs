@@ -104,6 +104,7 @@ namespace OSIsoft.AF.UI
 								break;
 
 							case AFIdentity.Attribute:
+							case AFIdentity.Attributes:
 							case AFIdentity.QualityLagimsProfilesStateSet:
 							case AFIdentity.CreateConfig:
 							case AFIdentity.PISystemBrowserFavorite:
@@ -1259,7 +1260,10 @@ namespace OSIsoft.AF.UI
 				this.CellControl.BringToFront();
 			}
 
-			this.CellControl.Focus();
+			// An editor holding the focus keeps it: focusing it again moves the focus out of its
+			// inner box, which validates (commits) the cell and ends the edit.
+			if (!this.CellControl.ContainsFocus)
+				this.CellControl.Focus();
 		}
 
 		/// <summary>

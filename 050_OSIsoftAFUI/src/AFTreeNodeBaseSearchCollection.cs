@@ -16,7 +16,7 @@ namespace OSIsoft.AF.UI
         internal AFTreeNodeBaseSearchCollection(AFTreeView treeview, TreeNode parentNode, AFBaseSearches afobject, bool addToTree)
             : base(treeview, parentNode, afobject, null, null)
         {
-            Text = afobject == null ? string.Empty : AFHelper.GetName(afobject);
+            Text = afobject == null ? string.Empty : afobject.Name;
             Nodes.Add(new DummyNode());
             if (addToTree)
             {

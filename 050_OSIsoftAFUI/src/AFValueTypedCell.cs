@@ -1417,6 +1417,11 @@ namespace OSIsoft.AF.UI
 
         public new bool Focus()
         {
+            // Focusing this control again would take the focus out of the value cell being edited,
+            // which validates (commits) the cell and ends the edit.
+            if (afValueCell != null && afValueCell.Visible && afValueCell.ContainsFocus)
+                return true;
+
             bool ret = base.Focus();
 
             if (afValueCell != null && afValueCell.Visible)

@@ -473,13 +473,13 @@ namespace OSIsoft.AF.UI
 			else if (afobject is AFEventFrame)
 			{
 				pages.Add(new PageInfo(typeof(AFGeneralEventFramePage), AFIdentity.EventFrame));
-				pages.Add(new PageInfo(typeof(AFAttributesPage), AFIdentity.Attribute));
+				pages.Add(new PageInfo(typeof(AFGridPage), AFIdentity.Attributes));
 				pages.Add(new PageInfo(typeof(AFAnnotationsPage), AFIdentity.Annotation));
 			}
 			else if (afobject is AFElement)
 			{
 				pages.Add(new PageInfo(typeof(AFGeneralElementPage), AFIdentity.Element));
-				pages.Add(new PageInfo(typeof(AFAttributesPage), AFIdentity.Attribute));
+				pages.Add(new PageInfo(typeof(AFGridPage), AFIdentity.Attributes));
 			}
 			else if (afobject is AFElementTemplate)
 			{
@@ -559,7 +559,11 @@ namespace OSIsoft.AF.UI
 				page.ReadOnly = ReadOnly;
 				page.HelpFile = string.IsNullOrEmpty(page.HelpFile) ? HelpFile : page.HelpFile;
 				object pageObject = (afobject is AFData) ? (object)((AFData)afobject).Attribute : afobject;
-				page.AFSetObject(pageObject, afcontext, afpath, (filter != null) ? null : affilter);
+				// An element's attributes tab is a grid page of its attribute list.
+				if (page is AFGridPage && pageObject is AFBaseElement)
+					((AFGridPage)page).SetAFCollection(((AFBaseElement)pageObject).Attributes, afcontext, afpath, (filter != null) ? null : affilter);
+				else
+					page.AFSetObject(pageObject, afcontext, afpath, (filter != null) ? null : affilter);
 				page.Parent.Text = string.IsNullOrEmpty(page.Title) ? AFHelper.GetIdentityString(page.UIPageIdentity) : page.Title;
 			}
 

@@ -47,13 +47,17 @@ namespace Explorer.Tests
             return system.Databases["Plant"];
         }
 
-        /// <summary>Pumps the window messages until the condition holds or the time is up.</summary>
+        /// <summary>
+        /// Pumps the window messages until the condition holds or the time is up. Like the program's message loop it
+        /// raises Application.Idle, which drives the Elements navigator's deferred viewer updates (DoEvents does not).
+        /// </summary>
         internal static bool PumpUntil(Func<bool> condition, int seconds)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (watch.Elapsed.TotalSeconds < seconds)
             {
                 Application.DoEvents();
+                Application.RaiseIdle(EventArgs.Empty);
                 if (condition())
                     return true;
                 Thread.Sleep(50);
