@@ -66,7 +66,7 @@ namespace Notifications.Tests
             }
         }
 
-        [Fact(Skip = "Hangs after GlobalSettingsTest in one run (passes alone): a modal error box of the editor; see /tmp/notes/19-status.md")]
+        [Fact]
         public void ContactWithoutRecipientIsNotConfigured()
         {
             // As the explorer does: the plug-in registered on the server, a contact template using it, and

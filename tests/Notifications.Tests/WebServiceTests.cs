@@ -45,14 +45,23 @@ namespace Notifications.Tests
         [Fact]
         public void RestDeliveryPostsTheFormatToTheEndpoint()
         {
-            // The editor's REST panel needs the endpoint's contact template, which the asset-server stand-in
-            // cannot hold yet; the channel is configured through the same options the panel writes.
-            var channel = new WebService { ConfigString = "" };
-            channel.Style = "REST";
-            channel.Url = _fixture.Web.RestUrl;
-            channel.HttpMethod = "POST";
-            channel.AuthenticationOption = WebServiceAuthenticationMode.Anonymous;
-            string config = channel.ConfigString;
+            // As a user sets the endpoint up in the editor: a REST channel of a contact template, its URL and method.
+            var channel = new WebService { ConfigString = "", Style = "REST",
+                Template = new AFNotificationContactTemplate(_fixture.Server, "Hook-" + Guid.NewGuid().ToString("N").Substring(0, 6)) };
+            string config;
+            using (var editor = new WebServiceDCEditor(channel))
+            using (var host = new Form())
+            {
+                host.Controls.Add(editor);
+                host.Show();
+                var url = NotificationsFixture.Find<TextBox>(editor, "urlTextBox");
+                var method = NotificationsFixture.Find<ComboBox>(editor, "cboHttpMethod");
+                url.Focus();
+                url.Text = _fixture.Web.RestUrl;
+                method.Focus();
+                method.SelectedItem = "POST";
+                config = editor.GetConfigString();
+            }
             var systemName = ("system", WebServiceContentValueType.Content,
                 new ContentEvaluationInfo { Id = WellKnownContentTypes.System.Id, PropertyId = (int)ObjectProperties.Name });
             int before = _fixture.Web.Requests.Count;
@@ -74,10 +83,26 @@ namespace Notifications.Tests
         [Fact]
         public void SoapDeliveryCallsTheWebMethod()
         {
-            // The editor's SOAP panel does not come back under Mono yet (see /tmp/notes/19-status.md); the channel
-            // is configured through the options that panel writes.
-            string config = "Style=SOAP;WebServiceURL=" + _fixture.Web.SoapUrl
-                + ";WebServiceName=NotificationService;WebServiceMethod=Notify;AuthenticationOption=Anonymous;";
+            // As a user sets the endpoint up in the editor: leaving the URL box reads the service description,
+            // whose services and methods the SOAP panel then offers.
+            string config;
+            using (var editor = new WebServiceDCEditor(new WebService { ConfigString = "" }))
+            using (var host = new Form())
+            {
+                host.Controls.Add(editor);
+                host.Show();
+                var url = NotificationsFixture.Find<TextBox>(editor, "webServiceUrlTextBox");
+                var service = NotificationsFixture.Find<ComboBox>(editor, "webServiceComboBox");
+                var method = NotificationsFixture.Find<ComboBox>(editor, "webMethodComboBox");
+                url.Focus();
+                url.Text = _fixture.Web.SoapUrl;
+                service.Focus();
+                Assert.Equal(new object[] { "NotificationService" }, service.Items.Cast<object>());
+                service.SelectedIndex = 0;
+                Assert.Equal(new object[] { "Notify" }, method.Items.Cast<object>());
+                method.SelectedIndex = 0;
+                config = editor.GetConfigString();
+            }
             int before = _fixture.Web.Requests.Count;
 
             TestDeliveryFormatResponse response = _fixture.CreateClient().TestDeliveryFormat("WebService", new TestDeliveryFormatRequest

@@ -134,8 +134,11 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
 
                     this.txtFromEmailAddress.Text = _deliveryChannel.FromEmail;
 
-                    // Display the 'From' options
-                    this.tlpAddresses.RowStyles[1].SizeType = SizeType.AutoSize;
+                    // Display the 'From' options. Row styles would come from the editor's resources
+                    // (tlpAddresses.LayoutSettings), which Mono's Windows Forms cannot apply, so the resources
+                    // hold none; the rows then size themselves.
+                    if (this.tlpAddresses.RowStyles.Count > 1)
+                        this.tlpAddresses.RowStyles[1].SizeType = SizeType.AutoSize;
 
                     this.pnlFromAddress.Visible = this.tlpFromOptions.Visible = true;
                     this.tlpWarnPicFromEmailText.Visible = true;

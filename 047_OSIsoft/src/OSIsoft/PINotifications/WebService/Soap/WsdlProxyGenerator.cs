@@ -78,7 +78,10 @@ namespace OSIsoft.PINotifications.WebService.Soap
             {
                 try
                 {
-                    byte[] data = client.DownloadDataTaskAsync(descriptionUrl).GetAwaiter().GetResult();
+                    // Read synchronously: the SOAP options panel asks on the UI thread, where waiting on
+                    // the task-based download deadlocks (its completion is posted back to that thread).
+                    // CancelAsync aborts the request in progress either way.
+                    byte[] data = client.DownloadData(descriptionUrl);
                     using (var stream = new MemoryStream(data))
                         return ServiceDescription.Read(stream);
                 }
