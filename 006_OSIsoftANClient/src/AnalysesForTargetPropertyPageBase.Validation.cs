@@ -12,15 +12,9 @@ namespace OSIsoft.AN.Client
         /// </summary>
         ANValidationResult IANAnalysisFactory.CanWriteDatabaseAndAnalysesCollection()
         {
-            ANValidationResult supported = ConfigurationValidator.SupportsAnalyses(DatabaseViewModel, Resources);
-            if (!supported.HasPermission)
-            {
-                return supported;
-            }
-
             return Resources is AnalysisTemplateUIResources
-                ? SecurityValidator.CanWriteDatabaseAndAnalysisTemplates(DatabaseViewModel.AFObject)
-                : SecurityValidator.CanWriteDatabaseAndAnalyses(DatabaseViewModel.AFObject);
+                ? ValidationHelper.CanCreateAnalysisTemplates(DatabaseViewModel.AFObject, new ANObjectIdentifier(), ConfigurationValidator, SecurityValidator)
+                : ValidationHelper.CanCreateAnalyses(DatabaseViewModel.AFObject, new ANObjectIdentifier(), ConfigurationValidator, SecurityValidator);
         }
 
         /// <summary>

@@ -320,7 +320,7 @@ namespace OSIsoft.AN.Client
         private void RefreshInternal(bool reloadExistingViewModel = false)
         {
             // look at the current target, determine whether we need a new ViewModel for database, to allow read and updates
-            var afDatabase = AFHelper.GetDatabase(AFObject);
+            var afDatabase = GetDatabase(AFObject);
             if (afDatabase != null)
             {
                 // The ID comparison keeps one service connection per database. With no database

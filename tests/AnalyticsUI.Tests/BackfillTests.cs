@@ -85,7 +85,7 @@ namespace AnalyticsUI.Tests
                 Assert.True(!completed.HasError, completed.Error);
                 Assert.Equal(RecalculationAsyncWorkerTaskType.QueueAnalyses, completed.TaskType);
 
-                while (!(output.GetValue().Value is double) && sw.Elapsed < TimeSpan.FromSeconds(60))
+                while (!(output.GetValue().Value is double written && written != 0) && sw.Elapsed < TimeSpan.FromSeconds(60))
                 {
                     Thread.Sleep(200);
                     afDatabase.Refresh();
