@@ -339,7 +339,11 @@ namespace AFExplorer
             ToolStripButton checkedButton = browserSpine.CheckedButton;
             AFNavigatorPlugIn navigator = (checkedButton != null) ? checkedButton.Tag as AFNavigatorPlugIn : null;
             if (navigator != null)
+            {
+                // Selected again: its menus are reverted first, else they merge a second time.
+                navigator.OnDeselected(this, EventArgs.Empty);
                 navigator.OnSelected(this, EventArgs.Empty);
+            }
         }
 
         /// <summary>

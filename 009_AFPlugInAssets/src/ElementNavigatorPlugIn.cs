@@ -92,6 +92,11 @@ namespace AFPlugInAssets
 				{
 					designerForm = new AssetsDesignerForm(this);
 					designerForm.AFBrowser.ShowElements = true;
+					// The library's collections belong to the Library navigator.
+					AFTreeView tree = designerForm.AFBrowser;
+					tree.ShowElementTemplates = tree.ShowAnalysisTemplates = tree.ShowCaseTemplates = tree.ShowEventFrameTemplates = false;
+					tree.ShowModelTemplates = tree.ShowNotificationTemplates = tree.ShowTransferTemplates = false;
+					tree.ShowCategories = tree.ShowEnumerations = tree.ShowReferenceTypes = tree.ShowTables = false;
 
 					MenuStrip strip = designerForm.Controls["menuStrip1"] as MenuStrip;
 					if (strip != null)

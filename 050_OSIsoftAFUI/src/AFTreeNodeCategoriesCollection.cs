@@ -16,7 +16,7 @@ namespace OSIsoft.AF.UI
         internal AFTreeNodeCategoriesCollection(AFTreeView treeview, TreeNode parentNode, AFCategoriesCollection afobject)
             : base(treeview, parentNode, afobject, null, null)
         {
-            Text = afobject == null ? string.Empty : AFHelper.GetName(afobject);
+            Text = afobject == null ? string.Empty : AFHelper.GetIdentityString(AFIdentity.CategoriesCollection);
             Nodes.Add(new DummyNode());
             TreeNodeCollection nodes = AFTreeNode.GetNodes(treeview, parentNode);
             if (nodes != null)

@@ -9,7 +9,7 @@ using OSIsoft.AF.UI.Search;
 namespace OSIsoft.AF.UI
 {
     /// <summary>
-    /// Tree node of a database; its children are its root elements.
+    /// Tree node of a database; its children are the collections the tree's Show flags ask for.
     /// </summary>
     internal class AFTreeNodeDatabase : AFTreeNodeAFObject
     {
@@ -26,8 +26,24 @@ namespace OSIsoft.AF.UI
 
         protected override void InternalLoad()
         {
-            if (Database != null)
-                AFTreeView.Create(this, Database.Elements);
+            if (Database == null)
+                return;
+
+            // Each child collection shows only where the tree's Show flag asks for it.
+            AFTreeView tree = AFTreeView;
+            if (tree.ShowElements)
+                tree.Create(this, Database.Elements);
+            if (tree.ShowElementTemplates || tree.ShowAnalysisTemplates || tree.ShowCaseTemplates || tree.ShowEventFrameTemplates
+                || tree.ShowModelTemplates || tree.ShowNotificationTemplates || tree.ShowTransferTemplates)
+                tree.CreateTemplateTypesCollection(this, Database);
+            if (tree.ShowEnumerations)
+                tree.Create(this, Database.EnumerationSets);
+            if (tree.ShowReferenceTypes)
+                tree.Create(this, Database.ReferenceTypes);
+            if (tree.ShowTables)
+                tree.Create(this, Database.Tables);
+            if (tree.ShowCategories)
+                tree.CreateCategoriesCollection(this, Database);
         }
     }
 }

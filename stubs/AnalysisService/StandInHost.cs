@@ -46,6 +46,14 @@ namespace AnalysisServiceStandIn
             var host = new ServiceHost(service);
             host.AddServiceEndpoint(typeof(IANClientToManagerWCFContract), new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue },
                 new Uri("net.tcp://" + address + "/Analysis/AnalysisService"));
+            // The service host's limits as .NET 4 sets them by default; Mono's defaults are far lower (10 sessions),
+            // and a test run under heavy load once stopped accepting clients.
+            host.Description.Behaviors.Add(new System.ServiceModel.Description.ServiceThrottlingBehavior
+            {
+                MaxConcurrentSessions = 100 * Environment.ProcessorCount,
+                MaxConcurrentCalls = 16 * Environment.ProcessorCount,
+                MaxConcurrentInstances = 116 * Environment.ProcessorCount,
+            });
             host.Open();
             return new AnalysisServiceHost(host, service);
         }

@@ -50,7 +50,10 @@ namespace AFUI.Tests
 
             using (var form = new Form())
             {
-                var tree = new AFTreeView { Dock = DockStyle.Fill };
+                // The library's collections off, as the Elements navigator has them.
+                var tree = new AFTreeView { Dock = DockStyle.Fill, ShowElementTemplates = false, ShowAnalysisTemplates = false, ShowCaseTemplates = false,
+                    ShowEventFrameTemplates = false, ShowModelTemplates = false, ShowNotificationTemplates = false, ShowTransferTemplates = false,
+                    ShowCategories = false, ShowEnumerations = false, ShowReferenceTypes = false, ShowTables = false };
                 form.Controls.Add(tree);
                 form.Show();
                 tree.SetAFRoot(db);
