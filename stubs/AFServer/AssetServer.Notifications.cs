@@ -25,6 +25,25 @@ namespace AFServerStandIn
             return GetMany<dcContact>(out err, dcTopObjects.Contact, objectIDs, checkOut, machineName);
         }
 
+        public int[] ApplyChangesContact(out dcServerError err, int clientVersion, dcContact[] changed, dcObjectIdentity[] deleted, string machineName)
+        {
+            return Save(out err, dcTopObjects.Contact, changed, deleted, machineName, false);
+        }
+
+        public int[] CheckInContact(out dcServerError err, int clientVersion, dcContact[] changed, dcObjectIdentity[] deleted, string machineName)
+        {
+            return Save(out err, dcTopObjects.Contact, changed, deleted, machineName, true);
+        }
+
+        /// <summary>The system's contacts whose name (or description) is like the query; no directory here.</summary>
+        public dcContact[] FindContacts2(out dcServerError err, int clientVersion, dcObjectIdentity rootObject, string queryString, int fields, dcQueryOptions query, bool includeActiveDirectory)
+        {
+            return Run(out err, false, (data, reply) => data.Objects
+                .Where(o => o.Kind == dcTopObjects.Contact && Visible(o, null) != null && Matches(Visible(o, null), queryString, fields))
+                .Select(o => Present<dcContact>(o, Visible(o, null), null))
+                .OrderBy(c => NameOf(c), StringComparer.OrdinalIgnoreCase).ToArray());
+        }
+
         #endregion
 
         #region Notification contact templates

@@ -340,11 +340,14 @@ namespace AFServerStandIn
                 var used = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 foreach (StoredObject o in data.Objects)
                 {
-                    object view = Visible(o, null);
-                    if (view != null && (o.DatabaseID == parentKey || Get<Guid>(HeaderOf(view), "OwnerID") == parentKey))
+                    // A name still pending (created, not yet checked in) is taken too; system-level objects
+                    // (no database, e.g. notification contact templates) are reserved under the system's ID.
+                    object view = Visible(o, null) ?? (o.PendingDelete ? null : o.Pending);
+                    if (view != null && (o.DatabaseID == parentKey || Get<Guid>(HeaderOf(view), "OwnerID") == parentKey
+                        || (o.DatabaseID == Guid.Empty && parentKey == data.System.Header.ID)))
                         used.Add(NameOf(view) ?? string.Empty);
                 }
-                if (!used.Contains(baseName))
+                if (!used.Contains(baseName.TrimEnd())) // the client trims the name it gets ("New Group *" → "New Group ")
                     return baseName;
                 for (int i = 1; ; i++)
                 {

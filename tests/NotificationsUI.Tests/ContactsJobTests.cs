@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using AFExplorer;
 using OSIsoft.AF;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.UI.AFExplorer;
 using OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns;
+using OSIsoft.PINotifications.Legacy.Common.UI;
 using Xunit;
 
 namespace NotificationsUI.Tests
@@ -137,6 +139,115 @@ namespace NotificationsUI.Tests
 
                 Assert.Contains(name, _server.ContactNamesOnServer());
                 Assert.False(((AFNotificationContactTemplate)browser.SelectedContact).IsDeleted);
+            }
+        }
+
+        [Fact]
+        public void NewEscalationWithTwoMembers_IsOnTheServerWithItsMembers()
+        {
+            using (frmAFExplorer explorer = ShowContacts(out ANContactBrowser browser))
+            {
+                Assert.True(browser.CreateNewGroupContact());
+                string first = ((AFNotificationContactTemplate)browser.SelectedContact).Name;
+                Assert.True(browser.CreateNewGroupContact());
+                string second = ((AFNotificationContactTemplate)browser.SelectedContact).Name;
+                CheckIn(browser);
+                Assert.True(browser.CreateNewEscalationContact());
+                string escalation = ((AFNotificationContactTemplate)browser.SelectedContact).Name;
+                EscalationViewControl viewer = null;
+                Assert.True(ContactsFixture.PumpUntil(() => (viewer = All(explorer).OfType<EscalationViewControl>().FirstOrDefault(v => v.Visible)) != null, 30));
+                ToolStripItem add = All(viewer).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Name == "tsbAddContact");
+
+                foreach (string member in new[] { first, second })
+                    using (Pick(explorer, member))
+                        add.PerformClick();
+                Assert.True(explorer.ApplyPendingChanges(true));
+                CheckIn(browser);
+
+                PISystem system = new PISystems(true)[_server.Host];
+                system.Connect();
+                AFNotificationContactTemplate onServer = system.NotificationContactTemplates[escalation];
+                Assert.Equal(AFNotificationContactType.Escalation, onServer.ContactType);
+                Assert.Equal(new[] { first, second }, onServer.NotificationContactTemplates.Cast<AFNotificationContactTemplate>().Select(t => t.Name).ToArray());
+            }
+        }
+
+        [Fact]
+        public void SearchContactsByName_ListsTheServersContact()
+        {
+            PISystem system = new PISystems(true)[_server.Host];
+            system.Connect();
+            new AFContact(system, "Jane Operator").CheckIn();
+            new AFContact(system, "Bob Mechanic").CheckIn();
+            using (frmAFExplorer explorer = ShowContacts(out ANContactBrowser browser))
+            {
+                ToolStripTextBox search = All(browser).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripTextBox>()).Single(i => i.Name == "tstxtSearchContacts");
+                search.Text = "Jane";
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(search.TextBox, new object[] { new KeyPressEventArgs((char)Keys.Return) });
+
+                TreeView tree = All(browser).OfType<TreeView>().Single();
+                TreeNode found = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Contacts").Nodes.Cast<TreeNode>().Single(n => n.Text == "Name = \"Jane*\"");
+                Assert.Equal(new[] { "Jane Operator" }, found.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+            }
+        }
+
+        [Fact]
+        public void EditSecurity_OpensThePermissionsOfTheSelectedContact()
+        {
+            using (frmAFExplorer explorer = ShowContacts(out ANContactBrowser browser))
+            {
+                Assert.True(browser.CreateNewGroupContact());
+                string name = ((AFNotificationContactTemplate)browser.SelectedContact).Name;
+                CheckIn(browser);
+                var editSecurity = (ToolStripMenuItem)typeof(ANContactBrowser).GetField("tsmiEditSecurity", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(browser);
+                string shown = null;
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "SecurityEditorForm");
+                    if (dialog == null)
+                        return;
+                    shown = dialog.Text;
+                    All(dialog).OfType<Button>().Single(b => b.Text == "Cancel").PerformClick();
+                };
+
+                using (timer)
+                {
+                    timer.Start();
+                    editSecurity.PerformClick();
+                }
+
+                Assert.Equal("Permissions for " + name, shown);
+            }
+        }
+
+        /// <summary>Selects the contact in the Select Contact dialog that the next call shows and clicks OK.</summary>
+        private static Timer Pick(Form owner, string contact)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (NotificationContactSelectionForm form in Application.OpenForms.OfType<NotificationContactSelectionForm>().ToList())
+                {
+                    TreeView tree = All(form).OfType<TreeView>().Single();
+                    TreeNode node = Nodes(tree.Nodes).FirstOrDefault(n => n.Text == contact);
+                    if (node == null)
+                        continue;
+                    tree.SelectedNode = node;
+                    All(form).OfType<Button>().Single(b => b.Name == "btnOK").PerformClick();
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                yield return node;
+                foreach (TreeNode child in Nodes(node.Nodes))
+                    yield return child;
             }
         }
 
