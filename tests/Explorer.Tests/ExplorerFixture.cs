@@ -18,6 +18,18 @@ namespace Explorer.Tests
         internal readonly string Host = "explorer-" + Guid.NewGuid().ToString("N").Substring(0, 8);
         internal readonly string Folder;
 
+        /// <summary>
+        /// An X display of this test run's own: the tests type into the explorer with xdotool, and windows of other test
+        /// projects running at the same time on a shared display would take the keys. Set before any window is made.
+        /// </summary>
+        static ExplorerFixture()
+        {
+            // The display ends with its last client: this process, which connects at once and stays till it exits.
+            var start = new ProcessStartInfo("Xvfb", "-displayfd 1 -terminate -screen 0 1280x1024x24 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true };
+            Environment.SetEnvironmentVariable("DISPLAY", ":" + Process.Start(start).StandardOutput.ReadLine());
+            GC.KeepAlive(Screen.PrimaryScreen);
+        }
+
         public ExplorerFixture()
         {
             Folder = Path.Combine(Path.GetTempPath(), "explorer-tests", Host);
