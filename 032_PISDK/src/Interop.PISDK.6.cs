@@ -1860,10 +1860,4 @@ namespace PISDK {
             get;
         }
     }
-
-    [ComImport()]
-    [TypeLibType(4288)]
-    [Guid("E7D78199-337B-433F-9169-C90A7E14AB4E")]
-    public interface ITagSearchOption {
-    }
 }

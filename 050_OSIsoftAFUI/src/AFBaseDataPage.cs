@@ -941,13 +941,6 @@ namespace OSIsoft.AF.UI
 
         private static readonly Dictionary<string, AFValueImage> mValueImages = new Dictionary<string, AFValueImage>(StringComparer.CurrentCultureIgnoreCase);
 
-        /// <summary>Shows the column headers with the given text as the grid image.</summary>
-        internal static void SetValueImage(string text, int imageIndex)
-        {
-            if (!string.IsNullOrEmpty(text))
-                mValueImages[text] = new AFValueImage(imageIndex, text);
-        }
-
         /// <summary>The image a header text is shown as, or null for text shown as text.</summary>
         internal static AFValueImage GetValueImage(string text)
         {

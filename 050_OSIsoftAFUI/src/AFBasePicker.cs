@@ -79,7 +79,6 @@ namespace OSIsoft.AF.UI
             btnEnd.Click += (s, e) => MoveSelection(comboBox.Items.Count - 1);
             btnList.Click += (s, e) => SimulateListAction();
             btnNew.Click += (s, e) => SimulateNewAction();
-            btnDelete.Click += (s, e) => SimulateDeleteAction();
             btnProperties.Click += (s, e) => SimulatePropertiesAction();
             btnFind.Click += (s, e) => SimulateFindAction();
             ShowNavigation = false;
@@ -696,10 +695,6 @@ namespace OSIsoft.AF.UI
         }
 
         public virtual void SimulateNewAction()
-        {
-        }
-
-        public virtual void SimulateDeleteAction()
         {
         }
 

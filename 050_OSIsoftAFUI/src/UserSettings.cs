@@ -33,7 +33,6 @@ namespace OSIsoft.AF.UI
         private const string kMaximumTreeBranchPageSize = "MaximumTreeBranchPageSize";
         private const string kUseDisplayDigits = "UseDisplayDigits";
         private const string kEntries = "Entries";
-        private const string kUncorrectedEntries = "RecentEntries";
         private const string kEmptyList = "EmptyList";
         private const string kClassVersion = "ClassVersion";
         private const string kEventFrameCriteria = "EventFrameCriteria";

@@ -1802,7 +1802,7 @@ namespace OSIsoft.PISDK.Controls
 						if(useServerTime && piPoint != null)
 							destTZ=piPoint.Server.PITimeZoneInfo;
 					
-						valueType=Utility.getObjectInfo(data, destTZ, out sourceServer, out sourceTag, out isSampled);
+						valueType=OSIsoft.PISDKControls.Utility.getObjectInfo(data, destTZ, out sourceServer, out sourceTag, out isSampled);
 						valueType=this.getValueTypeString(valueType, false);
 						valueString=sourceServer==""?sourceTag:sourceServer;
 					}
@@ -1980,7 +1980,7 @@ namespace OSIsoft.PISDK.Controls
 					{
 						string sourceServer, sourceTag;
 						bool isSampled;
-						string longTypeName = Utility.getObjectInfo(p.Value, null, out sourceTag, out sourceServer, out isSampled);
+						string longTypeName = OSIsoft.PISDKControls.Utility.getObjectInfo(p.Value, null, out sourceTag, out sourceServer, out isSampled);
 
 						System.Data.DataRow dRow=dTable.NewRow();
 						dRow["Name"]=p.Name;
@@ -2030,7 +2030,7 @@ namespace OSIsoft.PISDK.Controls
 				bool isSampled;
 				if(oldAnnotations!=null)
 				{
-					valueType=Utility.getObjectInfo(oldAnnotations, null, out sourceTag, out strDisp, out isSampled);
+					valueType=OSIsoft.PISDKControls.Utility.getObjectInfo(oldAnnotations, null, out sourceTag, out strDisp, out isSampled);
 					valueType=this.getValueTypeString(valueType, true);
 					if(strDisp.Equals(string.Empty) && !valueType.Equals(string.Empty))
 						strDisp=valueType;

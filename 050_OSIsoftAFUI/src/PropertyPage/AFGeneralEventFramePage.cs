@@ -37,10 +37,6 @@ namespace OSIsoft.AF.UI.PropertyPage
         protected AFDateTimePickerCtrl txtStartTime;
         protected System.Windows.Forms.Label labelEndTime;
         protected AFDateTimePickerCtrl txtEndTime;
-        protected System.Windows.Forms.Label labelPrimaryElement;
-        protected System.Windows.Forms.TextBox txtPrimaryElement;
-        protected System.Windows.Forms.Label labelSeverity;
-        protected System.Windows.Forms.TextBox txtSeverity;
         protected System.Windows.Forms.Label labelCategories;
         protected AFCategoriesCtrl afCategories;
         protected System.Windows.Forms.LinkLabel linkExtendedProperties;
@@ -244,8 +240,6 @@ namespace OSIsoft.AF.UI.PropertyPage
             SetStartTimeField(eventFrame);
             SetEndTimeField(eventFrame);
             SetTemplateField(eventFrame);
-            SetPrimaryElementField(eventFrame);
-            SetSeverityField(eventFrame);
             SetCategoryField(eventFrame);
             SetExtendedProperties(eventFrame);
             SetAnnotation(eventFrame);
@@ -257,8 +251,6 @@ namespace OSIsoft.AF.UI.PropertyPage
             ClearDescription();
             ClearTemplate();
             ClearCategories();
-            txtPrimaryElement.Text = string.Empty;
-            txtSeverity.Text = string.Empty;
             txtStartTime.Uninitialized = true;
             txtEndTime.Uninitialized = true;
             FieldCleared = true;
@@ -325,34 +317,6 @@ namespace OSIsoft.AF.UI.PropertyPage
                     valueTemplate.InitializeObject(sTemplateName);
                 }
                 valueTemplate.Uninitialized = false;
-            }
-        }
-
-        /// <summary>The primary referenced element is shown by its path (read-only here).</summary>
-        protected void SetPrimaryElementField(AFEventFrame eventFrame)
-        {
-            if (eventFrame == null) return;
-            try
-            {
-                AFElement element = eventFrame.PrimaryReferencedElement;
-                txtPrimaryElement.Text = (element != null) ? element.GetPath(eventFrame.Database) : string.Empty;
-            }
-            catch (System.Exception)
-            {
-                txtPrimaryElement.Text = string.Empty;
-            }
-        }
-
-        protected void SetSeverityField(AFEventFrame eventFrame)
-        {
-            if (eventFrame == null) return;
-            try
-            {
-                txtSeverity.Text = eventFrame.Severity.ToString();
-            }
-            catch (System.Exception)
-            {
-                txtSeverity.Text = string.Empty;
             }
         }
 
@@ -1203,10 +1167,6 @@ namespace OSIsoft.AF.UI.PropertyPage
             this.txtStartTime = new AFDateTimePickerCtrl();
             this.labelEndTime = new System.Windows.Forms.Label();
             this.txtEndTime = new AFDateTimePickerCtrl();
-            this.labelPrimaryElement = new System.Windows.Forms.Label();
-            this.txtPrimaryElement = new System.Windows.Forms.TextBox();
-            this.labelSeverity = new System.Windows.Forms.Label();
-            this.txtSeverity = new System.Windows.Forms.TextBox();
             this.labelCategories = new System.Windows.Forms.Label();
             this.afCategories = new AFCategoriesCtrl();
             this.linkExtendedProperties = new System.Windows.Forms.LinkLabel();
@@ -1225,10 +1185,6 @@ namespace OSIsoft.AF.UI.PropertyPage
             this.txtEndTime.AutoValidate = System.Windows.Forms.AutoValidate.EnablePreventFocusChange;
             this.txtEndTime.ImageIndex = 1;
             this.txtEndTime.Name = "txtEndTime";
-            this.txtPrimaryElement.Name = "txtPrimaryElement";
-            this.txtPrimaryElement.ReadOnly = true;
-            this.txtSeverity.Name = "txtSeverity";
-            this.txtSeverity.ReadOnly = true;
             this.afCategories.AutoValidate = System.Windows.Forms.AutoValidate.EnablePreventFocusChange;
             this.afCategories.Name = "afCategories";
             this.afCategories.ReadOnly = true;
@@ -1239,8 +1195,6 @@ namespace OSIsoft.AF.UI.PropertyPage
             row = AddRow(row, labelTemplate, "Template", valueTemplate);
             row = AddRow(row, labelStartTime, "Start time", txtStartTime);
             row = AddRow(row, labelEndTime, "End time", txtEndTime);
-            row = AddRow(row, labelPrimaryElement, "Primary element", txtPrimaryElement);
-            row = AddRow(row, labelSeverity, "Severity", txtSeverity);
             row = AddRow(row, labelCategories, "Categories", afCategories);
             row = AddExtraRows(row);
             AddLinks(row);

@@ -683,15 +683,6 @@ namespace OSIsoft.AF.Asset
             get { return MyDatabase; }
         }
 
-        /// <summary>
-        /// Sets the password the server uses for the data source when the connection string needs one.
-        /// </summary>
-        /// <param name="password">The password, or null for none.</param>
-        public void SetPassword(string password)
-        {
-            SetField(() => _password = string.IsNullOrEmpty(password) ? null : Encoding.UTF8.GetBytes(password));
-        }
-
         private void SetField(Action set)
         {
             bool distributeEvent = InitEventItems();

@@ -1641,14 +1641,6 @@ namespace OSIsoft.AF
         {
         }
 
-        /// <summary>
-        /// Called by an item after its key changed.
-        /// </summary>
-        internal void UpdateItemKey(AFObject item)
-        {
-            UpdateKey(item);
-        }
-
         #endregion
 
         #region Finding Items
