@@ -91,7 +91,8 @@ namespace AFGetTrace.Tests
                     traced.WaitForExit();
                     Assert.True(traced.ExitCode == 0, operation.ToString());
                 }
-                header = "[mono-sgen(" + pid + "):";
+                // The tool names a process by its id once it has exited ("?<id>"), as it may have when its events are read.
+                header = "(" + pid + "):";
                 Assert.True(WaitFor(trace, t => t.Contains(header) && t.Contains("Execution Response")), trace.ToString());
 
                 tool.StandardInput.WriteLine("x");
@@ -106,7 +107,8 @@ namespace AFGetTrace.Tests
             Assert.Contains(lines, l => l.Contains(header) && l.EndsWith("(Information): PISDK Reg Execution Response ISDKServers.Default Server get.root, root, Success, 1"));
             // At the tool's default level the PI provider is enabled up to informational: its verbose lines stay out.
             Assert.DoesNotContain(lines, l => l.Contains("(Verbose)"));
-            Assert.Equal("Exiting trace.", lines.Last(l => l.Length > 0));
+            // Events already read may still be written after the exit message, while the session stops.
+            Assert.Contains("Exiting trace.", lines);
         }
 
         [Fact]
