@@ -115,6 +115,8 @@ namespace AFExplorer
             {
                 ServerOptionsPage.RestoreServerOptions();
                 AFConnectionInfo.DefaultPreference = AFOperations.AFServerConnectionPreference;
+                // The explorer shows the pages that loaded plug-in assemblies add to an object's view.
+                AFOperations.AllowViewPageAdditions = true;
 
                 AFDatabase db = null;
                 PISystems systems = new PISystems();

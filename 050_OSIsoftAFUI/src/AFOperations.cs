@@ -23,6 +23,9 @@ using OSIsoft.AF.UI.Properties;
 using OSIsoft.AF.UI.PropertyPage;
 using OSIsoft.AF.PI;
 
+// The explorer program turns AllowViewPageAdditions on at its start.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("AFExplorer")]
+
 namespace OSIsoft.AF.UI
 {
 	/// <summary>
