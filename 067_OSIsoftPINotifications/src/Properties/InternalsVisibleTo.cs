@@ -7,3 +7,6 @@ using System.Runtime.CompilerServices;
 // The explorer's notification rules pages (007, OSIsoft.PINotifications.Client) use this library's internal view models,
 // validators and texts (ANDatabase, NotificationServiceStatus, INotificationUIResources, ...).
 [assembly: InternalsVisibleTo("OSIsoft.PINotifications.Client")]
+
+// The format editors are reached through a duck type of the internal IEditorAccessor (016's proxies).
+[assembly: InternalsVisibleTo("DynamicProxyGenAssembly2")]

@@ -1,5 +1,6 @@
 using System;
 using OSIsoft.AN.UI.WPF;
+using OSIsoft.PINotifications.DuckTypes;
 using OSIsoft.PINotifications.Formatting;
 
 namespace OSIsoft.PINotifications.UI
@@ -12,6 +13,8 @@ namespace OSIsoft.PINotifications.UI
     {
         private string _name;
         private bool _isExplicitDefault;
+        private object _editor;
+        private IEditorAccessor _editorAccessor;
 
         public MessageFormatViewModel(DeliveryFormat format, IMessageFormatContext context)
         {
@@ -73,6 +76,43 @@ namespace OSIsoft.PINotifications.UI
         }
 
         /// <summary>
+        /// The editor of the format's delivery channel (its plug-in's editor factory), loaded with the format; made when
+        /// first shown (MessageView's editor area). When the factory fails, an ErrorFallbackEditor with the reason; null
+        /// when the PI system has no configuration for the channel's plug-in.
+        /// </summary>
+        public object Editor
+        {
+            get
+            {
+                if (_editor == null)
+                {
+                    try
+                    {
+                        var system = Context != null ? Context.PISystem : Format.PISystem;
+                        var factory = DeliveryChannelHelper.GetDeliveryChannelEditorFactory(system, DeliveryChannelPluginId);
+                        if (factory == null)
+                        {
+                            // No configuration for the channel's plug-in: no editor.
+                            return null;
+                        }
+                        object editor = factory.GetEditor();
+                        IEditorAccessor accessor = DuckType.Create<IEditorAccessor>(editor);
+                        accessor.Load(Format, Context, null);
+                        _editorAccessor = accessor;
+                        _editor = editor;
+                    }
+                    catch (Exception ex)
+                    {
+                        var errorViewModel = new ErrorFallbackEditorViewModel();
+                        errorViewModel.SetException(ex, ex.Message);
+                        _editor = new ErrorFallbackEditor { DataContext = errorViewModel };
+                    }
+                }
+                return _editor;
+            }
+        }
+
+        /// <summary>
         /// Reads name and default state from the format and its context.
         /// </summary>
         public void Load()
@@ -90,6 +130,11 @@ namespace OSIsoft.PINotifications.UI
             if (IsReadOnly || Context == null)
             {
                 return;
+            }
+            // The editor's edits go into the format first (only an editor that was shown has any).
+            if (_editorAccessor != null)
+            {
+                _editorAccessor.Save(Format);
             }
             var formats = Context.DeliveryFormats;
             if (_name != Format.Name)
