@@ -578,12 +578,19 @@ namespace OSIsoft.AF.Diagnostics
             }
         }
 
+        /// <summary>The process's name, or null once it has exited (its name can no longer be read).</summary>
+        private static string NameOf(Process process)
+        {
+            try { return process.ProcessName; }
+            catch (InvalidOperationException) { return null; }
+        }
+
         private string GetProcessName(int id)
         {
             // The process list is read once on first use; later lookups go back to the system only
             // for unknown or exited processes.
             if (_processes == null)
-                _processes = Process.GetProcesses().ToDictionary(x => x.Id, x => new ProcessNameInfo(x, x.ProcessName));
+                _processes = Process.GetProcesses().Select(x => new ProcessNameInfo(x, NameOf(x))).Where(x => x.Name != null).ToDictionary(x => x.Process.Id);
 
             // format as PID until proved otherwise
             string name       = string.Format("?{0}", id);
@@ -606,7 +613,7 @@ namespace OSIsoft.AF.Diagnostics
             if (temp != null)
             {
                 // now we have the name
-                name = temp.ProcessName;
+                name = NameOf(temp) ?? name;
 
                 // cached new information
                 _processes[id] = new ProcessNameInfo(temp, name);
