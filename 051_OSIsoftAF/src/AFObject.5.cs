@@ -793,8 +793,8 @@ namespace OSIsoft.AF
 		/// <summary>
 		/// Finds the child (or children, with <paramref name="returnFoundItems"/>) that
 		/// <paramref name="pathToken"/> names: attributes and attribute templates through
-		/// FindChildAttributes, anything else in the child collection of this object whose
-		/// identity or item identity is the token's identity.
+		/// FindChildAttributes, the values of an enumeration set in the set, anything else in the
+		/// child collection of this object whose identity or item identity is the token's identity.
 		/// </summary>
 		internal virtual AFObject FindChildObjects(ref AFPathToken pathToken, bool handlePathInName, bool returnFoundItems, out IList<AFObject> foundItems, IDictionary nodeValues = null, AFExcludedOption excludedOption = AFExcludedOption.UseGlobalSetting)
 		{
@@ -808,6 +808,10 @@ namespace OSIsoft.AF
 				case AFIdentity.System:
 				case AFIdentity.Systems:
 					return AFPath.FindItemsInSystemsCollection(ref pathToken, this, returnFoundItems, out foundItems);
+				case AFIdentity.EnumerationValue:
+					if (this is AFEnumerationSet enumerationSet)
+						return enumerationSet.FindItemsInCollection(ref pathToken, this, handlePathInName, returnFoundItems, out foundItems);
+					break;
 			}
 
 			AFCollection collection = GetChildCollection(pathToken.Identity);
