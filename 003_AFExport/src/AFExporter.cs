@@ -235,7 +235,7 @@ namespace AFExport
                 PISystems systems = new PISystems();
                 // The identity is registered on the PISystems collection before any PISystem is
                 // taken from it, so that every connection made below carries it.
-                systems.SetApplicationIdentity("00000000-0000-0000-0000-000000000000");
+                systems.SetApplicationIdentity("3e2669a9-ffa0-4874-afe8-a4aef113b6ec");
 
                 string path = appArgs.Path.Value.Trim();
                 PISystem system = systems.DefaultPISystem;

@@ -211,7 +211,7 @@ namespace AFImport
 
                 // Get PISystem, Database, and Element
                 PISystems afServers = new PISystems();
-                afServers.SetApplicationIdentity("00000000-0000-0000-0000-000000000000");
+                afServers.SetApplicationIdentity("e1daa0f4-265a-47e4-b538-f5a08496e836");
 
                 string objectPath = ".";
                 if (appArgs.Path.HasValue)

@@ -66,7 +66,7 @@ namespace AFUpdatePlugInConfigurations
         /// The application identity is registered with the PI systems before any server work;
         /// changing this value changes the identity the tool presents.
         /// </summary>
-        private const string s_appGuid = "00000000-0000-0000-0000-000000000000";
+        private const string s_appGuid = "59b2bd98-5bfb-4c8a-8eec-bd6fcdd496d3";
 
         static AppArguments appArgs = new AppArguments();
 
