@@ -840,7 +840,10 @@ namespace OSIsoft.AF
 				{
 					if (candidate.GetIndexParameters().Length != 0 || !typeof(AFCollection).IsAssignableFrom(candidate.PropertyType) || candidate.PropertyType.IsAbstract)
 						continue;
-					AFIdentity collectionIdentity = AFObject.TypeToIdentity(candidate.PropertyType);
+					// One class holds every kind of category: the collection itself tells which kind.
+					AFIdentity collectionIdentity = candidate.PropertyType == typeof(AFCategories)
+						? (candidate.GetValue(this) as AFCollection)?.Identity ?? AFIdentity.Unknown
+						: AFObject.TypeToIdentity(candidate.PropertyType);
 					if (collectionIdentity == AFIdentity.Unknown)
 						continue;
 					if (collectionIdentity == k.Value || AFCollection.GetItemIdentity(collectionIdentity) == k.Value)

@@ -2414,6 +2414,7 @@ namespace OSIsoft.AF.Asset
         /// <exclude />
         internal AFEnumerationValue FindItemsInCollection(ref AFPathToken pathToken, AFObject relativeFrom, bool handlePathInName, bool returnFoundItems, out IList<AFObject> foundItems)
         {
+            Load();
             return _items.FindItemsInCollection(ref pathToken, relativeFrom, handlePathInName, returnFoundItems, out foundItems);
         }
 
