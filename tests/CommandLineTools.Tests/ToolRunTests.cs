@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
+using OSIsoft.AF.PI;
 using Xunit;
 
 namespace CommandLineTools.Tests
@@ -23,6 +25,8 @@ namespace CommandLineTools.Tests
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", Path.Combine(Root, "data"));
+            Environment.SetEnvironmentVariable("PIINTEROP_STORE", Path.Combine(Root, "archive"));
+            Environment.SetEnvironmentVariable("PISDK_STANDIN_DIR", Path.Combine(Root, "pisdk"));
         }
 
         public void Dispose()
@@ -201,19 +205,27 @@ namespace CommandLineTools.Tests
         }
 
         [Fact]
-        public void AFImport_CreatesTheDatabaseFromTheExport_ThatExportsTheSame()
+        public void AFImport_CreatesTheTankFarm_WhoseExportImportsAndExportsTheSame()
         {
-            CreatePlant("Plant");
-            Assert.Equal(0, Run("AFExport", @"\\" + _host + @"\Plant", "/File:plant.xml").Item1);
+            Assert.Equal(0, Run("RegPlugIn", CopyDataReference("OSIsoft.AF.Asset.DataReference.PIPoint.dll"), "/y:" + _host).Item1);
+            PIServer archive = new PIServers().DefaultPIServer;
+            archive.CreatePIPoint("T-100.Level", new Dictionary<string, object> { { PICommonPointAttributes.PointType, PIPointType.Float64 } });
+            File.WriteAllText(Path.Combine(_work, "tanks.xml"), File.ReadAllText(Path.Combine(Bin, "Tanks.xml")).Replace(@"\\ARCHIVE\", @"\\" + archive.Name + @"\"));
 
-            Tuple<int, string> run = Run("AFImport", @"\\" + _host + @"\Copy", "/File:plant.xml");
+            Tuple<int, string> run = Run("AFImport", @"\\" + _host + @"\TankFarm", "/File:tanks.xml", "/ContinueOnError:No");
+            Tuple<int, string> again = Run("AFImport", @"\\" + _host + @"\TankFarm", "/File:tanks.xml", "/ContinueOnError:No");
 
             // Checked from a process of its own (this one keeps the server's list of databases it loaded).
-            Assert.True(run.Item1 == 0, run.Item2);
+            Assert.True(run.Item1 == 0 && !run.Item2.Contains("error"), run.Item2);
+            Assert.True(again.Item1 == 0 && !again.Item2.Contains("error"), again.Item2);
+            Assert.Equal(0, Run("AFExport", @"\\" + _host + @"\TankFarm", "/File:farm.xml").Item1);
+            string farm = File.ReadAllText(Path.Combine(_work, "farm.xml"));
+            Assert.Contains(@"<Value type=""AFEnumerationValue"">EnumerationSets[TankStatus]\Full</Value>", farm);
+            Assert.Contains(@"\T-100.Level?", farm);
+            run = Run("AFImport", @"\\" + _host + @"\Copy", "/File:farm.xml", "/ContinueOnError:No");
+            Assert.True(run.Item1 == 0 && !run.Item2.Contains("error"), run.Item2);
             Assert.Equal(0, Run("AFExport", @"\\" + _host + @"\Copy", "/File:copy.xml").Item1);
-            Assert.Contains("<Value type=\"Double\">12.5</Value>", File.ReadAllText(Path.Combine(_work, "copy.xml")));
-            Assert.Equal(Comparable(File.ReadAllText(Path.Combine(_work, "plant.xml")), "Plant"),
-                Comparable(File.ReadAllText(Path.Combine(_work, "copy.xml")), "Copy"));
+            Assert.Equal(Comparable(farm, "TankFarm"), Comparable(File.ReadAllText(Path.Combine(_work, "copy.xml")), "Copy"));
         }
 
         [Fact]
@@ -225,19 +237,19 @@ namespace CommandLineTools.Tests
             Assert.Contains("missing.xml", run.Item2);
         }
 
-        /// <summary>Puts the data reference plug-in CliTestDR.dll (CliTestDR/, built beside the tests) into the run folder.</summary>
-        private string CopyDataReference()
+        /// <summary>Puts a data reference plug-in built beside the tests (CliTestDR.dll of CliTestDR/ unless named) into the run folder.</summary>
+        private string CopyDataReference(string dll = "CliTestDR.dll")
         {
             // The library loads a plug-in from its download folder when a copy of the same version is there
             // (every build here is 0.0.0.0): drop an earlier build's copy, so this build is downloaded.
             string downloads = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "OSIsoft", "AF", "PlugIns");
             if (Directory.Exists(downloads))
             {
-                foreach (string copy in Directory.GetFiles(downloads, "CliTestDR.dll", SearchOption.AllDirectories))
+                foreach (string copy in Directory.GetFiles(downloads, dll, SearchOption.AllDirectories))
                     File.Delete(copy);
             }
-            File.Copy(Path.Combine(Bin, "CliTestDR.dll"), Path.Combine(_work, "CliTestDR.dll"));
-            return "CliTestDR.dll";
+            File.Copy(Path.Combine(Bin, dll), Path.Combine(_work, dll));
+            return dll;
         }
 
         [Fact]
