@@ -1,9 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using OSIsoft.AF;
 using OSIsoft.AF.Analysis;
 using OSIsoft.AF.Asset;
+using OSIsoft.AF.Asset.DataReference;
+using OSIsoft.AF.PI;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.Time.TimeRule;
 using Xunit;
@@ -33,15 +37,19 @@ namespace TimeRules.Tests
             return analysis.TimeRule;
         }
 
-        /// <summary>The rule's public static GetTriggeringInputs, on the type the library loaded from the server.</summary>
         private List<IAFAttribute> TriggeringInputs(AFTimeRule rule)
+        {
+            return TriggeringInputs(rule, _tank, new[] { _level, _flow, _alarm }, new[] { _alarm });
+        }
+
+        /// <summary>The rule's public static GetTriggeringInputs, on the type the library loaded from the server.</summary>
+        private static List<IAFAttribute> TriggeringInputs(AFTimeRule rule, AFObject target, IAFAttribute[] inputs, IAFAttribute[] outputs)
         {
             MethodInfo method = rule.GetType().GetMethod(nameof(Natural.GetTriggeringInputs),
                 new[] { typeof(AFTimeRule), typeof(AFObject), typeof(IEnumerable<IAFAttribute>), typeof(IEnumerable<IAFAttribute>) });
             try
             {
-                var inputs = (IEnumerable<IAFAttribute>)method.Invoke(null, new object[] { rule, _tank, new[] { _level, _flow, _alarm }, new[] { _alarm } });
-                return inputs.ToList();
+                return ((IEnumerable<IAFAttribute>)method.Invoke(null, new object[] { rule, target, inputs, outputs })).ToList();
             }
             catch (TargetInvocationException e)
             {
@@ -69,6 +77,42 @@ namespace TimeRules.Tests
             AFTimeRule rule = CreateTimeRule("Alarm");
             var refused = Assert.Throws<AFAnalysisException>(() => TriggeringInputs(rule));
             Assert.Equal((int)AFAnalysisError.InputIsOutput, refused.ErrorCode);
+        }
+
+        [Fact]
+        public void PIPointInputs_TriggerTheRule_ConfiguredOrAsAnyInput()
+        {
+            // Points of an archive of the test's own (the archive stand-in).
+            string archive = Path.Combine(Path.GetTempPath(), "timerules-archive-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("PIINTEROP_STORE", Path.Combine(archive, "archive"));
+            Environment.SetEnvironmentVariable("PISDK_STANDIN_DIR", Path.Combine(archive, "pisdk"));
+            try
+            {
+                PIServer server = new PIServers().DefaultPIServer;
+                Register(typeof(PIPointDR));
+                Register(typeof(Natural));
+                AFElement b1 = System.Databases.Add("Plant").Elements.Add("B1");
+                foreach (string name in new[] { "Pressure", "Temperature" })
+                {
+                    server.CreatePIPoint("B1." + name, new Dictionary<string, object> { { PICommonPointAttributes.PointType, PIPointType.Float64 } });
+                    AFAttribute point = b1.Attributes.Add(name);
+                    point.DataReferencePlugIn = System.DataReferencePlugIns["PI Point"];
+                    point.ConfigString = @"\\" + server.Name + @"\%Element%.%Attribute%";
+                }
+                b1.Attributes.Add("Setpoint").SetValue(new AFValue(6.5));
+                AFAnalysis analysis = b1.Analyses.Add("On B1");
+                analysis.TimeRulePlugIn = System.TimeRulePlugIns["Natural"];
+                IAFAttribute[] inputs = b1.Attributes.Cast<IAFAttribute>().ToArray();
+
+                analysis.TimeRule.SimplifiedConfigString = "Pressure;Temperature";
+                Assert.Equal(new[] { "Pressure", "Temperature" }, TriggeringInputs(analysis.TimeRule, b1, inputs, new IAFAttribute[0]).Select(i => i.Name));
+                analysis.TimeRule.ConfigString = "";
+                Assert.Equal(new[] { "Pressure", "Temperature", "Setpoint" }, TriggeringInputs(analysis.TimeRule, b1, inputs, new IAFAttribute[0]).Select(i => i.Name));
+            }
+            finally
+            {
+                Directory.Delete(archive, true);
+            }
         }
     }
 }

@@ -362,10 +362,11 @@ namespace OSIsoft.AF.Asset.DataReference {
 							           AFDataMethods.PlotValues | AFDataMethods.Summary | AFDataMethods.SummaryAdHoc |
 							           AFDataMethods.Summaries | AFDataMethods.UpdateValues | AFDataMethods.UpdateValue;
 							// Relative-time configurations read at offsets, so they never
-							// advertise delete or future-data methods.
+							// advertise delete, data-pipe or future-data methods.
 							if ((extendedDR.ConfigurationType & ConfigurationType.Relative) == 0) {
 								methods |= AFDataMethods.DeleteValue | AFDataMethods.DeleteValues |
-								           AFDataMethods.DeleteValuesAdHoc | AFDataMethods.DeleteReplaceValues;
+								           AFDataMethods.DeleteValuesAdHoc | AFDataMethods.DeleteReplaceValues |
+								           AFDataMethods.DataPipe;
 								// Resolution failures only withhold the optional capability; they
 								// never fail the property.
 								try {
