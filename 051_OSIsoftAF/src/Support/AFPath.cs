@@ -2901,6 +2901,13 @@ namespace OSIsoft.AF.Support
                                 found = relativeFrom.MyDatabase;
                             break;
 
+                        case AFIdentity.Element:
+                        case AFIdentity.Elements:
+                            // From an event frame, or one of its attributes: its primary referenced element.
+                            if (relativeFrom?.MyBaseElement is AFEventFrame eventFrame)
+                                found = eventFrame.PrimaryReferencedElement;
+                            break;
+
                         case AFIdentity.PIServer:
                         case AFIdentity.PIServers:
                             if (relativeFrom is PIServer servers)

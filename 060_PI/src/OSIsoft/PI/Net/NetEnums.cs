@@ -90,7 +90,8 @@ namespace OSIsoft.PI.Net
         PopulationStdDev = 64,
         Count = 128,
         PercentGood = 8192,
-        All = Total | Average | Minimum | Maximum | Range | StdDev | PopulationStdDev | Count | PercentGood,
+        // Every summary a query computes; percent good comes with each of them (051 masks requests with this).
+        All = Total | Average | Minimum | Maximum | Range | StdDev | PopulationStdDev | Count,
         Stdev = StdDev,
         PopulationStdev = PopulationStdDev
     }
