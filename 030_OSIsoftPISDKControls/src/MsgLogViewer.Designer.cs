@@ -501,6 +501,22 @@ namespace OSIsoft.PISDKControls
             this.colHeaderOriginatingPIUser.Tag = "OriginatingPIUser";
             resources.ApplyResources(this.colHeaderOriginatingPIUser, "colHeaderOriginatingPIUser");
             this.colHeaderOriginatingPIUser.Visible = false;
+            this.MessageList.Columns.Add(this.colHeaderTime);
+            this.MessageList.Columns.Add(this.colHeaderID);
+            this.MessageList.Columns.Add(this.colHeaderSeverity);
+            this.MessageList.Columns.Add(this.colHeaderMessage);
+            this.MessageList.Columns.Add(this.colHeaderProgram);
+            this.MessageList.Columns.Add(this.colHeaderPriority);
+            this.MessageList.Columns.Add(this.colHeaderSource1);
+            this.MessageList.Columns.Add(this.colHeaderSource2);
+            this.MessageList.Columns.Add(this.colHeaderProcessID);
+            this.MessageList.Columns.Add(this.colHeaderCategory);
+            this.MessageList.Columns.Add(this.colHeaderProcesHost);
+            this.MessageList.Columns.Add(this.colHeaderProcessOSUSer);
+            this.MessageList.Columns.Add(this.colHeaderProcesPIUser);
+            this.MessageList.Columns.Add(this.colHeaderOriginHost);
+            this.MessageList.Columns.Add(this.colHeaderOriginOSUser);
+            this.MessageList.Columns.Add(this.colHeaderOriginatingPIUser);
             // 
             // contextMenuStrip1
             // 

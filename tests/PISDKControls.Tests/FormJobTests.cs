@@ -125,6 +125,32 @@ namespace PISDKControls.Tests
         }
 
         [Fact]
+        public void TheMessageLogViewerListsTheMessagesPutIn()
+        {
+            MessageLog log = new PISDKClass().MessageLog;
+            log.PutString("Buffering started");
+            log.PutString("Buffering stopped");
+
+            using (Form host = new Form())
+            using (MsgLogViewer viewer = new MsgLogViewer { Dock = DockStyle.Fill })
+            {
+                host.Controls.Add(viewer);
+                Show(host);
+                Find<TextBox>(viewer, "startTimeTxt").Text = "*-1h";
+                Find<TextBox>(viewer, "endTimeTxt").Text = "*";
+                Find<TextBox>(viewer, "prgNameTxt").Text = "*";
+                Find<TextBox>(viewer, "messageTxt").Text = "*";
+                Find<TextBox>(viewer, "src1FilterTxt").Text = "";
+                Find<ComboBox>(viewer, "severityCombo").SelectedIndex = -1;
+                ((ToolStrip)viewer.Controls.Find("toolStrip1", true).Single()).Items["getMessagesTSButton"].PerformClick();
+
+                ListView list = Find<ListView>(viewer, "MessageList");
+                string[] messages = list.Items.Cast<ListViewItem>().Select(i => i.SubItems[3].Text).ToArray();
+                Assert.Equal(new[] { "Buffering stopped", "Buffering started" }, messages);
+            }
+        }
+
+        [Fact]
         public void TheSnapshotViewerShowsTheValueWrittenToAPoint()
         {
             Server server = new PISDKClass().Servers[Environment.MachineName];
