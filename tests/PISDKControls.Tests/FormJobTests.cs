@@ -179,5 +179,48 @@ namespace PISDKControls.Tests
                 Assert.Equal("tank7.level", form.TagList.Cast<PIPoint>().Single().Name);
             }
         }
+
+        [Fact]
+        public void PointAttributesShowsTheAttributesOfThePointPicked()
+        {
+            Server server = new PISDKClass().Servers[Environment.MachineName];
+            PIPoint point = server.PIPoints.Add("tank7.level", "classic", PointTypeConstants.pttypFloat32);
+            PIValues values = new PIValuesClass();
+            values.Add("*", 42.5, null);
+            point.Data.UpdateValues(values, DataMergeConstants.dmNone, null);
+
+            string[][] attributes = null;
+            Timer reader = new Timer { Interval = 100 };
+            reader.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "PIPointAttributes");
+                if (dialog == null)
+                    return;
+                reader.Stop();
+                attributes = Find<ListView>(dialog, "ptAttrsList").Items.Cast<ListViewItem>()
+                    .Select(i => new[] { i.Text, i.SubItems.Count > 1 ? i.SubItems[1].Text : null }).ToArray();
+                dialog.Close();
+            };
+            using (PISnapShotForm form = new PISnapShotForm())
+            {
+                form.ServerNames = new[] { Environment.MachineName };
+                form.Shown += delegate
+                {
+                    Find<TextBox>(form, "tagMaskText").Text = "tank*";
+                    Find<Button>(form, "searchButton").PerformClick();
+                    ListView list = Find<ListView>(form, "snapshotList");
+                    list.Items[0].Selected = true;
+                    reader.Start();
+                    list.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Point Attributes...").PerformClick();
+                    form.Close();
+                };
+                form.ShowDialog();
+            }
+            reader.Dispose();
+
+            Assert.NotNull(attributes);
+            Assert.Contains(new[] { "tag", "tank7.level" }, attributes);
+            Assert.Contains(new[] { "pointtype", "pttypFloat32" }, attributes);
+        }
     }
 }

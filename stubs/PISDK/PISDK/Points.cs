@@ -15,7 +15,7 @@ namespace PISDK
     internal sealed class PointsObject : PIPoints
     {
         /// <summary>The attributes every point keeps.</summary>
-        internal static readonly string[] AttributeNames = { "tag", "pointtype", "pointsource", "descriptor", "engunits", "zero", "span", "creationdate", "displaydigits" };
+        internal static readonly string[] AttributeNames = { "tag", "pointtype", "pointsource", "descriptor", "engunits", "zero", "span", "creationdate", "displaydigits", "dataaccess" };
 
         private readonly ServerObject _server;
 
@@ -63,12 +63,15 @@ namespace PISDK
                 foreach (string attribute in AttributeNames)
                     point.Add(new XElement("attr", new XAttribute("name", attribute), new XAttribute("value", "n:")));
                 PointAttributesObject.Set(point, "tag", Name);
-                PointAttributesObject.Set(point, "pointtype", PointType.ToString());
+                PointAttributesObject.Set(point, "pointtype", (short)PointType);
                 PointAttributesObject.Set(point, "pointsource", "L");
                 PointAttributesObject.Set(point, "descriptor", "");
                 PointAttributesObject.Set(point, "engunits", "");
+                PointAttributesObject.Set(point, "zero", 0.0);
+                PointAttributesObject.Set(point, "span", 100.0);
                 PointAttributesObject.Set(point, "creationdate", Times.Now);
                 PointAttributesObject.Set(point, "displaydigits", -5);
+                PointAttributesObject.Set(point, "dataaccess", "piadmins: A(r,w) | PIWorld: A(r)");
                 if (Attributes != null)
                 {
                     foreach (NamedValue attribute in Attributes)
@@ -187,8 +190,11 @@ namespace PISDK
         internal PointAttributeItem(string name, object value)
         {
             Name = name;
-            // The number of digits shown is a 16-bit integer, as the library gives it.
-            Value = name == "displaydigits" && value != null ? (object)Convert.ToInt16(value) : value;
+            // The number of digits shown and the point type are 16-bit integers, zero and span 32-bit
+            // floating-point numbers, as the library gives them.
+            Value = value == null ? null
+                : name == "displaydigits" || name == "pointtype" ? Convert.ToInt16(value)
+                : name == "zero" || name == "span" ? (object)Convert.ToSingle(value) : value;
         }
 
         public string Name { get; private set; }
