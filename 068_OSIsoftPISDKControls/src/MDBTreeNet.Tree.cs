@@ -459,7 +459,8 @@ namespace OSIsoft.PISDK.Controls
 						"Copy", MDBModifyTypes.MDBACT_COPY, "Paste", MDBModifyTypes.MDBACT_PASTE, "Paste Values Tree", MDBModifyTypes.MDBACT_PASTE_VALUES_TREE,
 						"Paste Values", MDBModifyTypes.MDBACT_PASTE_VALUES, "Paste All", MDBModifyTypes.MDBACT_PASTE_ALL, "Paste Link", MDBModifyTypes.MDBACT_LINK,
 						"-", null, "Cut", MDBModifyTypes.MDBACT_CUT, "Remove Link", MDBModifyTypes.MDBACT_DEL_LINK, "Rename", MDBModifyTypes.MDBACT_RENAME,
-						"Values...", CmdValues, "Parents...", CmdParents, "Select Parent", CmdParent };
+						"-", null, "Parents...", CmdParents, "Select Parent", CmdParent, "-", null, "Collapse", CmdHide, "Refresh", CmdRefresh,
+						"Values...", CmdValues };
 					break;
 				case MDBNodeTypes.N_HEADING:
 					items = new object[] { "Properties...", MDBModifyTypes.MDBACT_EDIT, "Copy", MDBModifyTypes.MDBACT_COPY, "-", null,

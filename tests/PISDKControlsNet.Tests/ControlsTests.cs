@@ -166,7 +166,7 @@ namespace PISDKControlsNet.Tests
         }
 
         [Fact]
-        public void ModuleTreeListsTheModulesOfTheServerAndTheModuleDialogCreatesOne()
+        public void ModuleTreeListsTheModulesItsMenuOpensOnAModuleAndNewOnModulesAddsOne()
         {
             _server.PIModuleDB.PIModules.Add("Plant", null).PIModules.Add("Unit1", null);
             using (Form host = new Form())
@@ -185,18 +185,38 @@ namespace PISDKControlsNet.Tests
                 Assert.Contains("Unit1", plant.Nodes.Cast<TreeNode>().Select(n => n.Text));
                 Assert.Equal(0, tree.locateModule("\\\\" + _server.Name + "\\Plant\\Unit1"));
                 Assert.Equal("Unit1", tree.SelectedNode.getName());
-            }
 
-            using (ModuleEditDlg dlg = new ModuleEditDlg())
-            {
-                dlg.setParentNode(_server.PIModuleDB.PIModules["Plant"], _server.PIModuleDB.PIHeadingSets, false, true);
-                dlg.Show();
-                Find<TextBox>(dlg).Text = "Unit2";
-                Find<Button>(dlg, b => b.Text == "OK").PerformClick();
-                Assert.True(dlg.NewNode.IsPIUnit);
+                ContextMenu menu = null;
+                tree.MenuSelected += (s, e) => { menu = e.SelectedMenu; e.Handled = true; };
+                RightClick(view, plant);
+                Assert.NotNull(menu);
+                Assert.True(menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "New Module...").Enabled);
+
+                Timer driver = new Timer { Interval = 100 };
+                driver.Tick += (s, e) =>
+                {
+                    ModuleEditDlg dialog = Application.OpenForms.OfType<ModuleEditDlg>().FirstOrDefault();
+                    if (dialog == null)
+                        return;
+                    driver.Stop();
+                    Find<TextBox>(dialog).Text = "Area2";
+                    Find<Button>(dialog, b => b.Text == "OK").PerformClick();
+                };
+                RightClick(view, modules);
+                driver.Start();
+                menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "New...").PerformClick();
+                driver.Dispose();
+
+                Assert.Contains("Area2", modules.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Contains("Plant", modules.Nodes.Cast<TreeNode>().Select(n => n.Text));
             }
-            PIModule unit2 = _server.PIModuleDB.PIModules["Plant"].PIModules["Unit2"];
-            Assert.True(unit2.IsPIUnit);
+            Assert.Equal("Area2", _server.PIModuleDB.PIModules["Area2"].Name);
+        }
+
+        private static void RightClick(TreeView view, TreeNode node)
+        {
+            typeof(TreeView).GetMethod("OnNodeMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(view, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2) });
         }
     }
 

@@ -47,7 +47,15 @@ namespace PISDK
             lock (Lock)
             {
                 string file = ServerFile(name);
-                return File.Exists(file) ? XDocument.Load(file) : new XDocument(new XElement("archive", new XElement("points"), new XElement("modules")));
+                if (File.Exists(file))
+                    return XDocument.Load(file);
+                // A new module database holds the system's own root module, %OSI; it is kept at
+                // once, so it keeps its ID.
+                XDocument archive = new XDocument(new XElement("archive", new XElement("points"), new XElement("modules",
+                    new XElement("module", new XAttribute("id", Guid.NewGuid().ToString()), new XAttribute("name", "%OSI"),
+                        new XAttribute("created", Times.Now.ToString("R", CultureInfo.InvariantCulture))))));
+                archive.Save(file);
+                return archive;
             }
         }
 

@@ -95,8 +95,10 @@ namespace PISDK
             {
                 List<PIModule> children = Children();
                 string name = Index as string;
+                PIModule other = Index as PIModule;
                 PIModule module = name != null
                     ? children.FirstOrDefault(m => m.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
+                    : other != null ? children.FirstOrDefault(m => m.UniqueID == other.UniqueID)
                     : children.ElementAtOrDefault(Convert.ToInt32(Index) - 1);
                 if (module == null)
                     throw Archive.NotFound("Module " + Index);
