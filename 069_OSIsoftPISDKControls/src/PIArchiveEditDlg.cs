@@ -313,9 +313,23 @@ namespace OSIsoft.PISDK.Controls
 			this.OnLeave(e);
 		}
 
+		private bool passingEnabledChanged;
+
 		private void piArchiveEditor1_EnabledChanged(object sender, System.EventArgs e)
 		{
-			this.OnEnabledChanged(e);
+			// This form's own change reaches the editor (its child) and comes back here; Mono
+			// changes Enabled of the forms behind a modal dialog, so it is passed on once.
+			if (passingEnabledChanged)
+				return;
+			passingEnabledChanged = true;
+			try
+			{
+				this.OnEnabledChanged(e);
+			}
+			finally
+			{
+				passingEnabledChanged = false;
+			}
 		}
 		#endregion
 	}

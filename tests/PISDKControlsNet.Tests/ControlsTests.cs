@@ -77,7 +77,7 @@ namespace PISDKControlsNet.Tests
         }
 
         [Fact]
-        public void ArchiveEditorShowsTheEventsOfAPointAndStoresAnEdit()
+        public void ArchiveEditorShowsTheEventsOfAPointAndAnEditReplacesTheValue()
         {
             PIPoint point = PointWithValues("sinusoid", 5);
             using (PIArchiveEditDlg dlg = new PIArchiveEditDlg())
@@ -91,14 +91,45 @@ namespace PISDKControlsNet.Tests
 
                 grid.CurrentCell = grid.Rows[0].Cells["Value"];
                 grid.BeginEdit(true);
-                grid.EditingControl.Text = "77.5";
+                grid.EditingControl.Text = "99.5";
                 grid.EndEdit();
                 grid.CurrentCell = grid.Rows[1].Cells["Value"];
                 Assert.True(dlg.saveChanges());
             }
             double first = _now - 3600 * 5;
-            PIValues stored = point.Data.RecordedValues(first, first, BoundaryTypeConstants.btInside, "", FilteredViewConstants.fvAll, null);
-            Assert.Contains(77.5, stored.Cast<PIValue>().Select(v => Convert.ToDouble(v.Value)));
+            PIValues stored = point.Data.RecordedValues(first, _now, BoundaryTypeConstants.btInside, "", FilteredViewConstants.fvAll, null);
+            Assert.Equal(new[] { 99.5, 11.0, 12.0, 13.0, 14.0 }, stored.Cast<PIValue>().Select(v => Convert.ToDouble(v.Value)).ToArray());
+        }
+
+        [Fact]
+        public void TheAnnotationEditorOpensOnTheEventPickedInTheArchiveEditor()
+        {
+            PIPoint point = PointWithValues("sinusoid", 2);
+            string shownTag = null;
+            Timer driver = new Timer { Interval = 100 };
+            driver.Tick += (s, e) =>
+            {
+                PIAnnotationEditDlg dialog = Application.OpenForms.OfType<PIAnnotationEditDlg>().FirstOrDefault();
+                if (dialog == null)
+                    return;
+                driver.Stop();
+                shownTag = dialog.Controls.Find("piAnnEdit", true).Single().Controls.OfType<ToolStrip>()
+                    .SelectMany(t => t.Items.OfType<ToolStripTextBox>()).Single(t => t.Name == "tagName").Text;
+                dialog.Close();
+            };
+            using (PIArchiveEditDlg dlg = new PIArchiveEditDlg())
+            {
+                dlg.PITag = point;
+                dlg.setTimeRange("*-12h", "*");
+                dlg.Show();
+                DataGridView grid = Find<DataGridView>(dlg);
+                PumpUntil(() => Rows(grid, "Value").Length == 2);
+                grid.CurrentCell = grid.Rows[0].Cells["Value"];
+                driver.Start();
+                Find<ToolStrip>(dlg, t => t.Items.ContainsKey("annoButton")).Items["annoButton"].PerformClick();
+            }
+            driver.Dispose();
+            Assert.Equal("sinusoid", shownTag);
         }
 
         [Fact]

@@ -283,9 +283,11 @@ namespace PISDK
                         errors.Add(ComErrors.E_INVALIDARG, "Value " + index + ": " + problem, "PISDK", "", 0, index);
                         continue;
                     }
+                    // A value takes the place of the event at its time, whatever the merge type: the
+                    // archive editor saves an edited event so (with dmInsertNoReplace), and changes
+                    // one of several events at one time with ReplaceValue instead.
                     double seconds = value.TimeStamp.UTCSeconds;
-                    if (MergeType != DataMergeConstants.dmInsertNoReplace)
-                        point.Elements("v").Where(v => (double)v.Attribute("t") == seconds).Remove();
+                    point.Elements("v").Where(v => (double)v.Attribute("t") == seconds).Remove();
                     Insert(point, seconds, stored);
                 }
                 return 0;
