@@ -4,7 +4,8 @@
 // (033) and, with AFUI_DIRECTORY_PICKER defined, into OSIsoft.AF.UI (050) in place of those calls,
 // which do not exist here. The picker is a typed account dialog: the account
 // typed as "DOMAIN\name" (or "name") comes back as a selection list laid out as the Windows picker
-// lays it out (DS_SELECTION_LIST), so ADPicker reads it as written.
+// lays it out (DS_SELECTION_LIST), so ADPicker reads it as written. Each account has a SID, the same
+// each time for the same name; its path carries that SID where a scope asks for SID paths.
 #if AFUI_DIRECTORY_PICKER
 namespace OSIsoft.AF.UI.ActiveDirectory
 #else
@@ -12,13 +13,45 @@ namespace OSIsoft.SMT.Controls
 #endif
 {
 	using System;
+	using System.Collections.Generic;
 	using System.Drawing;
 	using System.Runtime.InteropServices;
+	using System.Security.Cryptography;
+	using System.Text;
 	using System.Windows.Forms;
 
 	internal static class UnmanagedCode
 	{
 		private static readonly Guid PickerClass = new Guid("17d6ccd8-3b7b-11d2-b9e0-00c04fd8dbf7");
+
+		/// <summary>The accounts given a SID here, by SID.</summary>
+		private static readonly Dictionary<string, string> AccountsBySid = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>
+		/// The SID of the account DOMAIN\name: a domain SID (S-1-5-21 and three numbers) from the
+		/// domain, a relative ID from the name, both from the name's digest, so the same each time.
+		/// </summary>
+		internal static string AccountSid(string domain, string name)
+		{
+			using (MD5 md5 = MD5.Create())
+			{
+				byte[] d = md5.ComputeHash(Encoding.UTF8.GetBytes(domain.ToUpperInvariant()));
+				byte[] n = md5.ComputeHash(Encoding.UTF8.GetBytes(name.ToUpperInvariant()));
+				string sid = string.Format("S-1-5-21-{0}-{1}-{2}-{3}", BitConverter.ToUInt32(d, 0), BitConverter.ToUInt32(d, 4),
+					BitConverter.ToUInt32(d, 8), 1000 + BitConverter.ToUInt32(n, 0) % 1000000);
+				lock (AccountsBySid)
+					AccountsBySid[sid] = domain + "\\" + name;
+				return sid;
+			}
+		}
+
+		/// <summary>The account DOMAIN\name given <paramref name="sid"/> here, or null.</summary>
+		internal static string AccountName(string sid)
+		{
+			string name;
+			lock (AccountsBySid)
+				return AccountsBySid.TryGetValue(sid, out name) ? name : null;
+		}
 
 		/// <summary>The id of a named clipboard format (the same name gives the same id).</summary>
 		public static int RegisterClipboardFormat(string lpszFormat)
@@ -75,11 +108,18 @@ namespace OSIsoft.SMT.Controls
 	/// <summary>The object picker: asks for an account name.</summary>
 	internal sealed class AccountPicker : IDSObjectPicker
 	{
-		private string targetComputer = "";
+		private const int WantSidPath = 0x10;
 
+		private string targetComputer = "";
+		private bool wantSidPath;
+
+		/// <summary>Takes the target computer and whether a scope asks for SID paths (its flScope, after cbSize and flType).</summary>
 		public void Initialize(ref dsopInitInfo InitInfo)
 		{
 			targetComputer = InitInfo.pwzTargetComputer ?? "";
+			wantSidPath = false;
+			for (int i = 0; i < InitInfo.cDsScopeInfos && InitInfo.aDsScopeInfos != IntPtr.Zero; i++)
+				wantSidPath |= (Marshal.ReadInt32(InitInfo.aDsScopeInfos, i * Marshal.ReadInt32(InitInfo.aDsScopeInfos) + 8) & WantSidPath) != 0;
 		}
 
 		public void InvokeDialog(IntPtr hwndParent, ref IDataObject ppdoSelection)
@@ -100,7 +140,7 @@ namespace OSIsoft.SMT.Controls
 				form.AcceptButton = ok;
 				form.CancelButton = cancel;
 				if (form.ShowDialog() == DialogResult.OK && account.Text.Trim().Length > 0)
-					ppdoSelection = new AccountSelection(account.Text.Trim(), targetComputer);
+					ppdoSelection = new AccountSelection(account.Text.Trim(), targetComputer, wantSidPath);
 			}
 		}
 	}
@@ -110,17 +150,27 @@ namespace OSIsoft.SMT.Controls
 	{
 		private readonly string domain;
 		private readonly string name;
+		private readonly string path;
 
-		internal AccountSelection(string account, string targetComputer)
+		internal AccountSelection(string account, string targetComputer, bool wantSidPath)
 		{
 			int slash = account.IndexOf('\\');
 			domain = slash > 0 ? account.Substring(0, slash) : (targetComputer.Length > 0 ? targetComputer : Environment.MachineName);
 			name = slash > 0 ? account.Substring(slash + 1) : account;
+			path = "WinNT://" + domain + "/" + name;
+			if (wantSidPath)
+			{
+				System.Security.Principal.SecurityIdentifier sid = new System.Security.Principal.SecurityIdentifier(UnmanagedCode.AccountSid(domain, name));
+				byte[] binary = new byte[sid.BinaryLength];
+				sid.GetBinaryForm(binary, 0);
+				path = "LDAP://<SID=" + BitConverter.ToString(binary).Replace("-", "") + ">";
+			}
 		}
 
 		/// <summary>
-		/// One entry: its name, ADsPath ("WinNT://DOMAIN/name"), class ("user"), user principal name,
-		/// no fetched attributes and no scope type, after a header of two counts.
+		/// One entry: its name, ADsPath ("WinNT://DOMAIN/name", or "LDAP://&lt;SID=...&gt;" with the SID's
+		/// bytes in hex), class ("user"), user principal name, no fetched attributes and no scope
+		/// type, after a header of two counts.
 		/// </summary>
 		public void GetData(ref formatetc pFormatc, ref stgMedium pStg)
 		{
@@ -128,7 +178,7 @@ namespace OSIsoft.SMT.Controls
 			IntPtr block = Marshal.AllocHGlobal(8 + 6 * size);
 			Marshal.WriteInt32(block, 0, 1);
 			Marshal.WriteInt32(block, 4, 0);
-			string[] fields = { name, "WinNT://" + domain + "/" + name, "user", name + "@" + domain };
+			string[] fields = { name, path, "user", name + "@" + domain };
 			for (int i = 0; i < fields.Length; i++)
 				Marshal.WriteIntPtr(block, 8 + i * size, Marshal.StringToHGlobalUni(fields[i]));
 			Marshal.WriteIntPtr(block, 8 + 4 * size, IntPtr.Zero);

@@ -120,6 +120,43 @@ namespace SMTControls.Tests
         }
 
         [Fact]
+        public void TheMappingDialogMapsAnAccountPickedInTheDirectoryToAnIdentity()
+        {
+            string sid;
+            Timer picker = new Timer { Interval = 100 };
+            picker.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Select User or Group");
+                if (dialog == null)
+                    return;
+                picker.Stop();
+                Find<TextBox>(dialog, "account").Text = "PLANT\\ops";
+                dialog.AcceptButton.PerformClick();
+            };
+            using (MappingPropertiesDialog dialog = new MappingPropertiesDialog())
+            {
+                dialog.CreateNew = true;
+                dialog.ValidServers = new System.Collections.Generic.Dictionary<string, Server> { { _server.Name, _server } };
+                dialog.PIServerName = _server.Name;
+                dialog.Show();
+                Application.DoEvents();
+                picker.Start();
+                Find<Button>(dialog, "buttonADPicker").PerformClick();
+                picker.Dispose();
+                Assert.Equal("PLANT\\ops", Find<TextBox>(dialog, "requiredTextBoxWindowsAccount").Text);
+                sid = Find<TextBox>(dialog, "textBoxWindowsSID").Text;
+                Assert.StartsWith("S-1-5-21-", sid);
+                Find<TextBox>(dialog, "requiredTextBoxIdentity").Text = "PIWorld";
+                Find<Button>(dialog, "buttonOK").PerformClick();
+                Assert.Equal(DialogResult.OK, dialog.DialogResult);
+            }
+            IdentityMapping created = SDKMappingAccess.GetMappings(_server).Single();
+            Assert.Equal("Windows_" + sid, created.Name);
+            Assert.Equal(sid, created.SID);
+            Assert.Equal("PIWorld", created.Identity);
+        }
+
+        [Fact]
         public void AMappingNeedsAnIdentityOfTheServer()
         {
             IdentityMapping mapping = new IdentityMapping { Name = "ops", Description = "", PrincipalName = "PLANT\\ops", SID = "S-1-5-21-1-2-3-1001", Identity = "PIWorld", Type = OSIsoft.SMT.Controls.Mappings.Type.Windows };
