@@ -125,6 +125,32 @@ namespace PISDKControls.Tests
         }
 
         [Fact]
+        public void TheMessageLogViewerListsTheMessagesPutIn()
+        {
+            MessageLog log = new PISDKClass().MessageLog;
+            log.PutString("Buffering started");
+            log.PutString("Buffering stopped");
+
+            using (Form host = new Form())
+            using (MsgLogViewer viewer = new MsgLogViewer { Dock = DockStyle.Fill })
+            {
+                host.Controls.Add(viewer);
+                Show(host);
+                Find<TextBox>(viewer, "startTimeTxt").Text = "*-1h";
+                Find<TextBox>(viewer, "endTimeTxt").Text = "*";
+                Find<TextBox>(viewer, "prgNameTxt").Text = "*";
+                Find<TextBox>(viewer, "messageTxt").Text = "*";
+                Find<TextBox>(viewer, "src1FilterTxt").Text = "";
+                Find<ComboBox>(viewer, "severityCombo").SelectedIndex = -1;
+                ((ToolStrip)viewer.Controls.Find("toolStrip1", true).Single()).Items["getMessagesTSButton"].PerformClick();
+
+                ListView list = Find<ListView>(viewer, "MessageList");
+                string[] messages = list.Items.Cast<ListViewItem>().Select(i => i.SubItems[3].Text).ToArray();
+                Assert.Equal(new[] { "Buffering stopped", "Buffering started" }, messages);
+            }
+        }
+
+        [Fact]
         public void TheSnapshotViewerShowsTheValueWrittenToAPoint()
         {
             Server server = new PISDKClass().Servers[Environment.MachineName];
@@ -152,6 +178,49 @@ namespace PISDKControls.Tests
                 Assert.Equal(new[] { Environment.MachineName, "tank7.level", "", "42.5" }, shown);
                 Assert.Equal("tank7.level", form.TagList.Cast<PIPoint>().Single().Name);
             }
+        }
+
+        [Fact]
+        public void PointAttributesShowsTheAttributesOfThePointPicked()
+        {
+            Server server = new PISDKClass().Servers[Environment.MachineName];
+            PIPoint point = server.PIPoints.Add("tank7.level", "classic", PointTypeConstants.pttypFloat32);
+            PIValues values = new PIValuesClass();
+            values.Add("*", 42.5, null);
+            point.Data.UpdateValues(values, DataMergeConstants.dmNone, null);
+
+            string[][] attributes = null;
+            Timer reader = new Timer { Interval = 100 };
+            reader.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "PIPointAttributes");
+                if (dialog == null)
+                    return;
+                reader.Stop();
+                attributes = Find<ListView>(dialog, "ptAttrsList").Items.Cast<ListViewItem>()
+                    .Select(i => new[] { i.Text, i.SubItems.Count > 1 ? i.SubItems[1].Text : null }).ToArray();
+                dialog.Close();
+            };
+            using (PISnapShotForm form = new PISnapShotForm())
+            {
+                form.ServerNames = new[] { Environment.MachineName };
+                form.Shown += delegate
+                {
+                    Find<TextBox>(form, "tagMaskText").Text = "tank*";
+                    Find<Button>(form, "searchButton").PerformClick();
+                    ListView list = Find<ListView>(form, "snapshotList");
+                    list.Items[0].Selected = true;
+                    reader.Start();
+                    list.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Point Attributes...").PerformClick();
+                    form.Close();
+                };
+                form.ShowDialog();
+            }
+            reader.Dispose();
+
+            Assert.NotNull(attributes);
+            Assert.Contains(new[] { "tag", "tank7.level" }, attributes);
+            Assert.Contains(new[] { "pointtype", "pttypFloat32" }, attributes);
         }
     }
 }

@@ -77,7 +77,7 @@ namespace PISDKControlsNet.Tests
         }
 
         [Fact]
-        public void ArchiveEditorShowsTheEventsOfAPointAndStoresAnEdit()
+        public void ArchiveEditorShowsTheEventsOfAPointAndAnEditReplacesTheValue()
         {
             PIPoint point = PointWithValues("sinusoid", 5);
             using (PIArchiveEditDlg dlg = new PIArchiveEditDlg())
@@ -91,14 +91,45 @@ namespace PISDKControlsNet.Tests
 
                 grid.CurrentCell = grid.Rows[0].Cells["Value"];
                 grid.BeginEdit(true);
-                grid.EditingControl.Text = "77.5";
+                grid.EditingControl.Text = "99.5";
                 grid.EndEdit();
                 grid.CurrentCell = grid.Rows[1].Cells["Value"];
                 Assert.True(dlg.saveChanges());
             }
             double first = _now - 3600 * 5;
-            PIValues stored = point.Data.RecordedValues(first, first, BoundaryTypeConstants.btInside, "", FilteredViewConstants.fvAll, null);
-            Assert.Contains(77.5, stored.Cast<PIValue>().Select(v => Convert.ToDouble(v.Value)));
+            PIValues stored = point.Data.RecordedValues(first, _now, BoundaryTypeConstants.btInside, "", FilteredViewConstants.fvAll, null);
+            Assert.Equal(new[] { 99.5, 11.0, 12.0, 13.0, 14.0 }, stored.Cast<PIValue>().Select(v => Convert.ToDouble(v.Value)).ToArray());
+        }
+
+        [Fact]
+        public void TheAnnotationEditorOpensOnTheEventPickedInTheArchiveEditor()
+        {
+            PIPoint point = PointWithValues("sinusoid", 2);
+            string shownTag = null;
+            Timer driver = new Timer { Interval = 100 };
+            driver.Tick += (s, e) =>
+            {
+                PIAnnotationEditDlg dialog = Application.OpenForms.OfType<PIAnnotationEditDlg>().FirstOrDefault();
+                if (dialog == null)
+                    return;
+                driver.Stop();
+                shownTag = dialog.Controls.Find("piAnnEdit", true).Single().Controls.OfType<ToolStrip>()
+                    .SelectMany(t => t.Items.OfType<ToolStripTextBox>()).Single(t => t.Name == "tagName").Text;
+                dialog.Close();
+            };
+            using (PIArchiveEditDlg dlg = new PIArchiveEditDlg())
+            {
+                dlg.PITag = point;
+                dlg.setTimeRange("*-12h", "*");
+                dlg.Show();
+                DataGridView grid = Find<DataGridView>(dlg);
+                PumpUntil(() => Rows(grid, "Value").Length == 2);
+                grid.CurrentCell = grid.Rows[0].Cells["Value"];
+                driver.Start();
+                Find<ToolStrip>(dlg, t => t.Items.ContainsKey("annoButton")).Items["annoButton"].PerformClick();
+            }
+            driver.Dispose();
+            Assert.Equal("sinusoid", shownTag);
         }
 
         [Fact]
@@ -166,7 +197,7 @@ namespace PISDKControlsNet.Tests
         }
 
         [Fact]
-        public void ModuleTreeListsTheModulesOfTheServerAndTheModuleDialogCreatesOne()
+        public void ModuleTreeListsTheModulesItsMenuOpensOnAModuleAndNewOnModulesAddsOne()
         {
             _server.PIModuleDB.PIModules.Add("Plant", null).PIModules.Add("Unit1", null);
             using (Form host = new Form())
@@ -185,18 +216,38 @@ namespace PISDKControlsNet.Tests
                 Assert.Contains("Unit1", plant.Nodes.Cast<TreeNode>().Select(n => n.Text));
                 Assert.Equal(0, tree.locateModule("\\\\" + _server.Name + "\\Plant\\Unit1"));
                 Assert.Equal("Unit1", tree.SelectedNode.getName());
-            }
 
-            using (ModuleEditDlg dlg = new ModuleEditDlg())
-            {
-                dlg.setParentNode(_server.PIModuleDB.PIModules["Plant"], _server.PIModuleDB.PIHeadingSets, false, true);
-                dlg.Show();
-                Find<TextBox>(dlg).Text = "Unit2";
-                Find<Button>(dlg, b => b.Text == "OK").PerformClick();
-                Assert.True(dlg.NewNode.IsPIUnit);
+                ContextMenu menu = null;
+                tree.MenuSelected += (s, e) => { menu = e.SelectedMenu; e.Handled = true; };
+                RightClick(view, plant);
+                Assert.NotNull(menu);
+                Assert.True(menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "New Module...").Enabled);
+
+                Timer driver = new Timer { Interval = 100 };
+                driver.Tick += (s, e) =>
+                {
+                    ModuleEditDlg dialog = Application.OpenForms.OfType<ModuleEditDlg>().FirstOrDefault();
+                    if (dialog == null)
+                        return;
+                    driver.Stop();
+                    Find<TextBox>(dialog).Text = "Area2";
+                    Find<Button>(dialog, b => b.Text == "OK").PerformClick();
+                };
+                RightClick(view, modules);
+                driver.Start();
+                menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "New...").PerformClick();
+                driver.Dispose();
+
+                Assert.Contains("Area2", modules.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Contains("Plant", modules.Nodes.Cast<TreeNode>().Select(n => n.Text));
             }
-            PIModule unit2 = _server.PIModuleDB.PIModules["Plant"].PIModules["Unit2"];
-            Assert.True(unit2.IsPIUnit);
+            Assert.Equal("Area2", _server.PIModuleDB.PIModules["Area2"].Name);
+        }
+
+        private static void RightClick(TreeView view, TreeNode node)
+        {
+            typeof(TreeView).GetMethod("OnNodeMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(view, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2) });
         }
     }
 
