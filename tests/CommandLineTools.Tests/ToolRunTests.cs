@@ -247,9 +247,9 @@ namespace CommandLineTools.Tests
 
             Tuple<int, string> registered = Run("RegPlugIn", dll, "/pi-system:" + _host);
             Assert.True(registered.Item1 == 0, registered.Item2);
-            Assert.Contains("Plugins Registered (1)", registered.Item2);
+            Assert.Matches(@"Plug-ins registered for CliTestDR\.dll[^:]*:\s+1\.", registered.Item2);
             Assert.Contains("CliTestDR", Connect().DataReferencePlugIns.Cast<AFPlugIn>().Select(p => p.Name));
-            Assert.Contains("Assembly (CliTestDR, id: 5b7d8b0e-3f4a-4c8b-9b57-1d2e6f0a9c31)", Run("RegPlugIn", "/list", "/y:" + _host).Item2);
+            Assert.Matches(@"Data Reference plug-in CliTestDR\s+\(ID:\s+5b7d8b0e-3f4a-4c8b-9b57-1d2e6f0a9c31\)", Run("RegPlugIn", "/list", "/y:" + _host).Item2);
 
             Tuple<int, string> unregistered = Run("RegPlugIn", dll, "/unregister", "/y:" + _host);
 
