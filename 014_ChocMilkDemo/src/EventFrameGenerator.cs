@@ -182,7 +182,7 @@ namespace ChocMilkDemo
                 startingVolumeTemplate.DataReferencePlugIn = afdb.PISystem.DataReferencePlugIns["PI Point"];
                 // Starting Volume reads the Volume value at the frame start, Ending Volume reads
                 // it at the end, and Volume Difference reads the change across the frame.
-                startingVolumeTemplate.ConfigString = ".\\Elements[.]|Volume;TimeRangeMethod=Start Time";
+                startingVolumeTemplate.ConfigString = ".\\Elements[.]|Volume;TimeRangeMethod=StartTime";
 
                 // Creating Ending Volume Attrbute
                 AFAttributeTemplate endingVolumeTemplate = template.AttributeTemplates.Add("Ending Volume");
