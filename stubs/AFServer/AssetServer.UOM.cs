@@ -1,6 +1,7 @@
 // Stand-in for the asset server: the units-of-measure database the server supplies to every client. A new
-// store starts with two classes: length (canonical meter; foot, kilometer) and temperature (canonical
-// kelvin; degree Celsius, degree Fahrenheit). The UOM database is one checked-out object like the others.
+// store starts with four classes: length (canonical meter; foot, kilometer), temperature (canonical kelvin;
+// degree Celsius, degree Fahrenheit), and the units the demos name: volume (canonical cubic meter; US gallon) and
+// temperature difference (canonical delta kelvin; delta °F). The UOM database is one checked-out object like the others.
 using System;
 using System.Linq;
 using OSIsoft.AF.Service;
@@ -14,6 +15,8 @@ namespace AFServerStandIn
             Guid db = dcServerCommon.UOMDabaseID;
             Guid length = dcServerCommon.Long2Guid(db, 1), meter = dcServerCommon.Long2Guid(db, 2);
             Guid temperature = dcServerCommon.Long2Guid(db, 3), kelvin = dcServerCommon.Long2Guid(db, 4);
+            Guid volume = dcServerCommon.Long2Guid(db, 9), cubicMeter = dcServerCommon.Long2Guid(db, 10);
+            Guid difference = dcServerCommon.Long2Guid(db, 11), deltaKelvin = dcServerCommon.Long2Guid(db, 12);
             var uomDatabase = new dcUOMDatabase
             {
                 Header = new dcUOMDatabaseHeader { ID = db, SecurityDescriptorID = AdministratorsSDID },
@@ -21,6 +24,8 @@ namespace AFServerStandIn
                 {
                     new dcUOMClass { ID = length, Name = "Length", Description = "Distance", CanonicalUOMID = meter },
                     new dcUOMClass { ID = temperature, Name = "Temperature", Description = "Thermodynamic temperature", CanonicalUOMID = kelvin },
+                    new dcUOMClass { ID = volume, Name = "Volume", Description = "Volume", CanonicalUOMID = cubicMeter },
+                    new dcUOMClass { ID = difference, Name = "Temperature Difference", Description = "Difference of two temperatures", CanonicalUOMID = deltaKelvin },
                 },
                 UOMs = new[]
                 {
@@ -30,6 +35,10 @@ namespace AFServerStandIn
                     Unit(kelvin, temperature, "kelvin", "K", Guid.Empty, 1, 0),
                     Unit(dcServerCommon.Long2Guid(db, 7), temperature, "degree Celsius", "degC", kelvin, 1, 273.15),
                     Unit(dcServerCommon.Long2Guid(db, 8), temperature, "degree Fahrenheit", "degF", kelvin, 5.0 / 9.0, 273.15 - 32 * 5.0 / 9.0),
+                    Unit(cubicMeter, volume, "cubic meter", "m3", Guid.Empty, 1, 0),
+                    Unit(dcServerCommon.Long2Guid(db, 13), volume, "US gallon", "US gal", cubicMeter, 0.003785411784, 0),
+                    Unit(deltaKelvin, difference, "delta kelvin", "delta K", Guid.Empty, 1, 0),
+                    Unit(dcServerCommon.Long2Guid(db, 14), difference, "delta degree Fahrenheit", "delta °F", deltaKelvin, 5.0 / 9.0, 0),
                 },
                 UOMbaseClasses = new dcUOMBaseClass[0],
                 UOMGroups = new dcUOMGroup[0],

@@ -113,13 +113,13 @@ namespace AFServer.Tests
         public void NewUnitOfMeasure_ConvertsThroughAnotherPISystems()
         {
             UOMDatabase uoms = Connect().UOMDatabase;
-            UOMClass volume = uoms.UOMClasses.Add("Volume", "cubic meter", "m3");
-            uoms.UOMs.Add("US gallon", "US gal", volume.CanonicalUOM, 0.0037854, 0);
+            UOMClass mass = uoms.UOMClasses.Add("Mass", "kilogram", "kg");
+            uoms.UOMs.Add("pound", "lb", mass.CanonicalUOM, 0.45359237, 0);
             uoms.CheckIn();
 
             UOMs read = Connect().UOMDatabase.UOMs;
 
-            Assert.Equal(264.17, read["US gal"].Convert(1.0, read["m3"]), 2);
+            Assert.Equal(2.2046, read["lb"].Convert(1.0, read["kg"]), 4);
         }
 
         [Fact]
