@@ -488,8 +488,8 @@ namespace OSIsoft.AF
 			}
 			var asmName = assm.GetName();
 
-			// Fuzzy compare strong name
-			if (asmName != null && asmName.Name.StartsWith("RegPlugIn", StringComparison.OrdinalIgnoreCase) && asmName.FullName.EndsWith("6238be57836698e6", StringComparison.OrdinalIgnoreCase))
+			// Fuzzy compare strong name: the public key token of RegPlugIn as this build signs it (077_OSIsoft/RegPlugIn.snk)
+			if (asmName != null && asmName.Name.StartsWith("RegPlugIn", StringComparison.OrdinalIgnoreCase) && asmName.FullName.EndsWith("d9657f174ec2aaa8", StringComparison.OrdinalIgnoreCase))
 			{
 				return 1;
 			}
