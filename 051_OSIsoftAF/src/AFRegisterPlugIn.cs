@@ -558,12 +558,13 @@ namespace OSIsoft.AF
 				}
 			}
 			catch {}
-			// A missing or unparsable GuidAttribute falls back to the name-derived id. The empty
+			// A missing or unparsable GuidAttribute falls back to the id derived from the file's
+			// path (relative to rootDir, else its name), as for a file that does not load. The empty
 			// catch lets a malformed attribute value reach this fallback instead of failing the
 			// load.
 			if (assemblyID == Guid.Empty)
 			{
-				assemblyID = GetAssemblyID(assembly.FullName, rootDir);
+				assemblyID = GetAssemblyID(assembly.Location, rootDir);
 			}
 			return assemblyID;
 		}
