@@ -86,6 +86,8 @@ namespace AnalysisServiceStandIn
 
         public QueueAnalysesForRecalculationResponse QueueRecalculationForTimeRange(IEnumerable<Guid> analyses, AFTimeRange timeRange, ANRecalculationMode mode, bool recalculateDependent)
         {
+            // The clients write analyses and their inputs in other processes: take in their changes first.
+            _system.Refresh();
             var found = AFAnalysis.FindAnalyses(_system, (analyses ?? Enumerable.Empty<Guid>()).Distinct().ToArray());
             var job = new RecalculationJob(found.ToList(), timeRange, mode, ServiceSecurityContext.Current?.PrimaryIdentity?.Name);
             _jobs[job.Id] = job;
