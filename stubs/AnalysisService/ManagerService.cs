@@ -87,8 +87,11 @@ namespace AnalysisServiceStandIn
         public QueueAnalysesForRecalculationResponse QueueRecalculationForTimeRange(IEnumerable<Guid> analyses, AFTimeRange timeRange, ANRecalculationMode mode, bool recalculateDependent)
         {
             // The clients write analyses and their inputs in other processes: take in their changes first.
+            // The analyses are taken from their databases' lists: one found by its ID alone (AFAnalysis.FindAnalyses)
+            // in a process that has not listed its database stops its target's check-in ("Already exists").
             _system.Refresh();
-            var found = AFAnalysis.FindAnalyses(_system, (analyses ?? Enumerable.Empty<Guid>()).Distinct().ToArray());
+            var ids = new HashSet<Guid>(analyses ?? Enumerable.Empty<Guid>());
+            var found = AllAnalyses().Where(a => ids.Contains(a.ID));
             var job = new RecalculationJob(found.ToList(), timeRange, mode, ServiceSecurityContext.Current?.PrimaryIdentity?.Name);
             _jobs[job.Id] = job;
             job.Start();
