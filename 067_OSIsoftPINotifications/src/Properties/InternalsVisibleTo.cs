@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 
 // The explorer's notification rules pages (007, OSIsoft.PINotifications.Client) use this library's internal view models,
 // validators and texts (ANDatabase, NotificationServiceStatus, INotificationUIResources, ...).
-[assembly: InternalsVisibleTo("OSIsoft.PINotifications.Client")]
+[assembly: InternalsVisibleTo("OSIsoft.PINotifications.Client, PublicKey=0024000004800000940000000602000000240000525341310004000001000100e5611815e50c939504f1e4465c9843228d0a7a345f9f1c9d018efb38786f562a90f6be08c7caf5fde95ce61839cabca72d16c40590d1b37c33e4c003c54c68ac0a78606704a6fba37dac53c81e13635ce088df21fb925521e408b854dab15f4c9826ed7e4ca59b4635134a18aa14b776d7a3006582192fdd97cf5f5cd06f489f")]
 
 // The format editors are reached through a duck type of the internal IEditorAccessor (016's proxies).
-[assembly: InternalsVisibleTo("DynamicProxyGenAssembly2")]
+[assembly: InternalsVisibleTo("DynamicProxyGenAssembly2, PublicKey=0024000004800000940000000602000000240000525341310004000001000100c547cac37abd99c8db225ef2f6c8a3602f3b3606cc9891605d02baa56104f4cfc0734aa39b93bf7852f7d9266654753cc297e7d2edfe0bac1cdcf9f717241550e0a7b191195b7667bb4f64bcb8e2121380fd1d9d46ad2d92d2d15605093924cceaf74c4861eff62abf69b9291ed0a340e113be11e6a7d3113e92484cf7045cc7")]
