@@ -1,6 +1,5 @@
 using System;
 using OSIsoft.AF.Analysis;
-using OSIsoft.AF.Analysis.AnalysisRule;
 using OSIsoft.AF.Asset;
 using Xunit;
 
@@ -8,7 +7,7 @@ namespace Analytics.Tests
 {
     public sealed class RollupTests : IDisposable
     {
-        private readonly AnalysisPlant _plant = new AnalysisPlant(typeof(Rollup));
+        private readonly AnalysisPlant _plant = new AnalysisPlant("Rollup");
 
         public void Dispose() => _plant.Dispose();
 
