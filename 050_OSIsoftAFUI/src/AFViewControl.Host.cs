@@ -883,6 +883,8 @@ namespace OSIsoft.AF.UI
 				e.Cancel = true;
 				return;
 			}
+			// The menu acts on the page's selection, or on the page's object when nothing is selected.
+			afmenu.AFObject = (page.AFSelection != null) ? page.AFSelection : page.AFObject;
 			afmenu.AFContext = mAFContext;
 			afmenu.AFPath = mAFPath;
 			afmenu.AFFilter = mAFFilter;
