@@ -503,9 +503,26 @@ namespace OSIsoft.AF.UI
         {
             if (other == null)
                 return;
-            int buttons = Math.Max(ButtonsWidth(), other.ButtonsWidth());
-            Width = Math.Max(Width, comboBox.Width + buttons);
-            other.Width = Width;
+            // The narrower combo box sets the width of both, so a repeated call changes nothing.
+            int combo = Math.Min(Width - ButtonsWidth(), other.Width - other.ButtonsWidth());
+            Width = combo + ButtonsWidth();
+            other.Width = combo + other.ButtonsWidth();
+        }
+
+        /// <summary>A button a subclass adds later (the system picker's Connect) docks beside the others.</summary>
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            if (comboBox != null && e.Control is Button && e.Control.Dock == DockStyle.None)
+                e.Control.Dock = DockStyle.Right;
+        }
+
+        /// <summary>The combo box docks last, so it fills only the room the buttons leave.</summary>
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            if (comboBox != null && Controls.GetChildIndex(comboBox, false) > 0)
+                Controls.SetChildIndex(comboBox, 0);
+            base.OnLayout(e);
         }
 
         private int ButtonsWidth()
