@@ -786,6 +786,9 @@ namespace OSIsoft.AF.UI
             if (this.ExpansionControl != null)
             {
                 this.Controls.Add(this.ExpansionControl);
+                // Re-adding a child sends it to the back under .NET but not under Mono; the panel
+                // goes behind the contents a host or subclass places over it either way.
+                this.ExpansionControl.SendToBack();
 
                 // The initial expanded state comes from whether the panel was visible when loaded.
                 this.btnOpenClose.Opened = this.ExpansionControl.Visible;
