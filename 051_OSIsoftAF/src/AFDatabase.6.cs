@@ -32,6 +32,15 @@ namespace OSIsoft.AF
         /// </summary>
         internal override AFObject ImportNodeAdd(AFImportInfo importInfo, AFIdentity identity, string childName, Guid childID, IDictionary nodeValues)
         {
+            return ImportNodeAdd(importInfo, identity, childName, childID, nodeValues, Elements);
+        }
+
+        /// <summary>
+        /// As ImportNodeAdd above; an imported element goes into <paramref name="elements"/> (the
+        /// root elements of this database, or the children of an element that imports it).
+        /// </summary>
+        internal AFObject ImportNodeAdd(AFImportInfo importInfo, AFIdentity identity, string childName, Guid childID, IDictionary nodeValues, AFElements elements)
+        {
             // An empty ID in the import data means the node carries no identity of its own, so a
             // new one is generated before any object is built with it.
             if (childID == Guid.Empty)
@@ -267,7 +276,7 @@ namespace OSIsoft.AF
                         // The element is added to the collection before ImportNodeUpdate, so the
                         // update runs on an element that already has its reference type and place
                         // in the hierarchy.
-                        Elements.Add(element, refType);
+                        elements.Add(element, refType);
                         element.ImportNodeUpdate(importInfo, element.Name, nodeValues);
                     }
                     return element;

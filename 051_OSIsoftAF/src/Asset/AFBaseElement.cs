@@ -3687,6 +3687,12 @@ namespace OSIsoft.AF.Asset
 					nodeValues["Target"] = this;
 					return Database.ImportNodeAdd(importInfo, identity, childName, childID, nodeValues) as AFNotification;
 
+				case AFIdentity.Element:
+					// The database builds a child element as it builds a root one, into this element's children.
+					if (this is AFElement parentElement && Database != null)
+						return Database.ImportNodeAdd(importInfo, identity, childName, childID, nodeValues, parentElement.Elements);
+					break;
+
 				case AFIdentity.Annotation:
 					// Annotations are created only for new, annotated elements, and each is saved
 					// at once.
