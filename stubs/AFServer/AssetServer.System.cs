@@ -133,10 +133,18 @@ namespace AFServerStandIn
             });
         }
 
-        /// <summary>The system's settings take effect when applied; there is nothing to check in.</summary>
+        /// <summary>
+        /// Checks in the system's own objects (contacts, identities...) the caller has checked out on that machine:
+        /// what the system's check-out list reports as checked out to the caller. The system's settings take effect
+        /// when applied.
+        /// </summary>
         public dcServerError CheckInSystem(int clientVersion, dcObjectIdentity checkInSystem, string machineName)
         {
-            return Run(false, (data, reply) => { });
+            return Run(true, (data, reply) =>
+            {
+                foreach (StoredObject o in data.Objects.Where(x => x.DatabaseID == Guid.Empty && OwnedBy(x, machineName)).ToList())
+                    Commit(data, o);
+            });
         }
 
         private static dcSecurityRightsListItem[] CollectionRights()
@@ -298,8 +306,8 @@ namespace AFServerStandIn
             return GetCheckOutInfo2(out err, clientVersion, allUsers, false, database);
         }
 
-        /// <summary>The objects checked out (to the caller, or to anyone with allUsers) in a database, or in every
-        /// database when asked or when the identity is the system.</summary>
+        /// <summary>The objects checked out (to the caller, or to anyone with allUsers) in a database (for the system's
+        /// identity: the system's own objects), or in every database when asked.</summary>
         public dcCheckOutInfo[] GetCheckOutInfo2(out dcServerError err, int clientVersion, bool allUsers, bool allDatabases, dcObjectIdentity objectID)
         {
             return Run(out err, false, (data, reply) =>
@@ -310,7 +318,7 @@ namespace AFServerStandIn
                 {
                     if (!o.IsCheckedOut || (!allUsers && !string.Equals(o.CheckOutUser, UserName, StringComparison.OrdinalIgnoreCase)))
                         continue;
-                    if (!allDatabases && databaseID != Guid.Empty && o.DatabaseID != databaseID)
+                    if (!allDatabases && o.DatabaseID != databaseID)
                         continue;
                     result.Add(new dcCheckOutInfo
                     {
