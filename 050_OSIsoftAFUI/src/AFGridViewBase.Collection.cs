@@ -134,6 +134,8 @@ namespace OSIsoft.AF.UI
                 row = DisplayAFAnalysisTemplates((AFAnalysisTemplates)list, false);
             else if (list is AFResults)
                 row = DisplayAFResults((AFResults)list, false);
+            else if (list is AFCategories)
+                row = DisplayAFCategories((AFCategories)list);
             else
             {
                 switch (list.ItemIdentity)
@@ -182,6 +184,33 @@ namespace OSIsoft.AF.UI
             AdjustShiftWidth();
             UpdateScrollbars = true;
             MyInvalidate();
+            return row;
+        }
+
+        /// <summary>
+        /// Shows the categories, a row (name, description) each. A change of a category shows once the
+        /// collection is set again (<see cref="RefreshTheCollection(object)"/>).
+        /// </summary>
+        private AFGridViewRow DisplayAFCategories(AFCategories categories)
+        {
+            AFGridViewRow row = null;
+            ClearAllRowsAndColumns();
+            AddObjectEvent(CollectionParent);
+            Columns.LastBitmapColumnIndex = Columns.Count - 1;
+            VisibilityExemptColumnIndex = Columns.Add(CreateTextColumn(FindColumnString(GridViewColumnNameIDs.Name), Resources.MENU_Name, true));
+            InitialSortIndex = Columns.Count - 1;
+            Columns.Add(CreateTextColumn(FindColumnString(GridViewColumnNameIDs.Description), Resources.MENU_Description, true));
+            SetColumnWidths();
+            foreach (AFCategory category in categories)
+            {
+                if (!AFValid(category))
+                    continue;
+                row = new AFGridViewRow(this);
+                IntializeRow(row, category);
+                AddRow(row);
+                SetTextCell(row, 0, category.Name, true);
+                SetTextCell(row, 1, category.Description, true);
+            }
             return row;
         }
 

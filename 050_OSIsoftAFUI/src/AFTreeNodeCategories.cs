@@ -16,6 +16,10 @@ namespace OSIsoft.AF.UI
         internal AFTreeNodeCategories(AFTreeView treeview, TreeNode parentNode, AFCategories afobject)
             : base(treeview, parentNode, afobject, null, null, true)
         {
+            // The tree makes no node for a category (AFTreeView.Create): the categories are listed in the viewer, and
+            // the node has nothing to expand.
+            IsLoaded = true;
+            Nodes.Clear();
         }
     }
 }

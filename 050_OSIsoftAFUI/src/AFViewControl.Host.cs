@@ -278,9 +278,10 @@ namespace OSIsoft.AF.UI
 				mListPage.RefreshTheCollection();
 		}
 
+		/// <summary>Whether the object is shown as a collection; an enumeration set (a list of its values) has its own page.</summary>
 		private static bool IsCollectionObject(object afobject)
 		{
-			return (afobject is IList && !(afobject is object[] && ((object[])afobject).Length == 1))
+			return (afobject is IList && !(afobject is object[] && ((object[])afobject).Length == 1) && !(afobject is AFEnumerationSet))
 				|| afobject is AFSearchBase;
 		}
 
@@ -293,7 +294,9 @@ namespace OSIsoft.AF.UI
 				return false;
 			if (afobject is PISystems || afobject is PIServers)
 				return true;
-			// The grid has no display for units of measure: their collections are listed.
+			// The grid has no display for units of measure and enumeration sets: their collections are listed.
+			if (afobject is AFEnumerationSets)
+				return true;
 			IAFList list = afobject as IAFList;
 			if (list != null && (list.ItemIdentity == AFIdentity.UOMClass || list.ItemIdentity == AFIdentity.UOM))
 				return true;
