@@ -56,7 +56,11 @@ namespace AFPlugInAssets
 						elementSearches = new AFElementSearches(Resources.TITLE_ElementSearches, Database);
 						elementSearches.LoadPersistedSearches(Database);
 						UserSettings.AddSearchCollectionName(Resources.TITLE_ElementSearches, AFIdentity.Element);
-						DesignerForm.AFBrowser.Create(null, elementSearches);
+						// Expanded (loaded) now, as the event frame searches are: loading later would replace the node
+						// of a search added to it.
+						TreeNode searchesNode = DesignerForm.AFBrowser.Create(null, elementSearches);
+						if (searchesNode != null)
+							searchesNode.Expand();
 					}
 					catch (Exception)
 					{

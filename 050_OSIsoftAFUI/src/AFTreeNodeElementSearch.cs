@@ -9,7 +9,7 @@ using OSIsoft.AF.UI.Search;
 namespace OSIsoft.AF.UI
 {
     /// <summary>
-    /// Tree node of a saved element search; its results are shown in the list.
+    /// Tree node of a saved element search; its children are the elements it found.
     /// </summary>
     internal class AFTreeNodeElementSearch : AFTreeNode
     {
@@ -17,6 +17,7 @@ namespace OSIsoft.AF.UI
             : base(treeview, parentNode, afobject, null, null)
         {
             Text = afobject == null ? string.Empty : AFHelper.GetName(afobject);
+            Nodes.Add(new DummyNode());
             TreeNodeCollection nodes = AFTreeNode.GetNodes(treeview, parentNode);
             if (nodes != null)
                 nodes.Add(this);
@@ -29,6 +30,11 @@ namespace OSIsoft.AF.UI
 
         protected override void InternalLoad()
         {
+            IAFList results = ElementSearch != null ? ElementSearch.SearchResults : null;
+            if (results != null)
+                foreach (object element in results)
+                    if (IsValidAFObject(element))
+                        AFTreeView.Create(this, element);
         }
     }
 }
