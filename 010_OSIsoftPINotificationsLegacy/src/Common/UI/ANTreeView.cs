@@ -893,14 +893,19 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     {
       try
       {
-        // Content and checkout changes refresh the node's text and icon. A rename also raises
-        // SelectedNodeRefreshed. Other actions are ignored.
+        // Content and checkout changes refresh the node's text and icon (and move or remove it). A rename also
+        // raises SelectedNodeRefreshed. Other actions are ignored. The library raises a change, a check-out or
+        // check-in and a deletion as Change, CheckOut, DirtyCleared and Delete.
         switch (e.Action)
         {
           case AFChangeAction.Update:
           case AFChangeAction.CheckInSubObject:
           case AFChangeAction.CheckOutSubObject:
           case AFChangeAction.UndoCheckOutSubObject:
+          case AFChangeAction.Change:
+          case AFChangeAction.CheckOut:
+          case AFChangeAction.DirtyCleared:
+          case AFChangeAction.Delete:
             AFObject afObject = e.FindObject(sender);
             if (afObject is AFContact)
             {
