@@ -75,6 +75,8 @@ namespace NotificationsUI.Tests
                 var individual = (AFNotificationContactTemplate)browser.SelectedContact;
                 Assert.True(browser.CreateNewGroupContact());
                 var group = (AFNotificationContactTemplate)browser.SelectedContact;
+                TreeView tree = All(browser).OfType<TreeView>().Single();
+                Assert.DoesNotContain(group.Name, tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Individuals").Nodes.Cast<TreeNode>().Select(n => n.Text));
                 CheckIn(browser);
 
                 string[] names = _server.ContactNamesOnServer();
@@ -116,6 +118,7 @@ namespace NotificationsUI.Tests
 
                 using (Answer(explorer, "Yes"))
                     browser.DeleteSelectedContact();
+                Assert.DoesNotContain(deleted, tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).Select(n => n.Text));
                 CheckIn(browser);
 
                 string[] names = _server.ContactNamesOnServer();
