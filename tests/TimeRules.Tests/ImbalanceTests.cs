@@ -41,9 +41,9 @@ namespace TimeRules.Tests
             AFPlugIn plugIn = System.AnalysisRulePlugIns["Imbalance"];
             Assert.NotNull(plugIn);
 
-            UOMClass volumeClass = System.UOMDatabase.UOMClasses.Add("Volume", "cubic meter", "m3");
-            UOM m3 = volumeClass.CanonicalUOM;
-            UOM gallon = System.UOMDatabase.UOMs.Add("US gallon", "US gal", m3, 0.003785411784, 0);
+            // The server's volume units.
+            UOM m3 = System.UOMDatabase.UOMs["m3"];
+            UOM gallon = System.UOMDatabase.UOMs["US gal"];
 
             AFDatabase db = System.Databases.Add("Plant");
             AFElementTemplate node = Template(db, "Node", AFElementType.Node, m3, true);
