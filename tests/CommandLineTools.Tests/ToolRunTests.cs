@@ -222,6 +222,7 @@ namespace CommandLineTools.Tests
             string farm = File.ReadAllText(Path.Combine(_work, "farm.xml"));
             Assert.Contains(@"<Value type=""AFEnumerationValue"">EnumerationSets[TankStatus]\Full</Value>", farm);
             Assert.Contains(@"\T-100.Level?", farm);
+            Assert.Contains("&lt;Rate&gt;1.5&lt;/Rate&gt;", farm);
             Assert.Matches(@"<AFElement ReferenceType=""Parent-Child"">\s*<Name>V-201</Name>((?!</AFElement>)[\s\S])*<Value type=""Double"">40</Value>", farm);
             run = Run("AFImport", @"\\" + _host + @"\Copy", "/File:farm.xml", "/ContinueOnError:No");
             Assert.True(run.Item1 == 0 && !run.Item2.Contains("error"), run.Item2);

@@ -1842,7 +1842,12 @@ namespace OSIsoft.AF.Asset
                 if (_table != null && _tableChanged)
                     WriteTable(_table, out schemaXml, out dataXml);
                 if (!string.IsNullOrEmpty(schemaXml))
-                    exportInfo.ExportStringValue(XML_SCHEMA_COL, schemaXml);
+                {
+                    // The import reads the schema node as raw inner XML, so it is written as XML, not as text.
+                    exportInfo.ExportStartElement(XML_SCHEMA_COL);
+                    exportInfo.ExportRaw(schemaXml);
+                    exportInfo.ExportEndElement();
+                }
                 if (!string.IsNullOrEmpty(dataXml))
                     exportInfo.ExportStringValue(XML_DATA_COL, dataXml);
             }
