@@ -125,7 +125,7 @@ public class AFEnumConverter : EnumConverter
     {
         foreach (object member in Enum.GetValues(EnumType))
         {
-            string name = member.ToString();
+            string name = DeclaredName((Enum)member);
             if (string.Equals(GetText(EnumType, name, culture), text, StringComparison.OrdinalIgnoreCase) ||
                 string.Equals(name, text, StringComparison.OrdinalIgnoreCase))
             {
