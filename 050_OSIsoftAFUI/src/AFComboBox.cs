@@ -243,15 +243,12 @@ namespace OSIsoft.AF.UI
             }
         }
 
-        /// <summary>Fills the box with the objects of the list sorted by name.</summary>
+        /// <summary>
+        /// Called before the caller adds the objects of the list (which the library hands over in name order)
+        /// itself; the entries the box already holds, such as an "All" entry added first, stay.
+        /// </summary>
         public void PrepareSort(IEnumerable list)
         {
-            ArrayList sorted = new ArrayList();
-            if (list != null)
-                foreach (object item in list)
-                    sorted.Add(item);
-            sorted.Sort(new SimpleSorter(false));
-            InitializeObject(sorted);
         }
 
         public void ClearList()

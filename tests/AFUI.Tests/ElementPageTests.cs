@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using OSIsoft.AF;
+using OSIsoft.AF.Asset;
+using OSIsoft.AF.UI.PropertyPage;
+using Xunit;
+
+namespace AFUI.Tests
+{
+    /// <summary>
+    /// An element's General page (the explorer's element designer) on an element of the asset server stand-in.
+    /// </summary>
+    public sealed class ElementPageTests : IDisposable
+    {
+        private readonly string _host = "afui-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "afui-tests");
+
+        public void Dispose()
+        {
+            new PISystems().Remove(_host);
+            string store = Path.Combine(_data, _host);
+            if (Directory.Exists(store))
+                Directory.Delete(store, true);
+        }
+
+        [Fact]
+        public void DefaultAttributeList_OffersNoneThenEachAttributeOnce()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFElement pump = db.Elements.Add("P1");
+            pump.Attributes.Add("Flow");
+            pump.Attributes.Add("State");
+            db.CheckIn();
+
+            using (var form = new Form())
+            {
+                var page = new AFGeneralElementPage { Dock = DockStyle.Fill };
+                form.Controls.Add(page);
+                page.AFObject = pump;
+                form.Show();
+                Application.DoEvents();
+
+                ComboBox list = (ComboBox)page.Controls.Find("cmbDefaultAttribute", true).Single();
+                Assert.Equal(new[] { "<None>", "Flow", "State" }, list.Items.Cast<object>().Select(list.GetItemText).ToArray());
+            }
+        }
+    }
+}
