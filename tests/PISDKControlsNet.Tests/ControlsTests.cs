@@ -197,51 +197,121 @@ namespace PISDKControlsNet.Tests
         }
 
         [Fact]
-        public void ModuleTreeListsTheModulesItsMenuOpensOnAModuleAndNewOnModulesAddsOne()
+        public void ModuleTreeListsTheModulesAndTheirPropertiesAndItsMenusAddRenameAndDelete()
         {
-            _server.PIModuleDB.PIModules.Add("Plant", null).PIModules.Add("Unit1", null);
-            using (Form host = new Form())
-            using (MDBTreeNet tree = new MDBTreeNet { Dock = DockStyle.Fill })
+            PIModule plantModule = _server.PIModuleDB.PIModules.Add("Plant", null);
+            plantModule.PIModules.Add("Unit1", null);
+            plantModule.PIProperties.Add("capacity", 120);
+            string error = null;
+            OnUIThread(() =>
             {
-                host.Controls.Add(tree);
-                host.Show();
-                tree.ServerNames = new[] { _server.Name };
-                TreeView view = Find<TreeView>(tree);
-                TreeNode root = view.Nodes[0];
-                root.Expand();
-                TreeNode modules = root.Nodes.Cast<TreeNode>().First(n => n.Text == "Modules");
-                modules.Expand();
-                TreeNode plant = modules.Nodes.Cast<TreeNode>().First(n => n.Text == "Plant");
-                plant.Expand();
-                Assert.Contains("Unit1", plant.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                Assert.Equal(0, tree.locateModule("\\\\" + _server.Name + "\\Plant\\Unit1"));
-                Assert.Equal("Unit1", tree.SelectedNode.getName());
-
-                ContextMenu menu = null;
-                tree.MenuSelected += (s, e) => { menu = e.SelectedMenu; e.Handled = true; };
-                RightClick(view, plant);
-                Assert.NotNull(menu);
-                Assert.True(menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "New Module...").Enabled);
-
-                Timer driver = new Timer { Interval = 100 };
-                driver.Tick += (s, e) =>
+                using (Form host = new Form())
+                using (MDBTreeNet tree = new MDBTreeNet { Dock = DockStyle.Fill })
                 {
-                    ModuleEditDlg dialog = Application.OpenForms.OfType<ModuleEditDlg>().FirstOrDefault();
-                    if (dialog == null)
-                        return;
-                    driver.Stop();
-                    Find<TextBox>(dialog).Text = "Area2";
-                    Find<Button>(dialog, b => b.Text == "OK").PerformClick();
-                };
-                RightClick(view, modules);
-                driver.Start();
-                menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "New...").PerformClick();
-                driver.Dispose();
+                    tree.Error += (s, e) => error = error ?? e.message;
+                    host.Controls.Add(tree);
+                    host.Show();
+                    tree.ServerNames = new[] { _server.Name };
+                    TreeView view = Find<TreeView>(tree);
+                    TreeNode root = view.Nodes[0];
+                    root.Expand();
+                    TreeNode modules = root.Nodes.Cast<TreeNode>().First(n => n.Text == "Modules");
+                    modules.Expand();
+                    TreeNode plant = modules.Nodes.Cast<TreeNode>().First(n => n.Text == "Plant");
+                    plant.Expand();
+                    Assert.Contains("Unit1", plant.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Equal(0, tree.locateModule("\\\\" + _server.Name + "\\Plant\\Unit1"));
+                    Assert.Equal("Unit1", tree.SelectedNode.getName());
 
-                Assert.Contains("Area2", modules.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                Assert.Contains("Plant", modules.Nodes.Cast<TreeNode>().Select(n => n.Text));
-            }
-            Assert.Equal("Area2", _server.PIModuleDB.PIModules["Area2"].Name);
+                    ContextMenu menu = null;
+                    tree.MenuSelected += (s, e) => { menu = e.SelectedMenu; e.Handled = true; };
+                    RightClick(view, plant);
+                    Assert.NotNull(menu);
+                    Assert.True(menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "New Module...").Enabled);
+
+                    Timer driver = new Timer { Interval = 100 };
+                    driver.Tick += (s, e) =>
+                    {
+                        ModuleEditDlg dialog = Application.OpenForms.OfType<ModuleEditDlg>().FirstOrDefault();
+                        if (dialog == null)
+                            return;
+                        driver.Stop();
+                        Find<TextBox>(dialog).Text = "Area2";
+                        Find<Button>(dialog, b => b.Text == "OK").PerformClick();
+                    };
+                    RightClick(view, modules);
+                    driver.Start();
+                    menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "New...").PerformClick();
+                    driver.Dispose();
+
+                    Assert.Contains("Area2", modules.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Contains("Plant", modules.Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+                    TreeNode properties = plant.Nodes.Cast<TreeNode>().First(n => n.Text.Trim() == "Properties");
+                    properties.Expand();
+                    Assert.Equal(new[] { "capacity" }, properties.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    RightClick(view, properties);
+                    AnswerPropertyDialog(menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "New Property..."), "volume", "55");
+                    Assert.Equal(new[] { "capacity", "volume" }, properties.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(n => n));
+                    RightClick(view, properties.Nodes.Cast<TreeNode>().Single(n => n.Text == "volume"));
+                    AnswerPropertyDialog(menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "Properties..."), "vol", null);
+                    Assert.Equal(new[] { "capacity", "vol" }, properties.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(n => n));
+                    Assert.Null(error);
+
+                    Timer confirm = new Timer { Interval = 100 };
+                    confirm.Tick += (s, e) =>
+                    {
+                        Button yes = Application.OpenForms.Cast<Form>().Select(f => Find<Button>(f, b => b.Text == "Yes")).FirstOrDefault(b => b != null);
+                        if (yes == null)
+                            return;
+                        confirm.Stop();
+                        yes.PerformClick();
+                    };
+                    RightClick(view, properties.Nodes.Cast<TreeNode>().Single(n => n.Text == "capacity"));
+                    confirm.Start();
+                    menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "Delete").PerformClick();
+                    confirm.Dispose();
+                    Assert.Equal(new[] { "vol" }, properties.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                }
+            });
+            Server readBack = new PISDKClass().Servers.DefaultServer;
+            Assert.Equal("Area2", readBack.PIModuleDB.PIModules["Area2"].Name);
+            Assert.Equal(new[] { "vol=55" }, readBack.PIModuleDB.PIModules["Plant"].PIProperties.Cast<PIProperty>().Select(p => p.Name + "=" + p.Value));
+        }
+
+        /// <summary>Clicks a menu entry that opens the property dialog, and saves the dialog with the name (and value) given.</summary>
+        private static void AnswerPropertyDialog(MenuItem entry, string name, string value)
+        {
+            Timer driver = new Timer { Interval = 100 };
+            driver.Tick += (s, e) =>
+            {
+                PropertyEditDlg dialog = Application.OpenForms.OfType<PropertyEditDlg>().FirstOrDefault();
+                if (dialog == null || dialog.Controls.Find("propName", true).Single().Text == "")
+                    return;
+                driver.Stop();
+                dialog.Controls.Find("propName", true).Single().Text = name;
+                if (value != null)
+                    dialog.Controls.Find("dataValueText", true).Single().Text = value;
+                Find<Button>(dialog, b => b.Text == "OK").PerformClick();
+            };
+            driver.Start();
+            entry.PerformClick();
+            driver.Dispose();
+        }
+
+        /// <summary>
+        /// Runs windows on a thread of their own, as a program's UI thread: the test runner's thread is a
+        /// pool thread, on which the tree hands its updates to itself and waits for them.
+        /// </summary>
+        private static void OnUIThread(Action body)
+        {
+            Exception failure = null;
+            System.Threading.Thread ui = new System.Threading.Thread(() => { try { body(); } catch (Exception e) { failure = e; } });
+            ui.SetApartmentState(System.Threading.ApartmentState.STA);
+            ui.Start();
+            ui.Join();
+            if (failure != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
         }
 
         private static void RightClick(TreeView view, TreeNode node)

@@ -510,9 +510,20 @@ namespace PISDK
             get { return new PropertiesObject(_module, _path); }
         }
 
+        /// <summary>
+        /// The parent property, or for a property directly under a module the module itself, as the
+        /// library hands it back under the declared type: it is a PIModule, not a PIProperty.
+        /// </summary>
         public PIProperty Parent
         {
-            get { return _path.Length > 1 ? new PropertyObject(_module, _path.Take(_path.Length - 1).ToArray()) : null; }
+            get { return _path.Length > 1 ? new PropertyObject(_module, _path.Take(_path.Length - 1).ToArray()) : new Owner { Module = _module }.AsProperty; }
+        }
+
+        [StructLayout(LayoutKind.Explicit)]
+        private struct Owner
+        {
+            [FieldOffset(0)] public ModuleObject Module;
+            [FieldOffset(0)] public PIProperty AsProperty;
         }
 
         public Server Server
