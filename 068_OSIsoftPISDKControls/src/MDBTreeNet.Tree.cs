@@ -52,7 +52,16 @@ namespace OSIsoft.PISDK.Controls
 		private SDKInterface sdk;
 		private ModuleDB dbDriver;
 		private Hashtable menus = new Hashtable();
-		private SortedList selectedNodes = new SortedList();
+		private SortedList selectedNodes = new Selection();
+
+		/// <summary>The selected nodes by UID; its Values are a copy, so a loop over them may take nodes out of the selection.</summary>
+		private sealed class Selection : SortedList
+		{
+			public override ICollection Values
+			{
+				get { return new ArrayList(base.Values); }
+			}
+		}
 
 		internal SortedList selectBuffer = new SortedList();
 		internal DragDropData dragSource;

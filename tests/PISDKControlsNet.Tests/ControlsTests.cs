@@ -256,7 +256,6 @@ namespace PISDKControlsNet.Tests
                     RightClick(view, properties.Nodes.Cast<TreeNode>().Single(n => n.Text == "volume"));
                     AnswerPropertyDialog(menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "Properties..."), "vol", null);
                     Assert.Equal(new[] { "capacity", "vol" }, properties.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(n => n));
-                    Assert.Null(error);
 
                     Timer confirm = new Timer { Interval = 100 };
                     confirm.Tick += (s, e) =>
@@ -272,6 +271,7 @@ namespace PISDKControlsNet.Tests
                     menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "Delete").PerformClick();
                     confirm.Dispose();
                     Assert.Equal(new[] { "vol" }, properties.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Null(error);
                 }
             });
             Server readBack = new PISDKClass().Servers.DefaultServer;
