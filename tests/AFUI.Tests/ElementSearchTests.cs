@@ -205,6 +205,32 @@ namespace AFUI.Tests
         }
 
         [Fact]
+        public void ElementSearch_SavedQueryOfCriteriaMadeInCode_FindsWithTheSameCriteria()
+        {
+            AFElementTemplate pump = _db.ElementTemplates.Add("Pump");
+            AFCategory rotating = _db.ElementCategories.Add("Rotating");
+            AFElement pump1 = _db.Elements["Area1"].Elements["Pump1"];
+            pump1.Template = pump;
+            pump1.Categories.Add(rotating);
+            pump1.Description = "big pump";
+            _db.Elements["Pump3"].Template = pump;
+            _db.CheckIn();
+
+            // As a saved search keeps criteria made in code: their search text (SaveQuery), read back
+            // when the search is run.
+            var criteria = new AFElementCriteria(_db, true) { Template = "Pump", Category = "Rotating", DescriptionFilter = "big pump", NameFilter = "Pump*" };
+            criteria.LastAdvancedSearchQuery = AFElementCriteria.GetQueryString(criteria);
+            var search = new AFElementSearch(_db) { AFElementCriteria = criteria };
+            AFNamedCollectionList<AFElement> found = search.FindElements();
+
+            AFElementCriteria read = search.AFElementCriteria;
+            Assert.Equal("Pump", read.Template);
+            Assert.Equal("Rotating", read.Category);
+            Assert.Equal("big pump", read.DescriptionFilter);
+            Assert.Equal(new[] { "Pump1" }, found.Select(e => e.Name).ToArray());
+        }
+
+        [Fact]
         public void ElementCriteria_MaximumQueryCount_KeepsTheTotalOfAllMatches()
         {
             var criteria = new AFElementCriteria(_db, true) { LastFullSearchString = "Name:'Pump*'", MaximumQueryCount = 2 };
