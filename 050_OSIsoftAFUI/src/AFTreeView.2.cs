@@ -420,6 +420,8 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.CategoriesAttribute:
                 case AFIdentity.CategoriesElement:
                 case AFIdentity.CategoriesReferenceType:
+                case AFIdentity.CategoriesNotificationRule:
+                case AFIdentity.CategoriesTable:
                     node = CreateCategories(parentNode, afobject as AFCategories);
                     break;
 
