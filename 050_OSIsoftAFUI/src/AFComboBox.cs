@@ -244,11 +244,14 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>
-        /// Called before the caller adds the objects of the list (which the library hands over in name order)
-        /// itself; the entries the box already holds, such as an "All" entry added first, stay.
+        /// Sorts the list by name before the caller adds its objects to the box; the entries the box already
+        /// holds, such as an "All" entry added first, stay.
         /// </summary>
         public void PrepareSort(IEnumerable list)
         {
+            IAFList afList = list as IAFList;
+            if (afList != null)
+                afList.Sort(new SimpleSorter(false));
         }
 
         public void ClearList()

@@ -34,8 +34,8 @@ namespace AFUI.Tests
             system.Connect();
             AFDatabase db = system.Databases.Add("Plant");
             AFElement pump = db.Elements.Add("P1");
-            pump.Attributes.Add("Flow");
             pump.Attributes.Add("State");
+            pump.Attributes.Add("Flow");
             db.CheckIn();
 
             using (var form = new Form())
