@@ -334,6 +334,15 @@ namespace OSIsoft.AF.UI
             OnCancelEdit(EventArgs.Empty);
         }
 
+        /// <summary>A resized box that is not being typed in shows its text from the start (Mono leaves the
+        /// edit part scrolled as far as a narrower box needed).</summary>
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            if (DropDownStyle != ComboBoxStyle.DropDownList && !Focused)
+                Select(0, 0);
+        }
+
         protected override void OnTextChanged(EventArgs e)
         {
             if (!Initializing)
