@@ -122,8 +122,12 @@ namespace AFExplorer
         {
             base.OnLoad(e);
             // The browser keeps a fixed width; the palette, when shown, takes a fixed width at the right.
+            // The palette's width is set while it shows: Mono keeps a collapsed panel at its old width.
             splitContainer1.SplitterDistance = Math.Min(260, Math.Max(splitContainer1.Panel1MinSize, splitContainer1.Width / 3));
+            bool paletteCollapsed = splitContainer2.Panel2Collapsed;
+            splitContainer2.Panel2Collapsed = false;
             splitContainer2.SplitterDistance = Math.Max(splitContainer2.Panel1MinSize, splitContainer2.Width - 260);
+            splitContainer2.Panel2Collapsed = paletteCollapsed;
             if (mDatabase != null)
             {
                 mChannelID = AFCopyData.GetAFExplorerChannelID(mDatabase.PISystem.Name, mDatabase.Name);
