@@ -292,7 +292,7 @@ namespace OSIsoft.AF.UI
 				return true;
 			if (afobject is AFSearchBase)
 				return false;
-			if (afobject is PISystems || afobject is PIServers)
+			if (afobject is PISystems || afobject is PIServers || afobject is AFDatabases)
 				return true;
 			// The grid has no display for units of measure and enumeration sets: their collections are listed.
 			if (afobject is AFEnumerationSets)
