@@ -582,7 +582,7 @@ namespace OSIsoft.AF.UI
                         // example a list of attributes builds the AFAttribute menu in array mode.
                         identity = AFHelper.GetListIdentity((IList)afobject);
                     }
-                    else if (identity == AFIdentity.List || identity == AFIdentity.NamedCollectionList)
+                    else if (identity == AFIdentity.CollectionList || identity == AFIdentity.NamedCollectionList)
                     {
                         object owner = null;
                         IAFList aflist = afobject as IAFList;
@@ -799,7 +799,7 @@ namespace OSIsoft.AF.UI
         {
             AFIdentity afIdentity = AFHelper.GetIdentity(afobject);
             // This runs only for generic lists. Other identities leave the menu unchanged.
-            if (afIdentity != AFIdentity.NamedCollectionList && afIdentity != AFIdentity.List)
+            if (afIdentity != AFIdentity.NamedCollectionList && afIdentity != AFIdentity.CollectionList)
             {
                 return;
             }
@@ -867,7 +867,7 @@ namespace OSIsoft.AF.UI
                     bool editSecurity = true;
                     switch (identity)
                     {
-                        case AFIdentity.Server:
+                        case AFIdentity.System:
                             if (!isArray)
                             {
                                 PISystem pisys = afobject as PISystem;
@@ -951,7 +951,7 @@ namespace OSIsoft.AF.UI
                             }
                             AddRefresh(Items, true);
                             break;
-                        case AFIdentity.AFServerConfigurationDirectory:
+                        case AFIdentity.Systems:
                             if (!ReadOnly)
                             {
                                 AddMenuItem(Items, MenuCommand.NewPISystem);
@@ -965,7 +965,7 @@ namespace OSIsoft.AF.UI
                             }
                             break;
 
-                        case AFIdentity.AFPIServerDirectory:
+                        case AFIdentity.PIServers:
                             {
                                 if (!ReadOnly)
                                 {
@@ -991,7 +991,7 @@ namespace OSIsoft.AF.UI
                                 AddRefresh(Items, false);
                                 break;
                             }
-                        case AFIdentity.AFServerDirectory:
+                        case AFIdentity.PIServer:
                             if (!isArray)
                             {
                                 PI.PIServer pi = (PI.PIServer)afobject;
@@ -1057,7 +1057,7 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.AFDatabaseDirectory:
                             AddRefresh(Items, false);
                             break;
-                        case AFIdentity.AFAnalysisServicesDirectory:
+                        case AFIdentity.Analyses:
                             if (!readOnly)
                             {
                                 AddMenuItem(Items, MenuCommand.NewAnalysis);
@@ -1083,7 +1083,7 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.AFAnalysisRuleServicesDirectory:
                             AddRefresh(Items, false);
                             break;
-                        case AFIdentity.AFAnalysisTemplateServicesDirectory:
+                        case AFIdentity.AnalysisTemplates:
                             if (!readOnly)
                             {
                                 AddMenuItem(Items, MenuCommand.NewTemplate);
@@ -1409,7 +1409,7 @@ namespace OSIsoft.AF.UI
                                 AddProperties(Items, false);
                                 break;
                             }
-                        case AFIdentity.AFAttributeTemplateServicesDirectory:
+                        case AFIdentity.AttributeTemplates:
                             if (!readOnly)
                             {
                                 AddMenuItem(this.Items, MenuCommand.NewAttributeTemplate);
@@ -1470,7 +1470,7 @@ namespace OSIsoft.AF.UI
                                 }
                             }
                             break;
-                        case AFIdentity.AFCaseAnalysisServicesDirectory:
+                        case AFIdentity.Cases:
                             if (!readOnly)
                             { 
                                 AddMenuItem(this.Items, MenuCommand.NewCase);
@@ -1491,7 +1491,7 @@ namespace OSIsoft.AF.UI
                             AddMenuItem(Items, MenuCommand.EditSecurity);
                             break;
                         case AFIdentity.AFCategoryDirectory:
-                        case AFIdentity.AFCategoryAnalysisDirectory:
+                        case AFIdentity.CategoriesAnalysis:
                         case AFIdentity.AFCategoryAnalysisTemplateDirectory:
                         case AFIdentity.AFCategoryModelDirectory:
                         case AFIdentity.AFCategoryModelTemplateDirectory:
@@ -1502,10 +1502,10 @@ namespace OSIsoft.AF.UI
                             }
                             AddCollectionItems(Items, true, true, false);
                             break;
-                        case AFIdentity.AFCategoryAttributeDirectory:
+                        case AFIdentity.CategoryAttribute:
                         case AFIdentity.AFCategoryAttributeTemplateDirectory:
                         case AFIdentity.AFCategoryCaseDirectory:
-                        case AFIdentity.AFCategoryElementDirectory:
+                        case AFIdentity.CategoryElement:
                         case AFIdentity.AFCategoryElementTemplateDirectory:
                         case AFIdentity.CategoryNotificationRule:
                             // For these directories, New Category depends on the collection's
@@ -1517,7 +1517,7 @@ namespace OSIsoft.AF.UI
                             AddRefresh(Items, true);
                             AddTransactableItems(Items, false);
                             break;
-                        case AFIdentity.List:
+                        case AFIdentity.CollectionList:
                         case AFIdentity.NamedCollectionList:
                             SetCollectionMenu(afobject);
                             break;
@@ -1574,7 +1574,7 @@ namespace OSIsoft.AF.UI
                             AddDelete(Items, false);
                             AddProperties(Items, true);
                             break;
-                        case AFIdentity.AFDatabaseServicesDirectory:
+                        case AFIdentity.Databases:
                             if (!readOnly)
                             {
                                 AddMenuItem(this.Items, MenuCommand.NewDatabase);
@@ -1594,7 +1594,7 @@ namespace OSIsoft.AF.UI
                                 AddElementEntries();
                             }
                             break;
-                        case AFIdentity.AFElementServices:
+                        case AFIdentity.Elements:
                             if (!readOnly && !isArray)
                             {
                                 var over = AFHelper.GetOwningObject(afobject);
@@ -1764,7 +1764,7 @@ namespace OSIsoft.AF.UI
 
                                 break;
                             }
-                        case AFIdentity.AFElementTemplateServicesDirectory:
+                        case AFIdentity.ElementTemplates:
                         case AFIdentity.AFModelServicesDirectory:
                         case AFIdentity.AFReferencedElementTemplateServicesDirectory:
                         case AFIdentity.AFTransferTemplateServicesDirectory:
@@ -1786,7 +1786,7 @@ namespace OSIsoft.AF.UI
                                 AddRefresh(Items, false);
                             }
                             break;
-                        case AFIdentity.AFEnumerationSetOrStateSetServicesDirectory:
+                        case AFIdentity.EnumerationSet:
                             if (!isArray)
                             {
                                 if (!readOnlyCollection)
@@ -1803,14 +1803,14 @@ namespace OSIsoft.AF.UI
                             AddRefresh(this.Items, true);
                             AddTransactableItems(this.Items, false);
                             break;
-                        case AFIdentity.AFEnumerationSetOrStateSetDirectory:
+                        case AFIdentity.EnumerationSets:
                             if (!readOnly && !isArray)
                             {
                                 AddMenuItem(this.Items, MenuCommand.NewEnumerationSet);
                             }
                             AddCollectionItems(this.Items, true, true, true);
                             break;
-                        case AFIdentity.AFEnumerationValueOrStateSetValueServicesDirectory:
+                        case AFIdentity.EnumerationValue:
                             if (!readOnly && !isArray)
                             {
                                 AddMenuItem(Items, MenuCommand.NewEnumerationValue);
@@ -1822,7 +1822,7 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.EventFrame:
                             AddEventFrameEntries();
                             break;
-                        case AFIdentity.AFEventFrameServicesDirectory:
+                        case AFIdentity.EventFrames:
                             if (!readOnly)
                             {
                                 AddMenuItem(Items, MenuCommand.NewEventFrame);
@@ -1833,14 +1833,14 @@ namespace OSIsoft.AF.UI
                             editSecurity = !(afobject is AFNamedCollectionList<AFEventFrame>);
                             AddCollectionItems(Items, true, true, editSecurity);
                             break;
-                        case AFIdentity.AFLayerServices:
+                        case AFIdentity.Layer:
                             if (!readOnlyCollection && !isArray)
                             {
                                 AddMenuItem(Items, MenuCommand.NewLayer);
                             }
                             AddNonTransactableItems(Items, false);
                             break;
-                        case AFIdentity.AFLayerDirectory:
+                        case AFIdentity.Layers:
                             if (!readOnly && !isArray)
                             {
                                 AddMenuItemParent(Items, MenuCommand.NewLayer);
@@ -1865,7 +1865,7 @@ namespace OSIsoft.AF.UI
                             AddDelete(Items, false);
                             AddProperties(Items, false);
                             break;
-                        case AFIdentity.AFElementGroup:
+                        case AFIdentity.Model:
                             if (AFContext is AFCase)
                             {
                                 AddCaseElementItems();
@@ -1985,7 +1985,7 @@ namespace OSIsoft.AF.UI
                             }
                             AddTransactableItems(Items, false);
                             break;
-                        case AFIdentity.AFElementNotification:
+                        case AFIdentity.NotificationTemplate:
                             if (!readOnly)
                             {
                                 AddCategorize(true);
@@ -2103,7 +2103,7 @@ namespace OSIsoft.AF.UI
                                 }
                                 break;
                             }
-                        case AFIdentity.AFPortServices:
+                        case AFIdentity.Ports:
                             {
                                 AFPorts afPorts = this.afobject as AFPorts;
                                 if (afPorts.Element == null || afPorts.Element.Template == null || afPorts.Element.Template.AllowElementToExtend)
@@ -2116,7 +2116,7 @@ namespace OSIsoft.AF.UI
                                 AddCollectionItems(this.Items, true, false, false);
                             }
                             break;
-                        case AFIdentity.AFReferenceTypeDirectory:
+                        case AFIdentity.ReferenceType:
                             if (!readOnlyCollection && !isArray)
                             {
                                 AddMenuItem(this.Items, MenuCommand.NewReferenceType);
@@ -2128,7 +2128,7 @@ namespace OSIsoft.AF.UI
                             AddRefresh(this.Items, true);
                             AddTransactableItems(this.Items, false);
                             break;
-                        case AFIdentity.AFReferenceTypeServicesDirectory:
+                        case AFIdentity.ReferenceTypes:
                             if (!readOnly && !isArray)
                             {
                                 AddMenuItem(this.Items, MenuCommand.NewReferenceType);
@@ -2142,14 +2142,14 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.AFRelationshipSummaryReport:
                             AddCollectionItems(this.Items, true, false, false);
                             break;
-                        case AFIdentity.AFSecurityIdentityServicesDirectory:
+                        case AFIdentity.SecurityIdentities:
                             if (!readOnly && !isArray)
                             {
                                 AddMenuItem(this.Items, MenuCommand.NewSecurityIdentity);
                             }
                             AddCollectionItems(this.Items, true, true, true);
                             break;
-                        case AFIdentity.AFSecurityIdentityDirectory:
+                        case AFIdentity.SecurityIdentity:
                             if (!readOnlyCollection && !isArray)
                             {
                                 AddMenuItem(this.Items, MenuCommand.NewSecurityIdentity);
@@ -2157,14 +2157,14 @@ namespace OSIsoft.AF.UI
                             AddRefresh(this.Items, true);
                             AddTransactableItems(this.Items, false, false);
                             break;
-                        case AFIdentity.AFSecurityMappingServicesDirectory:
+                        case AFIdentity.SecurityMappings:
                             if (!readOnly && !isArray)
                             {
                                 AddMenuItem(this.Items, MenuCommand.NewSecurityMapping);
                             }
                             AddCollectionItems(this.Items, true, true, true);
                             break;
-                        case AFIdentity.AFSecurityMappingDirectory:
+                        case AFIdentity.SecurityMapping:
                             if (!readOnlyCollection && !isArray)
                             {
                                 AddMenuItem(this.Items, MenuCommand.NewSecurityMapping);
@@ -2172,7 +2172,7 @@ namespace OSIsoft.AF.UI
                             AddRefresh(this.Items, true);
                             AddTransactableItems(this.Items, false, false);
                             break;
-                        case AFIdentity.AFTableDirectory:
+                        case AFIdentity.Table:
                             if (!readOnlyCollection && !isArray)
                             {
                                 AddMenuItem(Items, MenuCommand.NewTable);
@@ -2193,7 +2193,7 @@ namespace OSIsoft.AF.UI
                             AddRefresh(Items, true);
                             AddTransactableItems(Items, false);
                             break;
-                        case AFIdentity.AFTableServicesDirectory:
+                        case AFIdentity.Tables:
                             if (!readOnly)
                             {
                                 if (!isArray)
@@ -2205,7 +2205,7 @@ namespace OSIsoft.AF.UI
                             editSecurity = !(afobject is AFNamedCollectionList<AFTable>);
                             AddCollectionItems(Items, true, true, editSecurity);
                             break;
-                        case AFIdentity.AFTableConnectionDirectory:
+                        case AFIdentity.TableConnection:
                             if (!readOnlyCollection)
                             {
                                 AddMenuItem(Items, MenuCommand.NewTableConnection);
@@ -2217,7 +2217,7 @@ namespace OSIsoft.AF.UI
                             AddRefresh(Items, true);
                             AddTransactableItems(Items, false);
                             break;
-                        case AFIdentity.AFTableConnectionServicesDirectory:
+                        case AFIdentity.TableConnections:
                             if (!readOnly && !isArray)
                             {
                                 AddMenuItem(Items, MenuCommand.NewTableConnection);
@@ -2280,7 +2280,7 @@ namespace OSIsoft.AF.UI
                             AddCollectionItems(Items, true, true, true);
                             AddProperties(Items, false);
                             break;
-                        case AFIdentity.AFTransferSearchServicesDirectory:
+                        case AFIdentity.Transfers:
                             if (!ReadOnly && !readOnly)
                             {
                                 AddMenuItem(Items, MenuCommand.NewTransfer);
@@ -2383,7 +2383,7 @@ namespace OSIsoft.AF.UI
                             }
 
                             break;
-                        case AFIdentity.AFTimeSeriesData:
+                        case AFIdentity.Data:
                             AddMenuItem(this.Items, MenuCommand.TimeSeriesData);
                             if (AFBaseDataPage.PSETrendHostAvailable())
                             {
@@ -2407,7 +2407,7 @@ namespace OSIsoft.AF.UI
                             AddMenuItem(Items, MenuCommand.Copy);
                             AddMenuItem(Items, MenuCommand.CopyPath);
                             break;
-                        case AFIdentity.AFUnitServicesDirectory:
+                        case AFIdentity.UOM:
                             // DoNotAddNewItemForObject suppresses the singular New entry so that
                             // the plural list can supply its own.
                             if (!readOnlyCollection && !isArray && !DoNotAddNewItemForObject)
@@ -2422,7 +2422,7 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.UnitClass:
                             AddRefresh(Items, false);
                             break;
-                        case AFIdentity.AFUnitClassServicesDirectory:
+                        case AFIdentity.UOMClass:
                             if (!readOnlyCollection && !isArray)
                             {
                                 AddMenuItem(Items, MenuCommand.NewUOMClass);
@@ -2433,43 +2433,43 @@ namespace OSIsoft.AF.UI
                             }
                             AddNonTransactableItems(Items, true);
                             break;
-                        case AFIdentity.AFUnitClassDirectory:
+                        case AFIdentity.UOMClasses:
                             if (!readOnly)
                             {
                                 AddMenuItem(Items, MenuCommand.NewUOMClass);
                             }
                             AddCollectionItems(Items, true, true, true);
                             break;
-                        case AFIdentity.AFUnitDatabase:
+                        case AFIdentity.UOMDatabase:
                             AddImportExport(Items, true, true);
                             AddCheckInOut(Items);
                             break;
-                        case AFIdentity.AFUnitServicesClassDirectory:
+                        case AFIdentity.UOMs:
                             if (!readOnly)
                             {
                                 AddMenuItem(Items, MenuCommand.NewUOM);
                             }
                             AddCollectionItems(Items, true, true, true);
                             break;
-                        case AFIdentity.AFUnitGroupServicesDirectory:
+                        case AFIdentity.UOMGroup:
                             if (!readOnlyCollection && !DoNotAddNewItemForObject && !isArray)
                             {
                                 AddMenuItem(Items, MenuCommand.NewUOMGroup);
                             }
                             AddNonTransactableItems(Items, false);
                             break;
-                        case AFIdentity.AFUnitGroupDirectory:
+                        case AFIdentity.UOMGroups:
                             if (!readOnly)
                             {
                                 AddMenuItem(Items, MenuCommand.NewUOMGroup);
                             }
                             AddCollectionItems(Items, true, true, true);
                             break;
-                        case AFIdentity.AFCollectiveFind:
+                        case AFIdentity.Collective:
                             AddNewSecondary(Items, afobject as AFCollective, true);
                             AddRefresh(Items, false);
                             break;
-                        case AFIdentity.AFCollectiveMembersDirectory:
+                        case AFIdentity.CollectiveMembers:
                             {
                                 IAFSecurable sec = AFHelper.GetSecurableObject((afobject as AFCollectiveMembers).Collective);
                                 if (sec != null && sec.Security.HasAdmin && (AFMenu.AllowCollectiveConfiguration))
@@ -2524,7 +2524,7 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.AFCollectiveDatabaseDirectory:
                             AddRefresh(Items, false);
                             break;
-                        case AFIdentity.AFCollectiveMemberDirectory:
+                        case AFIdentity.PICollectiveMember:
                             {
                                 PICollectiveMember pimember = (PICollectiveMember)afobject;
                                 IAFSecurable secure = AFHelper.GetSecurableObject(pimember.Collective);
@@ -2844,7 +2844,7 @@ namespace OSIsoft.AF.UI
 
                 // New sibling elements or models are not offered when the owner is a list, event
                 // frame or transfer.
-                if (!this.readOnlyCollection && !readOnly_element && owner != AFIdentity.List && owner != AFIdentity.EventFrame && owner != AFIdentity.Transfer)
+                if (!this.readOnlyCollection && !readOnly_element && owner != AFIdentity.CollectionList && owner != AFIdentity.EventFrame && owner != AFIdentity.Transfer)
                 {
                     AddMenuItem(newMenu.DropDownItems, MenuCommand.NewElement);
                     AddMenuItem(newMenu.DropDownItems, MenuCommand.NewModel);
@@ -2989,7 +2989,7 @@ namespace OSIsoft.AF.UI
                     AddMenuItem(newMenu.DropDownItems, MenuCommand.NewChildEventFrame);
                 }
 
-                if (!this.readOnlyCollection && owner != AFIdentity.List)
+                if (!this.readOnlyCollection && owner != AFIdentity.CollectionList)
                 {
                     AddMenuItem(newMenu.DropDownItems, MenuCommand.NewEventFrame);
                 }
@@ -3576,11 +3576,11 @@ namespace OSIsoft.AF.UI
                     {
                         AddMenuItem(Items, MenuCommand.RemoveFromCase);
                     }
-                    else if (!isAttributeSearch && identity != AFIdentity.AFSecurityIdentityServicesDirectory && identity != AFIdentity.AFSecurityMappingServicesDirectory && identity != AFIdentity.AFDatabaseServicesDirectory)
+                    else if (!isAttributeSearch && identity != AFIdentity.SecurityIdentities && identity != AFIdentity.SecurityMappings && identity != AFIdentity.Databases)
                     {
                         Type filterType = this.affilter as Type;
 
-                        if (identity == AFIdentity.AFAnalysisTemplateServicesDirectory && filterType != typeof(AFTreeView))
+                        if (identity == AFIdentity.AnalysisTemplates && filterType != typeof(AFTreeView))
                         {
                             AddMenuItem(Items, MenuCommand.Delete);
                         }
@@ -3595,7 +3595,7 @@ namespace OSIsoft.AF.UI
                 else if (cnt <= 0)
                 {
                     AFIdentity afid = AFHelper.GetIdentity(afobject);
-                    if (afid == AFIdentity.List || afid == AFIdentity.NamedCollectionList)
+                    if (afid == AFIdentity.CollectionList || afid == AFIdentity.NamedCollectionList)
                     {
                         AddMenuItem(Items, MenuCommand.Delete);
                     }
@@ -3764,7 +3764,7 @@ namespace OSIsoft.AF.UI
                     AddSeparator(items);
                     // Delete Link replaces Delete for items reached through a parent element or a
                     // path, but not inside lists.
-                    if ((owner != AFIdentity.List && !(owner == AFIdentity.NamedCollectionList)) && deleteLink)
+                    if ((owner != AFIdentity.CollectionList && !(owner == AFIdentity.NamedCollectionList)) && deleteLink)
                     {
                         if ((this.AFContext is AFElement)
                             || (!string.IsNullOrEmpty(this.AFPath))
@@ -3777,7 +3777,7 @@ namespace OSIsoft.AF.UI
 
                     //If we're dealing with the SecurityIdentityServicesDirectory, we need to omit the "Remove" option if doing so would result
                     //in a PISystem without any SecurityIdentities.
-                    if (owner == AFIdentity.Server && this.AFObject is AFNamedCollectionList<AFSecurityIdentity>)
+                    if (owner == AFIdentity.System && this.AFObject is AFNamedCollectionList<AFSecurityIdentity>)
                     {
                         AFNamedCollectionList<AFSecurityIdentity> selectedSecurityIdentities = this.AFObject as AFNamedCollectionList<AFSecurityIdentity>;
                         bool removingLastSecurityIdentity = true;
@@ -3805,7 +3805,7 @@ namespace OSIsoft.AF.UI
                     }
                     //If we're dealing with the SecurityMappingServicesDirectory, we need to omit the "Remove" option if doing so would result
                     //in a PISystem without any SecurityMappings.
-                    else if (owner == AFIdentity.Server && this.AFObject is AFNamedCollectionList<AFSecurityMapping>)
+                    else if (owner == AFIdentity.System && this.AFObject is AFNamedCollectionList<AFSecurityMapping>)
                     {
                         AFNamedCollectionList<AFSecurityMapping> selectedSecurityMappings = this.AFObject as AFNamedCollectionList<AFSecurityMapping>;
                         bool removingLastSecurityMapping = true;
@@ -4005,7 +4005,7 @@ namespace OSIsoft.AF.UI
             {
                 case AFIdentity.Case:
                 case AFIdentity.Element:
-                case AFIdentity.AFElementGroup:
+                case AFIdentity.Model:
                 case AFIdentity.Transfer:
                 case AFIdentity.EventFrame:
                     return true;
@@ -4932,55 +4932,55 @@ namespace OSIsoft.AF.UI
             switch (securityItem)
             {
                 case AFSecurityItem.Analyses:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFAnalysisServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.Analyses);
                     break;
                 case AFSecurityItem.AnalysisTemplates:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFAnalysisTemplateServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AnalysisTemplates);
                     break;
                 case AFSecurityItem.Cases:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFCaseServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.Cases);
                     break;
                 case AFSecurityItem.Categories:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFCategoryServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.CategoriesCollection);
                     break;
                 case AFSecurityItem.Databases:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFDatabaseServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.Databases);
                     break;
                 case AFSecurityItem.Elements:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFElementServices);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.Elements);
                     break;
                 case AFSecurityItem.ElementTemplates:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFElementTemplateServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.ElementTemplates);
                     break;
                 case AFSecurityItem.EnumerationSets:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFEnumerationSetOrStateSetDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.EnumerationSets);
                     break;
                 case AFSecurityItem.GenerateEventFrames:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFEventFrameServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.EventFrames);
                     break;
                 case AFSecurityItem.NotificationSubscribers:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFNotificationServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.Notifications);
                     break;
                 case AFSecurityItem.GenerateEventFramesOnCreate:
                     text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFNotificationTemplateServicesDirectory);
                     break;
                 case AFSecurityItem.ElementReferenceTypes:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFReferenceTypeServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.ReferenceTypes);
                     break;
                 case AFSecurityItem.SecurityIdentities:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFSecurityIdentityServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.SecurityIdentities);
                     break;
                 case AFSecurityItem.SecurityMappings:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFSecurityMappingServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.SecurityMappings);
                     break;
                 case AFSecurityItem.Tables:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFTableServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.Tables);
                     break;
                 case AFSecurityItem.TableConnections:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFTableConnectionServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.TableConnections);
                     break;
                 case AFSecurityItem.Transfers:
-                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.AFTransferSearchServicesDirectory);
+                    text = AFHelper.GetMenuSecurityIdentityString(AFIdentity.Transfers);
                     break;
                 case AFSecurityItem.Self:
                 default:

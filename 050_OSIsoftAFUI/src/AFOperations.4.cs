@@ -88,7 +88,7 @@ namespace OSIsoft.AF.UI
                 {
                     eventFrame = AFOperations.NewEventFrame(window, afobject as AFDatabase, name, template, referenceType, category, displayProperties);
                 }
-                else if (identity == AFIdentity.EventFrameSearchResults && afobject is AFEventFrames)
+                else if (identity == AFIdentity.EventFrames && afobject is AFEventFrames)
                 {
                     eventFrame = AFOperations.NewEventFrame(window, afobject as AFEventFrames, name, template, referenceType, category, displayProperties);
                 }
@@ -121,7 +121,7 @@ namespace OSIsoft.AF.UI
             // Any other command returns null without creating anything.
             if (command == AFMenu.MenuCommand.NewModel)
             {
-                if (identity == AFIdentity.ElementContainer)
+                if (identity == AFIdentity.Elements)
                 {
                     model = AFOperations.NewModel(window, (AFElements)afobject, name, template, referenceType, category, displayProperties);
                 }
@@ -222,7 +222,7 @@ namespace OSIsoft.AF.UI
                     }
                 }
 
-                if (identity == AFIdentity.ElementContainer)
+                if (identity == AFIdentity.Elements)
                 {
                     element = AFOperations.NewElement(window, (AFElements)afobject, name, template, referenceType, category, displayProperties);
                 }

@@ -1969,7 +1969,7 @@ namespace OSIsoft.AF.UI
             {
                 //Check for element specific category
                 if (category != null &&
-                    AFHelper.GetIdentity(category) == AFIdentity.TransferCategory)
+                    AFHelper.GetIdentity(category) == AFIdentity.CategoryElement)
                 {
                     transfer.Categories.Add(category);
                 }

@@ -704,7 +704,7 @@ namespace OSIsoft.AF.UI
 							{
 								extraPrompting = String.Format(CultureInfo.CurrentCulture,
 									Properties.Resources.FMT_WarningDeletingMyMappingLong,
-									AFHelper.GetIdentityString(AFIdentity.Mapping),
+									AFHelper.GetIdentityString(AFIdentity.SecurityMapping),
 									deletedMappings[0],
 									AFHelper.GetIdentityString(AFIdentity.SecurityIdentity),
 									identitiesOfDeletedMappings[0]);
@@ -723,7 +723,7 @@ namespace OSIsoft.AF.UI
 								extraPrompting = String.Format(
 									CultureInfo.CurrentCulture,
 									Properties.Resources.FMT_WarningDeletingMyMappings,
-									AFHelper.GetIdentityString(AFIdentity.Mappings),
+									AFHelper.GetIdentityString(AFIdentity.SecurityMappings),
 									deletedMappingsString,
 									AFHelper.GetIdentityString(secIdsIdentity),
 									identitiesOfDeletedMappingsString);
