@@ -775,7 +775,7 @@ namespace OSIsoft.AF.UI
 		/// <param name="name">Name</param>
 		/// <param name="database">Database</param>
 		public PIPointSearches(string name, AFDatabase database)
-			: base(name, AFIdentity.PIPointSearches, AFIdentity.Point, database)
+			: base(name, AFIdentity.PIPointSearches, AFIdentity.PIPoint, database)
 		{
 		}
 		#endregion

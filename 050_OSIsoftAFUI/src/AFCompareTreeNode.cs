@@ -128,7 +128,7 @@ namespace OSIsoft.AF.UI
 				case AFIdentity.AttributeTemplate:
 				case AFIdentity.Element:
 				case AFIdentity.ElementTemplate:
-				case AFIdentity.Enumeration:
+				case AFIdentity.EnumerationValue:
 					// Use numerical sorting
 					useNum = true;
 					break;

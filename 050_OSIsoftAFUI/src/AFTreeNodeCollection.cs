@@ -310,7 +310,7 @@ namespace OSIsoft.AF.UI
 					// enumeration set, a table under a table connection, or event frames under an
 					// element collection.
 					if (_collectionMemberIdentity == AFIdentity.Unknown || e.Identity == _collectionMemberIdentity ||
-					   (e.Identity == AFIdentity.Enumeration && _collectionMemberIdentity == AFIdentity.EnumerationSet) ||
+					   (e.Identity == AFIdentity.EnumerationValue && _collectionMemberIdentity == AFIdentity.EnumerationSet) ||
 					   (e.Identity == AFIdentity.Table && _collectionMemberIdentity == AFIdentity.TableConnection) ||
 					   (_collectionMemberIdentity == AFIdentity.Element && e.Identity == AFIdentity.EventFrame))
 					{
@@ -348,7 +348,7 @@ namespace OSIsoft.AF.UI
 							// under its reported parent, or under this node when that parent is
 							// not found. For other types the deleted node is found by ID under
 							// this node.
-							if (e.Identity != AFIdentity.EnumerationSet && e.Identity != AFIdentity.Enumeration)
+							if (e.Identity != AFIdentity.EnumerationSet && e.Identity != AFIdentity.EnumerationValue)
 							{
 								AFTreeNode removedNode = AFTreeView.FindNode(e.ID, this, null, null, true);
 

@@ -24,7 +24,7 @@ namespace OSIsoft.AF.UI
 				string text = null;
 
 				IAFList list = (afobject as IAFList);
-				if (AFValid(list) && list.ItemIdentity == AFIdentity.Enumeration)
+				if (AFValid(list) && list.ItemIdentity == AFIdentity.Model)
 				{
 					text = OSIsoft.AF.UI.Properties.Resources.IDENTITY_Models;
 				}

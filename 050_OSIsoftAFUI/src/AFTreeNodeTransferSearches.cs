@@ -10,14 +10,14 @@ using OSIsoft.AF.Search;
 namespace OSIsoft.AF.UI
 {
     /// <summary>
-    /// Tree node for transfer searches, captioned with the TransferJobs identity.
+    /// Tree node for transfer searches, captioned with the TransferSearches identity.
     /// </summary>
     internal class AFTreeNodeTransferSearches : AFTreeNode
     {
         internal AFTreeNodeTransferSearches(AFTreeView treeview, TreeNode parentNode, AFTransferSearches afobject)
             : base(treeview, parentNode, afobject, null, null)
         {
-            this.Text = AFHelper.GetIdentityString(AFIdentity.TransferJobs);
+            this.Text = AFHelper.GetIdentityString(AFIdentity.TransferSearches);
 
             // Add dummy node
             this.Nodes.Add(new DummyNode());

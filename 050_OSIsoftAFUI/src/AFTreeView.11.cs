@@ -37,7 +37,7 @@ namespace OSIsoft.AF.UI
             // the newly added event frames node goes before the transfer time frame search node
             else if (identity == AFIdentity.EventFrameSearch)
             {
-                AFTreeNodeBaseSearchCollection baseCollectionNode = afTreeView.FindBaseSearchCollection(AFIdentity.AFTransferSearchTimeFrame);
+                AFTreeNodeBaseSearchCollection baseCollectionNode = afTreeView.FindBaseSearchCollection(AFIdentity.TransferSearches);
                 if (baseCollectionNode != null)
                 {
                     int i = nodes.IndexOf(baseCollectionNode);
@@ -479,7 +479,7 @@ namespace OSIsoft.AF.UI
             if (checkedOutDatabaseItems == null)
             {
                 // find any database items that are checked out
-                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.AFTransferSearchTimeFrame);
+                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.TransferSearches);
                 if (baseCollectionNode != null)
                 {
                     AFDatabase database = baseCollectionNode.Database;
@@ -546,7 +546,7 @@ namespace OSIsoft.AF.UI
                     }
                 }
 
-                baseCollectionNode = FindBaseSearchCollection(AFIdentity.AFTransferSearchTimeFrame);
+                baseCollectionNode = FindBaseSearchCollection(AFIdentity.TransferSearches);
                 if (baseCollectionNode != null)
                 {
                     AFDatabase database = baseCollectionNode.Database;

@@ -145,7 +145,7 @@ namespace OSIsoft.AF.UI
 
                 // A generic object carries no identity of its own, so the caller can name the
                 // identity by passing it as the context.
-                if (identity == AFIdentity.GenericType && afcontext is AFIdentity)
+                if (identity == AFIdentity.None && afcontext is AFIdentity)
                 {
                     identity = (AFIdentity)afcontext;
                 }
@@ -154,13 +154,13 @@ namespace OSIsoft.AF.UI
                 {
                     case AFIdentity.System:
                         return FindPISystem(afobject as PISystem, startingNode);
-                    case AFIdentity.PISystemList:
+                    case AFIdentity.Systems:
                         return FindPISystems(afobject as PISystem, startingNode);
                     case AFIdentity.Analysis:
                         {
                             return FindNodeAnalysis(afobject as AFAnalysis, startingNode);
                         }
-                    case AFIdentity.AFAnalysissList:
+                    case AFIdentity.Analyses:
                         {
                             return FindNodeAnalyses(afobject as AFAnalyses, startingNode);
                         }
@@ -168,7 +168,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeAnalysisTemplate(afobject, startingNode, afcontext, affilter);
                         }
-                    case AFIdentity.AFAnalysisTemplateList:
+                    case AFIdentity.AnalysisTemplates:
                         {
                             // This identity covers both the template collection and a
                             // template-type grouping, so the runtime type decides which finder is
@@ -195,7 +195,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeAttributeTemplate(afobject as AFAttributeTemplate, startingNode);
                         }
-                    case AFIdentity.AFAttributeTemplateList:
+                    case AFIdentity.AttributeTemplates:
                         {
                             return FindNodeAttributeTemplates(afobject as AFAttributeTemplates, startingNode);
                         }
@@ -203,7 +203,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeCase(afobject as AFCase, startingNode);
                         }
-                    case AFIdentity.CaseList:
+                    case AFIdentity.CaseSearch:
                         {
                             return FindNodeCaseSearch(afobject as AFCaseSearch, startingNode);
                         }
@@ -218,8 +218,8 @@ namespace OSIsoft.AF.UI
                     case AFIdentity.AFCategorySetList:
                     case AFIdentity.CategoryList:
                     case AFIdentity.AFEnumerationSetsList:
-                    case AFIdentity.AFElementTemplate_CategoryList:
-                    case AFIdentity.AFAnalysisTemplateDependentCategoryList:
+                    case AFIdentity.CategoriesElement:
+                    case AFIdentity.CategoriesAnalysis:
                         {
                             return FindNodeCategories(afobject as AFCategories, startingNode);
                         }
@@ -239,7 +239,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeDatabase(afobject as AFDatabase, startingNode);
                         }
-                    case AFIdentity.AFDatabaseList:
+                    case AFIdentity.Databases:
                         {
                             return FindNodeDatabases(afobject as AFDatabases, startingNode);
                         }
@@ -249,7 +249,7 @@ namespace OSIsoft.AF.UI
                             // Models are found the same way as elements.
                             return FindNodeElement(afobject as AFElement, startingNode, false, bFirstLevelOnly);
                         }
-                    case AFIdentity.ElementList:
+                    case AFIdentity.Elements:
                         {
                             return FindNodeElements(afobject as AFElements, startingNode);
                         }
@@ -260,7 +260,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeElementTemplate(afobject, startingNode, afcontext, affilter, false);
                         }
-                    case AFIdentity.ElementTemplateList:
+                    case AFIdentity.ElementTemplates:
                         {
                             // Like the analysis template list, this identity can be either a
                             // collection or a template type.
@@ -282,7 +282,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeEnumerationSet(afobject as AFEnumerationSet, startingNode);
                         }
-                    case AFIdentity.AFEnumerationSetList:
+                    case AFIdentity.EnumerationSets:
                         {
                             return FindNodeEnumerationSets(afobject as AFEnumerationSets, startingNode);
                         }
@@ -302,18 +302,18 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeSearchResult(afobject as AFSearchResult, startingNode);
                         }
-                    case AFIdentity.AFEventFrameSearchList:
+                    case AFIdentity.EventFrameSearches:
                         {
                             return FindNodeEventFrameSearches(afobject as AFEventFrameSearches, startingNode);
                         }
-                    case AFIdentity.AFDataReferencePlugInList:
-                    case AFIdentity.AFAnalysisRulePlugInList:
-                    case AFIdentity.AFTimeRulePlugInList:
-                    case AFIdentity.AFDeliveryChannelPlugInList:
+                    case AFIdentity.PlugInsDataReference:
+                    case AFIdentity.PlugInsAnalysisRule:
+                    case AFIdentity.PlugInsTimeRule:
+                    case AFIdentity.PlugInsDeliveryChannel:
                         {
                             return FindNodePlugIns(afobject as AFPlugIns, startingNode);
                         }
-                    case AFIdentity.AFPlugInList:
+                    case AFIdentity.PlugInsCollection:
                         {
                             return FindNodePlugInsCollection(afobject as AFPlugInsCollection, startingNode);
                         }
@@ -321,7 +321,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodePort(afobject as AFPort, startingNode);
                         }
-                    case AFIdentity.AFPortList:
+                    case AFIdentity.Ports:
                         {
                             return FindNodePorts(afobject as AFPorts, startingNode);
                         }
@@ -329,7 +329,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodePIPointSearch(afobject as PIPointSearch, startingNode);
                         }
-                    case AFIdentity.AFPIPointSearchList:
+                    case AFIdentity.PIPointSearches:
                         {
                             return FindNodePIPointSearches(afobject as PIPointSearches, startingNode);
                         }
@@ -337,7 +337,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeReferenceType(afobject as AFReferenceType, startingNode);
                         }
-                    case AFIdentity.AFReferenceTypeList:
+                    case AFIdentity.ReferenceTypes:
                         {
                             return FindNodeReferenceTypes(afobject as AFReferenceTypes, startingNode);
                         }
@@ -345,7 +345,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeTable(afobject as AFTable, startingNode);
                         }
-                    case AFIdentity.AFTableList:
+                    case AFIdentity.Tables:
                         {
                             return FindNodeTables(afobject as AFTables, startingNode);
                         }
@@ -353,7 +353,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeTableConnection(afobject as AFTableConnection, startingNode);
                         }
-                    case AFIdentity.TableConnectionList:
+                    case AFIdentity.TableConnections:
                         {
                             return FindNodeTableConnections(afobject as AFTableConnections, startingNode);
                         }
@@ -369,7 +369,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeTransferSearch(afobject as AFTransferSearch, startingNode);
                         }
-                    case AFIdentity.AFTransferSearchList:
+                    case AFIdentity.TransferSearches:
                         {
                             return FindNodeTransferSearches(afobject as AFTransferSearches, startingNode);
                         }
@@ -377,7 +377,7 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeLayer(afobject as AFLayer, startingNode);
                         }
-                    case AFIdentity.AFLayerList:
+                    case AFIdentity.Layers:
                         {
                             return FindNodeLayers(afobject as AFLayers, startingNode);
                         }
@@ -389,15 +389,15 @@ namespace OSIsoft.AF.UI
                         {
                             return FindNodeUOMClass(afobject as UOMClass, startingNode);
                         }
-                    case AFIdentity.AFUOMClassList:
+                    case AFIdentity.UOMClasses:
                         {
                             return FindNodeUOMClasses(afobject as UOMClasses, startingNode);
                         }
-                    case AFIdentity.UOMList:
+                    case AFIdentity.UOMs:
                         {
                             return FindNodeUOMs(afobject as UOMs, startingNode);
                         }
-                    case AFIdentity.Guid:
+                    case AFIdentity.None:
                         {
                             // A Guid identity is searched by ID only when the object really is a
                             // Guid. Otherwise it falls through to null.
@@ -409,7 +409,7 @@ namespace OSIsoft.AF.UI
                         }
                     case AFIdentity.CategoriesCollection:
                         return FindNodeCategoriesCollection(afobject as AFCategoriesCollection, startingNode);
-                    case AFIdentity.AFTemplateTypesCollection:
+                    case AFIdentity.TemplatesCollection:
                         return FindNodeTemplateTypesCollection(afobject as AFTemplateTypesCollection, startingNode);
                     case AFIdentity.TemplateType:
                     case AFIdentity.AFElementTemplateType:
@@ -419,7 +419,7 @@ namespace OSIsoft.AF.UI
                         return FindNodeTemplateType(afobject as AFTemplateType, startingNode);
                     case AFIdentity.ElementSearch:
                         return FindNodeElementSearch(afobject as AFElementSearch, startingNode);
-                    case AFIdentity.AFElementSearchList:
+                    case AFIdentity.ElementSearches:
                         return FindNodeElementSearches(afobject as AFElementSearches, startingNode);
                     case AFIdentity.AttributeSearch:
                         return FindNodeAttributeSearch(afobject as AFAttributeSearch, startingNode);
@@ -526,7 +526,7 @@ namespace OSIsoft.AF.UI
             for (int i = 0; i < nodes.Count; i++)
             {
                 AFTreeNode node = nodes[i] as AFTreeNode;
-                if (node != null && node.Identity == AFIdentity.PISystemList)
+                if (node != null && node.Identity == AFIdentity.Systems)
                 {
                     return node;
                 }
@@ -538,7 +538,7 @@ namespace OSIsoft.AF.UI
         {
             // On a paged list node, the page holding the system is shown first. Otherwise its node
             // might not be among the children scanned below.
-            if (parentNode != null && parentNode.IsPaged && parentNode.Identity == AFIdentity.PISystemList)
+            if (parentNode != null && parentNode.IsPaged && parentNode.Identity == AFIdentity.Systems)
             {
                 if (parentNode.Contains(afObj))
                 {
@@ -561,7 +561,7 @@ namespace OSIsoft.AF.UI
                 AFTreeNode node = nodes[i] as AFTreeNode;
                 // A list node is loaded and searched recursively. The first list encountered
                 // decides the result, even if it is null.
-                if (node != null && node.Identity == AFIdentity.PISystemList)
+                if (node != null && node.Identity == AFIdentity.Systems)
                 {
                     node.Load();
                     return FindPISystem(afObj, node);
@@ -592,7 +592,7 @@ namespace OSIsoft.AF.UI
                     parentNode.Load();
                 }
             }
-            else if (parentNode != null && parentNode.Identity == AFIdentity.PISystemList)
+            else if (parentNode != null && parentNode.Identity == AFIdentity.Systems)
             {
                 // Under a systems list, an unresolved system ends the search. With no parent, the
                 // scan continues from the top-level nodes instead.
@@ -620,7 +620,7 @@ namespace OSIsoft.AF.UI
             for (int i = 0; i < nodes.Count; i++)
             {
                 AFTreeNode node = nodes[i] as AFTreeNode;
-                if (node != null && node.Identity == AFIdentity.AFDatabaseList)
+                if (node != null && node.Identity == AFIdentity.Databases)
                 {
                     AFDatabases afinfo = node.AFObject as AFDatabases;
                     // The collection is compared by reference, so only the same collection
@@ -652,7 +652,7 @@ namespace OSIsoft.AF.UI
             else if (parentNode != null)
             {
                 if (parentNode.Identity == AFIdentity.System ||
-                    parentNode.Identity == AFIdentity.PISystemList)
+                    parentNode.Identity == AFIdentity.Systems)
                 {
                     parentNode = FindNodeDatabases(afObj.PISystem.Databases, parentNode);
                     if (parentNode != null)
@@ -667,7 +667,7 @@ namespace OSIsoft.AF.UI
             }
 
             // The page containing the database is shown before its children are scanned.
-            if (parentNode != null && parentNode.IsPaged && parentNode.Identity == AFIdentity.AFDatabaseList)
+            if (parentNode != null && parentNode.IsPaged && parentNode.Identity == AFIdentity.Databases)
             {
                 if (parentNode.Contains(afObj))
                 {
@@ -691,7 +691,7 @@ namespace OSIsoft.AF.UI
 
                 if (node != null)
                 {
-                    if (node.Identity == AFIdentity.AFDatabaseList)
+                    if (node.Identity == AFIdentity.Databases)
                     {
                         node.Load();
                         // Descends into the databases list. The result of that descent is returned
@@ -735,8 +735,8 @@ namespace OSIsoft.AF.UI
             else if (parentNode != null)
             {
                 if (parentNode.Identity == AFIdentity.System ||
-                    parentNode.Identity == AFIdentity.PISystemList ||
-                    parentNode.Identity == AFIdentity.AFDatabaseList)
+                    parentNode.Identity == AFIdentity.Systems ||
+                    parentNode.Identity == AFIdentity.Databases)
                 {
                     parentNode = FindNodeDatabase(list.Database, parentNode);
                     if (parentNode != null)
@@ -763,7 +763,7 @@ namespace OSIsoft.AF.UI
             for (int i = 0; i < nodes.Count; i++)
             {
                 AFTreeNode node = nodes[i] as AFTreeNode;
-                if (node != null && node.Identity == AFIdentity.AFAnalysissList)
+                if (node != null && node.Identity == AFIdentity.Analyses)
                 {
                     IAFList afinfo = node.AFObject as IAFList;
                     if (afinfo != null &&
@@ -822,8 +822,8 @@ namespace OSIsoft.AF.UI
             else if (parentNode != null)
             {
                 if (parentNode.Identity == AFIdentity.System ||
-                    parentNode.Identity == AFIdentity.PISystemList ||
-                    parentNode.Identity == AFIdentity.AFDatabaseList ||
+                    parentNode.Identity == AFIdentity.Systems ||
+                    parentNode.Identity == AFIdentity.Databases ||
                     parentNode.Identity == AFIdentity.Database)
                 {
                     parentNode = FindNodeAnalyses(GetAnalyses(afObj.Database), parentNode);
@@ -838,7 +838,7 @@ namespace OSIsoft.AF.UI
                 }
             }
 
-            if (parentNode != null && parentNode.IsPaged && parentNode.Identity == AFIdentity.AFAnalysissList)
+            if (parentNode != null && parentNode.IsPaged && parentNode.Identity == AFIdentity.Analyses)
             {
                 if (parentNode.Contains(afObj))
                 {
@@ -863,7 +863,7 @@ namespace OSIsoft.AF.UI
                 if (node != null)
                 {
 
-                    if (node.Identity == AFIdentity.AFAnalysissList)
+                    if (node.Identity == AFIdentity.Analyses)
                     {
                         AFTreeNode findNode = null;
                         node.Load();
@@ -906,8 +906,8 @@ namespace OSIsoft.AF.UI
             else if (parentNode != null)
             {
                 if (parentNode.Identity == AFIdentity.System ||
-                    parentNode.Identity == AFIdentity.PISystemList ||
-                    parentNode.Identity == AFIdentity.AFDatabaseList)
+                    parentNode.Identity == AFIdentity.Systems ||
+                    parentNode.Identity == AFIdentity.Databases)
                 {
                     parentNode = FindNodeDatabase(afObj.Database, parentNode);
                     if (parentNode != null)
@@ -936,12 +936,12 @@ namespace OSIsoft.AF.UI
                 AFTreeNode node = nodes[i] as AFTreeNode;
                 if (node != null)
                 {
-                    if (node.Identity == AFIdentity.AFTemplateTypesCollection)
+                    if (node.Identity == AFIdentity.TemplatesCollection)
                     {
                         node.Load();
                         return FindNodeAnalysisTemplates(afObj, node);
                     }
-                    else if (node.Identity == AFIdentity.AFAnalysisTemplateList)
+                    else if (node.Identity == AFIdentity.AnalysisTemplates)
                     {
                         AFAnalysisTemplates afinfo = node.AFObject as AFAnalysisTemplates;
                         // Both sides are dereferenced without null checks, so a template list node
@@ -1019,8 +1019,8 @@ namespace OSIsoft.AF.UI
             else if (parentNode != null)
             {
                 if (parentNode.Identity == AFIdentity.System ||
-                    parentNode.Identity == AFIdentity.PISystemList ||
-                    parentNode.Identity == AFIdentity.AFDatabaseList ||
+                    parentNode.Identity == AFIdentity.Systems ||
+                    parentNode.Identity == AFIdentity.Databases ||
                     parentNode.Identity == AFIdentity.Database)
                 {
                     parentNode = FindNodeAnalysisTemplates(afent.Database.AnalysisTemplates, parentNode);
@@ -1038,7 +1038,7 @@ namespace OSIsoft.AF.UI
             // The page containing the template is shown only on a paged analysis templates list.
             if (parentNode != null && parentNode.IsPaged)
             {
-                if (parentNode.Identity == AFIdentity.AFAnalysisTemplateList && parentNode.Contains(afent))
+                if (parentNode.Identity == AFIdentity.AnalysisTemplates && parentNode.Contains(afent))
                 {
                     parentNode.ShowPageContaining(afent);
                 }
@@ -1061,7 +1061,7 @@ namespace OSIsoft.AF.UI
                 if (node != null)
                 {
 
-                    if (node.Identity == AFIdentity.AFAnalysisTemplateList)
+                    if (node.Identity == AFIdentity.AnalysisTemplates)
                     {
                         AFTreeNode foundNode = null;
                         node.Load();

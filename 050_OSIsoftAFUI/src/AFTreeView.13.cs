@@ -590,7 +590,7 @@ namespace OSIsoft.AF.UI
                                     parentNode = FindNodeEventFrameSearch(null, null);
                                     break;
                                 }
-                            case AFIdentity.TransferRecord:
+                            case AFIdentity.Transfer:
                                 {
                                     parentNode = FindNodeTransferSearch(null, null);
                                     break;

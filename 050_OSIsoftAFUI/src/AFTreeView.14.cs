@@ -599,7 +599,7 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>
-        /// Follows a server, then database, then element path down to the first AFPointSearches
+        /// Follows a server, then database, then element path down to the first PIPointSearches
         /// node, and returns it as the match. Its contents are not compared with afObj.
         /// </summary>
         internal AFTreeNode FindNodePIPointSearches(PIPointSearches afObj, AFTreeNode parentNode)
@@ -635,7 +635,7 @@ namespace OSIsoft.AF.UI
                             return FindNodePIPointSearches(afObj, node);
                         }
                     }
-                    else if (node.Identity == AFIdentity.AFPointSearches)
+                    else if (node.Identity == AFIdentity.PIPointSearches)
                     {
                         return node;
                     }
@@ -803,7 +803,7 @@ namespace OSIsoft.AF.UI
                             return FindNodePIPointSearch(afObj, node);
                         }
                     }
-                    else if (node.Identity == AFIdentity.AFPointSearches)
+                    else if (node.Identity == AFIdentity.PIPointSearches)
                     {
                         node.Load();
                         return FindNodePIPointSearch(afObj, node);
@@ -1242,7 +1242,7 @@ namespace OSIsoft.AF.UI
                             return node;
                         }
                     }
-                    else if (node.Identity == AFIdentity.Collection)
+                    else if (node.Identity == AFIdentity.NamedCollectionList)
                     {
                         IAFList coll = node.AFObject as IAFList;
 

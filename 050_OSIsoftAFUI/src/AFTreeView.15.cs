@@ -155,7 +155,7 @@ namespace OSIsoft.AF.UI
                     }
                 }
                 else
-                    if (node.Identity == AFIdentity.Analysis || node.Identity == AFIdentity.UOMAnalysisRulePlugIns ||
+                    if (node.Identity == AFIdentity.Analysis || node.Identity == AFIdentity.PlugInsAnalysisRule ||
                         node.Identity == AFIdentity.ElementTemplates || node.Identity == AFIdentity.ReferenceTypes)
                 {
                     AFTreeNode foundNode = null;
@@ -313,7 +313,7 @@ namespace OSIsoft.AF.UI
                         }
                     }
                     else
-                        if (node.Identity == AFIdentity.Analysis || node.Identity == AFIdentity.UOMAnalysisRulePlugIns ||
+                        if (node.Identity == AFIdentity.Analysis || node.Identity == AFIdentity.PlugInsAnalysisRule ||
                             node.Identity == AFIdentity.ElementTemplates || node.Identity == AFIdentity.Notifications ||
                         node.Identity == AFIdentity.ReferenceTypes)
                     {
@@ -359,7 +359,7 @@ namespace OSIsoft.AF.UI
                             return node;
                     }
                     else
-                                if (node.Identity == AFIdentity.List)
+                                if (node.Identity == AFIdentity.NamedCollectionList)
                     {
                         IAFList pList = node.AFObject as IAFList;
 
@@ -965,7 +965,7 @@ namespace OSIsoft.AF.UI
                 if (afobject == null)
                     return null;
 
-                if (AFHelper.GetIdentity(afobject) == AFIdentity.List)
+                if (AFHelper.GetIdentity(afobject) == AFIdentity.NamedCollectionList)
                 {
                     AFIdentity listIdentity = AFHelper.GetListIdentity(afobject as IList);
 

@@ -130,7 +130,7 @@ namespace OSIsoft.AF.UI
             {
                // A categories placeholder returns the result of searching its own children, so it
                // ends the scan even when nothing is found under it.
-               if (node.Identity == AFIdentity.PlaceholderCategories)
+               if (node.Identity == AFIdentity.CategoriesCollection)
                {
                   // we are placeholder node
                   // let's find child node
@@ -178,7 +178,7 @@ namespace OSIsoft.AF.UI
                   node.Load();
                   return FindNodePlugInsCollection(afObj, node);
                }
-               else if (node.Identity == AFIdentity.PlaceholderPlugIns)
+               else if (node.Identity == AFIdentity.PlugInsCollection)
                {
                   // The plug-ins placeholder itself stands for the collection, so it is returned
                   // without loading.
@@ -227,7 +227,7 @@ namespace OSIsoft.AF.UI
 
                   // Unlike the collection search, the placeholder is loaded and searched, because
                   // individual plug-ins sit beneath it.
-                  case AFIdentity.PlaceholderPlugIns:
+                  case AFIdentity.PlugInsCollection:
                      {
                         node.Load();
                         return FindNodePlugIns(afObj, node);
@@ -235,10 +235,10 @@ namespace OSIsoft.AF.UI
 
                   // These four identities are the plug-in kinds a node can show; any other
                   // identity is skipped.
-                  case AFIdentity.PlugInCalculation:
-                  case AFIdentity.PlugInTableCalc:
-                  case AFIdentity.PlugInTableLookup:
-                  case AFIdentity.PlugInUOMConvert:
+                  case AFIdentity.PlugInsAnalysisRule:
+                  case AFIdentity.PlugInsDataReference:
+                  case AFIdentity.PlugInsDeliveryChannel:
+                  case AFIdentity.PlugInsTimeRule:
                      {
                         AFPlugIns afP = node.AFObject as AFPlugIns;
                         if (afObj == afP)
@@ -305,7 +305,7 @@ namespace OSIsoft.AF.UI
 
             // The placeholder itself stands for the whole collection and is returned as the match.
             if (node != null &&
-                node.Identity == AFIdentity.PlaceholderTemplateTypes)
+                node.Identity == AFIdentity.TemplatesCollection)
             {
                // we are placeholder node
                return node;
@@ -352,7 +352,7 @@ namespace OSIsoft.AF.UI
 
             if (node != null)
             {
-               if (node.Identity == AFIdentity.PlaceholderTemplateTypes)
+               if (node.Identity == AFIdentity.TemplatesCollection)
                {
                   // we are placeholder node
                   // let's find child node

@@ -234,7 +234,7 @@ namespace OSIsoft.AF.UI
             {
                 #region Lists
 
-                case AFIdentity.List:
+                case AFIdentity.NamedCollectionList:
 
                     #region Notifications
 
@@ -272,8 +272,8 @@ namespace OSIsoft.AF.UI
 
                 #region Paging
 
-                case AFIdentity.NextPage:
-                case AFIdentity.PreviousPage:
+                case AFIdentity.CollectionPagingNextNode:
+                case AFIdentity.CollectionPagingPreviousNode:
                     node = CreateCollectionPagingNode(parentNode, afobject as CollectionPagingNode);
                     break;
 
@@ -507,7 +507,7 @@ namespace OSIsoft.AF.UI
 
                 #region PlugIns
 
-                case AFIdentity.PlugIns:
+                case AFIdentity.PlugInsTimeRule:
                 case AFIdentity.PlugInsAnalysisRule:
                 case AFIdentity.PlugInsDataReference:
                 case AFIdentity.PlugInsDeliveryChannel:
@@ -651,8 +651,8 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.ContactTemplate:
                 case AFIdentity.ContactTemplates:
                 case AFIdentity.EnumerationValue:
-                case AFIdentity.Mapping:
-                case AFIdentity.Mappings:
+                case AFIdentity.SecurityMapping:
+                case AFIdentity.SecurityMappings:
                 case AFIdentity.PlugIn:
                 case AFIdentity.PlugInAnalysisRule:
                 case AFIdentity.PlugInDataReference:

@@ -157,8 +157,8 @@ namespace OSIsoft.AF.UI
                     cmd = AFMenu.MenuCommand.NewNotificationTemplate;
 					break;
 
-				case AFIdentity.AdjustmentsOnElement:
-				case AFIdentity.AdjustmentOnElement:
+				case AFIdentity.Adjustments:
+				case AFIdentity.Adjustment:
                     cmd = AFMenu.MenuCommand.NewAdjustment;
 					break;
 			}
@@ -174,7 +174,7 @@ namespace OSIsoft.AF.UI
 			AFIdentity identity = AFHelper.GetIdentity(o);
 			// A search node takes its insert command from the kind of object it contains, not from
 			// the search itself.
-			if (identity == AFIdentity.Search)
+			if (identity == AFIdentity.SearchResult)
 			{
 				identity = ((AFSearchResult)o).SearchContentsIdentity;
 			}
@@ -490,7 +490,7 @@ namespace OSIsoft.AF.UI
 				AFTreeNode node = tn as AFTreeNode;
 				if (node != null)
 				{
-					if ((identity == AFIdentity.Attribute) && (node.Identity == AFIdentity.ElementAttributeSearch)) { return node; }
+					if ((identity == AFIdentity.Attribute) && (node.Identity == AFIdentity.AttributeSearch)) { return node; }
 					if ((identity == AFIdentity.Transfer) && (node.Identity == AFIdentity.TransferSearch)) { return node; }
 					if ((identity == AFIdentity.Element) && (node.Identity == AFIdentity.ElementSearch)) { return node; }
 					if ((identity == AFIdentity.EventFrame) && (node.Identity == AFIdentity.EventFrameSearch)) { return node; }
@@ -987,10 +987,10 @@ namespace OSIsoft.AF.UI
                     // not re-expanded and their subtrees are not walked. Their selection is also
                     // not recorded.
                     if (afTreeNode != null && 
-                        afTreeNode.Identity != AFIdentity.Search &&
+                        afTreeNode.Identity != AFIdentity.SearchResult &&
                         afTreeNode.Identity != AFIdentity.ArchiveSearch &&
                         afTreeNode.Identity != AFIdentity.AdjustmentOnElementsSearch &&
-                        afTreeNode.Identity != AFIdentity.ElementAttributeSearch &&
+                        afTreeNode.Identity != AFIdentity.AttributeSearch &&
                         afTreeNode.Identity != AFIdentity.ElementSearch &&
                         afTreeNode.Identity != AFIdentity.ElementTemplateSearch &&
                         afTreeNode.Identity != AFIdentity.TransferSearch &&

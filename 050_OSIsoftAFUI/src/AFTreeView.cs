@@ -161,7 +161,7 @@ namespace OSIsoft.AF.UI
             mIdentity = AFHelper.GetIdentity(obj);
             // List nodes take the plural identity of their item type when one exists, so that
             // images and handling follow what the list actually holds.
-            if ((mIdentity == AFIdentity.TemplateList) || (mIdentity == AFIdentity.ElementTemplateList))
+            if ((mIdentity == AFIdentity.TemplateList) || (mIdentity == AFIdentity.ElementTemplates))
             {
                 // Get more specific identity of the object.
                 IAFList list = obj as IAFList;

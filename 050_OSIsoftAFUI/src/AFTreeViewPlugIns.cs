@@ -11,15 +11,15 @@ using OSIsoft.AF.Search;
 namespace OSIsoft.AF.UI
 {
     /// <summary>
-    /// Tree node grouping the plug-in lists of a PI system. The caption comes from the PlugIns
-    /// identity, not from the object.
+    /// Tree node grouping the plug-in lists of a PI system. The caption comes from the PlugInsCollection
+    /// identity that the collection reports.
     /// </summary>
     internal class AFTreeNodePlugInsCollection : AFTreeNode
     {
         internal AFTreeNodePlugInsCollection(AFTreeView treeview, TreeNode parentNode, AFPlugInsCollection afobject)
             : base(treeview, parentNode, afobject, null, null)
         {
-            System.String name = AFHelper.GetIdentityString(AFIdentity.PlugIns);
+            System.String name = AFHelper.GetIdentityString(AFIdentity.PlugInsCollection);
             this.Text = name;
 
             // Add dummy node
