@@ -733,7 +733,7 @@ namespace OSIsoft.AF.UI
 
         internal static bool IsActualEventFrame(object afobject)
         {
-            return (GetIdentity(afobject) == AFIdentity.ActualEventFrame);
+            return (GetIdentity(afobject) == AFIdentity.EventFrame);
         }
 
         /// <summary>
@@ -750,7 +750,7 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.SignalSchedule:
                 case AFIdentity.TimeRuleSchedule:
                 case AFIdentity.AnalysisTemplateAndCategories:
-                case AFIdentity.AnalysisTemplateCategory:
+                case AFIdentity.CategoryAnalysis:
                     collectionIdentity = AFIdentity.AnalysisTemplateAndCategories;
                     break;
                 case AFIdentity.PathAttribute:
@@ -768,7 +768,7 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.NotificationReportTemplate:
                     collectionIdentity = AFIdentity.NotificationReportAndCategories;
                     break;
-                case AFIdentity.NotificationRulesTemplate:
+                case AFIdentity.NotificationRuleTemplate:
                 case AFIdentity.CategoryNotificationRule:
                 case AFIdentity.Notification:
                 case AFIdentity.NotificationAndCategories:
@@ -782,7 +782,7 @@ namespace OSIsoft.AF.UI
                     break;
                 case AFIdentity.ElementTemplate:
                 case AFIdentity.ElementAndElementTemplate:
-                case AFIdentity.ElementTemplateCategory:
+                case AFIdentity.CategoryElement:
                 case AFIdentity.EventFrameTemplate:
                 case AFIdentity.EventFrame:
                 case AFIdentity.ElementSearch:
@@ -879,7 +879,7 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.ActualEventFrame:
                 case AFIdentity.ManualEventFrame:
                 case AFIdentity.Model:
-                case AFIdentity.NotificationRulesTemplate:
+                case AFIdentity.NotificationRuleTemplate:
                 case AFIdentity.Notification:
                     result = true;
                     break;
@@ -1009,7 +1009,7 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.ElementTemplate:
                 case AFIdentity.Element:
                 case AFIdentity.ManualEventFrame:
-                case AFIdentity.ActualEventFrame:
+                case AFIdentity.EventFrame:
                     result = true;
                     break;
                 default:

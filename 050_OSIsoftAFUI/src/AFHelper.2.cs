@@ -555,7 +555,7 @@ namespace OSIsoft.AF.UI
                         // A generic list identity says nothing about its items. The identity is
                         // taken from the list contents, made plural unless the count is exactly 1,
                         // and a count of 0 is plural too.
-                        if (AFIdentity.List == afIdentity)
+                        if (AFIdentity.NamedCollectionList == afIdentity)
                         {
                             ////This is a list of an types, so we must get the item (object) from the list
                             afIdentity = GetListIdentity(afobject as System.Collections.IList);

@@ -200,7 +200,7 @@ namespace OSIsoft.AF.UI
                     case AFIdentity.TableConnections:
                         item = AFSecurityItem.TableConnections;
                         break;
-                    case AFIdentity.ListSearch:
+                    case AFIdentity.SearchResult:
                         // Search results take the area of the searched content. That content is
                         // converted to its plural identity and resolved recursively, except event
                         // frames, which map straight to EventFrames.
@@ -217,7 +217,7 @@ namespace OSIsoft.AF.UI
                         }
                         else
                         {
-                            // A ListSearch identity that is not an AFSearchResult reports no
+                            // A SearchResult identity that is not an AFSearchResult reports no
                             // mapping.
                             bItemSet = false;
                         }
@@ -571,8 +571,8 @@ namespace OSIsoft.AF.UI
                         owner = afxtc.Database;
                     }
                     break;
-                case AFIdentity.ListSearch:
-                    // This is an unchecked cast, so a ListSearch object that is not an
+                case AFIdentity.SearchResult:
+                    // This is an unchecked cast, so a SearchResult object that is not an
                     // AFSearchResult throws. The owner comes from the wrapped result list,
                     // resolved recursively.
                     owner = GetListOwner(((AFSearchResult)afList).SearchResults);
@@ -602,7 +602,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
                 // Ad hoc lists and searches have no owning object, so they return null on purpose.
-                case AFIdentity.List:
+                case AFIdentity.NamedCollectionList:
                 case AFIdentity.AttributeSearch:
                 case AFIdentity.EventFrameList:
                 case AFIdentity.CaseList:

@@ -174,7 +174,7 @@ namespace OSIsoft.AF.UI
                         retVal = (afobject as AFLibrary).PISystem.Libraries;
                         break;
 
-                    case AFIdentity.AnalysisPlugIn:
+                    case AFIdentity.PlugInAnalysisRule:
                         retVal = (afobject as AFPlugIn).PISystem.AnalysisRulePlugIns;
                         break;
 
@@ -226,15 +226,15 @@ namespace OSIsoft.AF.UI
                         retVal = (afobject as Asset.AFTableConnection).Database.TableConnections;
                         break;
 
-                    case AFIdentity.UnitOfMeasure:
+                    case AFIdentity.UOM:
                         retVal = (afobject as UnitsOfMeasure.UOM).Class.UOMs;
                         break;
 
-                    case AFIdentity.UnitOfMeasureBaseClass:
+                    case AFIdentity.UOMBaseClass:
                         retVal = (afobject as UnitsOfMeasure.UOMBaseClass).Class.BaseClasses;
                         break;
 
-                    case AFIdentity.UnitOfMeasureClass:
+                    case AFIdentity.UOMClass:
                         retVal = (afobject as UnitsOfMeasure.UOMClass).Database.UOMClasses;
                         break;
 
@@ -589,7 +589,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.AnalysisPlugIn:
+                case AFIdentity.PlugInAnalysisRule:
                     if (parent is PISystem)
                     {
                         retVal = (parent as PISystem).AnalysisRulePlugIns;
@@ -712,7 +712,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.UnitOfMeasure:
+                case AFIdentity.UOM:
                     if (parent is UnitsOfMeasure.UOMDatabase)
                     {
                         retVal = (parent as UnitsOfMeasure.UOMDatabase).UOMs;
@@ -727,7 +727,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.UnitOfMeasureBaseClass:
+                case AFIdentity.UOMBaseClass:
                     if (parent is UnitsOfMeasure.UOMClass)
                     {
                         retVal = (parent as UnitsOfMeasure.UOMClass).BaseClasses;
@@ -738,7 +738,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.UnitOfMeasureClass:
+                case AFIdentity.UOMClass:
                     if (parent is UnitsOfMeasure.UOMDatabase)
                     {
                         retVal = (parent as UnitsOfMeasure.UOMDatabase).UOMClasses;
@@ -749,7 +749,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.UnitOfMeasureDatabase:
+                case AFIdentity.UOMDatabase:
                     if (parent is PISystem)
                     {
                         // The UOM database is reached through the PI system, so the PI system
@@ -971,7 +971,7 @@ namespace OSIsoft.AF.UI
                 return null;
 
             AFIdentity idn = GetIdentity(afobject);
-            if (idn == AFIdentity.List || idn == AFIdentity.IList)
+            if (idn == AFIdentity.NamedCollectionList || idn == AFIdentity.CollectionList)
             {
                 idn = GetListIdentity(afobject as IAFList);
             }
@@ -1061,7 +1061,7 @@ namespace OSIsoft.AF.UI
             }
 
             AFIdentity idn = GetIdentity(inObj);
-            if (idn == AFIdentity.List || idn == AFIdentity.IList)
+            if (idn == AFIdentity.NamedCollectionList || idn == AFIdentity.CollectionList)
             {
                 IAFList list = inObj as IAFList;
                 if (list != null)

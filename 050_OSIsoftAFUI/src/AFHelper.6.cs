@@ -859,7 +859,7 @@ namespace OSIsoft.AF.UI
             switch (identity)
             {
                 case AFIdentity.AnalysisTemplate:
-                case AFIdentity.RootAnalysisTemplate:
+                case AFIdentity.Transfer:
                 case AFIdentity.SecurityIdentity:
                 case AFIdentity.SecurityIdentityMapping:
                     return TransferTemplates(templates, addAllEntry);

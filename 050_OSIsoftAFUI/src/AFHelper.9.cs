@@ -705,7 +705,7 @@ namespace OSIsoft.AF.UI
                         collection = collectionOwner as IList;
                     }
                     break;
-                case AFIdentity.PIPoints:
+                case AFIdentity.PIPointCollection:
                     if (collectionIdentity == AFIdentity.PIPoint)
                     {
                         collection = collectionOwner as IList;

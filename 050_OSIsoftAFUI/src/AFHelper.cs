@@ -557,7 +557,7 @@ namespace OSIsoft.AF.UI
 					{
 						return afList.ItemIdentity;
 					}
-					else if (GetIdentity(list) == AFIdentity.Collection)
+					else if (GetIdentity(list) == AFIdentity.NamedCollectionList)
 					{
 						if (list is AFNamedCollectionList<AFModel>)
 						{
@@ -706,7 +706,7 @@ namespace OSIsoft.AF.UI
 			switch (identity)
 			{
 				case AFIdentity.PISystemsCollection:
-				case AFIdentity.Collection:
+				case AFIdentity.NamedCollectionList:
 				case AFIdentity.Systems:
 				case AFIdentity.UOMs:
 				case AFIdentity.UOMClasses:

@@ -686,7 +686,7 @@ namespace OSIsoft.AF.UI
             bool valid = ValidDropTarget(dataObject, dropTargetIdentity, out clipboardIdentity, out elementType);
             // User-defined targets are lists; when the identity check fails they are checked
             // against the list's item identity.
-            if (!valid && dropTargetIdentity == AFIdentity.UserDefined)
+            if (!valid && dropTargetIdentity == AFIdentity.NamedCollectionList)
                 valid = ValidListTarget(dropTarget as IAFList, clipboardIdentity, elementType);
 
             return valid;
@@ -709,7 +709,7 @@ namespace OSIsoft.AF.UI
             {
                 case AFIdentity.Attribute:
                 case AFIdentity.AttributeTemplate:
-                    return (clipboardIdentity == AFIdentity.PIPoints);
+                    return (clipboardIdentity == AFIdentity.PIPointCollection);
 
                 case AFIdentity.Transfer:
                     return (clipboardIdentity == AFIdentity.ElementTemplate && elementType == AFElementType.Transfer);
@@ -764,7 +764,7 @@ namespace OSIsoft.AF.UI
             AFIdentity targetIdentity = AFHelper.GetIdentity(target);
             // Only user-defined targets use the list rules; every other target is judged by its
             // identity.
-            if (targetIdentity != AFIdentity.UserDefined)
+            if (targetIdentity != AFIdentity.NamedCollectionList)
                 valid = ValidDropTarget(targetIdentity);
             else
             {
@@ -810,7 +810,7 @@ namespace OSIsoft.AF.UI
                         case AFIdentity.ChildAttributes:
                         case AFIdentity.AttributeTemplates:
                         case AFIdentity.AttributeList:
-                            valid = clipboardIdentity == AFIdentity.PIPoints
+                            valid = clipboardIdentity == AFIdentity.PIPointCollection
                                 || clipboardIdentity == AFIdentity.PIPoint;
                             break;
 
@@ -948,7 +948,7 @@ namespace OSIsoft.AF.UI
 
                 case AFIdentity.Attribute:
                 case AFIdentity.AttributeTemplate:
-                    bContainer = (dropIdentity == AFIdentity.DataReference || dropIdentity == AFIdentity.PIPoints);
+                    bContainer = (dropIdentity == AFIdentity.DataReference || dropIdentity == AFIdentity.PIPointCollection);
                     break;
 
                 case AFIdentity.Case:
@@ -1191,13 +1191,13 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.PlugInDeliveryChannel:
                 case AFIdentity.DataReference:
                 case AFIdentity.DeliveryChannel:
-                case AFIdentity.Identity:
+                case AFIdentity.PIIdentity:
                 case AFIdentity.IdentityMapping:
                 case AFIdentity.PlugIn:
                 case AFIdentity.PlugIns:
                 case AFIdentity.SecurityIdentity:
                 case AFIdentity.SecurityMapping:
-                case AFIdentity.PIPoints:
+                case AFIdentity.PIPointCollection:
                 case AFIdentity.PIServer:
                 case AFIdentity.PIServers:
                 case AFIdentity.Systems:
