@@ -2764,19 +2764,19 @@ namespace OSIsoft.AF.UI
 
         switch (afGridViewBase.CollectionIdentity)
         {
-          case AFIdentity.AttributeRef:
+          case AFIdentity.Attributes:
           case AFIdentity.AttributeSecurityRef:
             {
               ClearAttributes();
               break;
             }
-          case AFIdentity.AttributeTemplateRef:
+          case AFIdentity.AttributeTemplates:
             {
               //this map to AttributeTemplate
               ClearTemplatePropertyWindow();
               break;
             }
-          case AFIdentity.ElementRef:
+          case AFIdentity.Elements:
             {
               ClearElementPropertyWindow();
               break;
@@ -2852,7 +2852,7 @@ namespace OSIsoft.AF.UI
         // kinds are disposed before the matching one is created or refreshed.
         switch (this.afGridViewBase.CollectionIdentity)
         {
-          case AFIdentity.AttributeRef:
+          case AFIdentity.Attributes:
           case AFIdentity.AttributeSecurityRef:
             {
               //Lets clean-up any remains first (if any).
@@ -2862,7 +2862,7 @@ namespace OSIsoft.AF.UI
               UpdateAttributePropertyWindow();
               break;
             }
-          case AFIdentity.AttributeTemplateRef:
+          case AFIdentity.AttributeTemplates:
             {
               //Lets clean-up any remains first (if any).
               RemoveElementPage();
@@ -2871,7 +2871,7 @@ namespace OSIsoft.AF.UI
               UpdateAttributeTemplatePropertyWindow();
               break;
             }
-          case AFIdentity.ElementRef:
+          case AFIdentity.Elements:
             {
               //Lets clean-up any remains first (if any).
               RemoveAttributeTemplatesPage();

@@ -58,7 +58,7 @@ namespace OSIsoft.AF.UI
 				// The Gantt span is reset to an inverted range (start at MaxValue, end at
 				// MinValue) so that UpdateGantt on each surviving row can widen it back to just
 				// the rows that remain.
-				if (this.ItemIdentity == AFIdentity.EventFrame || this.ItemIdentity == AFIdentity.EventFrameTransfer)
+				if (this.ItemIdentity == AFIdentity.EventFrame || this.ItemIdentity == AFIdentity.Transfer)
 				{
 					this.GanttColumn.StartTime = DateTime.MaxValue;
 					this.GanttColumn.EndTime = DateTime.MinValue;
@@ -507,7 +507,7 @@ namespace OSIsoft.AF.UI
 			}
 
 			//remove the row/object from the list we had associated with our grid view.
-			if (AFValid(this.AFList) && this.AFListIdentity == AFIdentity.IList)
+			if (AFValid(this.AFList) && this.AFListIdentity == AFIdentity.NamedCollectionList)
 			{
 				bool wasEventFrame = this.AFList.ItemIdentity == AFIdentity.EventFrame;
 				if (this.AFList.Contains(inObj))
@@ -1227,7 +1227,7 @@ namespace OSIsoft.AF.UI
 								UpdateRow(inObj as AFTimeRule, rowIndexes);
 								break;
 
-							case AFIdentity.EventFrameTransfer:
+							case AFIdentity.Transfer:
 								// In a transfer event frame collection, transfers update as base
 								// elements.
 								if (this.CollectionIdentity != AFIdentity.TransferEventFrame)

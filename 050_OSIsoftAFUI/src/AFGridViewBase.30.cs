@@ -1305,7 +1305,7 @@ namespace OSIsoft.AF.UI
                 {
                     case AFIdentity.AFSecurityItem:
                     case AFIdentity.Database:
-                    case AFIdentity.ElementList:
+                    case AFIdentity.Elements:
                     case AFIdentity.EnumerationSet:
                     case AFIdentity.AFEnumerationValueList:
                         return true;

@@ -89,7 +89,7 @@ namespace OSIsoft.AF.UI
 						AFIdentity theId = AFList.Identity;
 						// A generic collection has no editing rules of its own, so the commit is
 						// routed by the type of its items.
-						if (theId == AFIdentity.Collection)
+						if (theId == AFIdentity.NamedCollectionList)
 						{
 							theId = AFList.ItemIdentity;
 						}
@@ -116,7 +116,7 @@ namespace OSIsoft.AF.UI
 								committed = CommitAttributeTemplateChange();
 								break;
 
-							case AFIdentity.CommPort:
+							case AFIdentity.Ports:
 							case AFIdentity.TCPPort:
 								committed = CommitPortChange();
 								break;
@@ -1023,7 +1023,7 @@ namespace OSIsoft.AF.UI
 			AFIdentity identity = AFHelper.GetIdentity(list);
 
 			// If the list is a generic collection, work out the identity from its ItemIdentity property.
-			if (identity == AFIdentity.Collection || identity == AFIdentity.Unknown)
+			if (identity == AFIdentity.NamedCollectionList || identity == AFIdentity.Unknown)
 			{
 				if (list.ItemIdentity == AFIdentity.EventFrame)
 				{
@@ -1342,7 +1342,7 @@ namespace OSIsoft.AF.UI
 				AFIdentity identity = base.AFListIdentity;
 
 				// check if we have a blank analysis rule or time rule collection
-				if (identity == AFIdentity.Collection)
+				if (identity == AFIdentity.NamedCollectionList)
 				{
 					if (AnalysisRuleParent != null)
 					{

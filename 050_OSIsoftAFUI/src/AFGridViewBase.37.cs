@@ -52,7 +52,7 @@ namespace OSIsoft.AF.UI
 
             // For an element target, the reference goes into that element's children. Otherwise it
             // goes into the list itself when the list is an element collection.
-            if (clipboardIdentity == AFIdentity.Element || clipboardIdentity == AFIdentity.ModelElement)
+            if (clipboardIdentity == AFIdentity.Element || clipboardIdentity == AFIdentity.Model)
             {
                 // Are we in element sub-element mode?
                 AFElements elementCollection = AFList as AFElements;

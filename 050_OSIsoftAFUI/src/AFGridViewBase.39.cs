@@ -220,7 +220,7 @@ namespace OSIsoft.AF.UI
 
                 // Only a plug-in whose identity is AnalysisPlugIn is added. Cancelling the picker
                 // yields null and nothing happens.
-                if (analysisPlugIn != null && analysisIdentity == AFIdentity.AnalysisPlugIn)
+                if (analysisPlugIn != null && analysisIdentity == AFIdentity.PlugInAnalysisRule)
                 {
                     AFAnalysisRules analysisRules = null;
 

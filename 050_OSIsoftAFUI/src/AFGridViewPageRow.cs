@@ -906,7 +906,7 @@ namespace OSIsoft.AF.UI
 		/// 
 		/// The tag will be the necessary string when this row is set as a group header.
 		/// 
-		/// If the tag is set, the owner string will be "'amigo' servers", where 'amigo' is the tag, and 'servers' is the plural of AFIdentity.Server.
+		/// If the tag is set, the owner string will be "'amigo' servers", where 'amigo' is the tag, and 'servers' is the plural of AFIdentity.PIServer.
 		/// If the tag is not set, the owner string will be an empty string.
 		/// </summary>
 		protected string GetOwnerString()

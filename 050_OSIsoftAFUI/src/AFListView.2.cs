@@ -789,11 +789,11 @@ namespace OSIsoft.AF.UI
 
                         #region AFCategories
 
-                        case AFIdentity.AFDataMethods:
-                        case AFIdentity.DataReferences:
-                        case AFIdentity.AFStateSets:
-                        case AFIdentity.AFStateTransitions:
-                        case AFIdentity.ContactTemplates:
+                        case AFIdentity.CategoriesAnalysis:
+                        case AFIdentity.CategoriesAttribute:
+                        case AFIdentity.CategoriesElement:
+                        case AFIdentity.CategoriesReferenceType:
+                        case AFIdentity.CategoriesTable:
                             DisplayAFCategories(collection as AFCategories);
                             break;
 
@@ -888,9 +888,9 @@ namespace OSIsoft.AF.UI
                         #region AFPlugIns
 
                         case AFIdentity.PlugInsDataReference:
-                        case AFIdentity.NotificationContactTemplatePlugIns:
-                        case AFIdentity.NotificationRuleSubscriberPlugIns:
-                        case AFIdentity.TableLookupPlugIns:
+                        case AFIdentity.PlugInsDeliveryChannel:
+                        case AFIdentity.PlugInsAnalysisRule:
+                        case AFIdentity.PlugInsTimeRule:
                             DisplayAFPlugIns(collection as AFPlugIns);
                             break;
 
@@ -919,7 +919,7 @@ namespace OSIsoft.AF.UI
 
                         #region AFSecurityMappings
 
-                        case AFIdentity.IdentityMappings:
+                        case AFIdentity.SecurityMappings:
                             DisplayAFSecurityMappings(collection as AFSecurityMappings);
                             break;
 
@@ -934,7 +934,7 @@ namespace OSIsoft.AF.UI
 
                         #region AFTableConnections
 
-                        case AFIdentity.TableConnectionList:
+                        case AFIdentity.TableConnections:
                             DisplayAFTableConnections(collection as OSIsoft.AF.Asset.AFTableConnections);
                             break;
                         #endregion
@@ -1082,7 +1082,7 @@ namespace OSIsoft.AF.UI
                             #endregion
 
                             #region PIPoints
-                            case AFIdentity.PIPoints:
+                            case AFIdentity.PIPointCollection:
                             case AFIdentity.Tags:
                             if (this.PIPointCollection == false)
                             {
@@ -1140,8 +1140,8 @@ namespace OSIsoft.AF.UI
                             #region Base AFSearches
                             case AFIdentity.TransferSearches:
                             case AFIdentity.EventFrameSearches:
-                            case AFIdentity.AnalysisRuleSearches:
-                            case AFIdentity.NotificationRuleSearches:
+                            case AFIdentity.ElementSearches:
+                            case AFIdentity.PIPointSearches:
                                 if (mCollection is AFBaseSearches)
                                 {
                                     addColumnsIdentity = AFIdentity.SearchBase;
@@ -1208,7 +1208,7 @@ namespace OSIsoft.AF.UI
                             #endregion
 
                             #region AFCategories-AFDataMethods
-                            case AFIdentity.AFDataMethods:
+                            case AFIdentity.CategoriesAnalysis:
 
                                  addColumnsIdentity = AFIdentity.AFDataMethod;
                                  AddCategoryColumns();
@@ -1216,7 +1216,7 @@ namespace OSIsoft.AF.UI
                             #endregion
 
                             #region AFCategories-AFDataReferences
-                            case AFIdentity.DataReferences:
+                            case AFIdentity.CategoriesAttribute:
 
                                 addColumnsIdentity = AFIdentity.DataReference;
                                 AddCategoryColumns();
@@ -1225,7 +1225,7 @@ namespace OSIsoft.AF.UI
 
                             #region AFCategories-AFStateSets
 
-                            case AFIdentity.AFStateSets:
+                            case AFIdentity.CategoriesElement:
 
                                 addColumnsIdentity = AFIdentity.AFStateSet;
                                 AddCategoryColumns();
@@ -1234,7 +1234,7 @@ namespace OSIsoft.AF.UI
 
                             #region AFCategories-AFStateTransitions
 
-                            case AFIdentity.AFStateTransitions:
+                            case AFIdentity.CategoriesReferenceType:
 
                                 addColumnsIdentity = AFIdentity.AFStateTransition;
                                 AddCategoryColumns();
@@ -1243,7 +1243,7 @@ namespace OSIsoft.AF.UI
 
                             #region AFCategories-AFTemplates
 
-                            case AFIdentity.ContactTemplates:
+                            case AFIdentity.CategoriesTable:
 
                                 addColumnsIdentity = AFIdentity.AttributeTemplate;
                                 AddCategoryColumns();
@@ -1328,7 +1328,7 @@ namespace OSIsoft.AF.UI
 
                             #region AF PI Identities
                             case AFIdentity.PIIdentity:
-                            case AFIdentity.PIIdentitySearchResults:
+                            case AFIdentity.PIIdentities:
                                 AddPIIdentityColumns();
                                 addColumnsIdentity = AFIdentity.PIIdentity;
                                 break;
@@ -1336,7 +1336,7 @@ namespace OSIsoft.AF.UI
 
                             #region AF PI Identity Mappings
                             case AFIdentity.PIIdentityMapping:
-                            case AFIdentity.PIIdentityMappingSearchResults:
+                            case AFIdentity.PIIdentityMappings:
                                 AddPIIdentityMappingColumns();
                                 addColumnsIdentity = AFIdentity.PIIdentityMapping;
                                 break;
@@ -1351,7 +1351,7 @@ namespace OSIsoft.AF.UI
                             #endregion
 
                             #region AFPlugIns-AFNotificationContactPlugIns
-                            case AFIdentity.NotificationContactTemplatePlugIns:
+                            case AFIdentity.PlugInsDeliveryChannel:
 
                                 AddPlugInColumns();
                                 addColumnsIdentity = AFIdentity.NotificationContactTemplatePlugIn;
@@ -1359,7 +1359,7 @@ namespace OSIsoft.AF.UI
                             #endregion
 
                             #region AFPlugIns-AFNotificationDeliveryPlugIns
-                            case AFIdentity.NotificationRuleSubscriberPlugIns:
+                            case AFIdentity.PlugInsAnalysisRule:
 
                                 AddPlugInColumns();
                                 addColumnsIdentity = AFIdentity.NotificationRuleSubscriberPlugIn;
@@ -1368,7 +1368,7 @@ namespace OSIsoft.AF.UI
 
                             #region AFPlugIns-AFTableLookupPlugIns
 
-                            case AFIdentity.TableLookupPlugIns:
+                            case AFIdentity.PlugInsTimeRule:
 
                                 AddPlugInColumns();
                                 addColumnsIdentity = AFIdentity.TableLookupPlugIn;
@@ -1408,7 +1408,7 @@ namespace OSIsoft.AF.UI
                             #endregion
 
                             #region AFSecurityMappings
-                            case AFIdentity.IdentityMappings:
+                            case AFIdentity.SecurityMappings:
 
                                 AddSecurityMappingColumns();
                                 addColumnsIdentity = AFIdentity.IdentityMapping;

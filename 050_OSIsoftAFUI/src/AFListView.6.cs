@@ -85,11 +85,11 @@ namespace OSIsoft.AF.UI
                         AddAFCategories(afobject as AFCategories);
                         break;
 
-                    case AFIdentity.AFCategoryDefault:
+                    case AFIdentity.CategoryAttribute:
                     case AFIdentity.Category:
-                    case AFIdentity.AFAnalysisCategoryTemplate:
-                    case AFIdentity.AFElementCategoryTemplate:
-                    case AFIdentity.AFElementCategoryTemplateDefault:
+                    case AFIdentity.CategoryAnalysis:
+                    case AFIdentity.CategoryElement:
+                    case AFIdentity.CategoryReferenceType:
                         AddAFCategory(afobject as AFCategory);
                         break;
 
@@ -109,7 +109,7 @@ namespace OSIsoft.AF.UI
                         AddAFPlugIn(afobject as AFPlugIn, null);
                         break;
 
-                    case AFIdentity.AFPlugInGroup:
+                    case AFIdentity.PlugInsDataReference:
                         {
                             AFPlugIns group = afobject as AFPlugIns;
                             // An empty plug-in group creates no ListViewGroup. The group key and
@@ -152,7 +152,7 @@ namespace OSIsoft.AF.UI
                         AddAFLibrary(afobject as AFLibrary);
                         break;
 
-                    case AFIdentity.AFReferencedElement:
+                    case AFIdentity.Model:
                         AddElement(afobject as AFElement);
                         break;
 
@@ -160,7 +160,7 @@ namespace OSIsoft.AF.UI
                         AddAFNotification(afobject as AFNotification);
                         break;
 
-                    case AFIdentity.PlugIns:
+                    case AFIdentity.PlugInDataReference:
 						// AFPlugIns is added here as a single plug-in with no group.
 						AddAFPlugIn(afobject as AFPlugIn, null);       // since were adding individually
                         break;
@@ -203,15 +203,15 @@ namespace OSIsoft.AF.UI
                             AddAFTransfer(afobject as AFTransfer);
                         break;
 
-                    case AFIdentity.AFUnitsOfMeasure:
+                    case AFIdentity.UOM:
                         AddUOM(afobject as UOM);
                         break;
 
-                    case AFIdentity.AFUnitsOfMeasureClass:
+                    case AFIdentity.UOMClass:
                         AddUOMClass(afobject as UOMClass);
                         break;
 
-                    case AFIdentity.AFUnitsOfMeasureGroup:
+                    case AFIdentity.UOMGroup:
                         AddUOMGroup(afobject as UOMGroup);
                         break;
 
@@ -587,18 +587,18 @@ namespace OSIsoft.AF.UI
                     UpdateAFCase(item, inObj as AFCase);
                     break;
 
-                case AFIdentity.AFCategoryDefault:
+                case AFIdentity.CategoryAttribute:
                 case AFIdentity.Category:
                     UpdateAFCategory(item, inObj as AFCategory);
                     break;
 
-                case AFIdentity.AFAnalysisCategoryTemplate:
-                case AFIdentity.AFAnalysisCategoryTemplateDefault:
+                case AFIdentity.CategoryAnalysis:
+                case AFIdentity.CategoryTable:
                     UpdateAFCategory(item, inObj as AFCategory);
                     break;
 
-                case AFIdentity.AFElementCategoryTemplate:
-                case AFIdentity.AFElementCategoryTemplateDefault:
+                case AFIdentity.CategoryElement:
+                case AFIdentity.CategoryReferenceType:
                     UpdateAFCategory(item, inObj as AFCategory);
                     break;
 
@@ -635,7 +635,7 @@ namespace OSIsoft.AF.UI
                     UpdateAFLibrary(item, inObj as AFLibrary);
                     break;
 
-                case AFIdentity.AFReferencedElement:
+                case AFIdentity.Model:
                     UpdateAFElement(item, inObj as AFElement);
                     break;
 
@@ -679,7 +679,7 @@ namespace OSIsoft.AF.UI
                     UpdateAFTransfer(item, inObj as AFTransfer);
                     break;
 
-                case AFIdentity.AFUnitsOfMeasure:
+                case AFIdentity.UOM:
                     // Changing a unit also refreshes rows whose RefUOM is that unit, and then rows
                     // that refer to those. That covers two levels of reference; units further down
                     // the chain are not updated here.
@@ -717,11 +717,11 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                case AFIdentity.AFUnitsOfMeasureClass:
+                case AFIdentity.UOMClass:
                     UpdateUOMClass(item, inObj as UOMClass);
                     break;
 
-                case AFIdentity.AFUnitsOfMeasureGroup:
+                case AFIdentity.UOMGroup:
                     UpdateUOMGroup(item, inObj as UOMGroup);
                     break;
 
@@ -836,7 +836,7 @@ namespace OSIsoft.AF.UI
                     if (ret == false)
                     {
                         //To cover cases 2 & 3
-                        if (e.Action == AFChangeAction.Rename && e.Identity == AFIdentity.AFUnitsOfMeasureClass
+                        if (e.Action == AFChangeAction.Rename && e.Identity == AFIdentity.UOMClass
                             && (bIsAFCollectionUOMs == true))
                             ret = true;
                     }

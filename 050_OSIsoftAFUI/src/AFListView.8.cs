@@ -112,7 +112,7 @@ namespace OSIsoft.AF.UI
 
 				if (mergeIndex == (int)AFMenu.MenuCommand.Import && menu != null &&
 					AFContext is AFAnalysis && (this.mCollectionIdentity == AFIdentity.Analysis || 
-												this.mCollectionIdentity == AFIdentity.AnalysisCollection))
+												this.mCollectionIdentity == AFIdentity.Analyses))
 				{
 					// Save the global import flag so the finally block always puts it back, even
 					// if the import throws.
@@ -1231,7 +1231,7 @@ namespace OSIsoft.AF.UI
 			// whether we are part of the collection we are showing.
 			if (obj == null && PIServerAndSystemCollection)
 			{
-				if (e.Identity == AFIdentity.PIPointServer)
+				if (e.Identity == AFIdentity.PIServer)
 				{
 					PIServers servers = owner as PIServers;
 
@@ -1456,7 +1456,7 @@ namespace OSIsoft.AF.UI
 			if (PIServerAndSystemCollection)
 			{
 				// Some collections are combinations of Servers and Systems
-				return e.Identity == AFIdentity.PIPointServer || e.Identity == AFIdentity.System;
+				return e.Identity == AFIdentity.PIServer || e.Identity == AFIdentity.System;
 			}
 
 			// Otherwise scan up the ownership hierarchy for a match
@@ -1544,7 +1544,7 @@ namespace OSIsoft.AF.UI
 			// collection type.
 			if (PIServerAndSystemCollection)
 			{
-				return identity == AFIdentity.PIPointServer || identity == AFIdentity.System;
+				return identity == AFIdentity.PIServer || identity == AFIdentity.System;
 			}
 
             return BelongsInThisCollection(identity);

@@ -562,13 +562,9 @@ namespace OSIsoft.AF.UI
 				page.ReadOnly = ReadOnly;
 				page.HelpFile = string.IsNullOrEmpty(page.HelpFile) ? HelpFile : page.HelpFile;
 				object pageObject = (afobject is AFData) ? (object)((AFData)afobject).Attribute : afobject;
-				// An element's attributes tab is a grid page of its attribute list. The grid view's properties
-				// pane has no page for an attribute list, so it is left out and the grid takes the whole tab.
+				// An element's attributes tab is a grid page of its attribute list.
 				if (page is AFGridPage && pageObject is AFBaseElement)
-				{
-					((AFGridPage)page).ShowPropertiesSubwindow = false;
 					((AFGridPage)page).SetAFCollection(((AFBaseElement)pageObject).Attributes, afcontext, afpath, (filter != null) ? null : affilter);
-				}
 				else
 					page.AFSetObject(pageObject, afcontext, afpath, (filter != null) ? null : affilter);
 				page.Parent.Text = string.IsNullOrEmpty(page.Title) ? AFHelper.GetIdentityString(page.UIPageIdentity) : page.Title;

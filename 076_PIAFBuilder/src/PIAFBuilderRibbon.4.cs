@@ -543,7 +543,7 @@ namespace PIAFBuilder
         importColHeaderList = null;
         importTypeList = null;
         IdentityWrapper isCompleteList;
-        if (GetImportOptions(AFIdentity.UOMDatabases, typeof(UOMDatabase), false, null, null, out importTypeList, out importColHeaderList, out isCompleteList))
+        if (GetImportOptions(AFIdentity.UOMDatabase, typeof(UOMDatabase), false, null, null, out importTypeList, out importColHeaderList, out isCompleteList))
         {
           if (importTypeList != null && importColHeaderList != null)
           {

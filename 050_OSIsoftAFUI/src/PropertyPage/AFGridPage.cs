@@ -1573,8 +1573,8 @@ namespace OSIsoft.AF.UI.PropertyPage
 					bool enableInherited = false;
 
 					AFIdentity identity = this.AFList.Identity;
-					if (identity == AFIdentity.AFActElement ||
-						identity == AFIdentity.AFActModel)
+					if (identity == AFIdentity.CollectionList ||
+						identity == AFIdentity.NamedCollectionList)
 					{
 						identity = this.AFList.ItemIdentity;
 					}
@@ -1583,8 +1583,8 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 					switch (identity)
 					{
-						case AFIdentity.AFChildElements:
-						case AFIdentity.AFChildModels:
+						case AFIdentity.Element:
+						case AFIdentity.Model:
 						case AFIdentity.Elements:
 						case AFIdentity.ElementTemplates:
 							{
@@ -1622,14 +1622,14 @@ namespace OSIsoft.AF.UI.PropertyPage
 						case AFIdentity.AFVideoPanelLinks:
 						case AFIdentity.AFEventFrameAttributes:
 						case AFIdentity.AFModelHierarchy:
-						case AFIdentity.AFModelLayers:
+						case AFIdentity.Layers:
 							{
 								showGroupBy = bDatabaseAvailable;
 								showTemplates = false;
 								showReferenceTypes = false;
 
 								// Layer lists never offer grouping, even inside a database.
-								if (identity == AFIdentity.AFModelLayers)
+								if (identity == AFIdentity.Layers)
 								{
 									showGroupBy = false;
 								}
@@ -2640,8 +2640,8 @@ namespace OSIsoft.AF.UI.PropertyPage
                 AFIdentity identity = AFHelper.GetIdentity(AFList);
                 // Activity lists are mapped to their item type, in the same way as in
                 // UpdateCheckBoxVisibility.
-                if (identity == AFIdentity.AFActElement ||
-                    identity == AFIdentity.AFActModel)
+                if (identity == AFIdentity.CollectionList ||
+                    identity == AFIdentity.NamedCollectionList)
                 {
                     identity = AFList.ItemIdentity;
                 }
@@ -2706,7 +2706,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 
                     case AFIdentity.Elements:
                     case AFIdentity.ElementTemplates:
-                    case AFIdentity.AFElementsSorted:
+                    case AFIdentity.Element:
                         AFObject parentElement = AFHelper.GetParent(AFList);
                         if (parentElement != null && parentElement.Identity == AFIdentity.Database)
                         {
@@ -2736,13 +2736,13 @@ namespace OSIsoft.AF.UI.PropertyPage
                         break;
 
                     case AFIdentity.AFLocationHierarchy:
-                    case AFIdentity.AFModelHierarchy:
+                    case AFIdentity.Model:
                         sFile = "AF.chm";
                         sTopic = "GUID-3AC87AF5-1184-4638-A3B0-64C847B4CFE4.html";
                         break;
 
-                    case AFIdentity.AFModelLayer:
-                    case AFIdentity.AFModelLayers:
+                    case AFIdentity.Layer:
+                    case AFIdentity.Layers:
                         sFile = "AF.chm";
                         sTopic = "GUID-3AC87AF5-1184-4638-A3B0-64C847B4CFE4.html";
                         break;
