@@ -4362,16 +4362,17 @@ namespace OSIsoft.AF.UI
     protected void SetSplitterDistance(int distance)
     {
       // The stored value counts back from the right edge, so it is turned into a left-panel width
-      // first. For example, Width 800 and a stored 250 give 550. If the minimum width is 600, the
-      // cap of 800 - 600 = 200 wins. The result is never below 1, even when the control is
-      // narrower than its minimum size.
+      // first. For example, Width 800 and a stored 250 give 550. If the properties panel needs
+      // 600, the cap of 800 - 600 = 200 wins. The result is never below 1, even when the control
+      // is narrower than the panel's minimum.
       if (IsHandleCreated)
       {
         distance = Width - distance;
         Size minSize = GetMinimumSize();
 
-        // Adjust the distance to allow for the minimum size
-        distance = Math.Min(Width - minSize.Width, distance);
+        // Adjust the distance to allow for the minimum size of the properties panel (minSize
+        // also counts the grid, which is the left panel itself)
+        distance = Math.Min(Width - splitContainer.Panel2MinSize, distance);
 
         // Make sure the distance is greater than 0
         distance = Math.Max(1, distance);
