@@ -461,6 +461,8 @@ namespace OSIsoft.AF.UI
 				pages.Add(new PageInfo(typeof(AFPlotValuesDataPage), AFIdentity.Attribute));
 				pages.Add(new PageInfo(typeof(AFSummaryValuesDataPage), AFIdentity.Attribute));
 			}
+			else if (afobject is AFAttribute)
+				pages.Add(new PageInfo(typeof(AFAttributesPage), AFIdentity.Attribute));
 			else if (afobject is AFDatabase)
 				pages.Add(new PageInfo(typeof(AFGeneralDatabasePage), AFIdentity.Database));
 			else if (afobject is AFCase)
