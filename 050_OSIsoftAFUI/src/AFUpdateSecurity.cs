@@ -244,7 +244,7 @@ namespace OSIsoft.AF.UI
             switch (identity)
             {
                 // Server is also forced read-only in UpdateSecurity regardless of this result.
-                case AFIdentity.Server:
+                case AFIdentity.System:
                 case AFIdentity.Transfers:
                 case AFIdentity.Cases:
                     bAllowAdminAccess = false;
@@ -554,7 +554,7 @@ namespace OSIsoft.AF.UI
                         System.UInt32 siObject = (System.UInt32)(SIObjectInfoFlags.SIEditOwner | SIObjectInfoFlags.SIAdvanced |
                                                               SIObjectInfoFlags.SIEditEffective | SIObjectInfoFlags.SINoAdditionalPermission);
 
-                        bool bAdmin = (objectIdentity == OSIsoft.AF.AFIdentity.Server);
+                        bool bAdmin = (objectIdentity == OSIsoft.AF.AFIdentity.System);
                         // Without admin rights on the securable, or for the server itself, the
                         // flags are replaced outright rather than ORed. The dialog then opens
                         // read-only with the owner locked.

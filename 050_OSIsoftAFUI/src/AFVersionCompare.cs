@@ -216,14 +216,14 @@ namespace OSIsoft.AF.UI
                 case AFIdentity.ElementTemplate:
                     sb.AppendFormat("{0}", AFHelper.GetName(inObj));
                     break;
-                case AFIdentity.AttributeOrAttributeReference:
+                case AFIdentity.Attribute:
                     sb = GetAttributeString(inObj as AFAttribute);
                     break;
                 case AFIdentity.Model:
-                case AFIdentity.PortOrPortReference:
+                case AFIdentity.Port:
                     sb.AppendFormat("{0}", AFHelper.GetName(inObj));
                     break;
-                case AFIdentity.ElementOrElementReference:
+                case AFIdentity.Element:
                     // Child elements shown as sub-nodes include their version's effective date. If
                     // they have no version, the plain name is used below.
                     if (bSubnode)
@@ -326,7 +326,7 @@ namespace OSIsoft.AF.UI
                 return null;
             }
 
-            AFCompareTreeNode node = new AFCompareTreeNode(this, AFIdentity.AttributeOrAttributeReference);
+            AFCompareTreeNode node = new AFCompareTreeNode(this, AFIdentity.Attribute);
             if (node != null)
             {
                 AddTag(node, primary);
@@ -368,7 +368,7 @@ namespace OSIsoft.AF.UI
                 return null;
             }
 
-            AFCompareTreeNode node = new AFCompareTreeNode(this, AFIdentity.AttributeTemplateOrReference);
+            AFCompareTreeNode node = new AFCompareTreeNode(this, AFIdentity.AttributeTemplate);
             if (node != null)
             {
                 AddTag(node, primary);
@@ -604,7 +604,7 @@ namespace OSIsoft.AF.UI
                 return null;
             }
 
-            AFCompareTreeNode node = new AFCompareTreeNode(this, AFIdentity.PortOrPortReference);
+            AFCompareTreeNode node = new AFCompareTreeNode(this, AFIdentity.Port);
             if (node != null)
             {
                 AddTag(node, primary);
@@ -677,7 +677,7 @@ namespace OSIsoft.AF.UI
                 return null;
             }
 
-            AFCompareTreeNode node = new AFCompareTreeNode(this, AFIdentity.ElementOrElementReference);
+            AFCompareTreeNode node = new AFCompareTreeNode(this, AFIdentity.Element);
             if (node != null)
             {
                 AddTag(node, primary);
@@ -1597,7 +1597,7 @@ namespace OSIsoft.AF.UI
                 return null;
             }
 
-            AFCompareTreeNode node = new AFCompareTreeNode(this, AFIdentity.ElementOrElementReference, Resources.IDENTITY_Element, element);
+            AFCompareTreeNode node = new AFCompareTreeNode(this, AFIdentity.Element, Resources.IDENTITY_Element, element);
 
             // Name
             AFCompareTreeNode subnode = AddPropertyNode(true, Resources.TITLE_Name, element.Name, element.Name, null);
@@ -1643,7 +1643,7 @@ namespace OSIsoft.AF.UI
                 return null;
             }
 
-            AFCompareTreeNode node = new AFCompareTreeNode(this, AFIdentity.ElementOrElementReference, Resources.IDENTITY_Element, template);
+            AFCompareTreeNode node = new AFCompareTreeNode(this, AFIdentity.Element, Resources.IDENTITY_Element, template);
 
             // Name
             AFCompareTreeNode subnode = AddPropertyNode(true, Resources.TITLE_Name, template.Name, template.Name, null);
@@ -2094,8 +2094,8 @@ namespace OSIsoft.AF.UI
            if ((primary != null && IsPagingCollection(primary.Elements)) || (secondary != null && IsPagingCollection(secondary.Elements)))
             {
                 StringBuilder sb = new StringBuilder();
-                sb.AppendFormat(NonTranslatable.NODE_Collection, AFHelper.GetIdentityString(AFIdentity.ElementsCollection), Resources.LABEL_PagedCollectionWillNotBeCompared);
-                node = new AFCompareTreeNode(this, AFIdentity.ElementsCollection, sb.ToString(), null);
+                sb.AppendFormat(NonTranslatable.NODE_Collection, AFHelper.GetIdentityString(AFIdentity.Elements), Resources.LABEL_PagedCollectionWillNotBeCompared);
+                node = new AFCompareTreeNode(this, AFIdentity.Elements, sb.ToString(), null);
                 return node;
             }
             ArrayList childNodes = FindElements(primary, secondary);
@@ -2515,7 +2515,7 @@ namespace OSIsoft.AF.UI
                 return SingleNode(primary);
             }
 
-            AFCompareTreeNode topNode = new AFCompareTreeNode(this, AFIdentity.ElementOrElementReference, Resources.IDENTITY_Element, primary);
+            AFCompareTreeNode topNode = new AFCompareTreeNode(this, AFIdentity.Element, Resources.IDENTITY_Element, primary);
 
             // The top node itself carries no compare state. Only its child properties show
             // identical, changed, new or deleted.
@@ -2593,7 +2593,7 @@ namespace OSIsoft.AF.UI
                 return SingleNode(primary);
             }
 
-            AFCompareTreeNode topNode = new AFCompareTreeNode(this, AFIdentity.ElementOrElementReference, Resources.IDENTITY_Element, primary);
+            AFCompareTreeNode topNode = new AFCompareTreeNode(this, AFIdentity.Element, Resources.IDENTITY_Element, primary);
 
             topNode.SetNoStateImage();
 
@@ -2753,7 +2753,7 @@ namespace OSIsoft.AF.UI
             // stays empty.
             switch (identity)
             {
-                case AFIdentity.ElementOrElementReference:
+                case AFIdentity.Element:
                     node = Compare(inObj1 as AFElement, inObj2 as AFElement);
                     break;
                 case AFIdentity.ElementTemplate:

@@ -53,63 +53,63 @@ namespace OSIsoft.AF.UI
          switch (identity)
          {
             case AFIdentity.Analysis:
-            case AFIdentity.AnalysisRef:
+            case AFIdentity.Analyses:
 
             case AFIdentity.Attribute:
-            case AFIdentity.AttributeRef:
+            case AFIdentity.Attributes:
             case AFIdentity.PIPoint:
 
             case AFIdentity.AttributeTemplate:
-            case AFIdentity.AttributeTemplateRef:
+            case AFIdentity.AttributeTemplates:
 
             case AFIdentity.BaseElement:
-            case AFIdentity.BaseElementRef:
+            case AFIdentity.BaseElements:
             case AFIdentity.Case:
 
             case AFIdentity.CategoryAnalysis:
-            case AFIdentity.AnalysisCategoriesList:
+            case AFIdentity.CategoriesAnalysis:
 
             case AFIdentity.CategoryAttribute:
-            case AFIdentity.AttributeCategoriesList:
+            case AFIdentity.CategoriesAttribute:
 
             case AFIdentity.CategoryElement:
-            case AFIdentity.ElementCategoriesList:
+            case AFIdentity.CategoriesElement:
 
             case AFIdentity.CategoryReferenceType:
-            case AFIdentity.ReferenceTypeCategoryList:
+            case AFIdentity.CategoriesReferenceType:
 
             case AFIdentity.CategoryTable:
-            case AFIdentity.TableCategoriesList:
+            case AFIdentity.CategoriesTable:
 
             case AFIdentity.Element:
-            case AFIdentity.ElementRef:
+            case AFIdentity.Elements:
 
             case AFIdentity.ElementTemplate:
-            case AFIdentity.ElementTemplateRef:
+            case AFIdentity.ElementTemplates:
 
             case AFIdentity.Model:
             case AFIdentity.Notification:
-            case AFIdentity.NotificationRef:
+            case AFIdentity.Notifications:
 
             case AFIdentity.NotificationRule:
-            case AFIdentity.NotificationRuleRef:
+            case AFIdentity.NotificationRules:
             case AFIdentity.NotificationRuleTemplate:
-            case AFIdentity.NotificationRuleTemplateRef:
+            case AFIdentity.NotificationRuleTemplates:
 
             case AFIdentity.ReferenceType:
-            case AFIdentity.ReferenceTypeRef:
+            case AFIdentity.ReferenceTypes:
 
             case AFIdentity.Table:
-            case AFIdentity.TableRef:
+            case AFIdentity.Tables:
 
             case AFIdentity.Transfer:
 
             case AFIdentity.EventFrame:
-            case AFIdentity.EventFrameRef:
+            case AFIdentity.EventFrames:
             case AFIdentity.EventFrameTemplate:
 
-            case AFIdentity.NotificationTemplateCategoriesList:
-            case AFIdentity.NotificationTemplateCategory:
+            case AFIdentity.CategoriesNotificationRule:
+            case AFIdentity.CategoryNotificationRule:
                bRval = true;
                break;
 
@@ -134,71 +134,71 @@ namespace OSIsoft.AF.UI
          switch (identity)
          {
             case AFIdentity.Attribute:
-            case AFIdentity.AttributeRef:
+            case AFIdentity.Attributes:
             case AFIdentity.PIPoint:
             case AFIdentity.AttributeTemplate:
-            case AFIdentity.AttributeTemplateRef:
+            case AFIdentity.AttributeTemplates:
             case AFIdentity.CategoryAttribute:
-            case AFIdentity.AttributeCategoriesList:
+            case AFIdentity.CategoriesAttribute:
                {
                   categories = database.AttributeCategories;;
                }
                break;
 
             case AFIdentity.Analysis:
-            case AFIdentity.AnalysisRef:
+            case AFIdentity.Analyses:
             case AFIdentity.CategoryAnalysis:
-            case AFIdentity.AnalysisCategoriesList:
+            case AFIdentity.CategoriesAnalysis:
                {
                   categories = database.AnalysisCategories;;
                }
                break;
 
             case AFIdentity.BaseElement:
-            case AFIdentity.BaseElementRef:
+            case AFIdentity.BaseElements:
             case AFIdentity.Case:
             case AFIdentity.CategoryElement:
-            case AFIdentity.ElementCategoriesList:
+            case AFIdentity.CategoriesElement:
             case AFIdentity.Element:
-            case AFIdentity.ElementRef:
+            case AFIdentity.Elements:
             case AFIdentity.ElementTemplate:
-            case AFIdentity.ElementTemplateRef:
+            case AFIdentity.ElementTemplates:
             case AFIdentity.Model:
             case AFIdentity.Notification:
-            case AFIdentity.NotificationRef:
+            case AFIdentity.Notifications:
             case AFIdentity.NotificationRule:
-            case AFIdentity.NotificationRuleRef:
+            case AFIdentity.NotificationRules:
             case AFIdentity.NotificationRuleTemplate:
-            case AFIdentity.NotificationRuleTemplateRef:
+            case AFIdentity.NotificationRuleTemplates:
             case AFIdentity.Transfer:
             case AFIdentity.EventFrame:
-            case AFIdentity.EventFrameRef:
+            case AFIdentity.EventFrames:
             case AFIdentity.EventFrameTemplate:
                {
                   categories = database.ElementCategories;;
                }
                break;
 
-            case AFIdentity.NotificationContactTemplateCategory:
-            case AFIdentity.NotificationContactTemplateCategoriesList:
+            case AFIdentity.CategoryNotificationRule:
+            case AFIdentity.CategoriesNotificationRule:
                {
                   categories = database.NotificationRuleCategories;;
                }
                break;
 
             case AFIdentity.CategoryReferenceType:
-            case AFIdentity.ReferenceTypeCategoryList:
+            case AFIdentity.CategoriesReferenceType:
             case AFIdentity.ReferenceType:
-            case AFIdentity.ReferenceTypeRef:
+            case AFIdentity.ReferenceTypes:
                {
                   categories = database.ReferenceTypeCategories;;
                }
                break;
 
             case AFIdentity.CategoryTable:
-            case AFIdentity.TableCategoriesList:
+            case AFIdentity.CategoriesTable:
             case AFIdentity.Table:
-            case AFIdentity.TableRef:
+            case AFIdentity.Tables:
                {
                   categories = database.TableCategories;;
                }
@@ -230,7 +230,7 @@ namespace OSIsoft.AF.UI
 
             case AFIdentity.CategoryTable:
 
-            case AFIdentity.NotificationTemplateCategory:
+            case AFIdentity.CategoryNotificationRule:
                bRval = true;
                break;
 
@@ -293,7 +293,7 @@ namespace OSIsoft.AF.UI
             AFIdentity identity = AFHelper.GetIdentity(inAFObject);
             bool bPlural = AFHelper.IsPluralIdentity(identity);
             // For a generic list, the identity of its items decides the case below.
-            if (identity == AFIdentity.NamedValueCollection || identity == AFIdentity.List)
+            if (identity == AFIdentity.NamedCollectionList || identity == AFIdentity.CollectionList)
                identity = ((IAFList)inAFObject).ItemIdentity;
             AFDatabase database = inAFObject as AFDatabase;
             // For a database, the categories shown are chosen by categoryIdentity alone.
@@ -311,7 +311,7 @@ namespace OSIsoft.AF.UI
             {
                // Template types: AFElementTemplate
                case AFIdentity.ElementTemplate:
-               case AFIdentity.ElementTemplateRef:
+               case AFIdentity.ElementTemplates:
                case AFIdentity.EventFrameTemplate:
                   {
                      mElementTemplate = inAFObject as AFElementTemplate;
@@ -321,7 +321,7 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.Element:
-               case AFIdentity.ElementRef:
+               case AFIdentity.Elements:
                case AFIdentity.Model:
                   {
                      mElement = inAFObject as AFElement;
@@ -331,7 +331,7 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.EventFrame:
-               case AFIdentity.EventFrameRef:
+               case AFIdentity.EventFrames:
                   {
                      mEventFrame = inAFObject as AFEventFrame;
                      mAFObject = mEventFrame;
@@ -348,7 +348,7 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.AttributeTemplate:
-               case AFIdentity.AttributeTemplateRef:
+               case AFIdentity.AttributeTemplates:
                   {
                      mAttributeTemplate = inAFObject as AFAttributeTemplate;
                      mAFObject = mAttributeTemplate;
@@ -357,7 +357,7 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.Attribute:
-               case AFIdentity.AttributeRef:
+               case AFIdentity.Attributes:
                case AFIdentity.PIPoint:
                   {
                      mAttribute = inAFObject as AFAttribute;
@@ -367,7 +367,7 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.Notification:
-               case AFIdentity.NotificationRef:
+               case AFIdentity.Notifications:
                   {
                      mNotification = inAFObject as AFNotification;
                      mAFObject = mNotification;
@@ -384,7 +384,7 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.Table:
-               case AFIdentity.TableRef:
+               case AFIdentity.Tables:
                   {
                      mTable = inAFObject as AFTable;
                      mAFObject = mTable;
@@ -401,7 +401,7 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.ReferenceType:
-               case AFIdentity.ReferenceTypeRef:
+               case AFIdentity.ReferenceTypes:
                   {
                      mReferenceType = inAFObject as AFReferenceType;
                      mAFObject = mReferenceType;
@@ -410,7 +410,7 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.Analysis:
-               case AFIdentity.AnalysisRef:
+               case AFIdentity.Analyses:
                   {
                      mAnalysis = inAFObject as AFAnalysis;
                      mAFObject = mAnalysis;
@@ -419,7 +419,7 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.AnalysisTemplate:
-               case AFIdentity.AnalysisTemplateRef:
+               case AFIdentity.AnalysisTemplates:
                   {
                      mAnalysisTemplate = inAFObject as AFAnalysisTemplate;
                      mAFObject = mAnalysisTemplate;
@@ -941,14 +941,14 @@ namespace OSIsoft.AF.UI
             if (database == null)
                database = GetDatabase(inAFObject);
 
-            if (identity == AFIdentity.Generic ||
+            if (identity == AFIdentity.NamedCollectionList ||
                 AFHelper.IsPluralIdentity(identity))
                identity = categoryIdentity;
 
             switch (identity)
             {
                case AFIdentity.CategoryAnalysis:
-               case AFIdentity.AnalysisCategoriesList:
+               case AFIdentity.CategoriesAnalysis:
                   {
                      if (database != null)
                         afDatabaseCategories = database.AnalysisCategories;
@@ -956,7 +956,7 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.CategoryAttribute:
-               case AFIdentity.AttributeCategoriesList:
+               case AFIdentity.CategoriesAttribute:
                   {
                      if (database != null)
                         afDatabaseCategories = database.AttributeCategories;
@@ -964,15 +964,15 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.CategoryElement:
-               case AFIdentity.ElementCategoriesList:
+               case AFIdentity.CategoriesElement:
                   {
                      if (database != null)
                         afDatabaseCategories = database.ElementCategories;
                   }
                   break;
 
-               case AFIdentity.NotificationTemplateCategory:
-               case AFIdentity.NotificationTemplateCategoriesList:
+               case AFIdentity.CategoryNotificationRule:
+               case AFIdentity.CategoriesNotificationRule:
                   {
                      // Notification rule categories are returned only when the PI System supports
                      // notification templates; otherwise afDatabaseCategories stays null.
@@ -982,7 +982,7 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.CategoryReferenceType:
-               case AFIdentity.ReferenceTypeCategoryList:
+               case AFIdentity.CategoriesReferenceType:
                   {
                      if (database != null)
                         afDatabaseCategories = database.ReferenceTypeCategories;
@@ -990,14 +990,14 @@ namespace OSIsoft.AF.UI
                   break;
 
                case AFIdentity.CategoryTable:
-               case AFIdentity.TableCategoriesList:
+               case AFIdentity.CategoriesTable:
                   {
                      if (database != null)
                         afDatabaseCategories = database.TableCategories;
                   }
                   break;
 
-               case AFIdentity.ElementTemplateRef:
+               case AFIdentity.ElementTemplates:
                   {
                      if (database != null)
                         afDatabaseCategories = database.ElementCategories;
@@ -1030,8 +1030,8 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.BaseElementRef:
-               case AFIdentity.ElementRef:
+               case AFIdentity.BaseElements:
+               case AFIdentity.Elements:
                   {
                      if (database != null)
                         afDatabaseCategories = database.ElementCategories;
@@ -1050,7 +1050,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.EventFrameRef:
+               case AFIdentity.EventFrames:
                   {
                      if (database != null)
                         afDatabaseCategories = database.ElementCategories;
@@ -1068,7 +1068,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.AttributeTemplateRef:
+               case AFIdentity.AttributeTemplates:
                   {
                      if (database != null)
                         afDatabaseCategories = database.AttributeCategories;
@@ -1104,7 +1104,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.AttributeRef:
+               case AFIdentity.Attributes:
                   {
                      if (database != null)
                         afDatabaseCategories = database.AttributeCategories;
@@ -1122,7 +1122,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.NotificationRef:
+               case AFIdentity.Notifications:
                   {
                      if (database != null)
                         afDatabaseCategories = database.ElementCategories;
@@ -1140,7 +1140,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.PortRef:
+               case AFIdentity.Ports:
                   {
                      if (database != null)
                         afDatabaseCategories = database.ElementCategories;
@@ -1158,7 +1158,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.TableRef:
+               case AFIdentity.Tables:
                   {
                      if (database != null)
                         afDatabaseCategories = database.TableCategories;
@@ -1187,7 +1187,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.ReferenceTypeRef:
+               case AFIdentity.ReferenceTypes:
                   {
                      if (database != null)
                         afDatabaseCategories = database.ReferenceTypeCategories;
@@ -1230,7 +1230,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.AnalysisRef:
+               case AFIdentity.Analyses:
                   {
                      if (database != null)
                         afDatabaseCategories = database.AnalysisCategories;
@@ -1248,7 +1248,7 @@ namespace OSIsoft.AF.UI
                   }
                   break;
 
-               case AFIdentity.AnalysisTemplateRef:
+               case AFIdentity.AnalysisTemplates:
                   {
                      if (database != null)
                         afDatabaseCategories = database.AnalysisCategories;

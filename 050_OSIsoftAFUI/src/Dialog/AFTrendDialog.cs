@@ -327,7 +327,7 @@ namespace OSIsoft.AF.UI.Dialog
             id = ClipboardHelper.GetClipboardAFIdentity(e.Data, out ait);
 
             // ValidDropObject is written back so the trend can show whether the drag is accepted.
-            if (id == AFIdentity.Tag || id == AFIdentity.Attribute)
+            if (id == AFIdentity.PIPoint || id == AFIdentity.Attribute)
                 e.ValidDropObject = true;
             else
                 e.ValidDropObject = false;

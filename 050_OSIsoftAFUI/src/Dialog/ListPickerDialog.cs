@@ -82,7 +82,7 @@ namespace OSIsoft.AF.UI.Dialog
 
       // CC65223
       // Some collections are non-mutable. No need for multi select in this case.
-      if (this.AFIdentity == AFIdentity.EnumerationSet || this.AFIdentity == AFIdentity.NotificationEndpoint)
+      if (this.AFIdentity == AFIdentity.EnumerationSet || this.AFIdentity == AFIdentity.NotificationContactTemplate)
       {
         btnOK.Enabled = (selection != null);
       }
@@ -307,7 +307,7 @@ namespace OSIsoft.AF.UI.Dialog
         title = Properties.Resources.TITLE_Category;
       else if (AFIdentity == AFHelper.UITemplates)
         title = Properties.Resources.TITLE_Template;
-      else if (AFIdentity == AFIdentity.NotificationEndpoint)
+      else if (AFIdentity == AFIdentity.NotificationContactTemplate)
         title = Properties.Resources.TITLE_NotificationEndpoint;
       else if (AFIdentity == AFIdentity.EnumerationSet && Context is PIServer)
         title = Properties.Resources.TITLE_StateSetSelection;
@@ -336,7 +336,7 @@ namespace OSIsoft.AF.UI.Dialog
         return typeof(AFElement);
       else if (identity == AFIdentity.EventFrame)
         return typeof(AFEventFrame);
-      else if (identity == AFIdentity.ModelAndModelTemplate)
+      else if (identity == AFIdentity.Model)
         return typeof(AFModel);
       else if (identity == AFIdentity.Transfer)
         return typeof(AFTransfer);
@@ -535,7 +535,7 @@ namespace OSIsoft.AF.UI.Dialog
         case AFIdentity.Case:
         case AFIdentity.ElementAndElementTemplate:
         case AFIdentity.EventFrame:
-        case AFIdentity.ModelAndModelTemplate:
+        case AFIdentity.Model:
         case AFIdentity.Transfer:
           isTemplate = true;
           break;
@@ -603,7 +603,7 @@ namespace OSIsoft.AF.UI.Dialog
       }
       else // else is one item
       {
-        SetComboBox(AFIdentity == AFIdentity.NotificationEndpoint ? Properties.Resources.TITLE_NotificationEndpoint : AFHelper.GetIdentityString(AFIdentity));
+        SetComboBox(AFIdentity == AFIdentity.NotificationContactTemplate ? Properties.Resources.TITLE_NotificationEndpoint : AFHelper.GetIdentityString(AFIdentity));
       }
     }
 
@@ -755,7 +755,7 @@ namespace OSIsoft.AF.UI.Dialog
       else
       {
         // Single-collection identities show one read-only label.
-        string str = AFIdentity == AFIdentity.NotificationEndpoint ? Properties.Resources.TITLE_NotificationEndpoint : AFHelper.GetIdentityString(AFIdentity);
+        string str = AFIdentity == AFIdentity.NotificationContactTemplate ? Properties.Resources.TITLE_NotificationEndpoint : AFHelper.GetIdentityString(AFIdentity);
         SetComboBox(str);
 
         // call the appropriate collection property
@@ -764,7 +764,7 @@ namespace OSIsoft.AF.UI.Dialog
           case AFIdentity.AnalysisTemplate:
             mAFList = Database.AnalysisTemplates;
             break;
-          case AFIdentity.AnalysisTemplateAndCase:
+          case AFIdentity.CaseTemplate:
             // Templates are filtered by the instance type they create.
             mAFList = AFSDKExtension.FilterBy(Database.ElementTemplates, typeof(AFCase));
             break;
@@ -792,21 +792,21 @@ namespace OSIsoft.AF.UI.Dialog
           case AFIdentity.EnumerationSet:
             mAFList = Database.EnumerationSets;
             break;
-          case AFIdentity.EventFrameAndTemplate:
+          case AFIdentity.EventFrameTemplate:
             mAFList = AFSDKExtension.FilterBy(Database.ElementTemplates, typeof(AFEventFrame));
             break;
-          case AFIdentity.ModelAndModelTemplate:
+          case AFIdentity.Model:
             // Models are searched instead of read from a collection. They are sorted by name,
             // ascending, and capped at UserSettings.MaximumQueryCount.
             mAFList = AFModel.FindModels(Database, null, null, AFSearchField.Name, true, AFSortField.Name, AFSortOrder.Ascending, UserSettings.MaximumQueryCount);
             break;
-          case AFIdentity.ModelTemplateAndModel:
+          case AFIdentity.ModelTemplate:
             mAFList = AFSDKExtension.FilterBy(Database.ElementTemplates, typeof(AFModel));
             break;
-          case AFIdentity.NotificationEndpoint:
+          case AFIdentity.NotificationContactTemplate:
             mAFList = Database.PISystem.NotificationContactTemplates;
             break;
-          case AFIdentity.PrimaryReferencedElementRelationship:
+          case AFIdentity.ReferenceType:
             mAFList = Database.ReferenceTypes;
             break;
           case AFIdentity.SecurityIdentity:
@@ -821,7 +821,7 @@ namespace OSIsoft.AF.UI.Dialog
           case AFIdentity.TableConnection:
             mAFList = Database.TableConnections;
             break;
-          case AFIdentity.TransferTemplateAndTransfer:
+          case AFIdentity.TransferTemplate:
             mAFList = AFSDKExtension.FilterBy(Database.ElementTemplates, typeof(AFTransfer));
             break;
           case AFIdentity.UOM:

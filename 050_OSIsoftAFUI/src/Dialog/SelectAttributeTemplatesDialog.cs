@@ -684,7 +684,7 @@ namespace OSIsoft.AF.UI.Dialog
 
 				if (mBaseElements.ItemIdentity == AFIdentity.EventFrames) { radioAddFromElement.Text = OSIsoft.AF.UI.Properties.Resources.LABEL_AddFromEventFrame; }
 				else if (mBaseElements.ItemIdentity == AFIdentity.Transfers) { radioAddFromElement.Text = OSIsoft.AF.UI.Properties.Resources.LABEL_AddFromTransfer; }
-				else if (mBaseElements.ItemIdentity == AFIdentity.Models) { radioAddFromElement.Text = OSIsoft.AF.UI.Properties.Resources.LABEL_AddFromModel; }
+				else if (mBaseElements.ItemIdentity == AFIdentity.Model) { radioAddFromElement.Text = OSIsoft.AF.UI.Properties.Resources.LABEL_AddFromModel; }
 
 				return;
 			}

@@ -369,7 +369,7 @@ namespace OSIsoft.AF.UI.PropertyPage
             {
                 // Only members being added or removed rebuild the list. Other sub-object changes
                 // leave the list as it is.
-                if (e.Identity == AFIdentity.PIServerSubobjectCreated || e.Identity == AFIdentity.PIServerSubobjectDestroyed)
+                if (e.Identity == AFIdentity.CollectiveMember || e.Identity == AFIdentity.CollectiveMember)
                 {
                     this.ResetMembersList(this.Collective, false);
                     FillInFields();
