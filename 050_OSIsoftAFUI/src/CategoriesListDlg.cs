@@ -941,7 +941,7 @@ namespace OSIsoft.AF.UI
             if (database == null)
                database = GetDatabase(inAFObject);
 
-            if (identity == AFIdentity.NamedCollectionList ||
+            if (identity == AFIdentity.Database ||
                 AFHelper.IsPluralIdentity(identity))
                identity = categoryIdentity;
 
