@@ -924,9 +924,9 @@ namespace OSIsoft.AF.UI
                     // its whole subtree.
                     sourcePISystem.ExportXml(dropObject, PIExportMode.Connections | PIExportMode.Recurse, fileName, null, null, null);
 
-                    // The import appends and also updates objects that already exist, so dropping
-                    // the same object twice updates it rather than failing.
-                    PIImportMode importMode = PIImportMode.Append | PIImportMode.AppendNew | PIImportMode.Update;
+                    // The import is a paste: it creates the copies, and one pasted back where it came
+                    // from gets a unique name beside its source (051's PasteOperation decides that).
+                    PIImportMode importMode = PIImportMode.AllowCreate | PIImportMode.PasteOperation | PIImportMode.Update;
                     numObjects = targetPISystem.ImportXml(target, importMode, fileName);
                 }
                 finally
@@ -945,7 +945,7 @@ namespace OSIsoft.AF.UI
                 if (String.IsNullOrEmpty(xmlContent))
                     return 0;
 
-                PIImportMode importMode = PIImportMode.Append | PIImportMode.AppendNew | PIImportMode.Update;
+                PIImportMode importMode = PIImportMode.AllowCreate | PIImportMode.PasteOperation | PIImportMode.Update;
                 return targetPISystem.ImportXml(target, importMode, xmlContent);
             }
         }
