@@ -29,8 +29,8 @@ namespace PIAFBuilder
         IList selections = null;
 
         // The picker is given the data archive server (piSvr) so it lists PI state sets, even
-        // though the identity passed is EnumerationSets.
-        if (AFOperations.ShowCollectionPickerDialog(null, db, AFIdentity.EnumerationSets, piSvr, true, false, out selections, Properties.NonTranslatable.LABEL_ExcelRegKey, AFHelp.FindHelpFile("PIAFBuilderUserGuide.chm"), "GUID-14C0522E-46A6-40C2-8B6E-6CB255758091.html"))
+        // though the identity passed is EnumerationSet.
+        if (AFOperations.ShowCollectionPickerDialog(null, db, AFIdentity.EnumerationSet, piSvr, true, false, out selections, Properties.NonTranslatable.LABEL_ExcelRegKey, AFHelp.FindHelpFile("PIAFBuilderUserGuide.chm"), "GUID-14C0522E-46A6-40C2-8B6E-6CB255758091.html"))
         {
           if (selections != null && selections.Count > 0)
           {
@@ -468,7 +468,7 @@ namespace PIAFBuilder
       {
         IList selections = null;
 
-        if (AFOperations.ShowCollectionPickerDialog(null, db, AFIdentity.EnumerationSets, null, true, false, out selections, Properties.NonTranslatable.LABEL_ExcelRegKey, AFHelp.FindHelpFile("PIAFBuilderUserGuide.chm"), "GUID-5D07A8AF-8E75-472A-B194-84911F03F52B.html"))
+        if (AFOperations.ShowCollectionPickerDialog(null, db, AFIdentity.EnumerationSet, null, true, false, out selections, Properties.NonTranslatable.LABEL_ExcelRegKey, AFHelp.FindHelpFile("PIAFBuilderUserGuide.chm"), "GUID-5D07A8AF-8E75-472A-B194-84911F03F52B.html"))
         {
           if (selections != null && selections.Count > 0)
           {
@@ -518,7 +518,7 @@ namespace PIAFBuilder
       {
         IAFList selections = null;
 
-        if (AFOperations.ShowCollectionPickerDialog(null, db, AFIdentity.ReferenceTypes, null, false, false, out selections, Properties.NonTranslatable.LABEL_ExcelRegKey, AFHelp.FindHelpFile("PIAFBuilderUserGuide.chm"), "GUID-400F0164-13AC-4FF0-94A2-B1D00AC2D793.html"))
+        if (AFOperations.ShowCollectionPickerDialog(null, db, AFIdentity.ReferenceType, null, false, false, out selections, Properties.NonTranslatable.LABEL_ExcelRegKey, AFHelp.FindHelpFile("PIAFBuilderUserGuide.chm"), "GUID-400F0164-13AC-4FF0-94A2-B1D00AC2D793.html"))
         {
           if (selections != null && ((ICollection)selections).Count > 0)
           {
@@ -564,7 +564,7 @@ namespace PIAFBuilder
       {
         IAFList selections = null;
 
-        if (AFOperations.ShowCollectionPickerDialog(null, db, AFIdentity.UOMClasses, null, true, false, out selections, Properties.NonTranslatable.LABEL_ExcelRegKey, AFHelp.FindHelpFile("PIAFBuilderUserGuide.chm"), "GUID-7C7E3648-B4D8-4F55-A534-B359A1B8F078.html"))
+        if (AFOperations.ShowCollectionPickerDialog(null, db, AFIdentity.UOMClass, null, true, false, out selections, Properties.NonTranslatable.LABEL_ExcelRegKey, AFHelp.FindHelpFile("PIAFBuilderUserGuide.chm"), "GUID-7C7E3648-B4D8-4F55-A534-B359A1B8F078.html"))
         {
           if (selections != null && ((ICollection)selections).Count > 0)
           {
@@ -671,7 +671,7 @@ namespace PIAFBuilder
       {
         IAFList selections = null;
 
-        if (AFOperations.ShowCollectionPickerDialog(null, db, AFIdentity.NotificationContactTemplates, null, false, false, out selections, Properties.NonTranslatable.LABEL_ExcelRegKey, AFHelp.FindHelpFile("PIAFBuilderUserGuide.chm"), "GUID-455A1098-0B6E-488C-B903-1063D087599F.html"))
+        if (AFOperations.ShowCollectionPickerDialog(null, db, AFIdentity.NotificationContactTemplate, null, false, false, out selections, Properties.NonTranslatable.LABEL_ExcelRegKey, AFHelp.FindHelpFile("PIAFBuilderUserGuide.chm"), "GUID-455A1098-0B6E-488C-B903-1063D087599F.html"))
         {
           if (selections != null && ((ICollection)selections).Count > 0)
           {
