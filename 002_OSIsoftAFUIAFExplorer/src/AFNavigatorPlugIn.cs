@@ -673,9 +673,9 @@ namespace OSIsoft.AF.UI.AFExplorer
 					mergeItem.Tag = this;
 					// Tag = this marks the items this plug-in moved, and MyRevertMergeMenu relies
 					// on that mark to find them again.
-					hostItems.Add(mergeItem);
-					// Adding an item to another collection takes it from its owner on .NET, not on Mono: take it here.
+					// Adding an item to another collection takes it from its owner on .NET, not on Mono: take it out first (a Remove after the Add leaves it without an owner, unpainted).
 					if (mergeItems.Contains(mergeItem)) mergeItems.Remove(mergeItem);
+					hostItems.Add(mergeItem);
 					++hostIndex;
 				}
 				else
@@ -713,8 +713,8 @@ namespace OSIsoft.AF.UI.AFExplorer
 					{
 						// Insert merge item
 						mergeItem.Tag = this;
-						hostItems.Insert(hostIndex, mergeItem);
 						if (mergeItems.Contains(mergeItem)) mergeItems.Remove(mergeItem);
+						hostItems.Insert(hostIndex, mergeItem);
 						++hostIndex;
 					}
 					else
@@ -747,8 +747,8 @@ namespace OSIsoft.AF.UI.AFExplorer
 					if (mergeIndex >= mergeItems.Count)
 					{
 						// remaining merged items should all be added back.
-						mergeItems.Add(hostItem);
 						if (hostItems.Contains(hostItem)) hostItems.Remove(hostItem);
+						mergeItems.Add(hostItem);
 						++mergeIndex;
 					}
 					else
@@ -757,8 +757,8 @@ namespace OSIsoft.AF.UI.AFExplorer
 						// Put merged items back in its original order
 						if (hostItem.MergeIndex < mergeItem.MergeIndex)
 						{
-							mergeItems.Insert(mergeIndex, hostItem);
 							if (hostItems.Contains(hostItem)) hostItems.Remove(hostItem);
+							mergeItems.Insert(mergeIndex, hostItem);
 							++mergeIndex;
 						}
 						else
