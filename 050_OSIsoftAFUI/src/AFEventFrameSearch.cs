@@ -20,7 +20,7 @@ namespace OSIsoft.AF.UI
         public AFEventFrameSearch(AFDatabase database)
             : base(database)
         {
-            this.SetSearchContentsIdentity(AFIdentity.Database);
+            this.SetSearchContentsIdentity(AFIdentity.EventFrame);
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace OSIsoft.AF.UI
         public AFEventFrameSearch(AFDatabase database, bool useNameForText)
             : base(database, useNameForText)
         {
-            this.SetSearchContentsIdentity(AFIdentity.Database);
+            this.SetSearchContentsIdentity(AFIdentity.EventFrame);
         }
 
         #endregion

@@ -21,7 +21,7 @@ namespace OSIsoft.AF.UI
         /// <param name="name"></param>
         /// <param name="database"></param>
         public AFEventFrameSearches(string name, AFDatabase database)
-            : base(name, AFIdentity.EventFrameSearches, AFIdentity.Database, database)
+            : base(name, AFIdentity.EventFrameSearches, AFIdentity.EventFrame, database)
         {
         }
 
