@@ -209,8 +209,8 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>
-        /// The newly-added search reacts to additions in its database by updating itself through the
-        /// tree view.
+        /// The newly-added search reacts to additions in its database through the tree view, without
+        /// reloading itself: its own additions to its results are additions in the database too.
         /// </summary>
         protected override bool ChangedHandled(object sender, AFChangedEventArgs e)
         {
@@ -223,7 +223,7 @@ namespace OSIsoft.AF.UI
             AFDatabase database = sender as AFDatabase;
             if (database != null && e.Action == AFChangeAction.SubObjectAdd && AFTreeView != null)
             {
-                AFTreeView.UpdateExistingNewEventFrameSearchTreeNode(search.Database, true);
+                AFTreeView.UpdateExistingNewEventFrameSearchTreeNode(search.Database, false);
                 return true;
             }
             return false;

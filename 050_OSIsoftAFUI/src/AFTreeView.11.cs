@@ -163,7 +163,7 @@ namespace OSIsoft.AF.UI
             // when the database has nothing checked out to the current user.
             try
             {
-                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.EventFrameSearch);
+                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.EventFrameSearches);
                 if (baseCollectionNode == null)
                 {
                     return null;
@@ -422,7 +422,7 @@ namespace OSIsoft.AF.UI
             if (checkedOutDatabaseItems == null)
             {
                 // find any database items that are checked out
-                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.EventFrameSearch);
+                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.EventFrameSearches);
                 if (baseCollectionNode != null)
                 {
                     AFDatabase database = baseCollectionNode.Database;
@@ -529,7 +529,7 @@ namespace OSIsoft.AF.UI
             IList<OSIsoft.AF.IAFTransactable> checkedOutDatabaseItems = null;
             try
             {
-                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.EventFrameSearch);
+                AFTreeNodeBaseSearchCollection baseCollectionNode = FindBaseSearchCollection(AFIdentity.EventFrameSearches);
                 if (baseCollectionNode != null)
                 {
                     AFDatabase database = baseCollectionNode.Database;
