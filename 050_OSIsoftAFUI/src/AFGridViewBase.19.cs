@@ -785,7 +785,7 @@ namespace OSIsoft.AF.UI
         {
             if (this.AFSearchBase == null
             || reduction <= 0
-            || this.AFSearchBase.SearchContentsIdentity != AFIdentity.Database)
+            || this.AFSearchBase.SearchContentsIdentity != AFIdentity.EventFrame)
             {
                 return;
             }
