@@ -1156,7 +1156,7 @@ namespace OSIsoft.AF.UI
 								}
 								break;
 
-							case AFIdentity.BaseElement:
+							case AFIdentity.Model:
 							case AFIdentity.Element:
 								
 								if (DisplayAttributeValues)
