@@ -333,7 +333,7 @@ namespace OSIsoft.AF.UI
 					ObjectChanges change = mRefreshEvents[index];
 					// A null entry is removed before ChangedEventArgs is read. A non-null change
 					// with null ChangedEventArgs would throw here.
-					if (change == null || (change.ChangedEventArgs.Action != AFChangeAction.Add))
+					if (change == null || (change.ChangedEventArgs.Action != AFChangeAction.SubObjectAdd))
 						mRefreshEvents.RemoveAt(index);
 				}
 			}
@@ -392,7 +392,7 @@ namespace OSIsoft.AF.UI
 				// An edit that forces a security check escalates to a full refresh.
 				if ((e.Action == AFChangeAction.Edit) && ForceSecurityCheck(AFList))
 					RefreshAll = true;
-				if (PasteInProgress && (e.Action == AFChangeAction.Add) && BelongsInCollection(e.Identity))
+				if (PasteInProgress && (e.Action == AFChangeAction.SubObjectAdd) && BelongsInCollection(e.Identity))
 				{
 					LastPastedObject = e.FindObject(sender);
 				}

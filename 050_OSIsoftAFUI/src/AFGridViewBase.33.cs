@@ -899,7 +899,7 @@ namespace OSIsoft.AF.UI
         {
             if (!AFValid(list) || list.Parent == null || 
                 objectChanges == null ||
-                objectChanges.ChangedEventArgs.Action != AFChangeAction.Add)
+                objectChanges.ChangedEventArgs.Action != AFChangeAction.SubObjectAdd)
                 return false;
 
             if (Guid.Empty.Equals(objectChanges.ChangedEventArgs.ParentID) && object.Equals(objectChanges.Sender, list.Parent))
@@ -913,7 +913,7 @@ namespace OSIsoft.AF.UI
         /// </summary>
         private bool ValueUpdateSpecialCase(AFChangedEventArgs e)
         {
-            if (e.Action != AFChangeAction.ValueUpdate)
+            if (e.Action != AFChangeAction.SubObjectValueChange)
                 return false;
 
             // Ok this was specifically called back to update the results - do it regardless of list
@@ -1044,7 +1044,7 @@ namespace OSIsoft.AF.UI
                                 }
                                 if (sender != null)
                                 {
-                                    if (e.Action == AFChangeAction.Add)
+                                    if (e.Action == AFChangeAction.SubObjectAdd)
                                     {
                                         // Models are accepted in a model collection even when the
                                         // event does not belong in the collection.
@@ -1100,7 +1100,7 @@ namespace OSIsoft.AF.UI
                                     }
                                     else if (e.Action == AFChangeAction.Save ||
                                             (belongsInCollection && e.Action == AFChangeAction.DescendantSaved) ||
-                                            (e.Action == AFChangeAction.ValueUpdate || !CellControlPresent || !e.IsSubObjectEvent))
+                                            (e.Action == AFChangeAction.SubObjectValueChange || !CellControlPresent || !e.IsSubObjectEvent))
                                     {
                                         // For events that are not sub-object events, the sender is
                                         // used directly.

@@ -44,7 +44,7 @@ namespace OSIsoft.AF.UI
                 bool bAddForRoot = object.Equals(e.ParentID, Guid.Empty);
                 // Root-level adds of a matching identity always belong, without any check on the
                 // owner.
-                if (e.Action == AFChangeAction.Add && bAddForRoot)
+                if (e.Action == AFChangeAction.SubObjectAdd && bAddForRoot)
                 {
                     return true;
                 }

@@ -1,0 +1,73 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using OSIsoft.AF;
+using OSIsoft.AF.Asset;
+using OSIsoft.AF.UI;
+using OSIsoft.AF.UI.PropertyPage;
+using Xunit;
+
+namespace AFUI.Tests
+{
+    /// <summary>
+    /// The grid of an element's Attributes tab (the explorer's element designer) on an element of the asset server stand-in.
+    /// </summary>
+    public sealed class GridViewTests : IDisposable
+    {
+        private readonly string _host = "afui-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "afui-tests");
+
+        public void Dispose()
+        {
+            new PISystems().Remove(_host);
+            string store = Path.Combine(_data, _host);
+            if (Directory.Exists(store))
+                Directory.Delete(store, true);
+        }
+
+        private static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                T found = child as T ?? Find<T>(child);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void NewAttribute_ShowsAsARowOfTheGrid()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFElement pump = db.Elements.Add("P1");
+            pump.Attributes.Add("State");
+            db.CheckIn();
+
+            using (var form = new Form())
+            {
+                var page = new AFGridPage { Dock = DockStyle.Fill };
+                form.Controls.Add(page);
+                form.Show();
+                page.SetAFCollection(pump.Attributes, pump, null, null);
+                AFGridViewBase grid = Find<AFGridViewBase>(page);
+                Stopwatch watch = Stopwatch.StartNew();
+                while (watch.Elapsed.TotalSeconds < 5)
+                    Application.DoEvents();
+                Assert.Equal(1, grid.RowCount);
+
+                pump.Attributes.Add("Flow");
+                watch.Restart();
+                while (grid.RowCount < 2 && watch.Elapsed.TotalSeconds < 10)
+                    Application.DoEvents();
+                Assert.Equal(2, grid.RowCount);
+            }
+        }
+    }
+}
