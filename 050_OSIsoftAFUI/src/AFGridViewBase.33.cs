@@ -486,13 +486,14 @@ namespace OSIsoft.AF.UI
                     UpdateAllTheRows = false;
 
                     // For a categorize-item list, the row update is put off until a refresh-all
-                    // arrives; while none is pending, the request is kept for the next pass.
+                    // arrives; while none is pending, the request is kept for the next pass (in the
+                    // field: the property would ask for a pass at once, and so on without end).
                     bool foundOne = true;
                     if (AFOperations.MatchesCategorizeItemIdentity(AFHelper.GetSingularIdentity(AFListIdentity)))
                     {
                         foundOne = false;
                         if (!RefreshAll) // Another event will be coming..
-                            UpdateAllTheRows = true;
+                            mUpdateAllTheRows = true;
                     }
                     if (foundOne)
                     {
