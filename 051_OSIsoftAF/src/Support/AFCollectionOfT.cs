@@ -1358,7 +1358,8 @@ namespace OSIsoft.AF
             if (AutoAddObjectManager && !IsObjectManagerAdded(mode) && PISystem != null)
                 PISystem.Manager.AddObject(item);
 
-            if (!inLoad || IsRaiseEventsMode(mode))
+            // A list made by the user belongs to no parent: adding to it adds nothing to the parent.
+            if (!IsUserDefined && (!inLoad || IsRaiseEventsMode(mode)))
             {
                 ParentObject?.AddSubObjectChangedEvent(AFChangeAction.SubObjectAdd, item.Identity, item.ID, ParentObject.ID, !inLoad && !IsUserDefined);
             }
