@@ -573,7 +573,8 @@ namespace OSIsoft.AF.UI
             return tags;
         }
 
-        /// <summary>Shows the new name of the object of group rows (a renamed category, template...).</summary>
+        /// <summary>Shows the new name of the object of group rows (a renamed category, template...); its other rows are
+        /// redrawn (updating them again comes back here).</summary>
         protected void UpdateGroupRows(object inObj, ArrayList rowIndexes)
         {
             if (inObj == null)
@@ -594,10 +595,6 @@ namespace OSIsoft.AF.UI
                 {
                     if (!string.IsNullOrEmpty(name))
                         row.Value = name;
-                }
-                else
-                {
-                    UpdateTheRow(index);
                 }
                 InvalidateRow(index);
             }

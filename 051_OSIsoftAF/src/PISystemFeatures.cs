@@ -71,7 +71,8 @@ public enum PISystemFeatures
     AFNotificationRules = NotificationRule,
     AFAnnotations = AF_2_9_1_Annotations,
     ExcludedAndHidden = HiddenAndExcludedAttributes,
-    // Names the UI (050) tells apart that this library has no counterpart for (new values, never aliases; the library ignores them). Supports() answers false for them.
+    // Names the UI (050) tells apart that this library has no counterpart for (new values, never aliases; the library ignores them). Supports() answers false for them,
+    // except UserRequestedAnnotations (annotations of elements and event frames, which the library has).
     AF_2_9_1_Annotations = 12,
     AnalysisTemplateCategories = 13,
     AuditCategories = 14,

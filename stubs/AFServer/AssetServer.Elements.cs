@@ -14,6 +14,8 @@ namespace AFServerStandIn
         public dcElement GetElement(out dcObjectIdentity[] checkedOutObjects, out dcServerError err, int clientVersion, dcObjectIdentity objectID, DateTime queryDate, bool checkOut, string machineName)
         {
             dcElement element = GetOne<dcElement>(out err, dcTopObjects.Element, objectID, checkOut, machineName);
+            if (element != null && element.Header.HasMultipleVersions && Utc(queryDate) < element.Header.EffectiveDate)
+                element = VersionAt(out err, element, Utc(queryDate));
             if (element != null)
                 element.Header.HasChildElements = element.Elements != null && element.Elements.Length > 0;
             checkedOutObjects = checkOut && element != null

@@ -49,6 +49,8 @@ namespace AFServerStandIn
                 Kind = dcTopObjects.System,
                 ObjectID = data.System.Header.ID,
                 Action = AFChangeInfoAction.Updated,
+                User = UserName,
+                Name = data.System.Header.Name,
             });
         }
 

@@ -17,12 +17,14 @@ namespace AFServerStandIn
 
         /// <summary>What the stand-in answers for: analyses, (legacy) notifications, models, sandboxes (check-out),
         /// event frames with captured values, element searches by attribute, table connections and parameters,
-        /// security identities, hidden/excluded attributes, query searches and attribute traits.</summary>
+        /// security identities, hidden/excluded attributes, query searches, attribute traits, element versions, and
+        /// event frame acknowledgements with annotations.</summary>
         private const dcServerFeatures Features = dcServerFeatures.Analysis | dcServerFeatures.Notification | dcServerFeatures.NotificationTemplate
             | dcServerFeatures.Model | dcServerFeatures.EventFrame | dcServerFeatures.EFAttributeValueCapture | dcServerFeatures.FindElementsByAttribute
             | dcServerFeatures.EndTimeSearch | dcServerFeatures.TableTimeColumn | dcServerFeatures.TableConnection
             | dcServerFeatures.TableParameters | dcServerFeatures.InProgressSearch | dcServerFeatures.SecurityIdentity
-            | dcServerFeatures.HiddenAndExcludedAttributes | dcServerFeatures.QuerySearch | dcServerFeatures.AttributeTrait;
+            | dcServerFeatures.HiddenAndExcludedAttributes | dcServerFeatures.QuerySearch | dcServerFeatures.AttributeTrait
+            | dcServerFeatures.Versioning | dcServerFeatures.EventFrameAcknowledgement;
 
         private const dcServerFeatures2 Features2 = dcServerFeatures2.ModifyAttributeDescription | dcServerFeatures2.QuerySearchAttribute;
 

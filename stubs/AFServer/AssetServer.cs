@@ -223,7 +223,7 @@ namespace AFServerStandIn
         }
 
         /// <summary>A copy of the object for the caller, its header stamped with the server's fields:
-        /// check-out, revision, dates and rights; an event frame's header says whether it references elements.</summary>
+        /// check-out, revision, dates, rights, annotations and versions; an event frame's header says whether it references elements.</summary>
         internal static T Present<T>(StoredObject o, object view, string machine) where T : class
         {
             object copy = DataCopy.Clone(view);
@@ -251,7 +251,19 @@ namespace AFServerStandIn
                 transactable.CreationDate = o.CreationDate;
             var security = header as IdcSecurityHeader;
             if (security != null)
-                security.Security = (dcSecurityRights)AllRights;
+            {
+                // The view's setter keeps the low byte (as the client sends rights); the rights go out whole.
+                if (Get<object>(header, "Security") is int)
+                    Set(header, "Security", AllRights);
+                else
+                    security.Security = (dcSecurityRights)AllRights;
+            }
+            var annotated = header as IdcAnnotatedHeader;
+            if (annotated != null)
+                annotated.IsAnnotated = o.Annotations != null && o.Annotations.Count > 0;
+            var version = header as IdcVersionHeader;
+            if (version != null)
+                version.HasMultipleVersions = o.Versions != null && o.Versions.Count > 0;
         }
 
         /// <summary>Checks the object out to the caller, or fails when another user or machine has it.</summary>
@@ -295,6 +307,7 @@ namespace AFServerStandIn
                 return;
             }
             bool isNew = o.Committed == null;
+            object before = o.Committed;
             if (o.Pending != null)
                 o.Committed = o.Pending;
             ReleaseCheckOut(o);
@@ -305,7 +318,9 @@ namespace AFServerStandIn
             }
             o.Revision++;
             o.ModifyDate = now;
-            Changed(data, o, isNew ? AFChangeInfoAction.Added : AFChangeInfoAction.Updated);
+            ChangeRecord change = Changed(data, o, isNew ? AFChangeInfoAction.Added : AFChangeInfoAction.Updated);
+            if (!isNew)
+                change.Properties = ChangedProperties(HeaderOf(before), HeaderOf(o.Committed));
         }
 
         private void RemoveObject(StoreData data, StoredObject o)
@@ -318,10 +333,10 @@ namespace AFServerStandIn
                 ForgetElement(data, o.ID);
         }
 
-        private static void Changed(StoreData data, StoredObject o, AFChangeInfoAction action)
+        private static ChangeRecord Changed(StoreData data, StoredObject o, AFChangeInfoAction action)
         {
             o.ModifyID = ++data.LastChangeID;
-            data.Changes.Add(new ChangeRecord
+            var change = new ChangeRecord
             {
                 ID = o.ModifyID,
                 Time = DateTime.UtcNow,
@@ -330,9 +345,13 @@ namespace AFServerStandIn
                 DatabaseID = o.DatabaseID,
                 ParentID = Get<Guid>(HeaderOf(o.Committed), "OwnerID"),
                 Action = action,
-            });
+                User = UserName,
+                Name = NameOf(o.Committed),
+            };
+            data.Changes.Add(change);
             if (data.Changes.Count > KeptChanges)
                 data.Changes.RemoveRange(0, data.Changes.Count - KeptChanges);
+            return change;
         }
 
         /// <summary>

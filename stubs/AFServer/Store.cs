@@ -34,11 +34,17 @@ namespace AFServerStandIn
         [DataMember] public DateTime CreationDate;
         [DataMember] public DateTime ModifyDate;
         [DataMember] public long ModifyID;
+        /// <summary>The annotations on the object (kept apart from its check-outs).</summary>
+        [DataMember] public List<dcAnnotation> Annotations;
+        /// <summary>The element's other versions, copies of it at their effective dates; Committed is the latest.</summary>
+        [DataMember] public List<object> Versions;
 
         public bool IsCheckedOut { get { return CheckOutUser != null; } }
     }
 
-    /// <summary>A change that the client can ask for since a time or change number (FindChanges).</summary>
+    /// <summary>A change that the client can ask for since a time or change number (FindChanges), and an
+    /// entry of the audit trail: who made it, the object's name, and for an update its header's changed
+    /// properties.</summary>
     [DataContract(Namespace = "urn:AFServerStandIn")]
     internal sealed class ChangeRecord
     {
@@ -49,6 +55,18 @@ namespace AFServerStandIn
         [DataMember] public Guid DatabaseID;
         [DataMember] public Guid ParentID;
         [DataMember] public OSIsoft.AF.AFChangeInfoAction Action;
+        [DataMember] public string User;
+        [DataMember] public string Name;
+        [DataMember] public List<ChangedProperty> Properties;
+    }
+
+    /// <summary>A header property an update changed, with its values before and after.</summary>
+    [DataContract(Namespace = "urn:AFServerStandIn")]
+    internal sealed class ChangedProperty
+    {
+        [DataMember] public string Name;
+        [DataMember] public string Before;
+        [DataMember] public string After;
     }
 
     [DataContract(Namespace = "urn:AFServerStandIn")]

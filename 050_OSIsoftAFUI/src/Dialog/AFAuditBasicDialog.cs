@@ -827,8 +827,10 @@ namespace OSIsoft.AF.UI.Dialog
 						afDataGridView1.Columns[AUDITTRAIL_UTC_DATE_COLUMN].Visible = false;
 
 					// SeqVal and Id are hidden in the grid but stay in the table because
-					// GetDetails and the detail dialog read them from the row.
-					afDataGridView1.Columns[AUDITTRAIL_SEQVAL_COLUMN].Visible = false;
+					// GetDetails and the detail dialog read them from the row. (Mono's grid makes no
+					// column for the byte[] SeqVal.)
+					if (afDataGridView1.Columns.Contains(AUDITTRAIL_SEQVAL_COLUMN))
+						afDataGridView1.Columns[AUDITTRAIL_SEQVAL_COLUMN].Visible = false;
 					afDataGridView1.Columns[AUDITTRAIL_ID_COLUMN].Visible = false;
 
 					foreach (DataGridViewColumn c in afDataGridView1.Columns)

@@ -1088,6 +1088,10 @@ namespace OSIsoft.AF.Support
 
                 case PISystemFeatures.AdminFunctionality:
                     return ((_serverFeatures2 & dcServerFeatures2.AdminFunctionality) != 0);
+
+                case PISystemFeatures.UserRequestedAnnotations:
+                    // The level from which AFBaseElement.GetAnnotations asks the server.
+                    return ServerCompatibilityNumber >= 2800000;
             }
 
             return false;
