@@ -276,16 +276,17 @@ namespace OSIsoft.AF.UI
             port.IsDefault = isDefault;
         }
 
-        /// <summary>Shows the versions of the object.</summary>
+        /// <summary>Shows the versions of the object in the Show History dialog (the list view has no display for versions).</summary>
         internal static void ShowHistory(IWin32Window window, IAFVersionable versionable, bool readOnly)
         {
             if (versionable == null || versionable.Version == null)
                 return;
-            List<AFVersion> versions = new List<AFVersion>();
-            foreach (AFVersion version in versionable.Version.FindVersions())
-                versions.Add(version);
-            object selection = null;
-            ShowList(window, Properties.Resources.TITLE_Version, versions, versionable, null, null, false, readOnly, ref selection);
+            using (AFVersionCompareDlg dlg = new AFVersionCompareDlg())
+            {
+                dlg.ReadOnly = readOnly;
+                dlg.SetVersionableObject(versionable);
+                dlg.ShowDialog(window);
+            }
         }
 
         /// <summary>Numbers the values of the enumeration set 0, 1, 2 ... in their order.</summary>
