@@ -1,5 +1,5 @@
-// Stand-in for the asset server: the attributes of elements as the finds see them (an element's own
-// attributes and those its template chain defines), and the searches by attribute value.
+// Stand-in for the asset server: the attributes of elements and event frames as the finds see them (their own
+// attributes and those their template chain defines), and the searches by attribute value.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,14 +26,15 @@ namespace AFServerStandIn
             return result;
         }
 
-        /// <summary>The attributes of an element: (ID, name, category IDs, from template), excluded ones left out.</summary>
-        private static IEnumerable<Tuple<Guid, string, Guid[], bool>> ElementAttributes(StoreData data, dcElement element)
+        /// <summary>The attributes of an element (or event frame): (ID, name, category IDs, from template), excluded ones left out.</summary>
+        private static IEnumerable<Tuple<Guid, string, Guid[], bool>> ElementAttributes(StoreData data, IdcBaseElement element)
         {
+            IdcBaseElementHeader header = element.BaseElementHeader;
             var excluded = new HashSet<Guid>((element.AttributeOverrides ?? new dcAttributeOverride[0]).Where(o => o.IsExcluded).Select(o => o.AttributeTemplateID));
-            foreach (dcAttributeTemplate t in TemplateAttributes(data, element.Header.PrimaryTemplateID, element.Header.DatabaseID))
+            foreach (dcAttributeTemplate t in TemplateAttributes(data, header.PrimaryTemplateID, header.DatabaseID))
             {
                 if (!t.IsExcluded && !excluded.Contains(t.ID))
-                    yield return Tuple.Create(AFGuid.GenerateAttributeID(element.Header.ID, t.ID), t.Name,
+                    yield return Tuple.Create(AFGuid.GenerateAttributeID(header.UniqueID, t.ID), t.Name,
                         (t.AttributeCategories ?? new dcAttributeTemplateCategory[0]).Select(c => c.ID).ToArray(), true);
             }
             foreach (dcAttribute a in element.Attributes ?? new dcAttribute[0])
@@ -52,22 +53,42 @@ namespace AFServerStandIn
             dcElementHeader[] elements = AdvancedFind(out err, rootObject, recurseHierarchy, queryString, queryStringElementDescription, 1, CategoryID, TemplateID, null);
             if (err.ErrorNumber != 0)
                 return null;
-            return Run(out err, false, (data, reply) =>
+            return Run(out err, false, (data, reply) => AttributeIDs(data, reply, dcTopObjects.Element, elements.Select(h => h.ID), queryStringAttribute, attributeCategoryID, query));
+        }
+
+        public dcAttributeID[] FindEventFrameAttributes(out dcServerError err, int clientVersion, dcObjectIdentity parent, bool recurseHierarchy, byte searchMode, dcQueryOptions queryOptions, DateTime startTime, DateTime endTime, string nameFilter, string referencedElementNameFilter, Guid CategoryID, Guid TemplateID, dcDurationQuery[] durationQuery, string queryStringAttribute, Guid attributeCategoryID, TypeCode attributeType)
+        {
+            return FindEventFrameAttributes2(out err, clientVersion, parent, recurseHierarchy, searchMode, queryOptions, startTime, endTime, nameFilter, referencedElementNameFilter, CategoryID, TemplateID, durationQuery, queryStringAttribute, attributeCategoryID, attributeType, null, null);
+        }
+
+        /// <summary>The attributes, by name pattern and category, of the event frames that the time search (with its
+        /// name, category, template and duration filters) and the description pattern find.</summary>
+        public dcAttributeID[] FindEventFrameAttributes2(out dcServerError err, int clientVersion, dcObjectIdentity parent, bool recurseHierarchy, byte searchMode, dcQueryOptions queryOptions, DateTime startTime, DateTime endTime, string nameFilter, string referencedElementNameFilter, Guid CategoryID, Guid TemplateID, dcDurationQuery[] durationQuery, string queryStringAttribute, Guid attributeCategoryID, TypeCode attributeType, string queryStringElementDescription, string queryStringAttributeDescription)
+        {
+            dcEventFrameHeader[] eventFrames = FindEventFramesByTime2(out err, clientVersion, parent, recurseHierarchy, searchMode, null, startTime, endTime, nameFilter, referencedElementNameFilter, CategoryID, TemplateID, Guid.Empty, durationQuery);
+            if (err.ErrorNumber != 0)
+                return null;
+            return Run(out err, false, (data, reply) => AttributeIDs(data, reply, dcTopObjects.EventFrame,
+                eventFrames.Where(h => string.IsNullOrEmpty(queryStringElementDescription) || Like(h.Description, queryStringElementDescription)).Select(h => h.ID),
+                queryStringAttribute, attributeCategoryID, queryOptions));
+        }
+
+        /// <summary>The attributes of the elements (or event frames) whose name and category match, paged by the query.</summary>
+        private static dcAttributeID[] AttributeIDs(StoreData data, dcServerError reply, dcTopObjects kind, IEnumerable<Guid> owners, string queryStringAttribute, Guid attributeCategoryID, dcQueryOptions query)
+        {
+            var found = new List<dcAttributeID>();
+            foreach (Guid id in owners)
             {
-                var found = new List<dcAttributeID>();
-                foreach (dcElementHeader header in elements)
+                var owner = (IdcBaseElement)Visible(FindByID(data, kind, id, Guid.Empty), null);
+                foreach (var a in ElementAttributes(data, owner))
                 {
-                    var element = (dcElement)Visible(FindByID(data, dcTopObjects.Element, header.ID, header.DatabaseID), null);
-                    foreach (var a in ElementAttributes(data, element))
-                    {
-                        if ((string.IsNullOrEmpty(queryStringAttribute) || Like(a.Item2, queryStringAttribute))
-                            && (attributeCategoryID == Guid.Empty || a.Item3.Contains(attributeCategoryID)))
-                            found.Add(new dcAttributeID { ElementID = header.ID, ID = a.Item1, IsFromTemplate = a.Item4, Type = (byte)dcTopObjects.Element });
-                    }
+                    if ((string.IsNullOrEmpty(queryStringAttribute) || Like(a.Item2, queryStringAttribute))
+                        && (attributeCategoryID == Guid.Empty || a.Item3.Contains(attributeCategoryID)))
+                        found.Add(new dcAttributeID { ElementID = id, ID = a.Item1, IsFromTemplate = a.Item4, Type = (byte)kind });
                 }
-                reply.TotalCount = found.Count;
-                return found.Skip(query?.StartIndex ?? 0).Take(query != null && query.NumRequested > 0 ? query.NumRequested : int.MaxValue).ToArray();
-            });
+            }
+            reply.TotalCount = found.Count;
+            return found.Skip(query?.StartIndex ?? 0).Take(query != null && query.NumRequested > 0 ? query.NumRequested : int.MaxValue).ToArray();
         }
 
         public dcElementHeader[] FindElementsByAttributeValue(out dcServerError err, int clientVersion, dcObjectIdentity rootObject, bool recurseHierarchy, DateTime queryDate, string nameQuery, dcAttributeValueQuery[] queries, dcQueryOptions queryOptions, bool searchDefaultValues)

@@ -88,7 +88,7 @@ namespace AFServerStandIn
                 EventTime = c.Time,
                 ObjectId = c.ObjectID.ToString(),
                 ObjectName = c.Name,
-                ObjectType = c.Kind.ToString(),
+                ObjectType = KindName(c.Kind),
                 OperationType = operation,
                 atTable = properties.ToArray(),
             };
@@ -112,7 +112,7 @@ namespace AFServerStandIn
                     EventTime = c.Time,
                     SeqVal = SequenceValue(c.ID),
                     OperationType = Operation(c.Action),
-                    ChildType = c.Kind.ToString(),
+                    ChildType = KindName(c.Kind),
                     MyAFDatabase = DatabaseName(data, c),
                     ParentPath = ParentPath(data, c),
                     ChildName = c.Name,
@@ -120,6 +120,13 @@ namespace AFServerStandIn
                     ChangedByName = c.User,
                 }).ToArray(),
             };
+        }
+
+        /// <summary>The name of a kind as first declared (later names of the same value are aliases).</summary>
+        private static string KindName(dcTopObjects kind)
+        {
+            return typeof(dcTopObjects).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .FirstOrDefault(f => (dcTopObjects)f.GetValue(null) == kind)?.Name ?? kind.ToString();
         }
 
         /// <summary>A time the client sends in its local time (or as UTC) as UTC.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the asset server: the connection handshake, the system object, the databases, check-in,
+// Stand-in for the asset server: the connection handshake, the system object, the databases and libraries, check-in,
 // undo check-out and the check-out lists.
 using System;
 using System.Collections.Generic;
@@ -167,6 +167,15 @@ namespace AFServerStandIn
             returnTime = DateTime.UtcNow;
             return Run(out err, false, (data, reply) =>
                 Page<dcDatabaseHeader>(VisibleObjects(data, dcTopObjects.Database, Guid.Empty, null), query, reply, null));
+        }
+
+        /// <summary>The system's libraries: the store's objects of that kind (no caller here saves one).</summary>
+        public dcLibrary[] GetLibraryList(out bool bFullUpdate, out DateTime returnTime, out dcServerError err, int clientVersion, dcObjectIdentity parent, DateTime sinceTime, dcQueryOptions query)
+        {
+            bFullUpdate = true;
+            returnTime = DateTime.UtcNow;
+            return Run(out err, false, (data, reply) =>
+                VisibleObjects(data, dcTopObjects.Library, Guid.Empty, null).Select(l => Present<dcLibrary>(l.Key, l.Value, null)).ToArray());
         }
 
         public dcDatabaseHeader[] FindDatabase(out dcServerError err, int clientVersion, string queryString, int fields, dcQueryOptions query)
