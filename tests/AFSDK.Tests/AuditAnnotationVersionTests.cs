@@ -9,6 +9,10 @@ using OSIsoft.AF.Diagnostics;
 using OSIsoft.AF.Time;
 using Xunit;
 
+// The test classes of this assembly point the process's known-server list (XDG_CONFIG_HOME) at folders of
+// their own, so they run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace AFSDK.Tests
 {
     /// <summary>
@@ -80,7 +84,7 @@ namespace AFSDK.Tests
             Assert.Equal(2, own.Rows.Count);
             Assert.Equal(2, RowsOf(own, "P1").Length);
 
-            // An annotation added on the element's page and given its text, read again after a restart.
+            // An annotation added on the element's page and given its text, read back through a new connection.
             Assert.Empty(p1.GetAnnotations());
             var annotation = new AFAnnotation(p1);
             annotation.Save();
