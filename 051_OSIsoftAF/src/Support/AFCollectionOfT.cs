@@ -1557,7 +1557,7 @@ namespace OSIsoft.AF
         public void Sort(IComparer<T> comparer)
         {
             LoadIfNeeded();
-            Sort(0, _storage.Count, comparer);
+            Sort(0, PrimaryPage.Count, comparer);
         }
 
         public void Sort(int index, int count, IComparer<T> comparer)
