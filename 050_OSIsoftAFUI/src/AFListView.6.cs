@@ -82,6 +82,12 @@ namespace OSIsoft.AF.UI
 
                     case AFIdentity.AFCategoriesDefault:
                     case AFIdentity.Categories:
+                    case AFIdentity.CategoriesAnalysis:
+                    case AFIdentity.CategoriesAttribute:
+                    case AFIdentity.CategoriesElement:
+                    case AFIdentity.CategoriesReferenceType:
+                    case AFIdentity.CategoriesNotificationRule:
+                    case AFIdentity.CategoriesTable:
                         AddAFCategories(afobject as AFCategories);
                         break;
 
