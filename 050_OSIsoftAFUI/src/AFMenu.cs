@@ -1492,6 +1492,8 @@ namespace OSIsoft.AF.UI
                             break;
                         case AFIdentity.AFCategoryDirectory:
                         case AFIdentity.CategoriesAnalysis:
+                        case AFIdentity.CategoriesAttribute:
+                        case AFIdentity.CategoriesElement:
                         case AFIdentity.AFCategoryAnalysisTemplateDirectory:
                         case AFIdentity.AFCategoryModelDirectory:
                         case AFIdentity.AFCategoryModelTemplateDirectory:
