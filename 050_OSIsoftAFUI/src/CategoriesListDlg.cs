@@ -2100,7 +2100,7 @@ namespace OSIsoft.AF.UI
       /// </summary>
       private IAFList GetCategories(bool checkMarked, AFCategories afDatabaseCategories)
       {
-         AFNamedCollectionList<AFCategory> ancl = new AFNamedCollectionList<AFCategory>(AFHelper.GetCategoryCollectionIdentity(CategoryIdentity));
+         AFNamedCollectionList<AFCategory> ancl = new AFNamedCollectionList<AFCategory>(afDatabaseCategories.ItemIdentity);
          foreach (ListViewItem item in listCategories.Items)
          {
             if (item != null && item.Checked == checkMarked)
