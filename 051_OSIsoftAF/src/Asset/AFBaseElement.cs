@@ -237,8 +237,9 @@ namespace OSIsoft.AF.Asset
 					_attributes.GetChanges(changes, header);
 
 					// The sub-collections add to list-backed buffers; each Has* flag converts its
-					// list into the array the data object carries.
-					if (sub.HasCategoriesElement)
+					// list into the array the data object carries. Loaded categories are sent even
+					// when none are left, so removing the last one is saved.
+					if (sub.HasCategoriesElement || _categories.IsLoaded)
 					{
 						sub.CategoriesElement = sub.CategoriesElementList.ToArray();
 					}
