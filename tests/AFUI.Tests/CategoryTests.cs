@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Linq;
+using OSIsoft.AF;
+using OSIsoft.AF.Asset;
+using Xunit;
+
+namespace AFUI.Tests
+{
+    /// <summary>
+    /// The categories of an element on the asset server stand-in, as the explorer's element page changes them.
+    /// </summary>
+    public sealed class CategoryTests : IDisposable
+    {
+        private readonly string _host = "afui-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "afui-tests");
+
+        public void Dispose()
+        {
+            new PISystems().Remove(_host);
+            string store = Path.Combine(_data, _host);
+            if (Directory.Exists(store))
+                Directory.Delete(store, true);
+        }
+
+        [Fact]
+        public void RemovingTheLastCategoryOfAnElement_IsCheckedIn()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFCategory pumps = db.ElementCategories.Add("Pumps");
+            AFElement p1 = db.Elements.Add("P1");
+            p1.Categories.Add(pumps);
+            db.CheckIn();
+
+            p1.Categories.Remove(pumps);
+            p1.CheckIn();
+            p1.Refresh();
+
+            Assert.Empty(p1.Categories.Select(c => c.Name));
+        }
+    }
+}
