@@ -514,6 +514,8 @@ namespace OSIsoft.AF.Service
 
     internal enum dcAuditTrailOperation : byte
     {
+        Delete = 1,
+        Insert = 2,
         UpdateBefore = 3,
         Update = 4,
     }
