@@ -76,8 +76,8 @@ namespace AFSDK.Tests
             DataRow[] entries = RowsOf(trail.GetFirst(range, 100), "P1");
             Assert.Equal(new[] { "Insert", "Update" }, entries.Select(r => (string)r["Action"]));
             Assert.All(entries, r => Assert.Equal(Environment.UserName, ((string)r["User"]).Split('\\').Last()));
-            DataRow description = trail.GetDetails(entries[1]).Rows.Cast<DataRow>().Single(r => (string)r["PropertyName"] == "Description");
-            Assert.Equal("feed pump", description["NewValue"]);
+            DataRow description = trail.GetDetails(entries[1]).Rows.Cast<DataRow>().Single(r => (string)r["Property Name"] == "Description");
+            Assert.Equal("feed pump", description["New Value"]);
 
             // The element's Audit Trail Events: its own entries.
             DataTable own = new AFAuditTrail(system).GetFirst(p1, true, range, 100);
