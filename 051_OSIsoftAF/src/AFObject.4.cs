@@ -283,8 +283,9 @@ namespace OSIsoft.AF
 			if ((parentCollection != null) && ((piSystem == null) || (piSystem == parentCollection.PISystem)))
 			{
 				// The object's database differs from the collection's, so a wrapper keeps both.
-				// Using the collection alone would report the wrong database.
-				if ((database != null) && (database != parentCollection.MyDatabase))
+				// Using the collection alone would report the wrong database. The instances are
+				// compared: == counts the same database at another query date as equal.
+				if ((database != null) && !ReferenceEquals(database, parentCollection.MyDatabase))
 				{
 					this.ObjectContext = new AFDatabaseObjectContext(database, parentCollection);
 				}
