@@ -336,17 +336,20 @@ namespace AFExplorer
             RefreshNavigators();
         }
 
-        /// <summary>Shows the database again in every navigator (after a check-in, undo or refresh).</summary>
+        /// <summary>Shows the database again in every navigator (after a check-in, undo or refresh); the shown
+        /// navigator keeps the place it showed.</summary>
         private void RefreshNavigators()
         {
-            Database = mDatabase;
             ToolStripButton checkedButton = browserSpine.CheckedButton;
             AFNavigatorPlugIn navigator = (checkedButton != null) ? checkedButton.Tag as AFNavigatorPlugIn : null;
+            AFHistoryItem state = (navigator != null) ? navigator.AFCurrentState : null;
+            Database = mDatabase;
             if (navigator != null)
             {
                 // Selected again: its menus are reverted first, else they merge a second time.
                 navigator.OnDeselected(this, EventArgs.Empty);
                 navigator.OnSelected(this, EventArgs.Empty);
+                navigator.AFCurrentState = state;
             }
         }
 
