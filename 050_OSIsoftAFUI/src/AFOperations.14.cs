@@ -591,7 +591,6 @@ namespace OSIsoft.AF.UI
                         newEventSearch.SetSearchResults(eventFrames, true);
                     }
                     newEventSearch.AFEventFrameCriteria = newCriteria;
-                    newEventSearch.PersistCriteria();
 
                     newSearchBase = newEventSearch;
                     if (updateBaseSearches && null != searches)
@@ -599,6 +598,7 @@ namespace OSIsoft.AF.UI
                         searches.Add(newSearchBase);
                         searches.PersistSearches(); // Explicity persist the search list to the registry when that type of search items are created.
                     }
+                    newEventSearch.PersistCriteria();
                 }
             }
             else if (identity == AFIdentity.Transfer)
@@ -643,7 +643,6 @@ namespace OSIsoft.AF.UI
                         newTransferSearch.SetSearchResults(transfers, true);
                     }
                     newTransferSearch.AFTransferCriteria = newCriteria;
-                    newTransferSearch.PersistCriteria();
 
                     newSearchBase = newTransferSearch;
                     if (updateBaseSearches && null != searches)
@@ -651,6 +650,7 @@ namespace OSIsoft.AF.UI
                         searches.Add(newSearchBase);
                         searches.PersistSearches(); // Explicity persist the search list to the registry when that type of search items are created.
                     }
+                    newTransferSearch.PersistCriteria();
                 }
             }
             else if (identity == AFIdentity.Element)
@@ -691,7 +691,6 @@ namespace OSIsoft.AF.UI
                         newElementSearch.SetSearchResults(elements, true);
                     }
                     newElementSearch.AFElementCriteria = newCriteria;
-                    newElementSearch.PersistCriteria();
 
                     newSearchBase = newElementSearch;
                     if (updateBaseSearches && null != searches)
@@ -699,6 +698,7 @@ namespace OSIsoft.AF.UI
                         searches.Add(newSearchBase);
                         searches.PersistSearches(); // Explicity persist the search list to the registry when that type of search items are created.
                     }
+                    newElementSearch.PersistCriteria();
                 }
             }
             else if ((identity == AFIdentity.PIPoint) || (identity == AFIdentity.PIPointArray))
@@ -736,7 +736,6 @@ namespace OSIsoft.AF.UI
 
                     PIPointSearch newPIPointSearch = new PIPointSearch(database, true) { Name = searchName, PIPoints = piPoints, PIPointCriteria = newCriteria };
 
-                    newPIPointSearch.PersistCriteria();
 
                     newSearchBase = newPIPointSearch;
                     if (updateBaseSearches && null != searches)
@@ -744,6 +743,7 @@ namespace OSIsoft.AF.UI
                         searches.Add(newSearchBase);
                         searches.PersistSearches(); // Explicity persist the search list to the registry when that type of search items are created.
                     }
+                    newPIPointSearch.PersistCriteria();
                 }
             }
 
@@ -952,7 +952,6 @@ namespace OSIsoft.AF.UI
                         newSearch.DoSearch(true); // Synchronous, returns true if changes else false
                     }
 
-                    newSearch.PersistCriteria();
 
                     newSearchBase = newSearch;
                     if (updateBaseSearches && null != baseSearches)
@@ -960,6 +959,7 @@ namespace OSIsoft.AF.UI
                         baseSearches.Add(newSearchBase);
                         baseSearches.PersistSearches(); // Explicity persist the search list to the registry when that type of search items are created.
                     }
+                    newSearch.PersistCriteria();
                 }
             }
             return newSearchBase;
