@@ -80,6 +80,11 @@ namespace AFServerStandIn
                     return AnyText((Get<string>(header, "CategoriesString") ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries), op, token.Values, false);
                 case AFSearchFilter.Target:
                     return CompareText(Get<Guid>(header, "TargetID").ToString("B"), op, token.Values, guid: true);
+                case AFSearchFilter.Element when o.Value is dcEventFrame frame && token.Tokens == null:
+                    // An event frame's elements (by ID): its primary referenced element and the elements it references.
+                    var referenced = (frame.ReferencedElements ?? new dcElementReference[0]).Select(r => r.ID)
+                        .Concat(new[] { frame.Header.PrimaryReferencedElement }).Where(id => id != Guid.Empty);
+                    return AnyText(referenced.Select(id => id.ToString("B")), op, token.Values, true);
                 case AFSearchFilter.Type:
                     return CompareNumber(Get<byte>(header, "TypeOfElement"), op, token.Values);
                 case AFSearchFilter.Start:
