@@ -315,7 +315,7 @@ namespace OSIsoft.AF.UI
 					   (_collectionMemberIdentity == AFIdentity.Element && e.Identity == AFIdentity.EventFrame))
 					{
 						// added
-						if (e.Action == AFChangeAction.Added)
+						if (e.Action == AFChangeAction.SubObjectAdd)
 						{
 							// A grouped collection's parent decides the grouping, so an addition
 							// refreshes the parent to regroup. Search parents are left alone.
@@ -428,7 +428,7 @@ namespace OSIsoft.AF.UI
 						}
 
 						// changed, checkedin
-						else if (e.Action == AFChangeAction.Change || e.Action == AFChangeAction.CheckedIn || e.Action == AFChangeAction.CheckOut)
+						else if (e.Action == AFChangeAction.Change || e.Action == AFChangeAction.SubObjectChange || e.Action == AFChangeAction.CheckOut)
 						{
 							// PI-48907: Update and refresh the selected node but also update the node that was renamed, if different
 							Object selectedObject = null;
