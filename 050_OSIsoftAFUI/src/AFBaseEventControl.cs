@@ -1360,7 +1360,7 @@ namespace OSIsoft.AF.UI
 			}
 			
 			// Determine whether events are affecting this control directly.
-			if (e.Action == AFChangeAction.Add || e.Action == AFChangeAction.Remove)
+			if (e.Action == AFChangeAction.SubObjectAdd || e.Action == AFChangeAction.SubObjectRemove)
 			{
 				if (AFHelper.BelongsInCollection(AFListIdentity, e.Identity) == true)
 				{
@@ -1383,7 +1383,7 @@ namespace OSIsoft.AF.UI
 					if (objChanges != null)
 					{
 						AFChangeAction action = objChanges.ChangedEventArgs.Action;
-						if (action == AFChangeAction.Add || action == AFChangeAction.Remove)
+						if (action == AFChangeAction.SubObjectAdd || action == AFChangeAction.SubObjectRemove)
 						{
 							// special case when the add/delete is on AFList level
 							if (AFHelper.BelongsInCollection(AFListIdentity, objChanges.ChangedEventArgs.Identity) == true)
@@ -1479,7 +1479,7 @@ namespace OSIsoft.AF.UI
 		{
 			return ((sender is AFBaseElement) &&
 				(e.IsSubObjectEvent == false) &&
-				(e.Action == AFChangeAction.Update) &&
+				(e.Action == AFChangeAction.Change) &&
 				(AFListIdentity == AFIdentity.Elements ||
 				AFListIdentity == AFIdentity.EventFrames ||
 				AFListIdentity == AFIdentity.Transfers ||
@@ -1490,7 +1490,7 @@ namespace OSIsoft.AF.UI
 		{
 			return ((sender is AFElementTemplate) &&
 				(e.IsSubObjectEvent == false) &&
-				(e.Action == AFChangeAction.Update) &&
+				(e.Action == AFChangeAction.Change) &&
 				(AFListIdentity == AFIdentity.Elements ||
 				AFListIdentity == AFIdentity.EventFrames ||
 				AFListIdentity == AFIdentity.Transfers ||
@@ -1623,7 +1623,7 @@ namespace OSIsoft.AF.UI
 						(object.Equals(sender, AFListOwningObject) &&
 						e.Action == AFChangeAction.CheckIn) ||
 						(e.Action == AFChangeAction.Move || e.Action == AFChangeAction.Delete ||
-						 (e.Identity == AFIdentity.System && e.Action == AFChangeAction.Remove)))
+						 (e.Identity == AFIdentity.System && e.Action == AFChangeAction.SubObjectRemove)))
 					{
 						// In the case of Delete we remove the event handler since the object is deleted.
 						if (e.Action == AFChangeAction.Delete)
@@ -1782,7 +1782,7 @@ namespace OSIsoft.AF.UI
 				// Any time an add or remove event to a annotation or
 				// extended property is called, we should update the information in
 				// the control.
-				if (e.Action == AFChangeAction.Add || e.Action == AFChangeAction.Remove)
+				if (e.Action == AFChangeAction.SubObjectAdd || e.Action == AFChangeAction.SubObjectRemove)
 				{
 					if (e.Identity == AFIdentity.Annotation)
 					{

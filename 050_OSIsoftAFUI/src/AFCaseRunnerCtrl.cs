@@ -602,7 +602,7 @@ namespace OSIsoft.AF.UI {
             {
                 // Updates are reacted to only when the case is not dirty, so its own unsaved edits
                 // do not cause a refresh. Renames always cause one.
-                if ((e.Action == AFChangeAction.Update && !AFCase.IsDirty) ||
+                if ((e.Action == AFChangeAction.Change && !AFCase.IsDirty) ||
                     e.Action == AFChangeAction.UpdateName)
                     UpdateTheFields = true;
             }

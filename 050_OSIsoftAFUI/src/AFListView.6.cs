@@ -833,7 +833,7 @@ namespace OSIsoft.AF.UI
                 if (uomDb != null)
                 {
                     // To cover UOM Class addition, UOM Class units change
-                    if (ret == false && e.Action == AFChangeAction.Update)
+                    if (ret == false && e.Action == AFChangeAction.DirtyCleared)
                     {
                         bool bIsAFCollectionUOMClasses = ((this.AFCollection is UOMClasses) ? true : false);
                         if ((!uomDb.IsDirty) && (bIsAFCollectionUOMs | bIsAFCollectionUOMClasses))
@@ -842,7 +842,7 @@ namespace OSIsoft.AF.UI
                     if (ret == false)
                     {
                         //To cover cases 2 & 3
-                        if (e.Action == AFChangeAction.Rename && e.Identity == AFIdentity.UOMClass
+                        if (e.Action == AFChangeAction.SubObjectChange && e.Identity == AFIdentity.UOMClass
                             && (bIsAFCollectionUOMs == true))
                             ret = true;
                     }

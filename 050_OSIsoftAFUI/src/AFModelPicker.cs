@@ -178,7 +178,7 @@ namespace OSIsoft.AF.UI
 		{
 			base.object_Changed(sender, e);
 
-			if (sender is AFDatabase && e.Action == AFChangeAction.Add && e.Identity == AFIdentity.ModelIdentity)
+			if (sender is AFDatabase && e.Action == AFChangeAction.SubObjectAdd && e.Identity == AFIdentity.ModelIdentity)
 			{
 				AddNewModel(e);
 			}

@@ -309,7 +309,7 @@ namespace OSIsoft.AF.UI
 
 				// On a Cancel change action the page is reloaded from the same object, context,
 				// path and filter, so it drops values that were undone elsewhere.
-				if ((e.Action == AFChangeAction.Cancel) && (CurrentPage != null))
+				if ((e.Action == AFChangeAction.Refresh) && (CurrentPage != null))
 				{
 					// Popup transactions may be using a special property page
 					if (CurrentPage is AFViewControl)

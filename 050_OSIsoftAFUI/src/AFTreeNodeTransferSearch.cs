@@ -112,7 +112,7 @@ namespace OSIsoft.AF.UI
 			}
 
 			AFDatabase objsent = sender as AFDatabase;
-			if (objsent != null && e.Action == AFChangeAction.Add && this.AFTreeView != null)
+			if (objsent != null && e.Action == AFChangeAction.SubObjectAdd && this.AFTreeView != null)
 			{
 				this.AFTreeView.UpdateExistingNewTransferSearchTreeNode(TransferSearch.Database, true);
 				return true;

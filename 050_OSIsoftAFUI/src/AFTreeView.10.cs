@@ -511,7 +511,7 @@ namespace OSIsoft.AF.UI
 			{
 				// Only updates and renames can change the root's name, so only those rewrite
 				// afrootpath.
-				if (e.Action == AFChangeAction.Update || e.Action == AFChangeAction.Rename)
+				if (e.Action == AFChangeAction.Change || e.Action == AFChangeAction.Rename)
 				{
 					string name = AFHelper.GetName(sender);
 					// Nothing changes if the path already ends with "\name"; otherwise the last
@@ -571,7 +571,7 @@ namespace OSIsoft.AF.UI
 				if (e.IsSubObjectEvent)
 				{
 					// is it an add to a collection?
-					if (e.Action == AFChangeAction.Create && afroot is IList)
+					if (e.Action == AFChangeAction.SubObjectAdd && afroot is IList)
 					{
 						IList ilist = afroot as IList;
 						// After a create, every list member without a top-level node gets one, so

@@ -973,7 +973,7 @@ namespace OSIsoft.AF.UI
                     }
 
                     Guid guid = AFHelper.GetID(mAFObject);
-                    if (AFTreeView.AllowNewEventFrameUpdate && (e.Identity == AFIdentity.EventFrame) && (e.Action == AFChangeAction.Add))
+                    if (AFTreeView.AllowNewEventFrameUpdate && (e.Identity == AFIdentity.EventFrame) && (e.Action == AFChangeAction.SubObjectAdd))
                     {
                         //Find the new EF and add it to the event and event frame search pending lists
                         AFEventFrame ef = e.FindObject(sender) as AFEventFrame;
@@ -998,7 +998,7 @@ namespace OSIsoft.AF.UI
 
                     // Adding a template, composition, category or event frame beneath an element
                     // changes its child list, so a refresh is queued instead of a redraw.
-                    if ((e.Action == AFChangeAction.Add) && (this.AFObject is AFBaseElement))
+                    if ((e.Action == AFChangeAction.SubObjectAdd) && (this.AFObject is AFBaseElement))
                     {
                         if ((e.Identity == AFIdentity.ElementTemplate) || 
                             (e.Identity == AFIdentity.AFElementComposition) ||
@@ -1042,7 +1042,7 @@ namespace OSIsoft.AF.UI
 
                     if (e.Identity == AFIdentity.TransferSearch)
                     {
-                        if ((e.Action == AFChangeAction.Add) || (e.Action == AFChangeAction.Delete))
+                        if ((e.Action == AFChangeAction.SubObjectAdd) || (e.Action == AFChangeAction.Delete))
                         {
                             if (this.AFObject is AFTransferSearch)
                             {
@@ -1057,7 +1057,7 @@ namespace OSIsoft.AF.UI
                                     return;
 
                                 // Adds do not matter here; only deletions are handled
-                                if (e.Action == AFChangeAction.Add)
+                                if (e.Action == AFChangeAction.SubObjectAdd)
                                 {
                                     return;
                                 }
@@ -1120,7 +1120,7 @@ namespace OSIsoft.AF.UI
 
                     else if (e.Identity == AFIdentity.EventFrame)
                     {
-                        if ((e.Action == AFChangeAction.Add) || (e.Action == AFChangeAction.Delete))
+                        if ((e.Action == AFChangeAction.SubObjectAdd) || (e.Action == AFChangeAction.Delete))
                         {
                             if ((this.AFObject is AFEventFrameSearch) || (this.AFObject is AFEventFrame))
                             {

@@ -69,7 +69,7 @@ namespace OSIsoft.AF.UI
         {
             get
             {
-                return this.ChangedEventArgs != null && this.ChangedEventArgs.Action == AFChangeAction.AddSub;
+                return this.ChangedEventArgs != null && this.ChangedEventArgs.Action == AFChangeAction.SubObjectAdd;
             }
         }
 

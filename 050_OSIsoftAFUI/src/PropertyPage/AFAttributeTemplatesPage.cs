@@ -3329,7 +3329,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                     return;
                 }
 
-                if (e.Action == AFChangeAction.Update)
+                if (e.Action == AFChangeAction.Change)
                 {
                     CheckSecurity();
                 }

@@ -280,7 +280,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 				// name.
 				if (theCase != null && object.Equals(theCase, GetCase()))
 				{
-					if (e.Action == AFChangeAction.Update)
+					if (e.Action == AFChangeAction.Change)
 					{
 						// Reloading is skipped while the page is dirty, so the user's unsaved
 						// check changes are not overwritten.
@@ -289,13 +289,13 @@ namespace OSIsoft.AF.UI.PropertyPage
 							UpdateLayers(GetCase());
 						}
 					}
-					else if (e.Action == AFChangeAction.AddFilter || e.Action == AFChangeAction.RemovedFilter)
+					else if (e.Action == AFChangeAction.SubObjectAdd || e.Action == AFChangeAction.SubObjectRemove)
 					{
 						if (e.Identity == AFIdentity.Layers)
 						{
 							// AddFilter means the layer is now in the case, so it is checked.
 							// RemovedFilter unchecks it. e.ID is looked up in the case's model.
-							bool isChecked = e.Action == AFChangeAction.AddFilter;
+							bool isChecked = e.Action == AFChangeAction.SubObjectAdd;
 							AFLayer modelLayer = GetModelLayer(theCase, e.ID);
 							if (modelLayer != null)
 							{
@@ -307,18 +307,18 @@ namespace OSIsoft.AF.UI.PropertyPage
 					{
 						afListPage.SetParentName(AFHelper.GetName(theCase));
 					}
-					else if (e.Action == AFChangeAction.RefreshAll)
+					else if (e.Action == AFChangeAction.Refresh)
 					{
 						ReintializeAllInvoke();
 					}
 				}
 				else if (e.IsSubObjectEvent && e.Identity == AFIdentity.Layers && (sender as AFModel) != null)
 				{
-					if (e.Action == AFChangeAction.AddFilter)
+					if (e.Action == AFChangeAction.SubObjectAdd)
 					{
 						afListPage.AddObject(sender, e, true);
 					}
-					else if (e.Action == AFChangeAction.RemovedFilter)
+					else if (e.Action == AFChangeAction.SubObjectRemove)
 					{
 						afListPage.RemoveObject(e, null);
 					}

@@ -2590,9 +2590,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 				AFChangedEventArgs			args = afobject as AFChangedEventArgs;
 
 				// when a value is changed, update that enumeration value
-				if (args.Action == AFChangeAction.Update)
+				if (args.Action == AFChangeAction.SubObjectChange)
 					UpdateEnumValue(args.ID);
-				else if (args.Action == AFChangeAction.Add)
+				else if (args.Action == AFChangeAction.SubObjectAdd)
 				{
 					// The added value is looked up within this set. AddTheItem skips it when
 					// AddNewValue already created its row.
@@ -2602,12 +2602,12 @@ namespace OSIsoft.AF.UI.PropertyPage
 						AddTheItem(enumValue);
 				}
 					// when a value is removed, update that enumeration value
-				else if (args.Action == AFChangeAction.Remove)
+				else if (args.Action == AFChangeAction.SubObjectRemove)
 					RemoveTheItem(args.ID);
 					// when refreshed update all the values
 				else if (args.Action == AFChangeAction.Refresh)
 					RefreshItems(args.ID);
-				else if (args.Action == AFChangeAction.Reload)
+				else if (args.Action == AFChangeAction.SubObjectRefresh)
 					RefreshItems(args.ID);
 			}
 		}

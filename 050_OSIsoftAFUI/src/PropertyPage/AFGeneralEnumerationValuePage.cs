@@ -665,7 +665,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                 base.object_Changed(sender, e);
 
                 // A name, description or security change could have happened from any source.
-                if(e.Action == AFChangeAction.Name
+                if(e.Action == AFChangeAction.Change
                     || e.Action == AFChangeAction.Description
                     || e.Action == AFChangeAction.Security)
                 {

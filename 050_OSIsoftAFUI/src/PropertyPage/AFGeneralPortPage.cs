@@ -1010,7 +1010,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 				base.object_Changed(sender, e);
 				// Only renames and attribute additions or removals rebuild the page; other changes
 				// stop at the base handler.
-				if (e.Action == AFChangeAction.Renamed || e.Action == AFChangeAction.AddAttribute || e.Action == AFChangeAction.RemoveAttribute)
+				if (e.Action == AFChangeAction.Renamed || e.Action == AFChangeAction.SubObjectAdd || e.Action == AFChangeAction.SubObjectRemove)
 				{
 					ReintializeAllInvoke();
 				}

@@ -760,9 +760,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 				{
 					// These actions reload the whole page. Other actions get only the base
 					// handling.
-					case AFChangeAction.RemovedChild:
+					case AFChangeAction.SubObjectRemove:
 					case AFChangeAction.Delete:
-					case AFChangeAction.ModifiedChildRefresh:
+					case AFChangeAction.SubObjectRefresh:
 						// Request the most current version of this object.
 						ReintializeAllInvoke();
 						break;

@@ -1602,7 +1602,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 
                 // If add, delete or check in events occur
                 // we need to do a full recompute.
-                if (e.Action == AFChangeAction.Add ||
+                if (e.Action == AFChangeAction.SubObjectAdd ||
                     e.Action == AFChangeAction.Delete ||
 					e.Action == AFChangeAction.CheckIn)
                 {
