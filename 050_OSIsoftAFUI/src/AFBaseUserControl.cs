@@ -441,6 +441,12 @@ namespace OSIsoft.AF.UI
                 mPostProcessWhenVisible = false;
                 SetPostProcessEvent();
             }
+            // A control loaded before it was shown and given its object while hidden loads it now.
+            if (Visible && UpdateOnLoad && Created)
+            {
+                UpdateOnLoad = false;
+                LoadUpdate();
+            }
         }
 
         protected override void OnLoad(EventArgs e)
@@ -453,7 +459,11 @@ namespace OSIsoft.AF.UI
             if (AdjustControlsForLocalization)
                 AdjustTheControlsForLocalization();
             if (UpdateOnLoad)
+            {
+                // Done here; an object given later while hidden sets it again (loaded when shown).
+                UpdateOnLoad = false;
                 LoadUpdate();
+            }
             if (mPostProcessPending)
             {
                 mPostProcessPending = false;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
+using OSIsoft.AF.UI;
 using OSIsoft.AF.UI.PropertyPage;
 using Xunit;
 
@@ -48,6 +49,34 @@ namespace AFUI.Tests
 
                 ComboBox list = (ComboBox)page.Controls.Find("cmbDefaultAttribute", true).Single();
                 Assert.Equal(new[] { "<None>", "Flow", "State" }, list.Items.Cast<object>().Select(list.GetItemText).ToArray());
+            }
+        }
+
+        [Fact]
+        public void ViewShowingNewElement_ThenAnother_GeneralPageShowsTheOther()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Works");
+            AFElement p1 = db.Elements.Add("P1");
+            db.CheckIn();
+
+            using (var form = new Form())
+            {
+                // The explorer's element designer: the database is shown, a new element, then P1 picked in the tree.
+                var view = new AFViewControl { Dock = DockStyle.Fill };
+                form.Controls.Add(view);
+                form.Show();
+                view.AFSetObject(db);
+                Application.DoEvents();
+                view.AFSetObject(db.Elements.Add("Element"));
+                Application.DoEvents();
+                view.AFSetObject(p1);
+                Application.DoEvents();
+
+                Assert.Equal("P1", form.Controls.Find("valueName", true).Single(c => c.Parent is AFGeneralElementPage).Text);
             }
         }
     }
