@@ -292,7 +292,7 @@ namespace AFServerStandIn
         }
 
         /// <summary>Drops the pending changes of an object checked out to the caller (with force, also of another
-        /// user's check-out).</summary>
+        /// user's check-out), or of all such objects of a database; an object never checked in is removed.</summary>
         public dcServerError UndoCheckOut(int clientVersion, dcObjectIdentity undoCheckOutObject, bool forceUndoCheckOut)
         {
             return Run(true, (data, reply) =>
@@ -301,6 +301,19 @@ namespace AFServerStandIn
                 StoredObject o = Find(data, kind, undoCheckOutObject.ID, undoCheckOutObject.Name, undoCheckOutObject.DatabaseID, null);
                 if (o == null)
                     throw Fail(dcErrorNumber.ObjectDoesNotExistOnUndoCheckout, kind, undoCheckOutObject.ID, undoCheckOutObject.Name);
+                // A database stands for its objects checked out to the caller (with force, to anyone).
+                if (o.Kind == dcTopObjects.Database)
+                {
+                    foreach (StoredObject inside in data.Objects.Where(x => x.DatabaseID == o.ID && x != o && x.IsCheckedOut
+                        && (forceUndoCheckOut || string.Equals(x.CheckOutUser, UserName, StringComparison.OrdinalIgnoreCase))).ToList())
+                    {
+                        if (inside.Committed == null)
+                            data.Remove(inside);
+                        else
+                            ReleaseCheckOut(inside);
+                    }
+                    return;
+                }
                 if (!o.IsCheckedOut)
                     return;
                 if (!forceUndoCheckOut && !string.Equals(o.CheckOutUser, UserName, StringComparison.OrdinalIgnoreCase))
