@@ -24,6 +24,22 @@ namespace OSIsoft.AF.UI
                 if (nodes != null)
                     nodes.Add(this);
             }
+            if (afobject != null)
+                afobject.Updated += BaseSearches_Updated;
+        }
+
+        /// <summary>A search saved into (or taken out of) the folder: the folder's nodes are loaded again.</summary>
+        private void BaseSearches_Updated(object sender, AFBaseSearches.UpdatedEventArgs e)
+        {
+            if (AFTreeView != null)
+                AFTreeView.AddRefreshNode(this);
+        }
+
+        protected override void InternalClear()
+        {
+            if (BaseSearches != null)
+                BaseSearches.Updated -= BaseSearches_Updated;
+            base.InternalClear();
         }
 
         internal AFBaseSearches BaseSearches

@@ -70,11 +70,11 @@ namespace OSIsoft.AF.UI
 
                     return this.FindNodeEventFrameSearch(afObj, node);
                 }
-                else if (node.Identity == AFIdentity.Notification)
+                else if (node.Identity == AFIdentity.EventFrameSearch)
                 {
-                    // This is a reference comparison against the node's object, so a different
-                    // instance of the same search does not match.
-                    if (node.AFObject == afObj)
+                    // Searches are compared by name: after a refresh the node holds another
+                    // instance of the same search.
+                    if (afObj != null && ((AFEventFrameSearch)node.AFObject).Name == afObj.Name)
                         return node;
                 }
                 else if (node.Identity == AFIdentity.System)
