@@ -5,7 +5,11 @@
 //   mono AnalysisServiceStandIn.exe /System:<PI System> [/Address:127.0.0.1:5463]
 // Clients find it through the setting ANALYSIS_SERVICE_STANDIN=<address>.
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Dispatcher;
 using OSIsoft.AF;
 using OSIsoft.AN.Service;
 using OSIsoft.AN.WCF;
@@ -55,7 +59,32 @@ namespace AnalysisServiceStandIn
                 MaxConcurrentInstances = 116 * Environment.ProcessorCount,
             });
             host.Open();
+            // Mono's net.tcp listener (TcpChannelListener.AcceptTcpClient) looks up each client it accepts among the channels
+            // it accepted before, by their remote end points. A channel that its client has just closed stays in that list a
+            // moment with its socket disposed: the look-up throws ObjectDisposedException and the new client is dropped unread,
+            // so its call hangs until its open timeout (or fails with "Connection reset by peer" once the socket is collected).
+            // 051's client opens a session per call right after closing the last one, which hits that moment often: the
+            // stand-in keeps the list empty (the listener keeps it only for that look-up and to close channels whose client
+            // is gone, which the dispatcher closes as well). Other runtimes have no such field.
+            foreach (ChannelDispatcher dispatcher in host.ChannelDispatchers)
+            {
+                object listener = dispatcher.Listener;
+                FieldInfo inner;
+                while ((inner = listener.GetType().GetField("inner_listener", BindingFlags.NonPublic | BindingFlags.Instance)) != null)
+                {
+                    listener = inner.GetValue(listener);
+                }
+                listener.GetType().GetField("accepted_channels", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(listener, new NoAcceptedChannels());
+            }
             return new AnalysisServiceHost(host, service);
+        }
+
+        /// <summary>The list of accepted channels of Mono's net.tcp listener, kept empty (see Start).</summary>
+        private sealed class NoAcceptedChannels : SynchronizedCollection<IDuplexSessionChannel>
+        {
+            protected override void InsertItem(int index, IDuplexSessionChannel item)
+            {
+            }
         }
 
         public void Dispose()
