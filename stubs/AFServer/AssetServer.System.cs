@@ -301,27 +301,21 @@ namespace AFServerStandIn
                 StoredObject o = Find(data, kind, undoCheckOutObject.ID, undoCheckOutObject.Name, undoCheckOutObject.DatabaseID, null);
                 if (o == null)
                     throw Fail(dcErrorNumber.ObjectDoesNotExistOnUndoCheckout, kind, undoCheckOutObject.ID, undoCheckOutObject.Name);
-                // A database stands for its objects checked out to the caller (with force, to anyone).
-                if (o.Kind == dcTopObjects.Database)
+                // A database stands for itself and its objects checked out to the caller (with force, to anyone).
+                List<StoredObject> undone = o.Kind != dcTopObjects.Database ? new List<StoredObject> { o }
+                    : data.Objects.Where(x => (x == o || x.DatabaseID == o.ID) && x.IsCheckedOut
+                        && (forceUndoCheckOut || string.Equals(x.CheckOutUser, UserName, StringComparison.OrdinalIgnoreCase))).ToList();
+                foreach (StoredObject x in undone)
                 {
-                    foreach (StoredObject inside in data.Objects.Where(x => x.DatabaseID == o.ID && x != o && x.IsCheckedOut
-                        && (forceUndoCheckOut || string.Equals(x.CheckOutUser, UserName, StringComparison.OrdinalIgnoreCase))).ToList())
-                    {
-                        if (inside.Committed == null)
-                            data.Remove(inside);
-                        else
-                            ReleaseCheckOut(inside);
-                    }
-                    return;
+                    if (!x.IsCheckedOut)
+                        continue;
+                    if (!forceUndoCheckOut && !string.Equals(x.CheckOutUser, UserName, StringComparison.OrdinalIgnoreCase))
+                        throw Locked(x);
+                    if (x.Committed == null)
+                        data.Remove(x);
+                    else
+                        ReleaseCheckOut(x);
                 }
-                if (!o.IsCheckedOut)
-                    return;
-                if (!forceUndoCheckOut && !string.Equals(o.CheckOutUser, UserName, StringComparison.OrdinalIgnoreCase))
-                    throw Locked(o);
-                if (o.Committed == null)
-                    data.Remove(o);
-                else
-                    ReleaseCheckOut(o);
             });
         }
 
