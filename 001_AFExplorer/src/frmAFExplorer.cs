@@ -454,7 +454,13 @@ namespace AFExplorer
             {
                 options.BrowserSpine = browserSpine;
                 options.NavigationButtons = browserSpine.ToolStripItems;
-                options.ShowDialog(this);
+                if (options.ShowDialog(this) != DialogResult.OK)
+                    return;
+                // The spine keeps the chosen states, which the dialog reads back the next time it opens.
+                Dictionary<ToolStripItem, MovableItemState> itemState = new Dictionary<ToolStripItem, MovableItemState>();
+                foreach (ToolStripItem item in browserSpine.ToolStripItems)
+                    itemState[item] = options.GetItemState(item);
+                browserSpine.UpdateItems(itemState, true);
             }
         }
 
