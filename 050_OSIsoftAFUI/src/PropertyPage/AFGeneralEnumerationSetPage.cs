@@ -1548,14 +1548,13 @@ namespace OSIsoft.AF.UI.PropertyPage
 			if ((Initializing) || (AddingNewValue))
 				return;
 
-			// bail if the row index is not valid
-			if (!ValidRowIndex(e.RowIndex))
+			// bail if the row index is not valid; the new row counts once text is typed into
+			// it, as a grid may append the next placeholder only after this first commit
+			if ((!ValidRowIndex(e.RowIndex)) && (Empty(e.FormattedValue as string)))
 				return;
 			
-			// This handler runs only for live edits. Once the user types into the new row, the
-			// grid appends a fresh placeholder, so the edited row falls inside ActualRowCount
-			// while its Tag is still empty. UpdateTag must run before the validators so they have
-			// a backing value to write to.
+			// This handler runs only for live edits. A row typed into has no Tag yet, so
+			// UpdateTag must run before the validators so they have a backing value to write to.
 			DataGridViewCell cell = dataGridEnumeratedValues.Rows[e.RowIndex].Cells[e.ColumnIndex];
 
 			// bail if the cell is not in edit mode, then the value was already changed
@@ -1572,11 +1571,11 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 				// Validate the cell changed
 				if (e.ColumnIndex == 0)
-					ValidateValueCell(e.RowIndex, e.FormattedValue, true);
+					ValidateValueCell(cell.OwningRow, e.FormattedValue, true);
 				else if (e.ColumnIndex == 1)
-					ValidateNameCell(e.RowIndex, e.FormattedValue, true);
+					ValidateNameCell(cell.OwningRow, e.FormattedValue, true);
 				else if (e.ColumnIndex == 2)
-					ValidateDescriptionCell(e.RowIndex, e.FormattedValue);
+					ValidateDescriptionCell(cell.OwningRow, e.FormattedValue);
 			}
 			catch (Exception)
 			{
