@@ -1148,13 +1148,15 @@ namespace OSIsoft.AF.UI.PropertyPage
 				// based on if we are hexadecimal or not try decimal or hexadecimal first
 				if (chkHexadecimal.Checked)
 				{
-					if (!int.TryParse(strCellValue, System.Globalization.NumberStyles.HexNumber, CultureInfo.CurrentCulture, out value))
-						int.TryParse(strCellValue, System.Globalization.NumberStyles.Integer, CultureInfo.CurrentCulture, out value);
+					if ((!int.TryParse(strCellValue, System.Globalization.NumberStyles.HexNumber, CultureInfo.CurrentCulture, out value)) &&
+						(!int.TryParse(strCellValue, System.Globalization.NumberStyles.Integer, CultureInfo.CurrentCulture, out value)))
+						strInvalidText.AppendFormat(Properties.Resources.ERR_InvalidInt, int.MinValue, int.MaxValue);
 				}
 				else
 				{
-					if (!int.TryParse(strCellValue, System.Globalization.NumberStyles.Integer, CultureInfo.CurrentCulture, out value))
-						int.TryParse(strCellValue, System.Globalization.NumberStyles.HexNumber, CultureInfo.CurrentCulture, out value);
+					if ((!int.TryParse(strCellValue, System.Globalization.NumberStyles.Integer, CultureInfo.CurrentCulture, out value)) &&
+						(!int.TryParse(strCellValue, System.Globalization.NumberStyles.HexNumber, CultureInfo.CurrentCulture, out value)))
+						strInvalidText.AppendFormat(Properties.Resources.ERR_InvalidInt, int.MinValue, int.MaxValue);
 				}
 			}
 			catch (Exception excep)
