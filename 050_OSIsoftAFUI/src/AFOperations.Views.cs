@@ -289,7 +289,7 @@ namespace OSIsoft.AF.UI
             }
         }
 
-        /// <summary>Numbers the values of the enumeration set 0, 1, 2 ... in their order.</summary>
+        /// <summary>Renumbers the enumeration set, the value and those after it, or the chosen values in the Renumber Enumeration Values dialog.</summary>
         internal static void RenumberEnumerationValues(IWin32Window window, object afobject)
         {
             bool alreadyAsked = false;
@@ -301,17 +301,19 @@ namespace OSIsoft.AF.UI
             AFEnumerationSet set = afobject as AFEnumerationSet;
             if (set == null && afobject is AFEnumerationValue)
                 set = ((AFEnumerationValue)afobject).EnumerationSet;
-            if (set == null || set.Count == 0)
+            if (afobject == null || (set != null && set.Count == 0))
                 return;
             if (!alreadyAskedToChange)
             {
-                if (DrawingHelper.ShowQuestionMessage(window, Properties.Resources.MENU_RenumberEnumerationValues, set.Name, Properties.Resources.MSG_ConfirmEnumerationValueChange) != DialogResult.Yes)
+                if (DrawingHelper.ShowQuestionMessage(window, Properties.Resources.MENU_RenumberEnumerationValues, set != null ? set.Name : null, Properties.Resources.MSG_ConfirmEnumerationValueChange) != DialogResult.Yes)
                     return;
                 alreadyAskedToChange = true;
             }
-            int value = 0;
-            foreach (AFEnumerationValue enumerationValue in set)
-                enumerationValue.Value = value++;
+            using (RenumberEnumerationValuesDialog dlg = new RenumberEnumerationValuesDialog())
+            {
+                dlg.AFObject = afobject;
+                dlg.ShowDialog(window);
+            }
         }
 
         /// <summary>Makes the element the primary referenced element of the event frame.</summary>
