@@ -493,8 +493,10 @@ namespace OSIsoft.AF.UI
 					pages.Add(new PageInfo(typeof(AFGeneralEventFrameTemplatePage), AFIdentity.ElementTemplate));
 				else
 					pages.Add(new PageInfo(typeof(AFGeneralElementTemplatePage), AFIdentity.ElementTemplate));
-				pages.Add(new PageInfo(typeof(AFAttributeTemplatesPage), AFIdentity.AttributeTemplate));
+				pages.Add(new PageInfo(typeof(AFGridPage), AFIdentity.AttributeTemplates));
 			}
+			else if (afobject is AFAttributeTemplate)
+				pages.Add(new PageInfo(typeof(AFAttributeTemplatesPage), AFIdentity.AttributeTemplate));
 			else if (afobject is AFEnumerationSet)
 				pages.Add(new PageInfo(typeof(AFGeneralEnumerationSetPage), AFIdentity.EnumerationSet));
 			else if (afobject is AFEnumerationValue)
@@ -564,9 +566,11 @@ namespace OSIsoft.AF.UI
 				page.ReadOnly = ReadOnly;
 				page.HelpFile = string.IsNullOrEmpty(page.HelpFile) ? HelpFile : page.HelpFile;
 				object pageObject = (afobject is AFData) ? (object)((AFData)afobject).Attribute : afobject;
-				// An element's attributes tab is a grid page of its attribute list.
+				// An element's attributes tab is a grid page of its attribute list, an element template's of its attribute templates.
 				if (page is AFGridPage && pageObject is AFBaseElement)
 					((AFGridPage)page).SetAFCollection(((AFBaseElement)pageObject).Attributes, afcontext, afpath, (filter != null) ? null : affilter);
+				else if (page is AFGridPage && pageObject is AFElementTemplate)
+					((AFGridPage)page).SetAFCollection(((AFElementTemplate)pageObject).AttributeTemplates, afcontext, afpath, (filter != null) ? null : affilter);
 				else
 					page.AFSetObject(pageObject, afcontext, afpath, (filter != null) ? null : affilter);
 				page.Parent.Text = string.IsNullOrEmpty(page.Title) ? AFHelper.GetIdentityString(page.UIPageIdentity) : page.Title;
