@@ -146,6 +146,7 @@ namespace AFServerStandIn
             {
                 foreach (StoredObject o in data.Objects.Where(x => x.DatabaseID == Guid.Empty && OwnedBy(x, machineName)).ToList())
                     Commit(data, o);
+                reply.ModifyDate = DateTime.UtcNow;
             });
         }
 
@@ -256,6 +257,7 @@ namespace AFServerStandIn
                     throw Fail(dcErrorNumber.DatabaseDoesNotExist, dcTopObjects.Database, checkInDatabase.ID, checkInDatabase.Name);
                 foreach (StoredObject o in data.Objects.Where(x => x.DatabaseID == db.ID && OwnedBy(x, machineName)).ToList())
                     Commit(data, o);
+                reply.ModifyDate = DateTime.UtcNow;
             });
         }
 
