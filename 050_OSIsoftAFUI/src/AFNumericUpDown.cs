@@ -228,6 +228,9 @@ using OSIsoft.AF;
 				}
 
 				base.UpdateEditText();
+				// The base marks the text as its own until the text box reports a change; an unchanged
+				// text reports none under Mono, so the user's next typing would not be taken as an edit.
+				ChangingText = false;
 			}
 			finally
 			{
