@@ -700,7 +700,7 @@ namespace OSIsoft.AF
 			return AutoCheckOut(null, clientOnly, setDirty);
 		}
 
-		internal AFCollectionMode AutoCheckOut(AFObject subObject = null, bool clientOnly = false, bool setDirty = false, bool raiseEvents = true, bool checkIsLocked = true)
+		internal AFCollectionMode AutoCheckOut(AFObject subObject = null, bool clientOnly = false, bool setDirty = true, bool raiseEvents = true, bool checkIsLocked = true)
 		{
 			if (checkIsLocked)
 				CheckIsLocked();
