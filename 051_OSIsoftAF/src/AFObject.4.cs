@@ -695,7 +695,7 @@ namespace OSIsoft.AF
 		/// The form the notification classes call: checks this object out (client side only when
 		/// <paramref name="clientOnly"/> is set).
 		/// </summary>
-		internal AFCollectionMode AutoCheckOut(bool clientOnly, bool setDirty = false)
+		internal AFCollectionMode AutoCheckOut(bool clientOnly, bool setDirty = true)
 		{
 			return AutoCheckOut(null, clientOnly, setDirty);
 		}
