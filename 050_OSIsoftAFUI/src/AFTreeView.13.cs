@@ -501,11 +501,12 @@ namespace OSIsoft.AF.UI
                             return treeNode;
                         }
                     }
-                    else if (afNode.Identity == AFIdentity.TrashCanCollection)
+                    else if (afNode.Identity == AFIdentity.TrashCanCollection || afNode.Identity == AFIdentity.TemplatesCollection)
                     {
                         // Load the node in case it hasn't been expanded
                         AFTreeNode treeNode = null;
-                        // Deleted templates can appear under the trash can, so that node is loaded
+                        // Deleted templates can appear under the trash can, and the library's
+                        // templates nodes under the Templates placeholder, so that node is loaded
                         // and searched too.
                         afNode.Load();
                         if (null != (treeNode = FindNodeElementTemplates(afObj, afNode, affilter)))
