@@ -80,6 +80,7 @@ namespace OSIsoft.AF.UI
         public object EditedObject
         {
             get { return SelectedIndex >= 0 ? AFSelection : (object)Text; }
+            set { AFSelection = value; }
         }
 
         /// <summary>The text the user chose or typed.</summary>
@@ -87,6 +88,41 @@ namespace OSIsoft.AF.UI
         public string EditedObjectString
         {
             get { return Text; }
+            set { Text = value; }
+        }
+
+        /// <summary>The grid cell the box edits as a grid's cell editor (a derived box that is an <see cref="IGridControl"/>).</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public AFGridViewCell Cell { get; set; }
+
+        /// <summary>Whether the box is shown (a grid places only a shown editor over its cell).</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool Active
+        {
+            get { return Visible; }
+        }
+
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool PreventEditingSet { get; set; }
+
+        public void CancelTheEditing()
+        {
+            CancelTheEdit();
+        }
+
+        /// <summary>Locks the box against the user's changes (as <see cref="ReadOnly"/>, but it keeps its tab stop).</summary>
+        public void PreventChanges(bool bPrevent)
+        {
+            mReadOnly = bPrevent;
+        }
+
+        public void RefreshControl()
+        {
+        }
+
+        public void SelectAllText()
+        {
+            SelectAll();
         }
 
         /// <summary>Whether the user changed the value since it was set.</summary>

@@ -16,9 +16,9 @@ namespace OSIsoft.AF.UI
     /// <summary>
     /// Chooses a value type (AFType): basic types, arrays, the enumeration sets of a database and
     /// object types, as a cascading menu. Initialize it with the database whose enumeration sets
-    /// are offered.
+    /// are offered. A grid places it over a value type cell as the cell's editor.
     /// </summary>
-    public class AFTypesDropDown : AFMenuDropDown
+    public class AFTypesDropDown : AFMenuDropDown, IGridControl
     {
         public AFTypesDropDown() : base()
         {
