@@ -332,7 +332,9 @@ namespace OSIsoft.AF.UI
                     CurrentlyCheckingOut = true;
                     try
                     {
-                        checkedOut = AFHelper.CheckOut(transactable);
+                        // CheckOut tells whether the object was refreshed; a failed check out throws.
+                        AFHelper.CheckOut(transactable);
+                        checkedOut = AFHelper.IsCheckedOut(transactable);
                     }
                     finally
                     {
