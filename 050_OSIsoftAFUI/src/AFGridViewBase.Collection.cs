@@ -658,6 +658,14 @@ namespace OSIsoft.AF.UI
             }
         }
 
+        /// <summary>Draws the table definition given by <see cref="SetDefineTablePage"/> (put off while the grid was hidden).</summary>
+        protected override void LoadUpdate()
+        {
+            base.LoadUpdate();
+            if (AFTable != null)
+                RedrawDefineTable(true);
+        }
+
         #endregion
 
         #region column visibility
