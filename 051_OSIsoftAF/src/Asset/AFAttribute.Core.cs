@@ -896,13 +896,13 @@ namespace OSIsoft.AF.Asset
 
         /// <summary>
         /// The attribute's own value in the unit wanted, stamped with the default timestamp when it
-        /// has none.
+        /// has none. Without a value of its own it reads its template's default, else its type's.
         /// </summary>
         internal AFValue GetInternalAFValue(UOM desiredUOM = null)
         {
             AFValue stored = AttributeStorage.GetValue(this);
             AFValue value = stored == null
-                ? new AFValue(this, AFValue.DefaultValue(Type), DefaultTimestamp, DefaultUOM, AFValueStatus.Good)
+                ? new AFValue(this, IsValueDefinedByTemplate ? Template.GetValue(null) : AFValue.DefaultValue(Type), DefaultTimestamp, DefaultUOM, AFValueStatus.Good)
                 : new AFValue(stored);
             if (stored != null && stored.Timestamp.IsEmpty)
                 value.Timestamp = DefaultTimestamp;
