@@ -525,6 +525,8 @@ namespace OSIsoft.AF.UI
 				pages.Add(new PageInfo(typeof(AFGeneralLibraryPage), AFIdentity.Library));
 			else if (afobject is AFPort)
 				pages.Add(new PageInfo(typeof(AFGeneralPortPage), AFIdentity.Port));
+			else if (afobject is AFCategory)
+				pages.Add(new PageInfo(typeof(AFGeneralCategoryPage), ((AFCategory)afobject).Identity));
 			return pages;
 		}
 
