@@ -1087,6 +1087,13 @@ namespace OSIsoft.AF.UI
                     {
                         return;
                     }
+                    // The link's own mouse-up still follows its Click, and the command's sheet and
+                    // the list's reload dispose the link, so the command runs once the click is done.
+                    if (e != null)
+                    {
+                        this.BeginInvoke(new EventHandler(link_Click), theLink, null);
+                        return;
+                    }
                     try
                     {
                         try
