@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.EventFrame;
@@ -47,6 +48,48 @@ namespace AFUI.Tests
             AFElementTemplate template = AFOperations.NewElementTemplate(null, db.ElementTemplates, null, (object)typeof(AFEventFrame), false);
 
             Assert.Equal(string.Empty, template.CategoriesString);
+        }
+
+        [Fact]
+        public void CancelOnTheNewTemplatesSheet_LeavesNoTemplate_AndShowsNoError()
+        {
+            AFDatabase db = Plant();
+            Form sheet = null;
+            string error = null;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray())
+                {
+                    if (sheet == null)
+                    {
+                        // The new template's sheet: its Cancel button, as the user presses it.
+                        sheet = form;
+                        form.Controls.Find("btnCancel", true).OfType<Button>().Single().PerformClick();
+                    }
+                    else if (form != sheet)
+                    {
+                        error = string.Join(" ", form.Controls.Cast<Control>().Select(c => c.Text));
+                        form.Close();
+                    }
+                }
+            };
+            timer.Start();
+            AFElementTemplate template;
+            try
+            {
+                template = AFOperations.NewElementTemplate(null, db.ElementTemplates, null, (object)typeof(AFEventFrame), true);
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+
+            Assert.NotNull(sheet);
+            Assert.Null(error);
+            Assert.Null(template);
+            db.Refresh();
+            Assert.Empty(db.ElementTemplates);
         }
     }
 }

@@ -1288,8 +1288,8 @@ namespace OSIsoft.AF.Asset {
 		}
 		internal override void UpdateChangedItem(OSIsoft.AF.Support.AFProcessChangesList.ProcessMode mode, System.DateTime modifyDate) {
 			// Taken before the base call clears the dirty state. Only edits to an existing
-			// template trigger a refresh of its elements.
-			bool wasDirty = (this.IsDirty && !this.IsNew);
+			// template trigger a refresh of its elements; a deleted one can no longer be read.
+			bool wasDirty = (this.IsDirty && !this.IsNew && !this.IsDeleted);
 			base.UpdateChangedItem(mode, modifyDate);
 			if (this.PISystem != null && wasDirty)
 				this.PISystem.Manager.RefreshElements(this);
