@@ -787,6 +787,12 @@ namespace OSIsoft.AF.UI
 							newlyAddeRow = this.AddRowToGroup((AFResult)foundObject);
 							MyInvalidate();
 						}
+						else if (foundObject is AFCategory)
+						{
+							this.mbUpdateScrollbars = true;
+							newlyAddeRow = this.AddRow((AFCategory)foundObject);
+							MyInvalidate();
+						}
 						// Else punt..
 						#endregion
 

@@ -188,8 +188,8 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>
-        /// Shows the categories, a row (name, description) each. A change of a category shows once the
-        /// collection is set again (<see cref="RefreshTheCollection(object)"/>).
+        /// Shows the categories, a row (name, description) each; a new category adds its row. A change of a
+        /// category shows once the collection is set again (<see cref="RefreshTheCollection(object)"/>).
         /// </summary>
         private AFGridViewRow DisplayAFCategories(AFCategories categories)
         {
@@ -203,14 +203,20 @@ namespace OSIsoft.AF.UI
             SetColumnWidths();
             foreach (AFCategory category in categories)
             {
-                if (!AFValid(category))
-                    continue;
-                row = new AFGridViewRow(this);
-                IntializeRow(row, category);
-                AddRow(row);
-                SetTextCell(row, 0, category.Name, true);
-                SetTextCell(row, 1, category.Description, true);
+                if (AFValid(category))
+                    row = AddRow(category);
             }
+            return row;
+        }
+
+        /// <summary>Adds the row (name, description) of a category.</summary>
+        protected AFGridViewRow AddRow(AFCategory category)
+        {
+            AFGridViewRow row = new AFGridViewRow(this);
+            IntializeRow(row, category);
+            AddRow(row);
+            SetTextCell(row, 0, category.Name, true);
+            SetTextCell(row, 1, category.Description, true);
             return row;
         }
 

@@ -176,11 +176,6 @@ namespace OSIsoft.AF
             DateTime lastModified;
             dcCategory[] list;
 
-            // An object's categories (a reference collection) come with the object's data; the
-            // server's list would be all categories of the database.
-            if (this.IsRefCollection)
-                return base.LoadObjects(page, fullReload);
-
             using (AFSerialProxy proxy = this.GetProxy())
             {
                 // Only changes after LastRemoteUpdateTime are requested, sorted by name and not

@@ -35,7 +35,7 @@ namespace AFUI.Tests
         }
 
         [Fact]
-        public void NewCategoryLink_CreatesTheCategory_AndTheClickEnds()
+        public void NewCategoryLink_CreatesTheCategory_ListsIt_AndTheClickEnds()
         {
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
@@ -65,7 +65,15 @@ namespace AFUI.Tests
                 Pump(() => db.ElementCategories.Count > 0);
 
                 Assert.Equal(1, db.ElementCategories.Count);
+                // ... and the list shows its row.
+                Pump(() => Grid(page).RowCount > 0);
+                Assert.Equal(1, Grid(page).RowCount);
             }
+        }
+
+        private static AFGridViewBase Grid(Control parent)
+        {
+            return parent as AFGridViewBase ?? parent.Controls.Cast<Control>().Select(Grid).FirstOrDefault(g => g != null);
         }
 
         private static LinkLabel FindLink(Control parent)
