@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using OSIsoft.AF.Service;
 
 namespace AFServerStandIn
@@ -54,10 +55,24 @@ namespace AFServerStandIn
             return Save(out err, dcTopObjects.Category, changed, deleteCategories, machineName, true);
         }
 
-        /// <summary>The categories of one type (dcCategoryType) in a database.</summary>
+        /// <summary>The categories of one type (dcCategoryType) in a database, or those an object (the parent) refers to.</summary>
         public dcCategory[] GetCategoryList(out bool bFullUpdate, out DateTime returnTime, out dcServerError err, int clientVersion, DateTime sinceTime, byte type, dcObjectIdentity parent, dcQueryOptions query)
         {
-            return ListOf<dcCategory>(out bFullUpdate, out returnTime, out err, dcTopObjects.Category, parent, query, c => ((dcCategory)c).TypeOfCategory == type);
+            if (parent == null || (dcTopObjects)parent.Type == dcTopObjects.Database)
+                return ListOf<dcCategory>(out bFullUpdate, out returnTime, out err, dcTopObjects.Category, parent, query, c => ((dcCategory)c).TypeOfCategory == type);
+            bFullUpdate = true;
+            returnTime = DateTime.UtcNow;
+            return Run(out err, false, (data, reply) =>
+            {
+                StoredObject owner = Find(data, parent, null);
+                object view = owner == null ? null : Visible(owner, null);
+                var ids = new HashSet<Guid>(view == null ? new Guid[0] : view.GetType()
+                    .GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(p => p.PropertyType == typeof(dcCategoryReference[]) && p.GetIndexParameters().Length == 0)
+                    .SelectMany(p => (dcCategoryReference[])p.GetValue(view) ?? new dcCategoryReference[0]).Select(r => r.ID));
+                return Page<dcCategory>(VisibleObjects(data, dcTopObjects.Category, DatabaseOf(parent), null)
+                    .Where(o => ids.Contains(o.Key.ID) && ((dcCategory)o.Value).TypeOfCategory == type), query, reply, null);
+            });
         }
 
         #endregion
