@@ -1188,6 +1188,12 @@ namespace OSIsoft.AF.UI
 								break;
 
 							case AFIdentity.Category:
+							case AFIdentity.CategoryAnalysis:
+							case AFIdentity.CategoryAttribute:
+							case AFIdentity.CategoryElement:
+							case AFIdentity.CategoryNotificationRule:
+							case AFIdentity.CategoryReferenceType:
+							case AFIdentity.CategoryTable:
 							case AFIdentity.EnumerationSet:
 							case AFIdentity.AnalysisTemplateNotificationContact:
 							case AFIdentity.NotificationContactTemplate:

@@ -188,8 +188,8 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>
-        /// Shows the categories, a row (name, description) each; a new category adds its row. A change of a
-        /// category shows once the collection is set again (<see cref="RefreshTheCollection(object)"/>).
+        /// Shows the categories, a row (name, description) each; a new category adds its row, a changed one
+        /// shows its new name and description (<see cref="UpdateGroupRows(object, ArrayList)"/>).
         /// </summary>
         private AFGridViewRow DisplayAFCategories(AFCategories categories)
         {

@@ -573,8 +573,8 @@ namespace OSIsoft.AF.UI
             return tags;
         }
 
-        /// <summary>Shows the new name of the object of group rows (a renamed category, template...); its other rows are
-        /// redrawn (updating them again comes back here).</summary>
+        /// <summary>Shows the new name of the object of group rows (a renamed category, template...), and a category's
+        /// name and description in its own row; its other rows are redrawn (updating them again comes back here).</summary>
         protected void UpdateGroupRows(object inObj, ArrayList rowIndexes)
         {
             if (inObj == null)
@@ -595,6 +595,11 @@ namespace OSIsoft.AF.UI
                 {
                     if (!string.IsNullOrEmpty(name))
                         row.Value = name;
+                }
+                else if (inObj is AFCategory)
+                {
+                    SetTextCell(row, 0, name, true);
+                    SetTextCell(row, 1, ((AFCategory)inObj).Description, true);
                 }
                 InvalidateRow(index);
             }
