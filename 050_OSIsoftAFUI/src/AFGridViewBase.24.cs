@@ -512,11 +512,12 @@ namespace OSIsoft.AF.UI
 							{
 								if (!AFHelper.IsCategory(e.Identity))
 								{
-									// Only Set, Remove and Undo on identities that use delayed
-									// values are batched. Other sub-object actions add no delayed
-									// update.
+									// Only Set, Remove, Undo and value changes on identities that
+									// use delayed values are batched. Other sub-object actions add
+									// no delayed update.
 									if (DelayedValueIdentity(e.Identity) &&
 										((e.Action == AFChangeAction.Set) ||
+										(e.Action == AFChangeAction.SubObjectValueChange) ||
 										(e.Action == AFChangeAction.Remove) ||
 										(e.Action == AFChangeAction.Undo)))
 									{

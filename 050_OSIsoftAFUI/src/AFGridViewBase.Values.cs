@@ -196,7 +196,8 @@ namespace OSIsoft.AF.UI
                 AFResult result = row.Tag as AFResult;
                 if (result != null)
                     attribute = result.Attribute;
-                if (attribute != null && ids.Contains(attribute.ID))
+                // A value from a data reference (a formula) may be computed from the changed ones.
+                if (attribute != null && (ids.Contains(attribute.ID) || attribute.DataReference != null))
                 {
                     RemoveAttributeValue(attribute.ID);
                     UpdateTheRow(i);

@@ -69,5 +69,39 @@ namespace AFUI.Tests
                 Assert.Equal(2, grid.RowCount);
             }
         }
+
+        [Fact]
+        public void ChangedValue_ShowsInItsRow()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFElementTemplate boiler = db.ElementTemplates.Add("Boiler");
+            boiler.AttributeTemplates.Add("Temperature").SetValue(310.5, null);
+            AFElement b1 = db.Elements.Add("B1", boiler);
+            db.CheckIn();
+
+            using (var form = new Form())
+            {
+                var page = new AFGridPage { Dock = DockStyle.Fill };
+                form.Controls.Add(page);
+                form.Show();
+                page.SetAFCollection(b1.Attributes, b1, null, null);
+                AFGridViewBase grid = Find<AFGridViewBase>(page);
+                Func<string[]> shown = () => grid.GetRow(0).Cells.Cast<AFGridViewCell>().Select(c => Convert.ToString(c.Value)).ToArray();
+                Stopwatch watch = Stopwatch.StartNew();
+                while (!shown().Contains("310.5") && watch.Elapsed.TotalSeconds < 10)
+                    Application.DoEvents();
+                Assert.Contains("310.5", shown());
+
+                b1.Attributes["Temperature"].SetValue(280.0, null);
+                watch.Restart();
+                while (!shown().Contains("280") && watch.Elapsed.TotalSeconds < 10)
+                    Application.DoEvents();
+                Assert.Contains("280", shown());
+            }
+        }
     }
 }
