@@ -5593,6 +5593,9 @@ namespace OSIsoft.AF.UI
                 // Submenu parents only open their drop-down. Only leaf items run a command.
                 if ((item.DropDownItems == null) || (item.DropDownItems.Count == 0))
                 {
+                    // Mono raises ItemClicked before the item's Click closes the menu; a command's
+                    // modal dialog then takes the mouse, the Click never comes and the menu stays.
+                    Close(ToolStripDropDownCloseReason.ItemClicked);
                     PerformClick(item);
                 }
             }

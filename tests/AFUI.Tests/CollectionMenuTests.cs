@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Drawing;
+using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.UI;
 using Xunit;
@@ -48,6 +50,35 @@ namespace AFUI.Tests
                     menu.AFObject = c.Item1;
                     Assert.True(menu.IsMenuCommandEnabled(c.Item2), c.Item1.GetType().Name + " offers no " + c.Item2);
                 }
+            }
+        }
+
+        private sealed class ClickableMenu : AFMenu
+        {
+            public void Click(ToolStripItem item) { OnItemClicked(new ToolStripItemClickedEventArgs(item)); }
+        }
+
+        [Fact]
+        public void ItemClicked_ClosesTheMenuBeforeTheCommandRuns()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFCategory rotating = db.ElementCategories.Add("Rotating");
+            db.CheckIn();
+
+            using (var menu = new ClickableMenu())
+            {
+                bool openDuringCommand = true;
+                menu.MenuItemClicked += (s, e) => { openDuringCommand = menu.Visible; e.Handled = true; };
+                menu.AFObject = rotating;
+                menu.Show(new Point(10, 10));
+                Assert.True(menu.Visible);
+                // A Properties sheet is modal: the menu must be gone before it opens.
+                menu.Click(menu.FindMenuItem(AFMenu.MenuCommand.Properties));
+                Assert.False(openDuringCommand);
             }
         }
     }
