@@ -701,6 +701,13 @@ namespace OSIsoft.AF.UI
                 // even when the grid does not take focus.
                 base.OnMouseDown(e);
 
+                // The base class takes no focus on a press, and once a dialog has closed the form's
+                // focus is gone, so a press on the grid takes it here.
+                if (!ContainsFocus)
+                {
+                    SetFocusHere();
+                }
+
                 if (!ContainsFocus)
                 {
                     return;
