@@ -103,5 +103,37 @@ namespace AFUI.Tests
                 Assert.Contains("280", shown());
             }
         }
+
+        [Fact]
+        public void PressAfterADialogClosed_FocusesTheGrid()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFElement pump = system.Databases.Add("Plant").Elements.Add("P1");
+            pump.Attributes.Add("State");
+
+            using (var form = new Form())
+            {
+                var page = new AFGridPage { Dock = DockStyle.Fill };
+                form.Controls.Add(page);
+                form.Show();
+                page.SetAFCollection(pump.Attributes, pump, null, null);
+                AFGridViewBase grid = Find<AFGridViewBase>(page);
+                using (var dialog = new Form())
+                {
+                    var box = new TextBox();
+                    dialog.Controls.Add(box);
+                    dialog.Show();
+                    box.Focus();
+                }
+                Assert.False(grid.ContainsFocus);
+
+                typeof(AFGridViewBase).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0) });
+                Assert.True(grid.ContainsFocus);
+            }
+        }
     }
 }
