@@ -584,6 +584,10 @@ namespace OSIsoft.AF.UI.PropertyPage
                     chkCanBeAcknowledged.Left = linkSecurity.Left;
                 }
 
+                // Security comes after Location and Reason, so the find links and the check boxes
+                // go back to the places PlaceLinks gives them by their widths.
+                PlaceLinks();
+
             }
             finally
             {
