@@ -953,6 +953,8 @@ namespace OSIsoft.AF.UI
 					finally
 					{
 						ResetToDefaultCursor();
+						// The rows were built anew, so an emptied list offers its links again.
+						CheckTheLinksButtons = true;
 					}
 				}
 			}
