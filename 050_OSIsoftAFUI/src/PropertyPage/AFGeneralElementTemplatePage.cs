@@ -337,6 +337,14 @@ namespace OSIsoft.AF.UI.PropertyPage
             GeneralWorkRequired = true;
         }
 
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            // The page is filled and laid out while hidden, when every link reads as not Visible,
+            // so the links are placed again once it is shown.
+            if (Visible) { PlaceLinks(); }
+        }
+
         #endregion
 
         #region private methods
