@@ -135,7 +135,7 @@ namespace OSIsoft.AF.UI
             mDelayedValuesUpdated = false;
         }
 
-        /// <summary>Applies the queued value changes: their values are read again and their rows shown again.</summary>
+        /// <summary>Applies the queued value changes: their values are read again and their rows and the properties pane show them again.</summary>
         protected void UpdateDelayedValues()
         {
             if (!mDelayedValuesUpdated)
@@ -149,6 +149,7 @@ namespace OSIsoft.AF.UI
             mDelayedValuesUpdated = false;
             UpdateDelayedValueRows(delayed);
             UpdateTheDelayedValues(delayed);
+            UpdateTheValueField();
             if (delayed.Count > 0)
                 MyInvalidate();
         }

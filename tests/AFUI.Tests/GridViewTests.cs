@@ -105,6 +105,46 @@ namespace AFUI.Tests
         }
 
         [Fact]
+        public void ChangedValue_ShowsInThePropertiesPane()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFElementTemplate boiler = db.ElementTemplates.Add("Boiler");
+            boiler.AttributeTemplates.Add("Temperature").SetValue(310.5, null);
+            AFElement b1 = db.Elements.Add("B1", boiler);
+            db.CheckIn();
+
+            using (var form = new Form { Width = 900, Height = 600 })
+            {
+                var page = new AFGridPage { Dock = DockStyle.Fill };
+                form.Controls.Add(page);
+                form.Show();
+                page.SetAFCollection(b1.Attributes, b1, null, null);
+                AFGridViewBase grid = Find<AFGridViewBase>(page);
+                Stopwatch watch = Stopwatch.StartNew();
+                while (grid.RowCount == 0 && watch.Elapsed.TotalSeconds < 10)
+                    Application.DoEvents();
+                typeof(AFGridViewBase).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, grid.ColumnStart(2) + 5, grid.RowStart(0) + 5, 0) });
+                AFAttributesPage pane = Find<AFAttributesPage>(page);
+                Func<string> shown = () => pane == null ? null : ((AFValueTypedCell)pane.Controls.Find("valueValue", true)[0]).Text;
+                watch.Restart();
+                while (((pane = Find<AFAttributesPage>(page)) == null || shown() != "310.5") && watch.Elapsed.TotalSeconds < 10)
+                    Application.DoEvents();
+                Assert.Equal("310.5", shown());
+
+                b1.Attributes["Temperature"].SetValue(280.0, null);
+                watch.Restart();
+                while (shown() != "280" && watch.Elapsed.TotalSeconds < 10)
+                    Application.DoEvents();
+                Assert.Equal("280", shown());
+            }
+        }
+
+        [Fact]
         public void PressAfterADialogClosed_FocusesTheGrid()
         {
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
