@@ -220,6 +220,10 @@ namespace OSIsoft.AF.UI
                     case AFIdentity.AFEnumerationSetsList:
                     case AFIdentity.CategoriesElement:
                     case AFIdentity.CategoriesAnalysis:
+                    case AFIdentity.CategoriesAttribute:
+                    case AFIdentity.CategoriesReferenceType:
+                    case AFIdentity.CategoriesNotificationRule:
+                    case AFIdentity.CategoriesTable:
                         {
                             return FindNodeCategories(afobject as AFCategories, startingNode);
                         }

@@ -139,8 +139,11 @@ namespace OSIsoft.AF.UI
                   return find;
                }
                else if (node.Identity == AFIdentity.EventFrameCategories ||
+                        node.Identity == AFIdentity.CategoriesAnalysis ||
                         node.Identity == AFIdentity.CategoriesAttribute ||
                         node.Identity == AFIdentity.CategoriesElement ||
+                        node.Identity == AFIdentity.CategoriesReferenceType ||
+                        node.Identity == AFIdentity.CategoriesTable ||
                         (node.Identity == AFIdentity.CategoriesNotificationRule && afObj.PISystem.Supports(PISystemFeatures.Notifications)) ||
                         node.Identity == AFIdentity.ElementTemplateCategories ||
                         node.Identity == AFIdentity.EnumerationSetCategories)

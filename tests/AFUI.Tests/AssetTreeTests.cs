@@ -94,5 +94,32 @@ namespace AFUI.Tests
                 Assert.Equal(pump.ID, (tree.SelectedNode as AFTreeNode)?.AFObject is OSIsoft.AF.Asset.AFElement e ? e.ID : Guid.Empty);
             }
         }
+
+        [Fact]
+        public void AFSelect_AttributeCategories_SelectsTheirNodeAgain()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            db.AttributeCategories.Add("Limits");
+            db.CheckIn();
+
+            using (var form = new Form())
+            {
+                var tree = new AFTreeView { Dock = DockStyle.Fill };
+                form.Controls.Add(tree);
+                form.Show();
+                tree.SetAFRoot(db, null, null);
+                Application.DoEvents();
+
+                // As the explorer puts a navigator back after a check-in or refresh.
+                tree.AFSelect(db.AttributeCategories, null, null, null);
+                Application.DoEvents();
+
+                Assert.Same(db.AttributeCategories, (tree.SelectedNode as AFTreeNode)?.AFObject);
+            }
+        }
     }
 }
