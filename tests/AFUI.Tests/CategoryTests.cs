@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
+using OSIsoft.AF.UI;
 using Xunit;
 
 namespace AFUI.Tests
@@ -41,6 +42,24 @@ namespace AFUI.Tests
             p1.Refresh();
 
             Assert.Empty(p1.Categories.Select(c => c.Name));
+        }
+
+        [Fact]
+        public void DeletingACategoryOfTheDatabase_IsCheckedIn()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            db.ElementCategories.Add("Rotating");
+            db.CheckIn();
+
+            // The list's Delete (Delete Object), then Check In.
+            Assert.True(AFOperations.Delete(null, db.ElementCategories["Rotating"], db, false));
+            db.CheckIn();
+
+            Assert.Empty(new PISystems(true)[_host].Databases["Plant"].ElementCategories);
         }
     }
 }
