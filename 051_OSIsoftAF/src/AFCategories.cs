@@ -389,10 +389,6 @@ namespace OSIsoft.AF
             if (!AFCollection.IsInLoadMode(mode))
             {
                 CheckIfDefinedByPortTemplate();
-                // A category the database owns is checked out before it is deleted, so the
-                // deletion goes to the server with the next check-in.
-                if (!IsRefCollection && !IsUserDefined && AFCollection.IsFullMode(mode))
-                    item.AutoCheckOut(null, false, !item.IsDirty, true, true);
             }
 
             return base.RemoveItem(page, item, mode);

@@ -53,5 +53,19 @@ namespace AFSDK.Tests
 
             Assert.Equal(1800.0, Connect().Databases["Works"].ElementTemplates["Motor"].AttributeTemplates["Speed"].GetValue(null));
         }
+
+        [Fact]
+        public void ElementTemplateRemovedFromTheDatabase_CheckedIn_IsGoneForANewConnection()
+        {
+            AFDatabase works = Connect().Databases.Add("Works");
+            works.ElementTemplates.Add("Motor");
+            works.CheckIn();
+
+            works = Connect().Databases["Works"];
+            works.ElementTemplates.Remove(works.ElementTemplates["Motor"]);
+            works.CheckIn();
+
+            Assert.Empty(Connect().Databases["Works"].ElementTemplates);
+        }
     }
 }

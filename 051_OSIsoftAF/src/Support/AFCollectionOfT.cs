@@ -1429,7 +1429,12 @@ namespace OSIsoft.AF
             if (owned && IsFullMode(mode))
             {
                 if (item.AFTransactable != null)
+                {
+                    // An item on the server is checked out first, so the next check-in sends its deletion.
+                    if (!inLoad && !IsNewItem(item))
+                        item.AutoCheckOut(null, false, !item.AFTransactable.IsDirty, true, true);
                     item.DeleteItem(ParentObject, (AFCollectionMode)mode, true, !inLoad);
+                }
                 else
                     item.IsDeleted = true;
             }
