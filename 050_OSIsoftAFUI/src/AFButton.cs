@@ -35,13 +35,16 @@ namespace OSIsoft.AF.UI
         public bool IsVisible
         {
             get { return mIsVisible; }
-            set
-            {
-                mIsVisible = value;
-                Visible = value;
-            }
+            set { Visible = value; }
         }
         private bool mIsVisible = true;
+
+        /// <summary>Records the button's own visibility (set in code or from its owner's resources).</summary>
+        protected override void SetVisibleCore(bool value)
+        {
+            mIsVisible = value;
+            base.SetVisibleCore(value);
+        }
 
         /// <summary>Whether the button offers a choice (a menu) rather than an action.</summary>
         public bool VisibleChoice { get; set; }
