@@ -783,7 +783,12 @@ namespace AFExplorer
         {
             base.OnSizeChanged(e);
             if (Growing == false)
-                OnPaint(new PaintEventArgs(CreateGraphics(), stripNavigator.ClientRectangle));
+            {
+                using (Graphics graphics = CreateGraphics())
+                {
+                    OnPaint(new PaintEventArgs(graphics, stripNavigator.ClientRectangle));
+                }
+            }
         }
 
         protected override void OnResize(EventArgs e)
@@ -1305,7 +1310,8 @@ namespace AFExplorer
                     try
                     {
                         AFNavigatorPlugIn navigator = btn.Tag as AFNavigatorPlugIn;
-                        navigator.OnDeselected(this.FindForm(), EventArgs.Empty);
+                        if (navigator != null)
+                            navigator.OnDeselected(this.FindForm(), EventArgs.Empty);
                     }
                     catch (Exception exp)
                     {
