@@ -37,6 +37,7 @@ namespace AFExplorer
         /// </summary>
         protected override void OnVisibleChanged(EventArgs e)
         {
+            base.OnVisibleChanged(e);
             if (this.Visible)
             {
                 foreach (ToolStripItem item in dropdownPalette.DropDownItems)
