@@ -60,9 +60,9 @@ namespace AFExplorer
                 if (piSystem != null)
                 {
                     database = piSystem.Databases["SampleTestDatabase"];                    
-                    // A database created here is not fetched back, so database stays null and
-                    // elements are only added on a later call.
-                    if (database == null) piSystem.Databases.Add("SampleTestDatabase");
+                    // A database created here is used at once, so elements are added on the
+                    // same call.
+                    if (database == null) database = piSystem.Databases.Add("SampleTestDatabase");
                     if (database != null)
                     {
                         OSIsoft.AF.Asset.AFElement element = null;
