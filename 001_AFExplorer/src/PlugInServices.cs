@@ -183,9 +183,8 @@ namespace AFExplorer
                     {
                         FileVersionInfo fileVersion = FileVersionInfo.GetVersionInfo(plugin.AssemblyPath);
 
-                        // Both parts must pass: the file's major version must be at most 1 and its
-                        // minor version at most 2.
-                        if (fileVersion.FileMajorPart <= 1 && fileVersion.FileMinorPart <= 2) // 1.x and 2.x (Wax) versions
+                        // The file's major version must be at most 2.
+                        if (fileVersion.FileMajorPart <= 2) // 1.x and 2.x (Wax) versions
                         {
                             if (boolVerbose)
                                 Trace.WriteLine("Removing plugin due to not having pisdk: " + plugin.PluginName);
