@@ -138,7 +138,7 @@ namespace OSIsoft.AF.UI.AFExplorer
         s_windowHandles = null;
         // EnumWindows fills s_windowHandles through WindowEnum. Because s_windowHandles is static,
         // two sends running at once would share it.
-        if (Win32Helper.EnumWindows(new EnumWindowsProc(WindowEnum), IntPtr.Zero) == 0)
+        if (Win32Helper.EnumWindows(new EnumWindowsProc(WindowEnum), IntPtr.Zero) != 0 && s_windowHandles != null)
         {
           // 3. Find the window with a matching Channel ID and send the data to them
           foreach (IntPtr window in s_windowHandles)
