@@ -647,9 +647,9 @@ namespace OSIsoft.AF.UI.AFExplorer
         }
 
         //otherwise, look for any attributes
-        if (mNavigatorParent != null && mNavigatorParent.ToolStripItems != null)
+        if (this.PaletteItems != null)
         {
-          foreach (ToolStripItem item in mNavigatorParent.ToolStripItems)
+          foreach (ToolStripItem item in this.PaletteItems)
           {
             if (item.Tag != null)
             {
