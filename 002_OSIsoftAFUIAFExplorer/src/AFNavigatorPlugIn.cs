@@ -1226,6 +1226,7 @@ namespace OSIsoft.AF.UI.AFExplorer
 					// do nothing
 					return;
 				}
+				viewControl.ViewerMenuActive -= new EventHandler<MenuEventEventArgs>(afViewControl_ViewerMenuActive);
 				viewControl.ViewerMenuActive += new EventHandler<MenuEventEventArgs>(afViewControl_ViewerMenuActive);
 				ViewerMenuActiveEventHandler += (EventHandler<MenuEventEventArgs>)value;
 			}
@@ -1240,8 +1241,11 @@ namespace OSIsoft.AF.UI.AFExplorer
 				}
 				// Delegates compare by target and method, so a new delegate here removes the one
 				// added earlier.
-				viewControl.ViewerMenuActive -= new EventHandler<MenuEventEventArgs>(afViewControl_ViewerMenuActive);
 				ViewerMenuActiveEventHandler -= (EventHandler<MenuEventEventArgs>)value;
+				if (ViewerMenuActiveEventHandler == null)
+				{
+					viewControl.ViewerMenuActive -= new EventHandler<MenuEventEventArgs>(afViewControl_ViewerMenuActive);
+				}
 			}
 		}
 
@@ -1299,6 +1303,7 @@ namespace OSIsoft.AF.UI.AFExplorer
 					// do nothing
 					return;
 				}
+				viewControl.ViewerLoaded -= new EventHandler<EventArgs>(afViewControl_ViewerLoaded);
 				viewControl.ViewerLoaded += new EventHandler<EventArgs>(afViewControl_ViewerLoaded);
 				ViewerLoadedEventHandler += (EventHandler<EventArgs>)value;
 			}
@@ -1311,8 +1316,11 @@ namespace OSIsoft.AF.UI.AFExplorer
 					// do nothing
 					return;
 				}
-				viewControl.ViewerLoaded -= new EventHandler<EventArgs>(afViewControl_ViewerLoaded);
 				ViewerLoadedEventHandler -= (EventHandler<EventArgs>)value;
+				if (ViewerLoadedEventHandler == null)
+				{
+					viewControl.ViewerLoaded -= new EventHandler<EventArgs>(afViewControl_ViewerLoaded);
+				}
 			}
 		}
 
@@ -1370,6 +1378,7 @@ namespace OSIsoft.AF.UI.AFExplorer
 					// do nothing
 					return;
 				}
+				afTV.BrowserMenuActive -= new EventHandler<MenuEventEventArgs>(afViewControl_BrowserMenuActive);
 				afTV.BrowserMenuActive += new EventHandler<MenuEventEventArgs>(afViewControl_BrowserMenuActive);
 				BrowserMenuActiveEventHandler += (EventHandler<MenuEventEventArgs>)value;
 			}
@@ -1382,8 +1391,11 @@ namespace OSIsoft.AF.UI.AFExplorer
 					// do nothing
 					return;
 				}
-				afTV.BrowserMenuActive -= new EventHandler<MenuEventEventArgs>(afViewControl_BrowserMenuActive);
 				BrowserMenuActiveEventHandler -= (EventHandler<MenuEventEventArgs>)value;
+				if (BrowserMenuActiveEventHandler == null)
+				{
+					afTV.BrowserMenuActive -= new EventHandler<MenuEventEventArgs>(afViewControl_BrowserMenuActive);
+				}
 			}
 		}
 
