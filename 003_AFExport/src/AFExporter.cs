@@ -628,7 +628,7 @@ namespace AFExport
                                 Console.Write(Resources.MSG_CONTINUE_ON_ERROR,
                                    Resources.LABEL_PROMPT_YES_SINGLE_CHARACTER,
                                    Resources.LABEL_PROMPT_NO_SINGLE_CHARACTER);
-                                response = Console.ReadLine();
+                                response = Console.ReadLine() ?? Resources.LABEL_PROMPT_NO_SINGLE_CHARACTER;
                                 if (response.StartsWith(Resources.LABEL_PROMPT_YES_SINGLE_CHARACTER, StringComparison.CurrentCultureIgnoreCase) ||
                                     response.StartsWith("1", StringComparison.CurrentCultureIgnoreCase)) // For European languages (e.g.French) that prefer 1/0 instead of Y/N
                                 {
