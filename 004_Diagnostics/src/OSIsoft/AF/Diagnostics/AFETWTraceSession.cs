@@ -163,6 +163,8 @@ namespace OSIsoft.AF.Diagnostics
                 {
                     if (_window != null)
                     {
+                        _logFile.Close();
+                        _logFile = null;
                         _window.Popup(Resources.MSG_LOGFILEMAX_ALREADYEXCEEDS, Resources.BTN_DISMISS, "", "");
                         _window.ShowStopped();
                     }
