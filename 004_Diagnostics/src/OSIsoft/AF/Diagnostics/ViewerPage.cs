@@ -57,6 +57,10 @@ namespace OSIsoft.AF.Diagnostics
                 {
                     _parsingThread.Abort();
                 }
+                // Runs before parsing, so the box is emptied even when the popup reports a
+                // failure, and before the first filter pass starts writing to _visibleText.
+                _visibleText.Clear();
+                TraceTextBox.Text = _visibleText.ToString();
                 // TraceParser reads the first two lines as header lines, so fewer than two lines
                 // throws here and is reported by the catch below.
                 _parser = new TraceParser(allLines.ToArray());
@@ -84,10 +88,6 @@ namespace OSIsoft.AF.Diagnostics
             {
                 _window.Popup("Failed to parse trace.", "Dismiss", "", "");
             }
-            // Runs whether or not parsing succeeded, so the box is emptied even when the popup
-            // reports a failure.
-            _visibleText.Clear();
-            TraceTextBox.Text = _visibleText.ToString();
             ParsingProgressBar.Visibility = System.Windows.Visibility.Hidden;
         }
 
@@ -118,7 +118,6 @@ namespace OSIsoft.AF.Diagnostics
             {
                 return;
             }
-            _visibleText.Clear();
             // Reset on every pass so that a regex that failed earlier is tried again once the
             // search text changes.
             _validRegex = true; // Check that this search string is valid
@@ -142,6 +141,7 @@ namespace OSIsoft.AF.Diagnostics
             {
                 _parsingThread.Abort();
             }
+            _visibleText.Clear();
             _parsingThread = new Thread(() =>
             {
                 // A background thread does not keep the process alive if the window closes
@@ -221,12 +221,8 @@ namespace OSIsoft.AF.Diagnostics
         {
             // Regex mode: if the pattern is invalid, the line is matched as escaped plain text
             // instead.
-            if (matchRegex)
+            if (matchRegex && _validRegex)
             {
-                if (!_validRegex)
-                {
-                    return false;
-                }
                 try
                 {
                     // Regex.IsMatch caches the patterns it compiles, so using the same pattern for
