@@ -579,6 +579,12 @@ namespace AFImport
                         {
                             Console.Write(Properties.Resources.MSG_CONTINUE_ON_ERROR, Properties.Resources.LABEL_PROMPT_YES_SINGLE_CHARACTER, Properties.Resources.LABEL_PROMPT_NO_SINGLE_CHARACTER);
                             response = Console.ReadLine();
+                            if (response == null)
+                            {
+                                // No answer can be read, so this behaves like No.
+                                mContinueOnError = ContinueOnErrorEnum.No;
+                                break;
+                            }
                             if (response.StartsWith(Properties.Resources.LABEL_PROMPT_YES_SINGLE_CHARACTER, StringComparison.CurrentCultureIgnoreCase) ||
                                 response.StartsWith("1", StringComparison.CurrentCultureIgnoreCase))
                             {
