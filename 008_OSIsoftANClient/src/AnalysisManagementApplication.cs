@@ -200,6 +200,9 @@ namespace OSIsoft.AN.Client
                     // it.
                     InitializeAnalysisServices(database);
                     InitializeNotificationServices(database);
+                    // The old wrapper's client and status belong to _analysisServices (kept for the
+                    // same PI system), so only the configuration provider it made is released.
+                    (_database?.ServiceConfigurationProvider as IDisposable)?.Dispose();
                     _database = new ANDatabase(database, _analysisServices.ServiceStatus, _analysisServices.Client);
                     ConfigureFilterProvider();
                     ReloadFilters(database);
@@ -258,6 +261,11 @@ namespace OSIsoft.AN.Client
         /// </summary>
         public void Dispose()
         {
+            if (_currentCancelTokenSrc != null)
+            {
+                _currentCancelTokenSrc.Cancel();
+            }
+
             if (_database != null)
             {
                 _database.Dispose();
