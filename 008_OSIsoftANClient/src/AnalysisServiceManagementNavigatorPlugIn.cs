@@ -243,7 +243,7 @@ namespace OSIsoft.AN.Client
                 HostPlugIn.StatusStripID = null;
                 // With nothing focused, the status shows the current item type, defaulting to
                 // analyses.
-                HostPlugIn.StatusStripText = ANFiltersProvider.SearchItemTypeToLocalizedString[_analysisManagementApplication?.ViewModel.ItemType ?? ANSearchItemType.Analysis];
+                HostPlugIn.StatusStripText = ANFiltersProvider.SearchItemTypeToLocalizedString[_analysisManagementApplication?.ViewModel?.ItemType ?? ANSearchItemType.Analysis];
             }
             else
             {
