@@ -260,12 +260,12 @@ namespace AFPlugInAssets
 				{
 					components.Dispose();
 				}
-                // DisposedCalled guards base.Dispose() so that it runs once; base.Dispose() calls
-                // back into Dispose(true), and without the flag this would recurse.
+                // DisposedCalled guards base.Dispose(disposing) so that the base cleanup runs
+                // once.
                 if (!DisposedCalled)
                 {
                     DisposedCalled = true;
-                    base.Dispose();
+                    base.Dispose(disposing);
                 }
 			}
             else
@@ -350,6 +350,7 @@ namespace AFPlugInAssets
             }
             set
             {
+                this.readOnly = value;
                 this.afBrowser.ReadOnly = value;
                 this.afViewer.ReadOnly = value;
                 this.menuItemImport.Enabled = !value;
