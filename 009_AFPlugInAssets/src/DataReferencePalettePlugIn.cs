@@ -114,9 +114,9 @@ namespace AFPlugInAssets
 
 				if ((page != null) && (system != null))
 				{
-					AFPlugIns plugins = system.DataReferencePlugIns;
+					List<AFPlugIn> plugins = new List<AFPlugIn>(system.DataReferencePlugIns);
 
-					// Removes non-browsable plug-ins in place; the index steps back after each
+					// Removes non-browsable plug-ins from the local copy; the index steps back after each
 					// removal so the item that shifted into slot i is not skipped.
 					for (int i = 0; i < plugins.Count; i++)
 					{
