@@ -166,9 +166,9 @@ namespace AFPlugInAssets
                this.resetDatabase = false;
                if (Database != null)
                {
-                  // A database with no Security object is treated as read-only, and the designer
-                  // form follows that flag.
-                  readOnly = Database.Security == null;
+                  // A database with no Security object, or one the user cannot write, is treated
+                  // as read-only, and the designer form follows that flag.
+                  readOnly = Database.Security == null || !Database.Security.CanWrite;
                   DesignerForm.ReadOnly = readOnly;
 
                   libraryDatabase = Database;
