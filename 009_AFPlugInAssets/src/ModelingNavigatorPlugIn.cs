@@ -52,8 +52,8 @@ namespace AFPlugInAssets
 		/// </summary>
 		protected override void Load()
 		{
-			// Runs only once per reset; the flag is cleared before querying, so a failed query is
-			// not retried until the database is reset again.
+			// Runs only once per reset; the flag is cleared before querying and set again if
+			// loading fails, so a failed query is retried on the next load.
 			if (resetDatabase)
 			{
 				try
@@ -88,9 +88,10 @@ namespace AFPlugInAssets
 
 
 				}
-				catch (System.Exception)
+				catch (System.Exception ex)
 				{
-					//ignore
+					resetDatabase = true;
+					MessageBox.Show(ex.Message, Resources.TITLE_Modeling);
 				}
 				finally
 				{
