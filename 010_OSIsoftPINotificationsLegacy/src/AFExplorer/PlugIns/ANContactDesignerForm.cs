@@ -267,10 +267,10 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
         }
 
         // Update Menu Enabled items
-        this.tsmiNewContact.Enabled = this.afContactBrowser1.CanCreateContact;
-        this.tsmiNewEscalation.Enabled = this.afContactBrowser1.CanCreateEscalation;
-        this.tsmiNewGroup.Enabled = this.afContactBrowser1.CanCreateGroup;
-        this.tsmiNewIndividual.Enabled = this.afContactBrowser1.CanCreateIndividual;
+        this.tsmiNewContact.Enabled = !_readOnly && this.afContactBrowser1.CanCreateContact;
+        this.tsmiNewEscalation.Enabled = !_readOnly && this.afContactBrowser1.CanCreateEscalation;
+        this.tsmiNewGroup.Enabled = !_readOnly && this.afContactBrowser1.CanCreateGroup;
+        this.tsmiNewIndividual.Enabled = !_readOnly && this.afContactBrowser1.CanCreateIndividual;
 
         // Determine if the contact palette should be visible for this contact
         if (selectedContact is AFNotificationContactTemplate)
