@@ -365,6 +365,8 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
             catch (Exception ex)
             {
                 _Logger.Warn(ex, "Error updating treeview in UpdateContactList");
+                treeview.RestoreSearches(searches);
+                throw;
             }
             finally
             {
