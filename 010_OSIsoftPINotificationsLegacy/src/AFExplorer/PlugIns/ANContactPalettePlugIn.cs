@@ -34,7 +34,20 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
         /// <summary>
         /// Gets or sets the helper that handles compatibility with the server version.
         /// </summary>
-        public ICompatibilityHelper CompatibilityHelper { get; set; }
+        public ICompatibilityHelper CompatibilityHelper
+        {
+            get { return _compatibilityHelper; }
+            set
+            {
+                _compatibilityHelper = value;
+                // A tree view built earlier takes the new helper as well.
+                ANTreeView control = base.PaletteControl as ANTreeView;
+                if (control != null)
+                {
+                    control.CompatibilityHelper = value;
+                }
+            }
+        }
 
         /// <summary>
         /// Gets the control to be displayed when this palette is activated.
@@ -410,6 +423,7 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
         #region Fields
 
         private static Logger _Logger = LogManager.GetCurrentClassLogger();
+        private ICompatibilityHelper _compatibilityHelper;
         private ContextMenuStrip _contextMenu;
         private bool _needsUpdate = false;
         private ToolStripMenuItem _tsmiRemove;

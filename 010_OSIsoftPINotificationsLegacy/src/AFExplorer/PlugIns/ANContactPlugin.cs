@@ -63,6 +63,10 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
             {
                 _palette = new ANContactPalettePlugIn(this) { CompatibilityHelper = CompatibilityHelper };
             }
+            else
+            {
+                _palette.CompatibilityHelper = CompatibilityHelper;
+            }
         }
 
         internal ANContactPalettePlugIn PalettePlugIn 
