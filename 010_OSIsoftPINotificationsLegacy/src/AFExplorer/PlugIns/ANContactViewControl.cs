@@ -57,10 +57,15 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
             }
             set
             {
+                bool changed = !ReferenceEquals(_contact, value);
                 _contact = value;
                 // Every assignment refreshes the boxes and the read-only state, even when the same
                 // contact is set again.
                 this.UpdateUI();
+                if (changed)
+                {
+                    this.OnSelectedContactChanged();
+                }
             }
         }
 
