@@ -141,6 +141,7 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
                         _afContactViewControl.IsInitializing = false;
                         _afContactGroupViewControl.IsInitializing = true;
                         _afContactGroupViewControl.Visible = false;
+                        _afContactGroupViewControl.IsInitializing = false;
 
                         _escalationViewControl.IsInitializing = true;
                         _escalationViewControl.Visible = false;
