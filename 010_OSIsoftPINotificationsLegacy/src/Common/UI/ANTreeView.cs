@@ -1322,7 +1322,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
                     treeNode1.Tag = (object) dragObject;
                   }
                   ANTreeView.ImageIndices imageIndex1 = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
-                  treeNode1.Name = dragObject.Property.ToString();
+                  treeNode1.Name = dragObject.DeliveryChannelPlugIn.Name;
                   treeNode1.ImageIndex = (int) imageIndex1;
                   treeNode1.SelectedImageIndex = (int) imageIndex1;
                 }
