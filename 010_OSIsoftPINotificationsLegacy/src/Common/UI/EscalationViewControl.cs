@@ -408,16 +408,22 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
                 // same order. Example: with A, B, C, moving B up gives i = 1, so B is removed and
                 // put back at 0, giving B, A, C. Moving the first item up or the last down does
                 // nothing.
-                if ((i > 0) & moveUp)
+                var up = i - 1;
+                while (up >= 0 && _contactTemplate.NotificationContactTemplates[up].IsDeleted)
+                    up--;
+                var down = i + 1;
+                while (down < _contactTemplate.NotificationContactTemplates.Count && _contactTemplate.NotificationContactTemplates[down].IsDeleted)
+                    down++;
+                if ((up >= 0) & moveUp)
                 {
                     _contactTemplate.NotificationContactTemplates.RemoveAt(i);
-                    _contactTemplate.NotificationContactTemplates.Insert(i - 1, templateToMove);
+                    _contactTemplate.NotificationContactTemplates.Insert(up, templateToMove);
                     tvxContacts.MoveSelectedNode(ANTreeView.Direction.Up);
                 }
-                else if ((i < _contactTemplate.NotificationContactTemplates.Count - 1) && !moveUp)
+                else if ((down < _contactTemplate.NotificationContactTemplates.Count) && !moveUp)
                 {
                     _contactTemplate.NotificationContactTemplates.RemoveAt(i);
-                    _contactTemplate.NotificationContactTemplates.Insert(i + 1, templateToMove);
+                    _contactTemplate.NotificationContactTemplates.Insert(down, templateToMove);
                     tvxContacts.MoveSelectedNode(ANTreeView.Direction.Down);
                 }
             }
