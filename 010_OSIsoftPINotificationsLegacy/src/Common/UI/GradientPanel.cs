@@ -75,6 +75,10 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
 		protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
 		{
 			Rectangle rGradientRegion = new Rectangle(0, 0,this.Width, this.Height);
+			if (rGradientRegion.Width <= 0 || rGradientRegion.Height <= 0)
+			{
+				return;
+			}
 
 			//Gradient Background.
 			LinearGradientBrush objLGBrush = new LinearGradientBrush(
