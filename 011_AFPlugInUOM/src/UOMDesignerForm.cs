@@ -236,12 +236,11 @@ namespace AFPlugInUOM
                 {
                     components.Dispose();
                 }
-                // base.Dispose() calls Dispose(true) back into this override. The flag lets that
-                // second entry skip the call, which stops the recursion.
+                // The flag makes the base disposal run only once.
                 if (!DisposedCalled)
                 {
                     DisposedCalled = true;
-                    base.Dispose();
+                    base.Dispose(disposing);
                 }
             }
             else
