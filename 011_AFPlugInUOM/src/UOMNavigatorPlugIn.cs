@@ -316,9 +316,9 @@ namespace AFPlugInUOM
         /// </summary>
         private void setIntialSplitterDistance()
         {
-            // Skipped when the grid is not wider than the saved width, which also covers the 0
-            // default.
-            if(afGridView.Width > intialSplitterDistance)
+            // Skipped when no width has been saved (the 0 default) or the grid is not wider than
+            // the saved width.
+            if(intialSplitterDistance > 0 && afGridView.Width > intialSplitterDistance)
                 splitter.SplitterDistance = afGridView.Width - intialSplitterDistance;
             
             splitter.Panel2Collapsed = intialSplitterStateHidden;
