@@ -410,10 +410,10 @@ namespace OSIsoft.CommandLine
             {
 				throw new ArgumentNullException(this.LongName);
             }
-			// With Unique, a new value is rejected if any stored value contains it as a substring,
-			// ignoring case, not only if it is equal. For example, after "Alpha" is stored, "alp"
-			// is rejected, but "Alphabet" still goes in.
-			if (this.Unique && (this.Value.Find((s) => (s.IndexOf(newValue, 0, StringComparison.OrdinalIgnoreCase) >= 0)) != null))
+			// With Unique, a new value is rejected if any stored value equals it, ignoring case.
+			// For example, after "Alpha" is stored, "alpha" is rejected, but "alp" and "Alphabet"
+			// still go in.
+			if (this.Unique && (this.Value.Find((s) => string.Equals(s, newValue, StringComparison.OrdinalIgnoreCase)) != null))
             {
 				throw new ArgumentException(string.Format(CultureInfo.CurrentCulture, "'{0}:{1}' was defined more than once with the same value.", this.LongName, newValue));
             }
