@@ -376,7 +376,7 @@ namespace BufferingManager
 
                                 // An alias is replaced by the entry it points to, so the DNS row
                                 // and the service lookup below use the real server entry.
-                                if (existingKnownServersTableEntry.IsAlias)
+                                if (existingKnownServersTableEntry != null && existingKnownServersTableEntry.IsAlias)
                                 {
                                     try
                                     {
@@ -387,8 +387,11 @@ namespace BufferingManager
                                         Globals.WriteMessage(String.Format(BufferingManager.Properties.Resources.Error_retrieving_server_from_the_KST___0_____1_, addServerEntry.Item1, ex.Message), 1064, true);
                                     }
                                 }
-                                DomainTable domainTable = Globals.PISDKRegDP.GetDomainTable();
-                                AddKstDnsEntry(existingKnownServersTableEntry.Name, existingKnownServersTableEntry, domainTable);
+                                if (existingKnownServersTableEntry != null)
+                                {
+                                    DomainTable domainTable = Globals.PISDKRegDP.GetDomainTable();
+                                    AddKstDnsEntry(existingKnownServersTableEntry.Name, existingKnownServersTableEntry, domainTable);
+                                }
                             }
                         }
 
