@@ -115,7 +115,7 @@ namespace BufferingManager
 
             this.textBlockException.Text = _errorText.ToString();
 
-            if (appDataOsisoftDirectory.Exists)
+            if (Directory.Exists(appDataOsisoftPath))
             {
                 try
                 {
