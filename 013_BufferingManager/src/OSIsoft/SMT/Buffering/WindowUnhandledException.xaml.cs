@@ -49,6 +49,7 @@ namespace OSIsoft.SMT.Buffering {
             if (!di.Exists) {
                 try {
                     di.Create();
+                    di.Refresh();
                 }
                 catch (Exception) {
                 }
