@@ -181,10 +181,13 @@ namespace OSIsoft.PISymbols.LogManager
         {
             List<ResourceManager> resMgr = null;
             // Cached by the assembly's full name, so ResourceManagers are built once per assembly.
-            // The dictionary itself is not locked.
-            if (assemblyResourceMap.TryGetValue(assembly.FullName, out resMgr))
+            // Access to the dictionary is locked.
+            lock (assemblyResourceMap)
             {
-                return resMgr;
+                if (assemblyResourceMap.TryGetValue(assembly.FullName, out resMgr))
+                {
+                    return resMgr;
+                }
             }
 
             string[] resNames = assembly.GetManifestResourceNames();
@@ -207,7 +210,15 @@ namespace OSIsoft.PISymbols.LogManager
                     name = name.Substring(0, end);
                     resMgr.Add(new ResourceManager(name, assembly));
                 }
-                assemblyResourceMap.Add(assembly.FullName, resMgr);
+                lock (assemblyResourceMap)
+                {
+                    List<ResourceManager> cached;
+                    if (assemblyResourceMap.TryGetValue(assembly.FullName, out cached))
+                    {
+                        return cached;
+                    }
+                    assemblyResourceMap.Add(assembly.FullName, resMgr);
+                }
                 return resMgr;
             }
             return null;
@@ -686,6 +697,7 @@ namespace OSIsoft.PISymbols.LogManager
 
         private static void ClearHistoryLog_MaxSizeOrRetentionPeriod()
         {
+            lock (historyLog)
             lock (LockObject_clearLog)
             {
                 // Runs only when CheckHistoryCollection has flagged a cleanup. The count limit is
@@ -728,6 +740,8 @@ namespace OSIsoft.PISymbols.LogManager
 
         public static void MergeErrors(int clearState)
         {
+            lock (currentLog)
+            lock (historyLog)
             lock (pendingLog)
             {
                 // Merges under the pending lock; entries in the merged states are then dropped
@@ -742,7 +756,7 @@ namespace OSIsoft.PISymbols.LogManager
                 {
                     // only if the entry's cleared state is among the ones being cleared
                     // can it be deleted
-                    if ((item.EntryState & clearState) != 0)
+                    if ((item.EntryState & clearState) != 0 && pendingLog.IsValidThread())
                     {
                         logTobeDeleted.Add(item);
                     }
@@ -757,6 +771,8 @@ namespace OSIsoft.PISymbols.LogManager
 
         public static void MovePendingToCurrent()
         {
+            lock (currentLog)
+            lock (historyLog)
             lock (pendingLog)
             {
                 // Moves every entry no matter its state; each Add also copies that entry into
