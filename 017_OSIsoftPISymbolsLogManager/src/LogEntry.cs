@@ -46,6 +46,7 @@ namespace OSIsoft.PISymbols.LogManager
                 // Set after Initialize, which resets the history state to Added, so the copy keeps
                 // the source's state.
                 logHistoryState = logEntrySource.logHistoryState;
+                timestamp = logEntrySource.timestamp;
             }
         }
 
