@@ -36,12 +36,13 @@ namespace OSIsoft.PINotifications.Formatting
             {
                 _displayFragment = _displayFragment.Substring(0, fragmentQueryStart);
             }
-            // The fragment is kept separately, so it is cleared from the base to avoid emitting it
-            // twice.
+            // The fragment and query are kept separately, so they are cleared from the base to
+            // avoid emitting them twice.
             uriBuilder.Fragment = null;
+            uriBuilder.Query = null;
             _absolutePart = uriBuilder;
-            // Takes everything after the first '?' in the whole string, whether it falls before or
-            // after the '#'.
+            // Takes the text after the first '?' in the whole string, up to any later '#', whether
+            // it falls before or after the '#'.
             var queryPart = GetQueryString(uri);
             QueryParameters = new BuilderNameValueCollection(this, queryPart);
         }
@@ -192,6 +193,11 @@ namespace OSIsoft.PINotifications.Formatting
             var indexOf = uri.IndexOf('?');
             if (indexOf > -1)
             {
+                var fragmentIndex = uri.IndexOf('#', indexOf);
+                if (fragmentIndex > -1)
+                {
+                    return uri.Substring(indexOf + 1, fragmentIndex - indexOf - 1);
+                }
                 return uri.Substring(indexOf + 1);
             }
             return string.Empty;
