@@ -52,7 +52,7 @@ namespace OSIsoft.AF.Asset.DataReference
             // which hides %Duration%.
             Version piVersion = GetServerVersion(dataReference?.PISystem);
 
-            bool isPartOfEventFrame = IsPartOfEventFrame(dataReference);
+            bool isPartOfEventFrame = dataReference != null && IsPartOfEventFrame(dataReference);
 
             // Uses the current culture, unlike the other menus that format with the invariant
             // culture.
@@ -75,7 +75,7 @@ namespace OSIsoft.AF.Asset.DataReference
                 AddSubMenuItem(subParentMenu, String.Format(textFormat, "%Database%"), menuLiterals_Click);
                 // Transfers get %Source% and %Destination% instead of the event frame entries;
                 // IsPartOfEventFrame excludes transfers, so both sets never appear together.
-                if (IsPartOfTransfer(dataReference))
+                if (dataReference != null && IsPartOfTransfer(dataReference))
                 {
                     AddSubMenuItem(subParentMenu, String.Format(textFormat, "%Source%"), menuLiterals_Click);
                     AddSubMenuItem(subParentMenu, String.Format(textFormat, "%Destination%"), menuLiterals_Click);
