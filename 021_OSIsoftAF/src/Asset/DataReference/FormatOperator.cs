@@ -216,7 +216,7 @@ namespace OSIsoft.AF.Asset.DataReference
         public override string GetConfigValue(List<Node> Children)
         {
             // The children supply the format and the culture. With more than two children, the
-            // fourth argument still comes from _param4.
+            // fourth argument comes from the third child.
             string param1;
             if (Children.Count == 1)
             {
@@ -277,7 +277,7 @@ namespace OSIsoft.AF.Asset.DataReference
                     param2 += "\"";
                 }
 
-                string param3 = _param4.Trim();
+                string param3 = Children[2].ToString().Trim();
                 if (!param3.StartsWith("\""))
                 {
                     param3 = "\"" + param3;
@@ -336,15 +336,15 @@ namespace OSIsoft.AF.Asset.DataReference
             {
                 // Pad
 
-                if (decimalposition > 1)
+                if (decimalposition > 0)
                 {
                     // The width is the digits between '%' and '.', or between '%' and the final
                     // letter when there is no '.'. Example: "%8.3f" gives width 8.
-                    padlength = Convert.ToInt32(formatSpecifier.Substring(1, decimalposition - 1));
+                    padlength = decimalposition > 1 ? Convert.ToInt32(formatSpecifier.Substring(1, decimalposition - 1)) : 0;
                 }
                 else
                 {
-                    padlength = Convert.ToInt32(formatSpecifier.Substring(1, endpos - 1));
+                    padlength = endpos > 1 ? Convert.ToInt32(formatSpecifier.Substring(1, endpos - 1)) : 0;
                 }
 
 
