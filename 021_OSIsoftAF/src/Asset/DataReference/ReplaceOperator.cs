@@ -110,7 +110,7 @@ namespace OSIsoft.AF.Asset.DataReference
         /// <returns>string.</returns>
         public override string GetConfigValue(List<Node> Children)
         {
-            string param1 = Children[0].ToString() == null ? string.Empty : _param2.Trim();
+            string param1 = _param2 == null ? string.Empty : _param2.Trim();
             if (!param1.StartsWith("\""))
             {
                 param1 = "\"" + param1;
