@@ -288,9 +288,19 @@ namespace OSIsoft.AF.Asset.DataReference
                         // tokens, and the loop stops at the first CloseList at this nesting level.
                         if (tokens.MoveNext() && tokens.Current.Type == StringOperatorType.OpenList)
                         {
-                            while (tokens.MoveNext() && tokens.Current.Type != StringOperatorType.CloseList)
+                            int depth = 0;
+                            while (tokens.MoveNext() && (tokens.Current.Type != StringOperatorType.CloseList || depth-- > 0))
                             {
-                                children.Add(StringBuilderDR.CreateExpressionTree(tokens, serverVersion));
+                                if (tokens.Current.Type == StringOperatorType.OpenList)
+                                {
+                                    depth++;
+                                    continue;
+                                }
+                                var child = StringBuilderDR.CreateExpressionTree(tokens, serverVersion);
+                                if (child != null)
+                                {
+                                    children.Add(child);
+                                }
                             }
                             // closeList is false when the input ended before ")", letting the node
                             // record the unclosed list.
