@@ -221,7 +221,7 @@ namespace OSIsoft.AF.Asset.DataReference
 
                 // The config string is read under the lock, but the build below runs outside it so
                 // the slow attribute lookup does not hold the lock.
-                configString = _configString.Trim();
+                configString = ConfigString.Trim();
             }
 
             localResolvedConfiguration = UriBuilderConfigurationForEvaluation.Create(this,configString);
@@ -236,7 +236,7 @@ namespace OSIsoft.AF.Asset.DataReference
                     // Reference equality on a freshly trimmed string: caching happens only when
                     // Trim returns the same instance each time, which is the case when there is no
                     // whitespace to remove.
-                    if (ReferenceEquals(_configString.Trim(), configString))
+                    if (ReferenceEquals(ConfigString.Trim(), configString))
                     {
                         //Cache the newly resolved configuration if the datareference has not changed since the configuration was fetched.
                         _resolvedConfiguration = localResolvedConfiguration;
