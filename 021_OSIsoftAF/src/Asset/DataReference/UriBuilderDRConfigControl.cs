@@ -57,7 +57,7 @@ namespace OSIsoft.AF.Asset.DataReference
       this.txtHost.Text = config.Host;
 
       int port;
-      // An empty port falls back to the scheme's default. An unparsable port becomes -1, and any
+      // An empty port falls back to the scheme's default. An unparsable or too large port becomes -1, and any
       // negative port disables the port box.
       if (String.IsNullOrEmpty(config.Port))
       {
@@ -65,7 +65,7 @@ namespace OSIsoft.AF.Asset.DataReference
       }
       else
       {
-        if (!Int32.TryParse(config.Port, out port))
+        if (!Int32.TryParse(config.Port, out port) || port > this.numPort.Maximum)
           port = -1;
       }
       if (port < 0)
