@@ -185,6 +185,13 @@ namespace OSIsoft.AF.Asset.DataReference
 
                     if (c == '\'')
                     {
+                        if ((i + 1 < configString.Length) && configString[i + 1] == '\'')
+                        {
+                            contentStringBuilder.Append(c);
+                            i++;
+                            continue;
+                        }
+
                         if (contentStringBuilder.Length > 0)
                         {
                             yield return new UriBuilderParseToken()
@@ -194,8 +201,7 @@ namespace OSIsoft.AF.Asset.DataReference
                             };
                         }
 
-                        // An attribute scan likewise crosses segment ends, and a doubled "''"
-                        // closes at once with empty content, so no token is produced for it.
+                        // An attribute scan likewise crosses segment ends.
                         while (++i < configString.Length && configString[i] != '\'')
                         {
                             contentStringBuilder.Append(configString[i]);
@@ -561,6 +567,10 @@ namespace OSIsoft.AF.Asset.DataReference
                         sb.Append(unescapeToken);
                         // Together with the loop's own step this skips all four chars of "%%xx".
                         i = i + 3;
+                    }
+                    else if (sb != null)
+                    {
+                        sb.Append(str[i]);
                     }
                 }
                 else if (sb != null)
