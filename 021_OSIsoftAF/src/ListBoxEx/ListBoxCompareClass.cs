@@ -35,7 +35,7 @@ namespace ListBoxEx
             {
                 if (ListBoxEx.Empty(strName1))
                 {
-                    return 1;
+                    return ListBoxEx.Empty(strName2) ? 0 : 1;
                 }
                 if (ListBoxEx.Empty(strName2))
                 {
