@@ -29,12 +29,12 @@ namespace ListViewEx
         private struct NMHDR
         {
             public IntPtr hwndFrom;
-            public Int32 idFrom;
+            public IntPtr idFrom;
             public Int32 code; // NM_ code
             public NMHDR(IntPtr hwndFrom, int idFrom, int code)
             {
                 this.hwndFrom = hwndFrom;
-                this.idFrom = idFrom;
+                this.idFrom = new IntPtr(idFrom);
                 this.code = code;
             }
         };
@@ -254,7 +254,7 @@ namespace ListViewEx
 
                 Rectangle rectItem = item.GetBounds(ItemBoundsPortion.Entire);
                 int left = rectItem.Left;
-                for (int nColumn = 0; nColumn < columnOrder.Length; nColumn++)
+                for (int nColumn = 0; columnOrder != null && nColumn < columnOrder.Length; nColumn++)
                 {
                     ColumnHeader columnHeader = Columns[columnOrder[nColumn]];
                     if (x < (left + columnHeader.Width))
@@ -361,7 +361,7 @@ namespace ListViewEx
                     mbEventsArmed = true;
                 }
             }
-            else if (mbEventsArmed)
+            else if (!bArm && mbEventsArmed)
             {
                 EditControlWithCompletionAid edit = _editingControl as EditControlWithCompletionAid;
                 try
