@@ -73,9 +73,8 @@ namespace OSIsoft.Context.Cog
             Datasource ds = obj as Datasource;
             if (ds == null) { return false; }
 
-            // Columns are compared only when the other object has some, so this check is not
-            // symmetric.
-            if (ds.Columns != null && ds.Columns.Count > 0)
+            // Columns are always compared, in order, so this check is symmetric.
+            if (ds.Columns != null)
             {
                 if (this.Columns.Count != ds.Columns.Count)
                 { return false; }
