@@ -46,10 +46,10 @@ namespace OSIsoft.Context.Cog
 
             if (this.DatasourceContent == null && typedObj.DatasourceContent == null)
             {
-                // Without datasource content, elements with no Path are never equal, even to
-                // themselves through Equals.
+                // Without datasource content, elements with no Path are equal only when
+                // both lack a Path.
                 if (typedObj.Path == null || this.Path == null)
-                    return false;
+                    return typedObj.Path == null && this.Path == null;
 
                 return this.Path == typedObj.Path;
             }
@@ -70,7 +70,7 @@ namespace OSIsoft.Context.Cog
             {
                 if (this.Path == null)
                 {
-                    return base.GetHashCode();
+                    return 0;
                 }
                 else
                 {
