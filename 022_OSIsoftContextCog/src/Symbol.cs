@@ -108,9 +108,8 @@ namespace OSIsoft.Context.Cog
                 }
             }
 
-            // The test is one-sided: if the other symbol has no columns, the columns are ignored,
-            // so a.Equals(b) can be true while b.Equals(a) is false.
-            if (s.Columns != null && s.Columns.Count > 0)
+            // The columns are compared whenever either symbol has any, so the test is symmetric.
+            if (s.Columns != null && (s.Columns.Count > 0 || this.Columns.Count > 0))
             {
                 if (this.Columns.Count != s.Columns.Count)
                 { return false; }
