@@ -295,7 +295,7 @@ namespace OSIsoft.Context.Cog
             }
             else if (time1.Pinned != time2.Pinned)
             {
-                compareResult = 1;
+                compareResult = time1.Pinned ? 1 : -1;
             }
             return compareResult;
         }
