@@ -207,7 +207,7 @@ namespace OSIsoft.Context.Cog
             {
                 // With type None the range resolves only when both ends are absolute. Otherwise it
                 // fails and ResolvedRange is left untouched.
-                returnValue = (UnresolvedRange.IsStartAbsolute() == false || UnresolvedRange.IsEndAbsolute() == false);
+                returnValue = (object.ReferenceEquals(UnresolvedRange, null) || UnresolvedRange.IsStartAbsolute() == false || UnresolvedRange.IsEndAbsolute() == false);
                 if (returnValue == false)
                 {
                     ResolvedRange = UnresolvedRange;
@@ -235,7 +235,7 @@ namespace OSIsoft.Context.Cog
             bool hasPlusPrefixEnd = false;
 
             // AFTime is a value type, so ReferenceEquals against none boxes both operands and is
-            // never true. Each such test below therefore always takes the same branch.
+            // never true. Each remaining ReferenceEquals test below therefore always takes the same branch.
             AFTime none = AFTime.MinValue;
             AFTime startAfTime;
             AFTime endAfTime;
@@ -378,7 +378,7 @@ namespace OSIsoft.Context.Cog
                     // d) *-1h, x
                     // e) *-1h, +1h
                     //
-                    if (object.ReferenceEquals(none, endAfTime) == false)
+                    if (endAfTime == none)
                     {
                         endAfTime = AFTime.Parse(endString, now, formatProvider);
                     }
@@ -393,7 +393,7 @@ namespace OSIsoft.Context.Cog
                     //
                     // c) x - 1h, *
                     //
-                    if (object.ReferenceEquals(none, startAfTime) == false)
+                    if (startAfTime == none)
                     {
                         startAfTime = AFTime.Parse(startString, now, formatProvider);
                     }
@@ -406,12 +406,12 @@ namespace OSIsoft.Context.Cog
                 // b) *-1h, *
                 // e) *, * +1h
                 //                
-                if (object.ReferenceEquals(none, startAfTime) == false)
+                if (startAfTime == none)
                 {
                     // With no signed offset, both ends are parsed independently against now.
                     startAfTime = AFTime.Parse(startString, now, formatProvider);
                 }
-                if (object.ReferenceEquals(none, endAfTime) == false)
+                if (endAfTime == none)
                 {
                     endAfTime = AFTime.Parse(endString, now, formatProvider);
                 }
