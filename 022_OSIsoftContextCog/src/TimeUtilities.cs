@@ -305,7 +305,7 @@ namespace OSIsoft.Context.Cog
             long prec = ticks % 10;
             long newticks = (ticks / 10) * 10;
 
-            if (prec >= 5)
+            if (prec >= 5 && newticks <= DateTime.MaxValue.Ticks - 10)
             {
                 newticks += 10;
             }
