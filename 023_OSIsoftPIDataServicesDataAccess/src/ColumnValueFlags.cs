@@ -16,22 +16,22 @@ namespace OSIsoft.PIDataServices.DataAccess
 		/// <summary>
 		/// Value category.
 		/// </summary>
-		Value = ColumnCategory.Value,
+		Value = (int)ColumnCategory.Value,
 
 		/// <summary>
 		/// Time category.
 		/// </summary>
-		Time = ColumnCategory.Time,
+		Time = (int)ColumnCategory.Time,
 
 		/// <summary>
 		/// Error category.
 		/// </summary>
-		Error = ColumnCategory.Error,
+		Error = (int)ColumnCategory.Error,
 
 		/// <summary>
 		/// Attribute category.
 		/// </summary>
-		Attribute = ColumnCategory.Attribute,
+		Attribute = (int)ColumnCategory.Attribute,
 
 		/// <summary>
 		/// Mask for categories.
@@ -41,22 +41,22 @@ namespace OSIsoft.PIDataServices.DataAccess
 		/// <summary>
 		/// Defined limits. This and mask cannot be or'd together.
 		/// </summary>
-		Limits = ColumnLimits.Defined,
+		Limits = (int)ColumnLimits.Defined,
 
 		/// <summary>
 		/// Range.
 		/// </summary>
-		Range = ColumnLimits.Range,
+		Range = (int)ColumnLimits.Range,
 
 		/// <summary>
 		/// Percent.
 		/// </summary>
-		Percent = ColumnLimits.Percent,
+		Percent = (int)ColumnLimits.Percent,
 
 		/// <summary>
 		/// No limits.
 		/// </summary>
-		NoLimits = ColumnLimits.NoLimits,
+		NoLimits = (int)ColumnLimits.NoLimits,
 
 		/// <summary>
 		/// Mask for limits.
