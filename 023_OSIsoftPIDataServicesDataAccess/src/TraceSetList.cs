@@ -363,6 +363,14 @@ namespace OSIsoft.PIDataServices.DataAccess
                 }
             }
 
+            foreach (TraceSet ts in this._traceSets)
+            {
+                if (!notMergedList.Any(x => ReferenceEquals(x, ts)))
+                {
+                    notMergedList.Add(ts);
+                }
+            }
+
             this._traceSets = notMergedList;
             return merge;
         }
