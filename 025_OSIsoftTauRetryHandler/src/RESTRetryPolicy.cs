@@ -117,6 +117,7 @@ namespace OSIsoft.Tau.RetryHandler
     // Begin: Method Executables Async
     private static async Task<HttpResponseMessage> RetryMessageAsync(Task<HttpResponseMessage> task, Func<String, HttpContent, Task<HttpResponseMessage>> provider, String url, HttpContent body, int attemptsRemaining, TimeSpan delay)
     {
+      await Task.WhenAny(task);
       if (task.IsFaulted)
       {
         if (task.Exception.InnerException.GetType() != typeof(AuthenticationException) && !task.Exception.InnerException.Message.Contains("401"))
@@ -130,6 +131,7 @@ namespace OSIsoft.Tau.RetryHandler
 
     private static async Task<HttpResponseMessage> RetryMessageAsync(Task<HttpResponseMessage> task, Func<String, Task<HttpResponseMessage>> provider, String url, int attemptsRemaining, TimeSpan delay)
     {
+      await Task.WhenAny(task);
       if (task.IsFaulted)
       {
         if (task.Exception.InnerException.GetType() != typeof(AuthenticationException) && !task.Exception.InnerException.Message.Contains("401"))
@@ -143,6 +145,7 @@ namespace OSIsoft.Tau.RetryHandler
 
     private static async Task<Stream> RetryMessageAsync(Task<Stream> task, Func<String, Task<Stream>> provider, String url, int attemptsRemaining, TimeSpan delay)
     {
+      await Task.WhenAny(task);
       if (task.IsFaulted && task.Exception.InnerException.GetType() != typeof(AuthenticationException) && !task.Exception.InnerException.Message.Contains("401"))
         return await RetryAttempt(task, provider, url, attemptsRemaining, delay);
 
@@ -157,12 +160,14 @@ namespace OSIsoft.Tau.RetryHandler
         Task.Delay(delay).Wait();
         try
         {
-          return await provider(url, body);
+          task = provider(url, body);
+          await task;
         }
         catch
         {
           return RetryMessageAsync(task, provider, url, body, attemptsRemaining -= 1, delay).Result;
         }
+        return await RetryMessageAsync(task, provider, url, body, attemptsRemaining - 1, delay);
       }
 
       return await task;
@@ -175,12 +180,14 @@ namespace OSIsoft.Tau.RetryHandler
         Task.Delay(delay).Wait();
         try
         {
-          return await provider(url);
+          task = provider(url);
+          await task;
         }
         catch
         {
           return RetryMessageAsync(task, provider, url, attemptsRemaining -= 1, delay).Result;
         }
+        return await RetryMessageAsync(task, provider, url, attemptsRemaining - 1, delay);
       }
 
       return await task;
