@@ -650,7 +650,7 @@ namespace OSIsoft.AF
                 try
 				{
                     strm = new StreamReader(filePath);
-					using(XmlReader reader = XmlReader.Create(strm))
+					using(XmlReader reader = XmlReader.Create(strm, new XmlReaderSettings { CloseInput = true }))
 					{
                         // The XmlReader now owns the stream and closes it on dispose; clearing
                         // strm limits the finally block to the case where XmlReader.Create throws.
