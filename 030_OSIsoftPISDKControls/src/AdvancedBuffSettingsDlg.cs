@@ -215,6 +215,7 @@ namespace OSIsoft.PISDKControls
                 bool value = (bool)row.Cells[2].Value;
 
                 piCollectiveIni.SetValue(SDK_BUFFSETTINSG.BUFFERED, value);
+                i++;
             }
             // Setting DialogResult closes the modal dialog with OK.
             base.DialogResult = DialogResult.OK;
