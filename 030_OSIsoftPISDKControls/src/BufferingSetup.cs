@@ -191,7 +191,7 @@ namespace OSIsoft.PISDKControls
                     var _errsSDK = RetrieveConfig(_PISDK, ref _noSDKBuffering, ref _isBufSSBuffering, ref _isConfigAllowed, ref _BuffServer, ref _currentBuffServer, ref _canBufferToMultipleServers);
 
                     // if PISDK is buffering but pibufss was not running then wait. pibufss may be starting.
-                    if (!_noSDKBuffering && !isBufssRunning(false) &&
+                    if (isBufSSInstalled && !_noSDKBuffering && !isBufssRunning(false) &&
                         (isBufssRunning(true) || getServiceStatus(false) == ServiceControllerStatus.StartPending))
                     {
                         // The one-second pause gives a starting service time to report its
@@ -219,7 +219,7 @@ namespace OSIsoft.PISDKControls
                     // CheckedChanged and SelectedIndexChanged handlers skip their dirty checks and
                     // Save stays disabled.
                     _isinitializing = false;
-                    if (!_noSDKBuffering)
+                    if (isBufSSInstalled && !_noSDKBuffering)
                     {
                         ServiceFunctions.QUERY_SERVICE_CONFIG querySrvs;
                         try
