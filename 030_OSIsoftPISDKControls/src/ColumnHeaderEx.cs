@@ -92,13 +92,14 @@ namespace OSIsoft.PISDKControls
         {
             // A plain ColumnHeader is copied into a new ColumnHeaderEx, so the caller's instance
             // is not the one stored.
-            return Add(new ColumnHeaderEx(value));
+            ColumnHeaderEx extended = value as ColumnHeaderEx;
+            return Add(extended != null ? extended : new ColumnHeaderEx(value));
         }
         public override void AddRange(ColumnHeader[] values)
         {
             for (int i = 0; i < values.Length; i++)
             {
-                Add(new ColumnHeaderEx(values[i]));    
+                Add(values[i]);    
             }
         }
 
@@ -126,10 +127,10 @@ namespace OSIsoft.PISDKControls
         /// <returns>The index of the inserted column.</returns>
         public int Add(string key, ColumnHeaderEx value)
         {
-            int index = base.Add(value);
-            // This runs after base.Add, so a duplicate key throws only once the column is already
-            // in the list view.
+            // This runs before base.Add, so a duplicate key throws before the column reaches
+            // the list view.
             _columns.Add(key, value);
+            int index = base.Add(value);
             _columnList.Add(value);
             ColumnContextMenu.Items.Add(value.ColumnMenuItem);
             
