@@ -210,7 +210,7 @@ namespace OSIsoft.PISDKControls.CxnManager
                 DialogResult = DialogResult.No; // because i think it's more importand that I dont' allow someone in here than the more in-definate no/terminte.
             }
 
-            if (setConnToLD) // Meaning a parameter was changed. but we will refresh anyways.
+            if (setConnToLD && bdRes == DialogResult.OK) // Meaning a parameter was changed. but we will refresh anyways.
             {
                 // Overwrites the priorities set in the loop. The desktop connection node gets 1
                 // and the other members get 2, 3 and so on in list order.
