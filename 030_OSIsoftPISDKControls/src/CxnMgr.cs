@@ -56,7 +56,9 @@ namespace OSIsoft.PISDKControls
 		public ToolStripMenuItem GetMenuItems()
 		{
 			ToolStripMenuItem mnuItem = piServersList1.GetMenuItems();
-			foreach (ToolStripItem item in mnuItem.DropDownItems)
+			ToolStripItem[] items = new ToolStripItem[mnuItem.DropDownItems.Count];
+			mnuItem.DropDownItems.CopyTo(items, 0);
+			foreach (ToolStripItem item in items)
 				mnuItem.DropDownItems.Add(item);
             
 			return mnuItem;
