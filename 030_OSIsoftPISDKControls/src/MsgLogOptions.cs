@@ -52,8 +52,8 @@ namespace OSIsoft.PISDKControls
         private void autoUpdChk_CheckedChanged(object sender, EventArgs e)
         {
             // Re-runs interval validation whenever the checkbox toggles.
-            updateIntTxt_TextChanged(sender, e);
             okButton.Enabled = true;
+            updateIntTxt_TextChanged(sender, e);
         }
 
         private void updateIntTxt_TextChanged(object sender, EventArgs e)
@@ -84,6 +84,7 @@ namespace OSIsoft.PISDKControls
         private void logTimeCB_CheckedChanged(object sender, EventArgs e)
         {
             okButton.Enabled = true;
+            updateIntTxt_TextChanged(sender, e);
         }
     }
 }
