@@ -463,7 +463,7 @@ namespace OSIsoft.PISDKControls
 		/// Can user add/remove and administer servers?
 		/// </summary>
 		[Description("Can user add/remove and administer servers?")]
-		[DefaultValue(false)]
+		[DefaultValue(true)]
 		public bool ReadOnly
 		{
 			get
@@ -610,11 +610,13 @@ namespace OSIsoft.PISDKControls
                 {
                     serversList.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
                     serversList.ItemActivate -= new EventHandler(serversList_ItemActivate);
+                    serversList.ItemSelectionChanged -= new ListViewItemSelectionChangedEventHandler(this.serversList_ItemSelectionChanged);
                     serversList.ItemSelectionChanged += new ListViewItemSelectionChangedEventHandler(this.serversList_ItemSelectionChanged);
                 }
 				else
 				{
                     serversList.ItemSelectionChanged -= new ListViewItemSelectionChangedEventHandler(this.serversList_ItemSelectionChanged);
+                    serversList.ItemActivate -= new EventHandler(serversList_ItemActivate);
                     serversList.ItemActivate += new EventHandler(serversList_ItemActivate);
                     this.BorderStyle = System.Windows.Forms.BorderStyle.None;
 				}
@@ -1342,9 +1344,10 @@ namespace OSIsoft.PISDKControls
                         {
                             changed = true;
                         }
-                        // In single-select mode this reads SelectedItems[0], which assumes
-                        // something is still selected.
-                        selState = serversList.SelectedItems[0].Selected;
+                        // In single-select mode this reads SelectedItems[0] when something is
+                        // still selected.
+                        if (serversList.SelectedItems.Count > 0)
+                            selState = serversList.SelectedItems[0].Selected;
                     }
                 }
                 // On cancel the snapshot taken when the list became visible is reselected, and the
