@@ -21,6 +21,7 @@ namespace OSIsoft.PISDKControls
         private PIServerPickList piServerPickList1;
 
         private string aliasString;
+        private string aliasServer;
         private bool isPathAlias, isNewAlias, isLoaded;
         PISDK.PISDKClass piSDK;
         bool readOnly = true;
@@ -77,7 +78,7 @@ namespace OSIsoft.PISDKControls
             // 
             resources.ApplyResources(this.okButton, "okButton");
             this.okButton.AutoEllipsis = true;
-            this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.okButton.DialogResult = System.Windows.Forms.DialogResult.None;
             this.okButton.Name = "okButton";
             this.okButton.UseVisualStyleBackColor = true;
             this.okButton.Click += new System.EventHandler(this.okButton_Click);
@@ -130,6 +131,7 @@ namespace OSIsoft.PISDKControls
             if (srvName != "")
                 piServerPickList1.SelectedServerName = srvName;
             this.isPathAlias = isPathAlias;
+            aliasServer = srvName;
         }
 
         /// <summary>
@@ -184,16 +186,20 @@ namespace OSIsoft.PISDKControls
 
         private void okButton_Click(object sender, EventArgs e)
         {
+            bool aliasRemoved = false;
             try
             {
                 piSDK = new PISDK.PISDKClass();
                 // A rename removes the entry under the original alias name and then adds the new
-                // one. If Add throws, the removal has already been applied.
+                // one. If Add throws, the original entry is added back.
                 if (isNewAlias == false)
+                {
                     if (isPathAlias)
                         piSDK.Servers.PathAliases.Remove(aliasString);
                     else
                         piSDK.Servers.Aliases.Remove(aliasString);
+                    aliasRemoved = true;
+                }
                 if (isPathAlias)
                     piSDK.Servers.PathAliases.Add(aliasNameTxt.Text, piServerPickList1.SelectedServerName);
                 else
@@ -204,6 +210,19 @@ namespace OSIsoft.PISDKControls
             }
             catch (Exception ex)
             {
+                if (aliasRemoved)
+                {
+                    try
+                    {
+                        if (isPathAlias)
+                            piSDK.Servers.PathAliases.Add(aliasString, aliasServer);
+                        else
+                            piSDK.Servers.Aliases.Add(aliasString, aliasServer);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
                 // Any SDK failure is shown with a caption chosen by the alias kind being edited.
                 if (isPathAlias)
                     MessageBox.Show(ex.Message, Resources.ResourceManager.GetString("ALIASFRM_PTHALIASES", CultureInfo.InvariantCulture));
