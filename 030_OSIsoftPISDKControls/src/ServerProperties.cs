@@ -74,10 +74,10 @@ namespace OSIsoft.PISDKControls
                 // flag whether the assigned object is a member or not
                 this.isMember = false;
                 this.piServer = value;
-                // if the server we are being told to use is null, or only the members of a known
-                // collective are shown, there is nothing more to do
-                if (this.piServer == null || (isCollective && showMembersOnly))
+                // if the server we are being told to use is null, there is nothing more to do
+                if (this.piServer == null)
                 {
+                    cancelEvents = false;
                     return;
                 }
 
@@ -489,7 +489,8 @@ namespace OSIsoft.PISDKControls
         {
             if (cancelEvents)
             {
-                this.isMember = (collectiveCombo.SelectedIndex > 0);
+                this.isMember = (collectiveCombo.SelectedIndex > 0) ||
+                    (isCollective && showMembersOnly && collectiveCombo.SelectedIndex == 0);
                 return;
             }
 
@@ -497,14 +498,16 @@ namespace OSIsoft.PISDKControls
             {
                 // ask the user if he/she wants to save the changes
                 DialogResult result = MessageBox.Show(this, Properties.Resources.SAVE_CHANGES_TXT,
-                    Properties.Resources.SAVE_CHANGES_TITLE, MessageBoxButtons.OK);
+                    Properties.Resources.SAVE_CHANGES_TITLE, MessageBoxButtons.YesNo);
 
-                // The prompt offers only OK, so pending edits are always saved before the
-                // selection changes.
-                if (result == DialogResult.OK)
+                // Pending edits are saved before the selection changes only when the user
+                // chooses Yes.
+                if (result == DialogResult.Yes)
                 {
                     this.saveButton_Click(sender, e);
                 }
+
+                saveButton.Enabled = false;
             }
 
             if (collectiveCombo.SelectedIndex >= 0)
@@ -726,7 +729,7 @@ namespace OSIsoft.PISDKControls
 
                     this.connectTimeoutText.Text = collMember.ConnectTimeout.ToString();
                     this.accessTimeoutText.Text  = collMember.Timeout.ToString();
-                    this.resetPathBtn.Visible = collMember.PathOverride == collMember.Path;
+                    this.resetPathBtn.Visible = !string.IsNullOrEmpty(collMember.PathOverride) && collMember.PathOverride != collMember.Path;
                     this.priorityText.Text = collMember.Priority.ToString();
                 }
 
