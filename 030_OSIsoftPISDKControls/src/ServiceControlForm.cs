@@ -485,7 +485,8 @@ namespace OSIsoft.PISDKControls
                 
                 // Returning here skips every query below, which would fail against a missing
                 // service.
-                this.Close();
+                this._isdirty = false;
+                this.Load += delegate { this.Close(); };
                 return;
             }
 
