@@ -344,7 +344,7 @@ namespace OSIsoft.PISDKControls
               }
               else
               {
-                returnValue = summary1.Value.CompareTo(summary2.Value);
+                returnValue = string.Compare(summary1.Value, summary2.Value);
               }
               break;
 
