@@ -233,7 +233,28 @@ internal sealed partial class _PIAsynchStatusEvents_EventProvider : _PIAsynchSta
     /// </summary>
     public void Dispose()
     {
-        this.Finalize();
+        this.ReleaseSinks();
         System.GC.SuppressFinalize(this);
+    }
+
+    /// <summary>
+    /// Unadvises every sink and releases the connection point.
+    /// </summary>
+    private void ReleaseSinks()
+    {
+        lock (this)
+        {
+            if (m_ConnectionPoint != null)
+            {
+                foreach (_PIAsynchStatusEvents_SinkHelper SinkHelper in m_aEventSinkHelpers)
+                {
+                    m_ConnectionPoint.Unadvise(SinkHelper.m_dwCookie);
+                }
+
+                Marshal.ReleaseComObject(m_ConnectionPoint);
+                m_ConnectionPoint = null!;
+                m_aEventSinkHelpers = null!;
+            }
+        }
     }
 }
