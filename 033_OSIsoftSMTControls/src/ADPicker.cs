@@ -446,6 +446,7 @@ namespace OSIsoft.SMT.Controls
 						}
 					}
 					Marshal.FreeHGlobal ( m_ArrayPointer );
+					m_ArrayPointer						= IntPtr.Zero;
 				}
 				// The COM picker reference is dropped here, so a later RunDialog would create a
 				// new one.
