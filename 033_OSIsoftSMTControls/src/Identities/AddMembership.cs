@@ -398,9 +398,9 @@ namespace OSIsoft.SMT.Controls.Identities
             this.helpProvider1.SetHelpString(this.buttonOK, "Close the dialog box, saving any changes you\nhave made.");
             this.helpProvider1.SetHelpString(this.buttonCancel, "Close the dialog box without saving any changes\nyou have made.");
 
-            // The Groups and Users setters hide the combo box, so only identity mode refills the
+            // The Groups and Users setters clear the identities, so only identity mode refills the
             // list here.
-            if (this.comboBoxType.Visible == true)
+            if (_identities != null)
                 SetIdentityDisplay();
 		}
 		
@@ -430,10 +430,11 @@ namespace OSIsoft.SMT.Controls.Identities
 			{
 				ListViewItem		item = null;
 
-				// Hiding the type selector marks the dialog as not being in identity mode, so
+				// Clearing the identities marks the dialog as not being in identity mode, so
 				// SetIdentityDisplay does nothing.
 				this.panelType.Visible = false;
 				this.comboBoxType.Visible = false;
+				_identities = null;
 
 				// Clear also removes the columns, which is why the setter re-adds them after
 				// filling the items.
@@ -473,6 +474,7 @@ namespace OSIsoft.SMT.Controls.Identities
 
 				this.panelType.Visible = false;
 				this.comboBoxType.Visible = false;
+				_identities = null;
 
 				this.listViewMembers.Clear();
 
@@ -536,7 +538,7 @@ namespace OSIsoft.SMT.Controls.Identities
 
 		private void SetIdentityDisplay()
 		{
-			if( this.comboBoxType.Visible && _identities != null)
+			if( _identities != null)
 			{
 				List<ListViewItem>		lvi;
 
