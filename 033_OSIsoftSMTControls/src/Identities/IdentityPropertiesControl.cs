@@ -586,13 +586,13 @@ namespace OSIsoft.SMT.Controls.Identities
             this.Text = string.Format("{0} Properties", TextType);
             labelName.Text = string.Format("{0}:", TextType);
 
-            // The designer captions hold a {0} placeholder that this fills with the type word, so
-            // "{0} is disabled" becomes "User is disabled".
-            checkBoxNoDelete.Text = string.Format(checkBoxNoDelete.Text, TextType);
-            checkBoxDisabled.Text = string.Format(checkBoxDisabled.Text, TextType);
-            checkBoxMappingDisabled.Text = string.Format(checkBoxMappingDisabled.Text, TextType);
-            checkBoxTrustDisabled.Text = string.Format(checkBoxTrustDisabled.Text, TextType);
-            checkBoxExplicitLoginDisabled.Text = string.Format(checkBoxExplicitLoginDisabled.Text, TextType);
+            // Each caption is built from the same {0} template as the designer caption, filled with
+            // the type word, so "{0} is disabled" becomes "User is disabled".
+            checkBoxNoDelete.Text = string.Format("{0} cannot be deleted", TextType);
+            checkBoxDisabled.Text = string.Format("{0} is disabled", TextType);
+            checkBoxMappingDisabled.Text = string.Format("{0} cannot be used in a Mapping", TextType);
+            checkBoxTrustDisabled.Text = string.Format("{0} cannot be used in a Trust", TextType);
+            checkBoxExplicitLoginDisabled.Text = string.Format("{0} cannot be used for an explicit login", TextType);
         }
 
         /// <summary>
@@ -838,10 +838,16 @@ namespace OSIsoft.SMT.Controls.Identities
                 case PISDKIdentityType.PISDKIdentityType_User:
                     // The stored name is trimmed while the box keeps what was typed, so " ops " is
                     // stored as "ops".
-                    _selectedUser.Name = requiredTextBoxName.Text.Trim();
+                    if (_selectedUser != null)
+                    {
+                        _selectedUser.Name = requiredTextBoxName.Text.Trim();
+                    }
                     break;
                 case PISDKIdentityType.PISDKIdentityType_Group:
-                    _selectedGroup.Name = requiredTextBoxName.Text.Trim();
+                    if (_selectedGroup != null)
+                    {
+                        _selectedGroup.Name = requiredTextBoxName.Text.Trim();
+                    }
                     break;
                 case PISDKIdentityType.PISDKIdentityType_General:
                     if (_selectedIdentity != null)
@@ -863,10 +869,16 @@ namespace OSIsoft.SMT.Controls.Identities
             switch (_identityType)
             {
                 case PISDKIdentityType.PISDKIdentityType_User:
-                    _selectedUser.Description = textBoxDescription.Text.Trim();
+                    if (_selectedUser != null)
+                    {
+                        _selectedUser.Description = textBoxDescription.Text.Trim();
+                    }
                     break;
                 case PISDKIdentityType.PISDKIdentityType_Group:
-                    _selectedGroup.Description = textBoxDescription.Text.Trim();
+                    if (_selectedGroup != null)
+                    {
+                        _selectedGroup.Description = textBoxDescription.Text.Trim();
+                    }
                     break;
                 case PISDKIdentityType.PISDKIdentityType_General:
                     if (_selectedIdentity != null)
@@ -888,7 +900,7 @@ namespace OSIsoft.SMT.Controls.Identities
         /// </summary>
         private void checkBoxNoDelete_CheckedChanged(object sender, EventArgs e)
         {
-            if (!_loading)
+            if (!_loading && _selectedIdentity != null)
             {
                 _selectedIdentity.NoDelete = checkBoxNoDelete.Checked;
 
@@ -901,7 +913,7 @@ namespace OSIsoft.SMT.Controls.Identities
 
         private void checkBoxMappingDisabled_CheckedChanged(object sender, EventArgs e)
         {
-            if (!_loading)
+            if (!_loading && _selectedIdentity != null)
             {
                 _selectedIdentity.Mapable = !checkBoxMappingDisabled.Checked;
                 SetCheckBoxStates();
@@ -915,7 +927,7 @@ namespace OSIsoft.SMT.Controls.Identities
 
         private void checkBoxTrustDisabled_CheckedChanged(object sender, EventArgs e)
         {
-            if (!_loading)
+            if (!_loading && _selectedIdentity != null)
             {
                 _selectedIdentity.Trustable = !checkBoxTrustDisabled.Checked;
                 SetCheckBoxStates();
@@ -929,7 +941,7 @@ namespace OSIsoft.SMT.Controls.Identities
 
         private void checkBoxDisabled_CheckedChanged(object sender, EventArgs e)
         {
-            if (!_loading)
+            if (!_loading && _selectedIdentity != null)
             {
                 _selectedIdentity.Disabled = checkBoxDisabled.Checked;
                 SetCheckBoxStates();
@@ -943,7 +955,7 @@ namespace OSIsoft.SMT.Controls.Identities
 
         private void checkBoxExplicitLoginDisabled_CheckedChanged(object sender, EventArgs e)
         {
-            if (!_loading)
+            if (!_loading && _selectedIdentity != null)
             {
                 _selectedIdentity.AllowExplicitLogin = !checkBoxExplicitLoginDisabled.Checked;
                 SetCheckBoxStates();
