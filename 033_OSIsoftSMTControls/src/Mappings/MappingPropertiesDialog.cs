@@ -737,9 +737,11 @@ namespace OSIsoft.SMT.Controls.Mappings
                             byteSid[i] = Convert.ToByte(friendlyPath.Substring(i*2, 2), 16);
                         }
 
+                        SecurityIdentifier securityIdentifier = null;
+
                         try
                         {
-                            SecurityIdentifier securityIdentifier = new SecurityIdentifier(byteSid, 0);
+                            securityIdentifier = new SecurityIdentifier(byteSid, 0);
                             // This must come before the SID line below. Setting the account text
                             // fires requiredTextBoxWindowsAccount_TextChanged, which clears the
                             // SID box and resets _resolvedAccount.
@@ -748,6 +750,9 @@ namespace OSIsoft.SMT.Controls.Mappings
                         }
                         catch (IdentityNotMappedException)
                         {
+                            requiredTextBoxWindowsAccount.Text = securityIdentifier.Value;
+                            textBoxWindowsSID.Text = securityIdentifier.Value;
+                            _resolvedAccount = true;
                         }
                         catch (Exception exception)
                         {
@@ -763,8 +768,10 @@ namespace OSIsoft.SMT.Controls.Mappings
                             }
                             else
                             {
-                                textBoxWindowsSID.Text = byteSid.ToString();
-                                requiredTextBoxWindowsAccount.Text = byteSid.ToString();
+                                String sidText = (securityIdentifier != null) ? securityIdentifier.Value : String.Empty;
+                                requiredTextBoxWindowsAccount.Text = sidText;
+                                textBoxWindowsSID.Text = sidText;
+                                _resolvedAccount = (securityIdentifier != null);
                             }
                         }
                     }
@@ -809,6 +816,7 @@ namespace OSIsoft.SMT.Controls.Mappings
                         }
                         catch (IdentityNotMappedException)
                         {
+                            _resolvedAccount = false;
                         }
                         catch (Exception exception)
                         {
