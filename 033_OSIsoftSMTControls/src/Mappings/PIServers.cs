@@ -93,6 +93,8 @@ namespace OSIsoft.SMT.Controls.Mappings
         /// </summary>
         public IdentityMapping GetMappingByPrincipalName(string PrincipalName)
         {
+            if (_IdentityMappings == null)
+                return null;
             foreach (IdentityMapping mapping in _IdentityMappings)
             {
                 if (String.Compare(mapping.PrincipalName, PrincipalName, true) == 0)
