@@ -760,14 +760,14 @@ namespace OSIsoft.SMT.Controls.Mappings {
             // IsDescriptionSupported may only narrow that; swapping them would re-enable
             // descriptions on older servers. UpdatePIUserList must fill the user list before
             // CheckUserName searches it.
-            SetReadOnly(_DefaultPIServerName);
-            IsDescriptionSupported(_DefaultPIServerName);
-            IsEnabledVisible(_DefaultPIServerName);
-            SetCollectiveName(_DefaultPIServerName);
-            UpdatePIUserList(_DefaultPIServerName);
+            SetReadOnly(PIServerName);
+            IsDescriptionSupported(PIServerName);
+            IsEnabledVisible(PIServerName);
+            SetCollectiveName(PIServerName);
+            UpdatePIUserList(PIServerName);
 
             if (_TrustDetails != null) {
-                CheckUserName(_DefaultPIServerName, _TrustDetails.PIUser);
+                CheckUserName(PIServerName, _TrustDetails.PIUser);
             }
 
             SetHelpProviderInformation();
