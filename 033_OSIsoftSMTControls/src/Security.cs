@@ -710,6 +710,7 @@ namespace OSIsoft.SMT.Controls
                         acePIUserAllowsWriteAccess = false;
                         // Read|Write is the default whenever any identity with ID 1 exists on the
                         // server, whoever is being added; otherwise only Read is granted.
+                        if (_piServer != null)
                         foreach (Identity identity in _piServer.Identities)
                             {
                             if (identity.ID == 1)
@@ -729,10 +730,15 @@ namespace OSIsoft.SMT.Controls
                             {
                             ace = new ACE(newIdentity.Name, ACL.VerbList.Allow, ACL.AccessList.Read);
                             }
+                        if (_acl == null)
+                            {
+                            _acl = new ACL();
+                            }
                         _acl.Add(ace);
 
                         // Compare the identityList for the actual Identities to find out if the ACE in the ACL 
                         // is a PI User, Group or Principal (unknown, not related to PI) so we can set the image index.
+                        if (_piServer != null)
                         foreach (Identity identityServerList in _piServer.Identities)
                             {
                             acePIUserFoundInIdentityList = false;
