@@ -47,7 +47,7 @@ namespace GetValue
 
         private static string GetCurrentUserName()
         {
-            string processName = Thread.CurrentPrincipal.Identity.Name;
+            string processName = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
 
             // An "@" in the name means it is already in user@domain form.
             if (processName.Contains("@"))
