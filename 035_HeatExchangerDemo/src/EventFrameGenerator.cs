@@ -209,6 +209,14 @@ namespace HeatExchangerDemo
                 {
                     // The error is reported and the while loop tries again. A condition that keeps
                     // failing repeats this message on each pass until a stop is requested.
+                    // Frames created in this pass but not yet checked in are discarded first.
+                    try
+                    {
+                        db.UndoCheckOut(true);
+                    }
+                    catch (Exception)
+                    {
+                    }
                     var d = myContext.action;
                     if (d != null)
                     {
