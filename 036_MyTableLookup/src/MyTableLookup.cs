@@ -39,6 +39,7 @@ namespace My_Table_Lookup
       OSIsoft.AF.Asset.AFValue variable_value = null;
       Filter = base.Filter.Replace("[", "");
       Filter = Filter.Replace("]", "");
+      high_limit_filter = Filter;
 
       // Only the first @ is handled; a position of 0 is treated as no variable, so a filter
       // starting with @ keeps its text.
@@ -75,7 +76,7 @@ namespace My_Table_Lookup
 
       }
 
-      if (Filter != null && timeContext != null)   //To fetch at the given time
+      if (!string.IsNullOrWhiteSpace(Filter) && timeContext != null)   //To fetch at the given time
       {
         Filter = Filter.Trim();
 
@@ -85,7 +86,7 @@ namespace My_Table_Lookup
       }
       else
       {
-        if (Filter == null && timeContext != null)
+        if (string.IsNullOrWhiteSpace(Filter) && timeContext != null)
         {
           Filter = "START_DATETIME ='" + timeContext.ToString() + "'";
         }
@@ -107,9 +108,8 @@ namespace My_Table_Lookup
         }
         else
         {
-          // With no @ variable this takes every row unsorted, so the neighbours found depend on
-          // the table's stored order.
-          drow = tableLookup.Table.Select();
+          // With no @ variable the configured filter is used as is, with rows in time order.
+          drow = tableLookup.Table.Select(high_limit_filter, "START_DATETIME ASC");
 
         }
 
@@ -176,6 +176,8 @@ namespace My_Table_Lookup
       else
       {   //if rows matched or timeContext is null
 
+        if (drow.Length == 0)
+          return val;
         // The last matched row wins, so with several matches the result depends on row order.
         val = new OSIsoft.AF.Asset.AFValue(drow[drow.Length - 1][base.Field], new AFTime(Convert.ToDateTime(drow[drow.Length - 1]["START_DATETIME"])));    //gets the last attribute value present in the table
         return val;
@@ -219,6 +221,7 @@ namespace My_Table_Lookup
 
       Filter = base.Filter.Replace("[", "");
       Filter = Filter.Replace("]", "");
+      high_limit_filter = Filter;
 
       string firstTime = timeContext.StartTime.ToString();
       string endTime = timeContext.EndTime.ToString();
@@ -255,7 +258,7 @@ namespace My_Table_Lookup
         Filter = Filter.Replace(variable, variable_with_quotes);
         high_limit_filter = Filter.Replace(variable, variable_with_quotes);
       }
-      if (Filter != null)   //To fetch between time range
+      if (!string.IsNullOrWhiteSpace(Filter))   //To fetch between time range
       {
         Filter = Filter.Trim();
         Filter = Filter + " AND START_DATETIME >='" + firstTime + "' AND START_DATETIME <='" + endTime + "'";
@@ -317,6 +320,8 @@ namespace My_Table_Lookup
               {
                 n = n + 1;
               }
+              high_limit = string.Empty;
+              low_limit = string.Empty;
               for (int m = 0; m < drow2.Length; m++)
               {
                 if ((DateTime)drow2[m]["START_DATETIME"] > Convert.ToDateTime(Convert.ToDateTime(timeStorage[k])))
@@ -332,16 +337,27 @@ namespace My_Table_Lookup
                 }
               }
 
-              // high_limit, low_limit and their times keep values from earlier grid points when no
-              // new neighbour is found.
-              double Diff_limits = Convert.ToDouble(high_limit) - Convert.ToDouble(low_limit);
-              TimeSpan another_time_diff = upper_time - lower_time;
-              iSlope = Diff_limits / another_time_diff.TotalHours;
-              TimeSpan tms = new AFTime(timeStorage[k]) - upper_time;
-              jTimeDiff = tms.TotalHours;
+              // A limit stays empty when no neighbour lies on that side of the grid point.
+              if (low_limit != "" && high_limit != "")
+              {
+                double Diff_limits = Convert.ToDouble(high_limit) - Convert.ToDouble(low_limit);
+                TimeSpan another_time_diff = upper_time - lower_time;
+                iSlope = Diff_limits / another_time_diff.TotalHours;
+                TimeSpan tms = new AFTime(timeStorage[k]) - upper_time;
+                jTimeDiff = tms.TotalHours;
 
-              CurrentValue = Convert.ToDouble(high_limit) + (jTimeDiff * iSlope);
-              val = new OSIsoft.AF.Asset.AFValue(CurrentValue, new AFTime(timeStorage[k]));
+                CurrentValue = Convert.ToDouble(high_limit) + (jTimeDiff * iSlope);
+                val = new OSIsoft.AF.Asset.AFValue(CurrentValue, new AFTime(timeStorage[k]));
+              }
+              else if (low_limit != "" || high_limit != "")
+              {
+                CurrentValue = Convert.ToDouble(high_limit != "" ? high_limit : low_limit);
+                val = new OSIsoft.AF.Asset.AFValue(CurrentValue, new AFTime(timeStorage[k]));
+              }
+              else
+              {
+                val = OSIsoft.AF.Asset.AFValue.CreateSystemStateValue(OSIsoft.AF.Asset.AFSystemStateCode.NoData, new AFTime(timeStorage[k]));
+              }
               vals.Insert(k, val);
             }
             k++;
