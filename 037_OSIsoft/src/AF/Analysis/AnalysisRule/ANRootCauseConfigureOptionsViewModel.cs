@@ -59,17 +59,18 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
         }
 
         /// <summary>
-        /// The getter reads the rule, not _rootCauseCategory, so a selection shows only after Save
-        /// writes it back; the setter raises no change notification.
+        /// The selected category is held in _rootCauseCategory until Save writes it to the rule;
+        /// the setter raises a change notification.
         /// </summary>
         public AFCategory RootCauseCategory
         {
-            get { return AnalysisRule.RootCauseCategory; }
+            get { return _rootCauseCategory; }
             set
             {
                 if (_rootCauseCategory != value)
                 {
                     _rootCauseCategory = value;                  
+                    OnPropertyChanged("RootCauseCategory");
                 }
             }
         }
