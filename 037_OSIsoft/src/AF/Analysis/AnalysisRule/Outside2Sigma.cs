@@ -79,11 +79,6 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
                         {
                             valueAboveCount++;
                         }
-
-                        if (buffValDoubleCheck < lowerLimit)
-                        {
-                            valueBelowCount++;
-                        }
                     }
 
                     if (buffValDouble < lowerLimit)
@@ -91,11 +86,6 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
                         if (buffValDoubleCheck < lowerLimit)
                         {
                             valueBelowCount++;
-                        }
-
-                        if (buffValDoubleCheck > upperLimit)
-                        {
-                            valueAboveCount++;
                         }
                     }
                 }
