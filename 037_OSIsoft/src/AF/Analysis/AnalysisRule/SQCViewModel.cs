@@ -213,6 +213,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
             {
                 SQCAnalysisRule.ClearOnControlLimitChange = value;
                 this.OnPropertyChanged("ClearOnControlLimitChange");
+                this.OnConfigurationChanged();
             }
         }
 
