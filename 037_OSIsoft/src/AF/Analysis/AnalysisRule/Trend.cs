@@ -40,6 +40,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
       double marker=currentValue=Convert.ToDouble(testData.Buffer[indexToExamine].Value);
       int upCount=0;
       int downCount=0;
+      bool found=false;
 
       for (int i=0; i<Y; i++)
       {
@@ -88,10 +89,10 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
           upCount=0;
           downCount=0;
         }
-
+        found=found||upCount>=X||downCount>=X;
       }
 
-      return upCount>=X||downCount>=X;
+      return found;
     }
   }
 }
