@@ -61,7 +61,7 @@ namespace OSIsoft.AF.Analysis
         public static AFValue GetInputValue(IAFAnalysisRuleState state, SQCInputIndex index)
         {
             // Returns an empty AFValue, not null, when state is null or the input is neither
-            // AFData nor AFValue.
+            // AFData, AFAttribute nor AFValue.
             AFValue inputValue = new AFValue();
 
             if (state == null)
@@ -71,15 +71,15 @@ namespace OSIsoft.AF.Analysis
 
             // The input slot can hold either AFData, which is read here at execution time, or an
             // AFValue that was already resolved.
-            if (state.Inputs[(int)index] is AF.Data.AFData)
+            if (state.Inputs[(int)index] is AF.Data.AFData || state.Inputs[(int)index] is AFAttribute)
             {
-                OSIsoft.AF.Data.AFData data = (OSIsoft.AF.Data.AFData)(state.Inputs[(int)index]);
+                OSIsoft.AF.Data.AFData data = state.Inputs[(int)index] as OSIsoft.AF.Data.AFData;
                 // sometimes when communications are restored, AFDR does a take over cycle
                 // and for a short period of time, the inputs[] will contain AFAttributes instead of AFData
                 if (data == null)
                 {
-                    // This branch runs only after the slot passed the AFData type check. The
-                    // fallback to an AFAttribute is kept for the take-over cycle described below.
+                    // This branch runs when the slot holds an AFAttribute instead of AFData. The
+                    // fallback to an AFAttribute is kept for the take-over cycle described above.
                     AFAttribute sqcInputAttr = state.Inputs[(int)index] as AFAttribute;
                     if (sqcInputAttr != null)
                     {
