@@ -601,9 +601,9 @@ namespace OSIsoft.AN
             AFEventFrame RootCauseEventFrame = CreateTemporaryEventFrame(OSIsoft.AF.Analysis.UIResources.N_RootCauseDefaultName);
             if (RootCauseEventFrame != null)
             {
-                // The category is added only when the template allows extension; otherwise adding
-                // a category to a templated event frame is not attempted.
-                if (this.EventFrameTemplate != null && this.EventFrameTemplate.AllowElementToExtend && this.RootCauseCategory != null)
+                // The category is added when there is no template or the template allows extension;
+                // otherwise adding a category to a templated event frame is not attempted.
+                if ((this.EventFrameTemplate == null || this.EventFrameTemplate.AllowElementToExtend) && this.RootCauseCategory != null)
                 {
                     if (!RootCauseEventFrame.Categories.Contains(RootCauseCategory))
                     {
