@@ -88,7 +88,7 @@ namespace OSIsoft.AN.UI
                     // brace coming from InvalidCharacterUsed must also be escaped, or formatting
                     // throws.
                     return new ValidationResult(false, 
-                        String.Format(string.Format("{0} {1}", InvalidCharacterUsed, blockedCharacter)));
+                        String.Format(string.Format("{0} {1}", (InvalidCharacterUsed ?? string.Empty).Replace("{", "{{").Replace("}", "}}"), blockedCharacter)));
                 }
             }
             else if (string.IsNullOrWhiteSpace(strValue))
