@@ -87,8 +87,14 @@ namespace OSIsoft.AN.UI
         public void ConfigureProperties(double newValue)
         {
             _raiseViewModelUpdatedEvent = false;
-            this.ViewModel.ConfigureProperties(newValue, _comboUnits.Items.OfType<UnitsViewModel>());
-            _raiseViewModelUpdatedEvent = true;
+            try
+            {
+                this.ViewModel.ConfigureProperties(newValue, _comboUnits.Items.OfType<UnitsViewModel>());
+            }
+            finally
+            {
+                _raiseViewModelUpdatedEvent = true;
+            }
         }
 
         private static void OnInputTimeValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
