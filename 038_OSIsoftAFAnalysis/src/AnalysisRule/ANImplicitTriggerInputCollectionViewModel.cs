@@ -159,8 +159,8 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
                     _enumSetCollection = new ObservableCollection<EnumData>();
                 }
 
-                // Each read appends every value again without clearing. Only Reload empties the
-                // collection, so repeated reads grow it.
+                // Each read rebuilds the collection from the current set.
+                _enumSetCollection.Clear();
                 foreach (AFEnumerationValue enumValue in this.EnumSet)
                 {
                     _enumSetCollection.Add(new EnumData(enumValue.Name));
