@@ -169,7 +169,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
 							case "UOM":
 								strNewUOM = sValue;
 								uom = this.PISystem.UOMDatabase.UOMs[sValue];
-								if (0 < strUOM.Length && null == uom)
+								if (0 < sValue.Length && null == uom)
 								{
 									throw new System.ArgumentException(String.Format(CultureInfo.CurrentCulture, Properties.Resources.ERR_UnknownUOM, sPropertyExact, sValue));
 								}
@@ -912,6 +912,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
 							// Get the flows from the meter - this rule will average multiple flows
 							// from multiple meters for a total imbalance across multiple flow measurements.
 							int iMeasurementsUsed = 0;
+							double meterTotal = 0;
 							AFNamedCollectionList<AFBaseElement> measurements = this.CurrentCase.GetConnectedElements(element, AFPortType.Undirected);
 							foreach(AFBaseElement measurement in measurements)
 							{
@@ -926,7 +927,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
 										bRet = GetValue(flowAttribute, this.afUOM, strReport + " Flow '" + element.Name + "' Meter", out dblValue);
 										if (bRet)
 										{
-											totalValue += dblValue;
+											meterTotal += dblValue;
 										}
 										++iMeasurementsUsed;
 									}
@@ -938,7 +939,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
 							{
 								// Readings from several meters on one flow are averaged, not
 								// added. For example, meters reading 40 and 60 give 50.
-								totalValue /= iMeasurementsUsed;
+								totalValue += meterTotal / iMeasurementsUsed;
 							}
 						}
 					}
