@@ -277,7 +277,6 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
     /// </summary>
     public override bool Run()
     {
-      AFTime evaluationTime = ((AFEventFrame)CurrentCase).StartTime;
       var timer = new AFStopwatch();
       ANTrace.TraceDetail("Entering");
 
@@ -293,6 +292,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
         }
         catch (MissingMethodException)
         {
+          AFTime evaluationTime = ((AFEventFrame)CurrentCase).StartTime;
           result = Equation.Evaluate(evaluationTime);
         }
 
@@ -607,9 +607,8 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
         {
         }
 
-        // These locals are shared across iterations and are never reset, so a name that does not
-        // resolve leaves the previous input's attribute in place, and SetInput is called again
-        // with that attribute.
+        // These locals are reset for each input name, so a name that does not resolve leaves
+        // the attribute null and no input is bound for it.
         AFAttribute attribute = null;
         AFAttributeTemplate attributeTemplate = null;
 
@@ -617,6 +616,8 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
         {
           foreach (string name in inputNames)
           {
+            attribute = null;
+            attributeTemplate = null;
             SetAttributeOrTemplate(name, AFAttributeVariableType.Input, ref attribute, ref attributeTemplate);
 
             if (attribute != null)
