@@ -125,7 +125,7 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
         {
             // Returning false for a null rule tells the caller the save failed and the editor
             // should stay open.
-            if (analysisRule == null)
+            if (analysisRule == null || this.SearchCriteria == null)
                 return false;
 
             // This replaces any earlier mapping stored under the "SearchCriteria" key.
