@@ -153,10 +153,10 @@ namespace OSIsoft.AN.Aggregation
 
         private void SourceCollection_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            // Once the loaded count reaches the desired size, source changes no longer rebuild the
-            // list and only the counts are re-announced. For example, with 500 loaded and a
+            // Once the loaded count reaches the desired size, added source items no longer rebuild
+            // the list and only the counts are re-announced. For example, with 500 loaded and a
             // desired size of 500, new source items stay hidden until more are requested.
-            if (this._attributes.Count < this._desiredCollectionSize)
+            if (this._attributes.Count < this._desiredCollectionSize || e.Action != NotifyCollectionChangedAction.Add)
             {
                 // Any properties that could update as a result of this refresh will not be updated until after the entire refresh.
                 // This causes a problem with the LoadMoreAttributesCommand because it's CanExecute is observing a property and would not be updated.
