@@ -368,7 +368,7 @@ namespace OSIsoft.AN.UI
             // Secondly, check is an attribute or template of the same name already exists
             bool attributeOrTemplateAlreadyExists = (IsElement) ?
                 AsElement.Attributes.Contains(attributeOrTemplateName) :
-                AsTemplate.AttributeTemplates.Contains(attributeOrTemplateName);
+                AsTemplate != null && AsTemplate.AttributeTemplates.Contains(attributeOrTemplateName);
 
             if (attributeOrTemplateAlreadyExists)
                 attributeOrTemplateExistsMsg = String.Format("{0} {1}", attributeOrTemplateName, CommonResources.MSG_AlreadyExists);
@@ -486,7 +486,7 @@ namespace OSIsoft.AN.UI
         /// <summary>
         /// Derived from ANAttribtuePropertyViewModelBase
         /// </summary>
-        protected override IAFList AttributesOrTemplates { get { return IsElement ? AsElement.Attributes as IAFList : AsTemplate.AttributeTemplates as IAFList; } }
+        protected override IAFList AttributesOrTemplates { get { return IsElement ? AsElement.Attributes as IAFList : (AsTemplate != null ? AsTemplate.AttributeTemplates as IAFList : null); } }
         #endregion
 
     }
