@@ -156,6 +156,7 @@ namespace OSIsoft.AN.UI
 
                 // Create an observable collection out of the data collection for data binding.
                 _attributesOfSelectedChildElement = new ANObservableCollection<IANAttributeViewModel>(attributes, true, true);
+                OnPropertyChanged("AttributesOfFirstChildElement");
             }
         }
 
@@ -214,6 +215,7 @@ namespace OSIsoft.AN.UI
             // The result also replaces the cached child-attribute collection that
             // AttributesOfFirstChildElement returns.
             _attributesOfSelectedChildElement = filteredChildAttributes;
+            OnPropertyChanged("AttributesOfFirstChildElement");
             return filteredChildAttributes;
         }
 
