@@ -1622,7 +1622,7 @@ namespace OSIsoft.AN.UI
                         // Scans all attributes for the trait regardless of configuration status.
                         // Any match counts as already mapped, and an attribute with no trait gives
                         // false.
-                        bool compare = trait.Equals(vm.ViewModel.Attribute.Trait);
+                        bool compare = vm.ViewModel.Attribute != null && trait.Equals(vm.ViewModel.Attribute.Trait);
                         if (compare)
                         {
                             isTraitMapped = true;
