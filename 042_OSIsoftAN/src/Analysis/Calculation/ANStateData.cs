@@ -65,6 +65,8 @@ namespace OSIsoft.AN.Analysis.Calculation
                 afDataList.CopyTo(_afDataList, 0);
             }
 
+            _tmpValues = new object[_ioInfoLookup.Length];
+
             _dynamicOutputTimeIndex = dynamicOutputIndex;
         }
 
