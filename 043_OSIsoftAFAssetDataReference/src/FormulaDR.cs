@@ -630,9 +630,9 @@ namespace OSIsoft.AF.Asset.DataReference
 				}
 			}
 
-			// This comparison is case-sensitive, unlike the one for max, so "n" is not treated as
+			// This comparison ignores case, like the one for max, so "n" is also treated as
 			// "no entry" here.
-			if (minExpr != null && minExpr.Length > 0 && !String.Equals(minExpr, ksNoEntry))
+			if (minExpr != null && minExpr.Length > 0 && !String.Equals(minExpr, ksNoEntry, System.StringComparison.OrdinalIgnoreCase))
 			{
 				double minn = ConvertToDouble(minExpr);
 				if (result < minn)
