@@ -45,17 +45,17 @@ namespace OSIsoft.AF.Asset.DataReference
         {
             double result;
 
-            double denominator = 1;
-            // Factorial is built in a double, so for counts above about 170 it overflows to
-            // infinity and that term becomes zero.
+            double denominator = 0;
+            // Factorial is built as a sum of logarithms in a double, so it stays finite for
+            // large counts.
             for (int i = 1; i <= x; i++)
             {
-                denominator *= i;
+                denominator += System.Math.Log(i);
             }
             
-            // For a large mean, Exp(-mean) underflows to zero and every term vanishes, so the loop
-            // in Poisson never reaches the sample.
-            result = System.Math.Exp(-mean) * System.Math.Pow(mean, (double)x) / denominator;
+            // The term is formed in log space, so a large mean does not overflow or underflow
+            // the separate factors.
+            result = System.Math.Exp((x == 0 ? 0.0 : x * System.Math.Log(mean)) - mean - denominator);
             return result;
         }
 
