@@ -176,7 +176,7 @@ namespace OSIsoft.AF.Asset.DataReference
 
                 // Anything left over after a complete expression, such as "1 2", is a syntax
                 // error.
-                if (!string.IsNullOrEmpty(this.token))
+                if (!string.IsNullOrEmpty(this.token) || this.expIdx < this.exp.Length)
                 {
                     ThrowParserException(Errors.SYNTAX);  // last token must be null
                 }
