@@ -226,9 +226,9 @@ namespace OSIsoft.AF.Asset.DataReference
                     ";TimeMethod={0}",
                     Enum.GetName(timeMethod.GetType(), timeMethod));
             }
-            // A relative time is written only when a time method is in use; this assumes the
-            // string is non-null, as Default's empty string is.
-            if (_relativeTimeConfigString.Length > 0 && timeMethod != RetrievalType.NotSupported)
+            // A relative time is written only when a time method is in use and the string is
+            // neither null nor empty.
+            if (!string.IsNullOrEmpty(_relativeTimeConfigString) && timeMethod != RetrievalType.NotSupported)
             {
                 configBuilder.AppendFormat(";RelativeTime={0}", _relativeTimeConfigString);
             }
