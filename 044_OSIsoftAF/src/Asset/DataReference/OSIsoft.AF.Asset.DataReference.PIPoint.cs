@@ -304,9 +304,10 @@ namespace OSIsoft.AF.Asset.DataReference
 
                         // Item2 holds the original attribute positions for this group, in the same
                         // order as Item1. Each result therefore lands back in its input slot.
-                        for (int i = 0; i < results.Result.Count; i++)
+                        AFValues groupValues = await results.ConfigureAwait(false);
+                        for (int i = 0; i < groupValues.Count; i++)
                         {
-                            returnValues[item.Value.Item2[i]] = results.Result[i];
+                            returnValues[item.Value.Item2[i]] = groupValues[i];
                         }
                     }
 
@@ -336,7 +337,7 @@ namespace OSIsoft.AF.Asset.DataReference
                     retValues = ListGetValueInternalAsync(attributeList, timeContext, 0, cancellationToken);
                 }
 
-                return retValues.Result;
+                return await retValues.ConfigureAwait(false);
             }
 
             // Other modes return one identical string value per attribute instead of throwing.
@@ -354,7 +355,7 @@ namespace OSIsoft.AF.Asset.DataReference
             }
 
             var results2 = ListGetValueInternalAsync(attributeList, timeContext, mode, cancellationToken);
-            return results2.Result;
+            return await results2.ConfigureAwait(false);
         }
 
         /// <summary>
