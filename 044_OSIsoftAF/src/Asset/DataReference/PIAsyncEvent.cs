@@ -171,11 +171,11 @@ namespace OSIsoft.AF.Asset.DataReference
                         throw new COMException( err.Description, error);
                     }
                 }
-                else if (PISDKCommon.CallStatusConstants.csAsynchCancelled != _lastStatus &&
-                        PISDKCommon.CallStatusConstants.csAsynchInProgress != _lastStatus)
+                else if (PISDKCommon.CallStatusConstants.csAsynchCancelled == _lastStatus ||
+                        PISDKCommon.CallStatusConstants.csAsynchInProgress == _lastStatus)
                 {
-                    // Only cancelled and in-progress statuses keep the wait's result; every other
-                    // non-error status makes this call return false.
+                    // Cancelled and in-progress statuses make this call return false; every other
+                    // non-error status keeps the wait's result.
                     result = false;
                 }
             }
