@@ -564,11 +564,11 @@ namespace OSIsoft.AF.Asset.DataReference
             AFTime result = time + offset;
             // If adding and then removing the offset does not give back the original time, the
             // offset is calendar based (for example months across differing month lengths), so the
-            // relative string is parsed against the base time; the parse result is discarded and
-            // the simple sum is returned.
+            // relative string is parsed against the base time and that parse result is returned
+            // instead of the simple sum.
             if (result + offset.Negate() != time)
             {
-                AFTime.Parse(config.GetWorkingRelativeTime(this, caseContext, time), time, null);
+                result = AFTime.Parse(config.GetWorkingRelativeTime(this, caseContext, time), time, null);
             }
             return result;
         }
@@ -1312,6 +1312,7 @@ namespace OSIsoft.AF.Asset.DataReference
                             context = new AFTimeRange(timeResult, basetime);
                         else
                             context = new AFTimeRange(basetime, timeResult);
+                        timeRangeContext = timeRangeContext ?? (AFTimeRange)context;
                     }
                 }
             }
@@ -2000,9 +2001,9 @@ namespace OSIsoft.AF.Asset.DataReference
                 for (int i = 0; i < values.Count; i++)
                 {
                     AFValue value = values[i];
-                    // Values flagged with NoDataStateCode are the only ones retried; this cast
-                    // assumes any bad value here holds an enumeration value.
-                    if (!value.IsGood && ((AFEnumerationValue)value.Value).Value == NoDataStateCode)
+                    // Values flagged with NoDataStateCode are the only ones retried; bad values
+                    // that do not hold an enumeration value are left as they are.
+                    if (!value.IsGood && (value.Value as AFEnumerationValue)?.Value == NoDataStateCode)
                     {
                         AFTime serverTime;
                         if (serverTimes.TryGetValue(points[i].Server, out serverTime) && startTime > serverTime)
@@ -2022,7 +2023,7 @@ namespace OSIsoft.AF.Asset.DataReference
                     for (int i = 0; i < values.Count; i++)
                     {
                         AFValue value = values[i];
-                        if (!value.IsGood && ((AFEnumerationValue)value.Value).Value == NoDataStateCode)
+                        if (!value.IsGood && (value.Value as AFEnumerationValue)?.Value == NoDataStateCode)
                         {
                             AFTime serverTime;
                             if (serverTimes.TryGetValue(points[i].Server, out serverTime) && startTime > serverTime)
@@ -2052,7 +2053,7 @@ namespace OSIsoft.AF.Asset.DataReference
             AFValue endValue = values[1];
             // An end time that is before the local clock but after the server clock returns no
             // data; it is read again at the server time so clock skew does not lose the end value.
-            if (!endValue.IsGood && ((AFEnumerationValue)endValue.Value).Value == NoDataStateCode && endTime <= AFTime.Now && endTime > piPoint.Server.ServerTime)
+            if (!endValue.IsGood && (endValue.Value as AFEnumerationValue)?.Value == NoDataStateCode && endTime <= AFTime.Now && endTime > piPoint.Server.ServerTime)
             {
                 endValue = piPoint.InterpolatedValue(piPoint.Server.ServerTime);
             }
