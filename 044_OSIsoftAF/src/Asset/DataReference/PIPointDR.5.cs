@@ -92,16 +92,14 @@ namespace OSIsoft.AF.Asset.DataReference
                                     ++valuesIndex;
                                 }
 
-                                // When the scan stops at index 0 and that value is not earlier
-                                // than the requested time, the NoData branch is taken, even though
-                                // that value is at or after the requested time.
+                                // When the scan stops on a value, that value is at or after the
+                                // requested time and is taken; otherwise NoData is returned.
                                 if ((valuesIndex >= 0) && (valuesIndex < tempValues.Count) &&
-                                    (valuesIndex != 0 || tempValues[valuesIndex].Timestamp < inTimes[timesIndex]))
+                                    (tempValues[valuesIndex].Timestamp >= inTimes[timesIndex]))
                                 {
-                                    // Steps back one place, so with a nonzero stop index the value
-                                    // taken is the last one earlier than the requested time, not
-                                    // the first one at or after it.
-                                    if (valuesIndex != 0)
+                                    // Steps back only if the stop value were earlier than the
+                                    // requested time, which the scan above rules out.
+                                    if (valuesIndex != 0 && tempValues[valuesIndex].Timestamp < inTimes[timesIndex])
                                     {
                                         valuesIndex--;
                                     }
@@ -207,10 +205,10 @@ namespace OSIsoft.AF.Asset.DataReference
                             }
                             if (valuesIndex >= 0 && valuesIndex < tempValues.Count)
                             {
-                                // Steps forward one place from the last value earlier than the
-                                // requested time, so the value taken is the first one at or after
-                                // it, except at the last index, where no step is made.
-                                if (valuesIndex != tempValues.Count - 1)
+                                // Takes the last value earlier than the requested time; the step
+                                // forward applies only if that value were not earlier, which the
+                                // scan above rules out.
+                                if (valuesIndex != tempValues.Count - 1 && tempValues[valuesIndex].Timestamp >= inTimes[timesIndex])
                                     ++valuesIndex;
 
                                 AFValue val = new AFValue(tempValues[valuesIndex]);
@@ -405,8 +403,8 @@ namespace OSIsoft.AF.Asset.DataReference
         /// <returns>An array of AFValues.</returns>
         public override IDictionary<AFSummaryTypes, AFValues> FilteredSummaries(AFTimeRange timeRange, AFTimeSpan summaryDuration, string filterExpression, AFSummaryTypes summaryType, AFCalculationBasis calcBasis, AFSampleType sampleType, AFTimeSpan sampleInterval, AFTimestampCalculation timeType)
         {
-            // Unlike Summary and Summaries, this method never calls CheckRelativeConfig, so the
-            // time range and the returned timestamps are not shifted for relative-time attributes.
+            // Like Summary and Summaries, this method calls CheckRelativeConfig, so the time range
+            // and the returned timestamps are shifted for relative-time attributes.
             SinglePIPointResolvedConfiguration resolvedConfig = GetSinglePIPointResolvedConfiguration(null);
 
             // retrieve and ensure validity of PIPoint
@@ -431,6 +429,10 @@ namespace OSIsoft.AF.Asset.DataReference
             // after any re-resolution, so the server in use is the re-resolved one.
             string filter = ConvertFilter(ptPIPoint.Server, filterExpression);
 
+            bool fIsRelativeTimeValue = false;
+            AFTimeSpan tSpanApplied = default(AFTimeSpan);
+            timeRange = (AFTimeRange)CheckRelativeConfig(resolvedConfig.Configuration, out fIsRelativeTimeValue, out tSpanApplied, timeRange);
+
             bool reversed = timeRange.StartTime > timeRange.EndTime;
 
             IList<AFTimeIntervalDefinition> intervals = summaryDuration.GetEvenTimeIntervalDefinitions(timeRange);
@@ -440,10 +442,11 @@ namespace OSIsoft.AF.Asset.DataReference
                 intervals.Add(new AFTimeIntervalDefinition(zeroDurationRange, 1));
             }
 
+            IDictionary<AFSummaryTypes, AFValues> rangeResults = null;
             // call on PIPoint
             try
             {
-                return ptPIPoint.FilteredSummaries(intervals, reversed, filter, summaryType, calcBasis, sampleType, sampleInterval, timeType);
+                rangeResults = ptPIPoint.FilteredSummaries(intervals, reversed, filter, summaryType, calcBasis, sampleType, sampleInterval, timeType);
             }
             catch (PIPointInvalidException)
             {
@@ -451,8 +454,16 @@ namespace OSIsoft.AF.Asset.DataReference
                 {
                     return null;
                 }
-                return ptPIPoint.FilteredSummaries(intervals, reversed, filter, summaryType, calcBasis, sampleType, sampleInterval, timeType);
+                rangeResults = ptPIPoint.FilteredSummaries(intervals, reversed, filter, summaryType, calcBasis, sampleType, sampleInterval, timeType);
             }
+            if (fIsRelativeTimeValue)
+            {
+                foreach (var rangeResult in rangeResults)
+                {
+                    ApplyRelativeTimeToValues(rangeResult.Value, tSpanApplied);
+                }
+            }
+            return rangeResults;
         }
 
         /// <summary>
