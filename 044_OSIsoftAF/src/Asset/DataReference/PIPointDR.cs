@@ -839,8 +839,14 @@ namespace OSIsoft.AF.Asset.DataReference
             // convert the filterExpression per the PIServer of the PI Point
             string convertedFilter = ConvertFilter(pt.Server, filterExpression);
 
-            // The same interval fallback as in SummariesAsync. No relative shift is applied to
-            // this range or to the results.
+            // Check to see if the current configuration's type is relative
+            // All points will be treated as time relative if one of the values has been designated as a relative attribute
+            bool applyRelativeTime = false;
+            AFTimeSpan negatedOffset;
+            timeRange = (AFTimeRange)CheckRelativeConfig(resolvedConfig.Configuration, out applyRelativeTime, out negatedOffset, timeRange);
+            IDictionary<AFSummaryTypes, AFValues> values = null;
+
+            // The same interval fallback as in SummariesAsync.
             bool adjustEndTime = timeRange.StartTime > timeRange.EndTime;
             IList<AFTimeIntervalDefinition> timeIntervals = summaryDuration.GetEvenTimeIntervalDefinitions(timeRange);
             if (timeIntervals.Count == 0)
@@ -851,9 +857,9 @@ namespace OSIsoft.AF.Asset.DataReference
 
             try
             {
-                // The results are returned without any relative-time adjustment, unlike
+                // The results are shifted back onto the caller's timeline below, as in
                 // SummariesAsync.
-                return await pt.FilteredSummariesAsync(timeRange, summaryDuration, convertedFilter, summaryType, calculationBasis, sampleType, sampleInterval, timeType, cancellationToken).ConfigureAwait(false);
+                values = await pt.FilteredSummariesAsync(timeRange, summaryDuration, convertedFilter, summaryType, calculationBasis, sampleType, sampleInterval, timeType, cancellationToken).ConfigureAwait(false);
             }
             catch (PIPointInvalidException)
             {
@@ -862,8 +868,19 @@ namespace OSIsoft.AF.Asset.DataReference
                     return null;
                 }
 
-                return await pt.FilteredSummariesAsync(timeRange, summaryDuration, convertedFilter, summaryType, calculationBasis, sampleType, sampleInterval, timeType, cancellationToken).ConfigureAwait(false);
-            } 
+                values = await pt.FilteredSummariesAsync(timeRange, summaryDuration, convertedFilter, summaryType, calculationBasis, sampleType, sampleInterval, timeType, cancellationToken).ConfigureAwait(false);
+            }
+
+            // apply relative time
+            if (applyRelativeTime)
+            {
+                foreach (KeyValuePair<AFSummaryTypes, AFValues> item in values)
+                {
+                    ApplyRelativeTimeToValues(item.Value, negatedOffset);
+                }
+            }
+
+            return values;
         }
 
         /// <summary>
