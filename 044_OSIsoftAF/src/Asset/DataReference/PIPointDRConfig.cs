@@ -529,10 +529,12 @@ namespace OSIsoft.AF.Asset.DataReference
 		private void InitializeUOM()
 		{
 			UOMs uoms;
+			UOM defaultUOM = (m_dataReference.Attribute != null) ? m_dataReference.Attribute.DefaultUOM :
+				((m_dataReference.Template != null) ? m_dataReference.Template.DefaultUOM : null);
 			// if we were passed a default run with it, otherwise load all.
-			if (m_dataReference.Attribute.DefaultUOM != null)
+			if (defaultUOM != null)
 			{
-				uoms = m_dataReference.Attribute.DefaultUOM.Class.UOMs;
+				uoms = defaultUOM.Class.UOMs;
 			}
 			else
 			{
@@ -549,10 +551,10 @@ namespace OSIsoft.AF.Asset.DataReference
 			this.comboUOM.Sorted = false;	// service returns sorted anyway
 
 			// the default should appear as the first in the list
-			if (m_dataReference.Attribute.DefaultUOM != null)
+			if (defaultUOM != null)
 			{
 				// the Default UOM is OK, and is the first item in the combo
-				this.comboUOM.Items.Insert(0, AFBackwardCompatibility.Format(Resources.Culture, Resources.LABEL_Default, m_dataReference.Attribute.DefaultUOM.Abbreviation));
+				this.comboUOM.Items.Insert(0, AFBackwardCompatibility.Format(Resources.Culture, Resources.LABEL_Default, defaultUOM.Abbreviation));
 			}
 			else
 			{
@@ -1283,10 +1285,10 @@ namespace OSIsoft.AF.Asset.DataReference
 				}
 
 				// check the units of measure
-				if ((rangeretrieval == RangeRetrievalType.NotSupported) ||
+				if ((rangeretrieval == RangeRetrievalType.Total) ||
 					(rangeretrieval == RangeRetrievalType.Count))
 				{
-					// With no range method or Count, the time method must be NotSupported,
+					// Total and Count change the UOM, so the time method must be NotSupported,
 					// TimeRange or TimeRangeOverride.
 					if ((retrieveType != RetrievalType.NotSupported) && 
 					    (retrieveType != RetrievalType.TimeRange) && 
