@@ -420,8 +420,12 @@ namespace OSIsoft.AF.Asset.DataReference
             try
             {
                 PIPointDR attribDataReference = GetPIPointDataReferenceFromAttribute(attrib);
-                // If the referenced attribute is not a PI Point DR, the recursive call gets null
-                // and reads null.Config.
+                // If the referenced attribute is not a PI Point DR, the current reference is returned.
+                if (attribDataReference == null)
+                {
+                    return piPointDR;
+                }
+
                 return GetDataReferenceReferencingPIPoint(attribDataReference);
             }
             finally
