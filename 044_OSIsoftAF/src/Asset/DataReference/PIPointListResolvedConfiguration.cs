@@ -275,11 +275,17 @@ namespace OSIsoft.AF.Asset.DataReference
             // and skips each non-matching one as undefined.
             foreach (PIPoint id in foundPoints)
             {
-                while (j < points.Length && points[j] == null)
+                while (j < points.Length)
                 {
-                    if (string.Equals(queryNames[j], id.Name, StringComparison.OrdinalIgnoreCase))
+                    if (queryNames[j] == null)
+                    {
+                        // Slot already resolved by id.
+                        j++;
+                    }
+                    else if (string.Equals(queryNames[j], id.Name, StringComparison.OrdinalIgnoreCase))
                     {
                         points[j] = id;
+                        break;
                     }
                     else
                     {
@@ -289,6 +295,18 @@ namespace OSIsoft.AF.Asset.DataReference
                     }
                 }
                 j++;
+            }
+
+            // Queried slots after the last found point are undefined too.
+            if (foundPoints != null && foundPoints.Count > 0)
+            {
+                for (; j < points.Length; ++j)
+                {
+                    if (queryNames[j] != null)
+                    {
+                        ++undefinedTagCount;
+                    }
+                }
             }
 
             // put together tag names and tag configuration
