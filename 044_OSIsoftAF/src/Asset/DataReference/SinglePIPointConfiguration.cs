@@ -67,7 +67,8 @@ namespace OSIsoft.AF.Asset.DataReference
                 // alone is not enough.
                 return
                     this.SaveIds &&
-                    !string.IsNullOrEmpty(this.ServerId);
+                    !string.IsNullOrEmpty(this.ServerId) &&
+                    !string.IsNullOrEmpty(this.TagId);
             }
         }
 
@@ -119,7 +120,7 @@ namespace OSIsoft.AF.Asset.DataReference
         {
             return this.CloneImmutable(
                 (c, v) => string.Equals(v, c.TagId, StringComparison.OrdinalIgnoreCase),
-                (c, v) => c.TagId = v,
+                (c, v) => c.TagId = v ?? string.Empty,
                 tagId);
         }
 
