@@ -75,7 +75,7 @@ namespace OSIsoft.AF.Asset.DataReference
 
         /// <summary>
         /// UOM lookup order: the UOM from the config string, then the attribute's DefaultUOM, then
-        /// the template's DefaultUOM. Count and NotSupported range methods give no UOM at all, and
+        /// the template's DefaultUOM. A Count range method gives no UOM at all, and
         /// neither does a null argument.
         /// </summary>
         private static UOM GetUOMFromReferencedPIPoint(SinglePIPointResolvedConfiguration referencedResolvedConfig)
@@ -83,7 +83,7 @@ namespace OSIsoft.AF.Asset.DataReference
             if (referencedResolvedConfig != null)
             {
                 // A count carries no unit of the source point, so no UOM is reported for it.
-                if (referencedResolvedConfig.Configuration.TimeRangeMethod == RangeRetrievalType.Count || referencedResolvedConfig.Configuration.TimeRangeMethod == RangeRetrievalType.NotSupported)
+                if (referencedResolvedConfig.Configuration.TimeRangeMethod == RangeRetrievalType.Count)
                 {
                     return null;
                 }
@@ -138,8 +138,10 @@ namespace OSIsoft.AF.Asset.DataReference
             // first and its id saved before its type is read.
             if (!piPoint.IsResolved)    // accessing the point can cause configuration to change as a result of pipoint resolution
             {
-                if (ResolvePIPointInternal(_dataReference, PIServer, SinglePIPointConfiguration, ResolvedTagName, out piPoint))
+                PIPoint resolvedPoint;
+                if (ResolvePIPointInternal(_dataReference, PIServer, SinglePIPointConfiguration, ResolvedTagName, out resolvedPoint) && resolvedPoint != null)
                 {
+                    piPoint = resolvedPoint;
                     SetResolvedPIPoint(piPoint, false);
                 }
             }
