@@ -53,6 +53,8 @@ namespace OSIsoft.AF.PI
 			// If not, check to see if the current thread is apartment-ed in the MTA. If so, use and/or
 			// instantiate the MTA SDK instance (to be shared by all threads in the process (only one SDK
 			// instance can be used per process if in the MTA). 
+			lock (gPISDKs)
+			{
 			if (!gPISDKs.TryGetValue(tid, out sdk))
 			{
 				if (Thread.CurrentThread.GetApartmentState() == ApartmentState.MTA)
@@ -65,8 +67,8 @@ namespace OSIsoft.AF.PI
 						{
 							// SDK is already instantiated for the MTA. Reuse it.
 							gPISDKs.Add(tid, sdk);
-							// Reads and Add happen outside the lock, and Add throws if another
-							// thread has already stored this thread's key.
+							// Reads and Add happen under the lock, so no other thread can store
+							// this thread's key in between.
 							return sdk;
 						}
 						else
@@ -81,8 +83,8 @@ namespace OSIsoft.AF.PI
 
 					// Instantiate an SDK for the MTA
 					sdk = PISDKTypes.CreatePISDKInstance("PISDKClass"); // can't call New on an interface type
-					// The identity is set after the instance is published, so another thread can
-					// briefly see it without an identifier.
+					// The identity is set after the instance is published, while the outer lock
+					// still keeps other threads from reading it.
 					lock (gPISDKs)
 					{
 						gPISDKs[tid] = sdk;
@@ -109,6 +111,7 @@ namespace OSIsoft.AF.PI
 				// The stale entry is gone, so this call creates a fresh instance for the thread's
 				// current apartment.
 				sdk = GetPISDK();
+			}
 			}
 			return sdk;
 		}
