@@ -26,10 +26,14 @@ namespace OSIsoft.AF.PI
 				Type pisdkType = pisdk.GetType();
 				BindingFlags bf = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic |
 					BindingFlags.GetProperty;
-				// Any failure, including a null toolkit instance, is reported as the toolkit not
-				// being installed.
+				// Any failure other than a detached COM object, including a null toolkit instance,
+				// is reported as the toolkit not being installed.
 				servers = pisdkType.InvokeMember("Servers", bf, null,
 					pisdk, null, CultureInfo.InvariantCulture);
+			}
+			catch (InvalidComObjectException)
+			{
+				throw;
 			}
 			catch (Exception e)
 			{
