@@ -240,7 +240,8 @@ namespace OSIsoft.AF.Asset.DataReference
 
             // The ID is preferred because it still resolves after a server is renamed; an ID that
             // is not a Guid or not found falls through to the name.
-            Object val = extendedProperties[EXTPROP_DEFAULT_PISERVER_IDKEY];
+            Object val;
+            extendedProperties.TryGetValue(EXTPROP_DEFAULT_PISERVER_IDKEY, out val);
             if (val != null)
             {
                 PIServer defaultServer = null;
@@ -256,7 +257,7 @@ namespace OSIsoft.AF.Asset.DataReference
             }
 
             // The name is returned as stored, without checking that such a server exists.
-            val = extendedProperties[EXTPROP_DEFAULT_PISERVER_NAMEKEY];
+            extendedProperties.TryGetValue(EXTPROP_DEFAULT_PISERVER_NAMEKEY, out val);
             if (val != null && val is String)
             {
                 return (String)val;
