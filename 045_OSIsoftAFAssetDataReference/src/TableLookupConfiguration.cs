@@ -300,7 +300,7 @@ namespace OSIsoft.AF.Asset.DataReference
                         // query part.
                         if (!builder.ToString().Contains(kvp + ";") && (!builder.ToString().EndsWith(kvp)))
                         {
-                            builder.AppendFormat(CultureInfo.InvariantCulture, kvp);
+                            builder.Append(kvp);
                         }
                     }
                     else
@@ -308,7 +308,7 @@ namespace OSIsoft.AF.Asset.DataReference
                         string kvp = String.Format(CultureInfo.InvariantCulture, ";{0}={1}", key, TableParameters[key]);
                         if (!builder.ToString().Contains(kvp + ";") && (!builder.ToString().EndsWith(kvp)))
                         {
-                            builder.AppendFormat(CultureInfo.InvariantCulture, kvp);
+                            builder.Append(kvp);
                         }
                     }
                 }
