@@ -220,9 +220,8 @@ namespace OSIsoft.AF.Asset.DataReference
             // If the time zone field has a value that doesn't map to a valid time zone the property is not valid
             string timeZoneName = ResolveTimeZoneName(evalConfig.Table, timeColumn, false);
             // Reached only after the column exists and is DateTime; a non-empty name returned here
-            // marks the time column as invalid, so only an empty or null result lets the check
-            // pass.
-            if (!string.IsNullOrEmpty(timeZoneName))
+            // that maps to no time zone marks the time column as invalid.
+            if (!string.IsNullOrEmpty(timeZoneName) && AFTimeZone.FromName(timeZoneName) == null)
                 return false;
 
             // Overall return value is true because the property's configured
