@@ -474,7 +474,7 @@ namespace OSIsoft.AF.Asset.DataReference
                     {
                         results = rowsAfter[0][field];
                     }
-                    if ((results is DateTime) || (((Attribute).Type == typeof(DateTime)) && (results != DBNull.Value)))
+                    if ((results is DateTime) || (((Attribute).Type == typeof(DateTime)) && (results != null) && (results != DBNull.Value)))
                     {
                         DateTime gtm = Convert.ToDateTime(results);
                         // if the time zone is NOT set, the System timezone will be used
@@ -704,14 +704,14 @@ namespace OSIsoft.AF.Asset.DataReference
                         int resultsCount = 0;
                         // For a backward read of count values, resultsCount starts negative so
                         // only the last count rows are added. For example, count=3 with 5 rows
-                        // starts at -2, which skips rows 0 and 1.
+                        // starts at -3, which skips rows 0 and 1.
                         if(count > 0 && forward.HasValue && !forward.Value)
-                            resultsCount = count - rows.Length;
+                            resultsCount = count - rows.Length - 1;
                         Array withArray = System.Array.CreateInstance(typeof(object), rows.Length);
                         for (int i = 0; i < rows.Length; i++)
                         {
                             object row = rows[i][SafeRemoveBrackets(field)];
-                            if ((row is DateTime) || (((Attribute).Type == typeof(DateTime))))
+                            if ((row is DateTime) || (((Attribute).Type == typeof(DateTime)) && (row != DBNull.Value)))
                             {
                                 DateTime gtm = Convert.ToDateTime(row);
                                 // if the time zone is set, the table timezone will be used
