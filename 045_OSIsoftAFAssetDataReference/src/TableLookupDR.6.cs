@@ -211,25 +211,25 @@ namespace OSIsoft.AF.Asset.DataReference
             {
                 case AFBoundaryType.Interpolated:
                     {
-                        // Reads inputValues[0] and [lastI] with no count check, so an empty list
-                        // fails here. Only the Outside case guards against a count of zero.
+                        // An empty list needs both boundary values. Each read of inputValues[0]
+                        // and [lastI] below is guarded by a count check.
                         int lastI = inputValues.Count - 1;
-                        if (inputValues[0].Timestamp < timeRange.StartTime)
+                        if (inputValues.Count > 0 && inputValues[0].Timestamp < timeRange.StartTime)
                         {
                             // Values that fall outside the range are clamped to its edges in
                             // place. This changes the caller's AFValue objects as well as this
                             // list.
                             inputValues[0].Timestamp = timeRange.StartTime;
                         }
-                        if (inputValues[lastI].Timestamp > timeRange.EndTime)
+                        if (inputValues.Count > 0 && inputValues[lastI].Timestamp > timeRange.EndTime)
                         {
                             inputValues[lastI].Timestamp = timeRange.EndTime;
                         }
 
                         // These are measured after clamping. A boundary value is needed only when
                         // the data stops short of an edge.
-                        bool isValidStartTimeRequired = (inputValues[0].Timestamp > timeRange.StartTime);
-                        bool isValidEndTimeRequired = (inputValues[lastI].Timestamp < timeRange.EndTime);
+                        bool isValidStartTimeRequired = (inputValues.Count == 0) || (inputValues[0].Timestamp > timeRange.StartTime);
+                        bool isValidEndTimeRequired = (inputValues.Count == 0) || (inputValues[lastI].Timestamp < timeRange.EndTime);
                         int offset = 0;
 
                         if ((!isValidStartTimeRequired) && (!isValidEndTimeRequired))
