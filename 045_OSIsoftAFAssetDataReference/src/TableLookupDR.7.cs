@@ -225,7 +225,7 @@ namespace OSIsoft.AF.Asset.DataReference
                     else
                     {
                         // one time in the calculation range - keep "filter" as what it was initially
-                        filter2 = string.Format(CultureInfo.InvariantCulture, evalConfig.ResolvedConfig.FilterExpression, (string[])bulkEvalResults[0]);
+                        filter2 = AddTimeRange(aftable, config.TimeColumn, bulkEvalResults[0] != null ? string.Format(CultureInfo.InvariantCulture, evalConfig.ResolvedConfig.FilterExpression, (string[])bulkEvalResults[0]) : string.Empty, timeRange);
                     }
                 }
             }
@@ -308,8 +308,8 @@ namespace OSIsoft.AF.Asset.DataReference
             if (tableEndLimitTime.HasValue)
             {
                 // Under a positive maxCount the end boundary is added only while there is room,
-                // and is converted from the column's zone. With no limit it is added as it stands,
-                // without that conversion.
+                // and is converted from the column's zone. With no limit it is always added, with
+                // the same conversion.
                 if (maxCount > 0)
                 {
                     if (hashSet.Count < maxCount)
@@ -323,7 +323,7 @@ namespace OSIsoft.AF.Asset.DataReference
                 }
                 else
                 {
-                    hashSet.Add(tableEndLimitTime.Value);
+                    hashSet.Add(ConvertTCTimeToUTC(timeZone, tableEndLimitTime.Value));
                 }
             }
 
@@ -649,9 +649,9 @@ namespace OSIsoft.AF.Asset.DataReference
 
                 convertToLocal = CalculateConvertToLocalOffset(localAFTable, priorTime);
                 result = GetValue(evalConfig, priorTime + convertToLocal, inputAttributes, tmpValues, true, ref outVals, count: 0, exactMatch: true, valueTimeStamp: true);
-                // result is dereferenced without a null test, and its timestamp is forced to the
-                // found input time.
-                result.Timestamp = priorTime + convertToLocal;
+                // When a result is found, its timestamp is forced to the found input time.
+                if (result != null)
+                    result.Timestamp = priorTime + convertToLocal;
             }
             return result;
         }
@@ -709,7 +709,7 @@ namespace OSIsoft.AF.Asset.DataReference
 
                 // A result stamped before the range end belongs inside the range, so it is not
                 // returned as the later outside value.
-                if (result.Timestamp < timeRange.EndTime)
+                if (result == null || result.Timestamp < timeRange.EndTime)
                 {
                     return null;
                 }
