@@ -288,7 +288,8 @@ namespace OSIsoft.AF.Asset.DataReference
                             AFValues sc = null;
                             AFValue v = GetValue(evalConfig, valueTime, inputAttributes, subInputs, true, ref sc,
                             0, null, null, searchRange, null, null);
-                            v.Timestamp = valueTime;
+                            if (v != null)
+                                v.Timestamp = valueTime;
                             if (v != null && v.Timestamp >= timeContext.StartTime && v.Timestamp <= timeContext.EndTime)
                                 middleResults.Add(v);
                         }
