@@ -285,9 +285,11 @@ namespace OSIsoft.AF.Asset.DataReference
                 if (TableLookupDR.IsTimeZoneSupported(dataReference.ValueType))
                 {
                     // Whenever a zone is found it counts as defined by the table.
-                    // config.TimeZoneName is not read here.
+                    // Otherwise config.TimeZoneName is used when it is set.
                     timeZone = TableLookupDR.ResolveTimeZone(databaseTable, field);
                     tzDefinedByTable = (timeZone != null);
+                    if (!tzDefinedByTable && !String.IsNullOrEmpty(config.TimeZoneName))
+                        timeZone = AFTimeZone.FromName(config.TimeZoneName);
                 }
                 else
                 {
