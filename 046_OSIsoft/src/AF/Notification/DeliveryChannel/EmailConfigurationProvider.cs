@@ -69,13 +69,13 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
         {
             try
             {
-                // A failed save is only logged. The caller gets no sign that the value was not
-                // stored.
+                // A failed save is logged and the exception is passed on to the caller.
                 AN.ANConfigurationManager.AddString(_piSystem, AFPlugIn.PlugInType.DeliveryChannel, Email.PlugInId, parameter, value, true);
             }
             catch (System.Exception ex)
             {
                 _Logger.Error(ex, "SaveConfigurationSetting error parameter:{0} value:{1}", parameter, value);
+                throw;
             }
         }
     }
