@@ -146,7 +146,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
                 else
                 {
                     // Hide the 'From' options.
-                    this.lblToEmailAddress.Visible = this.pnlFromAddress.Visible = this.tlpFromOptions.Visible = false;
+                    this.pnlFromAddress.Visible = this.tlpFromOptions.Visible = false;
                     this.tlpWarnPicFromEmailText.Visible = false;
                 }
 
