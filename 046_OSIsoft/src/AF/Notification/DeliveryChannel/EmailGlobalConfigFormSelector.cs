@@ -57,7 +57,8 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
                     }
                 }
                 // Owner is set on every read so the editor stays tied to this host.
-                _selectedForm.Owner = this;
+                if (_selectedForm != null)
+                    _selectedForm.Owner = this;
                 return _selectedForm;
             }
         }
@@ -66,7 +67,8 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
         {
             base.OnShown(e);
             // The editor's result becomes this form's, so callers read it from the host.
-            this.DialogResult = this.SelectedForm.ShowDialog();
+            var form = this.SelectedForm;
+            this.DialogResult = form != null ? form.ShowDialog() : System.Windows.Forms.DialogResult.Cancel;
 
         }
 
