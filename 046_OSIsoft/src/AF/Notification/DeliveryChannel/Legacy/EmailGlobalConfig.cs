@@ -24,6 +24,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel.Legacy
         private string _savedToEmailAddress = string.Empty;
         private decimal _primaryPort = 25;
         private decimal _backupPort = 25;
+        private Exception _saveError;
 
         private System.ComponentModel.IContainer components;
         private Label lblSMTPServer;
@@ -111,6 +112,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel.Legacy
             {
                 using (new ANWaitCursorHelper())
                 {
+                    _saveError = null;
                     SaveConfigurationSetting(EmailParameters.SMTPServer, txtSMTPServer.Text.Trim());
                     SaveConfigurationSetting(GetSMTPServerPortString(), numPrimaryPort.Value.ToString());
                     SaveConfigurationSetting(EmailParameters.BackupSMTPServer, txtBackupSMTPServer.Text.Trim());
@@ -141,7 +143,14 @@ namespace OSIsoft.AF.Notification.DeliveryChannel.Legacy
 
                     // Reloads the shared helper so later sends use the values just written.
                     EmailHelper.Instance.LoadConfigurationFromPISystem(_plugin.PISystem);
-                    this.DialogResult = DialogResult.OK;
+                    if (_saveError != null)
+                    {
+                        DrawingHelper.DisplayErrorMessage(this, null, null, _saveError);
+                    }
+                    else
+                    {
+                        this.DialogResult = DialogResult.OK;
+                    }
                 }
             }
         }
@@ -338,13 +347,17 @@ namespace OSIsoft.AF.Notification.DeliveryChannel.Legacy
             try
             {
                 // Every setting is stored under this fixed plug-in id, not under _plugin.UniqueID.
-                // Failures are only traced, so the caller goes on and the dialog still closes with
-                // OK.
+                // Failures are traced and the first is kept, so the caller goes on and the dialog
+                // reports it instead of closing with OK.
                 ANConfigurationManager.AddString(this._plugin.PISystem, OSIsoft.AF.AFPlugIn.PlugInType.DeliveryChannel, new Guid("194caabd-7307-4e86-b25e-4ddbdc370d2c"), paramater, value, true);
             }
             catch (Exception ex)
             {
                 AFTrace.TraceEvent(ex);
+                if (_saveError == null)
+                {
+                    _saveError = ex;
+                }
             }
         }
 
