@@ -21,7 +21,7 @@ namespace OSIsoft.AN.UI.WPF
         /// Exposes the parameter value to UI Automation. GetPattern returns this for the Value
         /// pattern, and the displayed text doubles as the accessible name.
         /// </summary>
-        private class LinkParameterValueControlAutomationPeer : System.Windows.Automation.Peers.UIElementAutomationPeer
+        private class LinkParameterValueControlAutomationPeer : System.Windows.Automation.Peers.UIElementAutomationPeer, System.Windows.Automation.Provider.IValueProvider
         {
             LinkParameterValueControl _control;
             public LinkParameterValueControlAutomationPeer(LinkParameterValueControl owner)
