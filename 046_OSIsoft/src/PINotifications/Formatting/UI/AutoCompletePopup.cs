@@ -74,7 +74,8 @@ namespace OSIsoft.PINotifications.Formatting.UI
             (d as AutoCompletePopup).PlacementTarget = e.NewValue as UIElement;
             (d as AutoCompletePopup).Placement = PlacementMode.Bottom;
 
-            (d as AutoCompletePopup).ListenToEvents();
+            if (e.NewValue != null)
+                (d as AutoCompletePopup).ListenToEvents();
         }
 
         private void HostingForm_Activated(object sender, EventArgs e)
