@@ -165,7 +165,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel {
         /// </summary>
         public override string ConfigString {
             get {
-                // Null until ConfigString is first assigned; the other property getters
+                // Null until ConfigString is first assigned; most other property getters
                 // dereference the helper and throw before then.
                 if (_configStringHelper != null)
                     return _configStringHelper.ConfigString;
@@ -210,6 +210,8 @@ namespace OSIsoft.AF.Notification.DeliveryChannel {
         /// </summary>
         public override bool IsConfigured {
             get {
+                if (_configStringHelper == null)
+                    return false;
                 // Either the WSDL address or the SOAP/REST Url is enough to count as configured.
                 return !string.IsNullOrEmpty(WebServiceURL) || !string.IsNullOrEmpty(Url);
             }
