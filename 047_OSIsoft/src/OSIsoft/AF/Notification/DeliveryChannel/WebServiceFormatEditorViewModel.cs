@@ -498,6 +498,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
             ParametersState = WebServiceParametersState.Loading;
             EndpointErrorDetails = null;
             PromptForCredentials = false;
+            _webMethodInfo = null;
 
             if (Endpoint != null && !Endpoint.IsRest)
             {
@@ -518,8 +519,9 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
                 {
                     case ResultType.Success:
                         _webMethodInfo = retrieveWebMethodInfoResult.Item3;
-                        // Suggestions accumulate and are never cleared, so repeated updates can
-                        // add the same parameters again.
+                        // Suggestions are rebuilt from the current method, so repeated updates do
+                        // not add the same parameters again.
+                        WebParameterAutoCompleteListViewModel.RootSuggestions.Clear();
                         WebParameterAutoCompleteListViewModel.AddSuggestions(_webMethodInfo.Parameters.Select(p => new WebParameterAutoCompleteItem(p)));
                         // Named rows are re-validated because validation depends on _webMethodInfo
                         // and the suggestions, and both were just replaced.
@@ -752,7 +754,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
             if (methodInfo != null)
             {
                 var oldParameters =
-                    BodyParameters.Where(p => !string.IsNullOrEmpty(p.Name)).ToDictionary(p => p.Name);
+                    BodyParameters.Where(p => !string.IsNullOrEmpty(p.Name)).GroupBy(p => p.Name).ToDictionary(g => g.Key);
                 var paramList = methodInfo.Parameters;
                 foreach (var p in paramList)
                 {
@@ -771,9 +773,11 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
         /// </summary>
         private void MergeParameterList(WebMethodInfo methodInfo)
         {
-            // ToDictionary throws if two non-empty rows share a name. The same applies in
-            // GetNewParameterNames.
-            var oldParameters = BodyParameters.Where(p => !string.IsNullOrEmpty(p.Name)).ToDictionary(p => p.Name);
+            // When non-empty rows share a name, the first is matched against the method and the
+            // others are kept and appended at the end.
+            var namedParameters = BodyParameters.Where(p => !string.IsNullOrEmpty(p.Name)).ToList();
+            var oldParameters = namedParameters.GroupBy(p => p.Name).ToDictionary(g => g.Key, g => g.First());
+            var duplicateParameters = namedParameters.GroupBy(p => p.Name).SelectMany(g => g.Skip(1)).ToList();
 
             // Clear raises a Reset notification with no OldItems, so the handlers on the old rows
             // stay attached. They are attached again when those same rows are added back below.
@@ -803,6 +807,11 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
             foreach (var remainingParameter in oldParameters.Values)
             {
                 BodyParameters.Add(remainingParameter);
+            }
+
+            foreach (var duplicateParameter in duplicateParameters)
+            {
+                BodyParameters.Add(duplicateParameter);
             }
 
             // Marking the list as auto-filled makes the next save persist the filled-parameters
