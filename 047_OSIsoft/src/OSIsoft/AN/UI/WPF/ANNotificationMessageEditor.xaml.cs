@@ -102,6 +102,8 @@ namespace OSIsoft.AN.UI.WPF
             // Ticks at most once a second, at ContextIdle priority. Consumer rescans and the
             // Modified event are batched here instead of running on every keystroke.
             _modificationTimer = new DispatcherTimer(TimeSpan.FromSeconds(1), DispatcherPriority.ContextIdle, new EventHandler(this.DispatcherTimer_Tick), this.Dispatcher);
+            this.Loaded += (s, e) => _modificationTimer.Start();
+            this.Unloaded += (s, e) => _modificationTimer.Stop();
         }
 
         /// <summary>
@@ -663,6 +665,7 @@ namespace OSIsoft.AN.UI.WPF
         {
             if (newValue == DependencyProperty.UnsetValue)
             {
+                currentValue = DependencyProperty.UnsetValue;
                 return true;
             }
 
