@@ -166,6 +166,12 @@ namespace OSIsoft.PINotifications.Client
             // If the host is already an IP address literal it is returned as is. Otherwise only
             // the first DNS label is kept, in upper case; for example "srv01.corp.local" becomes
             // "SRV01". A failed DNS lookup throws from here.
+            IPAddress parsedAddress;
+            if (IPAddress.TryParse(host, out parsedAddress))
+            {
+                return host;
+            }
+
             var addresses = System.Net.Dns.GetHostEntry(host).AddressList;
             foreach (var address in addresses)
             {
@@ -258,10 +264,9 @@ namespace OSIsoft.PINotifications.Client
                 return;
             }
 
-            // Before the last call the factory is rebuilt. InitializeClient() with no argument
-            // goes back to the default network credentials, so credentials entered at a prompt are
-            // not kept for this attempt.
-            ReloadProxy();
+            // Before the last call the factory is rebuilt with the credential currently in use,
+            // so credentials entered at a prompt are kept for this attempt.
+            ReloadProxy(_channelFactory.Credentials.Windows.ClientCredential);
 
             // Make the last attempt, re-throwing any possible exceptions.
             TryProxyCall(proxyMethod, false);
@@ -305,10 +310,9 @@ namespace OSIsoft.PINotifications.Client
                 return result;
             }
 
-            // Before the last call the factory is rebuilt. InitializeClient() with no argument
-            // goes back to the default network credentials, so credentials entered at a prompt are
-            // not kept for this attempt.
-            ReloadProxy();
+            // Before the last call the factory is rebuilt with the credential currently in use,
+            // so credentials entered at a prompt are kept for this attempt.
+            ReloadProxy(_channelFactory.Credentials.Windows.ClientCredential);
 
             // Make the last attempt, re-throwing any possible exceptions.
             TryProxyCall(proxyMethod, out result, false);
