@@ -106,8 +106,8 @@ namespace OSIsoft.PINotifications.Formatting
             if (!formatProvider.Equals(this))
                 return null;
             
-            // Only the "X" format token is handled. A null format throws here.
-            if (!format.Equals("X"))
+            // Only the "X" format token is handled. A null format is not handled.
+            if (!"X".Equals(format))
                 return null;
 
             // Escapes the five XML special characters (&lt; &gt; &amp; " ') so the text can be
