@@ -383,7 +383,7 @@ namespace OSIsoft.PINotifications.Formatting
                 CopyContentTextDecorations(reader, writer, ref elementIsOpen);
 
             bool isXaml = false;
-            // A quick shape test before trying the costly XamlReader.Parse: more than two
+            // A quick shape test before the fuller markup check: more than two
             // characters, starting with '<' and ending with '>'.
             if (contentString != null
                 && contentString.Length > 2
@@ -392,9 +392,9 @@ namespace OSIsoft.PINotifications.Formatting
             {
                 try
                 {
-                    // Parsing only checks that the string is valid XAML; the parsed object is
-                    // discarded and the raw string is copied node by node below.
-                    isXaml = XamlReader.Parse(contentString) != null;
+                    // Only checks that the string is well-formed markup made solely of
+                    // presentation elements; the raw string is copied node by node below.
+                    isXaml = IsPresentationMarkup(contentString);
                 }
                 catch (Exception e)
                 {
@@ -424,6 +424,31 @@ namespace OSIsoft.PINotifications.Formatting
                 writer.WriteString(contentString);
             }
             return elementIsOpen;
+        }
+
+        private static bool IsPresentationMarkup(string text)
+        {
+            const string presentationNamespace = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
+            const string xmlnsNamespace = "http://www.w3.org/2000/xmlns/";
+            const string xmlNamespace = "http://www.w3.org/XML/1998/namespace";
+            using (var textReader = new StringReader(text))
+            using (var reader = XmlReader.Create(textReader, _DefaultXmlReaderSettings))
+            {
+                while (reader.Read())
+                {
+                    if (reader.NodeType != XmlNodeType.Element)
+                        continue;
+                    if (reader.NamespaceURI != presentationNamespace)
+                        return false;
+                    while (reader.MoveToNextAttribute())
+                    {
+                        if (reader.NamespaceURI.Length != 0 && reader.NamespaceURI != xmlnsNamespace && reader.NamespaceURI != xmlNamespace)
+                            return false;
+                    }
+                    reader.MoveToElement();
+                }
+            }
+            return true;
         }
 
         private static string GetContentString(XamlFormatProcessorState state)
