@@ -859,7 +859,7 @@ namespace OSIsoft.PINotifications.Formatting
                     // backslash.
                     if (!string.IsNullOrEmpty(path) && path.StartsWith("\\\\"))
                     {
-                        return AFObject.FindObject(path, _database.PISystem) as IAFAttribute;
+                        return AFObject.FindObject(path, (_rawObject ?? _database).PISystem) as IAFAttribute;
                     }
                     else if (!string.IsNullOrEmpty(path) && path.StartsWith("\\"))
                     {
