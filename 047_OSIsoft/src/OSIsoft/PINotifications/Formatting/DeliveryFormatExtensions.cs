@@ -121,7 +121,7 @@ namespace OSIsoft.PINotifications.Formatting
 
 					try
 					{
-						m = typeof(T).GetMethod("Parse", PublicStatic);
+						m = typeof(T).GetMethod("Parse", PublicStatic, null, new[] { typeof(string) }, null);
 
 						// Only a public static Parse(string) that returns T itself is accepted;
 						// for example int.Parse turns "42" into 42.
