@@ -77,14 +77,15 @@ namespace OSIsoft.PINotifications.Formatting
 		public IReadOnlyList<DeliveryFormat> GetDeliveryFormatsForDeliveryChannel(Guid deliveryChannelPluginGuid)
 		{
 			IReadOnlyList<DeliveryFormat> formats = new List<DeliveryFormat>();
-			// Each call appends the loaded formats to the tracked list again, so calling it twice
-			// for the same channel tracks duplicates.
+			// Loaded formats are tracked once per ID; a format already tracked is returned as the
+			// tracked instance.
 			formats = (from f in _piSystem.DeliveryFormats
 					   where f.DeliveryChannelPlugIn.ID == deliveryChannelPluginGuid
 					   select new DeliveryFormat(f.Name, deliveryChannelPluginGuid, f.Properties, _piSystem, f.ID, f.Owner, false)).ToList();
 			foreach (var format in formats)
-				_formats.Add(format);
-			return formats;
+				if (!_formats.Any(t => t.ID == format.ID))
+					_formats.Add(format);
+			return formats.Select(f => _formats.First(t => t.ID == f.ID)).ToList();
 		}
 
 		public void SetDeliveryFormatForSubscriber(AFNotificationRuleSubscriber subscriber, DeliveryFormat format)
@@ -144,6 +145,7 @@ namespace OSIsoft.PINotifications.Formatting
 			{
 				RemoveFormat(deletedFormat.ID);
 			}
+			_deletedFormats.Clear();
 			foreach (var format in _formats)
 			{
 				if (_addedFormats.Contains(format))
@@ -155,6 +157,7 @@ namespace OSIsoft.PINotifications.Formatting
 						// format instead of creating it again.
 						format.ID = newFormat.ID;
 						format.Owner = newFormat.Owner;
+						_addedFormats.Remove(format);
 						foreach (var property in format.Properties)
 						{
 							// Properties are written to the server object only after it exists,
