@@ -439,7 +439,7 @@ namespace OSIsoft.PINotifications.Formatting.UI
 
                 section = NormalizeFilterString(section);
 
-                var match = suggestions.FirstOrDefault(s => string.Equals(s.CompletionText, section, StringComparison.InvariantCultureIgnoreCase));
+                var match = suggestions?.FirstOrDefault(s => string.Equals(s.CompletionText, section, StringComparison.InvariantCultureIgnoreCase));
                 if (match == null)
                     break;
 
