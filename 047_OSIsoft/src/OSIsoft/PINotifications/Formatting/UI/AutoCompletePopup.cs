@@ -35,19 +35,25 @@ namespace OSIsoft.PINotifications.Formatting.UI
 
         public void ListenToEvents()
         {
+            if (TargetTextBox == null)
+                return;
+
             // Only an element hosted through ElementHost in a Windows Forms form gets the form
             // events; any other host skips them.
             if (PresentationSource.FromVisual(TargetTextBox) is System.Windows.Interop.HwndSource source)
             {
                 var host = Control.FromChildHandle(source.Handle) as System.Windows.Forms.Integration.ElementHost;
-                Form form = (Form)host.FindForm();
-                // Popups do not follow their owner when a form moves, so movement must nudge the
-                // popup to recompute its position.
-                form.LocationChanged += Host_LocationChanged;
-                // Deactivation marks the host minimized so bindings can hide the popup while
-                // another window is in front.
-                form.Deactivate += HostingForm_Deactivate;
-                form.Activated += HostingForm_Activated;
+                Form form = (Form)host?.FindForm();
+                if (form != null)
+                {
+                    // Popups do not follow their owner when a form moves, so movement must nudge the
+                    // popup to recompute its position.
+                    form.LocationChanged += Host_LocationChanged;
+                    // Deactivation marks the host minimized so bindings can hide the popup while
+                    // another window is in front.
+                    form.Deactivate += HostingForm_Deactivate;
+                    form.Activated += HostingForm_Activated;
+                }
             }
 
             TargetTextBox.SelectionChanged += TargetTextBox_SelectionChanged;
