@@ -45,8 +45,16 @@ namespace OSIsoft.PINotifications.WCF
             }
             else
             {
-                // An empty host falls back to endpoint settings from app config.
-                return new ChannelFactory<IClientToManagerWCFContract>();
+                // An empty host falls back to endpoint settings from app config; with none there,
+                // the factory is left unconfigured and the first call reports the connection error.
+                try
+                {
+                    return new ChannelFactory<IClientToManagerWCFContract>("*");
+                }
+                catch (InvalidOperationException)
+                {
+                    return new ChannelFactory<IClientToManagerWCFContract>();
+                }
             }
         }
         
