@@ -4,6 +4,7 @@ using NLog;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 
 namespace OSIsoft.PINotifications.WebService.Rest
 {
@@ -95,9 +96,9 @@ namespace OSIsoft.PINotifications.WebService.Rest
             // Strings are typed by trying long, then double, then bool, and otherwise stay text.
             // "42" gives 42, "1.5" gives 1.5, "true" gives true and "abc" stays "abc". Long goes
             // first so whole numbers stay integral, and "007" becomes 7.
-            if (long.TryParse(valueString, out var longValue))
+            if (long.TryParse(valueString, NumberStyles.Integer, CultureInfo.InvariantCulture, out var longValue))
                 return new JValue(longValue);
-            if (double.TryParse(valueString, out var doubleValue))
+            if (double.TryParse(valueString, NumberStyles.Float, CultureInfo.InvariantCulture, out var doubleValue))
                 return new JValue(doubleValue);
             if (bool.TryParse(valueString, out var boolValue))
                 return new JValue(boolValue);
