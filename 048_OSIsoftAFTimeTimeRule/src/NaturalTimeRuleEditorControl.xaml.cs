@@ -395,6 +395,12 @@ namespace OSIsoft.AF.Time.TimeRule
                     continue;
                 }
 
+                if (triggeringInput.AttributeObject is null)
+                {
+                    triggering.Add(triggeringInput.Path);
+                    continue;
+                }
+
                 if (!_sameAttributePaths.TryGetValue(triggeringInput.AttributeObject, out var sameAttributePaths))
                 {
                     continue;
