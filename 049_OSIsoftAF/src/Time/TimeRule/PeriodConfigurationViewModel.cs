@@ -151,13 +151,13 @@ namespace OSIsoft.AF.Time.TimeRule
                     return false;
                 }
 
-                // Valid periods lie strictly between zero and 24 hours; exactly 24 hours is
-                // rejected.
+                // Valid periods lie above zero and up to 24 hours; exactly 24 hours is
+                // accepted.
                 if (this.Period <= TimeSpan.Zero)
                 {
                     return false;
                 }
-                else if (this.Period >= TimeSpan.FromHours(24))
+                else if (this.Period > TimeSpan.FromHours(24))
                 {
                     return false;
                 }
