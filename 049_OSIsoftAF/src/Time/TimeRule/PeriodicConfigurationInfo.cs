@@ -404,7 +404,7 @@ namespace OSIsoft.AF.Time.TimeRule
 
                     case "OFFSET":
                         // Offset is either an integer of seconds or a formatted time string
-                        // converted to seconds. Either way the result must be 1..86400.
+                        // converted to seconds. Either way the result must be 0..86400.
                         // ToConfigString never writes a zero Offset.
                         if (!PeriodicConfig.IsFormattedTimeString(value))
                         {
@@ -421,7 +421,7 @@ namespace OSIsoft.AF.Time.TimeRule
                                     string.Format(CultureInfo.CurrentCulture, Resources.ERR_InvalidTimeFormat, name, value)));
                         }
 
-                        ex = CheckValidRange(localName, Offset, 1, 86400);
+                        ex = CheckValidRange(localName, Offset, 0, 86400);
                         if (ex != null)
                         {
                             return new ParseResult(ex);
