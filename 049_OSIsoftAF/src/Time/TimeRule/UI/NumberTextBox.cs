@@ -1,6 +1,7 @@
 namespace OSIsoft.AF.Time.TimeRule.UI
 {
     using System;
+    using System.Globalization;
     using System.Text.RegularExpressions;
     using System.Windows;
     using System.Windows.Controls;
@@ -157,7 +158,7 @@ namespace OSIsoft.AF.Time.TimeRule.UI
             int newValue;
             // Empty, blank or overflowing text, e.g. "99999999999" beyond int.MaxValue, falls back
             // to DefaultValue.
-            if (int.TryParse(this.Text.Trim(), out newValue))
+            if (int.TryParse(this.Text.Trim(), NumberStyles.Any, CultureInfo.CurrentCulture, out newValue))
             {
                 this.Value = newValue;
                 return;
