@@ -487,7 +487,7 @@ namespace OSIsoft.AF.UI
 			{
 				if (criteria is AFElementCriteria)
 				{
-					return NameOf<AFElementCriteria>.Property(e => e.ElementTemplate);
+					return NameOf<AFElementCriteria>.Property(e => e.Template);
 				}
 				else if (criteria is AFEventFrameCriteria)
 				{
