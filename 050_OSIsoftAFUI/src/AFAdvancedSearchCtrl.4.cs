@@ -1223,7 +1223,7 @@ namespace OSIsoft.AF.UI
             // find the last occurance of the command
             int startIndex = query.LastIndexOf(command, StringComparison.OrdinalIgnoreCase);
 
-            if ((startIndex >= 0) && ((startIndex + 1) < query.Length))
+            if ((startIndex >= 0) && ((startIndex + command.Length) < query.Length))
             {
                 startIndex += command.Length;
                 int endActionIndex = startIndex;
