@@ -371,6 +371,7 @@ namespace OSIsoft.AF.UI
                         }
                         continue;
                     }
+                    i--;
                 }
                 else if (currentChar == '\"' && (!afEscapeAnnounced && !inSingleQuote))
                 {
@@ -573,7 +574,7 @@ namespace OSIsoft.AF.UI
                     {
 
                         // VSTS #394879 Unable to add descendant criteria after a category.
-                        if ((commandAction.Count > 0) && (currentString.ToLower() == Properties.NonTranslatable.LABEL_Keyword_As || commandAction[commandAction.Count - 1].EndsWith(Properties.NonTranslatable.LABEL_Keyword_As)))
+                        if ((commandAction.Count > 0) && (string.Equals(currentString, Properties.NonTranslatable.LABEL_Keyword_As, StringComparison.OrdinalIgnoreCase) || commandAction[commandAction.Count - 1].EndsWith(" " + Properties.NonTranslatable.LABEL_Keyword_As, StringComparison.OrdinalIgnoreCase)))
                         {
                             // 'AS' keyword found so start over. Append to last string in lists
                             commandAction[commandAction.Count - 1] = commandAction[commandAction.Count - 1] + " " + currentString;
@@ -640,7 +641,7 @@ namespace OSIsoft.AF.UI
                 {
                     // The last token is handled like the others, except it is only tested as an
                     // attribute value query command.
-                    if ((commandAction.Count > 0) && commandAction[commandAction.Count - 1].ToLower().EndsWith(Properties.NonTranslatable.LABEL_Keyword_As))
+                    if ((commandAction.Count > 0) && commandAction[commandAction.Count - 1].EndsWith(" " + Properties.NonTranslatable.LABEL_Keyword_As, StringComparison.OrdinalIgnoreCase))
                     {
                         // 'AS' keyword found so start over. Append to last string in lists
                         commandAction[commandAction.Count - 1] = commandAction[commandAction.Count - 1] + " " + currentString;
@@ -753,13 +754,13 @@ namespace OSIsoft.AF.UI
                 if (!string.IsNullOrEmpty(actionOnly))
                 {
                     actions.Add(actionOnly);
+                }
 
-                    // Remove action from text
-                    text = text.Substring(fullCommandActionFound.Length).Trim();
-                    if (string.IsNullOrEmpty(text))
-                    {
-                        break;
-                    }
+                // Remove action from text
+                text = text.Substring(fullCommandActionFound.Length).Trim();
+                if (string.IsNullOrEmpty(text))
+                {
+                    break;
                 }
             }
             return actions;
