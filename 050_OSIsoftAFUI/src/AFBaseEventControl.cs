@@ -981,10 +981,18 @@ namespace OSIsoft.AF.UI
 				{
 					try
 					{
-						// Every key in this table is unsubscribed as a PISystem. A key of any
-						// other type becomes null, the call returns without unsubscribing, and the
-						// entry is still cleared.
-						RemoveEvent(entry.Key as PISystem, entry.Value as AFEventInfo);
+						// Every key in this table is unsubscribed as a PIServer or a PISystem. A key
+						// of any other type becomes null, the call returns without unsubscribing, and
+						// the entry is still cleared.
+						PIServer piServer = entry.Key as PIServer;
+						if (piServer != null)
+						{
+							RemoveEvent(piServer, entry.Value as AFEventInfo);
+						}
+						else
+						{
+							RemoveEvent(entry.Key as PISystem, entry.Value as AFEventInfo);
+						}
 					}
 					// We really don't want to fail, so suppress all errors. Just ignore the call if
 					// it fails and do the best we can.
