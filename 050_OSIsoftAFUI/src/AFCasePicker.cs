@@ -209,7 +209,7 @@ namespace OSIsoft.AF.UI
         bool internalChange = this.mAFAnalysis != value;
 
         if ( internalChange )
-          this.RemoveObjectEvent( value, true );
+          this.RemoveObjectEvent( this.mAFAnalysis, true );
 
         this.mAFAnalysis = value;
 
