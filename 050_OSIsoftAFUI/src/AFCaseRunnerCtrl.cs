@@ -1306,6 +1306,7 @@ namespace OSIsoft.AF.UI {
                 }
                 catch (Exception ex)
                 {
+                    retValue = CaseRunnerButtonAction.Failed;
                     DisplayErrorMessage(button.Text, ex);
                 }
 
