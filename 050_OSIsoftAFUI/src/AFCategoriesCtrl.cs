@@ -472,6 +472,7 @@ namespace OSIsoft.AF.UI
             if (Uninitialized)
             {
                 ClearCategories();
+                CategoryItemsUnion = CategoriesListDlg.MergeItems(CategoryItemsUnion, strList);
                 EditedObjectString = strList;
                 CategoryItemsIntersection = strList;
             }
