@@ -116,8 +116,8 @@ namespace AFPlugInAssets
             DesignerForm.ShowEventFramesButtons(mShowEventFrames);
           }
 
-          // Read-only when security is unavailable
-          readOnly = Database.Security == null;
+          // Read-only when security is unavailable or the user cannot write
+          readOnly = Database.Security == null || !Database.Security.CanWrite;
           // This dereferences DesignerForm without the null check used just above it.
           DesignerForm.ReadOnly = readOnly;
 
