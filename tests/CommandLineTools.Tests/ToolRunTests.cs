@@ -239,6 +239,18 @@ namespace CommandLineTools.Tests
             Assert.Contains("missing.xml", run.Item2);
         }
 
+        [Fact]
+        public void AFImport_ErrorWithNoAnswerToTheQuestion_EndsTheImportAsNo()
+        {
+            File.WriteAllText(Path.Combine(_work, "bad.xml"), "<AF><AFElement><Name>E1</Name><Template>NoSuchTemplate</Template></AFElement></AF>");
+
+            // No /ContinueOnError: the question is asked, and the input is at its end.
+            Tuple<int, string> run = Run("AFImport", @"\\" + _host + @"\Bad", "/File:bad.xml");
+
+            Assert.True(run.Item1 == 0 && !run.Item2.Contains("Exception"), run.Item2);
+            Assert.Contains("NoSuchTemplate", run.Item2);
+        }
+
         /// <summary>Puts a data reference plug-in built beside the tests (CliTestDR.dll of CliTestDR/ unless named) into the run folder.</summary>
         private string CopyDataReference(string dll = "CliTestDR.dll")
         {
