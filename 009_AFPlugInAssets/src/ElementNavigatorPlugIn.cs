@@ -72,8 +72,10 @@ namespace AFPlugInAssets
 					DesignerForm.AFBrowser.SetAFRoot(null, null, null);
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				resetDatabase = true;
+				MessageBox.Show(ex.Message, Resources.TITLE_Elements);
 			}
 			finally
 			{
