@@ -222,9 +222,10 @@ namespace AFPlugInAssets
           DesignerForm.AFViewer.AFSetObject(null, null, null, null);
         }
       }
-      catch (Exception)
+      catch (Exception ex)
       {
-
+        resetDatabase = true;
+        MessageBox.Show(ex.Message, Properties.Resources.TITLE_EventFrames);
       }
       finally
       {
