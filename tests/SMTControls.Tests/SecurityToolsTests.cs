@@ -92,6 +92,22 @@ namespace SMTControls.Tests
         }
 
         [Fact]
+        public void TheFlagCaptionsNameTheTypeOfTheIdentityShownNow()
+        {
+            using (Form host = new Form())
+            using (IdentityPropertiesControl control = new IdentityPropertiesControl())
+            {
+                host.Controls.Add(control);
+                host.Show();
+                control.SelectedIdentity = new Identity("Operators") { Description = "", Type = OSIsoft.SMT.Controls.Identities.Type.PIGroup };
+                Assert.Equal("Group is disabled", Find<CheckBox>(control, "checkBoxDisabled").Text);
+                control.SelectedIdentity = new Identity("ops") { Description = "", Type = OSIsoft.SMT.Controls.Identities.Type.PIUser };
+                Assert.Equal("User is disabled", Find<CheckBox>(control, "checkBoxDisabled").Text);
+                Assert.Equal("User cannot be deleted", Find<CheckBox>(control, "checkBoxNoDelete").Text);
+            }
+        }
+
+        [Fact]
         public void IdentityRulesOfTheServerReachTheCaller()
         {
             Identities.CreateIdentity(_server, NewIdentity("Operators"));
