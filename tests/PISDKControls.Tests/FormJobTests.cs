@@ -151,6 +151,41 @@ namespace PISDKControls.Tests
         }
 
         [Fact]
+        public void TheMessageLogOptionsKeepOKOffWhileTheIntervalIsNotANumber()
+        {
+            bool? okAfterCheckBox = null, okAfterTimeFormat = null;
+            Timer options = new Timer { Interval = 100 };
+            options.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "MsgLogOptions");
+                if (dialog == null)
+                    return;
+                options.Stop();
+                Button ok = Find<Button>(dialog, "okButton");
+                Find<TextBox>(dialog, "updateIntTxt").Text = "ten";
+                CheckBox autoUpdate = Find<CheckBox>(dialog, "autoUpdChk");
+                autoUpdate.Checked = !autoUpdate.Checked;
+                okAfterCheckBox = ok.Enabled;
+                Find<TextBox>(dialog, "timeFormatTxt").Text += " ";
+                okAfterTimeFormat = ok.Enabled;
+                Find<Button>(dialog, "cancelButton").PerformClick();
+            };
+
+            using (Form host = new Form())
+            using (MsgLogViewer viewer = new MsgLogViewer { Dock = DockStyle.Fill })
+            {
+                host.Controls.Add(viewer);
+                Show(host);
+                options.Start();
+                ((ToolStrip)viewer.Controls.Find("toolStrip1", true).Single()).Items["optionsTSButton"].PerformClick();
+            }
+            options.Dispose();
+
+            Assert.False(okAfterCheckBox);
+            Assert.False(okAfterTimeFormat);
+        }
+
+        [Fact]
         public void TheSnapshotViewerShowsTheValueWrittenToAPoint()
         {
             Server server = new PISDKClass().Servers[Environment.MachineName];
