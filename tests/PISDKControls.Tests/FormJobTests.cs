@@ -65,6 +65,19 @@ namespace PISDKControls.Tests
         }
 
         [Fact]
+        public void TheBufferingWindowShowsTheSettingsWhenTheServiceIsNotInstalled()
+        {
+            using (Form form = new BufferingSetupForm())
+            {
+                Show(form);
+
+                // Buffering is on in the settings; with no service to configure, the server list is locked.
+                Assert.True(Find<CheckBox>(form, "cbSDKBufferingEnabled").Checked);
+                Assert.False(Find<ComboBox>(form, "serverListComboBox").Enabled);
+            }
+        }
+
+        [Fact]
         public void SavingTheBufferingWindowStoresTheServerToBufferTo()
         {
             ServiceFunctions.InstallAndStart("pibufss", "PI Buffer Subsystem", "pibufss.exe");
