@@ -136,6 +136,21 @@ namespace SMTControls.Tests
         }
 
         [Fact]
+        public void ANewTrustIsSetUpForTheServerListedWhenThePresetOneIsNot()
+        {
+            using (TrustPropertiesDialog dialog = new TrustPropertiesDialog())
+            {
+                dialog.CreateNewTrust = true;
+                dialog.ValidServers = new System.Collections.Generic.Dictionary<string, Server> { { _server.Name, _server } };
+                dialog.PIServerName = "retired";
+                dialog.Show();
+                Application.DoEvents();
+                Assert.Equal(_server.Name, dialog.PIServerName);
+                Assert.True(Find<TextBox>(dialog, "requiredTextBoxTrust").Enabled);
+            }
+        }
+
+        [Fact]
         public void TheMappingDialogMapsAnAccountPickedInTheDirectoryToAnIdentity()
         {
             string sid;
