@@ -151,8 +151,8 @@ namespace OSIsoft.AN.UI
         #region Public Methods
 
         /// <summary>
-        /// Replaces the collection instance without raising a property change, so bindings to the
-        /// old collection keep the old contents; a non-element input changes nothing.
+        /// Replaces the collection instance and raises a property change, so bindings pick up the
+        /// new contents; a non-element input changes nothing.
         /// </summary>
         public void UpdateAttributesOfChildElement(AFObject inputChildElement)
         {
@@ -164,6 +164,7 @@ namespace OSIsoft.AN.UI
                     .Select(attr => new ANAttributeViewModel(attr));
 
                 _attributesOfSelectedChildElement = new ANObservableCollection<IANAttributeViewModel>(output, true, true);
+                OnPropertyChanged(nameof(AttributesOfFirstChildElement));
             }
             return;
         }
@@ -211,6 +212,7 @@ namespace OSIsoft.AN.UI
             {
                 _attributesOfSelectedChildElement = new ANObservableCollection<IANAttributeViewModel>(Enumerable.Empty<IANAttributeViewModel>(), true, true);
             }
+            OnPropertyChanged(nameof(AttributesOfFirstChildElement));
             return _attributesOfSelectedChildElement;
         }
 
