@@ -125,6 +125,8 @@ namespace ChocMilkDemo
                 }
                 catch (Exception e)
                 {
+                    // Frames created in this pass but not yet checked in are discarded first.
+                    try { afdb.UndoCheckOut(true); } catch (Exception) { }
                     if (action != null) action(String.Format("    Error : {0}. \r\n", e.Message));
                 }
             }
