@@ -73,18 +73,13 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
                 }
                 else if (Side == SideOfCenterLine.Both)
                 {
-                    // Under Both, the newest value's side decides which count can grow. A check
-                    // value on the opposite side still feeds the other count.
+                    // Under Both, the newest value's side decides which count can grow; a check
+                    // value on the opposite side is not counted.
                     if (buffValDouble > upperLimit)
                     {
                         if (buffValDoubleCheck > upperLimit)
                         {
                             valueAboveCount++;
-                        }
-
-                        if (buffValDoubleCheck < lowerLimit)
-                        {
-                            valueBelowCount++;
                         }
                     }
 
@@ -93,11 +88,6 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
                         if (buffValDoubleCheck < lowerLimit)
                         {
                             valueBelowCount++;
-                        }
-
-                        if (buffValDoubleCheck > upperLimit)
-                        {
-                            valueAboveCount++;
                         }
                     }
                 }
