@@ -71,18 +71,12 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
                 }
                 else if (Side == SideOfCenterLine.Both)
                 {
-                    // Under Both, a newest value above the UCL lets older values below the LCL
-                    // still count as below.
+                    // Under Both, only older values on the newest value's side are counted.
                     if (buffValDouble > upperLimit)
                     {
                         if (buffValDoubleCheck > upperLimit)
                         {
                             valueAboveCount++;
-                        }
-
-                        if (buffValDoubleCheck < lowerLimit)
-                        {
-                            valueBelowCount++;
                         }
                     }
 
@@ -91,11 +85,6 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
                         if (buffValDoubleCheck < lowerLimit)
                         {
                             valueBelowCount++;
-                        }
-
-                        if (buffValDoubleCheck > upperLimit)
-                        {
-                            valueAboveCount++;
                         }
                     }
                 }
