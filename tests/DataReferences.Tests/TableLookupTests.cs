@@ -77,5 +77,35 @@ namespace DataReferences.Tests
             Assert.Equal(typeof(MyTableLookup).FullName, level.DataReference.GetType().FullName);
             Assert.Equal(17.5, Convert.ToDouble(level.GetValue(new AFTime(Start.AddHours(3))).Value), 6);
         }
+
+        /// <summary>Rows B at 0 h (10) and 4 h (20), and an A row at 2 h (99) that a filter on B leaves out.</summary>
+        private void AddReadings()
+        {
+            var readings = new DataTable("Readings");
+            readings.Columns.Add("START_DATETIME", typeof(DateTime));
+            readings.Columns.Add("Grade", typeof(string));
+            readings.Columns.Add("Level", typeof(double));
+            readings.Rows.Add(Start, "B", 10.0);
+            readings.Rows.Add(Start.AddHours(4), "B", 20.0);
+            readings.Rows.Add(Start.AddHours(2), "A", 99.0);
+            AddTable("Readings", readings);
+        }
+
+        [Fact]
+        public void MyTableLookupInterpolatesWithinAFilterWithoutVariable()
+        {
+            AddReadings();
+            AFAttribute level = Configure(_tank, "Level", _myLookup, "SELECT Level FROM Readings WHERE Grade = 'B' ORDER BY START_DATETIME");
+            Assert.Equal(17.5, Convert.ToDouble(level.GetValue(new AFTime(Start.AddHours(3))).Value), 6);
+        }
+
+        [Fact]
+        public void MyTableLookupHoldsTheLastRowPastTheTableEnd()
+        {
+            AddReadings();
+            AFAttribute level = Configure(_tank, "Level", _myLookup, "SELECT Level FROM Readings WHERE Grade = @Grade ORDER BY START_DATETIME");
+            AFValues values = level.DataReference.GetValues(null, new AFTimeRange(new AFTime(Start.AddHours(5)), new AFTime(Start.AddHours(7))), -2, null, null);
+            Assert.Equal(new[] { 20.0, 20.0 }, new[] { Convert.ToDouble(values[0].Value), Convert.ToDouble(values[1].Value) });
+        }
     }
 }
