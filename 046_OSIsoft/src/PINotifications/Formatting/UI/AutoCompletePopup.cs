@@ -56,10 +56,13 @@ namespace OSIsoft.PINotifications.Formatting.UI
                 // Finds the ElementHost that owns the WPF window handle, so the events of the
                 // containing Windows Forms form can be reached.
                 var formsHost = System.Windows.Forms.Control.FromChildHandle(hwndSrc.Handle) as System.Windows.Forms.Integration.ElementHost;
-                var hostingForm = formsHost.FindForm();
-                hostingForm.LocationChanged += Host_LocationChanged;
-                hostingForm.Deactivate += HostingForm_Deactivate;
-                hostingForm.Activated += HostingForm_Activated;
+                var hostingForm = formsHost?.FindForm();
+                if (hostingForm != null)
+                {
+                    hostingForm.LocationChanged += Host_LocationChanged;
+                    hostingForm.Deactivate += HostingForm_Deactivate;
+                    hostingForm.Activated += HostingForm_Activated;
+                }
             }
 
             TargetTextBox.SelectionChanged += TargetTextBox_SelectionChanged;
