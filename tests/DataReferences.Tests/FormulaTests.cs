@@ -39,6 +39,31 @@ namespace DataReferences.Tests
         }
 
         [Fact]
+        public void LowercaseNoEntryMin_LeavesTheValueUnclamped()
+        {
+            AFElement pump = CreatePump(out AFPlugIn formula);
+            AFAttribute doubled = Configure(pump, "Doubled", formula, "A=|Flow;[A*2];max=n;min=n");
+            Assert.Equal(43.0, Convert.ToDouble(doubled.GetValue().Value), 6);
+        }
+
+        [Fact]
+        public void PoissonOfALargeMean_DrawsNearTheMean()
+        {
+            AFElement pump = CreatePump(out AFPlugIn formula);
+            AFAttribute draw = Configure(pump, "Draw", formula, "[poisson(1000)]");
+            double value = Convert.ToDouble(draw.GetValue().Value);
+            Assert.InRange(value, 800.0, 1200.0);
+        }
+
+        [Fact]
+        public void TextLeftAfterTheExpression_IsRefused()
+        {
+            AFElement pump = CreatePump(out AFPlugIn formula);
+            AFAttribute compared = Configure(pump, "Compared", formula, "A=|Flow;[A != 2]");
+            Assert.False(compared.GetValue().IsGood);
+        }
+
+        [Fact]
         public void EmptyConfigurationOrUnknownAttribute_IsRefused()
         {
             AFElement pump = CreatePump(out AFPlugIn formula);
