@@ -54,6 +54,23 @@ namespace DataReferences.Tests
         }
 
         [Fact]
+        public void DateLookedUpInTheConfiguredTimeZone()
+        {
+            var orders = new DataTable("Orders");
+            orders.Columns.Add("Grade", typeof(string));
+            orders.Columns.Add("Shipped", typeof(DateTime)).DateTimeMode = DataSetDateTime.Unspecified;
+            orders.Rows.Add("B", new DateTime(2024, 5, 1, 12, 0, 0, DateTimeKind.Unspecified));
+            AddTable("Orders", orders);
+
+            AFAttribute shipped = _tank.Attributes.Add("Shipped");
+            shipped.Type = typeof(DateTime);
+            shipped.DataReferencePlugIn = _tableLookup;
+            shipped.ConfigString = "SELECT Shipped FROM Orders WHERE Grade = @Grade;TZ=Asia/Tokyo";
+            DateTime value = Convert.ToDateTime(shipped.GetValue().Value).ToUniversalTime();
+            Assert.Equal(new DateTime(2024, 5, 1, 3, 0, 0, DateTimeKind.Utc), value);
+        }
+
+        [Fact]
         public void ConfigurationWithoutWhere_IsRefused()
         {
             AFAttribute price = _tank.Attributes.Add("Price");
