@@ -1415,7 +1415,7 @@ namespace OSIsoft.AF.Asset.DataReference
             // If the timestamp of the new value is valid, update it as normal
             if (newValue.Timestamp > AFTime.MinValue)
             {
-                if (config.RelativeTimeConfigString.Length > 0)
+                if (!string.IsNullOrEmpty(config.RelativeTimeConfigString))
                 {
                     // Apply the relative time unless the value was already placed in an event by the rate conversion.
                     if (caseContext == null && !timeRangeContext.HasValue || (!(resolvedConfig.UseRateConversion && resolvedConfig.RateUOM != null)))
