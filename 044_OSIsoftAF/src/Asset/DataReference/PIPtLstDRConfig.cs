@@ -797,28 +797,27 @@ else if (isAF27SDKOrGreater)
                     }
                 }
 
-                // A point-in-time method needs a real range method. With the range method at
-                // NotSupported, any time method other than NotSupported, TimeRange or
-                // TimeRangeOverride is rejected.
-                if (rangeType == RangeRetrievalType.NotSupported &&
+                // All changes the UOM, so with it any time method other than NotSupported,
+                // TimeRange or TimeRangeOverride is rejected.
+                if (rangeType == RangeRetrievalType.All &&
                     retrievalType != RetrievalType.NotSupported &&
                     retrievalType != RetrievalType.TimeRange &&
                     retrievalType != RetrievalType.TimeRangeOverride)
                 {
-                    // If one is set to not supported, the other must be as well.
+                    // All cannot be combined with a point-in-time method.
 					MessageBox.Show(this, OSIsoft.AF.AFBackwardCompatibility.Format(Properties.Resources.Culture, Properties.Resources.ERR_TimeRangeCannotBeCombinedWithTimeBecauseOfUOM, rangeType.ToString()), Properties.Resources.TITLE_Error, MessageBoxButtons.OK, MessageBoxIcon.Stop, MessageBoxDefaultButton.Button1, (RightToLeft == RightToLeft.Yes) ? (MessageBoxOptions.RtlReading | MessageBoxOptions.RightAlign) : 0);
 					comboTimeRangeMethod.Focus();
                     return false;
                 }
 
-                // Taken together with the check above, a NotSupported or Count range method is
-                // accepted only when the time method is NotSupported too. This check focuses the
-                // time method combo, while the one above focuses the range method combo.
-                if (rangeType == RangeRetrievalType.NotSupported || rangeType == RangeRetrievalType.Count)
+                // A Count range method is accepted only when the time method is NotSupported too.
+                // This check focuses the time method combo, while the one above focuses the range
+                // method combo.
+                if (rangeType == RangeRetrievalType.Count)
                 {
                     if (retrievalType != RetrievalType.NotSupported)
                     {
-						// If Either is Not Supported or a Count is selected for the timeRange
+						// If a Count is selected for the timeRange
 						MessageBox.Show(this, OSIsoft.AF.AFBackwardCompatibility.Format(Properties.Resources.Culture, Properties.Resources.ERR_TimeRangeCannotBeCombinedWithTimeBecauseOfUOM, rangeType.ToString()), Properties.Resources.TITLE_Error, MessageBoxButtons.OK, MessageBoxIcon.Stop, MessageBoxDefaultButton.Button1, (RightToLeft == RightToLeft.Yes) ? (MessageBoxOptions.RtlReading | MessageBoxOptions.RightAlign) : 0);
 						comboTimeMethod.Focus();
 						return false;
