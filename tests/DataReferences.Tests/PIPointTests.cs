@@ -62,6 +62,19 @@ namespace DataReferences.Tests
         }
 
         [Fact]
+        public void ArchiveTimeMethods_TakeTheRecordedValueOnTheirSideOfEachTime()
+        {
+            string path = @"\\" + _server.Name + @"\%Element%.Level";
+            AFAttribute before = Configure(_tank, "Level", _piPoint, path + ";TimeMethod=Before");
+            AFValues values = before.DataReference.InterpolatedValuesAtTimes(new[] { Start + TimeSpan.FromHours(1) }, null, false, null, null);
+            Assert.Equal(10.0, Convert.ToDouble(values[0].Value), 6);
+
+            before.ConfigString = path + ";TimeMethod=AtOrAfter";
+            values = before.DataReference.InterpolatedValuesAtTimes(new[] { Start + TimeSpan.FromMinutes(30) }, null, false, null, null);
+            Assert.Equal(20.0, Convert.ToDouble(values[0].Value), 6);
+        }
+
+        [Fact]
         public void ConfigurationNamingNoPoint_IsRefused()
         {
             AFAttribute missing = Configure(_tank, "Missing", _piPoint, @"\\" + _server.Name + @"\%Element%.%Attribute%");
