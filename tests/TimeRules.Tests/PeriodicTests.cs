@@ -67,6 +67,15 @@ namespace TimeRules.Tests
                 new[] { Local(2020, 1, 8, 8, 0), Local(2020, 1, 10, 8, 0), Local(2020, 1, 13, 8, 0) },
                 NextTriggers(rule, Local(2020, 1, 7, 10, 0), 3));
         }
+
+        [Fact]
+        public void ZeroOffset_IsAccepted_AndTriggersOnTheHour()
+        {
+            AFTimeRule rule = CreateTimeRule("Frequency=3600;Offset=0");
+            Assert.Equal(
+                new[] { Local(2020, 1, 7, 11, 0), Local(2020, 1, 7, 12, 0), Local(2020, 1, 7, 13, 0) },
+                NextTriggers(rule, Local(2020, 1, 7, 10, 2), 3));
+        }
     
         private static T Find<T>(Form form, string name) where T : Control
         {
