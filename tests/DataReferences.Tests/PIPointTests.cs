@@ -75,6 +75,17 @@ namespace DataReferences.Tests
         }
 
         [Fact]
+        public void ArrayCreateConfig_CreatesAMissingLastPoint()
+        {
+            AFAttribute levels = _tank.Attributes.Add("Levels");
+            levels.Type = typeof(double[]);
+            levels.DataReferencePlugIn = System.DataReferencePlugIns["PI Point Array"];
+            levels.ConfigString = @"\\" + _server.Name + @"\%Element%.Level|%Element%.Temperature|%Element%.Volume;pointtype=Float64";
+            levels.DataReference.CreateConfig();
+            Assert.NotNull(PIPoint.FindPIPoint(_server, "T-101.Volume"));
+        }
+
+        [Fact]
         public void ConfigurationNamingNoPoint_IsRefused()
         {
             AFAttribute missing = Configure(_tank, "Missing", _piPoint, @"\\" + _server.Name + @"\%Element%.%Attribute%");
