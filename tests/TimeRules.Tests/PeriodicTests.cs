@@ -76,6 +76,14 @@ namespace TimeRules.Tests
                 new[] { Local(2020, 1, 7, 11, 0), Local(2020, 1, 7, 12, 0), Local(2020, 1, 7, 13, 0) },
                 NextTriggers(rule, Local(2020, 1, 7, 10, 2), 3));
         }
+
+        [Fact]
+        public void PeriodEditor_AcceptsADailyPeriod()
+        {
+            var period = new PeriodConfigurationViewModel { Period = TimeSpan.FromHours(24) };
+            Assert.True(period.IsValid);
+            Assert.Equal(86400, period.BuildConfiguration().Frequency);
+        }
     
         private static T Find<T>(Form form, string name) where T : Control
         {
