@@ -179,6 +179,33 @@ namespace Notifications.Tests
         }
 
         [Fact]
+        public void RestContentKeepsDecimalsAndGroupedTextOnAGermanMachine()
+        {
+            // The REST body a service on a German-culture machine builds from literal values.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                string content = new OSIsoft.PINotifications.WebService.Rest.JsonContentConverter { CatchExceptions = false }.GetContentString(
+                    new Dictionary<OSIsoft.PINotifications.WebService.ParameterPath, object>
+                    {
+                        { OSIsoft.PINotifications.WebService.ParameterPath.Parse("level"), "1.5" },
+                        { OSIsoft.PINotifications.WebService.ParameterPath.Parse("batch"), "1,234" }
+                    });
+
+                JObject body = JObject.Parse(content);
+                Assert.Equal(JTokenType.Float, body["level"].Type);
+                Assert.Equal(1.5, (double)body["level"]);
+                Assert.Equal(JTokenType.String, body["batch"].Type);
+                Assert.Equal("1,234", (string)body["batch"]);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void PasswordTooLongForTheServiceKeyIsRefused()
         {
             Assert.ThrowsAny<CryptographicException>(() => ClientExtensions.SetCredential(_fixture.CreateClient(), Guid.NewGuid().ToString(), "svc-notify", new string('x', 300)));
