@@ -66,5 +66,31 @@ namespace Notifications.Tests
             Assert.Equal(71.5.ToString(), elementValue);
             Assert.Equal(80.25.ToString(), eventFrameValue);
         }
+
+        [Fact]
+        public void EventFrameAttributePlaceholderWithAFullPathResolvesForALiveEvent()
+        {
+            AFDatabase db = _fixture.Server.Databases.Add("Plant-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+            AFElement reactor = db.Elements.Add("Reactor");
+            AFAttribute temperature = reactor.Attributes.Add("Temperature");
+            temperature.Type = typeof(double);
+            temperature.SetValue(new AFValue(71.5));
+            var overheat = new AFEventFrame(db, "Overheat") { PrimaryReferencedElement = reactor };
+            overheat.SetStartTime(new AFTime(DateTime.UtcNow.AddHours(-1)));
+            db.CheckIn();
+
+            // As the service builds the provider for a triggered event: the event frame without a database.
+            var builder = new ContentResolverBuilder();
+            ContentResolverBuilder.AddStandardAssemblies(builder);
+            var provider = new ContentObjectProvider(_fixture.Server, null, null, overheat, reactor);
+            IContentResolver resolver = builder.CreateResolver(provider, new ContentConfigurationStore(_fixture.Server),
+                new NotificationRuntimeInfo { TriggerTime = overheat.StartTime, EvaluationTime = AFTime.Now }, new Dictionary<string, object>());
+
+            string value = resolver.GetFormattedResult(new ContentEvaluationInfo
+                { Id = WellKnownContentTypes.EventFrameAttribute.Id, PropertyId = PropertyOfPlaceholder("$(Content EvaluationValue)"), Name = temperature.GetPath() },
+                new FormatStringSettings());
+
+            Assert.Equal(71.5.ToString(), value);
+        }
     }
 }
