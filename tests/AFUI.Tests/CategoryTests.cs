@@ -44,6 +44,39 @@ namespace AFUI.Tests
             Assert.Empty(p1.Categories.Select(c => c.Name));
         }
 
+        /// <summary>The categories control as the element page uses it, its rebuild from the selection exposed.</summary>
+        private sealed class CategoriesCtrl : AFCategoriesCtrl
+        {
+            public void Rebuild() => ReinitializeCategories();
+        }
+
+        [Fact]
+        public void CategoriesOfSeveralElements_UnionKeepsTheFirstElementsCategories()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFCategory a = db.ElementCategories.Add("A"), b = db.ElementCategories.Add("B"), c = db.ElementCategories.Add("C");
+            AFElement p1 = db.Elements.Add("P1");
+            p1.Categories.Add(a);
+            p1.Categories.Add(b);
+            AFElement p2 = db.Elements.Add("P2");
+            p2.Categories.Add(b);
+            p2.Categories.Add(c);
+            db.CheckIn();
+
+            using (var ctrl = new CategoriesCtrl { CategoryIdentity = AFIdentity.CategoryElement })
+            {
+                ctrl.AFObjects = new object[] { p1, p2 };
+                ctrl.Rebuild();
+
+                Assert.Equal("B", ctrl.CategoryItemsIntersection);
+                Assert.Equal(new[] { "A", "B", "C" }, ctrl.CategoryItemsUnion.Split(';').OrderBy(n => n).ToArray());
+            }
+        }
+
         [Fact]
         public void DeletingACategoryOfTheDatabase_IsCheckedIn()
         {
