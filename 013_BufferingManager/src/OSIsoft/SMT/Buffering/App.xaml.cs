@@ -1180,10 +1180,13 @@ namespace OSIsoft.SMT.Buffering
                                     addedKstEntry = true;
                                     try { kstEntry = Globals.PISDKRegDP.GetConnection(addServerEntry.Item1); }
                                     catch (Exception ex) { Globals.WriteMessage(string.Format("Error retrieving server from the KST '{0}'. {1}", addServerEntry.Item1, ex.Message), true); }
-                                    DomainTable domainTable = Globals.PISDKRegDP.GetTable<DomainTable>(TableType.Domain);
-                                    // The new entry is resolved and added to the cache so later
-                                    // servers in the same list can match it.
-                                    AddKstDnsEntry(kstEntry.Name, kstEntry, domainTable);
+                                    if (kstEntry != null)
+                                    {
+                                        DomainTable domainTable = Globals.PISDKRegDP.GetTable<DomainTable>(TableType.Domain);
+                                        // The new entry is resolved and added to the cache so later
+                                        // servers in the same list can match it.
+                                        AddKstDnsEntry(kstEntry.Name, kstEntry, domainTable);
+                                    }
                                 }
                             }
                             if (!serverFound && kstEntry != null)
