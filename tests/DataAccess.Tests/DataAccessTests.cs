@@ -51,6 +51,18 @@ namespace DataAccess.Tests
         }
 
         [Fact]
+        public void TraceSetList_Merge_KeepsTraceSetsTheMergeDoesNotName()
+        {
+            TraceSet level = FlowTraceSet(DataType.Float, null, 7.0);
+            level.Name = "Level";
+            var traceSets = new TraceSetList { FlowTraceSet(DataType.Float, null, 1.5), level };
+
+            traceSets.Merge(new TraceSetList { FlowTraceSet(DataType.Float, null, 2.5) });
+
+            Assert.Equal(new[] { "Flow", "Level" }, traceSets.Select(ts => ts.Name));
+        }
+
+        [Fact]
         public void DataRangeSelect_OrdersByColumnAndKeepsCount()
         {
             var query = new DataQuery { QueryMode = DataQueryMode.ModeEvents };
