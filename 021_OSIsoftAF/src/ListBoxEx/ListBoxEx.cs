@@ -49,12 +49,12 @@ namespace ListBoxEx
         private struct NMHDR
         {
             public IntPtr hwndFrom;
-            public Int32 idFrom;
+            public IntPtr idFrom;
             public Int32 code; // NM_ code
             public NMHDR(IntPtr hwndFrom, int idFrom, int code)
             {
                 this.hwndFrom = hwndFrom;
-                this.idFrom = idFrom;
+                this.idFrom = new IntPtr(idFrom);
                 this.code = code;
             }
         };
