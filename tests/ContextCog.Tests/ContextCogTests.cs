@@ -78,6 +78,43 @@ namespace ContextCog.Tests
         }
 
         [Fact]
+        public void ElementWithoutPathIsFoundInASet()
+        {
+            var element = new Element();
+            var set = new System.Collections.Generic.HashSet<Element> { element };
+            Assert.Contains(element, set);
+            Assert.True(set.Remove(element));
+        }
+
+        [Fact]
+        public void ColumnsCountInEqualityBothWays()
+        {
+            var withColumns = new Datasource(new System.Collections.ObjectModel.Collection<string> { "Value" }) { Ref = "ds1" };
+            var withoutColumns = new Datasource { Ref = "ds1" };
+            Assert.Equal(withColumns.Equals(withoutColumns), withoutColumns.Equals(withColumns));
+
+            var symbol = new Symbol { Id = "trend1" };
+            symbol.Columns.Add("Value");
+            var plain = new Symbol { Id = "trend1" };
+            Assert.Equal(symbol.Equals(plain), plain.Equals(symbol));
+        }
+
+        [Fact]
+        public void TimeCompareIsAntisymmetricForPinnedTimes()
+        {
+            var time = new DateTime(2024, 5, 1, 8, 0, 0, DateTimeKind.Utc);
+            var pinned = new Time(time) { Pinned = true };
+            var loose = new Time(time);
+            Assert.Equal(-Time.Compare(pinned, loose), Time.Compare(loose, pinned));
+        }
+
+        [Fact]
+        public void TimeQueryWithoutRangeFailsWithoutThrowing()
+        {
+            Assert.False(TimeQueryParameter.CreateInstance(null).Resolve(null));
+        }
+
+        [Fact]
         public void LoadingNothingGivesNoContext()
         {
             Assert.Null(COG.LoadFromXml(null));
