@@ -184,6 +184,36 @@ namespace Telemetry.Tests
         }
 
         [Fact]
+        public void ServerFaultAfterARetryIsRetriedAgain()
+        {
+            using (var service = StartService())
+            using (var client = NewClient(service, "tenant6"))
+            {
+                client.SetRetryPolicy(3, TimeSpan.FromMilliseconds(200), AsyncRetryStrategy.FixedInterval);
+                service.FailNext(2, HttpStatusCode.ServiceUnavailable);
+
+                var evt = new LogEvent { TenantId = "tenant6", Timestamp = T0, Payload = new { n = 8 } };
+                Assert.Equal(HttpStatusCode.Created, client.Write(evt).StatusCode);
+
+                var posts = service.RequestLog.Where(r => r.StartsWith("POST /Tau/Log/" + App + "/tenant6 ")).Select(r => r.Split(' ')[2]);
+                Assert.Equal("503,503,201", string.Join(",", posts));
+            }
+        }
+
+        [Fact]
+        public void FailedRequestIsRetriedByTheRetryPolicy()
+        {
+            int calls = 0;
+            var policy = new OSIsoft.Tau.RetryHandler.RESTRetryPolicy(new OSIsoft.Tau.RetryHandler.FixedIntervalRetryStrategy(TimeSpan.FromMilliseconds(50), 3));
+            policy.GetProvider = url => ++calls == 1
+                ? System.Threading.Tasks.Task.Run<HttpResponseMessage>(async () => { await System.Threading.Tasks.Task.Delay(100); throw new HttpRequestException("connection refused"); })
+                : System.Threading.Tasks.Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK));
+
+            Assert.Equal(HttpStatusCode.OK, policy.ExecuteGet("http://localhost/").Result.StatusCode);
+            Assert.Equal(2, calls);
+        }
+
+        [Fact]
         public void LogEventRefusesAnEmptyTenantWithItsResourceText()
         {
             var ex = Assert.Throws<ArgumentException>(() => new LogEvent { TenantId = string.Empty });
