@@ -36,6 +36,21 @@ namespace DataReferences.Tests
         }
 
         [Fact]
+        public void FormatWithoutAWidth()
+        {
+            AFPlugIn stringBuilder = System.DataReferencePlugIns["String Builder"];
+            Assert.Equal("42.50", Configure(_tank, "Real", stringBuilder, "Format('Level';\"%.2f\")").GetValue().Value);
+            Assert.Equal("42", Configure(_tank, "Integer", stringBuilder, "Format('Level';\"%d\")").GetValue().Value);
+        }
+
+        [Fact]
+        public void ParenthesesInsideAFunction()
+        {
+            AFAttribute label = Configure(_tank, "Grouped", System.DataReferencePlugIns["String Builder"], "LCase((%Element%));\" tank\"");
+            Assert.Equal("t-101 tank", label.GetValue().Value);
+        }
+
+        [Fact]
         public void UnclosedQuoteOrWrongParameterCount_IsReported()
         {
             AFPlugIn stringBuilder = System.DataReferencePlugIns["String Builder"];
@@ -52,6 +67,13 @@ namespace DataReferences.Tests
             AFAttribute link = Configure(_tank, "Link", System.DataReferencePlugIns["URI Builder"], "https://plant.example/tanks/%Element%?level='Level'");
             Assert.Equal(typeof(UriBuilderDR).FullName, link.DataReference.GetType().FullName);
             Assert.Equal("https://plant.example/tanks/T-101?level=42.5", link.GetValue().Value.ToString());
+        }
+
+        [Fact]
+        public void UriWithADoubledQuote()
+        {
+            AFAttribute link = Configure(_tank, "Quoted", System.DataReferencePlugIns["URI Builder"], "https://plant.example/operator''s/%Element%");
+            Assert.Equal("https://plant.example/operator's/T-101", link.GetValue().Value.ToString());
         }
 
         [Fact]
