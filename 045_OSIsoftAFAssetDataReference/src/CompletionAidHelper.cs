@@ -47,9 +47,8 @@ namespace OSIsoft.AF.Asset.DataReference
             // Null when the data reference has no PI System or its version cannot be parsed, which
             // hides version-gated entries.
             var serverVersion = GetServerVersion(piSystem: piServer);
-            // Called before any null check, so dataReference must not be null here even though
-            // other code guards for it.
-            bool partiallyInEventFrame = IsPartOfEventFrame(dataReference);
+            // Without a data reference neither the event frame nor the transfer entries are offered.
+            bool partiallyInEventFrame = dataReference != null && IsPartOfEventFrame(dataReference);
 
             // %Time% is offered in every context.
             AddSubMenuItem(parentMenuItem, string.Format(textFormat, "%Time%"), menuLiterals_Click);
@@ -72,7 +71,7 @@ namespace OSIsoft.AF.Asset.DataReference
                 AddSubMenuItem(parentMenuItem, string.Format(textFormat, "%Database%"), menuLiterals_Click);
                 // Transfer parameters replace the event frame ones, because a transfer is itself
                 // an event frame.
-                if (IsPartOfTransfer(dataReference))
+                if (dataReference != null && IsPartOfTransfer(dataReference))
                 {
                     //Under transfer's context
                     AddSubMenuItem(menu: parentMenuItem, text: string.Format(textFormat, "%Source%"), menu_Click: menuLiterals_Click);
