@@ -865,7 +865,7 @@ namespace OSIsoft.AF
 				try
 				{
 					reader = new StreamReader(filePath);
-					using (XmlReader xmlReader = XmlReader.Create(reader))
+					using (XmlReader xmlReader = XmlReader.Create(reader, new XmlReaderSettings { CloseInput = true }))
 					{
 						// The XmlReader now owns the stream reader. Clearing the local keeps the
 						// finally block from disposing it twice, while still disposing it if
