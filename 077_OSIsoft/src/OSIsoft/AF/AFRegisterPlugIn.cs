@@ -837,7 +837,7 @@ namespace OSIsoft.AF
                 try
                 {
                     stream = new StreamReader(filePath);
-                    using (XmlReader reader = XmlReader.Create(stream))
+                    using (XmlReader reader = XmlReader.Create(stream, new XmlReaderSettings { CloseInput = true }))
                     {
                         stream = null;
                         while (reader.Read())
