@@ -752,6 +752,7 @@ namespace OSIsoft.AF.UI.ActiveDirectory
 						for (int i = 0; i < ScopeInfoCount; i++)
 							Marshal.DestroyStructure((IntPtr) ((byte*) (void*) m_ArrayPointer + ( scopeInfoSize * i)), typeof (dsopScopeInitInfo));
 						Marshal.FreeHGlobal( m_ArrayPointer);
+						m_ArrayPointer = System.IntPtr.Zero;
 					}
 
 				// Dropping the reference lets the runtime release the COM picker, and the next
