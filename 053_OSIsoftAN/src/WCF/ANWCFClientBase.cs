@@ -204,6 +204,13 @@ namespace OSIsoft.AN.WCF
                 return null;
             }
 
+            // An IP address is returned as is: its reverse lookup throws when no name is registered for it.
+            IPAddress parsedAddress;
+            if (IPAddress.TryParse(host, out parsedAddress))
+            {
+                return host;
+            }
+
             // Does a DNS lookup, so it can block or throw for a name that does not resolve.
             foreach (var address in Dns.GetHostEntry(host).AddressList)
             {
@@ -295,7 +302,7 @@ namespace OSIsoft.AN.WCF
             }
 
             // retry call once more
-            ReloadProxy();
+            ReloadProxy(_channelFactory.Credentials.Windows.ClientCredential);
             // Errors from this final attempt are thrown to the caller.
             TryProxyCall(proxyMethod, catchCommonErrors: false);
         }
@@ -317,7 +324,7 @@ namespace OSIsoft.AN.WCF
 
             // next we will retry again
             // after reloading proxy
-            ReloadProxy();
+            ReloadProxy(_channelFactory.Credentials.Windows.ClientCredential);
             // Throws on failure, so result is only returned after a successful call.
             this.TryProxyCall<TResult>(proxyMethod, out result, catchCommonErrors: false);
             return result;
