@@ -739,8 +739,9 @@ namespace OSIsoft.AN.Notification
                 try
                 {
                     // A parse that throws counts as plain text, so the markup below is escaped
-                    // instead of failing the conversion.
-                    parsedAsXaml = XamlReader.Parse(contentString) != null;
+                    // instead of failing the conversion. Only markup made solely of presentation
+                    // elements counts; nothing in it is instantiated.
+                    parsedAsXaml = IsPresentationMarkup(contentString);
                 }
                 catch
                 {
@@ -769,6 +770,31 @@ namespace OSIsoft.AN.Notification
 
             // The caller uses this to decide whether an end element must be written for the Span.
             return elementIsOpen;
+        }
+
+        private static bool IsPresentationMarkup(string text)
+        {
+            const string presentationNamespace = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
+            const string xmlnsNamespace = "http://www.w3.org/2000/xmlns/";
+            const string xmlNamespace = "http://www.w3.org/XML/1998/namespace";
+            using (StringReader textReader = new StringReader(text))
+            using (XmlReader reader = XmlReader.Create(textReader))
+            {
+                while (reader.Read())
+                {
+                    if (reader.NodeType != XmlNodeType.Element)
+                        continue;
+                    if (reader.NamespaceURI != presentationNamespace)
+                        return false;
+                    while (reader.MoveToNextAttribute())
+                    {
+                        if (reader.NamespaceURI.Length != 0 && reader.NamespaceURI != xmlnsNamespace && reader.NamespaceURI != xmlNamespace)
+                            return false;
+                    }
+                    reader.MoveToElement();
+                }
+            }
+            return true;
         }
     }
 
