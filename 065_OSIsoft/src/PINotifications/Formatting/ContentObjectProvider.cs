@@ -343,7 +343,7 @@ namespace OSIsoft.PINotifications.Formatting
                     if( string.IsNullOrEmpty(path) == false && path.StartsWith(@"\\"))
                     {
                         //absolute path
-                        return AFObject.FindObject(path, this._database.PISystem) as IAFAttribute;
+                        return AFObject.FindObject(path, (this._rawObject ?? this._database).PISystem) as IAFAttribute;
                     }
                     else if( string.IsNullOrEmpty(path) == false && path.StartsWith(@"\"))
                     {
