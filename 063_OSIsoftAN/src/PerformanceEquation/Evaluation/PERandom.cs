@@ -66,15 +66,16 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 		{
 			double p;
 			double ups;
-			double fact = 1;
-			// The factorial is built in double, so large x gives infinity and then p = 0 instead
-			// of an overflow.
+			double fact = 0;
+			// The factorial is built as a sum of logarithms, so it stays finite for large x.
 			for(int i = 1; i <= x; i++)
 			{
-				fact *= i;
+				fact += Math.Log(i);
 			}
-			ups = Math.Exp(-mean) * Math.Pow(mean, x);
-			p = (ups / fact);
+			// The term is formed in log space, so a large mean does not overflow or underflow
+			// the separate factors.
+			ups = (x == 0 ? 0.0 : x * Math.Log(mean)) - mean;
+			p = Math.Exp(ups - fact);
 			return p;
 		}
 
