@@ -38,6 +38,12 @@ namespace PerformanceEquation.Tests
         }
 
         [Fact]
+        public void PoissonOfALargeMean_DrawsNearTheMean()
+        {
+            Assert.InRange((double)Evaluate("Poisson(1000)"), 800.0, 1200.0);
+        }
+
+        [Fact]
         public void IfThenElse_ChoosesBranch()
         {
             Assert.Equal("high", Evaluate("if 2 > 1 then \"high\" else \"low\""));
