@@ -94,16 +94,8 @@ namespace OSIsoft.AF.Asset.DataReference
 
                                 // When the scan stops on a value, that value is at or after the
                                 // requested time and is taken; otherwise NoData is returned.
-                                if ((valuesIndex >= 0) && (valuesIndex < tempValues.Count) &&
-                                    (tempValues[valuesIndex].Timestamp >= inTimes[timesIndex]))
+                                if ((valuesIndex >= 0) && (valuesIndex < tempValues.Count))
                                 {
-                                    // Steps back only if the stop value were earlier than the
-                                    // requested time, which the scan above rules out.
-                                    if (valuesIndex != 0 && tempValues[valuesIndex].Timestamp < inTimes[timesIndex])
-                                    {
-                                        valuesIndex--;
-                                    }
-
                                     AFValue val = new AFValue(tempValues[valuesIndex]);
                                     val.Timestamp = inTimes[timesIndex];
                                     outValues.Add(val);
@@ -205,12 +197,7 @@ namespace OSIsoft.AF.Asset.DataReference
                             }
                             if (valuesIndex >= 0 && valuesIndex < tempValues.Count)
                             {
-                                // Takes the last value earlier than the requested time; the step
-                                // forward applies only if that value were not earlier, which the
-                                // scan above rules out.
-                                if (valuesIndex != tempValues.Count - 1 && tempValues[valuesIndex].Timestamp >= inTimes[timesIndex])
-                                    ++valuesIndex;
-
+                                // Takes the last value earlier than the requested time.
                                 AFValue val = new AFValue(tempValues[valuesIndex]);
                                 val.Timestamp = inTimes[timesIndex];
                                 outValues.Add(val);
