@@ -24,7 +24,7 @@ namespace Analytics.Tests
     public sealed class AnalysisPlant : IDisposable
     {
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
-        private static readonly string Root = Path.GetFullPath(Path.Combine(Bin, "..", "..", "..", ".."));
+        internal static readonly string Root = Path.GetFullPath(Path.Combine(Bin, "..", "..", "..", ".."));
 
         /// <summary>
         /// The README's registration of each rule: RegPlugIn run in the plug-in's build folder on the plug-in

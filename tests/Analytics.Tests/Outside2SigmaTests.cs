@@ -15,8 +15,7 @@ namespace Analytics.Tests
     {
         private static bool Run(params double[] values)
         {
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
-            Assembly assembly = Assembly.LoadFrom(Path.GetFullPath(Path.Combine(bin, "..", "..", "..", "..", "037_OSIsoft", "bin", "Debug", "OSIsoft.AF.Analysis.AnalysisRule.SQC.dll")));
+            Assembly assembly = Assembly.LoadFrom(Path.Combine(AnalysisPlant.Root, "037_OSIsoft", "bin", "Debug", "OSIsoft.AF.Analysis.AnalysisRule.SQC.dll"));
             object test = Activator.CreateInstance(assembly.GetType("OSIsoft.AF.Analysis.AnalysisRule.Outside2Sigma"), true);
             Type dataType = assembly.GetType("OSIsoft.AF.Analysis.AnalysisRule.PatternTestsData");
             object data = Activator.CreateInstance(dataType, true);
