@@ -328,8 +328,12 @@ namespace OSIsoft.AF.UI
 			try
 			{
 				this.SuspendLayout();
-				foreach (ToolStripMenuItem toolItem in Items)
+				foreach (ToolStripItem stripItem in Items)
 				{
+					ToolStripMenuItem toolItem = stripItem as ToolStripMenuItem;
+					if (toolItem == null)
+						continue;
+
 					try
 					{
 						context = toolItem.DropDown as ContextMenuStrip;
