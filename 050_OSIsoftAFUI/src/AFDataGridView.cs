@@ -177,7 +177,7 @@ namespace OSIsoft.AF.UI
             Point location = new Point(-1, -1);
             if (startingColumnIndex < 0) { startingColumnIndex = 0; }
             // An out-of-range start column wraps to 0, but that start column applies only to the
-            // first searched row's own scan; every row is scanned from that same column.
+            // first searched row's own scan; every later row is scanned from column 0.
             if (startingColumnIndex >= this.Columns.Count) { startingColumnIndex = 0; }
             // A start row past the end finds nothing, while a negative start row searches from the
             // top.
@@ -192,7 +192,7 @@ namespace OSIsoft.AF.UI
                     DataGridViewRow viewRow = viewRows[iSearch];
                     if (viewRow != null && viewRow.Cells != null && viewRow.Cells.Count > 0)
                     {
-                        for (int jSearch = startingColumnIndex; jSearch < viewRow.Cells.Count; jSearch++)
+                        for (int jSearch = (iSearch == startingRowIndex) ? startingColumnIndex : 0; jSearch < viewRow.Cells.Count; jSearch++)
                         {
                             DataGridViewCell cell = viewRow.Cells[jSearch];
                             if (cell != null)
