@@ -81,8 +81,8 @@ namespace OSIsoft.AF.UI
         /// <value>The default query end</value>
         static internal AFDateQuery DefaultDateQueryEnd
         {
-            // Relative to now: one day ahead with the greater operator.
-            get { return new AFDateQuery(AFSearchOperator.Greater, "*+1d"); }
+            // Relative to now: one day ahead with the less-or-equal operator.
+            get { return new AFDateQuery(AFSearchOperator.LessOrEqual, "*+1d"); }
         }
 
         #region Properties
