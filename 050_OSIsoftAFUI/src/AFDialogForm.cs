@@ -224,9 +224,12 @@ namespace OSIsoft.AF.UI
 				ClearList(sender as PISystem);
                 UpdatePISystem(sender as PISystem, true);
                 SetConnected();
-                // The result is discarded. Only the connection check and registry read happen
-                // here, and Database is not assigned.
-                GetAFDatabaseFromRegistry();
+                // Restores the stored database once the server is connected. An already chosen
+                // database is kept, also when the server disconnects.
+                if (Database == null)
+                {
+                    Database = GetAFDatabaseFromRegistry();
+                }
                 return;
             }
             catch
