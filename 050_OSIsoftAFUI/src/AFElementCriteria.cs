@@ -479,6 +479,7 @@ namespace OSIsoft.AF.UI
         internal IAFList Find(int startingIndex)
         {
             IAFList innerObjects = null;
+            bool quickSearchRan = false;
             AFDatabase conditionalDb = GetRootElement()?.Database ?? Database;
             try
             {
@@ -497,14 +498,16 @@ namespace OSIsoft.AF.UI
                     else if (QuickSearchUsed == false)
                         innerObjects = Find();
                     else
+                    {
+                        quickSearchRan = true;
                         innerObjects = QuickSearch();
+                    }
                 }
             }
             finally
             {
-                // QuickSearchUsed ends up false after this call even when QuickSearch ran and set
-                // it true.
-                QuickSearchUsed = false;
+                // QuickSearchUsed stays true after this call only when QuickSearch ran.
+                QuickSearchUsed = quickSearchRan;
             }
             return innerObjects;
         }
@@ -537,7 +540,7 @@ namespace OSIsoft.AF.UI
                     IEnumerable<AFElement> found = search.FindObjects(StartingIndex, false, MaximumQueryCount);
                     // TotalCount holds all matches. The collection holds at most one page.
                     TotalCount = search.GetTotalCount();
-                    innerObjects = new AFNamedCollectionList<AFElement>(found);
+                    innerObjects = new AFNamedCollectionList<AFElement>(System.Linq.Enumerable.Take(found, MaximumQueryCount));
                 }
             }
             catch (Exception ex)
