@@ -90,8 +90,8 @@ namespace OSIsoft.AF.UI
 		/// These two operators are how minimum and maximum durations are told apart in a duration
 		/// query array; the readers below compare against them.
 		/// </summary>
-		const AFSearchOperator kMinimumSearchOperator = AFSearchOperator.LessThanOrEqual;
-		const AFSearchOperator kMaximumSearchOperator = AFSearchOperator.GreaterThanOrEqual;
+		const AFSearchOperator kMinimumSearchOperator = AFSearchOperator.GreaterThanOrEqual;
+		const AFSearchOperator kMaximumSearchOperator = AFSearchOperator.LessThanOrEqual;
 
 		bool mIncludeFullSearchChoices;
 		internal bool IncludeFullSearchChoices
@@ -282,11 +282,11 @@ namespace OSIsoft.AF.UI
 
 			if ((!string.IsNullOrEmpty(afQueryMinimum.Text))  && afQueryMinimum.ValidTimeSpan)
 			{
-				queries.Add(afQueryMinimum.DurationQuery(kMaximumSearchOperator));
+				queries.Add(afQueryMinimum.DurationQuery(kMinimumSearchOperator));
 			}
 			if ((!string.IsNullOrEmpty(afQueryMaximum.Text)) && afQueryMaximum.ValidTimeSpan)
 			{
-				queries.Add(afQueryMaximum.DurationQuery(kMinimumSearchOperator));
+				queries.Add(afQueryMaximum.DurationQuery(kMaximumSearchOperator));
 			}
 
 			return queries.ToArray();
