@@ -1702,7 +1702,7 @@ namespace OSIsoft.AF.UI
 			set
 			{
 				var panelSize = PanelSize;
-				this.Height = Math.Max(PanelLocation.Y, value.Height - panelSize.Height);
+				this.Height = Math.Max(PanelLocation.Y, this.Height + value.Height - panelSize.Height);
 			}
 		}
 
