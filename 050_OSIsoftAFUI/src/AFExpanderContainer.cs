@@ -124,8 +124,13 @@ namespace OSIsoft.AF.UI
 			base.OnSizeChanged(e);
 			if (afSplitter.Visible)
 			{
-				// Only the top panel's minimum is enforced on resize.
+				// Both panels' minimums are enforced on resize; the top panel's takes precedence.
 				int height = afExpanderControl1.GetMinimumSize().Height;
+				int num = base.ClientSize.Height - afExpanderControl2.GetMinimumSize().Height - afSplitter.Height;
+				if (afSplitter.Top > num)
+				{
+					afSplitter.Location = new Point(0, num);
+				}
 				if (afSplitter.Top < height)
 				{
 					afSplitter.Location = new Point(0, height);
