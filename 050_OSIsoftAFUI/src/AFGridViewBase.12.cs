@@ -792,7 +792,7 @@ namespace OSIsoft.AF.UI
 			mCaseContext	= AFContext as AFCase; 
 			if (mCaseContext == null)
 			{
-				mCaseContext		= results.Case;
+				mCaseContext		= (results != null) ? results.Case : null;
 				if (AFContext == null)
 				{
 					AFContext		= mCaseContext;
