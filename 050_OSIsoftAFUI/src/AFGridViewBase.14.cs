@@ -1265,6 +1265,8 @@ namespace OSIsoft.AF.UI
                         if (row != null)
                         {
                             this.UpdateRow(row, element);
+                            AFElement elementWithChildren = element as AFElement;
+                            row.HasChildren = elementWithChildren != null && elementWithChildren.HasChildren;
                             if (!this.UseLikeATree && row.HasChildren)
                             {
                                 this.UseLikeATree = true;
