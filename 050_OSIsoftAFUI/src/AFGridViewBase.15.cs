@@ -190,7 +190,7 @@ namespace OSIsoft.AF.UI
             // to ignore any count settings, startingIndex settings when their
             // value is based on the Page.Count and Page.CurrentPage properties.
             if (startingIndex > maxIndex)
-              startingIndex = (total/pageSize) * pageSize;
+              startingIndex = (maxIndex/pageSize) * pageSize;
             startingIndex = Math.Max(0, startingIndex);
 
             // The window ends at the page end or at the total, whichever is lower. For start 20,
@@ -647,7 +647,7 @@ namespace OSIsoft.AF.UI
         // Uses the same clamp as AddElementRows: with total 25, pageSize 10 and start 30, the page
         // becomes items 20 to 24.
         if (startingIndex > maxIndex)
-          startingIndex = (total/pageSize) * pageSize;
+          startingIndex = (maxIndex/pageSize) * pageSize;
         startingIndex = Math.Max(0, startingIndex);
 
         if (originalList.ItemIdentity == AFIdentity.Element)
