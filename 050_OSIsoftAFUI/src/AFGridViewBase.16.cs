@@ -29,9 +29,8 @@ namespace OSIsoft.AF.UI
         #region Base Element Attribute Value Methods
 
         /// <summary>
-        /// Returns null for a null list, and also returns null for a populated list. The loop only
-        /// collects names into a local dictionary that is never returned, so callers always get
-        /// null.
+        /// Returns null for a null list. Otherwise returns the distinct attribute names collected
+        /// from the valid elements.
         /// </summary>
         protected StringList GetBaseElementAttributeColumns(IAFList elements)
         {
@@ -58,6 +57,12 @@ namespace OSIsoft.AF.UI
                         attributesCategorized[attribute.Name] = null;
                     }
                 }
+            }
+
+            attributeNames = new StringList();
+            foreach (string attributeName in attributesCategorized.Keys)
+            {
+                attributeNames.Add(attributeName);
             }
 
             return attributeNames;
