@@ -875,7 +875,7 @@ namespace OSIsoft.AF.UI
 							// A starting index past the end snaps to the start of the last page,
 							// e.g. totalCount 250 and page size 100 give 200, so rows 200..249 are
 							// shown.
-							startingIndex = (totalCount / maximumPageSize) * maximumPageSize;
+							startingIndex = ((totalCount - 1) / maximumPageSize) * maximumPageSize;
 						}
 						startingIndex = Math.Max(0, startingIndex);
 						// The window end never exceeds totalCount, e.g. start 200, page 100, total
@@ -1163,9 +1163,8 @@ namespace OSIsoft.AF.UI
 						AFNamedCollectionList<AFEventFrame> elems = entry.Value as AFNamedCollectionList<AFEventFrame>;
 						if ((elems != null) && (elems.Count > 0))
 						{
-							// The group name comes from the control's Tag cast to AFReferenceType,
-							// not from the loop's referenceType.
-							String subName = AFHelper.GetReferenceTypeChildGroupName((AFReferenceType)Tag);
+							// The group name comes from the loop's referenceType.
+							String subName = AFHelper.GetReferenceTypeChildGroupName(referenceType);
 							AFGridViewGroupRow namedGroupRow = AddGroupRow(subName, referenceType, originalShiftWidth);
 							if (namedGroupRow != null)
 							{
