@@ -132,8 +132,7 @@ namespace OSIsoft.AF.UI
         }
         /// <summary>
         /// Turns a display name into a GridViewColumnNameIDs value by comparing it with
-        /// FindColumnString. A name that matches none of these IDs returns null. CreationDate and
-        /// ModifyDate are not matched here, so sorting by name gives null for them.
+        /// FindColumnString. A name that matches none of these IDs returns null.
         /// </summary>
         protected object GetColumnValue(AFEventFrame eventFrame, string columnName)
         {
@@ -206,6 +205,14 @@ namespace OSIsoft.AF.UI
             else if (String.Equals(columnName, FindColumnString(GridViewColumnNameIDs.IsClosedBitmapQualifier)))
             {
                 return GetColumnValue(eventFrame, GridViewColumnNameIDs.IsClosedBitmapQualifier);
+            }
+            else if (String.Equals(columnName, FindColumnString(GridViewColumnNameIDs.CreationDate)))
+            {
+                return GetColumnValue(eventFrame, GridViewColumnNameIDs.CreationDate);
+            }
+            else if (String.Equals(columnName, FindColumnString(GridViewColumnNameIDs.ModifyDate)))
+            {
+                return GetColumnValue(eventFrame, GridViewColumnNameIDs.ModifyDate);
             }
             #endregion
             return textValue;
