@@ -410,25 +410,24 @@ namespace OSIsoft.AF.UI
                     {
                         AFAttributeTemplates attribTs = this.AFObject as AFAttributeTemplates;
 
-                        // ElementTemplate can be null here; only this call and the next are
-                        // guarded with ?.
+                        // ElementTemplate can be null here; every call below is guarded with ?.
                         ToolStripMenuItem resultMI = afmenu.InsertMenuItemLocationOfElementTemplateBefore(attribTs.ElementTemplate?.InstanceType, AFMenu.MenuCommand.Categorize);
                         if (resultMI == null)
                         {
                             // Cannot change categories so place Categories/Health under Columns
                             afmenu.InsertMenuItemLocationOfElementTemplateBefore(attribTs.ElementTemplate?.InstanceType, AFMenu.MenuCommand.ColumnVisibility);
-                            afmenu.InsertMenuItemHealthForElementTemplate(attribTs.ElementTemplate.InstanceType, AFMenu.MenuCommand.ColumnVisibility, true);
+                            afmenu.InsertMenuItemHealthForElementTemplate(attribTs.ElementTemplate?.InstanceType, AFMenu.MenuCommand.ColumnVisibility, true);
                             lastAddedRef = AFMenu.MenuCommand.HealthOfElementTemplate;
 
-                            if (afmenu.InsertMenuItemReasonForEventFrameTemplate(attribTs.ElementTemplate.InstanceType, AFMenu.MenuCommand.Categorize, true) == null)
+                            if (afmenu.InsertMenuItemReasonForEventFrameTemplate(attribTs.ElementTemplate?.InstanceType, AFMenu.MenuCommand.Categorize, true) == null)
                             {
-                                afmenu.InsertMenuItemReasonForEventFrameTemplate(attribTs.ElementTemplate.InstanceType, AFMenu.MenuCommand.ColumnVisibility, true);
+                                afmenu.InsertMenuItemReasonForEventFrameTemplate(attribTs.ElementTemplate?.InstanceType, AFMenu.MenuCommand.ColumnVisibility, true);
                             }
                         }
                         else
                         {
-                            afmenu.InsertMenuItemReasonForEventFrameTemplate(attribTs.ElementTemplate.InstanceType, AFMenu.MenuCommand.LocationOfElementTemplate, false);
-                            afmenu.InsertMenuItemHealthForElementTemplate(attribTs.ElementTemplate.InstanceType, AFMenu.MenuCommand.LocationOfElementTemplate, false);
+                            afmenu.InsertMenuItemReasonForEventFrameTemplate(attribTs.ElementTemplate?.InstanceType, AFMenu.MenuCommand.LocationOfElementTemplate, false);
+                            afmenu.InsertMenuItemHealthForElementTemplate(attribTs.ElementTemplate?.InstanceType, AFMenu.MenuCommand.LocationOfElementTemplate, false);
                         }
                         // As in the attribute branch, this replaces the earlier Health value, so
                         // the separator follows the Reason item.
