@@ -371,7 +371,7 @@ namespace OSIsoft.AF.UI
                 int numberOfRows = RowCount;
                 AFGridViewRows rows = Rows;
                 // First point try to find a fully visible row to scroll to
-                for (int i = numberOfRows; i >= 0; i--)
+                for (int i = numberOfRows - 1; i >= 0; i--)
                 {
                     IGridCellBase row = rows[i];
                     if (IsVisible(row) && IsCellRowFullyVisible(row))
