@@ -779,9 +779,9 @@ namespace OSIsoft.AF.UI
             }
 
             // Draw the box to the right of the last column
-            if (headerRect.Width > 0)
+            if (headerRect.Width > columnStart)
             {
-                r = new Rectangle(ShiftWidth - HorizontalScrollValue, r.Top, headerRect.Width - ShiftWidth, HeaderHeight);
+                r = new Rectangle(columnStart, r.Top, headerRect.Width - columnStart, HeaderHeight);
                 if (DrawingHelper.Intersects(e.ClipRectangle, r))
                 {
                     AFGridViewCellBase.DrawButton(graphics, r, false);
