@@ -548,7 +548,7 @@ namespace OSIsoft.AF.UI
 				return 0;
 			}
 
-			int count = list.Count;
+			int count = AFBaseUserControl.AFValid(list) ? list.Count : 0;
 
 			// for AFTable
 			// regardless of AFList type, the BaseSearchCriteria takes precedence.
