@@ -460,17 +460,9 @@ namespace OSIsoft.AF.UI
             if (!SupportsFullPathName())
                 return false;
 
-            AFIdentity identity = AFIdentity.None;
-
-            // Element and event-frame collections are mapped straight to Element and EventFrame.
-            // This can give a different key than the list identity that SaveShowFullPaths uses for
-            // the same list.
-            if (this.AFList is AFElements)
-                identity = AFIdentity.Element;
-            else if (this.AFList is AFEventFrames)
-                identity = AFIdentity.EventFrame;
-            else
-                identity = AFHelper.GetListIdentity(this.AFList);
+            // The list identity is used, giving the same key that SaveShowFullPaths uses for the
+            // same list.
+            AFIdentity identity = AFHelper.GetListIdentity(this.AFList);
 
             string userKey = UserSettings.CombineKeys(kShowFullPathsRegistryKey, identity.ToString());
 
