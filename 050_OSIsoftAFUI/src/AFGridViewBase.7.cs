@@ -566,8 +566,8 @@ namespace OSIsoft.AF.UI
             AFGridViewRow row = GetSingleSelectedRow();
             if (row != null)
             {
-                // The first grid row is excluded here as well, just as in the Up command.
-                if (row.RowIndex <= 0)
+                // Only a valid grid row can be moved; the last rule is rejected by GetSwapIndex.
+                if (row.RowIndex < 0)
                 {
                     return;
                 }
@@ -643,7 +643,7 @@ namespace OSIsoft.AF.UI
 				AFGridViewRow row = GetSingleSelectedRow();
 				// This matches the checks in MoveAnalysisRuleDown, so the command is enabled only
 				// when the move would succeed.
-				if (row == null || row.RowIndex <= 0)
+				if (row == null || row.RowIndex < 0)
 				{
 					return (false);
 				}
