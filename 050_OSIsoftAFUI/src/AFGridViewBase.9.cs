@@ -229,7 +229,7 @@ namespace OSIsoft.AF.UI
 								{
 									string editedones = gridControl.EditedObjectString;
 									StringList itemsList = CategoriesListDlg.GetItemsList( editedones );
-									string allCategoryItems = CategoriesListDlg.GetCategoryItems( ( analysisTemplate.Database as AFDatabase ).ElementCategories );
+									string allCategoryItems = CategoriesListDlg.GetCategoryItems( ( analysisTemplate.Database as AFDatabase ).AnalysisCategories );
 									StringList deletedItems = CategoriesListDlg.DeletedItems( editedones, allCategoryItems );
 
 									// Only the Category edit can report failure through the return
@@ -910,7 +910,7 @@ namespace OSIsoft.AF.UI
 								{
 									string editedones = gridControl.EditedObjectString;
 									StringList itemsList = CategoriesListDlg.GetItemsList( editedones );
-									string allCategoryItems = CategoriesListDlg.GetCategoryItems( ( referenceType.Database as AFDatabase ).ElementCategories );
+									string allCategoryItems = CategoriesListDlg.GetCategoryItems( ( referenceType.Database as AFDatabase ).ReferenceTypeCategories );
 									StringList deletedItems = CategoriesListDlg.DeletedItems( editedones, allCategoryItems );
 
 									bSuccess = CategoriesListDlg.UpdateCategories( referenceType, itemsList, deletedItems, itemsList, true, true, false );
