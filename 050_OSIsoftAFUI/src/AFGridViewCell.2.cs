@@ -243,14 +243,14 @@ namespace OSIsoft.AF.UI
             get
             {
                 // The column wins whenever there is one. The row branch is only reached when
-                // OwningColumn is null, yet it reads OwningColumn.
+                // OwningColumn is null, so it uses the cell's own value.
                 if (OwningColumn != null)
                 {
                     return OwningColumn.ConvertBetweenLocalAndUniversalTime;
                 }
                 else if (OwningRow != null)
                 {
-                    return OwningColumn.ConvertBetweenLocalAndUniversalTime;
+                    return base.ConvertBetweenLocalAndUniversalTime;
                 }
                 else
                 {
@@ -276,7 +276,7 @@ namespace OSIsoft.AF.UI
                 }
                 else if (OwningRow != null)
                 {
-                    return OwningColumn.UseAFTime;
+                    return base.UseAFTime;
                 }
                 else
                 {
