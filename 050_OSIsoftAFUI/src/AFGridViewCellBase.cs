@@ -3356,7 +3356,7 @@ namespace OSIsoft.AF.UI
                     cellBounds.Inflate(-1, -1);
                     Point glyphCenter = GetCheckLocation(cellBounds, CheckBoxRenderer.GetGlyphSize(graphics, state));
                     CheckBoxRenderer.DrawCheckBox(graphics, glyphCenter, state);
-                    ToolTip = Value.ToString();
+                    ToolTip = (Value != null) ? Value.ToString() : string.Empty;
                 }
 
                 return;
