@@ -278,7 +278,7 @@ namespace OSIsoft.AF.UI
 			{
 				// Reference types get their name here without calling the base class, so the
 				// re-entry flag is not needed on this path.
-				string	reference = AFHelper.GetReferenceTypeChildGroupName(Tag as AFReferenceType);
+				string	reference = AFHelper.GetReferenceTypeChildGroupName(value as AFReferenceType);
 
 				if (string.IsNullOrEmpty (IdentityString))
 				{
