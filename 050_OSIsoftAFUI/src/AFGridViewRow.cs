@@ -124,8 +124,7 @@ namespace OSIsoft.AF.UI
 
 			if (mRows != null)
 			{
-				mRows.Clear();
-				mRows = null;
+				inClone.mRows = null;
 			}
 
 			return inClone;
