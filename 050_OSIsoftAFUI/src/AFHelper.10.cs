@@ -629,6 +629,7 @@ namespace OSIsoft.AF.UI
         internal static void FillPreCannedCombo(AFComboBox combo)
         {
             if (combo == null) return;
+            combo.DataSource = null;
             combo.Items.Clear();
             // The cached item list is built once and then reused on every later call.
             // NoneNoCustomMapping gets the custom-mapping label in place of its enum text.
@@ -654,9 +655,9 @@ namespace OSIsoft.AF.UI
             }
             if (mPreCannedTimes != null)
             {
-                // The combo is bound to the shared cached list, so every combo filled this way
-                // shows the same item instances.
-                combo.DataSource = mPreCannedTimes;
+                // The combo is bound to its own copy of the cached list, so every combo filled this
+                // way shows the same item instances.
+                combo.DataSource = new List<PreCannedComboBoxItem>(mPreCannedTimes);
                 if (a != null && a.Length > 0)
                 {
                     foreach (Object o in a)
