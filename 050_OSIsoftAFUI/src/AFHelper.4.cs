@@ -256,6 +256,7 @@ namespace OSIsoft.AF.UI
                             // depends on the list being non-empty.
                             if (afobject is System.Collections.IList)
                             {
+                                retVal = afobject as System.Collections.IList;
                                 if ((afobject as System.Collections.IList).Count <= 0)
                                 {
                                     retVal = null;
@@ -346,8 +347,9 @@ namespace OSIsoft.AF.UI
                     }
                     break;
 
-                // This case matches the plural AttributeTemplates identity, so a singular
-                // AttributeTemplate request returns null.
+                // This case matches both the singular AttributeTemplate and the plural
+                // AttributeTemplates identities.
+                case AFIdentity.AttributeTemplate:
                 case AFIdentity.AttributeTemplates:
                     if (parent is Asset.AFElementTemplate)
                     {
