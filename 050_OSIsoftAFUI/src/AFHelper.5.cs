@@ -837,8 +837,8 @@ namespace OSIsoft.AF.UI
       if (eventFrames == null)
         return dictionary;
 
-      // Return dictionaries of elements and element templates that can have reference types.
-      if ((eventFrames.ItemIdentity != AFIdentity.Element) && (eventFrames.ItemIdentity != AFIdentity.Model))
+      // Return dictionaries of event frames that can have reference types.
+      if (eventFrames.ItemIdentity != AFIdentity.EventFrame)
         return dictionary;
 
       if (parentEventFrame == null)
