@@ -1009,11 +1009,20 @@ namespace OSIsoft.AF.UI
                     // special condition - elmtref subclasses
                     if (item.GetType().IsSubclassOf(typeof(AFBaseElement)))
                     {
+                        if (collectionType != AFIdentity.None && collectionType != AFIdentity.BaseElement)
+                        {
+                            return null;
+                        }
+
                         collectionType = AFIdentity.BaseElement;
                     }
                     else if (collectionType == AFIdentity.None)
                     {
                         collectionType = itemIdentity;
+                    }
+                    else
+                    {
+                        return null;
                     }
                 }
 
