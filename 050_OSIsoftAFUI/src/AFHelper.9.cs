@@ -832,7 +832,7 @@ namespace OSIsoft.AF.UI
                     }
                     break;
                 case AFIdentity.UOMs:
-                    if (collectionIdentity == AFIdentity.UOMClass)
+                    if (collectionIdentity == AFIdentity.UOM)
                     {
                         collection = collectionOwner as IList;
                     }
