@@ -1202,7 +1202,11 @@ namespace OSIsoft.AF.UI
 			// Reflection
 			PropertyInfo pi = afobject.GetType().GetProperty("Database");
 			if (pi != null)
-				return pi.GetValue(afobject, null) as AFDatabase;
+			{
+				db = pi.GetValue(afobject, null) as AFDatabase;
+				if (db != null)
+					return db;
+			}
 
 			// AFList
 			IAFList al = afobject as IAFList;
