@@ -517,10 +517,10 @@ namespace OSIsoft.AF.UI
             }
             AFImageState state = objState;
             string key;
-            // With no state flags, or no list, the plain numeric key is returned and nothing is
-            // drawn or cached. This matches the keys set on the object lists, e.g. index 17 gives
-            // "17".
-            if (imagelist == null || state == AFImageState.None)
+            // With no state flags, no list, or a negative base index, the plain numeric key is
+            // returned and nothing is drawn or cached. This matches the keys set on the object
+            // lists, e.g. index 17 gives "17".
+            if (imagelist == null || state == AFImageState.None || baseImageIndex < 0)
             {
                 key = baseImageIndex.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 return key;
