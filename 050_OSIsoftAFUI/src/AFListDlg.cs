@@ -106,6 +106,16 @@ namespace OSIsoft.AF.UI
                     mHiddenAFMenu = null;
                 }
 
+                if (lastPiSystems != null)
+                {
+                    foreach (PISystem sys in lastPiSystems)
+                    {
+                        sys.Changed -= Sys_Changed;
+                        sys.ConnectChanged -= Sys_ConnectChanged;
+                    }
+                    lastPiSystems = null;
+                }
+
                 if (components != null) components.Dispose();
             }
             base.Dispose(disposing);
@@ -304,6 +314,8 @@ namespace OSIsoft.AF.UI
 
 
                 // Buttons
+                if (ToolStrip == null)
+                    ToolStrip = new ToolStrip();
                 bool bAdd = true;
                 foreach (ToolStripItem item in ToolStrip.Items)
                 {
