@@ -619,7 +619,7 @@ namespace OSIsoft.AF.UI
             {
                 AbortableBackgroundWorker bw = workers[index];
                 if (bw == null)
-                    bw = new AbortableBackgroundWorker();
+                    bw = workers[index] = new AbortableBackgroundWorker();
 
                 if (!bw.EverWorked)
                 {
