@@ -398,10 +398,10 @@ namespace OSIsoft.AF.UI
                 {
                     return false;
                 }
-                // Location is taken to be in screen coordinates. Converting it to the parent's
+                // Location is taken to be in screen coordinates. Converting it to this control's
                 // client coordinates matches it with ClientRectangle, which is given in the
-                // parent's frame.
-                Point p = this.Parent.PointToClient(location);
+                // control's own frame.
+                Point p = this.PointToClient(location);
                 return this.ClientRectangle.Contains(p);
             }
             return false;
