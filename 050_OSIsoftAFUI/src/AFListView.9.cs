@@ -37,16 +37,16 @@ namespace OSIsoft.AF.UI
                 return;
             }
             mbCurrentlyEnding = true;
-            // Text is the editor's current value; Canceled is true when the caller is discarding
-            // the edit. Accept starts as true, so with no ValidEdit subscriber every accepted edit
-            // goes through.
-            ValidEditEventArgs args = new ValidEditEventArgs(_editingControl.Text, true, false == acceptChanges);
-            if (this.ValidEdit != null)
-            {
-                this.ValidEdit(this, args);
-            }
             try
             {
+                // Text is the editor's current value; Canceled is true when the caller is discarding
+                // the edit. Accept starts as true, so with no ValidEdit subscriber every accepted edit
+                // goes through.
+                ValidEditEventArgs args = new ValidEditEventArgs(_editingControl.Text, true, false == acceptChanges);
+                if (this.ValidEdit != null)
+                {
+                    this.ValidEdit(this, args);
+                }
                 if (acceptChanges)
                 {
                     // A handler rejected the value: keep the editor open and focused so the user
@@ -297,6 +297,10 @@ namespace OSIsoft.AF.UI
                 e.Cancel = true; //We must set Cancel property to true!
                 System.Threading.Thread.ResetAbort(); //Prevents ThreadAbortException propagation
             }
+            finally
+            {
+                workerThread = null;
+            }
         }
 
         /// <summary>
@@ -304,13 +308,14 @@ namespace OSIsoft.AF.UI
         /// </summary>
         public void Abort()
         {
-            if (workerThread != null)
+            System.Threading.Thread thread = workerThread;
+            if (thread != null)
             {
                 // Abort raises ThreadAbortException inside OnDoWork on the worker thread, where
                 // the catch above turns it into a cancelled run. Clearing the field makes a second
                 // Abort call a no-op until the next run starts.
-                workerThread.Abort();
                 workerThread = null;
+                thread.Abort();
             }
         }
     }
