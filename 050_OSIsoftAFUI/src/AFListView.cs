@@ -296,7 +296,7 @@ namespace OSIsoft.AF.UI
 					else
 					{
 						// This table of collection members is filled but never read afterwards;
-						// membership is tested through mCollection.Contains below.
+						// whether a member is shown is tested through FindTag below.
 						HybridDictionary lHashCollection = new HybridDictionary();
 
 						for (int i = 0; i < mCollection.Count; i++)
@@ -306,13 +306,13 @@ namespace OSIsoft.AF.UI
 								lHashCollection[lObj] = null;
 						}
 
-						for (int i = 0; i < Items.Count; i++)
+						for (int i = 0; i < mCollection.Count; i++)
 						{
-							object lObj = Items[i];
-							// With no new object given, the items collected here are list items
-							// whose object is not in mCollection, and each one is passed to
-							// AddItem.
-							if (lObj != null && !mCollection.Contains(lObj))
+							object lObj = mCollection[i];
+							// With no new object given, the objects collected here are members
+							// of mCollection that have no list item yet, and each one is passed
+							// to AddItem.
+							if (lObj != null && FindTag(lObj) == null)
 								lAdd.Add(lObj);
 						}
 					}
