@@ -297,18 +297,20 @@ using OSIsoft.AF;
 			if(inObj != null)
 			{
 				bool bEditing = Editing;
+				decimal oldValue = this.Value;
 				try
 				{
 					// Setting Maximum first makes sure the second assignment really changes Value.
 					// This forces ValueChanged and a text refresh even when the new value equals
 					// the old one. A value outside Minimum..Maximum, or one that cannot be
-					// converted, throws; the throw is swallowed below and Value stays at Maximum.
+					// converted, throws; the throw is swallowed below and the previous Value is restored.
 					this.Value = this.Maximum;
 					this.Value = Convert.ToDecimal(inObj, CultureInfo.CurrentCulture);
 				}
 				catch(Exception)
 				{
 					// Don't let an error result in the loss of focus during commit...
+					this.Value = oldValue;
 				}
 				finally
 				{
