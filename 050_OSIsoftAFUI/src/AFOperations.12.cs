@@ -720,7 +720,7 @@ namespace OSIsoft.AF.UI
             // Cannot add child event subframe that is in a different database to parent event frame
             if (!AFHelper.DatabasesEqual(database, clipboardObject))
             {
-                PasteClipboardCopy(window, frames, clipboardObject);
+                PasteClipboardCopy(window, target, clipboardObject);
                 return true;
             }
             List<AFEventFrame> list = null;
