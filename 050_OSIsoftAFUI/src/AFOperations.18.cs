@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Resources;
@@ -622,13 +623,20 @@ namespace OSIsoft.AF.UI
 
                             // With includeAll, the search recurses into each referenced template's
                             // own child references, so a chain A -> B -> C yields B, C and their
-                            // derived templates. The recursion stops only when a level adds
-                            // nothing new to its own list; each recursive call starts with a fresh
-                            // list, so the Contains check does not stop a cycle of references from
-                            // recursing again.
-                            if (includeAll)
+                            // derived templates. A template that is already being expanded
+                            // further up the call chain is not expanded again, so a cycle of
+                            // references ends.
+                            if (includeAll && BeginReferencedTemplateSearch(reference))
                             {
-                                AFNamedCollectionList<AFElementTemplate> childReferencedTemplates = OSIsoft.AF.UI.AFOperations.FindChildReferencedTemplates(reference, includeAll, afContext);
+                                AFNamedCollectionList<AFElementTemplate> childReferencedTemplates;
+                                try
+                                {
+                                    childReferencedTemplates = OSIsoft.AF.UI.AFOperations.FindChildReferencedTemplates(reference, includeAll, afContext);
+                                }
+                                finally
+                                {
+                                    referenceTemplatesInProgress.Remove(reference);
+                                }
                                 if (AFValid(childReferencedTemplates) && childReferencedTemplates.Count > 0)
                                 {
                                     for (int m = 0; m < childReferencedTemplates.Count; m++)
@@ -695,9 +703,17 @@ namespace OSIsoft.AF.UI
                             // Recursing upward collects parents of parents; as with the child
                             // search, each call builds its own list, so only the caller's list is
                             // kept free of duplicates.
-                            if (includeAll)
+                            if (includeAll && BeginReferencedTemplateSearch(reference))
                             {
-                                AFNamedCollectionList<AFElementTemplate> parentReferencedTemplates = OSIsoft.AF.UI.AFOperations.FindParentReferencedTemplates(reference, includeAll, afContext);
+                                AFNamedCollectionList<AFElementTemplate> parentReferencedTemplates;
+                                try
+                                {
+                                    parentReferencedTemplates = OSIsoft.AF.UI.AFOperations.FindParentReferencedTemplates(reference, includeAll, afContext);
+                                }
+                                finally
+                                {
+                                    referenceTemplatesInProgress.Remove(reference);
+                                }
                                 if (AFValid(parentReferencedTemplates) && parentReferencedTemplates.Count > 0)
                                 {
                                     for (int m = 0; m < parentReferencedTemplates.Count; m++)
@@ -1109,6 +1125,21 @@ namespace OSIsoft.AF.UI
             return foundUOM;
         }
         #endregion
+
+        [ThreadStatic]
+        static private HashSet<AFElementTemplate> referenceTemplatesInProgress;
+
+        /// <summary>
+        /// Marks the template as being expanded; returns false when it already is.
+        /// </summary>
+        static private bool BeginReferencedTemplateSearch(AFElementTemplate template)
+        {
+            if (referenceTemplatesInProgress == null)
+            {
+                referenceTemplatesInProgress = new HashSet<AFElementTemplate>();
+            }
+            return referenceTemplatesInProgress.Add(template);
+        }
 
         /// <summary>
         /// A null qualifier is accepted as "no qualifier". Otherwise the qualifier must be an
