@@ -475,20 +475,19 @@ namespace OSIsoft.AF.UI
                         }
                         break;
                     case AFMenu.MenuCommand.DeleteLink:
-                        // For an element, the database and element-collection contexts are handled
-                        // by a separate if chain, so at most one DeleteLink from each chain can
-                        // run. A path string is used only when no typed context matches.
+                        // For an element, all contexts are handled by a single if chain, so at
+                        // most one DeleteLink can run. A path string is used only when no typed
+                        // context matches.
                         if (afobject is AFElement)
                         {
                             if (afcontext is AFElement)
                                 DeleteLink(window, afobject as AFElement, afcontext as AFElement, option);
                             else if (afcontext is AFDatabase)
                                 DeleteLink(window, afobject as AFElement, afcontext as AFDatabase, option);
-
-                            if (afcontext is AFEventFrame)
+                            else if (afcontext is AFEventFrame)
                                 DeleteLink(window, afobject as AFElement, afcontext as AFEventFrame, option);
                             else if (afcontext is AFElements)
-                                DeleteLink(window, afobject as AFElement, afcontext as AFDatabase, option);
+                                DeleteLinkInternal(window, afobject as AFElement, (afcontext as AFElements).Parent, option, true);
                             else if (!String.IsNullOrEmpty(afpath))
                             {
                                 if (afobject is Array)
@@ -510,7 +509,7 @@ namespace OSIsoft.AF.UI
                                 if (afobject is Array)
                                     DeleteLinks(window, afobject as Array, afpath, option);
                                 else
-                                    DeleteLink(window, afobject as AFElement, afpath, option);
+                                    DeleteLink(window, afobject as AFEventFrame, afpath, option);
                             }
                         }
                         else if (afobject is Array && afcontext is Array)
