@@ -854,6 +854,11 @@ namespace OSIsoft.AF.UI
         }
       }
 
+      if (height == 0)
+      {
+        height = (int)Math.Round((double)image.Height * width / image.Width);
+      }
+
       // if size hasn't changed do not attempt to resize this image
       if (width == image.Width && height == image.Height)
       {
@@ -892,15 +897,19 @@ namespace OSIsoft.AF.UI
       }
       else // simple graphics manipulations... will lose alpha chanel   
       {
-        Bitmap bitmap = new Bitmap(width, height);
+        dest.Dispose();
 
-        Graphics graphics = Graphics.FromImage(bitmap);
+        using (Bitmap bitmap = new Bitmap(width, height))
+        {
+          using (Graphics graphics = Graphics.FromImage(bitmap))
+          {
+            // Resize the image using the faster, less images quality method
+            graphics.DrawImage(image, 0, 0, width, height);
+          }
 
-        // Resize the image using the faster, less images quality method
-        graphics.DrawImage(image, 0, 0, width, height);
-
-        // A further copy of the drawn bitmap is what gets returned.
-        return new Bitmap(bitmap);
+          // A further copy of the drawn bitmap is what gets returned.
+          return new Bitmap(bitmap);
+        }
       }
 
       return dest;
