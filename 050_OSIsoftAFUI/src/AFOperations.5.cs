@@ -631,9 +631,9 @@ namespace OSIsoft.AF.UI
                     {
                         result = NewEventFrame(window, eventFrames, name, null, null, null, displayProperties);
                     }
-                    else if (AFHelper.IsActualEventFrame(result))
+                    else if (AFHelper.IsActualEventFrame(collection))
                     {
-                        AFEventFrame eventFrame = result as AFEventFrame;
+                        AFEventFrame eventFrame = collection as AFEventFrame;
                         if (eventFrame != null)
                         {
                             result = NewEventFrame(window, eventFrame, name, null, null, null, displayProperties);
