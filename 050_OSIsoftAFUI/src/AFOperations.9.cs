@@ -352,13 +352,13 @@ namespace OSIsoft.AF.UI
 						}
 
 						// With three buttons, Cancel aborts and No still deletes, but without
-						// members. Yes sets deleteCollectiveMembers. A collective or member
-						// already sets it to true, so the answer cannot clear it.
+						// members. Yes sets deleteCollectiveMembers. The Yes or No answer
+						// replaces the initial value for a collective or member.
 						if (buttons == MessageBoxButtons.YesNoCancel)
 						{
 							if (result == DialogResult.Cancel)
 								return false;
-							if (!deleteCollectiveMembers)
+							if (result == DialogResult.Yes || result == DialogResult.No)
 								deleteCollectiveMembers = result == DialogResult.Yes;
 						}
 						else if (result != DialogResult.Yes)
