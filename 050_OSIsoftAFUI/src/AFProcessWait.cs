@@ -114,6 +114,7 @@ namespace OSIsoft.AF.UI
                             if (fileWatcher != null)
                             {
                                 RemoveEvents(fileWatcher);
+                                fileWatcher.Dispose();
                             }
                         }
                         catch
@@ -221,6 +222,7 @@ namespace OSIsoft.AF.UI
                     if (fileWatcher != null)
                     {
                         RemoveEvents(fileWatcher);
+                        fileWatcher.Dispose();
                     }
                     FileWatcherCollection.Remove(fileName);
                 }
@@ -328,12 +330,12 @@ namespace OSIsoft.AF.UI
                 FileSystemWatcher fileWatcher = new FileSystemWatcher(directory);
                 if (FileWatcherCollection == null)
                 {
-                    // NotifyFilter includes LastAccess, so merely reading the file can raise
-                    // Changed and start the upload check; AFFileStillValid only uploads when the
+                    // NotifyFilter leaves out LastAccess, so merely reading the file does not
+                    // raise Changed; AFFileStillValid only uploads when the
                     // write time is newer than the record's change date.
                     FileWatcherCollection = new HybridDictionary();
                 }
-                fileWatcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.LastWrite | NotifyFilters.LastAccess;
+                fileWatcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.LastWrite;
                 // The watcher is scoped to the directory but filtered to this one file name, so
                 // each tracked file needs its own watcher; the dictionary key is the full path,
                 // not this filter.
