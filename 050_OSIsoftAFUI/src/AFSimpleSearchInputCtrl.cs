@@ -1388,10 +1388,14 @@ namespace OSIsoft.AF.UI
 			}
 			set
 			{
-				int heightDiff = value.Height - this.Font.Height;
+				int heightDiff = (null != value) ? value.Height - this.Font.Height : 0;
 				// MinimumHeight moves by the difference from the current font before the new font
 				// is applied, because SetBoundsCore forces the height to MinimumHeight.
 				this.MinimumHeight = this.MinimumHeight + heightDiff;
+				if (null != value)
+				{
+					this.mPreviousFontHeight = value.Height;
+				}
 				base.Font = value;
 				this.txtSearchText.Font = value;
 				// Recentering is requested only once a window handle exists.
