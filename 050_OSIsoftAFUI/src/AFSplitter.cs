@@ -146,6 +146,7 @@ namespace OSIsoft.AF.UI
                 if (mForm == null)
                 {
                     mForm = new Form();
+                    mForm.StartPosition = FormStartPosition.Manual;
                     mForm.Paint += new PaintEventHandler(mForm_Paint);
                 }
 
