@@ -98,7 +98,8 @@ namespace OSIsoft.AF.UI
 				{
 					if (TextCueFont != null)
 					{
-						TextCueFont.Dispose();
+						if (!object.ReferenceEquals(TextCueFont, Font))
+							TextCueFont.Dispose();
 						TextCueFont = null;
 					}
 				}
@@ -1482,6 +1483,7 @@ namespace OSIsoft.AF.UI
 			set
 			{
 				ActualText = null;
+				this.ExceedsMaximumTextLength = false;
 				mSelectedObject = value;
 				if (mSelectedObject != null)
 				{
