@@ -1015,7 +1015,7 @@ public class AFTextButtonCtrl : AFBaseEditControl {
 		// Filters validation caused by tabbing inside this composite control. If Tab was pressed
 		// and focus has not left the control, moving between text box and buttons is not a real
 		// exit, so validation is suppressed.
-		if (TabPressed && !ContainsFocus)
+		if (TabPressed && ContainsFocus)
 		{
 			// The textfield has focus and the user is trying to tab to the dialog button
 			// then don't fire the event
