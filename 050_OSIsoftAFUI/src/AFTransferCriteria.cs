@@ -85,6 +85,7 @@ namespace OSIsoft.AF.UI
 			NameFilter = nameFilter;
 			Source = source;
 			Destination = destination;
+			TemplateName = templateName;
 		}
 
 		public AFTransferCriteria(AFDatabase database, string queryString) : base()
