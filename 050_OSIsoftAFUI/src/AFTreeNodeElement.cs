@@ -72,7 +72,7 @@ namespace OSIsoft.AF.UI
 		internal override void Redraw() {
 			// Restores the placeholder after children are cleared so an unloaded node still shows
 			// as expandable.
-			if (!IsLoaded && Nodes.Count == 0 && Element.HasChildren)
+			if (!IsLoaded && Nodes.Count == 0 && (Element.HasChildren || this.AFTreeView.ShowAttributes || this.AFTreeView.ShowPorts))
 				Nodes.Add(new OSIsoft.AF.UI.DummyNode());
 			base.Redraw();
 		}
