@@ -85,8 +85,8 @@ namespace OSIsoft.AF.UI
         }
 
 		/// <summary>
-		/// The cast result is cached on first use. If mAFObject is replaced, the old cached result
-		/// is still returned.
+		/// The cast result is cached on first use. The cache is reset when UpdateAFObject replaces
+		/// mAFObject.
 		/// </summary>
 		internal AFSearchResult SearchResult
 		{
@@ -107,7 +107,15 @@ namespace OSIsoft.AF.UI
 		{
 			if (afobject is AFSearchResult)
 			{
+                if (this.SearchResult != null)
+                    this.SearchResult.Changed -= new AFSearchBase.ChangedEventHandler(SearchResult_Changed);
 				mAFObject = afobject;
+                mAFSearchResult = null;
+                if (this.SearchResult != null)
+                {
+                    this.Text = this.SearchResult.Text;
+                    this.SearchResult.Changed += new AFSearchBase.ChangedEventHandler(SearchResult_Changed);
+                }
                 return;
 			}
             else if (afobject is IAFList)
