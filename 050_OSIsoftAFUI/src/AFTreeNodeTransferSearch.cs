@@ -394,6 +394,7 @@ namespace OSIsoft.AF.UI
 			if (afobject is AFTransferSearch)
 			{
 				mAFObject = afobject;
+				mAFTransferSearch = null;
 				return;
 			}
 			else if ((afobject as AFNamedCollectionList<AFTransfer> != null) && TransferSearch != null)
