@@ -995,7 +995,7 @@ namespace OSIsoft.AF.UI
             {
                 AFTreeNode selectedNode = SelectedNode as AFTreeNode;
                 AFTreeNode tnResult = null;
-                if (SelectedNode != null)
+                if (selectedNode != null)
                 {
                     // Starting at the selected node usually avoids walking and loading the tree
                     // from the root.
@@ -1136,7 +1136,7 @@ namespace OSIsoft.AF.UI
             {
                 AFTreeNode selectedNode = SelectedNode as AFTreeNode;
                 AFTreeNode tnResult = null;
-                if (SelectedNode != null)
+                if (selectedNode != null)
                 {
                     tnResult = FindNodeTransfer(afObj, selectedNode);
                 }
