@@ -81,8 +81,10 @@ namespace OSIsoft.AF.UI
          try
          {
             // This runs from OnHandleCreated, which fires again each time the handle is recreated,
-            // and nothing here removes the handlers first, so one change can reach these handlers
-            // more than once.
+            // so the handlers are removed first and each change reaches them only once.
+            AFOperations.AFControlEventManager.RefreshEvent -= AFControlEventManager_RefreshEvent;
+            AFOperations.AFControlEventManager.UpdateTimer.Elapsed -= UpdateTimer_Elapsed;
+            AFOperations.AFControlEventManager.ImportEvent -= AFControlEventManager_ImportEvent;
             AFOperations.AFControlEventManager.RefreshEvent += AFControlEventManager_RefreshEvent;
             AFOperations.AFControlEventManager.UpdateTimer.Elapsed += UpdateTimer_Elapsed;
             AFOperations.AFControlEventManager.ImportEvent += AFControlEventManager_ImportEvent;
