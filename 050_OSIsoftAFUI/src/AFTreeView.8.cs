@@ -443,6 +443,7 @@ namespace OSIsoft.AF.UI
                 SelectedNode = this.StartingDragEnterNode;
                 this.StartingDragEnterNode = null;
             }
+            LastDropNode = null;
         }
 
         protected bool LeftButtonDown(MouseEventArgs e)
@@ -587,12 +588,12 @@ namespace OSIsoft.AF.UI
                         {
                             // sameParent is read before DeleteLink, because deleting the link may
                             // change aFObject.Parent; when it was the real parent, the element is
-                            // reparented to the node selected at drop time.
+                            // reparented to the node it was dropped on.
                             bool sameParent = aFObject.Parent == (aFTreeNode.AFParent as OSIsoft.AF.Asset.AFElement);
                             AFOperations.DeleteLink(this, aFObject, aFTreeNode.AFParent as OSIsoft.AF.Asset.AFElement, false);
                             if (sameParent)
                             {
-                                aFObject.Parent = (SelectedNode as AFTreeNode).AFObject as OSIsoft.AF.Asset.AFElement;
+                                aFObject.Parent = ((LastDropNode ?? SelectedNode) as AFTreeNode).AFObject as OSIsoft.AF.Asset.AFElement;
                             }
                         }
                         else if (aFTreeNode.AFParent is OSIsoft.AF.Asset.AFElements)
