@@ -294,7 +294,7 @@ namespace OSIsoft.AF.UI
                 }
                 else
                 {
-                    parentPath = this.FullPath;
+                    parentPath = String.Empty;
                 }
 
                 // When there is no parent path, the node's own Text is the whole path.
