@@ -39,6 +39,7 @@ namespace OSIsoft.AF.UI
 			LookupTable table = null;
 			if (culture == null)
 				culture = CultureInfo.CurrentCulture;
+			culture = GetCulture(culture);
 			// Tables are built once per culture and cached; two values with the same text would
 			// make Add throw.
 			if (!_languageTables.TryGetValue(culture, out table))
@@ -81,6 +82,7 @@ namespace OSIsoft.AF.UI
 				if (!String.Equals(ci == null ? null : ci.Name, mLastUICulture, StringComparison.Ordinal))
 				{
 					mUICultureChecked = false;
+					mUICulture = null;
 				}
 			}
 
