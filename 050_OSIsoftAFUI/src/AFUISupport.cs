@@ -17,9 +17,9 @@ namespace OSIsoft.AF.UI
 		[System.Diagnostics.DebuggerStepThrough]
 		internal static bool DoubleCompare(Double lhs, Double rhs)
 		{
-			// Relative tolerance of about 1e-15; the bounds assume positive rhs, and for negative
-			// rhs only exact equality passes.
-			return rhs * (1 - 1e-15) <= lhs && lhs <= rhs * (1 + 1e-15);
+			// Relative tolerance of about 1e-15, scaled by the magnitude of rhs; equal values,
+			// infinities included, always pass.
+			return lhs == rhs || (rhs - Math.Abs(rhs) * 1e-15 <= lhs && lhs <= rhs + Math.Abs(rhs) * 1e-15);
 		}
 
 		[System.Diagnostics.DebuggerStepThrough]
@@ -47,11 +47,12 @@ namespace OSIsoft.AF.UI
 				return false;
 			for (int i = 0; i < lhs.Length; i++)
 			{
-				// A null lhs with a null rhs reaches CompareTo below, which throws for reference
-				// types.
-				if (lhs[i] == null && rhs[i] != null)
+				// A null lhs element is equal only to a null rhs element.
+				if (lhs[i] == null)
 				{
-					return false;
+					if (rhs[i] != null)
+						return false;
+					continue;
 				}
 				if (lhs[i].CompareTo(rhs[i]) != 0)
 				{
@@ -156,7 +157,7 @@ namespace OSIsoft.AF.UI
 				// Reverse mode treats idx as the last character of the match, so "ab" ending at
 				// idx 5 starts at 4.
 				int start = idx - matchChar.Length + 1;
-				bRet = strValue.Substring(start).StartsWith(matchChar, StringComparison.OrdinalIgnoreCase);
+				bRet = start >= 0 && strValue.Substring(start).StartsWith(matchChar, StringComparison.OrdinalIgnoreCase);
 				if (bRet)
 				{
 					idx -= matchChar.Length;
