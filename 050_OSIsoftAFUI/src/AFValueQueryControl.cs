@@ -97,6 +97,8 @@ namespace OSIsoft.AF.UI
                     // The Tag holds the operator itself while Text holds its menu caption, which
                     // is empty when the operator has no item in the current menu.
                     btnComparer.Tag = nVOp;
+                    // Set the value text box.
+                    txtValue.Text = avq.ValueString;
                 }
             }
         }
