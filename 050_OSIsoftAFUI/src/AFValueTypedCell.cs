@@ -1975,7 +1975,7 @@ namespace OSIsoft.AF.UI
                 object returnObject = afValueCell.EditedObject;
                 // Text from the editor is converted to the underlying type, by TryChangeType when
                 // ConvertEditedObject is set, otherwise by the type converter; a failed
-                // TryChangeType keeps the string.
+                // conversion of either kind keeps the string.
                 if (returnObject is string
                  && UnderlyingArrayType != typeof(string))
                 {
@@ -1991,7 +1991,13 @@ namespace OSIsoft.AF.UI
                     {
                         TypeConverter converter = TypeDescriptor.GetConverter(UnderlyingArrayType);
                         if ((converter != null) && (converter.CanConvertFrom(typeof(string))))
-                            returnObject = converter.ConvertFromString(returnObject as string);
+                        {
+                            try
+                            {
+                                returnObject = converter.ConvertFromString(returnObject as string);
+                            }
+                            catch { }
+                        }
                     }
                 }
                 return returnObject;
