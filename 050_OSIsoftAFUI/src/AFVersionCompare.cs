@@ -2480,7 +2480,7 @@ namespace OSIsoft.AF.UI
                 }
                 else
                 {
-                    node = GetBasicObjectNode(AFIdentity.ElementTemplate, false);
+                    node = GetBasicObjectNode(AFIdentity.ElementTemplate);
                     node.NodeType = AFCompareTreeNode.CompareType.Changed;
                     StringBuilder sb = new StringBuilder();
                     sb.AppendFormat(Resources.NODE_Changed, AFHelper.GetIdentityString(AFIdentity.ElementTemplate), (primary.BaseTemplate != null) ? primary.BaseTemplate.ToString() : Resources.NODE_Empty, (secondary.BaseTemplate != null) ? secondary.BaseTemplate.ToString() : Resources.NODE_Empty);
