@@ -37,7 +37,7 @@ namespace OSIsoft.AF.UI
                         AFReferenceType = referenceType;
                         if (null == referenceType)
                         {
-                            GetLastReferenceType(elements.Database);
+                            AFReferenceType = referenceType = GetLastReferenceType(elements.Database);
                         }
 
                         this.txtElementSingleSelect.Database = elements.Database;
@@ -498,7 +498,14 @@ namespace OSIsoft.AF.UI
                     // children. Otherwise each added element commits its own changes.
                     if (mElements.Parent is AFElement)
                     {
-                        ((AFElement)mElements.Parent).ApplyChanges();
+                        try
+                        {
+                            ((AFElement)mElements.Parent).ApplyChanges();
+                        }
+                        catch (Exception ex)
+                        {
+                            DisplayErrorMessage(ex);
+                        }
                     }
                     else
                     {
