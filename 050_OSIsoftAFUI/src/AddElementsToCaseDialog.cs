@@ -149,6 +149,7 @@ namespace OSIsoft.AF.UI
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
