@@ -133,12 +133,13 @@ namespace OSIsoft.AF.UI
         if (afDatabase != (AFDatabase)null)
           defaultReferenceType = AFHelper.StandardParentChild(afDatabase);
       }
-      else if (this.mEventFrames != null && this.mEventFrames.Parent != null && afDatabase != (AFDatabase)null)
+      else if (this.mEventFrames != null && this.mEventFrames.Parent != null && afDatabase != (AFDatabase)null && !this.comboReferenceTypes.Items.Contains((object) defaultReferenceType))
         defaultReferenceType = AFHelper.StandardWeakReference(afDatabase);
       if (defaultReferenceType != (AFReferenceType)null)
         this.comboReferenceTypes.AFSelection = (AFObject) defaultReferenceType;
       // If the requested default is not in the list (for example, filtered out), the combo falls
-      // back to the first sorted item so a type is always selected when any exist.
+      // back to the weak-reference type under a parent, or else to the first sorted item, so a
+      // type is always selected when any exist.
       if (this.comboReferenceTypes.AFSelection == null && this.comboReferenceTypes.Items.Count > 0)
         this.comboReferenceTypes.SelectedIndex = 0;
     }
@@ -561,11 +562,11 @@ namespace OSIsoft.AF.UI
       }
       else
       {
-        // Without a collection, the frame is marked as a root right away instead of being queued.
-        // OK later commits this through ApplyChanges.
-        if (eventFrame.IsRoot)
+        // Without a collection, a frame that is not yet a root and not yet queued is queued. OK
+        // later marks it as a root and commits this through ApplyChanges.
+        if (eventFrame.IsRoot || this.mEventFramesToAdd.Contains(eventFrame))
           return;
-        eventFrame.IsRoot = true;
+        this.mEventFramesToAdd.Add(eventFrame);
       }
     }
 
@@ -632,7 +633,7 @@ namespace OSIsoft.AF.UI
       AFEventFrame afEventFrame = this.txtEventFrameSingleSelect.AFEventFrame;
       if (this.mEventFrames != null)
       {
-        if (afEventFrame == this.mEventFrames.Parent)
+        if (afEventFrame != (AFEventFrame)null && afEventFrame == this.mEventFrames.Parent)
         {
           this.DisplaySelfReferentialError();
           // Cancelling keeps focus in the control, because its AutoValidate is
