@@ -883,7 +883,7 @@ namespace OSIsoft.AF.UI
                     
                     // The filter is matched against analysis names, and results are sorted by
                     // name, A to Z. The filter comes from txtName, not from NameFilter.
-                    mAnalyses = AFAnalysis.FindAnalyses(Database, txtName.Text, AFSearchField.Name, AFSortField.Name, AFSortOrder.Ascending, this.MaximumQueryCount);
+                    mAnalyses = AFAnalysis.FindAnalyses(Database, txtName.Text, AFSearchField.Name, AFSortField.Name, AFSortOrder.Ascending, mbShowDialogCalled ? txtMaximumQueryCount.Value : this.MaximumQueryCount);
 
                     // A null result becomes an empty list so the count and the grid stay
                     // consistent.
