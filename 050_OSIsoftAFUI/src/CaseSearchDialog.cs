@@ -229,6 +229,7 @@ namespace OSIsoft.AF.UI
             // This is reset before the base call so every showing starts without a finished
             // search.
             this.mbSearchDone = false;
+            this.SearchDoneOnOKPress = false;
             base.InitializeShowDialog();
 
             try
