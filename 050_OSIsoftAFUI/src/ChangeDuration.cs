@@ -234,7 +234,7 @@ namespace OSIsoft.AF.UI
 	            }
 	        }
 	        Cursor cursor = Cursor.Current;
-	        if (cursor != null)
+	        if (cursor != null && !mParentRectangle.IsEmpty)
 	        {
 	            // Offsets by half the cursor size so the tip clears the pointer, kept 5 px inside
 	            // the parent's right and bottom edges. Example: mouse (100,100), 32x32 cursor and
