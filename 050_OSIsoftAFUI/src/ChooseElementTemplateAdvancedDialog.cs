@@ -321,6 +321,7 @@ namespace OSIsoft.AF.UI
         if (mInstanceType == typeof(AFTransfer))
         {
           listReferenceTypes.Visible = false;
+          FillTemplatesListView(GetElementTemplates(null), true);
         }
         else
         {
