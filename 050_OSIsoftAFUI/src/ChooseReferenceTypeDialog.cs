@@ -223,9 +223,12 @@ namespace OSIsoft.AF.UI
 			}
 
 			AFNamedCollectionList<AFReferenceType> allowedReferenceTypes = new AFNamedCollectionList<AFReferenceType>(parent.Database);
-			// Unlike the element overload, this one also receives the allowed list, which is still
-			// empty at this point because BestReferenceTypeMatch fills it on the next line.
-			bool fAllowChangeToWeakReferences = AllowChangeToWeakReferences(children, parent, allowedReferenceTypes);
+			// Unlike the element overload, this one also receives a list of reference types; it is
+			// given the candidate types, since BestReferenceTypeMatch fills the allowed list only below.
+			AFNamedCollectionList<AFReferenceType> candidateReferenceTypes = new AFNamedCollectionList<AFReferenceType>(parent.Database);
+			foreach (AFReferenceType candidate in parentReferenceTypes)
+				candidateReferenceTypes.Add(candidate);
+			bool fAllowChangeToWeakReferences = AllowChangeToWeakReferences(children, parent, candidateReferenceTypes);
 			bestReferenceType = AFHelper.BestReferenceTypeMatch(parent, parentReferenceTypes, templates, fAllowChangeToWeakReferences, false, allowedReferenceTypes);
 			return allowedReferenceTypes;
 		}
@@ -298,8 +301,8 @@ namespace OSIsoft.AF.UI
 		}
 
 		/// <summary>
-		/// Returns false when some child strongly referenced by this parent has no parent under any
-		/// non-weak type in allowedReferenceTypes.
+		/// Returns false when some child strongly referenced by this parent has no other parent under
+		/// any non-weak type in allowedReferenceTypes.
 		/// </summary>
 		private static bool AllowChangeToWeakReferences(List<EventFrame.AFEventFrame> afEventFrames, EventFrame.AFEventFrame afEventFrameParent, AFNamedCollectionList<AFReferenceType> allowedReferenceTypes)
 		{
@@ -334,7 +337,8 @@ namespace OSIsoft.AF.UI
 					bool canConvertToWeakReferenceType = false;
 					foreach (AFReferenceType filteredAllowedRefType in filteredAllowedRefTypes)
 					{
-						if (eventFrame.GetParents(filteredAllowedRefType).Count > 0)
+						// Only the other parents count, as in the element overload.
+						if (eventFrame.GetParents(filteredAllowedRefType).Any(p => !afEventFrameParent.Equals(p)))
 						{
 							canConvertToWeakReferenceType = true;
 							break;
