@@ -286,6 +286,7 @@ namespace OSIsoft.AF.UI
 								{
 									this.message = String.Format(System.Globalization.CultureInfo.CurrentCulture,
 										Properties.Resources.ERR_NoAFDatabases, this.afsystemName);
+									handled = false;
 								}
 								else
 								{
