@@ -439,6 +439,18 @@ namespace OSIsoft.AF.UI
                 return retVal;
             }
 
+            if (mInputPorts != null && mInputPorts.Contains(cell))
+            {
+                retVal = mInputPorts.GetPreviousSibling(cell);
+                if (retVal != null)
+                {
+                    return retVal;
+                }
+
+                retVal = FindLastCell(mInputElements);
+                return retVal;
+            }
+
             if (mInputElements != null && mInputElements.Contains(cell))
             {
                 retVal = mInputElements.GetPreviousSibling(cell);
