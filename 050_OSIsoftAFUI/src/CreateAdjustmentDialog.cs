@@ -244,13 +244,16 @@ namespace OSIsoft.AF.UI
             {
                 try
                 {
+                    object editedValue = valueValue.EditedObject;
                     CheckingForChange = true;
+                    CheckingForChangeValue = null;
 
-                    // Reading EditedObject while CheckingForChange is set makes any
+                    // Reloading the stored value while CheckingForChange is set makes any
                     // InitializeValue call route its value into CheckingForChangeValue instead of
                     // reloading the control. If the comparison throws, isChanged stays false and
                     // nothing is saved.
-                    isChanged = !object.Equals(valueValue.EditedObject, CheckingForChangeValue);
+                    SetValueField(Attribute, AFCase);
+                    isChanged = !object.Equals(editedValue, CheckingForChangeValue);
                 }
                 catch (Exception )
                 {
@@ -534,7 +537,7 @@ namespace OSIsoft.AF.UI
                                 InitializeValue(tableObject);
                             }
                         }
-                        else
+                        else if (!CheckingForChange)
                         {
                             OSIsoft.AF.UI.PropertyPage.AFAttributesPage.InitializeNullValue(valueValue, attribute, theValue, attributeAFType, afcase);
                         }
@@ -548,7 +551,8 @@ namespace OSIsoft.AF.UI
                             if ((attributeAFType != null) && !(attributeAFType.IsBoolean))
                             {
                                 InitializeValue(attributeAFType);
-                                valueValue.Text = exceptionMessage;
+                                if (!CheckingForChange)
+                                    valueValue.Text = exceptionMessage;
                             }
                             else
                             {
