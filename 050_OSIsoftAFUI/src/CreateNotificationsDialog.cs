@@ -19,6 +19,11 @@ namespace OSIsoft.AF.UI
         /// </summary>
         private AFDisabledListViewItem mAFDisabledListViewItem = new AFDisabledListViewItem();
 
+        /// <summary>
+        /// Templates whose rows carry the shared placeholder tag, so RebuildList(items) can list them again.
+        /// </summary>
+        private Dictionary<AFNotificationTemplate, object> mDisabledTemplates = new Dictionary<AFNotificationTemplate, object>();
+
         #region Constructors
 
         public CreateNotificationsDialog()
@@ -660,6 +665,8 @@ namespace OSIsoft.AF.UI
                             // AFNotificationTemplate, so a template that already has a
                             // notification is listed but never gets a second one.
                             listViewItem.Tag = this.mAFDisabledListViewItem;
+                            if (!mDisabledTemplates.ContainsKey(template))
+                                mDisabledTemplates.Add(template, null);
                         }
                         else
                         {
@@ -713,6 +720,15 @@ namespace OSIsoft.AF.UI
                                     item.Checked = pair.Value;
                                     itemsToLoad.Add(item);
                                 }
+                            }
+                        }
+
+                        foreach (AFNotificationTemplate disabledTemplate in new List<AFNotificationTemplate>(mDisabledTemplates.Keys))
+                        {
+                            ListViewItem item = AddNotificationTemplate(listView, disabledTemplate);
+                            if (item != null)
+                            {
+                                itemsToLoad.Add(item);
                             }
                         }
 
