@@ -422,7 +422,7 @@ namespace OSIsoft.AF.UI
 						}
 						catch { }
 					}
-					else
+					else if (!connected || mDatabase == null)
 					{
 						mDatabase = null;
 						
