@@ -81,8 +81,8 @@ namespace OSIsoft.AF.UI
         {
             if (obj is DelayedValues)
             {
-                // Compares by change args, not by Guid, so two Guid-only instances with different
-                // Guids still match because both args are null.
+                // Compares by Guid, so a Guid-only instance matches an instance built from change
+                // args with the same id.
                 return DelayedValuesEqual(obj as DelayedValues);
             }
             else if (AFChangedEventArgs != null)
@@ -106,13 +106,13 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>
-        /// Returns AFChanged event comparison with the embedded event args.
+        /// Returns the Guid comparison with the embedded Guid or event args id.
         /// </summary>
         /// <param name="inArg"></param>
         /// <returns></returns>
         internal bool DelayedValuesEqual(DelayedValues inArg)
         {
-            return ChangedEventArgsEqual(inArg.AFChangedEventArgs);
+            return GuidEquals(inArg.Guid);
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace OSIsoft.AF.UI
                 return true;
             }
 
-            // Two missing args count as equal; this is the path Guid-only keys take.
+            // Two missing args count as equal.
             if (AFChangedEventArgs == null && inArg == null)
             {
                 return true;
