@@ -706,6 +706,9 @@ namespace OSIsoft.AF.UI.Dialog
 
 		private void afDataGridView1_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
 		{
+			if (afDataGridView1.CurrentRow == null)
+				return;
+
 			DataRowView lDataRowView = (DataRowView)afDataGridView1.CurrentRow.DataBoundItem;
 
 			if (lDataRowView == null)
@@ -1068,9 +1071,8 @@ namespace OSIsoft.AF.UI.Dialog
 			// browsing does not force many small server round trips; for example a page size of
 			// 100 exports in batches of 500, and a page size of 2000 exports in batches of 2000.
 			int maxCount = this._maxCount < 500 ? 500 : this._maxCount;
-			// These columns are dropped by their localized names, so the export only removes them
-			// when the table's column names match the resource strings.
-			string[] ignoredColumns = new string[] { Resources.AUDITTRAIL_SEQVAL_COLUMN , Resources.AUDITTRAIL_UTC_DATE_COLUMN};
+			// These columns are dropped by the table's column names.
+			string[] ignoredColumns = new string[] { AUDITTRAIL_SEQVAL_COLUMN , AUDITTRAIL_UTC_DATE_COLUMN};
 
 			using (var writer = new System.IO.StreamWriter(filePath))
 			{
@@ -1120,13 +1122,17 @@ namespace OSIsoft.AF.UI.Dialog
 						if (token.IsCancellationRequested)
 							break;
 
-						exportStripStatusLabel.Text = string.Format(
+						if (dt.Rows.Count == 0)
+							break;
+
+						string status = string.Format(
 							CultureInfo.CurrentCulture,
 							Resources.AUDITTRAIL_EXPORT_STATUS_DETAIL,
 							rsCount++,
-							dt.Rows[0][Resources.AUDITTRAIL_DATE_COLUMN],
+							dt.Rows[0][AUDITTRAIL_DATE_COLUMN],
 							timeRangeExport.EndTime.LocalTime
 						);
+						this.Invoke(new MethodInvoker(() => exportStripStatusLabel.Text = status));
 
 						foreach (DataRow row in dt.Rows)
 						{
@@ -1206,7 +1212,7 @@ namespace OSIsoft.AF.UI.Dialog
 			// After a cancel the Cancelled state has already been set by the click handler, so
 			// Finished is only shown when the export ran to the end or stopped on an error.
 			if (token.IsCancellationRequested == false)
-				SetControlState(ExportStatuses.Finished);
+				this.Invoke(new MethodInvoker(() => SetControlState(ExportStatuses.Finished)));
 		}
 
 		private void btnFile_Click(object sender, EventArgs e)
