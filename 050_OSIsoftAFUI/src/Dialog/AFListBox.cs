@@ -46,7 +46,7 @@ namespace OSIsoft.AF.UI.Dialog
             return RectangleToScreen(
                 new Rectangle(
                     Width - SystemInformation.VerticalScrollBarWidth,
-                    Top,
+                    0,
                     SystemInformation.VerticalScrollBarWidth,
                     Height
                 ))
@@ -63,9 +63,9 @@ namespace OSIsoft.AF.UI.Dialog
         {
             if (control != null && control.Visible)
             {
-                // The rectangle is built from this list box's Left, Top and size. A hidden control
+                // The rectangle is built from the client origin and this list box's size. A hidden control
                 // always returns false.
-                Point conPoint = new Point(Left, Top);
+                Point conPoint = new Point(0, 0);
                 Size conSize = new Size(Width, Height);
 
                 Rectangle rect = control.RectangleToScreen(new Rectangle(conPoint, conSize));
