@@ -1200,7 +1200,7 @@ namespace OSIsoft.AF.UI.Dialog
             // btnTraces
             // 
             resources.ApplyResources(this.btnTraces, "btnTraces");
-            this.btnTraces.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnTraces.DialogResult = System.Windows.Forms.DialogResult.None;
             this.btnTraces.Name = "btnTraces";
             this.btnTraces.UseVisualStyleBackColor = true;
             this.btnTraces.Click += new System.EventHandler(this.btnTraces_Click);
@@ -1208,7 +1208,7 @@ namespace OSIsoft.AF.UI.Dialog
             // btnFindTag
             // 
             resources.ApplyResources(this.btnFindTag, "btnFindTag");
-            this.btnFindTag.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnFindTag.DialogResult = System.Windows.Forms.DialogResult.None;
             this.btnFindTag.Name = "btnFindTag";
             this.btnFindTag.UseVisualStyleBackColor = true;
             this.btnFindTag.Click += new System.EventHandler(this.btnFindTag_Click);
@@ -1216,7 +1216,7 @@ namespace OSIsoft.AF.UI.Dialog
             // btnFindAttribute
             // 
             resources.ApplyResources(this.btnFindAttribute, "btnFindAttribute");
-            this.btnFindAttribute.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnFindAttribute.DialogResult = System.Windows.Forms.DialogResult.None;
             this.btnFindAttribute.Name = "btnFindAttribute";
             this.btnFindAttribute.UseVisualStyleBackColor = true;
             this.btnFindAttribute.Click += new System.EventHandler(this.btnFindAttribute_Click);
