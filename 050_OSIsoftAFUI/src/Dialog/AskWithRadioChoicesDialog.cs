@@ -407,7 +407,7 @@ namespace OSIsoft.AF.UI.Dialog
 
                 // Without the checkbox, the buttons move up to sit one margin pair below the
                 // group.
-                if(!this.chkApplyToAll.Visible) {
+                if(!this.ApplyToAllCheckboxVisible) {
                     int newGroupBoxBottom = this.groupBoxChoices.Bottom + this.groupBoxChoices.Margin.Bottom + btnOK.Margin.Top;
                     int deltaTop = btnOK.Top - newGroupBoxBottom;
                     // MinimumSize is lowered before Height, because a Height below MinimumSize
@@ -909,38 +909,14 @@ namespace OSIsoft.AF.UI.Dialog
         private void CheckChoiceTextVisibility(Control[] textBoxes) {
             // With no entries, the text boxes keep their designed visibility.
             if (mChoiceTextVisibility == null || mChoiceTextVisibility.Count <= 0) return;
-            List<Control> uniqueControls = textBoxes != null ? new List<Control>(textBoxes) : new List<Control>();
-
+            // Only the boxes' visibility changes: DoLayout places each visible box beside its
+            // radio, and the group keeps the height CheckChoiceVisibility gave it.
             foreach (KeyValuePair<UserChoice, bool> item in mChoiceTextVisibility) {
                 bool itemVisibility = item.Value;
-                Control control = ChangeChoiceVisibility(item.Key, itemVisibility);
-                if (control != null && !itemVisibility) {
-                    uniqueControls.Remove(control);
+                Control control = FindTextBox(item.Key);
+                if (control != null) {
+                    control.Visible = itemVisibility;
                 }
-            }
-
-            if (uniqueControls != null && uniqueControls.Count > 0) {
-                int top = radioChoiceA.Location.Y;
-                int visibleHeight = radioChoiceA.Location.Y * 2;
-                foreach (Control control in uniqueControls) {
-                    if (control == null) continue; //unexpected
-                    control.Top = top;
-                    int height = control.Height + control.Margin.Bottom;
-
-                    visibleHeight = visibleHeight + height;
-                    top = top + height;
-                }
-              
-                //possibly shrink group
-                int extraSpace = groupBoxChoices.ClientRectangle.Height - visibleHeight;
-                if (extraSpace > 0) {
-                    groupBoxChoices.Height = groupBoxChoices.Height - extraSpace;
-                    this.Height = this.Height - extraSpace;
-                }
-            }
-            else {
-                this.groupBoxChoices.Visible = false;
-                this.Height = this.Height - (this.groupBoxChoices.Height + this.groupBoxChoices.Margin.Bottom);
             }
         }
 
@@ -981,7 +957,7 @@ namespace OSIsoft.AF.UI.Dialog
                 this.txtMessage.Anchor = txtAnchors;
             }
             // Layout runs only after visibility is final, because DoLayout reads the visibility
-            // dictionaries and chkApplyToAll.Visible.
+            // dictionaries and ApplyToAllCheckboxVisible.
             DoLayout();
 
             if (this.radioChoiceA.Visible)
