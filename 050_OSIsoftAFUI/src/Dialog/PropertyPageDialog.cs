@@ -228,8 +228,8 @@ namespace OSIsoft.AF.UI.Dialog
         {
             try
             {
-                // An exception here is shown to the user but does not set mCancelClose, so the
-                // dialog still closes with OK.
+                // An exception here is shown to the user and sets mCancelClose, so the
+                // dialog stays open.
                 if (this.PropertyPage != null && (!this.PropertyPage.Save()))
                 {
                     this.mCancelClose = true;
@@ -238,6 +238,7 @@ namespace OSIsoft.AF.UI.Dialog
             catch (Exception ex)
             {
                 DrawingHelper.DisplayErrorMessage(this, this.Text, null, ex);
+                this.mCancelClose = true;
             }
         }
 
