@@ -1795,7 +1795,8 @@ namespace OSIsoft.AF.UI.Dialog
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
 			// Ctrl+Up and Ctrl+Down move the selected entry, but not with Shift held. A plain
-			// Delete key, with no modifiers, deletes the selection and is consumed here.
+			// Delete key, with no modifiers and outside the names text box, deletes the selection
+			// and is consumed here.
 			if (ControlOn && !ShiftOn)
 			{
 				keyData = AFBaseUserControl.StripModifierKeys(keyData);
@@ -1816,7 +1817,7 @@ namespace OSIsoft.AF.UI.Dialog
 			}
 			else
 			{
-				if (keyData == Keys.Delete)
+				if (keyData == Keys.Delete && !txtNames.ContainsFocus)
 				{
 					DeleteSelected();
 					return true;
