@@ -148,10 +148,9 @@ namespace OSIsoft.AF.UI.Dialog
                     ListViewItem lvi = afListView.Items[i];
                     if (lvi != null)
                     {
-                        // This is the display text built in UpdateList. For attributes with a
-                        // localized name it is the formatted mapping string, not the bare
-                        // attribute key.
-                        string point = lvi.Text;
+                        // UpdateList keeps the bare attribute key in the item's Tag. The
+                        // display text is used only when no key is stored.
+                        string point = lvi.Tag as string ?? lvi.Text;
 
                         if (! string.IsNullOrEmpty(point))
                             items.Add(point);
@@ -355,6 +354,7 @@ namespace OSIsoft.AF.UI.Dialog
                         // Build the display list for attributes showing the localized name, but
                         // keeping the key the same
                         List<string> displayList = new List<string>();
+                        Dictionary<string, string> keysByDisplay = new Dictionary<string, string>();
 
                         foreach (string attribute in filteredList)
                         {
@@ -370,6 +370,7 @@ namespace OSIsoft.AF.UI.Dialog
                             }
 
                             displayList.Add(entry);
+                            keysByDisplay[entry] = attribute;
                         }
                         
                         // Sorting is done on the display strings, so localized entries sort by
@@ -381,7 +382,10 @@ namespace OSIsoft.AF.UI.Dialog
                             ListViewItem lvi = new ListViewItem(displayEntry);
 
                             if(lvi != null)
-                                afListView.Items.Add(displayEntry);
+                            {
+                                lvi.Tag = keysByDisplay[displayEntry];
+                                afListView.Items.Add(lvi);
+                            }
                         }
                     }
                     else
