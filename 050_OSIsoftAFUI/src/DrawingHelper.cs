@@ -1033,7 +1033,7 @@ namespace OSIsoft.AF.UI
                     continue;
                 }
 
-                for (int index2 = 0; index2 < controls.Length - 1; index2++)
+                for (int index2 = 0; index2 < controls.Length; index2++)
                 {
                     Control controlJ = controls[index2];
 
@@ -1550,8 +1550,8 @@ namespace OSIsoft.AF.UI
                 space = GetVerticalSpacing(controls);
             }
 
-            // Need to account for space to left of first label (to pad).
-            minHeight = controls[0].Left;
+            // Need to account for space above first label (to pad).
+            minHeight = controls[0].Top;
 
             foreach (Control control in controls)
             {
@@ -3264,7 +3264,7 @@ namespace OSIsoft.AF.UI
                         // More string to do, go it.
                         StringBuilder builder = new StringBuilder(partialString);
                         builder.AppendLine();
-                        string restString = text.Substring(newIndex, lastIndex - newIndex);
+                        string restString = text.Substring(newIndex, text.Length - newIndex);
                         // Now recurse onto the second part of the tool tip text.
                         resultStr = builder.ToString() + AdjustToolTipForScreen(g, restString, font, maxSize);
                     }
