@@ -895,7 +895,7 @@ namespace OSIsoft.AF.UI
             }
             if (mCriteriaButtonStateChanged)
                 elementSearchPage1.SaveCriteriaButtons();
-            // The designer gives btnOK a Cancel result, so this assignment is what closes the
+            // The designer gives btnOK no result, so this assignment is what closes the
             // dialog with OK. Enter reaches this path too, because btnOK is the AcceptButton.
             DialogResult = DialogResult.OK;
         }
@@ -1001,7 +1001,7 @@ namespace OSIsoft.AF.UI
             this.btnReset = new Button();
             base.SuspendLayout();
             resources.ApplyResources(this.btnOK, "btnOK");
-            this.btnOK.DialogResult = DialogResult.Cancel;
+            this.btnOK.DialogResult = DialogResult.None;
             this.btnOK.Name = "btnOK";
             this.btnOK.Click += new EventHandler(this.btnOK_Click);
             resources.ApplyResources(this.btnClose, "btnClose");
