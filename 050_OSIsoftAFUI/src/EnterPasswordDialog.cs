@@ -18,6 +18,7 @@ namespace OSIsoft.AF.UI
         public EnterPasswordDialog(string text = "")
         {
             InitializeComponent();
+            buttonOK.Enabled = !String.IsNullOrEmpty(textBoxPassword.Text);
             if (!String.IsNullOrEmpty(text))
             {
                 labelText.Text = text;
