@@ -933,7 +933,7 @@ namespace OSIsoft.AF.UI
                 // The flag is cleared and completion is posted to the UI thread even if Search
                 // throws.
                 ThreadRunning = false;
-                if (!IsDisposed)
+                if (!IsDisposed && searchThread == System.Threading.Thread.CurrentThread)
                 {
                     BeginInvoke(onSearchComplete, new object[] { this, EventArgs.Empty });
                 }
@@ -995,6 +995,8 @@ namespace OSIsoft.AF.UI
             // Marks the search as stopped without joining the thread; the thread reference is
             // dropped.
             if (!ThreadRunning) { return; }
+
+            ContinueThread = false;
 
             if (!IsDisposed)
             {
