@@ -2605,7 +2605,7 @@ namespace OSIsoft.AF.UI
 			// btnOK
 			// 
 			resources.ApplyResources(this.btnOK, "btnOK");
-			this.btnOK.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.btnOK.DialogResult = System.Windows.Forms.DialogResult.None;
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
 			// 
