@@ -67,11 +67,15 @@ internal class ExpressionColumns : KeyedCollection<int, string>
 				// placeholder tokens stop the * replacement from rewriting them.
 				if (ContainsRegularExpressionCharacter(entry))
 				{
-					body = body.Replace(".*", "&ampDOT*");
-					body = body.Replace("\\*", "&ampSLASH*");
+					body = body.Replace(".*", "&ampDOT");
+					body = body.Replace("\\*", "&ampSLASH");
 					body = body.Replace("*", ".*");
-					body = body.Replace("&ampSLASH*", "\\*");
-					body = body.Replace("&ampDOT*", ".*");
+					body = body.Replace("&ampSLASH", "\\*");
+					body = body.Replace("&ampDOT", ".*");
+				}
+				else
+				{
+					body = Regex.Escape(entry);
 				}
 				pattern.Append(string.Format("\\b{0}\\b", body));
 			}
