@@ -318,6 +318,21 @@ namespace OSIsoft.AF.UI
             }
         }
 
+        private bool WaitForSignal()
+        {
+            AutoResetEvent signal = mAutoResetEvent;
+            if (null == signal)
+                return false;
+            try
+            {
+                return signal.WaitOne();
+            }
+            catch (ObjectDisposedException)
+            {
+                return false;
+            }
+        }
+
         /// <summary>
         /// Container for all delegates/threads
         /// </summary>
@@ -332,7 +347,7 @@ namespace OSIsoft.AF.UI
             if (null != WorkerDelegate)
             {                
                 // Block on synchronization event...
-                while (null != mAutoResetEvent && mAutoResetEvent.WaitOne())
+                while (WaitForSignal())
                 {
                     // This is the time to look for "exit thread" requests...
                     if (ExitThread)
