@@ -465,6 +465,7 @@ namespace OSIsoft.AF.UI
             }
             mControlCollections.Add(controls);
 
+            List<List<Control>> nestedColumns = null;
             foreach (Control control in controls)
             {
                 // An excluded container is skipped together with everything inside it.
@@ -505,15 +506,28 @@ namespace OSIsoft.AF.UI
                 {
                     // Each nested container starts its own column list, so labels inside a
                     // GroupBox or Panel never share a column with labels of the outer level. Those
-                    // columns are then added to mLabelColumns alongside the outer ones.
+                    // columns join this level's list once its labels are placed, so at the top
+                    // level they reach mLabelColumns only after every outer label.
                     List<List<Control>> levelAboveColumns = null;
                     BuildUpLayoutAdjustmentControls(nextLevel, ref levelAboveColumns);
                     if ((levelAboveColumns != null) && (levelAboveColumns.Count > 0))
                     {
-                        AddLabelColumns(levelAboveColumns);
+                        if (nestedColumns == null)
+                        {
+                            nestedColumns = new List<List<Control>>();
+                        }
+                        nestedColumns.AddRange(levelAboveColumns);
                     }
                 }
             }//end of going thru each control within the control collection
+            if (nestedColumns != null)
+            {
+                if (columns == null)
+                {
+                    columns = new List<List<Control>>();
+                }
+                columns.AddRange(nestedColumns);
+            }
         }//end of method BuildUpLayoutAdjustmentControls
         /// <summary>
         /// This method takes the input control collection and builds the labels and controls pair lists internal to the class.
