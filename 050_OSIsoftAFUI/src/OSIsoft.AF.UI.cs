@@ -729,24 +729,32 @@ namespace OSIsoft.AF.UI
                                     if (mExtendedProperties.ContainsKey(SafeToNameString))
                                     {
                                         value = mExtendedProperties[SafeToNameString];
-                                        //if the value contains a file, then we need to delete the file so that when it gets remade it has a different ID 
-                                        //and shows as modified in the database.
-                                        var file = value as AFFile;
-                                        if (file != null)
-                                        {
-                                            // The copy is taken before Delete so the value
-                                            // survives. Re-adding it under the new name gives a
-                                            // fresh file, which the database then sees as
-                                            // modified.
-                                            var newFile = new AFFile(file);
-                                            file.Delete();
-                                            value = newFile;
-                                        }
                                         // The old key is removed before the add below, because
                                         // Dictionary.Add throws on a duplicate key. If the new
-                                        // name already belongs to another property, Add still
-                                        // throws and the retry/cancel prompt is shown.
+                                        // name already belongs to another property, the original
+                                        // entry is put back, Add still throws and the
+                                        // retry/cancel prompt is shown.
                                         mExtendedProperties.Remove(SafeToNameString);
+                                        if (mExtendedProperties.ContainsKey(gridControl.EditedObjectString))
+                                        {
+                                            mExtendedProperties.Add(SafeToNameString, value);
+                                        }
+                                        else
+                                        {
+                                            //if the value contains a file, then we need to delete the file so that when it gets remade it has a different ID 
+                                            //and shows as modified in the database.
+                                            var file = value as AFFile;
+                                            if (file != null)
+                                            {
+                                                // The copy is taken before Delete so the value
+                                                // survives. Re-adding it under the new name gives a
+                                                // fresh file, which the database then sees as
+                                                // modified.
+                                                var newFile = new AFFile(file);
+                                                file.Delete();
+                                                value = newFile;
+                                            }
+                                        }
                                         
                                     }
 
