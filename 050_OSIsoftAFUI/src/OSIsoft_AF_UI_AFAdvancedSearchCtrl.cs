@@ -180,6 +180,10 @@ namespace OSIsoft.AF.UI
 							// we could not connect or use PI SDK for Points
 						}
 					}
+					catch (Exception)
+					{
+						// any other failure on this server is skipped as well, and the loop goes on
+					}
 
 					if (args.ExitThread()) { return; }
 
