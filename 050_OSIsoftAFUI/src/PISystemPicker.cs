@@ -348,6 +348,7 @@ namespace OSIsoft.AF.UI
                     // Detaches from the last tracked system so that it cannot keep this disposed
                     // control alive or call into it.
                     mLastSelectedPISystem.ConnectChanged -= LastSelectionSystem_ConnectChanged;
+                    mLastSelectedPISystem.Changed -= LastSelectionSystem_Changed;
                     mLastSelectedPISystem = null;
                 }
             }
