@@ -180,14 +180,15 @@ namespace OSIsoft.AF.UI
 		}
 
 		/// <summary>
-		/// When DisableCancelUntilCompletion is set, the button stays disabled until Finished
-		/// re-enables it. OnClosing also refuses to close while it is disabled.
+		/// When DisableCancelUntilCompletion is set, the button is disabled once Cancel is pressed
+		/// and stays disabled until Finished re-enables it. OnClosing also refuses to close while
+		/// it is disabled.
 		/// </summary>
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
 
-			if (DisableCancelUntilCompletion)
+			if (DisableCancelUntilCompletion && bCancel)
 			{
 				btnCancel.Enabled = false;
 			}
@@ -600,6 +601,8 @@ namespace OSIsoft.AF.UI
 					DialogResult = DialogResult.None;
 					AddText(OSIsoft.AF.UI.Properties.Resources.LABEL_CancellingButton);
 					bCancel = true;
+					if (DisableCancelUntilCompletion)
+						btnCancel.Enabled = false;
 				}
 			}
 		}

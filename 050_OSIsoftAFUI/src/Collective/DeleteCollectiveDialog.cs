@@ -75,7 +75,7 @@ namespace OSIsoft.AF.UI.Collective
 			try
 			{
 				progressDialog = new ProgressDialog();
-				// Cancel stays disabled until the delete finishes.
+				// Once pressed, Cancel stays disabled until the delete finishes.
 				progressDialog.DisableCancelUntilCompletion = true;
 				result = progressDialog.ShowDialog(window, this.Text, new ProgressDialog.DoOperation(DeleteCollectiveOperation), null);
 			}
