@@ -915,10 +915,11 @@ namespace OSIsoft.AF.UI.PropertyPage
         private void CheckReadOnlyState()
         {
             cmbProperties.ReadOnly = ReadOnlyState;
+            AFAttributeTemplate template = GetAttributeTemplate();
             // Display digit settings should not be editable in read-only mode.
-            valueDisplayDigits.ReadOnly = ReadOnlyState || 
-                !AFHelper.PISystemVersionIsMinimum(AttributeTemplate.PISystem, new Version(2, 10, 0)) ||
-                (AttributeTemplate.Trait != null && !AttributeTemplate.Trait.AllowDisplayDigits); 
+            valueDisplayDigits.ReadOnly = ReadOnlyState || template == null ||
+                !AFHelper.PISystemVersionIsMinimum(template.PISystem, new Version(2, 10, 0)) ||
+                (template.Trait != null && !template.Trait.AllowDisplayDigits); 
         }
 
         protected void ResetDataReference()
@@ -1560,11 +1561,10 @@ namespace OSIsoft.AF.UI.PropertyPage
                     this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
                     SaveInitializingState(true);
                     StringList lCategoriesList = CategoriesListDlg.GetItemsList(categoryItems);
-                    string lDatabaseCategoryItems = CategoriesListDlg.GetCategoryItems(GetDatabaseCategories());
                     StringList addItems = lCategoriesList;
-                    // Deleted items are worked out against the database's full category list, so
-                    // every category not in the edited text is removed from each template.
-                    StringList delItems = CategoriesListDlg.DeletedItems(categoryItems, lDatabaseCategoryItems);
+                    // Deleted items are worked out against the categories common to all templates,
+                    // so only a shared category missing from the edited text is removed.
+                    StringList delItems = CategoriesListDlg.DeletedItems(categoryItems, afCategories.CategoryItemsIntersection);
                     if (mAFObject != null)
                     {
                         AFAttributeTemplate template = mAFObject as AFAttributeTemplate;
@@ -3415,9 +3415,8 @@ namespace OSIsoft.AF.UI.PropertyPage
             {
                 SaveInitializingState(true);
                 AFAttributeTemplate template = mAFObject as AFAttributeTemplate;
-                // This clears the description field, not the display digits field, before the
-                // display digits are set again.
-                ClearDescriptions();
+                // This clears the display digits field before the display digits are set again.
+                valueDisplayDigits.Text = string.Empty;
                 if (AFValid(template))
                 {
                     SetDisplayDigitsField(template);
