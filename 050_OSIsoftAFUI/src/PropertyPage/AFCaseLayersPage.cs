@@ -585,7 +585,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 			base.OnUpdateSecurity(controls, bLocked);
 			// A security lock sets the list's read-only state directly, on top of what the base
 			// does.
-			afListPage.ReadOnly = bLocked;
+			afListPage.ReadOnly = bLocked || ReadOnlyState;
 		}
 		private void contextMenuStrip_Opening(object sender, CancelEventArgs e)
 		{
