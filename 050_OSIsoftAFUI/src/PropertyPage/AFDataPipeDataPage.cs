@@ -97,6 +97,11 @@ namespace OSIsoft.AF.UI.PropertyPage
 				{
 					if (this.components != null)
 						this.components.Dispose();
+					if (this.afDP != null)
+					{
+						this.afDP.Dispose();
+						this.afDP = null;
+					}
 					// Clears the image list shared by all pages, not only this one.
 					AFBaseDataPage.imageList = null;
 				}
@@ -685,8 +690,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 				return false;
 			}
 
-			// Dereferences afDP, so callers must only reach here once a pipe exists.
-			this.afDP.EventHorizonOffset = this.afDurationQueryInterval.TimeSpan;
+			// With no pipe yet, the offset is applied when the pipe is constructed.
+			if (this.afDP != null)
+				this.afDP.EventHorizonOffset = this.afDurationQueryInterval.TimeSpan;
 			return true;
 		}
 
