@@ -1518,6 +1518,14 @@ namespace OSIsoft.AF.UI.PropertyPage
 						AddElementTemplateEvent(el.Template);
 
 					btnEventFrames.Visible = AFHelper.EventFramesSupported(el.PISystem);
+
+					btnChildren.Enabled = true;
+					btnConnections.Enabled = true;
+					btnEventFrames.Enabled = true;
+					btnLayers.Enabled = true;
+					btnModels.Enabled = true;
+					btnNotifications.Enabled = AFHelper.PianoLoaded();
+					btnParents.Enabled = true;
 				}
 				else if (mObjects != null && mObjects.Length > 0)
 				{
