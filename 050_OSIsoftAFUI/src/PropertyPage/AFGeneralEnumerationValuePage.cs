@@ -191,8 +191,12 @@ namespace OSIsoft.AF.UI.PropertyPage
         }
         private void cmbParent_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // The combo has no edit state. In immediate mode every selection change is written at
-            // once; otherwise the page is only marked dirty.
+            // Selection changes made while the page is being filled are ignored.
+            if(this.Initializing)
+                return;
+
+            // The combo has no edit state. In immediate mode every other selection change is
+            // written at once; otherwise the page is only marked dirty.
             if(!this.UpdateImmediately)
             {
                 this.PageDirtyFlag = true;
