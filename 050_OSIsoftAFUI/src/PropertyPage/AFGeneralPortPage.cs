@@ -780,6 +780,10 @@ namespace OSIsoft.AF.UI.PropertyPage
 		
 		private void afCategories_Validating(object sender, CancelEventArgs e)
 		{
+			if (AFPort == null)
+			{
+				return;
+			}
 			bool bRet = false;
 			try
 			{
