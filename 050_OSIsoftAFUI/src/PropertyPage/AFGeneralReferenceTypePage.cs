@@ -416,7 +416,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 				AFReferenceType art = AFReferenceType;
 				if (AFValid(art))
 				{
-					if (Changed(strName, txtParentName))
+					if (Changed(art.ParentName, txtParentName))
 					{
 						art.ParentName = txtParentName.Text;
 					}
@@ -491,7 +491,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                 AFReferenceType art = AFReferenceType;
                 if (AFValid(art))
                 {
-                    if (Changed(strName, txtChildName))
+                    if (Changed(art.ChildName, txtChildName))
                     {
                         art.ChildName = txtChildName.Text;
                     }
