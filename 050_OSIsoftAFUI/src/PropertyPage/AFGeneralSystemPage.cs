@@ -798,9 +798,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 			this.txtName.ReadOnly = true;
 
 			// check for collective before connect
-			bool bCollective = AFHelper.IsCollective(this.PISystem);
-			// This throws if PISystem is null.
-			bool bConnected = this.PISystem.ConnectionInfo.IsConnected;
+			bool bCollective = this.PISystem != null && AFHelper.IsCollective(this.PISystem);
+			// False when there is no PISystem or it has no connection info.
+			bool bConnected = this.IsConnected;
 
 			this.txtDescription.ReadOnly = bReadOnly;
 
