@@ -1553,6 +1553,8 @@ namespace OSIsoft.AF.UI.PropertyPage
             if (Initializing)
                 return;
 
+            bool nestedSaved = false;
+
             try
             {
                 SaveInitializingState(true);
@@ -1631,6 +1633,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                 }
 
                 SaveInitializingState(true); // uses a counter, so OK to nest
+                nestedSaved = true;
                 txtPersistenceType.Text = persistType;
                 txtQuery.Text = commandType;
 
@@ -1663,7 +1666,8 @@ namespace OSIsoft.AF.UI.PropertyPage
                 ReinitializeCacheInterval();
 
                 // Balances the nested save. The finally balances the outer one, including on the
-                // early return.
+                // early return, and the nested one when an error skips this line.
+                nestedSaved = false;
                 RestoreInitializingState();
             }
             catch (Exception)
@@ -1672,6 +1676,8 @@ namespace OSIsoft.AF.UI.PropertyPage
             finally
             {
                 ReadOnlyUpdated(ReadOnly || IsSecurityReadOnly);
+                if (nestedSaved)
+                    RestoreInitializingState();
                 RestoreInitializingState();
             }
         }
