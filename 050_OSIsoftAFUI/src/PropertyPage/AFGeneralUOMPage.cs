@@ -637,9 +637,13 @@ namespace OSIsoft.AF.UI.PropertyPage
                     }
                     else if (radioFormula.Checked)
                     {
-                        // Here the formula fields are only rewritten; the UOM itself is not
-                        // changed.
+                        // The formula fields are rewritten, then the formula is written to the
+                        // UOM.
                         UpdateFormulaFields();
+                        UOM oreferenceUom = ReferenceUOM;
+                        if (oreferenceUom == null)
+                            throw new InvalidOperationException(Resources.ERR_InvalidReferenceUOM);
+                        ouom.UpdateFormula(oreferenceUom, txtFormulaFrom.Text, txtFormulaTo.Text);
                     }
                 }
 
@@ -1233,6 +1237,7 @@ namespace OSIsoft.AF.UI.PropertyPage
             cmbReferenceUOM.Visible = true;
             labelReferenceUOM.Visible = true;
             labelMethod.Visible = true;
+            grpType.Visible = true;
         }
 
         /// <summary>
