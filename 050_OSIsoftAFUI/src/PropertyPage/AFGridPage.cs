@@ -2016,10 +2016,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 					}
 				} else
 				{
-					// This cast assumes that AFContext holds an AFAttributeTraitClass whenever
-					// extended properties are shown. Any other value throws here, and the catch
-					// below swallows it, leaving the previous text in place.
-					if ((AFAttributeTraitClass)AFContext == AFAttributeTraitClass.Location)
+					// The path is shown only when AFContext holds the Location trait class. Any
+					// other value, including null, shows the object's name instead.
+					if (AFContext is AFAttributeTraitClass && (AFAttributeTraitClass)AFContext == AFAttributeTraitClass.Location)
 					{
 						AFAttribute attr = mAFObject as AFAttribute;
 						AFAttributeTemplate attrt = mAFObject as AFAttributeTemplate;
