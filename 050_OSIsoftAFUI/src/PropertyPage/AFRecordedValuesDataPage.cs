@@ -107,7 +107,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 				// control's 1 to 150000 range.
 				mBoundaryType = mPage.mDefaultBoundaryType;
 				mEventCount = 100;
-				mRecordedRetrievalType = mPage.RetrievalType;
+				mRecordedRetrievalType = mPage.mDefaultRecordedRetrievalType;
 			}
 
 			private void GatherPageValues()
