@@ -83,11 +83,11 @@ namespace OSIsoft.AF.UI.PropertyPage
                 // Fill in the list view
                 mappingsListView.SetAFCollection(AFSecurityMappings, AFContext, AFPath, AFFilter);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Any failure while binding the list is swallowed; the finally block still
-                // reapplies read-only state, so the page stays consistent rather than surfacing
-                // the error.
+                // Any failure while binding the list is reported to the user; the finally block
+                // still reapplies read-only state, so the page stays consistent.
+                DisplayErrorMessage(ex);
                 return;
             }
             finally
