@@ -469,6 +469,13 @@ namespace OSIsoft.AF.UI.PropertyPage
 		{
 			system = this.AFObject as PISystem;
 
+			listConnections.AllowSorting = !AFHelper.PISystemVersionIsMinimum(system, new Version(2, 10, 5));
+			this.listConnections.ColumnClick -= new ColumnClickEventHandler(listResults_ColumnClick);
+			if (AFHelper.PISystemVersionIsMinimum(system, new Version(2, 10, 5)))
+			{
+				this.listConnections.ColumnClick += new ColumnClickEventHandler(listResults_ColumnClick);
+			}
+
 			if (system != null)
 			{
 				// FixLabelControls below always rewrites lblServer.Text, so this appended name
@@ -486,7 +493,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 			// Next is enabled only when a full page came back. If exactly pageSize sessions exist,
 			// Next stays enabled and the following page comes back empty.
 			btnNext.Enabled =
-				(FillConnections().Count() < pageSize) ? false : true;
+				((FillConnections()?.Count() ?? 0) < pageSize) ? false : true;
 			// Previous is enabled only when the current page is not the first, which keeps
 			// currentPage from going below zero.
 			btnPrevious.Enabled = (currentPage != 0) ? true : false;
