@@ -100,6 +100,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                                 message = errors.PIServerErrors[point.Server].Message;
 
                             DrawingHelper.ShowErrorMessage(this, Properties.Resources.TITLE_Error, null, message);
+                            return false;
                         }
                         else
                         {
@@ -125,7 +126,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                 }
             }
 
-            // The base Save runs even when nothing was dirty, and also after an error dialog.
+            // The base Save runs even when nothing was dirty.
             return base.Save();
         }
 
