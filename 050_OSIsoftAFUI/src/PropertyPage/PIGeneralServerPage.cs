@@ -87,7 +87,7 @@ namespace OSIsoft.AF.UI.PropertyPage
             // The name box is always read-only. It changes only through the rename dialog.
             txtName.ReadOnly = true;
             bool isCollective = AFHelper.IsCollective(this.PIServer);
-            bool isConnected = PIServer.ConnectionInfo.IsConnected;
+            bool isConnected = this.IsConnected;
 
             // A collective's connection settings are never editable here, whatever the page's
             // read-only state.
