@@ -419,6 +419,8 @@ namespace OSIsoft.AF.UI.PropertyPage
         {
             if (this.IsDirty)
             {
+                PICollectiveMember member = null;
+                Boolean connectionChanged = false;
                 try
                 {
                     // Marked before validation so that any failed step leaves the page flagged as
@@ -444,10 +446,9 @@ namespace OSIsoft.AF.UI.PropertyPage
                     PIConnectionInfo connectionInfo = server.ConnectionInfo;
 
                     // Get member.
-                    PICollectiveMember member = lastSelectedMember;
+                    member = lastSelectedMember;
                     if (AFBaseUserControl.AFValid(member))
                     {
-                        Boolean connectionChanged = false;
 
                         // Host
                         this.mSetFocusControl = this.txtNetworkNode;
@@ -529,7 +530,10 @@ namespace OSIsoft.AF.UI.PropertyPage
 
                         // Reconnect if needed.
                         if (connectionChanged)
+                        {
+                            connectionChanged = false;
                             member.Connect(true, this);
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -540,6 +544,12 @@ namespace OSIsoft.AF.UI.PropertyPage
 
                 finally
                 {
+                    // Reconnect if an early return or exception left the server disconnected.
+                    if (connectionChanged)
+                    {
+                        try { member.Connect(true, this); }
+                        catch (Exception ex) { this.DisplayErrorMessage(ex); }
+                    }
                     ResetControlFocus();
                     RestoreInitializingState();
                 }
