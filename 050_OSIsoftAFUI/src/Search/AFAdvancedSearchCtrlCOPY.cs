@@ -253,9 +253,12 @@ namespace OSIsoft.AF.UI.Search
             }
             else if (type == typeof(AFAttributeTemplate))
             {
-                // This reads the attribute templates of mLastAttributeTemplateSelected without
-                // checking it for null.
-                list = mLastAttributeTemplateSelected.AttributeTemplates;
+                // The choices are the attribute templates of the last element template selected.
+                // With none selected the list stays null.
+                if (mLastElementTemplateSelected != null)
+                {
+                    list = mLastElementTemplateSelected.AttributeTemplates;
+                }
                 controlType = AdvancedSearchControlTypeCOPY.ComboBox;
                 databaseDependent = true;
             }
