@@ -181,6 +181,7 @@ namespace OSIsoft.AF.UI.Search
 
             // get position of operator, can't be zero or less, or 
             // at the end of the string
+            text = text.Trim();
             int opPos = text.IndexOf(operatorString);
             // An operator at index 0 leaves no attribute before it, and one that ends the text
             // leaves no value after it. Either way the empty query is returned.
@@ -193,9 +194,6 @@ namespace OSIsoft.AF.UI.Search
             {
                 return query;
             }
-
-            // normalize string
-            text = text.Trim();
 
             // get attribute from the text before the operator
             string attribute = text.Substring(0, opPos).Trim();
@@ -320,6 +318,7 @@ namespace OSIsoft.AF.UI.Search
         {
             operatorString = null;
             AFSearchOperator op = PIPointQuerySearchCtrl.AFSearchOperator_NotFound;
+            int opIndex = -1;
             if (string.IsNullOrEmpty(text))
             {
                 return op;
@@ -360,12 +359,16 @@ namespace OSIsoft.AF.UI.Search
                 }
 
                 // we have a find
-                operatorString = formatText;
-                // The first operator whose display text occurs anywhere in the text wins, in
-                // collection order, and the search covers the attribute and value too. If an item
-                // whose text is "=" comes before one whose text is ">=", then "x >= 5" resolves to
-                // the "=" item with operatorString "=".
-                return (AFSearchOperator)item.Tag;
+                // The operator text found first in the text wins, the longest of those found at
+                // the same place; on equal length the earlier item in collection order is kept.
+                // So "x >= 5" resolves to the ">=" item rather than the "=" item, and
+                // "tag = SINUSOID" to "=" rather than the "IN" inside the value.
+                if (operatorString == null || index < opIndex || (index == opIndex && formatText.Length > operatorString.Length))
+                {
+                    operatorString = formatText;
+                    opIndex = index;
+                    op = (AFSearchOperator)item.Tag;
+                }
             }
 
             // not much we can do - as chances are that we have no result
