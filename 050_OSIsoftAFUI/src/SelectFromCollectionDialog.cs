@@ -251,7 +251,10 @@ namespace OSIsoft.AF.UI
 					// If we don't have the object, original not in updated, it was deleted
 					// If not, remove it from dictCheckForAdded
 					if (!dictCheckForAdded.Contains(obj))
-						deleted.Add(obj);
+					{
+						if (!updateList.Contains(obj))
+							deleted.Add(obj);
+					}
 					else
 						dictCheckForAdded.Remove(obj);
 				}
