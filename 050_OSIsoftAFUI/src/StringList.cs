@@ -100,7 +100,10 @@ namespace OSIsoft.AF.UI
             set
             {
                 if (index >= 0 && index < Count)
+                {
+                    mSortOrder = SortOrder.None;
                     base[index] = value;
+                }
             }
         }
         #endregion
@@ -136,7 +139,7 @@ namespace OSIsoft.AF.UI
             if (item == null || Count <= 0)
                 return false;
 
-            List<string> list = this.FindAll((string s) => s.Equals(item, stringComparison) );
+            List<string> list = this.FindAll((string s) => String.Equals(s, item, stringComparison) );
 
             return list != null && list.Count > 0;
         }
