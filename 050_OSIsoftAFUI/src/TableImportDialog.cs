@@ -224,17 +224,18 @@ namespace OSIsoft.AF.UI
 					IDbDataAdapter dataAdapter = DataAdapter;
 					if (dataAdapter != null)
 						{
-						string connectionStringNoPassword = txtConnection.Text;
+						string connectionString = txtConnection.Text;
+						string connectionStringNoPassword = connectionString;
 						// Retained before the import, so the connection is kept even if the import
 						// then throws.
 						PersistedConnectionString = connectionStringNoPassword;	// so if the user only swaps between different queries this will be saved
-						string dbdriverName = null;
-						// The import uses the connection text as entered. Any password is removed
-						// only afterwards, from the retained copy.
-						DataTable = GetImportedDataTable(this, AFTable, dataAdapter, connectionStringNoPassword, SourceString, ref dbdriverName);
 						if (PromptForPassword)
 							if (ReplacePassword(ref connectionStringNoPassword))
 								PersistedConnectionString = connectionStringNoPassword;
+						string dbdriverName = null;
+						// The import uses the connection text as entered. Any password was removed
+						// beforehand, from the retained copy only.
+						DataTable = GetImportedDataTable(this, AFTable, dataAdapter, connectionString, SourceString, ref dbdriverName);
 						}
 					}
 				catch(Exception ex)
