@@ -282,19 +282,31 @@ namespace OSIsoft.AF.UI
                     // Only open the connection if it is not already open.
                     // There are bug issues in the fill method when it tries 
                     // to reopen an open connection.
+                    bool openedHere = false;
                     if (OdbcDataAdapter.SelectCommand.Connection != null)
                     {
                         // Fill leaves a connection that it did not open in the state it found it,
-                        // so a connection opened here stays open after this method returns.
+                        // so a connection opened here is closed once the table is filled.
                         if ((Connection.State & System.Data.ConnectionState.Open) == 0)
+                        {
                             Connection.Open();
+                            openedHere = true;
+                        }
                     }
 
                     table = new DataTable();
                     table.Locale = CultureInfo.CurrentCulture;
-                    OdbcDataAdapter.FillSchema(table, SchemaType.Source);
-                    Asset.AFTable.InitializeDataTable(aftable, table);
-                    OdbcDataAdapter.Fill(table);
+                    try
+                    {
+                        OdbcDataAdapter.FillSchema(table, SchemaType.Source);
+                        Asset.AFTable.InitializeDataTable(aftable, table);
+                        OdbcDataAdapter.Fill(table);
+                    }
+                    finally
+                    {
+                        if (openedHere)
+                            Connection.Close();
+                    }
                     if (aftable.ConvertToLocalTime)
                     {
                         table = ConvertTableToLocalTime(aftable, table);
