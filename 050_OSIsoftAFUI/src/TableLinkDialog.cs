@@ -190,13 +190,14 @@ namespace OSIsoft.AF.UI
 						bool impersonationChecked = radioImpersonateUser.Enabled && mImpersonateUser;
 
 						// Priority: supply password when the string has one and impersonation was
-						// not requested, then impersonation, then no added security, then supply
-						// password as the last enabled option.
+						// not requested, then impersonation when requested or when no added
+						// security cannot be chosen, then no added security, then supply password
+						// as the last enabled option.
 						if (isSpecifyPassword && radioSupplyPassword.Enabled && !impersonationChecked)
 						{
 							CheckSecurityRadio(radioSupplyPassword);
 						}
-						else if (radioImpersonateUser.Enabled)
+						else if (impersonationChecked || (radioImpersonateUser.Enabled && !radioNoAdditionalSecurityContext.Enabled))
 						{
 							CheckSecurityRadio(radioImpersonateUser);
 						}
