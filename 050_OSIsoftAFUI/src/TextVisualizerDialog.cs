@@ -211,7 +211,7 @@ namespace OSIsoft.AF.UI
             BuildCharacterMap();
 
             SetTextBoxReadOnly(true);
-            string backupText = _backupEditText;
+            string backupText = _backupEditText ?? string.Empty;
 
             try
             {
