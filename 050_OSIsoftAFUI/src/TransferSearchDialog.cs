@@ -2142,8 +2142,8 @@ namespace OSIsoft.AF.UI
             else
             {
                 // Because the SearchCriteria is now taking a larger space, the dialog box should be opened up, so that all the controls are visible.
-                ShowSearch = true;
-                btnShowHide.PerformClick();
+                ShowSearch = false;
+                ToggleSearchPanel();
                 btnShowHide.Visible = false;
 
                 #region AF3.0 UI Update
