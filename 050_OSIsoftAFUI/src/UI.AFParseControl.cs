@@ -87,8 +87,8 @@ namespace OSIsoft.AF.UI
 
             try
             {
-                // Level 0 resets the per-form state: master bounds, culture, bug flag and file
-                // name. The same static fields are shared by every later form.
+                // Level 0 resets the per-form state: master bounds, culture, bug flag, file
+                // name and log. The same static fields are shared by every later form.
                 if (Level == 0)
                 {
                     mMasterControl = inControl;
@@ -103,6 +103,7 @@ namespace OSIsoft.AF.UI
                     mMasterControlBottom = p.Y + mMasterControl.Height - buttonMargin;
                     mCurrentCulture = Thread.CurrentThread.CurrentUICulture.Name;
                     mBugFound = false;
+                    traceLog.Length = 0;
 
                     if (string.IsNullOrEmpty(subName) == false)
                     {
@@ -357,9 +358,9 @@ namespace OSIsoft.AF.UI
                 // **************************************************************************
                 total = n - 1;
                 // Pairs are walked from the last collected control down, and each unordered pair
-                // (total, i) is visited once, with i always below total. When n is 0 or 1, total
-                // starts at or below 0 and no comparison runs.
-                for (; total > 0; total--)
+                // (total, i) is visited once, with i always below total. When n is 0, total
+                // starts below 0 and no check runs.
+                for (; total >= 0; total--)
                 {
                     bool found = false;
 
