@@ -319,6 +319,7 @@ namespace OSIsoft.AF.UI
                 }
                 // Close still runs FormClosing. After a successful check-in the database is no
                 // longer checked out to this user, so no discard prompt appears.
+                this.DialogResult = DialogResult.OK;
                 Close();
             }
             catch (Exception ex)
