@@ -80,7 +80,7 @@ namespace OSIsoft.AF.UI.WPF
 			{
 				// Reflects the result cached by the last CanExecute call, or null after a watched
 				// property changes.
-				return _currentValidationResult != null ? _currentValidationResult.ErrorContent.ToString() : null;
+				return _currentValidationResult != null && _currentValidationResult.ErrorContent != null ? _currentValidationResult.ErrorContent.ToString() : null;
 			}
 		}
 
