@@ -108,12 +108,12 @@ namespace OSIsoft.AF
         public override int GetHashCode()
         {
             // Must stay consistent with Equals: subobject events hash the same four fields Equals
-            // compares. The non-subobject branch mixes in base.GetHashCode, so two equal
-            // non-subobject instances need not share a hash code.
+            // compares. The non-subobject branch mixes in the type of event, so two equal
+            // non-subobject instances share a hash code.
             if (IsSubObjectEvent)
                 return AFSupport.CombineHashCodes(Action.GetHashCode(), Identity.GetHashCode(), ID.GetHashCode(), ParentID.GetHashCode());
             else
-                return AFSupport.CombineHashCodes(base.GetHashCode(), Action.GetHashCode());
+                return AFSupport.CombineHashCodes(GetType().GetHashCode(), Action.GetHashCode());
         }
 
         /// <summary>
