@@ -566,11 +566,11 @@ namespace OSIsoft.AF
 				{
 					// Seeing an original ID again removes it from the candidates for deletion. An
 					// ID that was never original is recorded as new. Adding the same new ID twice
-					// throws.
+					// keeps a single entry.
 					if (_orgItemDict.ContainsKey(ID))
 						_orgItemDict.Remove(ID);
 					else
-						_newItemDict.Add(ID, identity);
+						_newItemDict[ID] = identity;
 				}
 			}
 		}
