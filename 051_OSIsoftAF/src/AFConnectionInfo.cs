@@ -318,7 +318,7 @@ namespace OSIsoft.AF
 				// Assigning the current value does nothing.
 				if (TimeOut != value)
 				{
-					if (value < TimeSpan.Zero && value.TotalMilliseconds > int.MaxValue)
+					if (value < TimeSpan.Zero || value.TotalMilliseconds > int.MaxValue)
 						throw new ArgumentOutOfRangeException("TimeOut", value.TotalMilliseconds, OSIsoft.AF.Properties.Resources.ERR_TIMEOUT_OUTOFRANGE);
 
 					bool hasEventItems = PISystem.EventQueue.InitEventItems();
