@@ -83,9 +83,8 @@ namespace OSIsoft.AF
 
         public override int GetHashCode()
         {
-            // This hash is case-sensitive while Equals ignores case, so equal columns whose names
-            // differ in case can hash differently. A null name throws here.
-            return Name.GetHashCode();
+            // This hash ignores case, as Equals does. A null name throws here.
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(Name);
         }
 
         /// <summary>
