@@ -120,7 +120,7 @@ namespace OSIsoft.AF
         // The owner is checked out and events are raised only when the key is new or the value
         // differs. Assigning an equal value changes nothing, does not touch the owner and raises
         // no events.
-        if (!_innerDictionary.TryGetValue(key, out oldValue) || !oldValue.Equals(value))
+        if (!_innerDictionary.TryGetValue(key, out oldValue) || !EqualityComparer<U>.Default.Equals(oldValue, value))
         {
           // The flag starts false so that finally has a defined value if InitEventItems itself
           // throws.
@@ -286,7 +286,10 @@ namespace OSIsoft.AF
     /// <returns></returns>
     public bool Remove(KeyValuePair<T, U> item)
     {
-      return _innerDictionary.Remove(item.Key);
+      CheckReadOnly();
+      if (!Contains(item))
+        return false;
+      return Remove(item.Key);
     }
 
     /// <summary>
