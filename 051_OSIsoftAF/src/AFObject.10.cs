@@ -27,13 +27,6 @@ namespace OSIsoft.AF
 				{
 					IsDeleted = false;
 				}
-
-				// Stamps the first header arrival; later arrivals leave the existing stamp for the
-				// logic below to refresh.
-				if (trans.LastHeaderUpdate.IsReset)
-				{
-					trans.SetLastHeaderUpdate();
-				}
 			}
 
 			// This should have no effect other than dumping security info out of the permission cache.
