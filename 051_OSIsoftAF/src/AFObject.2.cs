@@ -857,7 +857,7 @@ namespace OSIsoft.AF
                             foreach (var element in GetElements(relativeFrom))
                             {
                                 yield return element;
-                                foreach (var obj in GetPathObjects(queue, element, AFExcludedOption.UseGlobalSetting))
+                                foreach (var obj in GetPathObjects(queue, element, excludedOption))
                                     yield return obj;
                             }
                         }
