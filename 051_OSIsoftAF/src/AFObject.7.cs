@@ -192,7 +192,7 @@ namespace OSIsoft.AF
                     }
                 }
             }
-            else if (importInfo.UseCSV && importInfo.HasEventHandler)
+            else if (importInfo.UseCSV)
             {
                 // Change the referenceType if it's in the database and the type attribute is specified
                 AF.Asset.AFElement addElement = childObj as AF.Asset.AFElement;
@@ -307,7 +307,7 @@ namespace OSIsoft.AF
 
             // Layers apply only when a CSV import links an element into a model. A missing Layers
             // value leaves the element's layers as they are.
-            if (importInfo.UseCSV && childObj != null && this is AF.Modeling.AFModel && childObj is AF.Asset.AFElement)
+            if (importInfo.UseCSV && nodeValues != null && childObj != null && this is AF.Modeling.AFModel && childObj is AF.Asset.AFElement)
             {
                 string layers = nodeValues["Layers"] as string;
                 if (layers != null)
