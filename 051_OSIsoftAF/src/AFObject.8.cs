@@ -770,6 +770,7 @@ namespace OSIsoft.AF
                             // ERR_IMPORT_DELETING, "{0} '{1}' is deleting."
                             string deleteResource = Resources.MSG_IMPORT_DELETING;
                             AFIdentity thisIdentity = Identity;
+                            string foundObjectName = thisObject.ToString();
                             // A CSV deletion of a child analysis rule is deferred, and its name is
                             // kept for the later analysis-rule processing.
                             if (thisIdentity == AFIdentity.AnalysisRule && childIdentity == AFIdentity.AnalysisRule)
@@ -794,7 +795,7 @@ namespace OSIsoft.AF
                             }
                             if (String.IsNullOrEmpty(currentName))
                                 progressArgs = new AFProgressEventArgs(progressStatus, childIdentity, childID,
-                                        AFSupport.FormatString(deleteResource, new object[] { elementName, thisObject.ToString() }));
+                                        AFSupport.FormatString(deleteResource, new object[] { elementName, foundObjectName }));
                             else
                                 progressArgs = new AFProgressEventArgs(progressStatus, childIdentity, childID,
                                         AFSupport.FormatString(deleteResource, new object[] { elementName, currentName }));
