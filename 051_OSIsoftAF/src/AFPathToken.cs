@@ -295,7 +295,8 @@ namespace OSIsoft.AF
             int hash = AFSupport.CombineHashCodes(Identity, AttributeIsPreferred);
             if (IsNameOrID)
             {
-                hash = AFSupport.CombineHashCodes(hash, Name, ID, NameIsPreferred);
+                int nameHash = (Name == null) ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Name);
+                hash = AFSupport.CombineHashCodes(hash, nameHash, ID, NameIsPreferred);
             }
             else // We have filters
             {
