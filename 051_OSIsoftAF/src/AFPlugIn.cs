@@ -1643,9 +1643,12 @@ namespace OSIsoft.AF
 				// own, and copies the hit into _assembly through the out parameter.
 				var level = GetPluginVerifyLevel(PISystem);
 				var info = new PlugInCacheInfo(this.AssemblyKey, level);
-				if (_loadedAssemblies.TryGetValue(info, out _assembly))
+				lock (_loadedAssemblies)
 				{
-					return _assembly;
+					if (_loadedAssemblies.TryGetValue(info, out _assembly))
+					{
+						return _assembly;
+					}
 				}
 
 				return null;
@@ -1676,7 +1679,7 @@ namespace OSIsoft.AF
 		{
 			get
 			{
-				// Double-checked: the cheap lookup runs without the lock, and the lookup is
+				// Double-checked: the cheap lookup holds the lock only briefly, and the lookup is
 				// repeated inside it so two threads do not both resolve and load the same plug-in.
 				if (LoadedPlugInAssembly == null)
 				{
