@@ -217,8 +217,10 @@ namespace OSIsoft.AF
                 case AFIdentity.Model:
                     if (sender is Asset.AFElement afElement)
                         return Asset.AFElement.FindElement(obj.PISystem, ID, afElement.QueryDate);
-                    else
+                    else if (obj != null)
                         return Asset.AFElement.FindElement(obj.PISystem, ID, date);
+                    else
+                        return AFObject.FindObjectByID(obj, Identity, ID, Guid.Empty, date, true);
                 default:
                     return AFObject.FindObjectByID(obj, Identity, ID, Guid.Empty, date, true);
             }
