@@ -606,9 +606,8 @@ namespace OSIsoft.AF
 					// Folds every character into one of 16 bytes by XOR, so the id depends only on
 					// the name's characters and their positions modulo 16. For example, "ab" sets
 					// byte 0 to 0x61 and byte 1 to 0x62, and the rest stay zero. Two names can
-					// yield the same id. Convert.ToByte throws OverflowException for a character
-					// above 255.
-					idBytes[i % 16] ^= Convert.ToByte(assemblyName[i]);
+					// yield the same id. A character above 255 contributes only its low byte.
+					idBytes[i % 16] ^= unchecked((byte)assemblyName[i]);
 				}
 				assemblyID = new Guid(idBytes);
 			}
@@ -919,8 +918,10 @@ namespace OSIsoft.AF
 			// Reads to the end of the document, not to the end of this element. A nested Assembly
 			// element is therefore read as a child assembly, and later ones are consumed here as
 			// well.
-			while (reader.Read())
+			bool advanced = false;
+			while (advanced || reader.Read())
 			{
+				advanced = false;
 				if (reader.IsStartElement())
 				{
 					if (String.Equals(reader.Name, AFRegisterPlugIn.FILEPATH_XMLNAME, StringComparison.OrdinalIgnoreCase))
@@ -930,6 +931,7 @@ namespace OSIsoft.AF
 						// file itself.
 						info.AssemblyInfo.FilePath = Path.Combine(parentDir, path);
 						info.AssemblyInfo.FileName = Path.GetFileName(path);
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.ID_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
@@ -937,28 +939,34 @@ namespace OSIsoft.AF
 						// LoadProperties or Flags value makes Enum.Parse throw. Either error
 						// aborts reading the whole file.
 						info.AssemblyInfo.AssemblyID = new Guid(reader.ReadElementContentAsString());
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.NAME_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						info.AssemblyInfo.Name = reader.ReadElementContentAsString();
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.DESCRIPTION_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						info.AssemblyInfo.Description = reader.ReadElementContentAsString();
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.DIRECTORY_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						info.AssemblyInfo.DirectoryName = reader.ReadElementContentAsString();
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.LOADPROPERTIES_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						// Enum.Parse accepts a comma-separated list of names, ignoring case, for
 						// example "x86, NET4".
 						info.AssemblyInfo.LoadProperties = (AFPlugIn.LoadProperties)Enum.Parse(typeof(AFPlugIn.LoadProperties), reader.ReadElementContentAsString(), true);
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.COMPATIBILITYVERSION_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						info.AssemblyInfo.CompatibilityVersion = reader.ReadElementContentAsInt();
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFPlugIn.PlugInType.DataReference.ToString(), StringComparison.OrdinalIgnoreCase))
 					{
