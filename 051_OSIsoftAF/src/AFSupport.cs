@@ -762,9 +762,9 @@ namespace OSIsoft.AF
 				V rhsVal;
 				if (rhs.TryGetValue(lhsVal.Key, out rhsVal))
 				{
-					// Values are compared with Equals on the lhs value, so a null value in lhs
-					// throws.
-					if (lhsVal.Value.Equals(rhsVal))
+					// Values are compared with the default equality comparer, so null values
+					// are compared without throwing.
+					if (EqualityComparer<V>.Default.Equals(lhsVal.Value, rhsVal))
 					{
 						numInRHSMatched--;
 						continue;
@@ -879,10 +879,10 @@ namespace OSIsoft.AF
 				else
 				{
 					// In reverse mode idx points at the last character of the candidate. The
-					// pattern must end there, so the match starts at idx - (Length - 1). This
-					// throws if that start falls before 0.
+					// pattern must end there, so the match starts at idx - (Length - 1). If that
+					// start falls before 0 there is no match.
 					int startIdx = idx - (matchChar.Length - 1);
-					isMatched = strValue.Substring(startIdx).StartsWith(matchChar, StringComparison.OrdinalIgnoreCase);
+					isMatched = startIdx >= 0 && strValue.Substring(startIdx).StartsWith(matchChar, StringComparison.OrdinalIgnoreCase);
 					if (isMatched)
 						idx -= matchChar.Length;
 				}
