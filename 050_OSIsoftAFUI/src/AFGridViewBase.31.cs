@@ -249,7 +249,7 @@ namespace OSIsoft.AF.UI
 					if (!row.IsGroupRow && row.Cells != null && row.Cells.Count > 0)
 					{
 						// look through all the cells of this row
-						for (int iColumnIndex = startingColumnIndex; iColumnIndex < row.Cells.Count; iColumnIndex++)
+						for (int iColumnIndex = (iRowIndex == startingRowIndex) ? startingColumnIndex : 0; iColumnIndex < row.Cells.Count; iColumnIndex++)
 						{
 							AFGridViewCell cell = row.Cells[iColumnIndex];
 							// The match is culture-aware and case-insensitive on the safe string
