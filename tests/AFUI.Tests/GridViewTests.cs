@@ -175,5 +175,47 @@ namespace AFUI.Tests
                 Assert.True(grid.ContainsFocus);
             }
         }
+
+        [Fact]
+        public void FindCell_StartColumnRightOfTheMatch_FindsItInALaterRow()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFElement pump = db.Elements.Add("P1");
+            pump.Attributes.Add("Flow");
+            pump.Attributes.Add("State");
+            db.CheckIn();
+
+            using (var form = new Form())
+            {
+                var page = new AFGridPage { Dock = DockStyle.Fill };
+                form.Controls.Add(page);
+                form.Show();
+                page.SetAFCollection(pump.Attributes, pump, null, null);
+                AFGridViewBase grid = Find<AFGridViewBase>(page);
+                Stopwatch watch = Stopwatch.StartNew();
+                while (grid.RowCount < 2 && watch.Elapsed.TotalSeconds < 10)
+                    Application.DoEvents();
+                // The name in the second row, searched from the column right of it and the first row.
+                string second = new[] { "Flow", "State" }.Single(n => grid.TestFindCell(n, 0, 0).Y == 1);
+                System.Drawing.Point cell = grid.TestFindCell(second, 0, 0);
+                Assert.True(cell.X + 1 < grid.ColumnCount);
+                Assert.Equal(cell, grid.TestFindCell(second, cell.X + 1, 0));
+            }
+        }
+
+        [Fact]
+        public void DataGridFindCell_StartColumnRightOfTheMatch_FindsItInALaterRow()
+        {
+            using (var grid = new AFDataGridView { ColumnCount = 3, AllowUserToAddRows = false })
+            {
+                grid.Rows.Add("Pressure", "12.5", "bar");
+                grid.Rows.Add("Flow", "3", "m3/h");
+                Assert.Equal(new System.Drawing.Point(0, 1), grid.TestFindCell("Flow", 2, 0));
+            }
+        }
     }
 }
