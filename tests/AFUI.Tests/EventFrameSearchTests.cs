@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.EventFrame;
+using OSIsoft.AF.Search;
 using OSIsoft.AF.Time;
 using OSIsoft.AF.UI;
 using Xunit;
@@ -49,6 +52,30 @@ namespace AFUI.Tests
 
             Assert.True(found != null, criteria.Status);
             Assert.Equal(new[] { "Batch1", "Batch2" }, found.Cast<AFEventFrame>().Select(e => e.Name).OrderBy(n => n).ToArray());
+        }
+
+        [Fact]
+        public void DurationBoxes_QueriesGivenBack_ShowInTheirOwnBoxes()
+        {
+            // The minimum and maximum duration boxes of the event frame search criteria.
+            Type type = typeof(AFEventFrameCriteria).Assembly.GetType("OSIsoft.AF.UI.AFEventFrameSearchCriteria");
+            PropertyInfo minimum = type.GetProperty("MinimumDurationQueryString");
+            PropertyInfo maximum = type.GetProperty("MaximumDurationQueryString");
+            PropertyInfo queries = type.GetProperty("DurationQueries");
+            using (var typed = (Control)Activator.CreateInstance(type))
+            using (var restored = (Control)Activator.CreateInstance(type))
+            {
+                minimum.SetValue(typed, "1h", null);
+                maximum.SetValue(typed, "2h", null);
+                var durations = (AFDurationQuery[])queries.GetValue(typed, null);
+                // The search keeps event frames of one to two hours.
+                Assert.Contains(new AFDurationQuery(AFSearchOperator.GreaterThanOrEqual, TimeSpan.FromHours(1)), durations);
+                Assert.Contains(new AFDurationQuery(AFSearchOperator.LessThanOrEqual, TimeSpan.FromHours(2)), durations);
+
+                // Given back to the boxes (as a saved search is), each duration shows in its own box again.
+                queries.SetValue(restored, durations, null);
+                Assert.Equal(durations, (AFDurationQuery[])queries.GetValue(restored, null));
+            }
         }
     }
 }
