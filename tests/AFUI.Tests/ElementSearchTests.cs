@@ -240,5 +240,15 @@ namespace AFUI.Tests
             Assert.Equal(3, criteria.TotalCount);
             Assert.Null(criteria.Status);
         }
+
+        [Fact]
+        public void ElementCriteria_AttributeSearchWithMaximumQueryCount_ReturnsOnePage()
+        {
+            var criteria = new AFElementCriteria(_db, true) { LastFullSearchString = "Name:'Pump*'", MaximumQueryCount = 2, AttributeValueQueries = new[] { new AFAttributeValueQuery() } };
+            IAFList page = criteria.FindElementsByAttribute();
+            Assert.True(page != null, criteria.Status);
+            Assert.Equal(2, page.Count);
+            Assert.Equal(3, criteria.TotalCount);
+        }
     }
 }
