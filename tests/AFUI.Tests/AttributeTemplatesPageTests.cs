@@ -70,5 +70,17 @@ namespace AFUI.Tests
                 Assert.Equal("Speed", form.Controls.Find("valueName", true).Single(c => c.Parent is AFAttributeTemplatesPage).Text);
             }
         }
+
+        [Fact]
+        public void NewAttributeTemplateOfATemplate_GoesIntoItsAttributeTemplates()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFElementTemplate motor = system.Databases.Add("Works").ElementTemplates.Add("Motor");
+
+            Assert.Same(motor.AttributeTemplates, AFHelper.GetOwningCollection(AFIdentity.AttributeTemplate, motor));
+        }
     }
 }

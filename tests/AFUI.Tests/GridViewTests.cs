@@ -145,6 +145,18 @@ namespace AFUI.Tests
         }
 
         [Fact]
+        public void FilterCopyOfARowWithChildRows_LeavesTheRowItsChildren()
+        {
+            var row = new AFGridViewRow();
+            row.Rows.Add(new AFGridViewRow());
+
+            AFGridViewRow copy = row.CloneFilterRow();
+
+            Assert.Equal(1, row.Rows.Count);
+            Assert.Equal(0, copy.Rows.Count);
+        }
+
+        [Fact]
         public void PressAfterADialogClosed_FocusesTheGrid()
         {
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
