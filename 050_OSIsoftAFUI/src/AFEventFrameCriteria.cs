@@ -299,10 +299,10 @@ namespace OSIsoft.AF.UI
 
 			this.AFStartTimeString = startTime;
 			mMaximumQueryCount = maximumQueryCount;
-			// The direction is applied through the event frame search mode. The template name
-			// argument is not used by this constructor.
+			// The direction is applied through the event frame search mode.
 			UpdateEventFrameSearchMode(forward);
 			this.NameFilter = nameFilter;
+			this.TemplateName = templateName;
 		}
 
 		/// <summary>
