@@ -43,7 +43,8 @@ namespace OSIsoft.AF.UI
                 {
                     if (TextCueFont != null)
                     {
-                        TextCueFont.Dispose();
+                        if (!object.ReferenceEquals(TextCueFont, Font))
+                            TextCueFont.Dispose();
                         TextCueFont = null;
                     }
                 }
