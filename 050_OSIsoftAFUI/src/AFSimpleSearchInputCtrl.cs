@@ -211,7 +211,7 @@ namespace OSIsoft.AF.UI
 					this.mImageList.Dispose();
 				}
 				this.mImageList = null;
-				if (null != this.mSearchFont)
+				if (null != this.mSearchFont && !object.ReferenceEquals(this.mSearchFont, this.Font))
 				{
 					this.mSearchFont.Dispose();
 				}
@@ -1342,7 +1342,7 @@ namespace OSIsoft.AF.UI
 			get
 			{
 				// The italic search font is created on first use and is owned by this control;
-				// Dispose releases it.
+				// Dispose releases it unless it is the control's own font (no italic style).
 				if (null == this.mSearchFont && (null != this.Font))
 				{
 					this.mSearchFont = AFTextBoxCtrl.GetNewStyle(this.Font, FontStyle.Italic);
