@@ -523,13 +523,13 @@ namespace ListViewEx
                 return;
             }
             mbCurrentlyEnding = true;
-            ValidEditEventArgs evnt = new ValidEditEventArgs(_editingControl.Text, true, !acceptChanges);
-            if (this.ValidEdit != null)
-            {
-                this.ValidEdit(this, evnt);
-            }
             try
             {
+                ValidEditEventArgs evnt = new ValidEditEventArgs(_editingControl.Text, true, !acceptChanges);
+                if (this.ValidEdit != null)
+                {
+                    this.ValidEdit(this, evnt);
+                }
                 if (acceptChanges)
                 {
                     if (!evnt.Accept)
