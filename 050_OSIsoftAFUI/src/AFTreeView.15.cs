@@ -110,7 +110,7 @@ namespace OSIsoft.AF.UI
                 AFTreeNode theNode = this.SelectedNode as AFTreeNode;
                 AFTreeNode foundNode = null;
 
-                if (this.SelectedNode != null)
+                if (theNode != null)
                 {
                     foundNode = this.FindNodeEventFrames(afObj, theNode);
                 }
@@ -260,7 +260,7 @@ namespace OSIsoft.AF.UI
                 AFTreeNode theNode = this.SelectedNode as AFTreeNode;
                 AFTreeNode foundNode = null;
 
-                if (this.SelectedNode != null)
+                if (theNode != null)
                 {
                     // bParentFound is false here, so the parent-first step runs again, this time
                     // starting inside the selected subtree.
