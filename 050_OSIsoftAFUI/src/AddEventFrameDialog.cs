@@ -54,7 +54,7 @@ namespace OSIsoft.AF.UI
         {
           this.AFReferenceType = referenceType;
           if (this.AFReferenceType == (AFReferenceType)null)
-            this.GetLastReferenceType(eventFrames.Database);
+            this.AFReferenceType = referenceType = this.GetLastReferenceType(eventFrames.Database);
           this.txtEventFrameSingleSelect.Database = eventFrames.Database;
           this.mEventFrames = eventFrames;
           this.btnFindEventFrames.ImageList = AFImageList.ImageListSmallButton;
