@@ -1164,6 +1164,7 @@ namespace OSIsoft.AF.UI
 			// This is cleared before any setup so that titles the dialog sets itself do not count
 			// as caller titles.
 			mTestForOriginalText = false;
+			SearchDoneOnOKPress = false;
 			base.InitializeShowDialog();
 			try
 			{
