@@ -880,6 +880,7 @@ namespace OSIsoft.AF.UI
             // Title tracking is turned off before the base setup, so titles set during setup do
             // not clear OriginalText.
             mTestForOriginalText = false;
+            SearchDoneOnOKPress = false;
             base.InitializeShowDialog();
             try
             {
