@@ -1041,6 +1041,7 @@ namespace OSIsoft.AF.UI
 
                 // Reset this flag, so that it renews the search.
                 mbSearchDone = false;
+                this.SearchDoneOnOKPress = false;
 
                 // Initialize the AF controls.
                 //
