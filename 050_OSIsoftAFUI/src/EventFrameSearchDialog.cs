@@ -2134,8 +2134,8 @@ namespace OSIsoft.AF.UI
 			// Show only the event frame panel
 			if (!ShowEventFrameCriteriaOnly)
 			{
-				ShowSearch = true;
-				btnShowHide.PerformClick();
+				ShowSearch = false;
+				ToggleSearchPanel();
 				btnShowHide.Visible = false;
 
 				afViewControl.ItemDoubleClick += new ItemDoubleClickEventHandler(afViewControl_ItemDoubleClick);
