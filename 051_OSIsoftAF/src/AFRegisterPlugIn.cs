@@ -1006,29 +1006,36 @@ namespace OSIsoft.AF
 			plugInInfo.PlugInType = plugInType;
 			string xmlName = plugInType.ToString();
 
-			while (reader.Read())
+			bool advanced = false;
+			while (advanced || reader.Read())
 			{
+				advanced = false;
 				if (reader.IsStartElement())
 				{
 					if (String.Equals(reader.Name, AFRegisterPlugIn.ID_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						plugInInfo.ID = new Guid(reader.ReadElementContentAsString());
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.NAME_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						plugInInfo.Name = reader.ReadElementContentAsString();
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.DESCRIPTION_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						plugInInfo.Description = reader.ReadElementContentAsString();
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.TYPENAME_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						plugInInfo.TypeName = reader.ReadElementContentAsString();
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.FLAGS_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						plugInInfo.Flags = (PlugInFlags)Enum.Parse(typeof(PlugInFlags), reader.ReadElementContentAsString(), true);
+						advanced = true;
 					}
 				}
 				else if (reader.NodeType == XmlNodeType.EndElement && String.Equals(reader.Name, xmlName, StringComparison.OrdinalIgnoreCase))
@@ -1042,8 +1049,10 @@ namespace OSIsoft.AF
 		{
 			AssemblyInfo suppAssemblyInfo = new AssemblyInfo();
 
-			while (reader.Read())
+			bool advanced = false;
+			while (advanced || reader.Read())
 			{
+				advanced = false;
 				if (reader.IsStartElement())
 				{
 					if (String.Equals(reader.Name, AFRegisterPlugIn.FILEPATH_XMLNAME, StringComparison.OrdinalIgnoreCase))
@@ -1051,26 +1060,32 @@ namespace OSIsoft.AF
 						string path = reader.ReadElementContentAsString();
 						suppAssemblyInfo.FilePath = Path.Combine(rootDir, path);
 						suppAssemblyInfo.FileName = Path.GetFileName(path);
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.ID_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						suppAssemblyInfo.AssemblyID = new Guid(reader.ReadElementContentAsString());
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.NAME_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						suppAssemblyInfo.Name = reader.ReadElementContentAsString();
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.DESCRIPTION_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						suppAssemblyInfo.Description = reader.ReadElementContentAsString();
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.DIRECTORY_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						suppAssemblyInfo.DirectoryName = reader.ReadElementContentAsString();
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.LOADPROPERTIES_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						suppAssemblyInfo.LoadProperties = (AFPlugIn.LoadProperties)Enum.Parse(typeof(AFPlugIn.LoadProperties), reader.ReadElementContentAsString(), true);
+						advanced = true;
 					}
 				}
 				else if (reader.NodeType == XmlNodeType.EndElement && String.Equals(reader.Name, AFRegisterPlugIn.SUPPORTASSEMBLY_XMLNAME, StringComparison.OrdinalIgnoreCase))
@@ -1093,8 +1108,10 @@ namespace OSIsoft.AF
 			childAssemblyInfo.CompatibilityVersion = info.AssemblyInfo.CompatibilityVersion;
 			childAssemblyInfo.IsPlugInAssembly = true;
 			
-			while (reader.Read())
+			bool advanced = false;
+			while (advanced || reader.Read())
 			{
+				advanced = false;
 				if (reader.IsStartElement())
 				{
 					if (String.Equals(reader.Name, AFRegisterPlugIn.FILEPATH_XMLNAME, StringComparison.OrdinalIgnoreCase))
@@ -1102,14 +1119,17 @@ namespace OSIsoft.AF
 						string path = reader.ReadElementContentAsString();
 						childAssemblyInfo.FilePath = Path.Combine(rootDir, path);
 						childAssemblyInfo.FileName = Path.GetFileName(path);
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.DIRECTORY_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						childAssemblyInfo.DirectoryName = reader.ReadElementContentAsString();
+						advanced = true;
 					}
 					else if (String.Equals(reader.Name, AFRegisterPlugIn.LOADPROPERTIES_XMLNAME, StringComparison.OrdinalIgnoreCase))
 					{
 						childAssemblyInfo.LoadProperties = (AFPlugIn.LoadProperties)Enum.Parse(typeof(AFPlugIn.LoadProperties), reader.ReadElementContentAsString(), true);
+						advanced = true;
 					}
 				}
 				else if (reader.NodeType == XmlNodeType.EndElement && String.Equals(reader.Name, AFRegisterPlugIn.ASSEMBLY_XMLNAME, StringComparison.OrdinalIgnoreCase))
