@@ -425,7 +425,7 @@ namespace OSIsoft.AF
 			{
 				byte[] idBytes = new byte[16];
 				for(int i = 0; i < assemblyName.Length; i++)
-					idBytes[i%16] ^= Convert.ToByte(assemblyName[i]);
+					idBytes[i%16] ^= unchecked((byte)assemblyName[i]);
 				assemblyId = new Guid(idBytes);
 			}
 			return assemblyId;
@@ -692,8 +692,10 @@ namespace OSIsoft.AF
 			// The loop reads to the end of the document and stops on no closing element, so the
 			// whole remainder of the file is treated as the contents of this Assembly. A nested
 			// Assembly element is read as a child assembly.
-			while(reader.Read())
+			bool advanced = false;
+			while(advanced || reader.Read())
 			{
+				advanced = false;
 				if(reader.IsStartElement())
 				{
 					if(string.Equals(reader.Name, FILEPATH_XMLNAME, StringComparison.OrdinalIgnoreCase))
@@ -701,19 +703,38 @@ namespace OSIsoft.AF
 						string path = reader.ReadElementContentAsString();
 						info.AssemblyInfo.FilePath = Path.Combine(dir, path);
 						info.AssemblyInfo.FileName = Path.GetFileName(path);
+						advanced = true;
 					}
 					else if(string.Equals(reader.Name, ID_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						info.AssemblyInfo.AssemblyID = new Guid(reader.ReadElementContentAsString());
+						advanced = true;
+					}
 					else if (string.Equals(reader.Name, NAME_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						info.AssemblyInfo.Name = reader.ReadElementContentAsString();
+						advanced = true;
+					}
 					else if (string.Equals(reader.Name, DESCRIPTION_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						info.AssemblyInfo.Description = reader.ReadElementContentAsString();
+						advanced = true;
+					}
 					else if (string.Equals(reader.Name, DIRECTORY_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						info.AssemblyInfo.DirectoryName = reader.ReadElementContentAsString();
+						advanced = true;
+					}
 					else if (string.Equals(reader.Name, LOADPROPERTIES_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						info.AssemblyInfo.LoadProperties = (AFPlugIn.LoadProperties)Enum.Parse(typeof(AFPlugIn.LoadProperties), reader.ReadElementContentAsString(), true);
+						advanced = true;
+					}
 					else if (string.Equals(reader.Name, COMPATIBILITYVERSION_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						info.AssemblyInfo.CompatibilityVersion = reader.ReadElementContentAsInt();
+						advanced = true;
+					}
 					else if(string.Equals(reader.Name, AFPlugIn.PlugInType.Data.ToString(), StringComparison.OrdinalIgnoreCase))
 						ReadRegFilePlugInInfo(reader, info, AFPlugIn.PlugInType.Data);
 					else if(string.Equals(reader.Name, AFPlugIn.PlugInType.Rule.ToString(), StringComparison.OrdinalIgnoreCase))
@@ -742,20 +763,37 @@ namespace OSIsoft.AF
 			PlugInInfo pluginInfo = new PlugInInfo();
 			pluginInfo.PlugInType = plugInType;
 			string plugInTypeString = plugInType.ToString();
-			while(reader.Read())
+			bool advanced = false;
+			while(advanced || reader.Read())
 			{
+				advanced = false;
 				if(reader.IsStartElement())
 				{
 					if(string.Equals(reader.Name, ID_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						pluginInfo.ID = new Guid(reader.ReadElementContentAsString());
+						advanced = true;
+					}
 					else if(string.Equals(reader.Name, NAME_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						pluginInfo.Name = reader.ReadElementContentAsString();
+						advanced = true;
+					}
 					else if(string.Equals(reader.Name, DESCRIPTION_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						pluginInfo.Description = reader.ReadElementContentAsString();
+						advanced = true;
+					}
 					else if(string.Equals(reader.Name, TYPENAME_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						pluginInfo.TypeName = reader.ReadElementContentAsString();
+						advanced = true;
+					}
                     else if(string.Equals(reader.Name, FLAGS_XMLNAME, StringComparison.OrdinalIgnoreCase))
+                    {
                         pluginInfo.Flags = (PlugInFlags)Enum.Parse(typeof(PlugInFlags), reader.ReadElementContentAsString(), true);
+                        advanced = true;
+                    }
 				}
 				else if(reader.NodeType == XmlNodeType.EndElement)
 				{
@@ -771,8 +809,10 @@ namespace OSIsoft.AF
 		private static void ReadRegFileSupportAssemblyInfo(XmlReader reader, RegFileInfo info, string rootDir)
 		{
 			AssemblyInfo assemInfo = new AssemblyInfo();
-			while(reader.Read())
+			bool advanced = false;
+			while(advanced || reader.Read())
 			{
+				advanced = false;
 				if(reader.IsStartElement())
 				{
 					if(string.Equals(reader.Name, FILEPATH_XMLNAME, StringComparison.OrdinalIgnoreCase))
@@ -780,17 +820,33 @@ namespace OSIsoft.AF
 						string path = reader.ReadElementContentAsString();
 						assemInfo.FilePath = Path.Combine(rootDir, path);
 						assemInfo.FileName = Path.GetFileName(path);
+						advanced = true;
 					}
 					else if(string.Equals(reader.Name, ID_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						assemInfo.AssemblyID = new Guid(reader.ReadElementContentAsString());
+						advanced = true;
+					}
 					else if (string.Equals(reader.Name, NAME_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						assemInfo.Name = reader.ReadElementContentAsString();
+						advanced = true;
+					}
 					else if (string.Equals(reader.Name, DESCRIPTION_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						assemInfo.Description = reader.ReadElementContentAsString();
+						advanced = true;
+					}
 					else if (string.Equals(reader.Name, DIRECTORY_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						assemInfo.DirectoryName = reader.ReadElementContentAsString();
+						advanced = true;
+					}
 					else if (string.Equals(reader.Name, LOADPROPERTIES_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						assemInfo.LoadProperties = (AFPlugIn.LoadProperties)Enum.Parse(typeof(AFPlugIn.LoadProperties), reader.ReadElementContentAsString(), true);
+						advanced = true;
+					}
 				}
 				else if(reader.NodeType == XmlNodeType.EndElement)
 				{
@@ -813,8 +869,10 @@ namespace OSIsoft.AF
 			assemInfo.Description = info.AssemblyInfo.Description;
 			assemInfo.CompatibilityVersion = info.AssemblyInfo.CompatibilityVersion;
 			assemInfo.IsPlugInAssembly = true;
-			while(reader.Read())
+			bool advanced = false;
+			while(advanced || reader.Read())
 			{
+				advanced = false;
 				if(reader.IsStartElement())
 				{
 					if(string.Equals(reader.Name, FILEPATH_XMLNAME, StringComparison.OrdinalIgnoreCase))
@@ -822,11 +880,18 @@ namespace OSIsoft.AF
 						string path = reader.ReadElementContentAsString();
 						assemInfo.FilePath = Path.Combine(rootDir, path);
 						assemInfo.FileName = Path.GetFileName(path);
+						advanced = true;
 					}
 					else if (string.Equals(reader.Name, DIRECTORY_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						assemInfo.DirectoryName = reader.ReadElementContentAsString();
+						advanced = true;
+					}
 					else if (string.Equals(reader.Name, LOADPROPERTIES_XMLNAME, StringComparison.OrdinalIgnoreCase))
+					{
 						assemInfo.LoadProperties = (AFPlugIn.LoadProperties)Enum.Parse(typeof(AFPlugIn.LoadProperties), reader.ReadElementContentAsString(), true);
+						advanced = true;
+					}
 				}
 				else if(reader.NodeType == XmlNodeType.EndElement)
 				{

@@ -576,10 +576,9 @@ namespace OSIsoft.AF
                     // always gives the same ID. Example: for "ab", byte 0 is 0x61 and byte 1 is
                     // 0x62, and the other 14 bytes stay zero. For a name of 17 characters or more,
                     // character 16 lands on byte 0 again. Names of different lengths or orders can
-                    // still produce the same ID. Convert.ToByte throws OverflowException for any
-                    // character above U+00FF, so a non-Latin-1 name fails here instead of giving
-                    // an ID.
-                    bytes[i % 16] ^= Convert.ToByte(assemblyName[i]);
+                    // still produce the same ID. A character above U+00FF contributes only its
+                    // low byte.
+                    bytes[i % 16] ^= unchecked((byte)assemblyName[i]);
                 }
                 id = new Guid(bytes);
             }
@@ -885,8 +884,10 @@ namespace OSIsoft.AF
         {
             string dir = Path.GetDirectoryName(filePath);
 
-            while (reader.Read())
+            bool advanced = false;
+            while (advanced || reader.Read())
             {
+                advanced = false;
                 if (reader.IsStartElement())
                 {
                     if (String.Equals(reader.Name, FILEPATH_XMLNAME, StringComparison.OrdinalIgnoreCase))
@@ -895,34 +896,41 @@ namespace OSIsoft.AF
                         // Relative FilePath values resolve against the XML file's directory.
                         info.AssemblyInfo.FilePath = Path.Combine(dir, temp);
                         info.AssemblyInfo.FileName = Path.GetFileName(temp);
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, ID_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         // new Guid throws on malformed text, and the exception escapes
                         // GetRegFileInfo.
                         info.AssemblyInfo.AssemblyID = new Guid(reader.ReadElementContentAsString());
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, NAME_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         info.AssemblyInfo.Name = reader.ReadElementContentAsString();
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, DESCRIPTION_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         info.AssemblyInfo.Description = reader.ReadElementContentAsString();
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, DIRECTORY_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         info.AssemblyInfo.DirectoryName = reader.ReadElementContentAsString();
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, LOADPROPERTIES_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         // Enum.Parse accepts comma-separated names, ignoring case, and numbers.
                         // Unknown names throw.
                         info.AssemblyInfo.LoadProperties = (AFPlugIn.LoadProperties)Enum.Parse(typeof(AFPlugIn.LoadProperties), reader.ReadElementContentAsString(), true);
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, COMPATIBILITYVERSION_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         info.AssemblyInfo.CompatibilityVersion = reader.ReadElementContentAsInt();
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, AFPlugIn.PlugInType.Analysis.ToString(), StringComparison.OrdinalIgnoreCase))
                     {
@@ -968,29 +976,36 @@ namespace OSIsoft.AF
             pluginInfo.PlugInType = plugInType;
             string startString = plugInType.ToString();
            
-            while (reader.Read())
+            bool advanced = false;
+            while (advanced || reader.Read())
             {
+                advanced = false;
                 if (reader.IsStartElement())
                 {
                     if (String.Equals(reader.Name, ID_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         pluginInfo.ID = new Guid(reader.ReadElementContentAsString());
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, NAME_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         pluginInfo.Name = reader.ReadElementContentAsString();
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, DESCRIPTION_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         pluginInfo.Description = reader.ReadElementContentAsString();
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, TYPENAME_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         pluginInfo.TypeName = reader.ReadElementContentAsString();
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, FLAGS_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         pluginInfo.Flags = (PlugInFlags)Enum.Parse(typeof(PlugInFlags), reader.ReadElementContentAsString(), true);
+                        advanced = true;
                     }
                 }
                 else 
@@ -1012,8 +1027,10 @@ namespace OSIsoft.AF
         {
             AssemblyInfo assemblyInfo = new AssemblyInfo();
 
-            while (reader.Read())
+            bool advanced = false;
+            while (advanced || reader.Read())
             {
+                advanced = false;
                 if (reader.IsStartElement())
                 {
                     if (String.Equals(reader.Name, FILEPATH_XMLNAME, StringComparison.OrdinalIgnoreCase))
@@ -1021,26 +1038,32 @@ namespace OSIsoft.AF
                         string temp = reader.ReadElementContentAsString();
                         assemblyInfo.FilePath = Path.Combine(rootDir, temp);
                         assemblyInfo.FileName = Path.GetFileName(temp);
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, ID_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         assemblyInfo.AssemblyID = new Guid(reader.ReadElementContentAsString());
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, NAME_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         assemblyInfo.Name = reader.ReadElementContentAsString();
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, DESCRIPTION_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         assemblyInfo.Description = reader.ReadElementContentAsString();
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, DIRECTORY_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         assemblyInfo.DirectoryName = reader.ReadElementContentAsString();
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, LOADPROPERTIES_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         assemblyInfo.LoadProperties = (AFPlugIn.LoadProperties)Enum.Parse(typeof(AFPlugIn.LoadProperties), reader.ReadElementContentAsString(), true);
+                        advanced = true;
                     }
                 }
                 else
@@ -1074,8 +1097,10 @@ namespace OSIsoft.AF
             assemblyInfo.CompatibilityVersion = info.AssemblyInfo.CompatibilityVersion;
             assemblyInfo.IsPlugInAssembly = true;
 
-            while (reader.Read())
+            bool advanced = false;
+            while (advanced || reader.Read())
             {
+                advanced = false;
                 if (reader.IsStartElement())
                 {
                     if (String.Equals(reader.Name, FILEPATH_XMLNAME, StringComparison.OrdinalIgnoreCase))
@@ -1083,14 +1108,17 @@ namespace OSIsoft.AF
                         string temp = reader.ReadElementContentAsString();
                         assemblyInfo.FilePath = Path.Combine(rootDir, temp);
                         assemblyInfo.FileName = Path.GetFileName(temp);
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, DIRECTORY_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         assemblyInfo.DirectoryName = reader.ReadElementContentAsString();
+                        advanced = true;
                     }
                     else if (String.Equals(reader.Name, LOADPROPERTIES_XMLNAME, StringComparison.OrdinalIgnoreCase))
                     {
                         assemblyInfo.LoadProperties = (AFPlugIn.LoadProperties)Enum.Parse(typeof(AFPlugIn.LoadProperties), reader.ReadElementContentAsString(), true);
+                        advanced = true;
                     }
                 }
                 else
