@@ -135,8 +135,8 @@ namespace OSIsoft.AF.Analysis
 		[DebuggerStepThrough]
 		public override int GetHashCode()
 		{
-			// Includes base.GetHashCode(), so equal instances are not guaranteed the same hash.
-			return AFSupport.CombineHashCodes(base.GetHashCode(), this.Action.GetHashCode());
+			// Mixes in the type of event, so equal instances share a hash code.
+			return AFSupport.CombineHashCodes(GetType().GetHashCode(), this.Action.GetHashCode());
 		}
 
 		/// <summary>
