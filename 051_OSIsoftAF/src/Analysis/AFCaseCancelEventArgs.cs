@@ -128,9 +128,8 @@ namespace OSIsoft.AF.Analysis
 		[DebuggerStepThrough]
 		public override int GetHashCode()
 		{
-			// Hash mixes base.GetHashCode(), which is reference based, so two instances equal by
-			// Action can hash differently.
-			return AFSupport.CombineHashCodes(base.GetHashCode(), this.Action.GetHashCode());
+			// Hash mixes in the type of event, so two instances equal by Action share a hash code.
+			return AFSupport.CombineHashCodes(GetType().GetHashCode(), this.Action.GetHashCode());
 		}
 	}
 }
