@@ -110,10 +110,9 @@ namespace OSIsoft.AF.PI
         [System.Diagnostics.DebuggerStepThrough]
         public override int GetHashCode()
         {
-            // The base hash is mixed in first. Equals does not compare base state, so this stays
-            // consistent only if base.GetHashCode agrees for instances that Equals treats as
-            // equal.
-            int hashCode = AFSupport.CombineHashCodes(base.GetHashCode(), AllowAutoPrompt.GetHashCode());
+            // The type of event is mixed in first, so instances that Equals treats as equal
+            // share a hash code.
+            int hashCode = AFSupport.CombineHashCodes(GetType().GetHashCode(), AllowAutoPrompt.GetHashCode());
 
             // A null server or exception is skipped rather than hashed, so two instances that
             // differ only by one being null and the other absent still combine the same way.
