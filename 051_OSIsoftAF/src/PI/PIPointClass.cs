@@ -140,9 +140,8 @@ namespace OSIsoft.AF.PI
 		[System.Diagnostics.DebuggerStepThrough]
 		public override int GetHashCode()
 		{
-			// The hash uses Name's default, case-sensitive hash, while Equals ignores case, so
-			// names that differ only in case can hash differently.
-			return this.Name.GetHashCode();
+			// The hash ignores case, as Equals does.
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(this.Name);
 		}
 
 		/// <summary>
