@@ -294,9 +294,9 @@ namespace OSIsoft.AF.Asset
         [DebuggerStepThrough]
         public override int GetHashCode()
         {
-            // The name's hash here is case-sensitive, but Equals ignores case. "On" and "ON" with
-            // the same value are equal yet can hash differently.
-            return AFSupport.CombineHashCodes(this.Value.GetHashCode(), this.Name.GetHashCode());
+            // The name's hash ignores case, as Equals does, so "On" and "ON" with the same value
+            // hash alike.
+            return AFSupport.CombineHashCodes(this.Value.GetHashCode(), StringComparer.OrdinalIgnoreCase.GetHashCode(this.Name));
         }
 
         //--------------------------------------------------------
