@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.PI;
@@ -281,6 +282,20 @@ namespace CommandLineTools.Tests
 
             Assert.True(unregistered.Item1 == 0, unregistered.Item2);
             Assert.DoesNotContain("CliTestDR", Run("RegPlugIn", "/list", "/y:" + _host).Item2);
+        }
+
+        [Fact]
+        public void RegPlugIn_RegistersFromARegistrationFileWithoutWhitespaceBetweenElements()
+        {
+            string dll = CopyDataReference();
+            Assert.Equal(0, Run("RegPlugIn", "/z:" + dll).Item1);
+            string regFile = Path.Combine(_work, "CliTestDR.xml");
+            XDocument.Load(regFile).Save(regFile, SaveOptions.DisableFormatting);
+
+            Tuple<int, string> registered = Run("RegPlugIn", "CliTestDR.xml", "/y:" + _host);
+
+            Assert.True(registered.Item1 == 0, registered.Item2);
+            Assert.Contains("CliTestDR", Connect().DataReferencePlugIns.Cast<AFPlugIn>().Select(p => p.Name));
         }
 
         [Fact]
