@@ -92,5 +92,23 @@ namespace AFSDK.Tests
                 systems.Remove(name);
             }
         }
+
+        [Fact]
+        public void RefusesANegativeConnectionTimeOut()
+        {
+            string name = "TimeOut-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            PISystems systems = new PISystems();
+            PISystem system = systems.Add(name);
+            try
+            {
+                TimeSpan before = system.ConnectionInfo.TimeOut;
+                Assert.Throws<ArgumentOutOfRangeException>(() => system.ConnectionInfo.TimeOut = TimeSpan.FromSeconds(-30));
+                Assert.Equal(before, system.ConnectionInfo.TimeOut);
+            }
+            finally
+            {
+                systems.Remove(name);
+            }
+        }
     }
 }
