@@ -79,5 +79,32 @@ namespace AFUI.Tests
                 Assert.Equal("P1", form.Controls.Find("valueName", true).Single(c => c.Parent is AFGeneralElementPage).Text);
             }
         }
+
+        [Fact]
+        public void TwoElementsShown_ThenOne_NavigationLinksAreEnabled()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFElement p1 = db.Elements.Add("P1");
+            AFElement p2 = db.Elements.Add("P2");
+            db.CheckIn();
+
+            using (var form = new Form())
+            {
+                var page = new AFGeneralElementPage { Dock = DockStyle.Fill };
+                form.Controls.Add(page);
+                form.Show();
+                page.Elements = new object[] { p1, p2 };
+                Application.DoEvents();
+                page.Elements = new object[] { p1 };
+                Application.DoEvents();
+
+                Assert.True(page.Controls.Find("btnChildren", true).Single().Enabled);
+                Assert.True(page.Controls.Find("btnParents", true).Single().Enabled);
+            }
+        }
     }
 }
