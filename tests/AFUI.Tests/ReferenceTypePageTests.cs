@@ -1,0 +1,64 @@
+﻿using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using OSIsoft.AF;
+using OSIsoft.AF.Asset;
+using OSIsoft.AF.UI;
+using OSIsoft.AF.UI.PropertyPage;
+using Xunit;
+
+namespace AFUI.Tests
+{
+    /// <summary>
+    /// A reference type's General page on a reference type of the asset server stand-in.
+    /// </summary>
+    public sealed class ReferenceTypePageTests : IDisposable
+    {
+        private readonly string _host = "afui-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "afui-tests");
+
+        public void Dispose()
+        {
+            new PISystems().Remove(_host);
+            string store = Path.Combine(_data, _host);
+            if (Directory.Exists(store))
+                Directory.Delete(store, true);
+        }
+
+        // Types the text into the box as the user does, then commits it as Enter does.
+        private static void Type(Control view, string name, string text)
+        {
+            AFTextBoxCtrl box = (AFTextBoxCtrl)view.Controls.Find(name, true).Single();
+            box.SetEditing(true);
+            box.Text = text;
+            Assert.True(box.Committed());
+        }
+
+        [Fact]
+        public void ParentAndChildNamesEditedToTheTypesOwnName_AreWritten()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFReferenceType feed = db.ReferenceTypes.Add("Feed", "Consumer", "Supplier");
+            db.CheckIn();
+
+            using (var form = new Form())
+            {
+                var page = new AFGeneralReferenceTypePage { Dock = DockStyle.Fill };
+                form.Controls.Add(page);
+                form.Show();
+                page.AFObject = feed;
+                Application.DoEvents();
+
+                Type(page, "txtParentName", "Feed");
+                Type(page, "txtChildName", "Feed");
+            }
+
+            Assert.Equal("Feed Feed", feed.ParentName + " " + feed.ChildName);
+        }
+    }
+}
