@@ -82,5 +82,37 @@ namespace AFUI.Tests
 
             Assert.Same(motor.AttributeTemplates, AFHelper.GetOwningCollection(AFIdentity.AttributeTemplate, motor));
         }
+
+        [Fact]
+        public void DisplayDigitsCommitted_DescriptionStaysShown()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Works");
+            AFElementTemplate motor = db.ElementTemplates.Add("Motor");
+            AFAttributeTemplate speed = motor.AttributeTemplates.Add("Speed");
+            speed.Description = "Shaft speed";
+            speed.Type = typeof(double);
+            db.CheckIn();
+
+            using (var form = new Form())
+            {
+                var page = new AFAttributeTemplatesPage { Dock = DockStyle.Fill };
+                form.Controls.Add(page);
+                form.Show();
+                page.AFObject = speed;
+                Application.DoEvents();
+
+                AFTextBoxCtrl digits = (AFTextBoxCtrl)page.Controls.Find("valueDisplayDigits", true).Single();
+                digits.SetEditing(true);
+                digits.Text = "3";
+                digits.Committed();
+                Application.DoEvents();
+
+                Assert.Equal("Shaft speed", page.Controls.Find("valueDescription", true).Single().Text);
+            }
+        }
     }
 }
