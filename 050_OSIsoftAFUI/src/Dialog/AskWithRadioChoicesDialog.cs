@@ -906,7 +906,7 @@ namespace OSIsoft.AF.UI.Dialog
             }
             return mChoiceTextVisibility[choice];
         }
-        private void CheckChoiceTextVisibility(Control[] textBoxes) {
+        private void CheckChoiceTextVisibility() {
             // With no entries, the text boxes keep their designed visibility.
             if (mChoiceTextVisibility == null || mChoiceTextVisibility.Count <= 0) return;
             // Only the boxes' visibility changes: DoLayout places each visible box beside its
@@ -948,8 +948,7 @@ namespace OSIsoft.AF.UI.Dialog
                 Control[] radioButtons = new Control[] { radioChoiceA, radioChoiceB, radioChoiceC };
                 CheckChoiceVisibility(radioButtons);
 
-                Control[] textBoxes = new Control[] { txtChoiceA, txtChoiceB, txtChoiceC };
-                CheckChoiceTextVisibility(textBoxes);
+                CheckChoiceTextVisibility();
             }
             finally
             {
