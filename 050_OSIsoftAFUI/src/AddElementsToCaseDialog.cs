@@ -133,23 +133,16 @@ namespace OSIsoft.AF.UI
 
         private void addElements()
         {
-            try
+            if (targetCase != null)
             {
-                if (targetCase != null)
+                foreach (ListViewItem selectedElementListItem in availableElementsListView.SelectedItems)
                 {
-                    foreach (ListViewItem selectedElementListItem in availableElementsListView.SelectedItems)
+                    AFBaseElement element = selectedElementListItem.Tag as AFBaseElement;
+                    if (element != null)
                     {
-                        AFBaseElement element = selectedElementListItem.Tag as AFBaseElement;
-                        if (element != null)
-                        {
-                            targetCase.Elements.Add(element);
-                        }
+                        targetCase.Elements.Add(element);
                     }
                 }
-            }
-            catch (Exception)
-            {
-                throw;
             }
         }
 
