@@ -225,10 +225,7 @@ namespace OSIsoft.AF.UI
 			AFNamedCollectionList<AFReferenceType> allowedReferenceTypes = new AFNamedCollectionList<AFReferenceType>(parent.Database);
 			// Unlike the element overload, this one also receives a list of reference types; it is
 			// given the candidate types, since BestReferenceTypeMatch fills the allowed list only below.
-			AFNamedCollectionList<AFReferenceType> candidateReferenceTypes = new AFNamedCollectionList<AFReferenceType>(parent.Database);
-			foreach (AFReferenceType candidate in parentReferenceTypes)
-				candidateReferenceTypes.Add(candidate);
-			bool fAllowChangeToWeakReferences = AllowChangeToWeakReferences(children, parent, candidateReferenceTypes);
+			bool fAllowChangeToWeakReferences = AllowChangeToWeakReferences(children, parent, parentReferenceTypes);
 			bestReferenceType = AFHelper.BestReferenceTypeMatch(parent, parentReferenceTypes, templates, fAllowChangeToWeakReferences, false, allowedReferenceTypes);
 			return allowedReferenceTypes;
 		}
@@ -304,7 +301,7 @@ namespace OSIsoft.AF.UI
 		/// Returns false when some child strongly referenced by this parent has no other parent under
 		/// any non-weak type in allowedReferenceTypes.
 		/// </summary>
-		private static bool AllowChangeToWeakReferences(List<EventFrame.AFEventFrame> afEventFrames, EventFrame.AFEventFrame afEventFrameParent, AFNamedCollectionList<AFReferenceType> allowedReferenceTypes)
+		private static bool AllowChangeToWeakReferences(List<EventFrame.AFEventFrame> afEventFrames, EventFrame.AFEventFrame afEventFrameParent, IEnumerable<AFReferenceType> allowedReferenceTypes)
 		{
 			if (afEventFrameParent == null)
 			{
