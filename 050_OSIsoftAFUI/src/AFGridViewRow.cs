@@ -122,10 +122,7 @@ namespace OSIsoft.AF.UI
 			inClone = this.MemberwiseClone() as AFGridViewRow;
 			DeepCopy(inClone);
 
-			if (mRows != null)
-			{
-				inClone.mRows = null;
-			}
+			inClone.mRows = null;
 
 			return inClone;
 		}
