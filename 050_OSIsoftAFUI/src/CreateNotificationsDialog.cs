@@ -22,7 +22,7 @@ namespace OSIsoft.AF.UI
         /// <summary>
         /// Templates whose rows carry the shared placeholder tag, so RebuildList(items) can list them again.
         /// </summary>
-        private Dictionary<AFNotificationTemplate, object> mDisabledTemplates = new Dictionary<AFNotificationTemplate, object>();
+        private HashSet<AFNotificationTemplate> mDisabledTemplates = new HashSet<AFNotificationTemplate>();
 
         #region Constructors
 
@@ -665,8 +665,7 @@ namespace OSIsoft.AF.UI
                             // AFNotificationTemplate, so a template that already has a
                             // notification is listed but never gets a second one.
                             listViewItem.Tag = this.mAFDisabledListViewItem;
-                            if (!mDisabledTemplates.ContainsKey(template))
-                                mDisabledTemplates.Add(template, null);
+                            mDisabledTemplates.Add(template);
                         }
                         else
                         {
@@ -723,7 +722,7 @@ namespace OSIsoft.AF.UI
                             }
                         }
 
-                        foreach (AFNotificationTemplate disabledTemplate in new List<AFNotificationTemplate>(mDisabledTemplates.Keys))
+                        foreach (AFNotificationTemplate disabledTemplate in mDisabledTemplates)
                         {
                             ListViewItem item = AddNotificationTemplate(listView, disabledTemplate);
                             if (item != null)
