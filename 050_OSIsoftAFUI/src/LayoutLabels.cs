@@ -401,32 +401,6 @@ namespace OSIsoft.AF.UI
             }
         }//end of method DisplayControlList
         /// <summary>
-        /// This method adds a list of label columns to the columns in the internal list of columns.
-        /// The thought here is to allow for more than one label column in a given set of controls.
-        /// </summary>
-        /// <param name="columns">
-        /// The lists of new columns to be added.
-        /// </param>
-        private void AddLabelColumns(List<List<Control>> columns)
-        {
-            if ((columns == null) || (columns.Count <= 0))
-            {
-                return;
-            }
-            if (mLabelColumns == null)
-            {
-                mLabelColumns = new List<List<Control>>();
-            }
-            foreach (List<Control> column in columns)
-            {
-                // The check compares list references, so a column object is added only once.
-                if (!mLabelColumns.Contains(column))
-                {
-                    mLabelColumns.Add(column);
-                }
-            }
-        }//end of method AddLabelColumns
-        /// <summary>
         /// This method clears the control collections of the control collection set.
         /// </summary>
         protected void ClearControlCollections()
@@ -603,10 +577,10 @@ namespace OSIsoft.AF.UI
         /// and placing them into lists of labels and controls on a one-by-one basis so as to place them 
         /// adjacent to one another in a linear fashion with the spacing (padding) amount desired.
         /// 
-        /// To utilize this method make sure to call AddLabelToLabelColumn method or AddLabelColumns methods
+        /// To utilize this method make sure to call AddLabelToLabelColumn method
         /// using the control collection of the container. Or if using LayoutLabels within a container
         /// simply call the container's SetLayoutAdjustmentType method. The container's SetLayoutAdjustmentType
-        /// method will automatically call the AddLabelToLabelColumn and AddLabelColumns methods for you.
+        /// method will automatically call the AddLabelToLabelColumn method for you.
         /// </summary>
         public void RelayOutLabelsAndControls()
         {
