@@ -787,7 +787,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 			bool bRet = false;
 			try
 			{
-				if (afCategories.Editing == true && AFPort != null)
+				if (afCategories.Editing == true)
 				{
 					bRet = this.UpdateCategories(afCategories, AFPort.AllowedElementCategories, true);
 				}
