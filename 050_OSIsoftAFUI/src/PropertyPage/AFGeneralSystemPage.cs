@@ -798,7 +798,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 			this.txtName.ReadOnly = true;
 
 			// check for collective before connect
-			bool bCollective = this.PISystem != null && AFHelper.IsCollective(this.PISystem);
+			bool bCollective = AFHelper.IsCollective(this.PISystem);
 			// False when there is no PISystem or it has no connection info.
 			bool bConnected = this.IsConnected;
 
