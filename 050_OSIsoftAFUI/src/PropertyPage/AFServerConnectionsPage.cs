@@ -80,11 +80,6 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 			listConnections.ClipboardRequested += new System.EventHandler<OSIsoft.AF.UI.AFListView.ClipboardEventArgs>(listConnections_ClipboardRequested);
 
-			if (OSIsoft.AF.UI.AFHelper.PISystemVersionIsMinimum(system, new Version(2, 10, 5)))
-			{
-				this.listConnections.ColumnClick += new ColumnClickEventHandler(listResults_ColumnClick);
-			}
-
 			// Page size is fixed here and reused both as the fetch size and as the threshold for
 			// enabling Next.
 			this.pageSize = OSIsoft.AF.UI.AFHelper.MaximumPageCount(null);
