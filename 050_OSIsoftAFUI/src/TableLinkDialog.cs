@@ -201,7 +201,7 @@ namespace OSIsoft.AF.UI
 						{
 							CheckSecurityRadio(radioImpersonateUser);
 						}
-						else if (radioNoAdditionalSecurityContext.Enabled && !impersonationChecked)
+						else if (radioNoAdditionalSecurityContext.Enabled)
 						{
 							CheckSecurityRadio(radioNoAdditionalSecurityContext);
 						}
