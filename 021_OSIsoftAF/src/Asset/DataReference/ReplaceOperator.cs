@@ -110,39 +110,9 @@ namespace OSIsoft.AF.Asset.DataReference
         /// <returns>string.</returns>
         public override string GetConfigValue(List<Node> Children)
         {
-            string param1 = _param2 == null ? string.Empty : _param2.Trim();
-            if (!param1.StartsWith("\""))
-            {
-                param1 = "\"" + param1;
-            }
-            if (!param1.EndsWith("\""))
-            {
-                param1 += "\"";
-            }
-            // Source resolution and replacement quoting match the parameterless overload.
-            string source = Source;
-            if (string.IsNullOrEmpty(source) && _embeddedOperator != null)
-            {
-                source = _embeddedOperator.GetConfigValue();
-                if (Source == null && source != null)
-                {
-                    Source = source;
-                }
-            }
-            if (string.IsNullOrEmpty(source))
-                return null;
-
-            string param2 = _param3 == null ? string.Empty : _param3.Trim();
-            if (!param2.StartsWith("\""))
-            {
-                param2 = "\"" + param2;
-            }
-            if (!param2.EndsWith("\""))
-            {
-                param2 += "\"";
-            }
-
-            return String.Format("Replace({0},{1},{2})", source, param1, param2);
+            // The children are not read; the text comes from the fields, as in the
+            // parameterless overload.
+            return GetConfigValue();
         }
 
         /// <summary>
