@@ -100,18 +100,10 @@ namespace My_Table_Lookup
 
       if (drow.Length == 0 && timeContext != null)
       {
-        if (lastIndex > 0)
-        {
-          // The neighbour search needs rows in time order; it uses the filter without the time
-          // clause, so every row for the looked-up value is a candidate.
-          drow = tableLookup.Table.Select(high_limit_filter, "START_DATETIME ASC");   // Sorts the Date in ascending order
-        }
-        else
-        {
-          // With no @ variable the configured filter is used as is, with rows in time order.
-          drow = tableLookup.Table.Select(high_limit_filter, "START_DATETIME ASC");
-
-        }
+        // The neighbour search needs rows in time order; it uses the filter without the time
+        // clause, so every row for the looked-up value is a candidate. With no @ variable this is
+        // the configured filter as is.
+        drow = tableLookup.Table.Select(high_limit_filter, "START_DATETIME ASC");   // Sorts the Date in ascending order
 
         // Stops at the first row later than the requested time; lower_time keeps the last earlier
         // row seen before it. A row stamped exactly at the time counts as neither.
