@@ -647,19 +647,16 @@ namespace OSIsoft.AF.UI.AFExplorer
         }
 
         //otherwise, look for any attributes
-        if (this.PaletteItems != null)
+        foreach (ToolStripItem item in this.PaletteItems)
         {
-          foreach (ToolStripItem item in this.PaletteItems)
+          if (item.Tag != null)
           {
-            if (item.Tag != null)
+            object[] attributes = item.Tag.GetType().GetCustomAttributes(typeof(AFDisplaysTypeAttribute), false);
+            if (attributes != null && attributes.Length > 0)
             {
-              object[] attributes = item.Tag.GetType().GetCustomAttributes(typeof(AFDisplaysTypeAttribute), false);
-              if (attributes != null && attributes.Length > 0)
+              if (SupportsType(attributes, type))
               {
-                if (SupportsType(attributes, type))
-                {
-                  return item.Tag as AFPalettePlugIn;
-                }
+                return item.Tag as AFPalettePlugIn;
               }
             }
           }
