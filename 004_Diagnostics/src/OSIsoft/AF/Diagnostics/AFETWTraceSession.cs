@@ -161,20 +161,18 @@ namespace OSIsoft.AF.Diagnostics
                     && _appArgs.LogFileMaxSize.Value > 0
                     && _logFile.BaseStream.Length > _appArgs.LogFileMaxSize.Value * 1024 * 1024)
                 {
+                    // The log file is closed before the error is reported so that the message
+                    // does not go into the oversized file.
+                    _logFile.Close();
+                    _logFile = null;
+
                     if (_window != null)
                     {
-                        _logFile.Close();
-                        _logFile = null;
                         _window.Popup(Resources.MSG_LOGFILEMAX_ALREADYEXCEEDS, Resources.BTN_DISMISS, "", "");
                         _window.ShowStopped();
                     }
                     else
                     {
-                        // The log file is closed before the error is written so that the message
-                        // goes only to the console and not into the oversized file.
-                        _logFile.Close();
-                        _logFile = null;
-
                         // Send any severe errors to log file and previous console
                         WriteSeverityLine(TraceEventLevel.Error,
                             Resources.MSG_LOGFILEMAX_ALREADYEXCEEDS);
