@@ -46,12 +46,9 @@ namespace OSIsoft.Context.Cog
 
             if (this.DatasourceContent == null && typedObj.DatasourceContent == null)
             {
-                // Without datasource content, elements with no Path are equal only when
-                // both lack a Path.
-                if (typedObj.Path == null || this.Path == null)
-                    return typedObj.Path == null && this.Path == null;
-
-                return this.Path == typedObj.Path;
+                // Without datasource content the Path check above decides, so two elements
+                // with no Path are equal.
+                return true;
             }
 
             if (this.DatasourceContent != null && typedObj.DatasourceContent != null)
