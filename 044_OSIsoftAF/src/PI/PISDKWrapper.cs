@@ -83,23 +83,17 @@ namespace OSIsoft.AF.PI
 
 					// Instantiate an SDK for the MTA
 					sdk = PISDKTypes.CreatePISDKInstance("PISDKClass"); // can't call New on an interface type
-					// The identity is set after the instance is published, while the outer lock
+					// The identity is set after the instance is published, while the lock above
 					// still keeps other threads from reading it.
-					lock (gPISDKs)
-					{
-						gPISDKs[tid] = sdk;
-						gPISDKs[kMTAThreadID] = sdk;
-					}
+					gPISDKs[tid] = sdk;
+					gPISDKs[kMTAThreadID] = sdk;
 					SetAppIdentity(sdk);
 				}
 				else
 				{
 					// Thread is not apartment-ed as an MTA, create an STA for this thread
 					sdk = PISDKTypes.CreatePISDKInstance("PISDKClass"); // can't call New on an interface type
-					lock (gPISDKs)
-					{
-						gPISDKs[tid] = sdk;
-					}
+					gPISDKs[tid] = sdk;
 					SetAppIdentity(sdk);
 				}
 			}
