@@ -362,14 +362,6 @@ namespace OSIsoft.PINotifications.Client
             }
         }
 
-        protected virtual void ReloadProxy()
-        {
-            Validate();
-
-            InvalidateProxy();
-            InitializeClient();
-        }
-
         protected virtual void ReloadProxy(NetworkCredential credential)
         {
             Validate();
