@@ -384,18 +384,6 @@ namespace OSIsoft.AN.WCF
         }
 
         /// <summary>
-        /// Reloads the proxy.
-        /// </summary>
-        protected virtual void ReloadProxy()
-        {
-            Validate();
-            InvalidateProxy();
-            // The proxy is cleared before the factory is replaced, so no proxy from the old
-            // factory is handed out later.
-            InitializeClient();
-        }
-
-        /// <summary>
         /// Reloads the proxy with new user credentials.
         /// </summary>
         /// <param name="credential">New user credentials to supply with the requests that require them</param>
