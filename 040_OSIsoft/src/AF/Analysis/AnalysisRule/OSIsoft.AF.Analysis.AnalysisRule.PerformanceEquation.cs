@@ -607,17 +607,14 @@ namespace OSIsoft.AF.Analysis.AnalysisRule
         {
         }
 
-        // These locals are reset for each input name, so a name that does not resolve leaves
-        // the attribute null and no input is bound for it.
-        AFAttribute attribute = null;
-        AFAttributeTemplate attributeTemplate = null;
-
         if (inputNames != null)
         {
           foreach (string name in inputNames)
           {
-            attribute = null;
-            attributeTemplate = null;
+            // These locals are fresh for each input name, so a name that does not resolve leaves
+            // the attribute null and no input is bound for it.
+            AFAttribute attribute = null;
+            AFAttributeTemplate attributeTemplate = null;
             SetAttributeOrTemplate(name, AFAttributeVariableType.Input, ref attribute, ref attributeTemplate);
 
             if (attribute != null)
