@@ -753,12 +753,12 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
         {
             if (methodInfo != null)
             {
-                var oldParameters =
-                    BodyParameters.Where(p => !string.IsNullOrEmpty(p.Name)).GroupBy(p => p.Name).ToDictionary(g => g.Key);
+                var oldParameterNames =
+                    new HashSet<string>(BodyParameters.Where(p => !string.IsNullOrEmpty(p.Name)).Select(p => p.Name));
                 var paramList = methodInfo.Parameters;
                 foreach (var p in paramList)
                 {
-                    if (!oldParameters.ContainsKey(p.Name))
+                    if (!oldParameterNames.Contains(p.Name))
                     {
                         yield return p.Name;
                     }
