@@ -9,7 +9,6 @@ using System.Text;
 using System.Web;
 using System.Windows;
 using System.Windows.Documents;
-using System.Windows.Markup;
 using System.Xml;
 
 using NLog;
