@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using OSIsoft.AF.UI;
 using Xunit;
 
