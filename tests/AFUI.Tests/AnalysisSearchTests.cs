@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using OSIsoft.AF;
-using OSIsoft.AF.Analysis;
 using OSIsoft.AF.UI;
 using Xunit;
 
