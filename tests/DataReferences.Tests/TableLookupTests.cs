@@ -81,15 +81,7 @@ namespace DataReferences.Tests
         [Fact]
         public void MyTableLookupInterpolatesBetweenTwoRows()
         {
-            var readings = new DataTable("Readings");
-            readings.Columns.Add("START_DATETIME", typeof(DateTime));
-            readings.Columns.Add("Grade", typeof(string));
-            readings.Columns.Add("Level", typeof(double));
-            readings.Rows.Add(Start, "B", 10.0);
-            readings.Rows.Add(Start.AddHours(4), "B", 20.0);
-            readings.Rows.Add(Start.AddHours(2), "A", 99.0);
-            AddTable("Readings", readings);
-
+            AddReadings();
             AFAttribute level = Configure(_tank, "Level", _myLookup, "SELECT Level FROM Readings WHERE Grade = @Grade ORDER BY START_DATETIME");
             Assert.Equal(typeof(MyTableLookup).FullName, level.DataReference.GetType().FullName);
             Assert.Equal(17.5, Convert.ToDouble(level.GetValue(new AFTime(Start.AddHours(3))).Value), 6);
