@@ -61,15 +61,6 @@ namespace PISDKControls.Tests
 
                 Assert.Contains(Environment.MachineName, Find<ComboBox>(form, "serverListComboBox").Items.Cast<string>());
                 Assert.Equal("PIBuffSS buffering is not installed on this server.", Find<StatusStrip>(form, "statusStrip1").Items[0].Text);
-            }
-        }
-
-        [Fact]
-        public void TheBufferingWindowShowsTheSettingsWhenTheServiceIsNotInstalled()
-        {
-            using (Form form = new BufferingSetupForm())
-            {
-                Show(form);
 
                 // Buffering is on in the settings; with no service to configure, the server list is locked.
                 Assert.True(Find<CheckBox>(form, "cbSDKBufferingEnabled").Checked);
