@@ -163,40 +163,25 @@ namespace Telemetry.Tests
             }
         }
 
-        // The policy retries answers above 500 up to 504; a plain 500 is handed back as it is.
+        // The policy retries answers above 500 up to 504; a plain 500 is handed back as it is; a fault after a retry is
+        // retried again.
         [Theory]
-        [InlineData(HttpStatusCode.ServiceUnavailable, HttpStatusCode.Created, "503,201")]
-        [InlineData(HttpStatusCode.InternalServerError, HttpStatusCode.InternalServerError, "500")]
-        public void ServerFaultIsRetriedByTheRetryPolicy(HttpStatusCode fault, HttpStatusCode answer, string answers)
+        [InlineData(AsyncRetryStrategy.BackoffInterval, 1, HttpStatusCode.ServiceUnavailable, HttpStatusCode.Created, "503,201")]
+        [InlineData(AsyncRetryStrategy.BackoffInterval, 1, HttpStatusCode.InternalServerError, HttpStatusCode.InternalServerError, "500")]
+        [InlineData(AsyncRetryStrategy.FixedInterval, 2, HttpStatusCode.ServiceUnavailable, HttpStatusCode.Created, "503,503,201")]
+        public void ServerFaultIsRetriedByTheRetryPolicy(AsyncRetryStrategy strategy, int faults, HttpStatusCode fault, HttpStatusCode answer, string answers)
         {
             using (var service = StartService())
             using (var client = NewClient(service, "tenant5"))
             {
-                client.SetRetryPolicy(3, TimeSpan.FromMilliseconds(200), AsyncRetryStrategy.BackoffInterval);
-                service.FailNext(1, fault);
+                client.SetRetryPolicy(3, TimeSpan.FromMilliseconds(200), strategy);
+                service.FailNext(faults, fault);
 
                 var evt = new LogEvent { TenantId = "tenant5", Timestamp = T0, Payload = new { n = 7 } };
                 Assert.Equal(answer, client.Write(evt).StatusCode);
 
                 var posts = service.RequestLog.Where(r => r.StartsWith("POST /Tau/Log/" + App + "/tenant5 ")).Select(r => r.Split(' ')[2]);
                 Assert.Equal(answers, string.Join(",", posts));
-            }
-        }
-
-        [Fact]
-        public void ServerFaultAfterARetryIsRetriedAgain()
-        {
-            using (var service = StartService())
-            using (var client = NewClient(service, "tenant6"))
-            {
-                client.SetRetryPolicy(3, TimeSpan.FromMilliseconds(200), AsyncRetryStrategy.FixedInterval);
-                service.FailNext(2, HttpStatusCode.ServiceUnavailable);
-
-                var evt = new LogEvent { TenantId = "tenant6", Timestamp = T0, Payload = new { n = 8 } };
-                Assert.Equal(HttpStatusCode.Created, client.Write(evt).StatusCode);
-
-                var posts = service.RequestLog.Where(r => r.StartsWith("POST /Tau/Log/" + App + "/tenant6 ")).Select(r => r.Split(' ')[2]);
-                Assert.Equal("503,503,201", string.Join(",", posts));
             }
         }
 
