@@ -310,9 +310,9 @@ namespace OSIsoft.AF.Analysis
             public static explicit operator double(RuntimeFieldValue value)
             {
                 double ret;
-                // Parsing uses the current culture, so a decimal point or comma is read according
-                // to the caller's locale.
-                if (!double.TryParse(value?._value, out ret))
+                // Parsing uses the invariant culture, so the decimal point sent by the service is
+                // read the same way whatever the caller's locale.
+                if (!double.TryParse(value?._value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ret))
                 {
                     throw new ArgumentException(
                         AFSupport.FormatString(Properties.Resources.ERR_ANALYSIS_SERVICE_CANNOT_CAST_VALUE, value?._value, typeof(double).Name),
