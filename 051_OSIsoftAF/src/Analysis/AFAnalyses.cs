@@ -153,7 +153,7 @@ namespace OSIsoft.AF.Analysis
                 headers =
                   proxy.GetAnalysisList(
                     this.ParentObject,
-                    LastRemoteUpdateTime,
+                    fullReload ? default(DateTime) : LastRemoteUpdateTime,
                     AFSortField.Name,
                     AFSortOrder.Ascending,
                     NotPagedPageSize,
