@@ -1104,14 +1104,14 @@ namespace OSIsoft.AF.Analysis
 				if (analysis == null)
 				{
 					// The ID lookup is system-wide. The result is kept only if it is in the same
-					// database and has no separate target.
+					// database and targets this element.
 					if (pathToken.ID != Guid.Empty)
 					{
 						analysis = AFAnalysis.FindAnalysis(element.PISystem, pathToken.ID, element.QueryDate);
 						if (analysis != null)
 						{
 							// Make sure this analysis was created on this element
-							if (analysis.Database != database || analysis.Target != null)
+							if (analysis.Database != database || analysis.TargetID != element.ID)
 								analysis = null;
 						}
 					}
