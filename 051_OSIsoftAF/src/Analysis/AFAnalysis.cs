@@ -169,9 +169,12 @@ namespace OSIsoft.AF.Analysis
 				var queryDate = AFVersion.GetQueryDate(this);
 				affOrNull = FindObjectByID(this, TargetType, id, Guid.Empty, queryDate, fullLoad);
 
-				// The result of the lookup is stored even when it is null. After a failed lookup
-				// later calls return null without searching again.
-				_targetOrID = affOrNull;
+				// A found target is cached. After a failed lookup the ID is kept, so later calls
+				// search again.
+				if(affOrNull != null)
+				{
+					_targetOrID = affOrNull;
+				}
 			}
 
 			return affOrNull;
