@@ -537,8 +537,7 @@ namespace OSIsoft.AF.Analysis
                 yield return currentConfiguration;
 
                 // Child lists may hold null entries for child rules that were not configured;
-                // those are enqueued too, and since the loop stops on a null current entry, the
-                // walk ends at the first null child.
+                // those are skipped, so the walk continues with later siblings and descendants.
                 if (currentConfiguration.ChildAnalysisRuleConfiguration.Count > 0)
                 {
                     if (configurationsToExamine == null)
@@ -548,7 +547,10 @@ namespace OSIsoft.AF.Analysis
 
                     foreach (var config in currentConfiguration.ChildAnalysisRuleConfiguration)
                     {
-                        configurationsToExamine.Enqueue(config);
+                        if (config != null)
+                        {
+                            configurationsToExamine.Enqueue(config);
+                        }
                     }
                 }
 
