@@ -236,7 +236,7 @@ namespace OSIsoft.AF.Analysis
         #region Private Methods
         /// <summary>
         /// Breadth-first walk like the one in AFAnalysisRuleConfiguration; null children are
-        /// enqueued, and the walk ends when a null entry is dequeued.
+        /// skipped, and the walk ends when no entries remain.
         /// </summary>
         private IEnumerable<AFAnalysisRuleVariableDefinitions> GetDefinitionObjectsInHierarchy()
         {
@@ -256,7 +256,10 @@ namespace OSIsoft.AF.Analysis
 
                     foreach (var config in currentConfiguration.ChildAnalysisRuleVariableDefinitions)
                     {
-                        definitionsToExamine.Enqueue(config);
+                        if (config != null)
+                        {
+                            definitionsToExamine.Enqueue(config);
+                        }
                     }
                 }
 
