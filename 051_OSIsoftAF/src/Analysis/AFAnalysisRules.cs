@@ -160,7 +160,8 @@ namespace OSIsoft.AF.Analysis
                 }
 
                 // Update properties that are not covered by Initialize method.
-                instance.UpdateData(data, header, false, true);
+                if (instance != null)
+                    instance.UpdateData(data, header, false, true);
 
             }
 
