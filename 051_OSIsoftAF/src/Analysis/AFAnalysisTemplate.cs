@@ -2391,7 +2391,7 @@ namespace OSIsoft.AF.Analysis
                         this.AnalysisRule.Export(exportInfo);
                     }
 
-                    if (IsTimeRuleDefined)
+                    if (IsTimeRuleDefined && this.TimeRulePlugIn != null)
                     {
                         string timeRuleElementName = typeof(AFTimeRule).Name;
                         exportInfo.ExportStartElement(timeRuleElementName);
@@ -2411,7 +2411,7 @@ namespace OSIsoft.AF.Analysis
                 string analysisRuleName = String.Empty;
                 if (this.IsAnalysisRuleDefined)
                 {
-                    analysisRuleName = this.AnalysisRulePlugIn.Name;
+                    analysisRuleName = this.AnalysisRulePlugIn?.Name;
                 }
                 if (!string.IsNullOrEmpty(analysisRuleName))
                 {
