@@ -30,7 +30,7 @@ namespace OSIsoft.AF.Analysis
 
             // Text that AFTime cannot parse is not rejected here. It is stored as empty, which
             // marks the time as known only while the analysis runs.
-            if (!AFTime.TryParse(_timeContext, out var time))
+            if (_timeContext != null && !AFTime.TryParse(_timeContext, out var time))
             {
                 _timeContext = String.Empty;
             }
