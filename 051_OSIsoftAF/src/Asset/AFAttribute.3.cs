@@ -455,7 +455,7 @@ namespace OSIsoft.AF.Asset
                         if (tokens != null)
                         {
                             //If the parent path is specified relative to AFDatabase , use FindObject to deduce the AFObject
-                            AFElement tempObject = (AFElement)AFObject.FindObject(tokens, this.Database);
+                            AFElement tempObject = AFObject.FindObject(tokens, this.Database) as AFElement;
                             if (tempObject != null)
                             {
                                 //handle some error cases here
