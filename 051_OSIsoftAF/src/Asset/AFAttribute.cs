@@ -397,7 +397,7 @@ namespace OSIsoft.AF.Asset
             get
             {
                 if (DataReference == null)
-                    return AFDataReferenceContext.Case;
+                    return AFDataReferenceContext.All;
 
                 return DataReference.SupportedContexts;
             }
@@ -593,9 +593,9 @@ namespace OSIsoft.AF.Asset
                                     Properties.Resources.MSG_UNKNOWN,
                                     AFSupport.FormatString(Properties.Resources.ERR_UNKNOWN_PLUGIN, PlugInID));
 
-                                if(AttributeStorage.DataReference != null)
+                                if(dataReference != null)
                                 {
-                                    AttributeStorage.DataReference.Initialize(Template, this, DataReferencePlugIn, ID, PlugInConfigString);
+                                    dataReference.Initialize(Template, this, DataReferencePlugIn, ID, PlugInConfigString);
                                 }    
                             }
                             else
