@@ -977,8 +977,8 @@ namespace OSIsoft.AF.Asset
             using (Support.AFSerialProxy proxy = GetProxy(false))
             {
                 // This call sends different collection flags from the other parent queries, namely
-                // ChildList with ElementAttributes, and passes refType as the filter.
-                headers = proxy.GetElementList(Service.dcElementCollections.ChildList | Service.dcElementCollections.ElementAttributes
+                // ParentList with ElementAttributes, and passes refType as the filter.
+                headers = proxy.GetElementList(Service.dcElementCollections.ParentList | Service.dcElementCollections.ElementAttributes
                     , this, refType, QueryDate, DateTime.MinValue, startName, startIndex, sortField, sortOrder, maxCount, returnTotalCount, out endOfList, out changeDateTime, out totalCount);
             }
             return new AFNamedCollectionList<AFElement>(AFIdentity.Element, AFCollectionType.UserDefined, this, headers);
