@@ -70,7 +70,7 @@ namespace OSIsoft.AF.Asset
 			// Second pass: adds references held on each root that are pending on the client. Only
 			// rows whose change state is neither None nor Deleted and that point at relatedElement
 			// are counted, so unchanged rows come only from the server result above.
-			foreach (AFElement root in roots)
+			foreach (AFElement root in roots.Where(r => r != null))
 			{
 				// Each root's pending reference rows are read under that root's transactable lock.
 				lock (root._transactable)
