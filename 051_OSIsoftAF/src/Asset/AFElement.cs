@@ -780,7 +780,7 @@ namespace OSIsoft.AF.Asset
             Dictionary<Type, AFTargetedTemplateChanges> templateChanges;
             AFElementTemplate.CompareAutoCreatedTemplates(newTemplate, oldTemplate, out templateChanges, typesToLoad, inLoad);
 
-            UpdateAutoCreatedObjects(templateChanges, autoCreateRelated, false, false);
+            UpdateAutoCreatedObjects(templateChanges, false, autoCreateRelated, false);
         }
 
         /// <summary>
