@@ -737,7 +737,7 @@ namespace OSIsoft.AF.Asset {
 				if (!this.IsTypeOf(newTarget)) {
 					AFElementTemplate baseTemplate = this.GetBaseTemplate(true);
 					OSIsoft.AF.Notification.AFNotificationRuleTemplate autoCreatedTemplate = baseTemplate?.FindTargetedTemplatesByName<OSIsoft.AF.Notification.AFNotificationRuleTemplate>(template.Name)[template.Name];
-					this.PISystem?.Manager.UpdateAutoCreatedObjectsForElements(typeof(OSIsoft.AF.Notification.AFNotificationRule), autoCreatedTemplate, template, this, null, true);
+					this.PISystem?.Manager.UpdateAutoCreatedObjectsForElements(typeof(OSIsoft.AF.Notification.AFNotificationRule), autoCreatedTemplate, template, this, newTarget, true);
 				}
 			}
 		}
@@ -1551,7 +1551,7 @@ if((tmpl?.ID ?? System.Guid.Empty) != System.Guid.Empty && filteredIDs.Remove(tm
 AFElementTemplate dbTmpl = system.Manager.ElementTemplates.FindObject(timeToUse, tmpl.ID, true);
 if(dbTmpl==null)
 dbTmpl = AFElementTemplate.Create(system, null, null, null, tmpl, timeToUse);
-if (!dbTmpl.IsDeleted)  
+if (dbTmpl != null && !dbTmpl.IsDeleted)  
 list.Add(dbTmpl);
 }
 }
@@ -2228,11 +2228,10 @@ OSIsoft.AF.Service.dcEventFrameCollections.DerivedEventFramesIndirect : OSIsoft.
 OSIsoft.AF.Service.dcEventFrameHeader[] efHeaders;
 using (OSIsoft.AF.Support.AFSerialProxy proxy = this.GetProxy(false)) {
 efHeaders = proxy.GetEventFrameList(efType, this, (DateTime)OSIsoft.AF.Time.AFTime.MinValue, null, startIndex,
-sortField, sortOrder, maxCount, false, out alreadyCheckedOut, out modifyDate, out totalCount);
+sortField, sortOrder, maxCount, true, out alreadyCheckedOut, out modifyDate, out totalCount);
 }
 var list2 = new AFNamedCollectionList<OSIsoft.AF.EventFrame.AFEventFrame>(AFIdentity.EventFrame,
 AFCollectionType.ServerCollection, this, efHeaders);
-totalCount = list2.Count;
 foreach (AFBaseElement elem in list2) 
 list.Add(elem);
 break;
