@@ -1873,7 +1873,7 @@ namespace OSIsoft.AF.Asset
                                         null,
                                         gotHeader);
                                 }
-                                if (!newEnumSet.IsDeleted)
+                                if (newEnumSet != null && !newEnumSet.IsDeleted)
                                 {
                                     enumSets.Add(newEnumSet);
                                 }
