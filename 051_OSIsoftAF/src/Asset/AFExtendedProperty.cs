@@ -468,9 +468,9 @@ namespace OSIsoft.AF.Asset
                         // element or attribute, where an empty value is itself meaningful. If both
                         // the type column and the current value are empty, valueTypeStr is null
                         // here.
-                        if (!String.IsNullOrEmpty(valueStr) || valueTypeStr.Equals(typeof(string).Name, StringComparison.OrdinalIgnoreCase)                        // string
-                            || valueTypeStr.Equals(typeof(AFElement).Name, StringComparison.OrdinalIgnoreCase)                                                      // element
-                            || valueTypeStr.Equals(typeof(OSIsoft.AF.Asset.AFAttribute).Name, StringComparison.OrdinalIgnoreCase))                                  // attribute
+                        if (!String.IsNullOrEmpty(valueStr) || String.Equals(valueTypeStr, typeof(string).Name, StringComparison.OrdinalIgnoreCase)                        // string
+                            || String.Equals(valueTypeStr, typeof(AFElement).Name, StringComparison.OrdinalIgnoreCase)                                                      // element
+                            || String.Equals(valueTypeStr, typeof(OSIsoft.AF.Asset.AFAttribute).Name, StringComparison.OrdinalIgnoreCase))                                  // attribute
                         {
                             readValueStr += " " + valueStr;
                         }
