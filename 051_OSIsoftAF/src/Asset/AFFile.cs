@@ -479,7 +479,7 @@ namespace OSIsoft.AF.Asset
     [System.Diagnostics.DebuggerStepThrough]
     public override int GetHashCode()
     {
-      return AFSupport.CombineHashCodes(this.Name, this.ChangeDate);
+      return ID.GetHashCode();
     }
 
 
@@ -988,10 +988,10 @@ namespace OSIsoft.AF.Asset
         FileSize = data.FileSize;
       }
 
-      // Data from the server arrives uncompressed and is compressed here so buffered storage stays
+      // Data from the server arrives gzip-compressed and is stored as-is, so buffered storage stays
       // gzip-compressed.
       if (this.DoBuffering && data.FileData != null)
-        _bufferedData = CompressData(data.FileData);
+        _bufferedData = data.FileData;
 
       return isDirty;
     }
