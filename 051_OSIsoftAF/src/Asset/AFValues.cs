@@ -783,13 +783,13 @@ namespace OSIsoft.AF.Asset
 
         /// <summary>
         /// Picks the recorded value for a mode from prevVal and nextVal found by FindValueByTime.
-        /// Non-step data in Auto mode interpolates; step data in Auto falls to the default and
-        /// throws. Returns false only when Before finds no strictly earlier event.
+        /// Non-step data in Auto mode interpolates; step data in Auto holds the previous value.
+        /// Returns false only when Before finds no strictly earlier event.
         /// </summary>
         internal static Boolean ComputeRecordedValue(IList<AFValue> values, Int32 index, Int32 minIndex, AFTime requestTime, AFRetrievalMode mode, AFValue prevVal, AFValue nextVal,
             out AFValue value, Boolean bExact, Boolean step)
         {
-            if (!step && mode == AFRetrievalMode.Auto)
+            if (mode == AFRetrievalMode.Auto)
             {
                 value = ComputeInterpolatedValue(prevVal, nextVal, requestTime, bExact, step);
                 return true;
