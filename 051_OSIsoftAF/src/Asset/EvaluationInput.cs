@@ -124,13 +124,13 @@ namespace OSIsoft.AF.Asset
         }
 
         /// <summary>
-        /// The null-value marker also returns true here, with valueTask null, so callers must
-        /// handle a true result paired with a null task.
+        /// Only a real task returns true. The null-value marker is a value, not a task, so it
+        /// returns false here.
         /// </summary>
         public bool TryGetValueTask(out Task<TValue> valueTask)
         {
             valueTask = _obj as Task<TValue>;
-            return valueTask != null || ReferenceEquals(_obj, _nullValueObj);
+            return valueTask != null;
         }
 
         /// <summary>
