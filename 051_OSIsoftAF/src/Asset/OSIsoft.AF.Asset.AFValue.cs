@@ -937,6 +937,10 @@ namespace OSIsoft.AF.Asset
                 return AFNotification.FindNotification(owner.PISystem, header.ValueGuid, queryDate);
               case dcActualType.NotificationContactTemplate:
                 return AFNotificationContactTemplate.FindNotificationContactTemplate(owner.PISystem, header.ValueGuid);
+              case dcActualType.NotificationRule:
+                return AFNotificationRule.FindNotificationRule(owner.PISystem, header.ValueGuid);
+              case dcActualType.NotificationRuleTemplate:
+                return AFNotificationRuleTemplate.FindNotificationRuleTemplate(owner.PISystem, header.ValueGuid);
               case dcActualType.ReferenceType:
                 return AFReferenceType.FindReferenceType(owner.PISystem, header.ValueGuid);
               case dcActualType.SecurityIdentity:
@@ -975,6 +979,15 @@ namespace OSIsoft.AF.Asset
                   }
 
                   return owner.PISystem.UOMDatabase.UOMClasses[header.ValueGuid];
+                }
+              case dcActualType.UOMGroup:
+                {
+                  if (owner.PISystem == null || owner.PISystem.UOMDatabase == null)
+                  {
+                    return null;
+                  }
+
+                  return owner.PISystem.UOMDatabase.UOMGroups[header.ValueGuid];
                 }
               case dcActualType.UOMDatabase:
                 {
