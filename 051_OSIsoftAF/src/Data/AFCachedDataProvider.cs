@@ -195,9 +195,10 @@ namespace OSIsoft.AF.Data
             {
                 return false;
             }
-            // Two cached providers count as equivalent only when at least one is a deserialized,
-            // empty instance; two live providers never do, even if they wrap the same source.
-            return (_dataProvider is EmptyDataProvider) || (cachedProvider._dataProvider is EmptyDataProvider);
+            // Two cached providers count as equivalent when they wrap the same source, or when both
+            // are deserialized, empty instances.
+            return Equals(_dataProvider, cachedProvider._dataProvider)
+                || ((_dataProvider is EmptyDataProvider) && (cachedProvider._dataProvider is EmptyDataProvider));
         }
 
         private sealed class EmptyDataProvider : IAFDataProvider
