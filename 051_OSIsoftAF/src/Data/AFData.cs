@@ -3585,7 +3585,7 @@ namespace OSIsoft.AF.Data
 										gapreq.IsUsed = true; // this value will indicate whether to include in final set.
 										gapreq.IsBoundaryRange = false;
 										gapreq.Attribute = null;
-										newRequest.SetEffectiveRange();
+										gapreq.SetEffectiveRange();
 										requestList.Add(gapreq);
 									}
 								}
