@@ -992,7 +992,7 @@ namespace OSIsoft.AF.Data
 
                     // For an attribute without a data reference, each later value replaces slot 0,
                     // so the last value is kept.
-                    if (isConstant && i > 0)
+                    if (isConstant && convertedValues.Count > 0)
                     {
                         convertedValues[0] = newValue;
                     }
