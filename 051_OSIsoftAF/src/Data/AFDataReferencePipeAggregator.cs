@@ -93,7 +93,7 @@ namespace OSIsoft.AF.Data
 				return new AFStaticAttributesEventSource(DataPipeContext);
 			}
 
-			if(ReferenceEquals(key, _historizedDataReferencePlugIn))
+			if(key.ID == _historizedAttributePluginID)
 			{
 				IAFEventSourceWithUpdatableContext<AFAttribute> eventSource = new AFTimeBasedEventSource();
 				eventSource.SetDataPipeContext(DataPipeContext);
