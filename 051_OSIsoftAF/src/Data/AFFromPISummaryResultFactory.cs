@@ -125,9 +125,8 @@ namespace OSIsoft.AF.Data
                 }
                 else
                 {
-                    // Other error codes become an exception value stamped at the minimum time, not
-                    // at the given time.
-                    errorValue = new AFValue(PIServer.ConvertPIStatusToException(null, status), AFTime.MinValue, null, AFValueStatus.Bad);
+                    // Other error codes become an exception value stamped at the given time.
+                    errorValue = new AFValue(PIServer.ConvertPIStatusToException(null, status), time, null, AFValueStatus.Bad);
                 }
             }
             else
