@@ -1537,7 +1537,7 @@ namespace OSIsoft.AF.Data
 
             // at this point the streams for the child attributes have been looked up
 
-            bool outputCreated = !isPartialSuccess || inputVars.Count > 0;
+            bool outputCreated = !isPartialSuccess || subscribedInputsForNonCachableOutput.Count > 0;
             if (outputCreated)
             {
                 // only keep track of it if we processed the output at all
