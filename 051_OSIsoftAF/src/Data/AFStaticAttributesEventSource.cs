@@ -522,7 +522,7 @@ namespace OSIsoft.AF.Data
             // GetAFValueFromDCValue can build complete values.
             foreach (dcValue value in data)
             {
-                if (value.ActualValueType == dcActualType.File)
+                if (value != null && value.ActualValueType == dcActualType.File)
                 {
                     LazyCollection.Get(ref fileIDs).Add(value.ValueGuid);
                 }
@@ -715,9 +715,10 @@ namespace OSIsoft.AF.Data
             foreach (KeyValuePair<AFElementTemplate, ElementTemplateRevisionAndMonitoredAttributeTemplates> pair in _elementTemplateToAttributeTemplates)
             {
                 // Only element templates whose revision went past the stored baseline are looked
-                // at. The baseline is never moved forward here.
+                // at. The baseline is then moved forward to that revision.
                 if (pair.Key.LastUpdate.Current > pair.Value.Revision)
                 {
+                    pair.Value.Revision = pair.Key.LastUpdate.Current;
                     LazyCollection.Get(ref tempIds).AddRange(pair.Value.MonitoredAttributeTemplates);
                 }
             }
@@ -736,8 +737,8 @@ namespace OSIsoft.AF.Data
                 {
                     // The first record is used as a sample for the whole group. If its value is
                     // unchanged, no record in that group gets an event.
-                    AFValue newValue = list[0].Att.GetInternalAFValue();
-                    if (!newValue.Equals(list[0].LastValue, true))
+                    AFValue newValue = SafeConvertValue(list[0].Att.GetInternalAFValue(), list[0].Att);
+                    if (newValue != null && !newValue.Equals(list[0].LastValue, true))
                     {
                         foreach (AttributeRecord item in list)
                         {
