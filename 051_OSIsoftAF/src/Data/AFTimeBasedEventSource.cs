@@ -309,10 +309,9 @@ namespace OSIsoft.AF.Data
       foreach (var record in _topTimeConsumers)
         _dataPipeContext.AddUpdateTimerSubItem(record.Attribute.GetPath(), record.ElapsedTime, record.EventCount);
 
-      // This overwrites the value set in the end-of-stream branch, so callers always see false
-      // here. In that mode, further EOS values are only fetched when NeedDataRetrieval next
-      // returns true.
-      hasMoreEvents = false;
+      // In end-of-stream mode this keeps the flag set above, so callers learn when a stream still
+      // holds back values beyond its per-call limit. Other modes always report false.
+      hasMoreEvents = _dataPipeContext.IsEndOfStreamPipe && _bHasMoreEOSEvents;
 
       return _currentScanEventCount;
     }
