@@ -910,7 +910,7 @@ namespace OSIsoft.AF.Data
 			if (!supportsExtrapolation && (count - ignoreForCount) > cachedCount)
 			{
 				values = null;
-				return QueryRangeResult.PartialHit;
+				return QueryRangeResult.Miss;
 			}
 
 			// Starting after the newest event under ExtrapolateToNow with a future start returns
