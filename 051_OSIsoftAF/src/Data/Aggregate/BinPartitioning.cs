@@ -109,14 +109,19 @@ namespace OSIsoft.AF.Data.Aggregate
                 return false;
             }
 
-            // Equality is by reference on the bin array and UOM, so two partitionings built from
-            // separate but equal lists are kept as distinct partitionings.
-            return ReferenceEquals(BinUOM, other.BinUOM) && ReferenceEquals(Bins, other.Bins);
+            // Equality is by value on the bin boundaries and UOM, so two partitionings built from
+            // separate but equal lists are treated as the same partitioning.
+            return object.Equals(BinUOM, other.BinUOM) && Bins.SequenceEqual(other.Bins);
         }
 
         public override int GetHashCode()
         {
-            return Bins.GetHashCode() ^ (BinUOM?.GetHashCode() ?? 0);
+            int hash = BinUOM?.GetHashCode() ?? 0;
+            foreach (T bin in Bins)
+            {
+                hash = unchecked(hash * 31 + EqualityComparer<T>.Default.GetHashCode(bin));
+            }
+            return hash;
         }
 
         bool IEquatable<IAggregatePartitioning>.Equals(IAggregatePartitioning other)
