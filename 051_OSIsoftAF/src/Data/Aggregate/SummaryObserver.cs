@@ -12,8 +12,8 @@ namespace OSIsoft.AF.Data.Aggregate
     internal sealed class SummaryObserver<TItem, TValue>
     {
         /// <summary>
-        /// May be null when the PISystem is null. Percent-good tolerates that, but the weighted
-        /// lookup in ExtractSummary does not.
+        /// May be null when the PISystem is null. Percent-good and the weighted lookup in
+        /// ExtractSummary tolerate that.
         /// </summary>
         private readonly UOMDatabase _uomDB;
         private readonly ValueConverter<TValue> _fieldConverter;
@@ -172,7 +172,7 @@ namespace OSIsoft.AF.Data.Aggregate
                 {
                     if (StringComparer.OrdinalIgnoreCase.Equals(pair.Key.Field.Name, weightingFieldName))
                     {
-                        weightUom = pair.Key.GetUom(_uomDB.UOMs);
+                        weightUom = pair.Key.GetUom(_uomDB?.UOMs);
                         summarizer = pair.Value;
                     }
                 }
