@@ -87,8 +87,13 @@ namespace OSIsoft.AF.Data.Aggregate
                 return;
             }
 
-            // A zero weight as the very first sample makes the next line divide 0 by 0, which
-            // produces NaN.
+            // A zero weight adds nothing to the weighted summary, and as the very first sample it
+            // would make the average divide 0 by 0.
+            if (weight == 0.0)
+            {
+                return;
+            }
+
             _validWeight += weight;
 
             // The weighted summary is calculated using West's weighted incremental running average and
