@@ -113,8 +113,12 @@ namespace OSIsoft.AF.Data
 
         public IDataQuery<T> GetQueryForDataReference(AFDataReference dataReference)
         {
-            // The same wrapper serves every data reference, keeping the UOM override.
-            return this;
+            // The reference-specific query is wrapped, keeping the UOM override.
+            var impl = _query.GetQueryForDataReference(dataReference).GetExecutableQuery();
+            if (impl == _query)
+                return this;
+
+            return new DataQueryWithDefaultUOM<T>(impl, _desiredUOM);
         }
 
         public IDataQuery<T> GetQueryForCalculationInputs(AFDataReference calculationDataReference)
