@@ -1107,6 +1107,24 @@ namespace OSIsoft.AF.Data
 
 				return visitedResult;
 			}
+
+			public override T AcceptAsync<T>(IAsyncInputVisitor<T, TValue> visitor, VisitorState<T> visitorState, CancellationToken cancellationToken)
+			{
+				T visitedResult;
+
+				if (visitorState.IsEntryVisited[EvaluationIndex])
+				{
+					visitedResult = visitorState.DuplicateEntries[EvaluationIndex];
+				}
+				else
+				{
+					visitedResult = DuplicatedInput.AcceptAsync(visitor, visitorState, cancellationToken);
+					visitorState.IsEntryVisited[EvaluationIndex] = true;
+					visitorState.DuplicateEntries[EvaluationIndex] = visitedResult;
+				}
+
+				return visitedResult;
+			}
 		}
 
 		private sealed class Error<TValue> : Input<TValue>, IErrorSource
