@@ -62,7 +62,7 @@ namespace OSIsoft.AF.Data
         {
             // A difference of two readings is a delta, so it uses the delta UOM; e.g. degC values
             // give a result in delta degC, not degC.
-            return AFMeasurementFactory.Create(max.ValueAsDouble() - min.ValueAsDouble(), _uom?.DeltaUOM);
+            return AFMeasurementFactory.Create(ExtractDouble(max) - ExtractDouble(min), _uom?.DeltaUOM);
         }
 
         public override UOM GetUom(UOMs uoms)
