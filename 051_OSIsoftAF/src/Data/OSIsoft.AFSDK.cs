@@ -215,9 +215,12 @@ namespace OSIsoft.AF.Data
         /// </summary>
         public void AppendValues(OSIsoft.AF.Asset.AFValues newValues)
         {
-            foreach (OSIsoft.AF.Asset.AFValue value in newValues)
+            lock (this)
             {
-                AppendValue(value);
+                foreach (OSIsoft.AF.Asset.AFValue value in newValues)
+                {
+                    AppendValue(value);
+                }
             }
         }
 
