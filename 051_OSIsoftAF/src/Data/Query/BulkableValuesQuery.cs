@@ -133,10 +133,11 @@ namespace OSIsoft.AF.Data.Query
                 };
             }
 
-            // Only the first attribute's data reference decides whether a bulk call is possible;
+            // Only the first non-null attribute's data reference decides whether a bulk call is possible;
             // the whole list is assumed to share that data reference type. If it is null the
             // method returns null.
-            AFDataReference dr = attributes[0].DataReference;
+            AFAttribute firstAttribute = attributes.FirstOrDefault(a => a != null);
+            AFDataReference dr = firstAttribute != null ? firstAttribute.DataReference : null;
             if (dr != null)
             {
                 bool supportsPaging;
@@ -164,7 +165,7 @@ namespace OSIsoft.AF.Data.Query
                     List<AFValues> results = new List<AFValues>();
                     foreach (AFAttribute a in attributes)
                     {
-                        results.Add(this.MakeSingleCall(a));
+                        results.Add(a != null ? this.MakeSingleCall(a) : null);
                     }
                     result = results;
                 }
