@@ -176,13 +176,15 @@ namespace OSIsoft.AF.Data.Query
 
             AFValue result;
             // After an await the query may resume on another thread, so the thread-scoped provider
-            // set here is not guaranteed to remain current after the await.
+            // is set only while the source query is started and is restored on this thread before the await.
             if (QueryWithInputProvider(inputsAndValues))
             {
+                Task<AFValue> sourceTask;
                 using (AFDataProvider.SetThreadDataProvider(inputProvider))
                 {
-                    result = await QuerySourceDataReferenceAsync(attribute, dataReference, inputsAndValues.InputAttributes, inputsAndValues.InputValues, desiredUOM, cancellationToken).ConfigureAwait(false);
+                    sourceTask = QuerySourceDataReferenceAsync(attribute, dataReference, inputsAndValues.InputAttributes, inputsAndValues.InputValues, desiredUOM, cancellationToken);
                 }
+                result = await sourceTask.ConfigureAwait(false);
             }
             else
             {
