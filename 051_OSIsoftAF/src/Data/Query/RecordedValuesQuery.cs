@@ -148,7 +148,7 @@ namespace OSIsoft.AF.Data.Query
                     TrimEventsForInputAttributeValues(unifiedTimes, interpolatedData, localTimeRange, AFData.EndPointProcessMode.Both, _boundaryType == AFBoundaryType.Inside);
                 }
 
-                if (_hasMaxCount && _boundaryType != AFBoundaryType.Inside)
+                if (_hasMaxCount)
                 {
                     // The count is applied in query direction, so a reversed range keeps the
                     // latest values.
