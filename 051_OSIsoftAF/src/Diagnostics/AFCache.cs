@@ -265,6 +265,11 @@ namespace OSIsoft.AF.Diagnostics
 
             lock (_syncObject)   
             {
+                if (_maxObjects <= 0 || _seconds == 0)
+                {
+                    return;
+                }
+
                 // The buffers are sized with the MaxObjects in effect at this moment.
                 if (_createdCache == null)
                 {
@@ -312,6 +317,11 @@ namespace OSIsoft.AF.Diagnostics
 
             lock (_syncObject) 
             {
+                if (_maxObjects <= 0 || _seconds == 0)
+                {
+                    return;
+                }
+
                 if (_createdCache == null)
                 {
                     _createdCache = new Object[_maxObjects];
