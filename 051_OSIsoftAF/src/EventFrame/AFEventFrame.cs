@@ -4995,7 +4995,7 @@ namespace OSIsoft.AF.EventFrame
                                 AFEventFrame oldParent = Parent;
                                 AFReferenceType parentChild = Database.ReferenceTypes["Parent-Child"];
                                 SetParent(oldParent, parentChild);
-                                oldParent.EventFrames.Remove(this);
+                                oldParent?.EventFrames.Remove(this);
                             }
                             else
                             {
