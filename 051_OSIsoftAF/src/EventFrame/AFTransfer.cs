@@ -1685,9 +1685,9 @@ namespace OSIsoft.AF.EventFrame
                         return filter.AddFoundItems(items, ref pathToken, returnFoundItems, i => string.IsNullOrEmpty(i.CategoriesString));
                     else
                     {
-                        // Category names are looked up in AnalysisCategories here, while the
-                        // server-side filter above uses ElementCategories.
-                        AFCategory category = database.AnalysisCategories[filter.Expression];
+                        // Category names are looked up in ElementCategories here, the same as
+                        // the server-side filter above.
+                        AFCategory category = database.ElementCategories[filter.Expression];
                         if (category != null)
                         {
                             var catName = AFCategory.GetCategoryMatchName(category.Name);
@@ -2275,9 +2275,9 @@ namespace OSIsoft.AF.EventFrame
             {
                 if (SourceID != transferHeader.SourceID || SourcePortID != transferHeader.SourcePortID)
                 {
-                    // Returns false whenever a link changed, even if the base reported an update;
-                    // callers see this as not merely refreshed.
-                    updated = false;
+                    // Returns true whenever a link changed, even if the base reported no update;
+                    // callers see this as a change.
+                    updated = true;
                     _sourceLoaded = false;
                     // The IDs are stored as Guids, so the cached objects are dropped and are
                     // resolved lazily on next access.
@@ -2286,7 +2286,7 @@ namespace OSIsoft.AF.EventFrame
                 }
                 if (DestinationID != transferHeader.DestinationID || DestinationPortID != transferHeader.DestinationPortID)
                 {
-                    updated = false;
+                    updated = true;
                     _destinationLoaded = false;
                     DestinationID = transferHeader.DestinationID;
                     DestinationPortID = transferHeader.DestinationPortID;
