@@ -1081,7 +1081,7 @@ namespace OSIsoft.AF.Modeling
 			string columnName = deferredChange[2] as string;
 			string value = deferredChange[3] as string;
 
-			if (columnName == XML_ALLOWEDELEMENTTEMPLATE_COL)
+			if (columnName == XML_ALLOWEDELEMENTTEMPLATE_COL || columnName == CSV_ALLOWEDELEMENTTEMPLATE_COL)
 			{
 				AllowedElementTemplate = Database.ElementTemplates[value];
 				if (AllowedElementTemplate == null && !String.IsNullOrEmpty(value))
