@@ -25,7 +25,7 @@ namespace OSIsoft.AF.Notification
 
         /// <summary>
         /// The channel identity that is kept in sync with the server. UpdateHeaderImplementation
-        /// overwrites it from the server header without touching _deliveryChannelPlugIn.
+        /// overwrites it from the server header and clears _deliveryChannelPlugIn.
         /// </summary>
         private System.Guid _deliveryChannelID = System.Guid.Empty;
 
@@ -412,10 +412,9 @@ namespace OSIsoft.AF.Notification
         /// <param name="parentCollection">Database collection</param>
         internal void CopyTo(AFDeliveryFormats parentCollection)
         {
-            // The copy keeps this ID and name, skips name validation, and uses the cached
-            // _deliveryChannelPlugIn field. A plug-in that has never been resolved is passed as
-            // null, which the constructor's null check rejects.
-            AFDeliveryFormat newDeliveryFormat = new AFDeliveryFormat(parentCollection, _deliveryChannelPlugIn, ID, Name, true);
+            // The copy keeps this ID and name, skips name validation, and uses the
+            // DeliveryChannelPlugIn property, which resolves the plug-in when needed.
+            AFDeliveryFormat newDeliveryFormat = new AFDeliveryFormat(parentCollection, DeliveryChannelPlugIn, ID, Name, true);
             // Properties are copied only if this format has already materialised its dictionary. A
             // format that has never been read gives a copy with no entries.
             if (_properties != null)
@@ -930,11 +929,12 @@ namespace OSIsoft.AF.Notification
             var itmData = header as OSIsoft.AF.Service.dcDeliveryFormat;
             if (itmData != null)
             {
-                // Only the ID is updated. The cached _deliveryChannelPlugIn keeps pointing to the
-                // old plug-in until it is reset elsewhere.
+                // The ID is updated and the cached _deliveryChannelPlugIn is cleared so that it is
+                // resolved again from the new ID.
                 if (_deliveryChannelID != itmData.DeliveryChannelID)
                 {
                     _deliveryChannelID = itmData.DeliveryChannelID;
+                    _deliveryChannelPlugIn = null;
                     SetBool(ref result);
                 }
                 // Reading Properties here creates the dictionary when needed, so server data is
