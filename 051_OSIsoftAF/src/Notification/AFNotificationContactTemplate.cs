@@ -570,9 +570,9 @@ namespace OSIsoft.AF.Notification
         [DebuggerStepThrough]
         public AFSecurity GetSecurity(AFSecurityItem securityItem)
         {
-            // Only the Database security item applies to templates; every other value returns
+            // Only the Default security item applies to templates; every other value returns
             // null.
-            return securityItem != AFSecurityItem.Database ? null : Security;
+            return securityItem != AFSecurityItem.Default ? null : Security;
         }
 
         #endregion
