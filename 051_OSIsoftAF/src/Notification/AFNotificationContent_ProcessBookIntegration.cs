@@ -214,10 +214,11 @@ namespace OSIsoft.AF.Notification
                         fileNameExt = AFNotificationContentCOGParameter.Contexts.ToString() + ".xml";
                         partUriDocument = PackUriHelper.CreatePartUri(new Uri(fileNameExt, UriKind.Relative));
                         packagePartDocument = zipPackage.CreatePart(partUriDocument, "application/octet-stream", CompressionOption.Fast);
-                        // This stream is null for template-owned content, and WriteTo would then
-                        // throw.
+                        // This stream is null for template-owned content, and nothing is then
+                        // written to the part.
                         MemoryStream mstreamContexts = CreateContextsCog(results);
-                        mstreamContexts.WriteTo(packagePartDocument.GetStream());
+                        if (mstreamContexts != null)
+                            mstreamContexts.WriteTo(packagePartDocument.GetStream());
 
                         WrManifest.WriteStartElement(AFNotificationContentCOGParameter.Contexts.ToString());
                         WrManifest.WriteAttributeString(AFNotificationContentCOGParameter.Type.ToString(), "xml");
