@@ -579,13 +579,12 @@ namespace OSIsoft.AF.Notification
                             if (item == null)
                             {
                                 // If Create returns null (an inaccessible rule when no database is
-                                // given), the IsDeleted check below is reached with item set to
-                                // null.
+                                // given), the rule is skipped below.
                                 item = Create(system, null, null, null, dcItem, systemResolvedTime);
                             }
 
                             // Skip over items that have been deleted
-                            if (!item.IsDeleted)
+                            if ((item != null) && !item.IsDeleted)
                             {
                                 returnCol.Add(item);
                             }
