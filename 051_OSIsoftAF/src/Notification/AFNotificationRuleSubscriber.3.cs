@@ -618,7 +618,7 @@ namespace OSIsoft.AF.Notification
                     return true;
                 }
                 // Reading ConfigString may create the delivery channel.
-                if (ConfigString != ContactTemplate.ConfigString)
+                if (ConfigString != ContactTemplate?.ConfigString)
                 {
                     return true;
                 }
@@ -630,10 +630,10 @@ namespace OSIsoft.AF.Notification
                 {
                     return true;
                 }
-                AFNotificationContactTemplates siblings = Parent?.ContactTemplate.NotificationContactTemplates;
+                AFNotificationContactTemplates siblings = Parent?.ContactTemplate?.NotificationContactTemplates;
                 if (siblings != null)
                 {
-                    if (_order >= siblings.Count || siblings[_order].ID != ContactTemplate.ID)
+                    if (_order >= siblings.Count || siblings[_order].ID != ContactTemplate?.ID)
                     {
                         return true;
                     }
