@@ -29,7 +29,7 @@ namespace OSIsoft.AF.Notification
         internal override bool ExportBuildList(AFExportInfo exportInfo, bool includePeers, bool topLevelOnly)
         {
             // Add to a list of objects to be exported
-            if (!exportInfo.ExportListContains(this) && (exportInfo.AllReferences || includePeers) && exportInfo.AllReferences)
+            if (!exportInfo.ExportListContains(this) && (exportInfo.AllReferences || includePeers))
             {
                 if (ContactTemplate != null)
                 {
