@@ -1669,7 +1669,7 @@ namespace OSIsoft.AF.Notification
 								// on first access.
 								template = Create(system, null, null, null, header, time);
                             }
-                            if (!template.IsDeleted)
+                            if (template != null && !template.IsDeleted)
                             {
                                 newItems.Add(template);
                             }
