@@ -270,6 +270,8 @@ namespace OSIsoft.AF
                 {
                     return 1;
                 }
+                i1 = end1 - 1;
+                i2 = end2 - 1;
                 return 0;
             }
         }
