@@ -577,7 +577,7 @@ namespace OSIsoft.AF.PI
         #region "ImportSupport" private methods
 
         /// <summary>
-        /// Counts the item as imported and raises a progress event for it, if the import has an event handler.
+        /// Counts the item as imported and, if the import has an event handler, raises a progress event for it.
         /// </summary>
         /// <param name="importInfo">Information about the running import.</param>
         /// <param name="afIdentity">The identity of the item being processed.</param>
@@ -587,13 +587,16 @@ namespace OSIsoft.AF.PI
         {
             bool cancelNext = false;
 
-            // With no import info or no handler, nothing is counted, no event is raised and false
-            // is returned. The imported counts therefore advance only while a handler is attached.
+            // The item is counted before the event is raised, so a handler sees counts that
+            // already include this item.
+            if (importInfo != null)
+            {
+                importInfo.IncrementImportedCounts(false, afIdentity);
+            }
+
+            // With no import info or no handler, no event is raised and false is returned.
             if (importInfo != null && importInfo.HasEventHandler)
             {
-                // The item is counted before the event is raised, so a handler sees counts that
-                // already include this item.
-                importInfo.IncrementImportedCounts(false, afIdentity);
                 // The message is formatted from the identity's text and the item name. The item
                 // name may be null when the caller omits it.
                 AFProgressEventArgs progressArgs = new AFProgressEventArgs(AFProgressStatus.InProgress, afIdentity, Guid.Empty,
