@@ -466,7 +466,7 @@ namespace OSIsoft.AF.PI
                         // for this stream, which is then forgotten.
                         ev = new AFDataPipeEvent(AFDataPipeAction.Update, afval);
 
-                        if (_replaceSpecificOldEvents.TryGetValue(streamID, out specificOldData))
+                        if (_replaceSpecificOldEvents != null && _replaceSpecificOldEvents.TryGetValue(streamID, out specificOldData))
                         {
                             if (_bIsPIPipe)
                             {
