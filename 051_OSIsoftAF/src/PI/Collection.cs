@@ -97,7 +97,7 @@ namespace OSIsoft.AF.PI
             // No dictionary exists while the collection holds 10 or fewer items, so this returns
             // false for those collections.
             if (Dictionary != null)
-                return Dictionary.Remove(key);
+                return Remove(key);
             return false;
         }
 
@@ -258,9 +258,7 @@ namespace OSIsoft.AF.PI
 
         public bool RemoveKey(Guid key)
         {
-            if (Dictionary != null)
-                return Dictionary.Remove(key);
-            return false;
+            return Remove(key);
         }
 
         /// <summary>Extracts the ID from an element.</summary>
