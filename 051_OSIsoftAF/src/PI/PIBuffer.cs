@@ -222,7 +222,8 @@ namespace OSIsoft.AF.PI
                 // does not start the 60 s back-off.
                 lock (_syncObject)
                 {
-                    _buffer.Dispose();
+                    if (_buffer != null)
+                        _buffer.Dispose();
                     _buffer = null;
                     _retryTime = DateTime.MinValue;
                 }
