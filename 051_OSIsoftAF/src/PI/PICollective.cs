@@ -452,8 +452,8 @@ namespace OSIsoft.AF.PI
             [System.Diagnostics.DebuggerStepThrough()]
             get {
                 // Called in constructor so PIServer can be null
-                if (this.PIServer != null)
-                    return this.PIServer.Name;
+                if (this.PIServer == null)
+                    return this.MyName;
 
                 lock (this.PIServer.SyncObject) {
                     if (this.PIServer.IsConnectedToServer)
