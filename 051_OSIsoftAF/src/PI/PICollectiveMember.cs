@@ -619,9 +619,9 @@ namespace OSIsoft.AF.PI
 			try
 			{
 				hasEvents = this.InitEventItems();
-				// Unlike the other ConnectDirect overload, this builds the connection from the
-				// collective PIServer's ID and name, with a null host and port 5450.
-				var connection = new PIServer(DirectConnectServerProvider.Instance, this.PIServer.ID, this.PIServer.UniqueID, this.PIServer.Name, PIServersGlobal.CreateConnectionEntity(this.PIServer.Name, null, 5450), null);
+				// The new PIServer carries this member's ID, name, host and port, so it is
+				// independent of the collective and the caller must dispose of it.
+				var connection = new PIServer(DirectConnectServerProvider.Instance, this.ID, this.UniqueID, this.Name, PIServersGlobal.CreateConnectionEntity(this.Name, this.Host, this.Port), null);
 				connection.InternalDirectConnect(this, 0, null, credential, authenticationMode);
 				return connection;
 			}
