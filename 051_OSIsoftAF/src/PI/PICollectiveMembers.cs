@@ -126,15 +126,15 @@ namespace OSIsoft.AF.PI
 				var hasEvents = (!inUnload ? this.InitEventItems() : false);
 				try
 				{
-					// Remove everything but the current primary.
+					// Remove everything but the current primary and the connected member.
 					var items = new PICollectiveMember[this.Count];
 					this.CopyTo(items, 0);
 					foreach (var item in items)
 					{
-						if (item.ServerRole != AFServerRole.Primary)
+						if (item.ServerRole != AFServerRole.Primary && !item.IsConnected)
 						{
-							// Mode 1 is passed to each removal and the primary is skipped, so a
-							// refresh does not drop the connection to the primary.
+							// Mode 1 is passed to each removal and the primary and connected member
+							// are skipped, so a refresh does not drop the current connection.
 							this.RemoveItem(page, item, 1);
 						}
 					}
