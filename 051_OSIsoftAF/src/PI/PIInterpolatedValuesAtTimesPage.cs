@@ -84,6 +84,7 @@ namespace OSIsoft.AF.PI
                             // Step past the matched time so the next value cannot reuse it.
                             attrIndex++;
                         }
+                        tempAFValues.SetPIPoint(this.PointList[ptIndex], true);
                         this.ResultQueue.Add(tempAFValues);
                     }
                     else
