@@ -677,6 +677,21 @@ namespace OSIsoft.AF.PI
                             SignupAttributes(suspendedSignupsToRetry, names, true,
                                 out existingSignupsNeedInitEvent, out pendingErrorList);
 
+                            // attributes joining an existing upstream signup get their initial event here
+                            if (existingSignupsNeedInitEvent != null)
+                            {
+                                PIPointList pts = new PIPointList();
+                                foreach (KeyValuePair<PIPoint, TransformerMetadata> signupAndPIPoint in existingSignupsNeedInitEvent)
+                                    pts.Add(signupAndPIPoint.Key);
+
+                                AFListResults<PIPoint, AFValue> values = GetInitialValues(pts);
+                                for (int i = 0; i < existingSignupsNeedInitEvent.Count; i++)
+                                {
+                                    if (!values[i].IsValueException)
+                                        ((IAFEventSink<PIPoint>)this).PublishEvent(new AFDataPipeEvent(AFDataPipeAction.Add, values[i]), existingSignupsNeedInitEvent[i].Value);
+                                }
+                            }
+
                             // update our suspended signup tracking to limit to those that are still unresolvable (sign-up inserted new points have been removed)
                             HashSet<AFAttribute> newSuspendedAttributes = null;
                             Dictionary<Guid, HashSet<string>> newCollectionOfMissingNames = null;
@@ -737,6 +752,29 @@ namespace OSIsoft.AF.PI
             }
 
             return _currentScanEventCount;
+        }
+
+        AFListResults<PIPoint, AFValue> GetInitialValues(PIPointList pts)
+        {
+            if (_dataPipeContext.IsEndOfStreamPipe)
+                return pts.EndOfStream();
+
+            var eventHorizon = _dataPipeContext.GetQueryEventHorizon();
+            AFListResults<PIPoint, AFValue> atBefore = pts.RecordedValue(eventHorizon, AFRetrievalMode.AtOrBefore);
+            if (_dataPipeContext.EventHorizonMode != AFEventHorizonMode.TimeOffsetWithOutsideEvent)
+                return atBefore;
+
+            AFListResults<PIPoint, AFValue> atAfter = pts.RecordedValue(eventHorizon, AFRetrievalMode.AtOrAfter);
+            AFListResults<PIPoint, AFValue> values = new AFListResults<PIPoint, AFValue>(pts.Count);
+            for (int i = 0; i < pts.Count; i++)
+            {
+                AFValue value = atAfter[i];
+                if (value.IsNoDataState || value.ValueType == typeof(System.Exception))
+                    values.AddResult(atBefore[i]);
+                else
+                    values.AddResult(value);
+            }
+            return values;
         }
 
         void IAFEventSource<AFAttribute>.OnOperationChanged()
