@@ -497,7 +497,7 @@ namespace OSIsoft.AF.PI
                 CheckPipeIfIntervalElapsed(ref modifiedEvents, filterChangesFlag, ref pipeEventSet, ref lastPipeRefresh, filterSet);
             }
 
-            lastPipeRefresh = lastPipeRefresh.AddMinutes(BACKFILL_DURATION_THRESHOLD);
+            lastPipeRefresh = lastPipeRefresh.AddMinutes(-BACKFILL_DURATION_THRESHOLD);
             CheckPipeIfIntervalElapsed(ref modifiedEvents, filterChangesFlag, ref pipeEventSet, ref lastPipeRefresh, filterSet);
 
             // Filter IDs still present after ValidateIDs are reported Removed. Removals already
