@@ -249,6 +249,7 @@ namespace OSIsoft.AF.PI
 						}
 						catch (Exception ex)
 						{
+							_pointAttributeValues = null;
 							PIException.ConvertAndThrowException(this.Server, ex);
 							// Rethrows the original exception if the conversion call returns
 							// without throwing.
