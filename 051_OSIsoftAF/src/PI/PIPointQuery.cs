@@ -1060,6 +1060,11 @@ namespace OSIsoft.AF.PI
                 return _index >= Query.Length;
             }
 
+            private bool IsWordEnd()
+            {
+                return IsEOF() || Char.IsWhiteSpace(Query[_index]) || Query[_index] == '(';
+            }
+
             /// <summary>
             /// Consumes the character only when it matches, and then records it in the name buffer
             /// if one is active.
@@ -1089,7 +1094,7 @@ namespace OSIsoft.AF.PI
                 if ((c == 'O') || (c == 'o'))
                 {
                     c = Next();
-                    if ((c == 'R') || (c == 'r'))
+                    if (((c == 'R') || (c == 'r')) && IsWordEnd())
                     {
                         // Clearing the buffer ends any naked-value merge, so values on the two
                         // sides of an OR are never joined.
@@ -1097,7 +1102,7 @@ namespace OSIsoft.AF.PI
                         SkipWhitespace(returnNextChar: false);
                         return true;
                     }
-                    else
+                    else if (c != '\0')
                     {
                         Push(); //Unget c
                     }
@@ -1119,26 +1124,29 @@ namespace OSIsoft.AF.PI
                     if ((c == 'N') || (c == 'n'))
                     {
                         c = Next();
-                        if ((c == 'D') || (c == 'd'))
+                        if (((c == 'D') || (c == 'd')) && IsWordEnd())
                         {
                             _tagNameBuffer = null;
                             SkipWhitespace(returnNextChar: false);
                             return true;
                         }
-                        else
+                        else if (c != '\0')
                         {
                             Push(); // Unget c
                         }
+                        Push(); // Unget n
                     }
-
-                    Push(); // Unget c
+                    else if (c != '\0')
+                    {
+                        Push(); // Unget c
+                    }
                 }
 
                 // OR found, return AND false, without push() below.
                 else if ((c == 'O') || (c == 'o'))
                 {
                     c = Next();
-                    if (c == 'R' || c == 'r')
+                    if ((c == 'R' || c == 'r') && IsWordEnd())
                     {
                         // The buffer is cleared before the two Push calls so they only rewind the
                         // index and trim nothing. The "OR" is then read again by IsOR.
@@ -1147,7 +1155,8 @@ namespace OSIsoft.AF.PI
                         Push();
                         return false;
                     }
-                    Push(); // Unget c
+                    if (c != '\0')
+                        Push(); // Unget c
                 }
 
                 // Not AND not OR, maybe it is the end ")"?
