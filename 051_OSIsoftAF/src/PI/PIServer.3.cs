@@ -698,9 +698,9 @@ namespace OSIsoft.AF.PI
 			// Null or empty text imports nothing and returns 0.
 			if (!string.IsNullOrEmpty(csvData))
 			{
-				// Only CRLF counts as a line break here; text split by LF alone takes the
-				// single-row path below.
-				if (csvData.Contains("\r\n"))
+				// Text with a line break, or text that names no existing file, is parsed as CSV
+				// content; other text is opened as a file path.
+				if (csvData.Contains("\n") || !System.IO.File.Exists(csvData))
 				{
 					// If the string contains this specific new line character, this is most likely
 					// a multi-line string.
@@ -712,7 +712,7 @@ namespace OSIsoft.AF.PI
 				}
 				else
 				{
-					// The input string is just a row of data
+					// The input string names an existing file
 					var textFieldParser = new Microsoft.VisualBasic.FileIO.TextFieldParser(csvData);
 					// This path passes the whole string to the TextFieldParser(string)
 					// constructor, whose single string argument is a file path, so the text is
