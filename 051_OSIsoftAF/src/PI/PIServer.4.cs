@@ -710,9 +710,9 @@ namespace OSIsoft.AF.PI
                         {
                             float floatVal;
 
-                            // Unparsable numbers are stored as text. Parsing uses the current
-                            // culture, not the import culture, so "1,5" may be read differently.
-                            if (float.TryParse(val, out floatVal))
+                            // Unparsable numbers are stored as text. Parsing uses the import
+                            // culture, falling back to the current culture when none is known.
+                            if (float.TryParse(val, NumberStyles.Float | NumberStyles.AllowThousands, importInfo?.Culture ?? CultureInfo.CurrentCulture, out floatVal))
                             {
                                 values[nodeName] = floatVal;
                             }
@@ -725,7 +725,7 @@ namespace OSIsoft.AF.PI
                         {
                             double doubleVal;
 
-                            if (double.TryParse(val, out doubleVal))
+                            if (double.TryParse(val, NumberStyles.Float | NumberStyles.AllowThousands, importInfo?.Culture ?? CultureInfo.CurrentCulture, out doubleVal))
                             {
                                 values[nodeName] = doubleVal;
                             }
