@@ -539,8 +539,7 @@ namespace OSIsoft.AF.PI
                     // When updates are not allowed, each existing point is counted, reported as
                     // being processed and then reported as an error. It is also removed from
                     // ptAttrs so that it is not created again below. Without an event handler this
-                    // branch is skipped and the point is updated even though updates are not
-                    // allowed.
+                    // branch is skipped and the point is neither updated nor created.
                     if (importInfo.HasEventHandler && !importInfo.AllowUpdate)
                     {
                         // We raise the event saying we are processing
@@ -561,7 +560,8 @@ namespace OSIsoft.AF.PI
                     }
                     else
                     {
-                        ptUpd[ptName] = ptAttrs[ptName];
+                        if (importInfo.AllowUpdate)
+                            ptUpd[ptName] = ptAttrs[ptName];
                         ptAttrs.Remove(ptName);
                         // isCancelling cannot become true in this branch, so this check never
                         // breaks.
@@ -604,6 +604,8 @@ namespace OSIsoft.AF.PI
                         // Raise exception saying we cant create
                         Exception ex = new System.InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_IMPORT_CANNOT_CREATE, typeName, key));
                         isCancelling = importInfo.RaiseProgressEvent(this, ex, ptLineNumbers[key], importInfo.ReaderCurrentPosition, true);
+                        if (isCancelling == true)
+                            break;
                     }
                 }
                 // AllowCreate is checked again so that creation never runs without permission,
@@ -613,6 +615,8 @@ namespace OSIsoft.AF.PI
                     // Resolve the columns of the new points against the default point class
                     foreach (var upoint in upoints)
                     {
+                        if (ptAdd_Mod_Res.Results.Values.Any(p => p.Name.Equals(upoint.piPointName, StringComparison.OrdinalIgnoreCase)))
+                            continue;
                         Dictionary<string, object> localptAttrs_map = new Dictionary<string, object>();
                         // The point class column is left out, and every column of a new point is
                         // resolved against the default point class.
@@ -622,8 +626,8 @@ namespace OSIsoft.AF.PI
 
                         }
                         // The attributes for each unresolved point are replaced with its resolved
-                        // map. This also adds any unresolved point that was not already a key in
-                        // ptAttrs.
+                        // map. This also adds any unresolved point that does not already exist and
+                        // was not already a key in ptAttrs.
                         ptAttrs[upoint.piPointName] = localptAttrs_map;
                     }
                     AFListResults<string, PIPoint> addRes = CreatePIPoints(ptAttrs);
