@@ -210,7 +210,7 @@ namespace OSIsoft.AF.PI
 				 * As a Result, we will need to iterate thru our point list and query the recorded value one by one.
 				 */
 				
-				ptErrors = new Dictionary<int, Exception>();
+				ptErrors = new ConcurrentDictionary<int, Exception>();
 				// Sized from _streamList, which has the same count as _pointList.
 				AFValue[] afValues = new AFValue[_streamList.Count];
 
@@ -1373,8 +1373,8 @@ namespace OSIsoft.AF.PI
 				if (errors == null)
 					errors = new AFErrors<string>();
 
-				// A connection failure is recorded against every point name. Any other exception
-				// is only traced, and the caller then gets an error set with no entries.
+				// A connection failure is recorded against every point name as a server error. Any
+				// other exception is also recorded against every point name, and is traced.
 				if (exc is PIConnectionException)
 				{
 					HashSet<string> existingNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -1384,9 +1384,14 @@ namespace OSIsoft.AF.PI
 					}
 					errors.AddPIServerError(Server, exc, existingNames);
 				}
-				else if (AFETWTrace.IsErrorEnabled)
+				else
 				{
-					AFETWTrace.WriteError(exc);
+					foreach (PIPoint pt in PointList)
+					{
+						errors.MergeError(pt.Name, exc);
+					}
+					if (AFETWTrace.IsErrorEnabled)
+						AFETWTrace.WriteError(exc);
 				}
 			}
 
