@@ -296,6 +296,7 @@ namespace OSIsoft.AF.PI
                 }
 
                 ((dynamic)TheObject).ValueAttributes = valueAttributes;
+                return true;
             }
             return false;
         }
