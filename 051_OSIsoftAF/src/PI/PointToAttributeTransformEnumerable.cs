@@ -401,6 +401,10 @@ namespace OSIsoft.AF.PI
 			{
                 // At start the attribute enumerator has not been stepped yet, so the short-circuit
                 // keeps it from being advanced twice.
+                if (_attributeEnumerator == null)
+                {
+                    return false;
+                }
                 bool getNextValue = _atStart || _attributeEnumerator.MoveNext();
 				if (_atStart)
 				{
