@@ -294,7 +294,7 @@ namespace OSIsoft.AF
                                         else if (id == AFIdentity.AnalysisRule)
                                         {
                                             // AnalysisRule's parent is either Element or ElementTemplate according to its name, full path or unique ID and they should be resolved accordingly
-                                            string[] arNames = parentName.Split('\\');
+                                            string[] arNames = (parentName ?? String.Empty).Split('\\');
                                             // Split always returns at least one element, so the
                                             // last segment is the rule's own name and the earlier
                                             // segments form its path under the owner.
@@ -840,6 +840,18 @@ namespace OSIsoft.AF
                 if (servVersion >= 2600000)
                 {
                     AFSecurity secy = GetSecurity(AFSecurityItem.Notification);
+                    if (secy != null)
+                        secy.ImportXml(importInfo, nodeValues);
+                }
+                if (servVersion >= 2600000)
+                {
+                    AFSecurity secy = GetSecurity(AFSecurityItem.NotificationRule);
+                    if (secy != null)
+                        secy.ImportXml(importInfo, nodeValues);
+                }
+                if (servVersion >= 2600000)
+                {
+                    AFSecurity secy = GetSecurity(AFSecurityItem.NotificationRuleTemplate);
                     if (secy != null)
                         secy.ImportXml(importInfo, nodeValues);
                 }
