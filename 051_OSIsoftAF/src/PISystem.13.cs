@@ -547,12 +547,13 @@ namespace OSIsoft.AF
             internal void UpdateAssembly(dcAssemblyHeader typedHeader)
             {
                 AFTime objectTime = (AFTime)typedHeader.FileDate;
-                // A newer file date always wins and replaces the version string. Only
-                // VersionString is updated here, while Version keeps the older parsed value.
+                // A newer file date always wins and replaces the version string. Both
+                // VersionString and the parsed Version are updated here.
                 if (objectTime > AssemblyTime)
                 {
                     AssemblyTime = objectTime;
                     VersionString = typedHeader.Version;
+                    Version = OSIsoft.AF.Diagnostics.AFAdmin.GetVersion(typedHeader.Version);
                 }
                 else if (objectTime == AssemblyTime)
                 {
