@@ -438,6 +438,8 @@ namespace OSIsoft.AF
         /// </summary>
         void LoadDefaultDeliveryFormats()
         {
+            if (_deliveryFormats == null)
+                CreateSubCollections();
             lock (_deliveryFormats)
             {
                 if (_defaultDeliveryFormatsLoaded)
