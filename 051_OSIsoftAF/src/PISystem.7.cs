@@ -684,10 +684,9 @@ namespace OSIsoft.AF
         {
             if (!string.IsNullOrEmpty(csvData))
             {
-                // Text with CRLF line breaks is parsed as CSV content. Anything else is opened as
-                // a file path by TextFieldParser, so single-line CSV data, or CSV with bare LF
-                // breaks, would be taken as a path.
-                if (csvData.Contains("\r\n"))
+                // Text with line breaks, or text that does not name an existing file, is parsed as
+                // CSV content. Otherwise the text is opened as a file path by TextFieldParser.
+                if (csvData.Contains("\n") || !File.Exists(csvData))
                 {
                     StringReader stringReader = new StringReader(csvData);
                     TextFieldParser parser = new TextFieldParser(stringReader);
