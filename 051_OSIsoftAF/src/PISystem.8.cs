@@ -739,10 +739,20 @@ namespace OSIsoft.AF
                 Connect();
             AFConnectionProtocol protocol = _connectionInfo.Protocol;
             {
-                using (AFStreamedProxy streamedProxy = ProxyManager.GetStreamedProxy())
+                AFStreamedProxy streamedProxy = ProxyManager.GetStreamedProxy();
+                Task<Stream> queryTask;
+                try
                 {
-                    return streamedProxy.QueryDatabaseAsync(input);
+                    queryTask = streamedProxy.QueryDatabaseAsync(input);
                 }
+                catch
+                {
+                    ((IDisposable)streamedProxy).Dispose();
+                    throw;
+                }
+                // The proxy stays open until the query task has finished.
+                queryTask.ContinueWith(t => ((IDisposable)streamedProxy).Dispose(), TaskContinuationOptions.ExecuteSynchronously);
+                return queryTask;
             }
         }
 
