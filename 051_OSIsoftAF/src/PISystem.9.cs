@@ -80,10 +80,13 @@ namespace OSIsoft.AF
 
         internal void ClearSecurityRightsCache()
         {
-            // Clearing is done outside the _aclTable lock used by the lookup and add methods.
-            if (_securityRightsCache != null)
+            // Clearing is done under the _aclTable lock used by the lookup and add methods.
+            lock (_aclTable)
             {
-                _securityRightsCache.Clear();
+                if (_securityRightsCache != null)
+                {
+                    _securityRightsCache.Clear();
+                }
             }
             // The user tables share their own lock, separate from the rights cache lock.
             lock (_userTable)
