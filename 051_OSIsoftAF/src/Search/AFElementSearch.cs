@@ -666,11 +666,11 @@ namespace OSIsoft.AF.Search
                 AFTime queryDate = Database.QueryDate;
                 dcElementCollections mode = dcElementCollections.DatabaseElementsByReferenceType;
 
-                if (resolvedParameters.TryGetParameter(AFSearchFilter.Root, out value))
+                if (resolvedParameters.TryGetParameter(AFSearchFilter.Root, out value) && value is AFElement)
                 {
                     AFElement @in = value as AFElement;
                     root = @in;
-                    // If the Root parameter is not an AFElement, @in is null and this line throws.
+                    // The Root parameter is used here only when it is an AFElement.
                     queryDate = @in.QueryDate;
 
                     mode = dcElementCollections.ElementsByReferenceType;
