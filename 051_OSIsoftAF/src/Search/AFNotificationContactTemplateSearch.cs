@@ -413,21 +413,20 @@ namespace OSIsoft.AF.Search
 					data = proxy.GetNotificationContactTemplateList(PISystem, DateTime.MinValue, sortField, sortOrder, pageSize, out bool dummy, out DateTime dummy2);
 				}
 				var ncts = new AFNamedCollectionList<AFNotificationContactTemplate>(AFIdentity.NotificationContactTemplate, AFCollectionType.NoAutoCheckOutUserDefined, PISystem, data);
-				// The sort is applied to the loaded objects before matching, so the results come
-				// out in that sorted order and not in the order the server returned.
+				// The sort is applied to the loaded objects before matching; the results still
+				// keep the order the server returned.
 				ncts.Sort();
-				// Maps IDs back to the headers so the original header objects are returned. A
-				// duplicate ID keeps the last header.
-				var nctHeaders = new Dictionary<Guid, dcNotificationContactTemplateHeader>(data.Length);
-				foreach (var header in data)
-				{
-					nctHeaders[header.ID] = header;
-				}
 				var candidateNcts = new List<dcNotificationContactTemplateHeader>(data.Length);
+				var matchedIds = new HashSet<Guid>();
 				foreach (var nct in ncts)
 				{
 					if (IsMatch(nct))
-						candidateNcts.Add(nctHeaders[nct.ID]);
+						matchedIds.Add(nct.ID);
+				}
+				foreach (var header in data)
+				{
+					if (matchedIds.Contains(header.ID))
+						candidateNcts.Add(header);
 				}
 				data = candidateNcts.ToArray();
 			}
