@@ -151,6 +151,8 @@ namespace OSIsoft.AF.Search
 			{
 				FieldTokens.Add(new AFObjectFieldToken(field, ""));
 			}
+			// A colon left after the name is consumed so that it does not start an empty field.
+			IsNext(':');
 			// Skipping the whitespace between fields keeps trailing spaces from looping into an
 			// empty field.
 			SkipWhitespace();
