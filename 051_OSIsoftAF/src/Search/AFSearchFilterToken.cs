@@ -226,7 +226,7 @@ namespace OSIsoft.AF.Search
             {
                 foreach (var value in Values)
                 {
-                    hashcode = AFSupport.CombineHashCodes(hashcode, value ?? String.Empty);
+                    hashcode = AFSupport.CombineHashCodes(hashcode, StringComparer.OrdinalIgnoreCase.GetHashCode(value ?? String.Empty));
                 }
             }
 
