@@ -1143,7 +1143,7 @@ namespace OSIsoft.AF.Search
 		private string ParseValueTypeCast(out bool isQuoted)
 		{
 			isQuoted = false;
-			if (MoveNextIfMatch("AS", ignoreCase: true))
+			if (MoveNextIfMatch("AS", ignoreCase: true, mustBeFollowedBy: new char?[] { WhitespaceChar, '\'', '\"' }))
 			{
 				this.SkipWhitespace();
 				return ParseStringValue(out isQuoted, null);
