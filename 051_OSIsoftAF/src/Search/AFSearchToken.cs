@@ -297,10 +297,10 @@ namespace OSIsoft.AF.Search
             // The hash mixes in Path and Values under the same Filter and Operator conditions as
             // Equals, so fields Equals skips never change it. Nested tokens are left out, which
             // costs only collisions.
-            int hashCode = AFSupport.CombineHashCodes(Filter, Operator, Value ?? String.Empty);
+            int hashCode = AFSupport.CombineHashCodes(Filter, Operator, StringComparer.OrdinalIgnoreCase.GetHashCode(Value ?? String.Empty));
             if (Filter == AFSearchFilter.Value)
             {
-                hashCode = AFSupport.CombineHashCodes(hashCode, Path ?? String.Empty);
+                hashCode = AFSupport.CombineHashCodes(hashCode, StringComparer.OrdinalIgnoreCase.GetHashCode(Path ?? String.Empty));
             }
 
             if (Operator == AFSearchOperator.In
@@ -308,7 +308,7 @@ namespace OSIsoft.AF.Search
             {
                 foreach (var val in Values)
                 {
-                    hashCode = AFSupport.CombineHashCodes(hashCode, val);
+                    hashCode = AFSupport.CombineHashCodes(hashCode, StringComparer.OrdinalIgnoreCase.GetHashCode(val ?? String.Empty));
                 }
             }
 
