@@ -68,6 +68,9 @@ namespace OSIsoft.AF.Search
                 bool isFirstInList = true;
                 foreach (AFSearchTokenBase token in tokens)
                 {
+                    if ((object)token != null && token.IsIgnored)
+                        continue;
+
                     // Tokens are separated by a single space with no operator text, so tokens "A"
                     // and "B" give "A B". A null or empty list gives an empty string.
                     if (!isFirstInList)
