@@ -227,9 +227,9 @@ namespace OSIsoft.AF.Search
                 return;
             }
 
-            // Here relative time can only remove matches, and this path does not check for them;
-            // items that no longer match are only dropped through edits.
-            if (CanRemoveWithoutEdit)
+            // Without relative time nothing stops matching unless it is edited, so there is
+            // nothing to re-check here.
+            if (!CanRemoveWithoutEdit)
             {
                 return;
             }
@@ -317,12 +317,14 @@ namespace OSIsoft.AF.Search
             int oldMaxCount = 0;
             int newMaxCount = 0;
             T[] itemsToPublish = null;
+            SubscriberState subscriberState;
 
             lock (this)
             {
                 // The subscriber is added before the snapshot is taken, so matches fetched below
                 // also reach it.
-                _subscribers.Add(new SubscriberState(observer, maxCount));
+                subscriberState = new SubscriberState(observer, maxCount);
+                _subscribers.Add(subscriberState);
 
                 HasSubscribers = true;
 
@@ -346,9 +348,12 @@ namespace OSIsoft.AF.Search
 
             if (itemsToPublish != null)
             {
-                foreach (var item in itemsToPublish)
+                lock (this)
                 {
-                    observer.OnNext(new AFSearchUpdateEvent<T>(_search, item, AFSearchUpdateType.Add));
+                    foreach (var item in itemsToPublish)
+                    {
+                        subscriberState.OnNext(new AFSearchUpdateEvent<T>(_search, item, AFSearchUpdateType.Add));
+                    }
                 }
             }
 
