@@ -41,8 +41,10 @@ namespace OSIsoft.AF.Security
         [EnumMember()]
         Admin = 256,
         /// <inheritdoc cref="Read" />
+        [EnumMember()]
         Delete = 512,
         /// <inheritdoc cref="Read" />
+        [EnumMember()]
         Execute = 64,
 
         /// <summary>
