@@ -794,7 +794,7 @@ namespace OSIsoft.AF.Service {
             }
             set
             {
-                this.Security = (byte)value;
+                this.Security = (int)value;
             }
         }
 
