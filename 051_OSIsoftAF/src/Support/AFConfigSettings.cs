@@ -144,7 +144,7 @@ namespace OSIsoft.AF.Support
 											string storedHost = existingServer.ConnectionInfo.Host;
 
 											// check connection info
-											if (!existingServer.ConnectionInfo.SetHost(existingServer.Host))
+											if (!existingServer.ConnectionInfo.SetHost(host))
 											{
 												// we can use the stored host because it is an alias
 												if (existingServer.ConnectionInfo.Protocol != protocol)
