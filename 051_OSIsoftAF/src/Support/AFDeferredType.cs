@@ -225,11 +225,12 @@ namespace OSIsoft.AF.Support
 				if (_type != null)
 					return;
 				
-				_type = AFSerialize.BinaryTypeDeserialize(_serializedType);
+				Type type = AFSerialize.BinaryTypeDeserialize(_serializedType);
 				
 				// The qualifier is rebuilt through the lookup's deserialization context, so a
 				// lookup must be set before the first read.
 				_typeQualifier = AFSerialize.BinaryValueDeserialize(_serializedTypeQualifier, _lookup.DeserializationContext);
+				_type = type;
 			}
 		}
 
@@ -241,7 +242,7 @@ namespace OSIsoft.AF.Support
 		private readonly byte[] _serializedType;
 		private readonly byte[] _serializedTypeQualifier;
 
-		private Type _type;
+		private volatile Type _type;
 		private Object _typeQualifier;
 		
 		#endregion
