@@ -864,7 +864,7 @@ namespace OSIsoft.AF.Support
             }
             else
             {
-                AFTime timeV = new AFTime(value);
+                AFTime timeV = new AFTime(value.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(value, DateTimeKind.Local) : value);
                 DateTime timeValue = timeV.LocalTime;
 
 
@@ -894,7 +894,7 @@ namespace OSIsoft.AF.Support
                         // machine-local time are kept.
                         if (serverTimeZone != null)
                         {
-                            DateTime serverTimeValue = serverTimeZone.ToLocalTime(value);
+                            DateTime serverTimeValue = serverTimeZone.ToLocalTime(timeV.UtcTime);
 
                             string timeString = ReplaceWith24HourClock(Culture.DateTimeFormat.LongTimePattern);
 
@@ -903,12 +903,16 @@ namespace OSIsoft.AF.Support
                             int wholeHours = offset.Hours;
                             // Builds the server UTC offset as hours, the culture's time separator
                             // and minutes, each padded to two digits. For example, 5 hours 30
-                            // minutes gives "05:30", and the next step makes it "+05:30". Negative
-                            // hours already carry their own minus sign from formatting.
-                            string utcOffsetString = (offset.Hours.ToString(OFFSET_STRING_TIME_PAD, Culture) + Culture.DateTimeFormat.TimeSeparator + offset.Minutes.ToString(OFFSET_STRING_TIME_PAD, Culture));
-                            if (wholeHours >= 0)
+                            // minutes gives "05:30", and the next step makes it "+05:30". The
+                            // sign is added once, in front of the whole offset.
+                            string utcOffsetString = (Math.Abs(wholeHours).ToString(OFFSET_STRING_TIME_PAD, Culture) + Culture.DateTimeFormat.TimeSeparator + Math.Abs(offset.Minutes).ToString(OFFSET_STRING_TIME_PAD, Culture));
+                            if (offset >= TimeSpan.Zero)
                             {
                                 utcOffsetString = "+" + utcOffsetString;
+                            }
+                            else
+                            {
+                                utcOffsetString = "-" + utcOffsetString;
                             }
                             // The offset text is appended straight into the custom format string,
                             // so its characters are read as format characters rather than copied
@@ -923,9 +927,9 @@ namespace OSIsoft.AF.Support
                         string timeString = ReplaceWith24HourClock(Culture.DateTimeFormat.LongTimePattern);
                         formatString = Culture.DateTimeFormat.ShortDatePattern + " " + timeString + "Z";
 
-                        // UTC output formats the original value, so it assumes the value is
-                        // already UTC; the literal "Z" is appended to the pattern.
-                        timeValue = value;
+                        // UTC output formats the value converted to UTC; the literal "Z" is
+                        // appended to the pattern.
+                        timeValue = timeV.UtcTime;
                     }
                 }
 
@@ -948,12 +952,14 @@ namespace OSIsoft.AF.Support
                     }
                 }
 
-                // Local and Unspecified values are written with the fixed export pattern. The
-                // culture-built formatString is used only for Utc-kind values strictly inside the
-                // AF time range.
+                // Values strictly inside the AF time range are written with the computed time and
+                // formatString; Local and Unspecified values outside it keep the fixed export pattern.
                 if ((value.Kind == DateTimeKind.Local) || (value.Kind == DateTimeKind.Unspecified))
                 {
-                    valueAsString = value.ToString(NonTranslatable.FMT_DATETIME_EXPORT_PATTERN, Culture);
+                    if ((value > AFTime.MinValue.LocalTime) && (value < AFTime.MaxValue.LocalTime))
+                        valueAsString = timeValue.ToString(formatString, Culture);
+                    else
+                        valueAsString = value.ToString(NonTranslatable.FMT_DATETIME_EXPORT_PATTERN, Culture);
                 }
                 else if ((value > AFTime.MinValue.UtcTime) && (value < AFTime.MaxValue.UtcTime))
                 {
