@@ -1310,7 +1310,7 @@ namespace OSIsoft.AF.Support
 
             AFFile file = new AFFile(owner);
             // we skip the type name and pass the rest of the command to the AFFile
-            file.ImportXml(inputString.Substring(AFImportInfo.ksAFFile.Length + 1));
+            file.ImportXml(valueString);
 
             newValue = file;
           }
@@ -1475,7 +1475,7 @@ namespace OSIsoft.AF.Support
             int delim = inputString.IndexOf(sep, end, StringComparison.Ordinal);
 
             // if there is no delimiter or the quote doesn't abut the delimiter, we continue search for another value
-            if (delim > 0 && end > start + 1)
+            if (delim > 0)
             {
               result.Add(inputString.Substring(start + 1, end - (start + 1)).Replace("\"\"", "\""));
               start = delim + sep.Length;
