@@ -55,6 +55,11 @@ namespace OSIsoft.AF.Support
         /// </summary>
         int _listInUse;
 
+        /// <summary>
+        /// Objects that UpdateCheckOutInfo drops from the modified list once the monitor is released.
+        /// </summary>
+        List<AFObject>? _pendingRemovals;
+
         [DebuggerStepThrough]
         void StartUsingModifiedObjectList()
         {
@@ -792,21 +797,24 @@ namespace OSIsoft.AF.Support
                 StartUsingModifiedObjectList();
 
                 // The item is only re-keyed when it is dirty and was stored under the old ID. A
-                // clean item is simply dropped from the dictionary by neither branch.
-                if (item.AFTransactable?.IsDirty == true && _list.Remove(oldId))
+                // clean item is simply dropped from the dictionary.
+                if (_list.Remove(oldId) && item.AFTransactable?.IsDirty == true)
                     _list[item.ID] = item;  // No need to _list.Remove() first for a Dictionary object
 
-                if (_checkOutInfoList.Contains(oldId))
+                lock (this)
                 {
-                    dcCheckOutInfo info = _checkOutInfoList[oldId];
-
-                    // This should not happen but to be safe, guard against possible null to avoid a P2 crash
-                    if (info != null)
+                    if (_checkOutInfoList?.Contains(oldId) == true)
                     {
-                        // ChangeItemKey locates the entry by its current key, so the key must be
-                        // changed before info.ID is given the new value.
-                        _checkOutInfoList.ChangeKey(info, item.ID);
-                        info.ID = item.ID;
+                        dcCheckOutInfo info = _checkOutInfoList[oldId];
+
+                        // This should not happen but to be safe, guard against possible null to avoid a P2 crash
+                        if (info != null)
+                        {
+                            // ChangeItemKey locates the entry by its current key, so the key must be
+                            // changed before info.ID is given the new value.
+                            _checkOutInfoList.ChangeKey(info, item.ID);
+                            info.ID = item.ID;
+                        }
                     }
                 }
             }
@@ -1077,6 +1085,7 @@ namespace OSIsoft.AF.Support
         /// <param name="action">Will cause check-out info to be resolved on the objects in this database</param>
         public void UpdateCheckOutInfo(PISystem system, AFDatabase.UpdateAction action, IEnumerable<dcCheckOutInfo> info)
         {
+            List<AFObject>? pendingRemovals = null;
             lock (this)
             {
                 AFCheckOutInfoList? oldList = _checkOutInfoList;
@@ -1183,6 +1192,14 @@ namespace OSIsoft.AF.Support
                         AddCheckOutInfoToObject(system, newList[i]);
                 }
                 _checkOutInfoList = newList;
+                pendingRemovals = _pendingRemovals;
+                _pendingRemovals = null;
+            }
+
+            if (pendingRemovals != null)
+            {
+                foreach (AFObject removed in pendingRemovals)
+                    Remove(removed);
             }
 
             if (AFETWTrace.IsCacheEnabled)
@@ -1316,9 +1333,9 @@ namespace OSIsoft.AF.Support
                                 // Remove object from cache
                                 item.AFTransactable.AddChangedEvent(AFChangeAction.Delete);
                                 item.DeleteItem(null, false, true, true, true);
-                                // This takes the spin flag. It is safe here because this method
-                                // runs under the monitor only, not under the flag.
-                                Remove(item);
+                                // The spin flag is not taken under the monitor, so the removal is
+                                // queued and done by the caller once the monitor is released.
+                                (_pendingRemovals ??= new List<AFObject>()).Add(item);
                                 continue;
                             }
                         }
