@@ -194,7 +194,7 @@ namespace OSIsoft.AF.Support
                                 // Adding before removing is safe because the method returns
                                 // straight after, so the enumeration never resumes after the
                                 // dictionary changes.
-                                _nameDictionary.Add(item.Name, NewDictItem(item));
+                                UnprotectedAddIndexedItem(item.Name, item);
                             }
                             _nameDictionary.Remove(keyValuePair.Key);
                             return;
