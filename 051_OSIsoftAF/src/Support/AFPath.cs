@@ -1772,7 +1772,7 @@ namespace OSIsoft.AF.Support
             // These plural aliases map to identities whose enum names differ. Any other text must
             // match an AFIdentity name exactly, ignoring case.
             if (AFSupport.StringCompare(input, "EnumerationValues", true))
-                return AFIdentity.EnumerationSet;
+                return AFIdentity.EnumerationValue;
             if (AFSupport.StringCompare(input, "StateSets", true))
                 return AFIdentity.EnumerationSets;
             if (AFSupport.StringCompare(input, "Contacts", true))
@@ -2572,7 +2572,7 @@ namespace OSIsoft.AF.Support
                     // The chunk grows only while the depth and total length stay within the limits
                     // the system reports. The first token that would exceed a limit, or that
                     // cannot be bulk loaded, ends the chunk and stays unresolved.
-                    if (depth > maxDepth || !pathToken.SupportsBulkLoad() ||
+                    if (depth >= maxDepth || !pathToken.SupportsBulkLoad() ||
                         bulkPath.Length + pathToken.Name.Length > maxLength)
                         break;
 
