@@ -71,7 +71,7 @@ namespace OSIsoft.AF.Support
         {
             ICommunicationObject proxy = _serverCommunicationObject;
             if (proxy == null) // no server proxy, so we are not connected
-                return checkStateOnly;
+                return false;
 
             // check state as a quick check
             if (proxy.State == CommunicationState.Opened)
