@@ -386,7 +386,7 @@ namespace OSIsoft.AF.Support
 					_columnLabelToIndex[columnHeading]	= _maxColumnUsed;
 					_columnIndexToLabel[_maxColumnUsed]	= columnHeading;
 					this[row, _maxColumnUsed]			= string.Empty;
-					SetTypeCode(_currentRow, _maxColumnUsed, tc);
+					SetTypeCode(row, _maxColumnUsed, tc);
 				}
 				else if (!IgnoreMissingColumns)
 				{
