@@ -144,7 +144,7 @@ namespace OSIsoft.AF.Support
             var objIdentities = new SC.dcObjectIdentity[ids.Length];
             for (int i = 0; i < ids.Length; ++i)
             {
-                objIdentities[i] = new SC.dcObjectIdentity(SC.dcTopObjects.NotificationRuleTemplate, ids[i]);
+                objIdentities[i] = new SC.dcObjectIdentity(SC.dcTopObjects.NotificationRuleTemplates, ids[i]);
             }
 
             SC.dcNotificationRuleTemplateHeader[] retVal = null;
