@@ -739,10 +739,9 @@ namespace OSIsoft.AF.Support
         /// </remarks>
         internal Service.dcTransferHeader[] GetTransferList(Service.dcTransferCollections findType, AFObject parent, DateTime sinceDate, AFSortField sortField, AFSortOrder sortOrder, int maxCount, out bool fullUpdate, out DateTime lastUpdateTime)
         {
-            // This list is gated on the analyses capability, not the transfers one, unlike every
-            // other transfer call here; when unsupported it reports a full, empty update instead
-            // of throwing.
-            if (!this.CheckAnalysesSupported(false))
+            // This list is gated on the transfers capability like every other transfer call here;
+            // when unsupported it reports a full, empty update instead of throwing.
+            if (!this.CheckTransfersSupported(false))
             {
                 fullUpdate = true;
                 lastUpdateTime = DateTime.MinValue;

@@ -265,9 +265,9 @@ namespace OSIsoft.AF.Support
       this.ProxyManager.CheckFeatureSupported(this, PISystemFeatures.TableParameters, true);
     }
 
-    private void CheckTransfersSupported(bool throwOnError = true)
+    private bool CheckTransfersSupported(bool throwOnError = true)
     {
-      this.ProxyManager.CheckFeatureSupported(this, PISystemFeatures.Transfer, throwOnError);
+      return this.ProxyManager.CheckFeatureSupported(this, PISystemFeatures.Transfer, throwOnError);
     }
 
     private void CheckVersionSupported()
