@@ -24,6 +24,7 @@ namespace OSIsoft.AF.Support
 		/// allocated before it.
 		/// </summary>
 		private static UInt64 _nextStampValue = 2;
+		private static readonly object _nextStampLock = new object();
 
 		public AFUpdateStamp() { }
 
@@ -39,9 +40,12 @@ namespace OSIsoft.AF.Support
 
 		public static UInt64 AllocateNextStamp()
 		{
-			UInt64 retValue = _nextStampValue;
-			_nextStampValue++;
-			return(retValue);
+			lock (_nextStampLock)
+			{
+				UInt64 retValue = _nextStampValue;
+				_nextStampValue++;
+				return(retValue);
+			}
 		}
 
 		public UInt64 Current { get; private set; }
