@@ -159,6 +159,7 @@ namespace OSIsoft.AF.Support
                 // Packing first keeps the node index stable for the referencing lookup and the
                 // rewrite below.
                 Pack();
+                ExpandIfNeeded();
 
                 // We need to record the referencing node - but touching the IdBuckets would trigger a rebuild
                 int referencingNodeIndex = GetReferencingNodeById(index);
@@ -247,9 +248,8 @@ namespace OSIsoft.AF.Support
             {
                 index = ValidateAndGetNodeIndexFromPublicIndex(index);
                 Pack();
-                // Count is clamped but not reduced by the start offset, so a nonzero index with a
-                // large count can reach past the last item.
-                count = Math.Min(Count, count);
+                // Count is clamped to the items from the start index to the last one.
+                count = Math.Min(Count - index + 1, count);
                 // Sorting moves nodes without updating their NextById links, so the bucket chains
                 // become meaningless until rebuilt.
                 Array.Sort(_nodes, index, count, nodeComparer);
