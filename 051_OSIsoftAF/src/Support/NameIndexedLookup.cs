@@ -153,6 +153,10 @@ namespace OSIsoft.AF.Support
 
                 Pack();
 
+                // Expanding before the slot is emptied keeps a later expansion from compacting
+                // other nodes into it.
+                ExpandIfNeeded();
+
                 // The referencing nodes are looked up before the slot is emptied, because FreeNode
                 // needs the predecessor in each chain to unlink this node.
                 FreeNode(this._version, index, GetReferencingNodeById(index), GetReferencingNodeByName(index));
