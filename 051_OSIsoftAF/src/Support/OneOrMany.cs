@@ -25,11 +25,15 @@ namespace OSIsoft.AF.Support
             // holds two or more; a List<T> always has at least two items.
             List<T> itemList = itemOrItemList as List<T>;
 
-            // Not a list, so the stored object is the single item; on an empty (null) slot a
-            // value-type T throws on this cast, while a reference-type T ends up with a null first
-            // entry.
+            // Not a list, so the stored object is either empty (null) or the single item; an empty
+            // slot takes the new item bare.
             if(itemList == null)
             {
+                if (itemOrItemList == null)
+                {
+                    itemOrItemList = newItem;
+                    return true;
+                }
                 // app passed either a List<T> of length != 1 or a single item
                 T newList = (T)itemOrItemList;
                 itemList = new List<T>();
