@@ -53,6 +53,8 @@ namespace OSIsoft.AF.Time
         /// </summary>
         public void AddTimeRule(AFTimeRule rootTimeRule)
         {
+            lock (_rootTimeRules)
+            {
             bool needToAdd = false;
             if (_rootTimeRules.Contains(rootTimeRule))
             {
@@ -90,10 +92,13 @@ namespace OSIsoft.AF.Time
                     _timer.Enabled = true;
                 }
             }
+            }
         }
 
         public void RemoveTimeRule(AFTimeRule rootTimeRule)
         {
+            lock (_rootTimeRules)
+            {
             if (_rootTimeRules.Contains(rootTimeRule))
             {
                 // check to see whether this object is in storage
@@ -121,6 +126,7 @@ namespace OSIsoft.AF.Time
                     _timer = null;
                 }
             }
+            }
         }
 
         private void OnTimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
@@ -133,7 +139,12 @@ namespace OSIsoft.AF.Time
 
                 // Run through each item in the list and see if there are any
                 // events that are signalled.  
-                foreach (AFTimeRule timeRule in _rootTimeRules)
+                List<AFTimeRule> rules;
+                lock (_rootTimeRules)
+                {
+                    rules = new List<AFTimeRule>(_rootTimeRules);
+                }
+                foreach (AFTimeRule timeRule in rules)
                 {
                     timeRule.CheckForEvents();
                 }
