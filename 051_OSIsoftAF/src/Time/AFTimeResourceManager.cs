@@ -14,9 +14,10 @@ namespace OSIsoft.AF.Time
     {
         /// <summary>
         /// Cache of managers, one per culture, that only grows; it is lazily created and read
-        /// without a lock.
+        /// under _resourceManagersLock.
         /// </summary>
         private static List<AFTimeResourceManager> _resourceManagers;
+        private static readonly object _resourceManagersLock = new object();
 
         /// <summary>
         /// Gets a (potentially new) AFTimeResourceManager for the specified format provider
@@ -36,34 +37,34 @@ namespace OSIsoft.AF.Time
         /// <returns>The resource manager for the specified culture</returns>
         internal static AFTimeResourceManager GetResourceManager(CultureInfo culture)
         {
-            // Note: we do not need to lock on consultation because there are no deletes to the list (we're only
-            // going to add more). So checking at the tail or head of the list is OK providing what we need is
-            // there. Note also that creating a new resource manager isn't cheap. We want to specifically cache
-            // these per culture.
+            // Note: creation, consultation and additions to the list all happen under a lock, since the list
+            // is not safe to enumerate while another thread adds to it. Note also that creating a new resource
+            // manager isn't cheap. We want to specifically cache these per culture.
             AFTimeResourceManager resourceManager;
-            if (_resourceManagers == null)
+            lock (_resourceManagersLock)
             {
-                // Created without a lock, so concurrent first calls can each create a list, and
-                // one of them may be lost.
-                _resourceManagers = new List<AFTimeResourceManager>();
-            }
-            else
-            {
-                foreach (AFTimeResourceManager currentManager in _resourceManagers)
+                if (_resourceManagers == null)
                 {
-                    // Compared by CultureInfo.Equals, so each distinct culture gets its own entry.
-                    if (currentManager.Culture.Equals(culture))
+                    // Created under the lock, so only one list is ever created.
+                    _resourceManagers = new List<AFTimeResourceManager>();
+                }
+                else
+                {
+                    foreach (AFTimeResourceManager currentManager in _resourceManagers)
                     {
-                        return currentManager;
+                        // Compared by CultureInfo.Equals, so each distinct culture gets its own entry.
+                        if (currentManager.Culture.Equals(culture))
+                        {
+                            return currentManager;
+                        }
                     }
                 }
-            }
 
-            // Adding to the list without a lock while another thread enumerates it can throw or
-            // add duplicates.
-            resourceManager = new AFTimeResourceManager(culture);
-            _resourceManagers.Add(resourceManager);
-            return resourceManager;
+                // Added under the lock, so no other thread enumerates or adds at the same time.
+                resourceManager = new AFTimeResourceManager(culture);
+                _resourceManagers.Add(resourceManager);
+                return resourceManager;
+            }
         }
 
         private AFTimeResourceManager(CultureInfo culture)
