@@ -977,7 +977,7 @@ namespace OSIsoft.AF.Time
 			input = input.TrimStart();
 
 			// See if it starts with single quotes or double quotes.  If so, we know everything is in the string up until the closing of that same quote.
-			if (input[0] == '"' || input[0] == '\'')
+			if (input.Length > 0 && (input[0] == '"' || input[0] == '\''))
 			{
 				int nextQuote = input.IndexOf(input[0], 1);
 				if (nextQuote >= 0)
@@ -1098,7 +1098,7 @@ namespace OSIsoft.AF.Time
 					buffer.Length = 0;
 				}
 			}
-			if (startOfInterval >= 0)
+			if (startOfInterval >= 0 && endOfDTString >= 0)
 				dateTimeString = input.Substring(0, endOfDTString).TrimEnd();
 			else
 			{
