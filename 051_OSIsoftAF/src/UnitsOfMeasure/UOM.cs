@@ -950,6 +950,9 @@ namespace OSIsoft.AF.UnitsOfMeasure
                     Interlocked.Exchange(ref _spinLock, 0);
                 }
             }
+            if (!IsPlainFormula(strFormula, strParameter))
+                throw new InvalidOperationException(AFSupport.FormatString(Properties.Resources.ERR_ERROR_IN_FORMULA, strFormula));
+
             StringBuilder registeredCode = new StringBuilder();
 
             registeredCode.Append("using System; \n");
@@ -1001,6 +1004,58 @@ namespace OSIsoft.AF.UnitsOfMeasure
                 }
             }
 
+        }
+
+        /// <summary> Returns true if the formula holds only numbers, operators, the parameter and Math members. </summary>
+        private static bool IsPlainFormula(string strFormula, string strParameter)
+        {
+            if (strFormula == null)
+                return false;
+            int len = strFormula.Length;
+            int i = 0;
+            while (i < len)
+            {
+                char ch = strFormula[i];
+                if (char.IsWhiteSpace(ch) || "+-*/%(),<>=!?:&|^~".IndexOf(ch) >= 0)
+                {
+                    i++;
+                }
+                else if (char.IsDigit(ch) || (ch == '.' && i + 1 < len && char.IsDigit(strFormula[i + 1])))
+                {
+                    while (i < len && char.IsDigit(strFormula[i])) i++;
+                    if (i + 1 < len && strFormula[i] == '.' && char.IsDigit(strFormula[i + 1]))
+                    {
+                        i++;
+                        while (i < len && char.IsDigit(strFormula[i])) i++;
+                    }
+                    if (i < len && (strFormula[i] == 'e' || strFormula[i] == 'E'))
+                    {
+                        i++;
+                        if (i < len && (strFormula[i] == '+' || strFormula[i] == '-')) i++;
+                        if (i >= len || !char.IsDigit(strFormula[i]))
+                            return false;
+                        while (i < len && char.IsDigit(strFormula[i])) i++;
+                    }
+                    if (i < len && (char.IsLetter(strFormula[i]) || strFormula[i] == '_' || strFormula[i] == '.'))
+                        return false;
+                }
+                else if (char.IsLetter(ch) || ch == '_')
+                {
+                    int start = i;
+                    while (i < len && (char.IsLetterOrDigit(strFormula[i]) || strFormula[i] == '_')) i++;
+                    string name = strFormula.Substring(start, i - start);
+                    if (name == "Math" && i + 1 < len && strFormula[i] == '.' && char.IsLetter(strFormula[i + 1]))
+                    {
+                        i++;
+                        while (i < len && char.IsLetterOrDigit(strFormula[i])) i++;
+                    }
+                    else if (!string.Equals(name, strParameter, StringComparison.Ordinal))
+                        return false;
+                }
+                else
+                    return false;
+            }
+            return true;
         }
 
         /// <summary>
