@@ -273,8 +273,9 @@ namespace OSIsoft.AF.UnitsOfMeasure
 
         internal void UpdateCanonicalUOMID(Guid canonicalUOMID)
         { 
-            // Only the ID is set here; a previously cached _canonicalUOM stays in use until it is
-            // deleted.
+            // The ID is set here and the cached _canonicalUOM is cleared, so it is resolved again
+            // from the new ID.
+            _canonicalUOM = null;
             _canonicalUOMID = canonicalUOMID;
         }
 
