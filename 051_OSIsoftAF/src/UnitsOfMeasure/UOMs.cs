@@ -129,7 +129,7 @@ namespace OSIsoft.AF.UnitsOfMeasure
 
             if (Class != null)
             {
-                return Database.UOMs.Add(name, abbreviation, refUOM, refFactor, refOffset);
+                return Database.UOMs.AddInternal(id, name, abbreviation, refUOM, refFactor, refOffset);
             }
 
             name = ExpandAndValidateName(name, "name", false);
