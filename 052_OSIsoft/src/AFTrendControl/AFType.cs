@@ -1731,13 +1731,19 @@ namespace AFTrendControl
             else if (o is string)
             {
                 // Empty text leaves 0. Otherwise the whole string is parsed as an integer with
-                // group separators allowed, so "1,000" gives 1000. The unit stripping used by the
-                // other integer conversions is not applied here.
+                // group separators allowed, so "1,000" gives 1000. When that fails, the unit
+                // stripping used by the other integer conversions is applied, and text that still
+                // does not parse leaves 0.
                 if (!string.IsNullOrEmpty(o as string))
                 {
                     if (!Int64.TryParse(o as string, NumberStyles.Number, CultureInfo.CurrentCulture.NumberFormat, out ret))
                     {
-                        ret = Convert.ToInt64(o);
+                        Double sd = 0;
+                        if (AFType.ChangeToDouble(o, out sd) && !Double.IsNaN(sd))
+                        {
+                            sd = Math.Max(Int64.MinValue, sd);
+                            ret = (sd >= Int64.MaxValue) ? Int64.MaxValue : Convert.ToInt64(sd);
+                        }
                     }
                 }
 
