@@ -800,11 +800,14 @@ namespace OSIsoft.AF.UI.Trend
                         afTraceSet.StartTime = start;
                         afTraceSet.EndTime = end;
                     }
-                    // Unlike AddAFTraceValue, this path does not widen Minimum or Maximum, so each
-                    // set keeps the range of its first numeric value.
+                    // Like AddAFTraceValue, this path widens Minimum and Maximum to cover every
+                    // numeric value of the set.
                     AFTrendTraceValue afTraceValue = GetAFTraceValue(afvalue);
                     if (afTraceValue != null)
+                    {
                         afTraceSet.Add(afTraceValue);
+                        UpdateBoundaries(afTraceSet, afvalue);
+                    }
 
                     // add trace set to update list
                     traceSets.Add(afTraceSet);
