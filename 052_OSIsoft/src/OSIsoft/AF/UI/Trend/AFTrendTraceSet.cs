@@ -344,7 +344,7 @@ namespace OSIsoft.AF.UI.Trend
             }
             set
             {
-                if (null != this.mTraceValues)
+                if (null != this.mTraceValues && !object.ReferenceEquals(this.mTraceValues, value))
                 {
                     this.mTraceValues.Clear();
                 }
