@@ -135,19 +135,19 @@ namespace OSIsoft.PISymbols.Test.Controls
         }
 
         /// <summary>
-        /// The flag is static, so it is shared by every instance. It is only set for the duration
+        /// The flag belongs to each instance. It is only set for the duration
         /// of one IsChecked assignment.
         /// </summary>
-        private static bool m_bIsChanging = false;
+        private bool m_bIsChanging = false;
 
         public static void IsCheckedRealChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             RadioButtonExtended radioButton = (RadioButtonExtended)d;
-            m_bIsChanging = true;
+            radioButton.m_bIsChanging = true;
             // Setting IsChecked here raises Checked or Unchecked synchronously, and the flag set
             // just before suppresses those handlers.
             radioButton.IsChecked = e.NewValue as bool?;
-            m_bIsChanging = false;
+            radioButton.m_bIsChanging = false;
         }
     }
 }
