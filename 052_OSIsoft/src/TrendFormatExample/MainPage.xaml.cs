@@ -409,7 +409,10 @@ namespace TrendFormatExample
             }
             foreach (TraceDef def in defs)
             {
-                if (def != null)
+                // A def's Pattern is the result's DatasourceId, so the identifier is found on the
+                // AF trace set mapped to it.
+                AFTrendTraceSet mappedSet = (def != null) ? GetMappedAFTraceSet(def.Pattern) : null;
+                if (mappedSet != null && string.Equals(mappedSet.TraceIdentifier, traceIdentifier))
                 {
                     if (visible)
                     {
@@ -426,6 +429,18 @@ namespace TrendFormatExample
                         def.ShowValue = false;
                     }
                 }
+            }
+            mTrend.TraceDefs = new TraceDefs();
+            mTrend.TraceDefs = defs;
+            AFTraceDefs afDefs = defs as AFTraceDefs;
+            if (afDefs != null)
+            {
+                afDefs.UpdateTheTraces();
+            }
+            if (mTrend.Shaper != null)
+            {
+                mTrend.Shaper.Results.FireUpdatesCompleteEvent();
+                mTrend.Shaper.FireEvents();
             }
         }
 
@@ -1334,7 +1349,10 @@ namespace TrendFormatExample
                 {
                     // The items are cleared even when QueryResults is empty, so ClearTraces also
                     // empties the plot.
-                    mTrend.ItemsSource.Clear();
+                    if (mTrend.ItemsSource != null)
+                    {
+                        mTrend.ItemsSource.Clear();
+                    }
                     if (QueryResults != null && QueryResults.Count > 0)
                     {
                         this.mTrend.Shaper.Results.ClearAsTransaction();
