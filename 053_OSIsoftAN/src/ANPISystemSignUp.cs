@@ -188,6 +188,11 @@ namespace OSIsoft.AN
                 // until every subscriber callback has returned.
                 lock (_subscribers)
                 {
+                    if (_queryThread != Thread.CurrentThread)
+                    {
+                        break;
+                    }
+
                     for (int i = 0; i < databaseCookies.Length; i++)
                     {
                         List<IANPISystemSubscriber> interestedSubscribers = null;
