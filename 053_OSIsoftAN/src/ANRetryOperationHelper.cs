@@ -21,8 +21,8 @@ namespace OSIsoft.AN
 
         /// <summary>
         /// Each pass keeps the successful results and re-reads only the attributes that failed with
-        /// a retryable error. Results from the last retry pass are never inspected or added, so
-        /// failures that persist after maxRetry passes are dropped from the output.
+        /// a retryable error. Results from the last retry pass are added as read, including any
+        /// failures that persist after maxRetry passes.
         /// </summary>
         public static IEnumerable<AFValues> RecordedValuesWithRetry(this AFListData data, AFTimeRange timeRange, AFBoundaryType boundaryType, string filterExpression, bool includeFilteredValues, PIPagingConfiguration pagingConfig, int maxCount = 0, int maxRetry = 2)
         {
@@ -39,6 +39,7 @@ namespace OSIsoft.AN
                 if (attList.Count == 0 || isMissingMethod)
                 {
                     ret.AddRange(nonErrorValues);
+                    values = null;
                     break;
                 }
 
@@ -49,6 +50,11 @@ namespace OSIsoft.AN
 
 
             } while (retry < maxRetry);
+
+            if (values != null)
+            {
+                ret.AddRange(values);
+            }
 
             return ret;
         }
