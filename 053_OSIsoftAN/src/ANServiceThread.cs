@@ -20,7 +20,7 @@ namespace OSIsoft.AN
         private readonly AutoResetEvent _waitHandle = new AutoResetEvent(false);
         private volatile bool _running = false;
         private volatile int _loopCount = 0;
-        private Thread _thread;
+        private volatile Thread _thread;
 
         ~ANServiceThread()
         {
@@ -204,7 +204,7 @@ namespace OSIsoft.AN
                 this.OnStart();
 
                 // loop until thread should exit
-                while (_running)
+                while (_running && _thread == Thread.CurrentThread)
                 {
                     // call do work
                     this.OnDoWork();
