@@ -471,6 +471,10 @@ namespace OSIsoft.AN
                 {
                     foreach (T child in children)
                     {
+                        if (previousPath.Contains(child))
+                        {
+                            continue;
+                        }
                         GetAllPaths(pathList, previousPath, child, destination);
                         // This removes the first match of the child and not the last entry, so a
                         // node that appears twice on the path can leave the wrong entry behind.
