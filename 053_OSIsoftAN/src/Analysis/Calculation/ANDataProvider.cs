@@ -70,7 +70,6 @@ namespace OSIsoft.AN.Analysis.Calculation
                     {
                         _calculation.UpdateDataItem(_dataCache);
                         _calculation.UpdateWarning(exception.ErrorCode, error);
-                        continue;
                     }
                     else
                     {
