@@ -372,7 +372,14 @@ namespace OSIsoft.AN.Library
 				    // The short timeout makes the loop come back regularly, so a thread can notice
 				    // the pool shrinking or stopping without needing a new item.
 				    if (_workQueue.TryTake(out var item, GetWaitTime(), _cancellationTokenSource.Token)){
-						OnNext(item);
+						try
+						{
+							OnNext(item);
+						}
+						catch (Exception hex) when (!(hex is ThreadAbortException))
+						{
+							_Logger.Error().Exception(hex).Message($"{Name}: Unexpected error when processing item from queue.").Write();
+						}
 					}
 				}
 				catch (ArgumentOutOfRangeException ae)
