@@ -41,7 +41,7 @@ namespace OSIsoft.AN.Library
             {
                 // Ticks are counted from the process start time. The first call compares against
                 // zero, so it returns the average over the whole process lifetime.
-                var systemTimeTicks = System.DateTime.UtcNow.Ticks - _process.StartTime.Ticks;
+                var systemTimeTicks = System.DateTime.UtcNow.Ticks - _process.StartTime.ToUniversalTime().Ticks;
                 var totalTimeTicks = _process.TotalProcessorTime.Ticks;
                 // This is not divided by the processor count, so a busy multi-core process can
                 // report more than 100. Example: 2 s of CPU over 1 s of wall time gives 200.
