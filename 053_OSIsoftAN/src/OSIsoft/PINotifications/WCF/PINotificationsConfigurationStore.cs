@@ -65,8 +65,10 @@ namespace OSIsoft.PINotifications.WCF
 			var attribute = AFAttribute.FindAttribute(StorePath, PISystem);
 			if (attribute != null)
 			{
-				// A non-string or null value makes json null, and GetBytes then throws.
+				// A non-string, null or empty value yields an empty configuration.
 				string json = attribute.GetValue().Value as string;
+				if (string.IsNullOrEmpty(json))
+					return new ClientConfiguration();
 
 				ClientConfiguration configuration = null;
 				using (var memStream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
