@@ -84,8 +84,8 @@ namespace OSIsoft.AN.Service
         }
 
         /// <summary>
-        /// Load and statistics are fetched separately; if either arrives, both fields are replaced,
-        /// so a failed half is stored as null.
+        /// Load and statistics are fetched separately; if either arrives, load is replaced (a failed
+        /// load is stored as null) and statistics keep their last value when their request fails.
         /// </summary>
         protected override Boolean CheckForServiceDetailChanges()
         {
@@ -126,7 +126,10 @@ namespace OSIsoft.AN.Service
             if (load != null || stats != null)
             {
                 _load = load;
-                _statistics = stats;
+                if (stats != null)
+                {
+                    _statistics = stats;
+                }
 
                 CallbackSyncContext.SafePost(() =>
                 {
