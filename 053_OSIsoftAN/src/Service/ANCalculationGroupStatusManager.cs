@@ -319,10 +319,13 @@ namespace OSIsoft.AN.Service
 
             // Stores are cached for the manager's lifetime, including a null returned by the
             // configuration.
-            if (!_groupNameToConfigurationStore.TryGetValue(groupName, out configurationStore))
+            lock (_groupNameToConfigurationStore)
             {
-                configurationStore = _managerConfiguration.GetStoreForCalculationGroup(groupName);
-                _groupNameToConfigurationStore.Add(groupName, configurationStore);
+                if (!_groupNameToConfigurationStore.TryGetValue(groupName, out configurationStore))
+                {
+                    configurationStore = _managerConfiguration.GetStoreForCalculationGroup(groupName);
+                    _groupNameToConfigurationStore.Add(groupName, configurationStore);
+                }
             }
 
             return configurationStore;
@@ -373,7 +376,10 @@ namespace OSIsoft.AN.Service
                     if(result.IsGood)
                     {
                         // Each group's status is kept under the same key in its own store.
-                        configurationStore.SetValue("CalculationStatus", groupStatusStringified);
+                        if (configurationStore != null)
+                        {
+                            configurationStore.SetValue("CalculationStatus", groupStatusStringified);
+                        }
                     }
                     else
                     {
