@@ -109,8 +109,8 @@ namespace OSIsoft.AN.WCF
         {
             // The ID and both parts must match. Each part is compared by its own Equals.
             if (other == null || ID != other.ID ||
-                !RecalculationStateForAnalysis.Equals(other.RecalculationStateForAnalysis) ||
-                !AnalysisRuntimeStatus.Equals(other.AnalysisRuntimeStatus))
+                !(RecalculationStateForAnalysis == null ? other.RecalculationStateForAnalysis == null : RecalculationStateForAnalysis.Equals(other.RecalculationStateForAnalysis)) ||
+                !(AnalysisRuntimeStatus == null ? other.AnalysisRuntimeStatus == null : AnalysisRuntimeStatus.Equals(other.AnalysisRuntimeStatus)))
             {
                 return false;
             }
