@@ -152,13 +152,12 @@ namespace OSIsoft.AN.WCF
 		}
 
 		/// <summary>
-		/// needToSortByRank is not forwarded; false is always passed to the service whatever the
-		/// caller gives.
+		/// needToSortByRank is forwarded to the service as the caller gives it.
 		/// </summary>
 		public QueueAnalysesForRecalculationResponse QueueAnalysesForRecalculation(ANValidatedRecalculationSetList recalculationSet, bool needToSortByRank = false)
 		{
 			return ProxyCallWithRetry(
-				proxy => proxy.QueueAnalysesForRecalculation(recalculationSet, false));
+				proxy => proxy.QueueAnalysesForRecalculation(recalculationSet, needToSortByRank));
 		}
 
 		public QueueAnalysesForRecalculationResponse QueueRecalculation(ANRecalculationCriteria recalculationCriteria)
