@@ -108,7 +108,7 @@ namespace OSIsoft.AN.WCF
         /// <summary>
         ///   The total number of analysis evaluations
         /// </summary>
-        public long TotalEvaluationCount => this.EvaluationCount + this.SkippedCount + this.OutOfOrderIgnoredCount + this.ErrorCount;
+        public long TotalEvaluationCount => this.EvaluationCount + this.SkippedCount + this.DuplicateIgnoredCount + this.OutOfOrderIgnoredCount + this.ErrorCount;
 
         /// <summary>
         ///   A static method to add up the totals from several <see cref="ANEvaluationCounts"/> instances.
