@@ -128,10 +128,10 @@ namespace OSIsoft.AN.WCF
         /// <returns>The hash of this object.</returns>
         public override int GetHashCode()
         {
-            // SearchCriteria and RequestingUser must both be non-null here, since GetHashCode is
-            // called on each directly. RecalculateDependentAnalyses is left out of the hash,
+            // A null SearchCriteria or RequestingUser contributes 0 to the hash.
+            // RecalculateDependentAnalyses is left out of the hash,
             // matching Equals, which also ignores it.
-            return GetHash(SearchCriteria.GetHashCode(), new int[] { _timeRange.GetHashCode(), _boundaryType.GetHashCode(), _timeSearchMode.GetHashCode(), _mode.GetHashCode(), _eventframeOutputMode.GetHashCode(), _createJobTracker.GetHashCode(), _requestingUser.GetHashCode() });
+            return GetHash((object)SearchCriteria == null ? 0 : SearchCriteria.GetHashCode(), new int[] { _timeRange.GetHashCode(), _boundaryType.GetHashCode(), _timeSearchMode.GetHashCode(), _mode.GetHashCode(), _eventframeOutputMode.GetHashCode(), _createJobTracker.GetHashCode(), _requestingUser == null ? 0 : _requestingUser.GetHashCode() });
         }
 
         /// <summary>
