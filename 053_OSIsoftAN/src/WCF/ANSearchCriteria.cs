@@ -390,7 +390,7 @@ namespace OSIsoft.AN.WCF
             if (_searchCriteria != null)
             {
                 foreach (var criterion in _searchCriteria)
-                    hash = GetHash(hash, new[] { criterion.GetHashCode() });
+                    hash = GetHash(hash, new[] { criterion == null ? 0 : criterion.GetHashCode() });
             }
 
             if (_afSearchCriteria != null)
@@ -456,11 +456,11 @@ namespace OSIsoft.AN.WCF
                 return false;
 
             // The comparison is position by position, so the same criteria in a different order
-            // are unequal. Each element's own Equals decides, and a null element at a compared
-            // position would throw.
+            // are unequal. Each element's own Equals decides; a null AN criterion equals only a
+            // null one.
             for (var pos = 0; pos < _searchCriteria.Count; pos++)
             {
-                if (!_searchCriteria[pos].Equals(search._searchCriteria[pos])) return false;
+                if (!Equals(_searchCriteria[pos], search._searchCriteria[pos])) return false;
             }
 
             for (var pos = 0; pos < _afSearchCriteria.Count; pos++)
