@@ -39,7 +39,7 @@ namespace OSIsoft.AN.WCF
         /// <param name="max">Maximum value summary is initialized with.</param>
         /// <param name="min">Minimum value summary is initialized with.</param>
         /// <param name="count">Count value summary is initialized with.</param>
-        public ANSummaryValue(T lastValue, T avg, T max, T min, Int64 count)
+        public ANSummaryValue(T lastValue, T avg, T max, T min, Int64 count) : this()
         {
             // The values are stored as given. Nothing here checks that minimum, average and
             // maximum are ordered or that count matches them.
