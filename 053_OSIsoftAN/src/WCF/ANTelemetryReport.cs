@@ -68,13 +68,12 @@ namespace OSIsoft.AN.WCF
 
             foreach (var vp in data.NamedValues)
             {
-                // Unknown names are dropped. The slot is the member's position in declaration
-                // order, not its integer value, so the two only agree when members are numbered 0,
-                // 1, 2 and so on without gaps.
+                // Unknown names are dropped. The name's position is mapped to the member's integer
+                // value, which gives the slot.
                 var idx = enumValueNames.IndexOf(vp.Key);
                 if (idx != -1)
                 {
-                    retVal._values[idx] = vp.Value;
+                    retVal._values[EnumIntValue[idx]] = vp.Value;
                 }
             }
 
