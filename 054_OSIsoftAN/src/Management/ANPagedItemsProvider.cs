@@ -98,15 +98,28 @@ namespace OSIsoft.AN.Management
                 if (handler != null)
                     handler.Raise(this);
 
-                var loadedItems = await loader.LoadFromCriteriaAsync(SearchCriteria);
+                IANPagedItems loadedItems;
+                try
+                {
+                    loadedItems = await loader.LoadFromCriteriaAsync(SearchCriteria);
+                }
+                catch
+                {
+                    if (completed != null)
+                        completed.Raise(this);
+                    throw;
+                }
+
+                if (cancellationToken.IsCancellationRequested)
+                    return;
+
                 // Suspend live updates for old items
                 if (PagedItems != null)
                 {
                     foreach (var item in PagedItems.Items)
                     {
-                        // Items are suspended and resumed before the cancellation check, so a
-                        // cancelled load still leaves the old items suspended and the new ones
-                        // live.
+                        // Items are suspended and resumed only after the cancellation check, so a
+                        // cancelled load leaves the items on screen live.
                         item.IsSuspended = true;
                     }
                 }
