@@ -93,6 +93,7 @@ namespace OSIsoft.AN.Management
             // one.
             _cancellationTokenSource?.Cancel();
             _cancellationTokenSource = new CancellationTokenSource();
+            var token = _cancellationTokenSource.Token;
 
             Task.Run(
                 () =>
@@ -144,8 +145,14 @@ namespace OSIsoft.AN.Management
                         }
 
                         return new ValidationResult(true, null);
-                    }, _cancellationTokenSource.Token).ContinueWith(
-                taskResult => { ValidationResult = taskResult.Result; }, currentContext);
+                    }, token).ContinueWith(
+                taskResult =>
+                    {
+                        if (!token.IsCancellationRequested)
+                        {
+                            ValidationResult = taskResult.Result;
+                        }
+                    }, currentContext);
         }
     }
 }
