@@ -98,11 +98,11 @@ namespace OSIsoft.AN.Management.Notification
             // please see PI12567 for more info
             if ((efChangedEvent = e as AFChangedEventArgs) != null && efChangedEvent.Action != AFChangeAction.Delete)
             {
-                // When connected, the listener already holds the service's current state, so only
-                // a refresh is raised; when disconnected, the status is recomputed from the
-                // desired state.
+                // The status is recomputed from the desired state; when connected, a refresh is
+                // also raised.
                 if (IsConnected)
                 {
+                    UpdateEffectiveStatus();
                     OnPropertyChanged(nameof(EffectiveRuntimeStatus));
                 }
                 else
