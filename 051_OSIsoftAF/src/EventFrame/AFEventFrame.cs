@@ -3331,9 +3331,10 @@ namespace OSIsoft.AF.EventFrame
             if (analysis == null && _analysisOrID is Guid analysisID && analysisID != Guid.Empty)
             {
                 analysis = AFAnalysis.FindAnalysis(this.PISystem, analysisID, AFVersion.GetQueryDate(this));
-                // The lookup result is cached even if null, which replaces the stored ID with null
-                // when the analysis is not found.
-                _analysisOrID = analysis;
+                // A found analysis is cached. After a failed lookup the ID is kept, so later calls
+                // search again.
+                if (analysis != null)
+                    _analysisOrID = analysis;
             }
             return analysis;
         }
