@@ -480,7 +480,8 @@ namespace OSIsoft.AF.Time.TimeRule
                     }
                     foreach (var c in analysisRuleConfiguration.ChildAnalysisRuleConfiguration)
                     {
-                        configurationsToExamine.Enqueue(c);
+                        if (c != null)
+                            configurationsToExamine.Enqueue(c);
                     }
                 }
 
@@ -887,7 +888,8 @@ namespace OSIsoft.AF.Time.TimeRule
                     }
                     foreach (var c in analysisRuleConfiguration.ChildAnalysisRuleConfiguration)
                     {
-                        configurationsToExamine.Enqueue(c);
+                        if (c != null)
+                            configurationsToExamine.Enqueue(c);
                     }
                 }
                 if (configurationsToExamine == null || configurationsToExamine.Count == 0)
