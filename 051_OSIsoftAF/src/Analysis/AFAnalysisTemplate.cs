@@ -2428,7 +2428,7 @@ namespace OSIsoft.AF.Analysis
                 string timeRuleName = String.Empty;
                 if (this.IsTimeRuleDefined)
                 {
-                    timeRuleName = this.TimeRulePlugIn.Name;
+                    timeRuleName = this.TimeRulePlugIn?.Name;
                 }
                 if (!string.IsNullOrEmpty(timeRuleName))
                 {
