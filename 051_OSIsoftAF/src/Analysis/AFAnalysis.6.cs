@@ -260,7 +260,7 @@ namespace OSIsoft.AF.Analysis
 						AnalysisRule.Export(exportInfo);
 
 					// Export Time Rules if defined and not defined by the template
-					if (IsTimeRuleDefined && !IsTimeRuleDefinedByTemplate) {
+					if (IsTimeRuleDefined && !IsTimeRuleDefinedByTemplate && this.TimeRulePlugIn != null) {
 						const string timeRuleEncoder = "AFTimeRule";
 						exportInfo.ExportStartElement(timeRuleEncoder);
 						this.TimeRulePlugIn.ExportReference(exportInfo);
@@ -287,7 +287,7 @@ namespace OSIsoft.AF.Analysis
 					// A defined rule counts as coming from the template whenever a template
 					// exists. Without a rule, the flag is false and the rule name is empty.
 					analysisRuleDefinedByTemplate = this.HasTemplate;
-					analysisRule = this.AnalysisRulePlugIn.Name;
+					analysisRule = this.AnalysisRulePlugIn?.Name;
 				}
 
 				exportInfo.WriteElementBoolean(CSV_ANALYSISRULEDEFINEDBYTEMPLATE_COL, analysisRuleDefinedByTemplate);
@@ -299,7 +299,7 @@ namespace OSIsoft.AF.Analysis
 
 				var timeRule = string.Empty;
 				if (this.IsTimeRuleDefined)
-					timeRule = this.TimeRulePlugIn.Name;
+					timeRule = this.TimeRulePlugIn?.Name;
 				if (!string.IsNullOrEmpty(timeRule))
 					exportInfo.ExportStringValue("TimeRule", timeRule);
 				
