@@ -607,7 +607,7 @@ namespace OSIsoft.AF.Analysis
                             {
                                 analysis = Create(system, null, null, null, ah, dateTime);
                             }
-                            if (!analysis.IsDeleted)
+                            if (analysis != null && !analysis.IsDeleted)
                             {
                                 list.Add(analysis);
                             }
