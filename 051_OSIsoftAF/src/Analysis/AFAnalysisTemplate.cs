@@ -898,7 +898,7 @@ namespace OSIsoft.AF.Analysis
 							{
                                 newTemplate = Create(system, null, null, null, newDatum, dateTime);
 							}
-							if (!newTemplate.IsDeleted)
+							if (newTemplate != null && !newTemplate.IsDeleted)
 							{
                                 analysisTemplates.Add(newTemplate);
                             }
