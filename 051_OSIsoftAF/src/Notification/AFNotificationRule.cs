@@ -2239,8 +2239,8 @@ namespace OSIsoft.AF.Notification
                         if (item != null)
                         {
                             // A rule found by ID only is accepted if it is in the same database
-                            // and has no target, meaning it is not a child of another element.
-                            if ((item.Database != database) || (item.Target != null))
+                            // and targets this element, meaning it is not a child of another element.
+                            if ((item.Database != database) || (item.TargetID != element.ID))
                             {
                                 item = null;
                             }
