@@ -2204,8 +2204,8 @@ namespace OSIsoft.AF.Notification
 						if (foundNotification != null)
 						{
 							// A notification found by ID belongs under this element only if it is
-							// in the same database and has no target.
-							if (foundNotification.Database != database || foundNotification.Target != null)
+							// in the same database and targets this element.
+							if (foundNotification.Database != database || !element.Equals(foundNotification.Target))
 							{
 								foundNotification = null; //notification is not underneath element
 							}
