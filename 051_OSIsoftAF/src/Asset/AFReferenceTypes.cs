@@ -162,9 +162,10 @@ namespace OSIsoft.AF.Asset
             dcReferenceTypeHeader[] headers;
             using (AFSerialProxy proxy = GetProxy())
             {
-                // Only headers changed since the last remote update time are requested, so a
-                // refresh brings back new and changed items without reloading unchanged ones.
-                headers = proxy.GetReferenceTypeList(ParentObject, LastRemoteUpdateTime, AFSortField.Name, AFSortOrder.Ascending, NotPagedPageSize, out info, out dt);
+                // A full reload requests every header; otherwise only headers changed since the
+                // last remote update time are requested, so a refresh brings back new and changed
+                // items without reloading unchanged ones.
+                headers = proxy.GetReferenceTypeList(ParentObject, fullReload ? default(DateTime) : LastRemoteUpdateTime, AFSortField.Name, AFSortOrder.Ascending, NotPagedPageSize, out info, out dt);
             }
             // The server-supplied time becomes the baseline for the next incremental load.
             LastRemoteUpdateTime = dt;
