@@ -73,10 +73,12 @@ namespace OSIsoft.AF.Data.Query
         throw new ArgumentNullException(nameof(dataReference));
       }
       IDictionary<AFSummaryTypes, AFValue> results;
+      Task<IDictionary<AFSummaryTypes, AFValue>> sourceTask;
       using (AFDataProvider.SetThreadDataProvider(inputProvider))
       {
-        results = await dataReference.SummaryAsync(_timeRange, _summaryHelper.DataReferenceSummaries, _calcBasis, _timeType, cancellationToken).ConfigureAwait(false);
+        sourceTask = dataReference.SummaryAsync(_timeRange, _summaryHelper.DataReferenceSummaries, _calcBasis, _timeType, cancellationToken);
       }
+      results = await sourceTask.ConfigureAwait(false);
       PostProcessResults(attribute, results);
       return results;
     }
