@@ -80,10 +80,12 @@ namespace OSIsoft.AF.Data.Query
         throw new ArgumentNullException(nameof (dataReference));
       }
       IDictionary<AFSummaryTypes, AFValues> results;
+      Task<IDictionary<AFSummaryTypes, AFValues>> sourceTask;
       using (AFDataProvider.SetThreadDataProvider(inputProvider))
       {
-        results = await dataReference.SummariesAsync(this._timeRange, this._summaryDuration, this._summaryHelper.DataReferenceSummaries, this._calcBasis, this._timeType, cancellationToken).ConfigureAwait(false);
+        sourceTask = dataReference.SummariesAsync(this._timeRange, this._summaryDuration, this._summaryHelper.DataReferenceSummaries, this._calcBasis, this._timeType, cancellationToken);
       }
+      results = await sourceTask.ConfigureAwait(false);
       this.PostProcessResults(attribute, dataReference, results);
       return results;
     }
