@@ -122,7 +122,7 @@ namespace OSIsoft.AF.Data.Query
       }
 
       // The first attribute's data reference decides the bulk path for the whole list.
-      AFDataReference dataReference = attributes[0].DataReference;
+      AFDataReference dataReference = attributes[0]?.DataReference;
       MethodInfo method = null;
       if (dataReference != null &&
           (dataReference.SupportedMethods & AFDataReferenceMethod.MultipleAttributes) != 0 &&
