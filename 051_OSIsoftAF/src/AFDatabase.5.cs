@@ -382,6 +382,14 @@ namespace OSIsoft.AF
 				if (security != null)
 					security.ImportXml(importInfo, nodeValues);
 
+				security = this.GetSecurity(AFSecurityItem.NotificationRule);
+				if (security != null)
+					security.ImportXml(importInfo, nodeValues);
+
+				security = this.GetSecurity(AFSecurityItem.NotificationRuleTemplate);
+				if (security != null)
+					security.ImportXml(importInfo, nodeValues);
+
 				security = this.GetSecurity(AFSecurityItem.ReferenceType);
 				if (security != null)
 					security.ImportXml(importInfo, nodeValues);
