@@ -82,10 +82,9 @@ namespace OSIsoft.AF
                     TextFieldParser parser = null;
                     TextFieldParser parserReferenced = null;
                     exportingFromCSVFile = true;
-                    // Text containing CRLF is parsed as CSV content, and anything else is opened
-                    // as a file path. This means a single-line CSV string with no CRLF is taken as
-                    // a path.
-                    if (fileLocation.Contains("\r\n"))
+                    // Text with line breaks, or text that does not name an existing file, is parsed
+                    // as CSV content. Otherwise the text is opened as a file path.
+                    if (fileLocation.Contains("\n") || !File.Exists(fileLocation))
                     {
                         // string was passed in ...
                         parser = new TextFieldParser((TextReader)new StringReader(fileLocation));
