@@ -200,9 +200,10 @@ namespace OSIsoft.AF.PI
                     TextFieldParser csvselectedforlistTFP = null;
                     isExportObjectCSVString = true;
 
-                    // A string holding CRLF is treated as CSV text and read from memory; any other
-                    // non-empty string is opened as a file path.
-                    if (csvImportString.Contains("\r\n"))
+                    // A string holding a line break, or one that names no existing file, is treated
+                    // as CSV text and read from memory; any other non-empty string is opened as a
+                    // file path.
+                    if (csvImportString.Contains("\n") || !File.Exists(csvImportString))
                     {
                         // Two parsers over the same input are needed because each reader consumes
                         // its own stream: one drives the column headings and selected-record
@@ -212,8 +213,7 @@ namespace OSIsoft.AF.PI
                     }
                     else
                     {
-                        // A single-line string with no CRLF is taken as a path, so one line of CSV
-                        // text with no line break is opened as a file name rather than parsed.
+                        // A single-line string that names an existing file is opened as that file.
                         importTFP = new TextFieldParser(csvImportString);
                         csvselectedforlistTFP = new TextFieldParser(csvImportString);
                     }
