@@ -196,7 +196,7 @@ namespace OSIsoft.AF.Search
         public override Int32 GetHashCode()
         {
             var hashcode = base.GetHashCode();
-            hashcode = AFSupport.CombineHashCodes(hashcode, Path);
+            hashcode = AFSupport.CombineHashCodes(hashcode, StringComparer.OrdinalIgnoreCase.GetHashCode(Path ?? String.Empty));
             hashcode = AFSupport.CombineHashCodes(hashcode, this.ValueType);
             // A null qualifier adds nothing to the hash.
             if (this.ValueTypeQualifier != null )
