@@ -653,7 +653,7 @@ namespace OSIsoft.AF.Service {
                 return ((OSIsoft.AF.Service.dcSecurityRights)(this.Security));
             }
             set {
-                this.Security = ((byte)(value));
+                this.Security = ((int)(value));
             }
         }
         
