@@ -873,7 +873,7 @@ namespace OSIsoft.AF.Service {
         dcSecurityRights IdcSecurityHeader.Security
         {
             get { return (dcSecurityRights)Security; }
-            set { Security = (byte)value; }
+            set { Security = (int)value; }
         }
 
         Int64 IdcSecurityHeader.SecurityDescriptorID
