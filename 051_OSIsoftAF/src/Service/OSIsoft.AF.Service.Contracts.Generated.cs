@@ -494,7 +494,7 @@ namespace OSIsoft.AF.Service {
                 return (dcSecurityRights)this.Security;
             }
             set {
-                this.Security = (byte)value;
+                this.Security = (int)value;
             }
         }
         
@@ -1101,7 +1101,7 @@ namespace OSIsoft.AF.Service {
                 return (dcSecurityRights)this.Security;
             }
             set {
-                this.Security = (byte)value;
+                this.Security = (int)value;
             }
         }
         
