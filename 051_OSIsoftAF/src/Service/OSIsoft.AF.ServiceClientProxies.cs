@@ -841,7 +841,7 @@ namespace OSIsoft.AF.Service
 			}
 			set
 			{
-				this.Security = (byte)value;
+				this.Security = (int)value;
 			}
 		}
 
@@ -1581,7 +1581,7 @@ namespace OSIsoft.AF.Service
 			}
 			set
 			{
-				this.Security = (byte)value;
+				this.Security = (int)value;
 			}
 		}
 
