@@ -290,7 +290,7 @@ namespace OSIsoft.AF.Service {
 
         dcSecurityRights IdcSecurityHeader.Security {
                     get { return (dcSecurityRights)this.Security; }
-                    set { this.Security = (byte)value; }
+                    set { this.Security = (int)value; }
                 }
 
         long IdcSecurityHeader.SecurityDescriptorID {
@@ -729,7 +729,7 @@ namespace OSIsoft.AF.Service {
 
         dcSecurityRights IdcSecurityHeader.Security {
                     get { return (dcSecurityRights)this.Security; }
-                    set { this.Security = (byte)value; }
+                    set { this.Security = (int)value; }
                 }
 
         long IdcSecurityHeader.SecurityDescriptorID {
