@@ -596,7 +596,7 @@ namespace OSIsoft.AF.Service {
                 return (dcSecurityRights)(this.Security);
             }
             set {
-                this.Security = (byte)value;
+                this.Security = (int)value;
             }
         }
 
@@ -1417,7 +1417,7 @@ namespace OSIsoft.AF.Service {
                 return (dcSecurityRights)(this.Security);
             }
             set {
-                this.Security = (byte)value;
+                this.Security = (int)value;
             }
         }
 
