@@ -631,7 +631,7 @@ namespace OSIsoft.AF.Service
 			}
 			set
 			{
-				this.Security = (int)((byte)value);
+				this.Security = (int)value;
 			}
 		}
 
