@@ -802,7 +802,7 @@ namespace OSIsoft.AF.Service {
                 return ((dcSecurityRights)(Security));
             }
             set {
-                Security = (byte)value;
+                Security = (int)value;
             }
         }
 
