@@ -163,7 +163,7 @@ namespace OSIsoft.AF.Service {
                 return ((dcSecurityRights)(this.Security));
             }
             set {
-                this.Security = ((byte)(value));
+                this.Security = ((int)(value));
             }
         }
         
