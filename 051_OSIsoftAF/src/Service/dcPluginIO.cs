@@ -771,7 +771,7 @@ namespace OSIsoft.AF.Service
             }
             set
             {
-                Security = (byte)value;
+                Security = (int)value;
             }
         }
 
@@ -993,7 +993,7 @@ namespace OSIsoft.AF.Service
             }
             set
             {
-                Security = (byte)value;
+                Security = (int)value;
             }
         }
 
