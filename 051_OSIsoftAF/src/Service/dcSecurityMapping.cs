@@ -113,7 +113,7 @@ namespace OSIsoft.AF.Service {
         dcSecurityRights IdcSecurityHeader.Security
         {
             get { return (dcSecurityRights)this.Security; }
-            set { this.Security = (byte)((int)value); }
+            set { this.Security = (int)value; }
         }
         
         long IdcSecurityHeader.SecurityDescriptorID
