@@ -395,7 +395,7 @@ namespace OSIsoft.AF.Service {
                 return ((dcSecurityRights)(this.Security));
             }
             set {
-                this.Security = ((byte)(value));
+                this.Security = ((int)(value));
             }
         }
         
