@@ -50,5 +50,23 @@ namespace AFSDK.Tests
 
             Assert.Contains("Composition", p.GetReferenceTypes(c).Select(r => r.Name));
         }
+
+        [Fact]
+        public void CsvTextWithLfLineBreaks_IsImportedAsText()
+        {
+            var systems = new PISystems();
+            PISystem system = systems[_host] ?? systems.Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Works");
+            AFElement p = db.Elements.Add("P");
+            AFElement c = p.Elements.Add("C");
+            db.CheckIn();
+
+            string csv = "Selected(x),Parent,Name,ObjectType,ReferenceType\n"
+                + "x,P,\\\\" + _host + "\\Works\\P\\C,ElementReference,Composition\n";
+            system.ImportCsv(db, PIImportMode.AllowUpdate | PIImportMode.AutoCheckIn, CultureInfo.InvariantCulture, csv, null);
+
+            Assert.Contains("Composition", p.GetReferenceTypes(c).Select(r => r.Name));
+        }
     }
 }
