@@ -183,7 +183,8 @@ namespace OSIsoft.AF.PI
                 // _retryTime makes the next access reopen at once instead of waiting.
                 lock (_syncObject)
                 {
-                    _buffer.Dispose();
+                    if (_buffer != null)
+                        _buffer.Dispose();
                     _buffer = null;
                     _retryTime = DateTime.MinValue;
                 }
