@@ -891,12 +891,7 @@ namespace OSIsoft.AF
 
             public bool RemoveKey(Guid key)
             {
-                if (Dictionary != null)
-                {
-                    return Dictionary.Remove(key);
-                }
-
-                return false;
+                return Remove(key);
             }
 
             protected override Guid GetKeyForItem(PISystem item)
