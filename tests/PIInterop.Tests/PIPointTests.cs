@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Data;
 using OSIsoft.AF.PI;
@@ -49,6 +51,22 @@ namespace PIInterop.Tests
                 AFCalculationBasis.TimeWeighted, AFTimestampCalculation.Auto);
             Assert.Equal(20.0, Convert.ToDouble(summary[AFSummaryTypes.Average].Value), 6);
             Assert.Equal(30.0, Convert.ToDouble(summary[AFSummaryTypes.Maximum].Value), 6);
+        }
+
+        [Fact]
+        public void CsvTextWithLineFeedsOnlyIsImportedAsData()
+        {
+            var server = Server();
+            string csv = "Selected(x),Name,ObjectType,pointtype\n" + "x,csv.linefeed,PIPoint,Float64\n";
+            server.ImportCsv(PIImportMode.AllowCreate, CultureInfo.InvariantCulture, csv, null);
+            Assert.Equal("csv.linefeed", PIPoint.FindPIPoint(server, "csv.linefeed").Name);
+        }
+
+        [Fact]
+        public void AWordStartingWithOrStaysInTheNameFilter()
+        {
+            var queries = PIPointQuery.ParseQuery(Server(), "af.blue orange");
+            Assert.Equal("af.blue orange", Assert.Single(Assert.Single(queries)).AttributeValue);
         }
 
         [Fact]
