@@ -4986,7 +4986,7 @@ namespace OSIsoft.AF.EventFrame
                         IList<AFPathToken> pathTokens = AFPathToken.ParsePath(newParentPath, Database, false, AFIdentity.EventFrame);
                         if (pathTokens != null)
                         {
-                            AFEventFrame newParent = (AFEventFrame)AFObject.FindObject(pathTokens, Database);
+                            AFEventFrame newParent = AFObject.FindObject(pathTokens, Database) as AFEventFrame;
                             if (newParent != null)
                             {
                                 // The frame is added under the new parent first, then parent 1 is
