@@ -279,15 +279,15 @@ namespace OSIsoft.AN
         {
             int count = 0;
 
-            // The path count covers every path, with no visited set, so it can grow exponentially
-            // and never ends if a cycle is reachable from the source.
+            // The path count covers every path that enters no node twice, so it can grow
+            // exponentially; a cycle reachable from the source is not followed round again.
             if (_childrenTable == null || (!_childrenTable.ContainsKey(source)) || source.Equals(destination))
             {
                 // short-circuit while finding all the paths
                 return count;
             }
 
-            GetAllPathsCount(source, destination, ref count);
+            GetAllPathsCount(source, destination, ref count, new List<T>());
 
             return count;
         }
@@ -484,7 +484,7 @@ namespace OSIsoft.AN
             }
         }
 
-        private void GetAllPathsCount(T current, T destination, ref int count)
+        private void GetAllPathsCount(T current, T destination, ref int count, List<T> previousPath)
         {
             if (EqualityComparer<T>.Default.Equals(current, default(T))
                 || EqualityComparer<T>.Default.Equals(destination, default(T)))
@@ -499,10 +499,16 @@ namespace OSIsoft.AN
                 ICollection<T> children = null;
                 if (_childrenTable.TryGetValue(current, out children))
                 {
+                    previousPath.Add(current);
                     foreach (T child in children)
                     {
-                        GetAllPathsCount(child, destination, ref count);
+                        if (previousPath.Contains(child))
+                        {
+                            continue;
+                        }
+                        GetAllPathsCount(child, destination, ref count, previousPath);
                     }
+                    previousPath.Remove(current);
                 }
             }
         }
