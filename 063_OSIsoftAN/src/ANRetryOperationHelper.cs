@@ -36,15 +36,20 @@ namespace OSIsoft.AN
 				if (retryAttributes.Count == 0 || isMissingMehod)
 				{
 					valueResults.AddRange(results);
+					recordedValues = null;
 					break;
 				}
 				// Only the attributes that failed are read again; their results are sorted on the
-				// next pass.
+				// next pass, or added as read after the last one.
 				var retryIteration = retryAttributes.Data.RecordedValues(timeRange, boundaryType, filterExpression, includeFilteredValues, pagingConfig, maxCount);
                 valueResults.AddRange(results);
 				recordedValues = retryIteration;
 				retryCount++;
 			} while (retryCount < maxRetry);
+			if (recordedValues != null)
+			{
+				valueResults.AddRange(recordedValues);
+			}
 			return valueResults;
 		}
 		public static IDictionary<AFSummaryTypes, AFValue> SummaryWithRetry(this AFData data, AFTimeRange timeRange, AFSummaryTypes summaryType,
