@@ -119,7 +119,7 @@ namespace OSIsoft.AN.WCF
 
                 if (index != -1)
                 {
-                    report._values[index] = item.Value;
+                    report._values[EnumIntValue[index]] = item.Value;
                 }
             }
 
