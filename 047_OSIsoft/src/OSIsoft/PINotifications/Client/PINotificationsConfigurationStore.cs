@@ -64,9 +64,12 @@ namespace OSIsoft.PINotifications.Client
             AFAttribute attribute = AFAttribute.FindAttribute(StorePath, PISystem);
             if (attribute != null)
             {
-                // The attribute must hold a JSON string. A non-string value or JSON null gives a
-                // null configuration, and the next line then throws.
-                ClientConfiguration configuration = JsonConvert.DeserializeObject<ClientConfiguration>(attribute.GetValue().Value as string);
+                // The attribute must hold a JSON string. A non-string, null or empty value yields an
+                // empty configuration; JSON null gives a null configuration, and setting its host throws.
+                string json = attribute.GetValue().Value as string;
+                if (string.IsNullOrEmpty(json))
+                    return new ClientConfiguration();
+                ClientConfiguration configuration = JsonConvert.DeserializeObject<ClientConfiguration>(json);
                 configuration.HostName = PINotificationsWCFConfigurator.GetRegisteredHostName(PISystem, configuration.HostName);
                 return configuration;
             }
