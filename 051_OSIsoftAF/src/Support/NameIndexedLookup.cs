@@ -273,9 +273,8 @@ namespace OSIsoft.AF.Support
                 index = ValidateAndGetNodeIndexFromPublicIndex(index);
                 Pack();     // avoid sorting or referencing deleted nodes
 
-                // Clamps to Count, but index plus count can still exceed the used range when index
-                // is above zero.
-                count = Math.Min(Count, count);
+                // Clamps to the items from the start index to the last one.
+                count = Math.Min(Count - index + 1, count);
 
                 // Whole Node structs move, so their NextById/NextByName fields now point at the
                 // wrong slots until the buckets are rebuilt.
