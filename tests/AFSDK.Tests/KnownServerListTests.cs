@@ -94,6 +94,28 @@ namespace AFSDK.Tests
         }
 
         [Fact]
+        public void RefreshTakesAHostChangedInTheFile()
+        {
+            string name = "Moved-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            PISystems systems = new PISystems();
+            PISystem system = systems.Add(name);
+            try
+            {
+                XDocument file = XDocument.Load(configFile);
+                file.Root.Element("PISystems").Elements("PISystem").Single(e => (string)e.Attribute("name") == name).SetAttributeValue("host", "newhost");
+                file.Save(configFile);
+
+                systems.Refresh(false);
+
+                Assert.Equal("newhost", system.ConnectionInfo.Host);
+            }
+            finally
+            {
+                systems.Remove(name);
+            }
+        }
+
+        [Fact]
         public void RefusesANegativeConnectionTimeOut()
         {
             string name = "TimeOut-" + Guid.NewGuid().ToString("N").Substring(0, 8);
