@@ -252,11 +252,7 @@ namespace AFServerStandIn
             var security = header as IdcSecurityHeader;
             if (security != null)
             {
-                // The view's setter keeps the low byte (as the client sends rights); the rights go out whole.
-                if (Get<object>(header, "Security") is int)
-                    Set(header, "Security", AllRights);
-                else
-                    security.Security = (dcSecurityRights)AllRights;
+                security.Security = (dcSecurityRights)AllRights;
             }
             var annotated = header as IdcAnnotatedHeader;
             if (annotated != null)
