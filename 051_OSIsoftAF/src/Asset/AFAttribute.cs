@@ -593,10 +593,7 @@ namespace OSIsoft.AF.Asset
                                     Properties.Resources.MSG_UNKNOWN,
                                     AFSupport.FormatString(Properties.Resources.ERR_UNKNOWN_PLUGIN, PlugInID));
 
-                                if(dataReference != null)
-                                {
-                                    dataReference.Initialize(Template, this, DataReferencePlugIn, ID, PlugInConfigString);
-                                }    
+                                dataReference.Initialize(Template, this, DataReferencePlugIn, ID, PlugInConfigString);
                             }
                             else
                             {
