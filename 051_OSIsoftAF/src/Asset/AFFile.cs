@@ -669,18 +669,6 @@ namespace OSIsoft.AF.Asset
       return true;
     }
 
-    static byte[] CompressData(byte[] fileData)
-    {
-      MemoryStream compressed;
-      using (var input = new MemoryStream(fileData))
-        using (GZipStream gzip = new GZipStream(compressed = new MemoryStream(), CompressionMode.Compress, true))
-        {
-          CopyStream(input, gzip);
-        }
-
-      return compressed.ToArray(); 
-    }
-
     bool DoBuffering
     {
       // Buffering applies with no owner or when the owner is a PIServer; in both cases the
