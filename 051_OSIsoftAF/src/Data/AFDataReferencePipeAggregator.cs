@@ -21,9 +21,7 @@ namespace OSIsoft.AF.Data
 		private static Guid _staticAttributePluginID = new Guid("1F878661-2CCC-4614-9409-A7E8D2D3FE55");
 		private static AFPlugIn _staticAttributePlugin = new AFPlugIn(AFIdentity.PlugInDataReference, _staticAttributeAssemblyID, _staticAttributePluginID, "StaticDR", "OSIsoft.AF.Asset.DataReference.StaticDR");
 
-		private static Guid _historizedAttributeAssemblyID = new Guid("480ECBD1-D39D-490E-8973-0CAA3F0359A0");
 		private static Guid _historizedAttributePluginID = new Guid("4275EED8-95E9-45F7-B598-E193923B910F");
-		private static AFPlugIn _historizedDataReferencePlugIn  = new AFPlugIn(AFIdentity.PlugInDataReference, _historizedAttributeAssemblyID, _historizedAttributePluginID, "Historized Data", "OSIsoft.AF.Asset.DataReference.AFHistorizedDataReference");
 
 		private class AFPlugInEqualityComparer : IEqualityComparer<AFPlugIn>
 		{
