@@ -268,7 +268,6 @@ namespace OSIsoft.AF.Data
           _lastRetrievalEndTime = bufferRefreshTime + _retrievalSpan;
           GetEOSDataFromSource(_lastRetrievalEndTime);
         }
-        hasMoreEvents = _bHasMoreEOSEvents;
       }
       else
       {
