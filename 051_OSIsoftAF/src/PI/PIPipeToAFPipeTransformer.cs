@@ -468,43 +468,7 @@ namespace OSIsoft.AF.PI
                     pts.Add(signupAndPIPoint.Key);
                 }
 
-                AFListResults<PIPoint, AFValue> values;
-                // Initial values for existing signups follow the pipe's mode. End-of-stream pipes
-                // use the snapshot. TimeOffsetWithOutsideEvent prefers the first value at or after
-                // the horizon and falls back to at-or-before. Otherwise the at-or-before value is
-                // used.
-                if (_dataPipeContext.IsEndOfStreamPipe)
-                {
-                    values = pts.EndOfStream();
-                }
-                else if (_dataPipeContext.EventHorizonMode == AFEventHorizonMode.TimeOffsetWithOutsideEvent)
-                {
-                    var eventHorizon = _dataPipeContext.GetQueryEventHorizon();
-
-                    AFListResults<PIPoint, AFValue> atBefore = pts.RecordedValue(eventHorizon, AFRetrievalMode.AtOrBefore);
-                    AFListResults<PIPoint, AFValue> atAfter = pts.RecordedValue(eventHorizon, AFRetrievalMode.AtOrAfter);
-
-                    values = new AFListResults<PIPoint, AFValue>(pts.Count);
-                    for (int i = 0; i < pts.Count; i++)
-                    {
-                        AFValue value = atAfter[i];
-                        // Falls back to the earlier value when nothing is recorded at or after the
-                        // horizon, or the read produced an exception.
-                        if (value.IsNoDataState || value.ValueType == typeof(System.Exception))
-                        {
-                            values.AddResult(atBefore[i]);
-                        }
-                        else
-                        {
-                            values.AddResult(value);
-                        }
-                    }
-                }
-                else // Standard Event Horizon
-                {
-                    var eventHorizon = _dataPipeContext.GetQueryEventHorizon();
-                    values = pts.RecordedValue(eventHorizon, AFRetrievalMode.AtOrBefore);
-                }
+                AFListResults<PIPoint, AFValue> values = GetInitialValues(pts);
 
                 // values is indexed like pts, which was filled in the order of
                 // existingSignupsNeedInitEvent. Failed reads are skipped, so those signups get no
@@ -756,24 +720,44 @@ namespace OSIsoft.AF.PI
 
         AFListResults<PIPoint, AFValue> GetInitialValues(PIPointList pts)
         {
+            AFListResults<PIPoint, AFValue> values;
+            // Initial values for existing signups follow the pipe's mode. End-of-stream pipes
+            // use the snapshot. TimeOffsetWithOutsideEvent prefers the first value at or after
+            // the horizon and falls back to at-or-before. Otherwise the at-or-before value is
+            // used.
             if (_dataPipeContext.IsEndOfStreamPipe)
-                return pts.EndOfStream();
-
-            var eventHorizon = _dataPipeContext.GetQueryEventHorizon();
-            AFListResults<PIPoint, AFValue> atBefore = pts.RecordedValue(eventHorizon, AFRetrievalMode.AtOrBefore);
-            if (_dataPipeContext.EventHorizonMode != AFEventHorizonMode.TimeOffsetWithOutsideEvent)
-                return atBefore;
-
-            AFListResults<PIPoint, AFValue> atAfter = pts.RecordedValue(eventHorizon, AFRetrievalMode.AtOrAfter);
-            AFListResults<PIPoint, AFValue> values = new AFListResults<PIPoint, AFValue>(pts.Count);
-            for (int i = 0; i < pts.Count; i++)
             {
-                AFValue value = atAfter[i];
-                if (value.IsNoDataState || value.ValueType == typeof(System.Exception))
-                    values.AddResult(atBefore[i]);
-                else
-                    values.AddResult(value);
+                values = pts.EndOfStream();
             }
+            else if (_dataPipeContext.EventHorizonMode == AFEventHorizonMode.TimeOffsetWithOutsideEvent)
+            {
+                var eventHorizon = _dataPipeContext.GetQueryEventHorizon();
+
+                AFListResults<PIPoint, AFValue> atBefore = pts.RecordedValue(eventHorizon, AFRetrievalMode.AtOrBefore);
+                AFListResults<PIPoint, AFValue> atAfter = pts.RecordedValue(eventHorizon, AFRetrievalMode.AtOrAfter);
+
+                values = new AFListResults<PIPoint, AFValue>(pts.Count);
+                for (int i = 0; i < pts.Count; i++)
+                {
+                    AFValue value = atAfter[i];
+                    // Falls back to the earlier value when nothing is recorded at or after the
+                    // horizon, or the read produced an exception.
+                    if (value.IsNoDataState || value.ValueType == typeof(System.Exception))
+                    {
+                        values.AddResult(atBefore[i]);
+                    }
+                    else
+                    {
+                        values.AddResult(value);
+                    }
+                }
+            }
+            else // Standard Event Horizon
+            {
+                var eventHorizon = _dataPipeContext.GetQueryEventHorizon();
+                values = pts.RecordedValue(eventHorizon, AFRetrievalMode.AtOrBefore);
+            }
+
             return values;
         }
 
