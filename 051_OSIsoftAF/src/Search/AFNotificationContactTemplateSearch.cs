@@ -413,9 +413,6 @@ namespace OSIsoft.AF.Search
 					data = proxy.GetNotificationContactTemplateList(PISystem, DateTime.MinValue, sortField, sortOrder, pageSize, out bool dummy, out DateTime dummy2);
 				}
 				var ncts = new AFNamedCollectionList<AFNotificationContactTemplate>(AFIdentity.NotificationContactTemplate, AFCollectionType.NoAutoCheckOutUserDefined, PISystem, data);
-				// The sort is applied to the loaded objects before matching; the results still
-				// keep the order the server returned.
-				ncts.Sort();
 				var candidateNcts = new List<dcNotificationContactTemplateHeader>(data.Length);
 				var matchedIds = new HashSet<Guid>();
 				foreach (var nct in ncts)
