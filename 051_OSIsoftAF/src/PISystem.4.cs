@@ -449,8 +449,6 @@ namespace OSIsoft.AF
                 // not retried until UpdateData resets the flag.
                 _defaultDeliveryFormatsLoaded = true;
 
-                if (_deliveryFormats == null)
-                    CreateSubCollections();
                 foreach (AFPlugIn plugIn in DeliveryChannelPlugIns)
                 {
                     if (!_deliveryFormats.Contains(plugIn.ID))
