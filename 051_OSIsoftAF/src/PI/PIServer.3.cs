@@ -702,8 +702,6 @@ namespace OSIsoft.AF.PI
 				// content; other text is opened as a file path.
 				if (csvData.Contains("\n") || !System.IO.File.Exists(csvData))
 				{
-					// If the string contains this specific new line character, this is most likely
-					// a multi-line string.
 					using (System.IO.StringReader inputStringReader = new System.IO.StringReader(csvData))
 					using (Microsoft.VisualBasic.FileIO.TextFieldParser textFieldParser = new Microsoft.VisualBasic.FileIO.TextFieldParser(inputStringReader))
 					{
@@ -714,10 +712,8 @@ namespace OSIsoft.AF.PI
 				{
 					// The input string names an existing file
 					var textFieldParser = new Microsoft.VisualBasic.FileIO.TextFieldParser(csvData);
-					// This path passes the whole string to the TextFieldParser(string)
-					// constructor, whose single string argument is a file path, so the text is
-					// opened as a file rather than parsed as a row; unlike the multi-line branch,
-					// the parser is also not disposed here.
+					// The TextFieldParser(string) constructor takes its single string argument as a
+					// file path; unlike the in-memory branch, the parser is not disposed here.
 					return ImportCsv(importMode, culture, textFieldParser, handler);
 				}
 			}
