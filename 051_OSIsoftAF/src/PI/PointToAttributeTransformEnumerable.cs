@@ -399,12 +399,12 @@ namespace OSIsoft.AF.PI
 
 			public bool MoveNext()
 			{
-                // At start the attribute enumerator has not been stepped yet, so the short-circuit
-                // keeps it from being advanced twice.
                 if (_attributeEnumerator == null)
                 {
                     return false;
                 }
+                // At start the attribute enumerator has not been stepped yet, so the short-circuit
+                // keeps it from being advanced twice.
                 bool getNextValue = _atStart || _attributeEnumerator.MoveNext();
 				if (_atStart)
 				{
@@ -421,10 +421,7 @@ namespace OSIsoft.AF.PI
 					{
 						getNextValue = _entryEnumerator.MoveNext();
 
-                        if (_attributeEnumerator != null)
-                        {
-                            _attributeEnumerator.Dispose();
-                        }
+                        _attributeEnumerator.Dispose();
 
                         if (getNextValue)
                         {
