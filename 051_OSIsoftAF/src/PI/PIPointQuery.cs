@@ -1083,8 +1083,8 @@ namespace OSIsoft.AF.PI
                 return false;
             }
 
-            // This method detects OR by "or" word with white space before and after.
-            //  For example "OR" is return true, but "OR(A=1)" returns false, and "ORFI=A" returns false.
+            // This method detects OR by "or" word followed by white space, "(" or the end.
+            //  For example "OR" and "OR(A=1)" return true, but "ORFI=A" returns false.
             public bool IsOR()
             {
                 char c = SkipWhitespace(returnNextChar: true);
