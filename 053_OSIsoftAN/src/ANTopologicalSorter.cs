@@ -476,8 +476,6 @@ namespace OSIsoft.AN
                             continue;
                         }
                         GetAllPaths(pathList, previousPath, child, destination);
-                        // This removes the first match of the child and not the last entry, so a
-                        // node that appears twice on the path can leave the wrong entry behind.
                         previousPath.Remove(child);
                     }
                 }
