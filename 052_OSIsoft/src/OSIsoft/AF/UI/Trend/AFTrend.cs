@@ -800,14 +800,9 @@ namespace OSIsoft.AF.UI.Trend
                         afTraceSet.StartTime = start;
                         afTraceSet.EndTime = end;
                     }
-                    // Like AddAFTraceValue, this path widens Minimum and Maximum to cover every
-                    // numeric value of the set.
-                    AFTrendTraceValue afTraceValue = GetAFTraceValue(afvalue);
-                    if (afTraceValue != null)
-                    {
-                        afTraceSet.Add(afTraceValue);
-                        UpdateBoundaries(afTraceSet, afvalue);
-                    }
+                    // AddAFTraceValue widens Minimum and Maximum to cover every numeric value of
+                    // the set.
+                    AddAFTraceValue(afTraceSet, afvalue);
 
                     // add trace set to update list
                     traceSets.Add(afTraceSet);
