@@ -100,15 +100,10 @@ namespace OSIsoft.AN.Management.Notification
             {
                 // The status is recomputed from the desired state; when connected, a refresh is
                 // also raised.
+                UpdateEffectiveStatus();
                 if (IsConnected)
                 {
-                    UpdateEffectiveStatus();
                     OnPropertyChanged(nameof(EffectiveRuntimeStatus));
-                }
-                else
-                {
-                    // update effective statuses which rely on desire status but not current status.
-                    UpdateEffectiveStatus();
                 }
             }
 
