@@ -132,9 +132,6 @@ namespace OSIsoft.AN.Management
                     }
                 }
 
-                if (cancellationToken.IsCancellationRequested)
-                    return;
-
                 PagedItems = loadedItems;
 
                 if (completed != null)
