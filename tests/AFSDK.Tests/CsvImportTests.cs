@@ -33,8 +33,10 @@ namespace AFSDK.Tests
             Directory.Delete(_folder, true);
         }
 
-        [Fact]
-        public void ReferenceRowOfAnExistingChild_SetsItsReferenceType_WithoutAProgressHandler()
+        [Theory]
+        [InlineData("\r\n")]
+        [InlineData("\n")]
+        public void ReferenceRowOfAnExistingChild_SetsItsReferenceType_WithoutAProgressHandler(string lineBreak)
         {
             var systems = new PISystems();
             PISystem system = systems[_host] ?? systems.Add(_host);
@@ -44,26 +46,8 @@ namespace AFSDK.Tests
             AFElement c = p.Elements.Add("C");
             db.CheckIn();
 
-            string csv = "Selected(x),Parent,Name,ObjectType,ReferenceType\r\n"
-                + "x,P,\\\\" + _host + "\\Works\\P\\C,ElementReference,Composition\r\n";
-            system.ImportCsv(db, PIImportMode.AllowUpdate | PIImportMode.AutoCheckIn, CultureInfo.InvariantCulture, csv, null);
-
-            Assert.Contains("Composition", p.GetReferenceTypes(c).Select(r => r.Name));
-        }
-
-        [Fact]
-        public void CsvTextWithLfLineBreaks_IsImportedAsText()
-        {
-            var systems = new PISystems();
-            PISystem system = systems[_host] ?? systems.Add(_host);
-            system.Connect();
-            AFDatabase db = system.Databases.Add("Works");
-            AFElement p = db.Elements.Add("P");
-            AFElement c = p.Elements.Add("C");
-            db.CheckIn();
-
-            string csv = "Selected(x),Parent,Name,ObjectType,ReferenceType\n"
-                + "x,P,\\\\" + _host + "\\Works\\P\\C,ElementReference,Composition\n";
+            string csv = "Selected(x),Parent,Name,ObjectType,ReferenceType" + lineBreak
+                + "x,P,\\\\" + _host + "\\Works\\P\\C,ElementReference,Composition" + lineBreak;
             system.ImportCsv(db, PIImportMode.AllowUpdate | PIImportMode.AutoCheckIn, CultureInfo.InvariantCulture, csv, null);
 
             Assert.Contains("Composition", p.GetReferenceTypes(c).Select(r => r.Name));
