@@ -461,18 +461,10 @@ namespace OSIsoft.AF.PI
 
             if (getInitialEvents && existingSignupsNeedInitEvent != null)
             {
-                PIPointList pts = new PIPointList();
+                AFListResults<PIPoint, AFValue> values = GetInitialValues(existingSignupsNeedInitEvent);
 
-                foreach (KeyValuePair<PIPoint, TransformerMetadata> signupAndPIPoint in existingSignupsNeedInitEvent)
-                {
-                    pts.Add(signupAndPIPoint.Key);
-                }
-
-                AFListResults<PIPoint, AFValue> values = GetInitialValues(pts);
-
-                // values is indexed like pts, which was filled in the order of
-                // existingSignupsNeedInitEvent. Failed reads are skipped, so those signups get no
-                // initial event.
+                // values is indexed like existingSignupsNeedInitEvent. Failed reads are skipped,
+                // so those signups get no initial event.
                 for (int i = 0; i < existingSignupsNeedInitEvent.Count; i++)
                 {
                     var val = values[i];
@@ -644,11 +636,7 @@ namespace OSIsoft.AF.PI
                             // attributes joining an existing upstream signup get their initial event here
                             if (existingSignupsNeedInitEvent != null)
                             {
-                                PIPointList pts = new PIPointList();
-                                foreach (KeyValuePair<PIPoint, TransformerMetadata> signupAndPIPoint in existingSignupsNeedInitEvent)
-                                    pts.Add(signupAndPIPoint.Key);
-
-                                AFListResults<PIPoint, AFValue> values = GetInitialValues(pts);
+                                AFListResults<PIPoint, AFValue> values = GetInitialValues(existingSignupsNeedInitEvent);
                                 for (int i = 0; i < existingSignupsNeedInitEvent.Count; i++)
                                 {
                                     if (!values[i].IsValueException)
@@ -718,8 +706,12 @@ namespace OSIsoft.AF.PI
             return _currentScanEventCount;
         }
 
-        AFListResults<PIPoint, AFValue> GetInitialValues(PIPointList pts)
+        AFListResults<PIPoint, AFValue> GetInitialValues(List<KeyValuePair<PIPoint, TransformerMetadata>> signups)
         {
+            PIPointList pts = new PIPointList();
+            foreach (KeyValuePair<PIPoint, TransformerMetadata> signupAndPIPoint in signups)
+                pts.Add(signupAndPIPoint.Key);
+
             AFListResults<PIPoint, AFValue> values;
             // Initial values for existing signups follow the pipe's mode. End-of-stream pipes
             // use the snapshot. TimeOffsetWithOutsideEvent prefers the first value at or after
