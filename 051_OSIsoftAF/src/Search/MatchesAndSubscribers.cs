@@ -316,14 +316,12 @@ namespace OSIsoft.AF.Search
         {
             int oldMaxCount = 0;
             int newMaxCount = 0;
-            T[] itemsToPublish = null;
-            SubscriberState subscriberState;
 
             lock (this)
             {
                 // The subscriber is added before the snapshot is taken, so matches fetched below
                 // also reach it.
-                subscriberState = new SubscriberState(observer, maxCount);
+                var subscriberState = new SubscriberState(observer, maxCount);
                 _subscribers.Add(subscriberState);
 
                 HasSubscribers = true;
@@ -341,15 +339,8 @@ namespace OSIsoft.AF.Search
                     // For example, with limit 10 and 25 current matches, 10 are replayed. HashSet
                     // order is not sort order, so which 10 is not set by the comparer.
                     var snapshotCount = Math.Min(maxCount, _matches.Count);
-                    itemsToPublish = new T[snapshotCount];
+                    var itemsToPublish = new T[snapshotCount];
                     _matches.CopyTo(itemsToPublish, 0, snapshotCount);
-                }
-            }
-
-            if (itemsToPublish != null)
-            {
-                lock (this)
-                {
                     foreach (var item in itemsToPublish)
                     {
                         subscriberState.OnNext(new AFSearchUpdateEvent<T>(_search, item, AFSearchUpdateType.Add));
