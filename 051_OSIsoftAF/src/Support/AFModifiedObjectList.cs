@@ -55,11 +55,6 @@ namespace OSIsoft.AF.Support
         /// </summary>
         int _listInUse;
 
-        /// <summary>
-        /// Objects that UpdateCheckOutInfo drops from the modified list once the monitor is released.
-        /// </summary>
-        List<AFObject>? _pendingRemovals;
-
         [DebuggerStepThrough]
         void StartUsingModifiedObjectList()
         {
@@ -1131,7 +1126,7 @@ namespace OSIsoft.AF.Support
                                 // An old entry whose object still has to keep its check-out state
                                 // is carried into the new list. RemoveCheckOutInfoFromObject
                                 // returns true for new or client-only objects.
-                                if (RemoveCheckOutInfoFromObject(system, action, oldList[oldIndex]))
+                                if (RemoveCheckOutInfoFromObject(system, action, oldList[oldIndex], ref pendingRemovals))
                                     newList.Add(oldList[oldIndex]);
                             }
 
@@ -1160,7 +1155,7 @@ namespace OSIsoft.AF.Support
                                 // checked out all members in this list so we don't break the
                                 // enumeration in CheckOutObject.
                                 // See TFS 33515
-                                if (RemoveCheckOutInfoFromObject(system, action, oldItem))
+                                if (RemoveCheckOutInfoFromObject(system, action, oldItem, ref pendingRemovals))
                                 {
                                     deletedInfos ??= new List<dcCheckOutInfo>();
                                     deletedInfos.Add(oldItem);
@@ -1192,8 +1187,6 @@ namespace OSIsoft.AF.Support
                         AddCheckOutInfoToObject(system, newList[i]);
                 }
                 _checkOutInfoList = newList;
-                pendingRemovals = _pendingRemovals;
-                _pendingRemovals = null;
             }
 
             if (pendingRemovals != null)
@@ -1289,7 +1282,7 @@ namespace OSIsoft.AF.Support
         /// Thrown when the operation attempts to access an AF object in an AFDatabase that has
         /// been disposed.
         /// </exception>
-        private bool RemoveCheckOutInfoFromObject(PISystem system, AFDatabase.UpdateAction action, dcCheckOutInfo info)
+        private bool RemoveCheckOutInfoFromObject(PISystem system, AFDatabase.UpdateAction action, dcCheckOutInfo info, ref List<AFObject>? pendingRemovals)
         {
             // Remove the check out status from the object
             bool retVal = false;
@@ -1335,7 +1328,7 @@ namespace OSIsoft.AF.Support
                                 item.DeleteItem(null, false, true, true, true);
                                 // The spin flag is not taken under the monitor, so the removal is
                                 // queued and done by the caller once the monitor is released.
-                                (_pendingRemovals ??= new List<AFObject>()).Add(item);
+                                (pendingRemovals ??= new List<AFObject>()).Add(item);
                                 continue;
                             }
                         }
