@@ -1474,18 +1474,13 @@ namespace OSIsoft.AF.Support
             // find the next delimiter
             int delim = inputString.IndexOf(sep, end, StringComparison.Ordinal);
 
-            // if there is no delimiter or the quote doesn't abut the delimiter, we continue search for another value
-            if (delim > 0)
-            {
-              result.Add(inputString.Substring(start + 1, end - (start + 1)).Replace("\"\"", "\""));
-              start = delim + sep.Length;
-              continue;
-            }
-            else
-            {
-              result.Add(inputString.Substring(start + 1, end - (start + 1)).Replace("\"\"", "\""));
+            result.Add(inputString.Substring(start + 1, end - (start + 1)).Replace("\"\"", "\""));
+
+            // with no delimiter after the quote this was the last value, otherwise we continue with the next one
+            if (delim < 0)
               break;
-            }
+            start = delim + sep.Length;
+            continue;
           }
           else
           {
