@@ -59,11 +59,7 @@ namespace OSIsoft.AF.UI
                 }
             }
 
-            attributeNames = new StringList();
-            foreach (string attributeName in attributesCategorized.Keys)
-            {
-                attributeNames.Add(attributeName);
-            }
+            attributeNames = new StringList(attributesCategorized.Keys);
 
             return attributeNames;
         }
