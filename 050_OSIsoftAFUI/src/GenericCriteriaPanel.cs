@@ -107,12 +107,9 @@ namespace OSIsoft.AF.UI
             
             set
             {
-                Size tempSize = this.PanelSize;
-
                 // Height never falls below PaintBottom, so the header region stays whole. For
-                // example, PaintBottom 50, current panel height 150 (Height 200) and requested
-                // height 400 give Height = max(50, 200 + 400 - 150) = 450.
-                this.Height = Math.Max(this.PanelLocation.Y, this.Height + value.Height - tempSize.Height);
+                // example, PaintBottom 50 and requested height 400 give Height = 50 + 400 = 450.
+                this.Height = this.PanelLocation.Y + Math.Max(0, value.Height);
             }
         }
 
