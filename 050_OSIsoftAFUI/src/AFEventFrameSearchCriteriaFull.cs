@@ -1701,8 +1701,7 @@ namespace OSIsoft.AF.UI
 			}
 			set
 			{
-				var panelSize = PanelSize;
-				this.Height = Math.Max(PanelLocation.Y, this.Height + value.Height - panelSize.Height);
+				this.Height = PanelLocation.Y + Math.Max(0, value.Height);
 			}
 		}
 
