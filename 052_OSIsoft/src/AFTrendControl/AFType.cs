@@ -1738,12 +1738,7 @@ namespace AFTrendControl
                 {
                     if (!Int64.TryParse(o as string, NumberStyles.Number, CultureInfo.CurrentCulture.NumberFormat, out ret))
                     {
-                        Double sd = 0;
-                        if (AFType.ChangeToDouble(o, out sd) && !Double.IsNaN(sd))
-                        {
-                            sd = Math.Max(Int64.MinValue, sd);
-                            ret = (sd >= Int64.MaxValue) ? Int64.MaxValue : Convert.ToInt64(sd);
-                        }
+                        ret = ChangeToInt64(ChangeToDouble(o));
                     }
                 }
 
@@ -1752,10 +1747,12 @@ namespace AFTrendControl
             {
                 Double d = 0;
                 bool ok = AFType.ChangeToDouble(o, out d);
-                if (ok)
+                if (ok && !Double.IsNaN(d))
                 {
-                    d = Math.Max(Int64.MinValue, Math.Min(Int64.MaxValue, d));
-                    ret = Convert.ToInt64(d);
+                    // (double)Int64.MaxValue is 2^63, which Convert.ToInt64 rejects, so it is tested
+                    // rather than clamped to.
+                    d = Math.Max(Int64.MinValue, d);
+                    ret = (d >= Int64.MaxValue) ? Int64.MaxValue : Convert.ToInt64(d);
                 }
             }
 
