@@ -430,18 +430,7 @@ namespace TrendFormatExample
                     }
                 }
             }
-            mTrend.TraceDefs = new TraceDefs();
-            mTrend.TraceDefs = defs;
-            AFTraceDefs afDefs = defs as AFTraceDefs;
-            if (afDefs != null)
-            {
-                afDefs.UpdateTheTraces();
-            }
-            if (mTrend.Shaper != null)
-            {
-                mTrend.Shaper.Results.FireUpdatesCompleteEvent();
-                mTrend.Shaper.FireEvents();
-            }
+            ApplyTraceDefs(defs);
         }
 
         public void SetTraceVisibility(int index, bool visible)
@@ -477,6 +466,11 @@ namespace TrendFormatExample
                 def.ShowTrace = false;
                 def.ShowValue = false;
             }
+            ApplyTraceDefs(defs);
+        }
+
+        private void ApplyTraceDefs(TraceDefs defs)
+        {
             // Assigning an empty collection first makes the next assignment a different value from
             // the current one, so the trend takes up the edited defs in place.
             mTrend.TraceDefs = new TraceDefs();
@@ -487,9 +481,12 @@ namespace TrendFormatExample
                 afDefs.UpdateTheTraces();
             }
             // Firing the completion and shaper events makes the display redraw with the changed
-            // visibility. This step would fail if no shaper were attached yet.
-            mTrend.Shaper.Results.FireUpdatesCompleteEvent();
-            mTrend.Shaper.FireEvents();
+            // visibility; with no shaper attached yet there is nothing to redraw.
+            if (mTrend.Shaper != null)
+            {
+                mTrend.Shaper.Results.FireUpdatesCompleteEvent();
+                mTrend.Shaper.FireEvents();
+            }
         }
 
         public void Load()
