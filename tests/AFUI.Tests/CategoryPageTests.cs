@@ -25,7 +25,7 @@ namespace AFUI.Tests
         }
 
         // Types the text into the box as the user does, then commits it as Enter does.
-        private static void Type(Control view, string name, string text)
+        internal static void Type(Control view, string name, string text)
         {
             AFTextBoxCtrl box = (AFTextBoxCtrl)view.Controls.Find(name, true).Single();
             box.SetEditing(true);

@@ -1,10 +1,8 @@
 ﻿using System;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
-using OSIsoft.AF.UI;
 using OSIsoft.AF.UI.PropertyPage;
 using Xunit;
 
@@ -26,15 +24,6 @@ namespace AFUI.Tests
                 Directory.Delete(store, true);
         }
 
-        // Types the text into the box as the user does, then commits it as Enter does.
-        private static void Type(Control view, string name, string text)
-        {
-            AFTextBoxCtrl box = (AFTextBoxCtrl)view.Controls.Find(name, true).Single();
-            box.SetEditing(true);
-            box.Text = text;
-            Assert.True(box.Committed());
-        }
-
         [Fact]
         public void ParentAndChildNamesEditedToTheTypesOwnName_AreWritten()
         {
@@ -54,8 +43,8 @@ namespace AFUI.Tests
                 page.AFObject = feed;
                 Application.DoEvents();
 
-                Type(page, "txtParentName", "Feed");
-                Type(page, "txtChildName", "Feed");
+                CategoryPageTests.Type(page, "txtParentName", "Feed");
+                CategoryPageTests.Type(page, "txtChildName", "Feed");
             }
 
             Assert.Equal("Feed Feed", feed.ParentName + " " + feed.ChildName);

@@ -1,9 +1,7 @@
 ﻿using System;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 using OSIsoft.AF;
-using OSIsoft.AF.UI;
 using OSIsoft.AF.UI.PropertyPage;
 using OSIsoft.AF.UnitsOfMeasure;
 using Xunit;
@@ -24,15 +22,6 @@ namespace AFUI.Tests
             string store = Path.Combine(_data, _host);
             if (Directory.Exists(store))
                 Directory.Delete(store, true);
-        }
-
-        // Types the text into the box as the user does, then commits it as Enter does.
-        private static void Type(Control view, string name, string text)
-        {
-            AFTextBoxCtrl box = (AFTextBoxCtrl)view.Controls.Find(name, true).Single();
-            box.SetEditing(true);
-            box.Text = text;
-            Assert.True(box.Committed());
         }
 
         [Fact]
@@ -56,7 +45,7 @@ namespace AFUI.Tests
                 page.AFObject = half;
                 Application.DoEvents();
 
-                Type(page, "txtFormulaFrom", "hu * 2.0");
+                CategoryPageTests.Type(page, "txtFormulaFrom", "hu * 2.0");
             }
 
             Assert.Equal("hu * 2.0", half.RefFormulaFrom);
