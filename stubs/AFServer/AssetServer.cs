@@ -130,13 +130,6 @@ namespace AFServerStandIn
             return p != null && typeof(T).IsAssignableFrom(p.PropertyType) ? (T)p.GetValue(obj, null) : default(T);
         }
 
-        internal static void Set(object obj, string name, object value)
-        {
-            PropertyInfo p = obj == null ? null : MemberOf(obj.GetType(), name);
-            if (p != null && p.CanWrite)
-                p.SetValue(obj, value, null);
-        }
-
         private static readonly ConcurrentDictionary<Type, PropertyInfo[]> ArrayMembers = new ConcurrentDictionary<Type, PropertyInfo[]>();
 
         /// <summary>The array data members of a dc object (its sub-tables: attributes, values, categories...).</summary>
