@@ -599,9 +599,9 @@ namespace OSIsoft.AN.Management.Searching
             switch (path)
             {
                 case "":
-                    // This returns a fixed "<None>" string, not the localized Search_None text
-                    // that ConvertToTemplateToken checks for.
-                    return "<None>";
+                    // This returns the localized Search_None text that ConvertToTemplateToken
+                    // checks for.
+                    return LocalizedResources.Search_None;
 
                 default:
                     return path;
