@@ -21,8 +21,8 @@ internal class ANAnalysesViewModel : ANNotifyPropertyChanged, IANWritable
 	#region Private Data Members
 
 	/// <summary>
-	/// Null when the view model is built through the single-argument constructor; create is then
-	/// invalid, and paste's can-execute check would throw on it.
+	/// Null when the view model is built through the single-argument constructor; create and
+	/// paste are then invalid.
 	/// </summary>
 	private readonly IANAnalysisFactory _analysisFactory;
 	private readonly IANAnalysisSearchCriteria _analysisSearchCriteria;
@@ -179,6 +179,10 @@ internal class ANAnalysesViewModel : ANNotifyPropertyChanged, IANWritable
 				{
 					// Write permission is checked before the clipboard, so a missing permission is
 					// reported instead of the generic cannot-paste reason.
+					if (_analysisFactory == null)
+					{
+						return ANCommand.InvalidResult;
+					}
 					var canAddToAnalysesCollectionValidationResult = _analysisFactory.CanWriteDatabaseAndAnalysesCollection();
 					if (!canAddToAnalysesCollectionValidationResult.HasPermission)
 					{
