@@ -175,8 +175,11 @@ namespace OSIsoft.AN.UI
                     newSortExpression = string.Join(",", newOrderParams);
                 }
 
-                // The sort is applied to the view directly; base.OnSorting still runs afterwards.
+                // The sort is applied to the view directly. base.OnSorting is not called, as it
+                // clears Handled and then applies its default sort on top of this one.
                 itemSource.Sort = newSortExpression;
+                e.Handled = true;
+                return;
             }
 
             base.OnSorting(e);
