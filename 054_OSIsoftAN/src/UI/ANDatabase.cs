@@ -306,13 +306,13 @@ namespace OSIsoft.AN.UI
 
         public IEnumerable<IANAnalysisViewable> GetAddedViewableAnalyses(CancellationToken token = new CancellationToken())
         {
-            // Starts from the additions left over by an earlier call that was cancelled after the
-            // cookie had advanced. Those changes would not be returned by FindChangedItems a
-            // second time.
-            List<AFChangeInfo> analysesChanges = new List<AFChangeInfo>(_currentAddedAnalysesInfo);
+            // Additions left over by an earlier call that was cancelled after the cookie had
+            // advanced stay in the pending list and are collected below. Those changes would not
+            // be returned by FindChangedItems a second time.
+            List<AFChangeInfo> analysesChanges = new List<AFChangeInfo>();
             token.ThrowIfCancellationRequested();
 
-            // Advances the change cookie and replaces both the added and the removed pending
+            // Advances the change cookie and appends to both the added and the removed pending
             // lists. Any removals fetched here are left for GetRemovedAnalysesUniqueIDs to pick
             // up.
             UpdateAddedRemovedAnalysesInfo();
@@ -348,9 +348,9 @@ namespace OSIsoft.AN.UI
 
         public IEnumerable<Guid> GetRemovedAnalysesUniqueIDs(CancellationToken token = new CancellationToken())
         {
-            // Mirrors GetAddedViewableAnalyses: it begins with removals stashed by a cancelled
-            // call or fetched by a recent add check.
-            List<AFChangeInfo> analysesChanges = new List<AFChangeInfo>(_currentRemovedAnalysesInfo);
+            // Mirrors GetAddedViewableAnalyses: removals stashed by a cancelled call or fetched
+            // by a recent add check stay pending and are collected after the update below.
+            List<AFChangeInfo> analysesChanges = new List<AFChangeInfo>();
             token.ThrowIfCancellationRequested();
 
             UpdateAddedRemovedAnalysesInfo();
@@ -542,17 +542,17 @@ namespace OSIsoft.AN.UI
         private object _databaseSearchCookie;
 
         /// <summary>
-        /// Each call reads the changes made since the last cookie and advances the cookie. Both
-        /// lists are replaced, not appended, so callers must copy out any entries they still need
-        /// before calling this.
+        /// Each call reads the changes made since the last cookie and advances the cookie. New
+        /// entries are appended to both lists, so entries fetched earlier stay until a caller
+        /// clears them.
         /// </summary>
         private void UpdateAddedRemovedAnalysesInfo()
         {
             IList<AFChangeInfo> changeInfo = AFObject.FindChangedItems(AFIdentity.Analysis, true, int.MaxValue,
                 _databaseSearchCookie, out _databaseSearchCookie);
 
-            _currentAddedAnalysesInfo = changeInfo.Where(w => w.Action == AFChangeInfoAction.Added).ToList();
-            _currentRemovedAnalysesInfo = changeInfo.Where(w => w.Action == AFChangeInfoAction.Removed).ToList();
+            _currentAddedAnalysesInfo.AddRange(changeInfo.Where(w => w.Action == AFChangeInfoAction.Added));
+            _currentRemovedAnalysesInfo.AddRange(changeInfo.Where(w => w.Action == AFChangeInfoAction.Removed));
         }
 
         private void ServiceStatus_ServiceConnectionStatusChanged(object sender,
