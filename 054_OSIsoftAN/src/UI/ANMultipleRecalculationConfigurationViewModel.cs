@@ -787,6 +787,16 @@ namespace OSIsoft.AN.UI
                     Task.Run(async () => { return (await ManagementViewModel.GetAllAnalysesPerSelectedSeachCriteria()).ToList(); })
                                 .ContinueWith(t => 
                                 {
+                                    if (t.IsFaulted || t.IsCanceled)
+                                    {
+                                        IsQueueInProgress = false;
+                                        _loadingCirclesViewModel.StopSpin();
+                                        string failedName = IsRecalculateSelected ? LocalizedResources.N_FailedToQueueForRecalculation : LocalizedResources.N_FailedToQueueForBackfilling;
+                                        string errorText = t.Exception != null ? t.Exception.GetBaseException().Message : LocalizedResources.Unknown;
+                                        _operationStatuses.Update(new ANProgressReport(failedName, errorText, DateTime.Now, UserName, false) { ReportType = ANProgressReport.Type.QueueRecalculationOrBackfilling });
+                                        return;
+                                    }
+
                                     // Dependent recalculation is always false on this path. Only
                                     // servers without bulk support reach it, and
                                     // CanRecalculateDependent needs version V7 or later.
@@ -1058,7 +1068,10 @@ namespace OSIsoft.AN.UI
                             RecalculationItems = CreateRecalculationItems(e.RecalculationSetList, t.Result);
                             UpdateResponseErrors(e);
                             _loadingCirclesViewModel.StopSpin();
-                        });
+                        },
+                        System.Threading.CancellationToken.None,
+                        TaskContinuationOptions.HideScheduler,
+                        TaskScheduler.FromCurrentSynchronizationContext());
                     }
                     else
                     {
