@@ -170,11 +170,11 @@ namespace OSIsoft.AN.UI
                                 AFValue tmpVal = (objValues[i] as AFValue);
                                 // A value is skipped when it repeats both timestamp and value of
                                 // the last point already in its trace, or when it shows the "not
-                                // available" or "no output" preview text. Value.Equals throws if
-                                // the last point holds a null value.
+                                // available" or "no output" preview text. Two null values count
+                                // as equal.
                                 if (!(trendValues.Count > 0
                                        && trendValues[trendValues.Count - 1].Timestamp == tmpVal.Timestamp
-                                       && trendValues[trendValues.Count - 1].Value.Equals(tmpVal.Value))
+                                       && object.Equals(trendValues[trendValues.Count - 1].Value, tmpVal.Value))
                                    && !(tmpVal.Value != null && ((tmpVal.Value.ToString() == LocalizedResources.N_NAForPreview) || (tmpVal.Value.ToString() == LocalizedResources.N_NoOutput))))
                                 {
                                     trendValues.Add(tmpVal);
