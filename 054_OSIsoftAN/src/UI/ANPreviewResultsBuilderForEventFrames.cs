@@ -447,7 +447,11 @@ namespace OSIsoft.AN.UI
                         }
 
                         // Exlude duplicate attributes as it is allowed in UI. Stop adding when the limit has been reached 
-                        if ((TrendColumnHeaderInfoTable.Count < ANTrendViewModel.MaxNoOfOutputOnlyTracesDisplayed) &&
+                        if (TrendColumnHeaderInfoTable.ContainsKey(rowIndex))
+                        {
+                            trendColumnCounter++;
+                        }
+                        else if ((TrendColumnHeaderInfoTable.Count < ANTrendViewModel.MaxNoOfOutputOnlyTracesDisplayed) &&
                             (!TrendColumnHeaderInfoTable.Any(item => String.Compare(item.Value.ColumnInfo.DisplayName, columnInfo.DisplayName, true) == 0)))
                         {
                             TrendColumnHeaderInfoTable.Add(rowIndex, new TrendColumnHeaderInfo() { TraceIndex = trendColumnCounter++, ColumnInfo = columnInfo });
@@ -469,6 +473,10 @@ namespace OSIsoft.AN.UI
             for (int i = 0; i < this._resolvedOutputs.Count; i++)
             {
                 AFAnalysisRuleResolvedOutput output = this._resolvedOutputs[i];
+                if (this._outputIndexToRowIndex[i] != null)
+                {
+                    continue;
+                }
                 // -1 marks an output with no column of its own. Such an output is never trended.
                 this._outputIndexToRowIndex[i] = new Tuple<int, ANColumnInfo>(-1, null);
                 if (output.OutputType == AFAnalysisOutputType.Scalar && output.Attribute != null)
@@ -523,7 +531,12 @@ namespace OSIsoft.AN.UI
                 else
                 {
                     string startTriggerAttributeValue = eventFrame.Attributes[startTriggerAttributeTemplate.Name]?.GetValue()?.Value?.ToString();
-                    if (!string.IsNullOrEmpty(startTriggerAttributeValue))
+                    if (this._columnDefinitions.Count > this._startIndexForEFOutputs)
+                    {
+                        // Output columns already follow the fixed columns, so the trigger column cannot be placed before them.
+                        this._supportsTriggerName = false;
+                    }
+                    else if (!string.IsNullOrEmpty(startTriggerAttributeValue))
                     { // We only want to add the column if there's a value in the trigger name attribute (otherwise, it means that the person
                         // configuring the template questionnaire left the column configuration empty). As such, we don't set _supportsTriggerName = false
                         // after this test.
@@ -534,9 +547,8 @@ namespace OSIsoft.AN.UI
                             ColumnType = typeof(string)
                         });
                         this._supportsTriggerName = true;
-                        // The trigger column goes at index 5 and outputs move one place right.
-                        // This works because no output columns have been added yet when this runs,
-                        // since it is called before AddOutputToColumnHeadersImpl.
+                        // The trigger column goes right after the fixed columns and outputs move
+                        // one place right. No output columns are there yet, as checked above.
                         this._startIndexForEFOutputs = _columnDefinitions.Count;
                     }
                 }
@@ -604,7 +616,7 @@ namespace OSIsoft.AN.UI
                     List<object> zeroDurationEFOutputs;
                     // A zero-duration parent whose only child got these values shows them on the
                     // parent row. The child shows placeholders.
-                    if (ANEventFrameHelper.IsZeroDuration(eventFrame) && (foundParentEFRowData.ChildEFOutputValues.TryGetValue(childEventFrame, out zeroDurationEFOutputs)) &&
+                    if (ANEventFrameHelper.IsZeroDuration(eventFrame) && childEventFrame != null && foundParentEFRowData.ChildEFOutputValues != null && (foundParentEFRowData.ChildEFOutputValues.TryGetValue(childEventFrame, out zeroDurationEFOutputs)) &&
                         (foundParentEFRowData.ChildEFOutputValues.Count == 1))
                     {
                         foundParentEFRowData.EFOutputValues = rowValues;
@@ -665,8 +677,8 @@ namespace OSIsoft.AN.UI
 
             if (this._supportsTriggerName == null)
             {
-                // Must run before output columns are added, so that the trigger column keeps index
-                // 5.
+                // Must run before output columns are added, so that the trigger column comes right
+                // after the fixed columns.
                 AddTemplateSpecificColumnHeadersUnsafe(eventFrame);
             }
 
@@ -757,7 +769,7 @@ namespace OSIsoft.AN.UI
             if (this._supportsTriggerName ?? false)
             {
                 AFAttribute triggerAttr = eventFrame.GetAttributeByTrait(AFAttributeTrait.AnalysisStartTriggerName); // May be null
-                rowValues[5] = triggerAttr?.GetValue()?.Value;
+                rowValues[this._startIndexForEFOutputs - 1] = triggerAttr?.GetValue()?.Value;
             }
 
             // Start and end are each counted, so one row can add up to 2.
@@ -817,7 +829,7 @@ namespace OSIsoft.AN.UI
                 AFAttribute attr = null;
                 foreach (AFAttribute eventFrameAttribute in eventFrame.Attributes)
                 {
-                    if (eventFrameAttribute.Name == name)
+                    if (eventFrameAttribute.Name == name || (eventFrameAttribute.DefaultUOM != null && eventFrameAttribute.Name + " (" + eventFrameAttribute.DefaultUOM.Abbreviation + ")" == name))
                     {
                         attr = eventFrameAttribute;
                         break;
