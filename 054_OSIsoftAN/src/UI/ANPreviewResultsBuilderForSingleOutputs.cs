@@ -529,18 +529,22 @@ namespace OSIsoft.AN.UI
 
                 string displayName = resolvedOutput.DisplayName;
 
+                // Compared before the unit suffix is added, as input names here have none.
+                bool isAttributeUsedAsInput = inputNames.Contains(displayName);
+                if (isAttributeUsedAsInput)
+                {
+                    // Stored without the unit suffix, to match input paths without a unit.
+                    inputsUsedAsOutput.Add(displayName);
+                }
+
                 UOM uom = resolvedOutput.Attribute?.DefaultUOM;
                 if (uom != null)
                 {
                     displayName += " (" + uom.Abbreviation + ")";
                 }
 
-                // Compared with the unit suffix attached, while input names here have none.
-                if (inputNames.Contains(displayName))
+                if (isAttributeUsedAsInput)
                 {
-                    // Stored with the unit suffix, which is matched against input paths without a
-                    // unit.
-                    inputsUsedAsOutput.Add(displayName);
                     displayName = string.Format(LocalizedResources.P_AttributeUsedAsOutput, displayName);
                 }
 
