@@ -486,13 +486,11 @@ namespace OSIsoft.AN.UI
 
             if (e.TaskType == RecalculationAsyncWorkerTaskType.VerifyTimeRange && RecalculationItemViewModel != null)
             {
-                // For validation results, the shown range becomes midnight to the returned end
-                // time. For example, an end of 14:30 gives a start of 00:00 that day, and an end
-                // of exactly 00:00 gives a start one day earlier. Internal setters are used so no
-                // new validation starts.
+                // For validation results, the shown range becomes the returned start and end
+                // times. Internal setters are used so no new validation starts.
                 var endTime = RecalculationItemViewModel.TimeRange.EndTime.LocalTime;
                 var epoch = new ValidatedTimeString(endTime);
-                var startAwayFromEpoch = new ValidatedTimeString(endTime.Subtract(endTime.TimeOfDay.TotalSeconds > 0 ? endTime.TimeOfDay : TimeSpan.FromDays(1)));
+                var startAwayFromEpoch = new ValidatedTimeString(RecalculationItemViewModel.TimeRange.StartTime.LocalTime);
 
                 SetTimeRangeInternal(startAwayFromEpoch, epoch);
             }
