@@ -383,9 +383,10 @@ namespace OSIsoft.AN.UI
         /// <param name="newState">new state of the recalculation</param>
         public void Update(ANRecalculationState newState)
         {
-            // Replaces the held state object; only the properties named below are raised.
+            // Replaces the held state object and refreshes Status through its setter; otherwise only
+            // the properties named below are raised.
             this._recalculationState = newState;
-            this.OnPropertyChanged("Status");
+            this.Status = newState.Status;
             this.OnPropertyChanged("ProgressValue");
             this.OnPropertyChanged("ProgressString");
             this.OnPropertyChanged("EventCount");
