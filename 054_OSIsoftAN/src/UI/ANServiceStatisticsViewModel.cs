@@ -213,7 +213,7 @@ namespace OSIsoft.AN.UI
             if (displayProperty != null && displayProperty.PropertyType == typeof(string))
             {
                 // if there is a property called *DisplayName*, we will use it as this node's header
-                name = displayProperty.GetValue(node).ToString();
+                name = displayProperty.GetValue(node)?.ToString() ?? name;
             }
             else if (data.Count == 1)
             {
