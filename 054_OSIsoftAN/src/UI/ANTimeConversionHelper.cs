@@ -87,7 +87,7 @@ namespace OSIsoft.AN.UI
         /// <returns>Millisecond formatted string</returns>
         internal static string GetMillisecondFormat()
         {
-            CultureInfo culture = CultureInfo.CurrentUICulture;
+            CultureInfo culture = CultureInfo.CurrentCulture;
             // Appends the culture decimal separator and "fff" after the seconds group; for en-US
             // "h:mm:ss tt" becomes "h:mm:ss.fff tt".
             string timePattern = Regex.Replace(culture.DateTimeFormat.LongTimePattern, "(" + culture.DateTimeFormat.TimeSeparator + "ss?)", (e) => e.Groups[1].Value + culture.NumberFormat.NumberDecimalSeparator + "fff");
