@@ -27,6 +27,9 @@ namespace OSIsoft.AN.UI {
 
         private bool _isOutputTrace;
 
+        // The property type inferred when the data set was last initialized.
+        private int _propertyType = (int)PropertyType.Numeric;
+
         // the following are only needed by output time overidden feature
         private bool _isOutputTimeOverride;
 
@@ -167,13 +170,13 @@ namespace OSIsoft.AN.UI {
             }
 
             // Initialize to prevent a "use of unassigned local variable" compiler error.
-            int propertyType = (int)PropertyType.Numeric;
+            int propertyType = _propertyType;
             DataType dataType = DataType.Float64;
             // The type is inferred from the first value only when the data set is still empty. On
-            // later calls propertyType keeps its Numeric default, so later batches are normalized
-            // as numbers whatever the first batch decided.
+            // later calls propertyType keeps the type the first batch decided.
             if (dataSet.Count == 0) {
                 InitializeDataSet(values[0], dataSet, out propertyType, out dataType);
+                _propertyType = propertyType;
             }
 
             // CurrentTime is taken from the last element, so callers must pass values in ascending
