@@ -67,6 +67,7 @@ namespace OSIsoft.AN.UI
 		TrendDataShaper _shaper = new TrendDataShaper() { UseTransactions = true };
 		AFTimeZoneFormatProvider _formatProvider = new AFTimeZoneFormatProvider(AFTimeZone.CurrentAFTimeZone, CultureInfo.CurrentCulture);
 		bool _inZoom = false;
+		List<ANTraceBuilder> _attachedBuilders = new List<ANTraceBuilder>();
 
 
         public ANTrendView()
@@ -204,6 +205,7 @@ namespace OSIsoft.AN.UI
             }
             if (instance != null)
             {
+                instance.AttachBuilders();
                 instance.RebuildTraces();
             }
         }
@@ -239,11 +241,30 @@ namespace OSIsoft.AN.UI
             piTrend.MouseMove -= this.Trend_MouseMove;
 		}
 
+		private void AttachBuilders()
+		{
+			foreach( ANTraceBuilder builder in _attachedBuilders )
+				builder.DataAdded -= this.TraceBuilder_DataAdded;
+			_attachedBuilders.Clear();
+			if( this.TraceBuilders != null ) {
+				foreach( ANTraceBuilder builder in this.TraceBuilders ) {
+					builder.DataAdded += this.TraceBuilder_DataAdded;
+					_attachedBuilders.Add( builder );
+				}
+			}
+		}
+
 		private void TraceBuilders_CollectionChanged( object sender, NotifyCollectionChangedEventArgs e )
 		{
+			if( e.Action == NotifyCollectionChangedAction.Reset ) {
+				AttachBuilders();
+				RebuildTraces();
+				return;
+			}
 			if( e.OldItems != null ) {
 				foreach( ANTraceBuilder builder in e.OldItems ) {
                     builder.DataAdded -= this.TraceBuilder_DataAdded;
+                    _attachedBuilders.Remove( builder );
 				}
 				// Handlers are detached before data is removed so removed builders can no longer
 				// push updates to this chart.
@@ -253,6 +274,7 @@ namespace OSIsoft.AN.UI
 				AddTraceDataToTrend( e.NewItems );
 				foreach( ANTraceBuilder builder in e.NewItems ) {
                     builder.DataAdded += this.TraceBuilder_DataAdded;
+                    _attachedBuilders.Add( builder );
 				}
 
 			}
