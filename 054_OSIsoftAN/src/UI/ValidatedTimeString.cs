@@ -96,7 +96,8 @@ namespace OSIsoft.AN.UI
 
         public override int GetHashCode()
         {
-            return TimeString?.GetHashCode() ?? 0;
+            var thisTime = (TimeString ?? string.Empty).Replace(" ", string.Empty);
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(thisTime);
         }
 
         /// <summary>
