@@ -48,6 +48,18 @@ namespace OSIsoft.Controls
             // The first collection always goes to the main log, even when there is nothing to
             // compare.
             this.mainMessageLog.DisplayMessages(messageLogs[0]);
+
+            // drop columns and comparison logs from any earlier comparison
+            this.mainGrid.ColumnDefinitions.Clear();
+            for (int i = this.mainGrid.Children.Count - 1; i >= 0; i--)
+            {
+                var oldLog = this.mainGrid.Children[i] as MessageLog;
+                if (oldLog != null && oldLog != this.mainMessageLog)
+                {
+                    this.mainGrid.Children.RemoveAt(i);
+                }
+            }
+
             if (count <= 1)
             {
                 // only one messages collection, nothing to compare with
@@ -58,7 +70,7 @@ namespace OSIsoft.Controls
 
             // each additional message log will have the equal relative width
             // as such, just use star to provide each equal width
-            var starWidth = this.mainGrid.ActualWidth / count;
+            var starWidth = 1.0;
             columnDefinitionM.Width = new GridLength(starWidth, GridUnitType.Star);
 
             // add the main message log definition
