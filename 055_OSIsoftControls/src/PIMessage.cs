@@ -174,9 +174,9 @@ namespace OSIsoft.Controls
         public static void LoadXMLFile(FileInfo fileInfo, out ObservableCollection<MessageEntry> messages,
             out ObservableCollection<string> programs, out ObservableCollection<string> source1, out ObservableCollection<string> source2)
         {
-            // OpenOrCreate creates an empty file when the path does not exist, instead of throwing
-            // FileNotFoundException.
-            FileStream fs = new FileStream(fileInfo.FullName, FileMode.OpenOrCreate);
+            // Open throws FileNotFoundException when the path does not exist. The file is opened
+            // for reading only.
+            FileStream fs = new FileStream(fileInfo.FullName, FileMode.Open, FileAccess.Read);
             messages = new ObservableCollection<MessageEntry>();
             bool isMessages = false;
             try
