@@ -179,6 +179,8 @@ namespace OSIsoft.Controls
             listBoxMeridian.Items.Clear();
             listBoxMeridian.Items.Add(cultureInfo.DateTimeFormat.AMDesignator);
             listBoxMeridian.Items.Add(cultureInfo.DateTimeFormat.PMDesignator);
+            listBoxMeridian.SelectedIndex = 1;
+            listBoxMeridian.ScrollIntoView(listBoxMeridian.SelectedItem);
             separator1.Text = cultureInfo.DateTimeFormat.TimeSeparator;
             separator2.Text = cultureInfo.DateTimeFormat.TimeSeparator;
             var shortTimePattern = cultureInfo.DateTimeFormat.ShortTimePattern;
