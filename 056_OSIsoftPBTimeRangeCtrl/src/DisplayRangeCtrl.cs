@@ -208,7 +208,7 @@ namespace OSIsoft.PB.TimeRangeCtrl
        {if (dPos < pParentTimeRange.PosLeft)
         { mPosLeft = pParentTimeRange.PosLeft; }
        else
-        { if (dPos > pParentTimeRange.PosRight)
+        { if (dPos > pParentTimeRange.PosRight - mRangeWidth)
            {mPosLeft = pParentTimeRange.PosRight - mRangeWidth;}
           else
            {mPosLeft = dPos;}
