@@ -140,7 +140,7 @@ namespace OSIsoft.PB.TimeRangeCtrl
       {//drag inside pParentTimerange
        PosLeft = xPos;
        // Round-trips the pixel through the parent scale, so the start is snapped to whole pixels.
-       mStart = pParentTimeRange.PPosToTime(xPos);
+       mStart = pParentTimeRange.PPosToTime(xPos - pParentTimeRange.PosLeft);
       }
      else
       {PosLeft = pParentTimeRange.PosLeft;
@@ -305,11 +305,14 @@ namespace OSIsoft.PB.TimeRangeCtrl
    // The width changes by twice the distance.
    mRangeWidth += iDistance* -1;   
    if(pParentTimeRange != null)
-    {mStart = pParentTimeRange.PPosToTime(PosLeft);
+    {mStart = pParentTimeRange.PPosToTime(PosLeft - pParentTimeRange.PosLeft);
      mEnd = StartTime
          + new TimeSpan(pParentTimeRange.mSpanPerPoint.Ticks*RangeWidth);
      SendTimeRangeChanged();
     }
+   Width = RangeWidth;
+   ThumbWidth = RangeWidth - (StartButWidth + EndedButWidth);
+   PosRight = PosLeft + StartButWidth + ThumbWidth + EndedButWidth;
   }
   public Boolean DRIntervalTick(int iDistance)
   {Boolean RetVal = false;
@@ -329,6 +332,7 @@ namespace OSIsoft.PB.TimeRangeCtrl
      if(RetVal == true)
       {//restart this time range from pParentTimeRange.StartTime
        PosLeft = pParentTimeRange.PosLeft;
+       PosRight = PosLeft + RangeWidth;
        sp = mEnd - mStart;
        mStart = pParentTimeRange.StartTime;
        mEnd = mStart + sp;
