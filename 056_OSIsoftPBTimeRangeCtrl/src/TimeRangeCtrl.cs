@@ -401,7 +401,7 @@ namespace OSIsoft.PB.TimeRangeCtrl
             }
             mDRTime.PositionTimeRange(false, General.TimeAction.SETTIMEATTRIBUTE);
             // Reports the shift actually applied, after any clamping.
-            TimeScrollChanged(dseconds, false);
+            SetScrollTime(dseconds, false);
             Refresh();
         }
 
@@ -1649,7 +1649,7 @@ namespace OSIsoft.PB.TimeRangeCtrl
             DRTime.EndTimeString = strEnd;
             DRTime.PositionTimeRange(false, General.TimeAction.DRTOOLTIP);
             // The host gets the relative strings so the range can keep following the current time.
-            TimeRangeChangedString(strStart, strEnd, false);
+            SetDPRangeString(strStart, strEnd, false);
 
             Invalidate();
         }
