@@ -197,6 +197,8 @@ namespace OSIsoft.PI.Collections
         {
             // List.Insert accepts an index from 0 to Count inclusive, so Count appends at the end.
             // Any other index throws ArgumentOutOfRangeException.
+            if (dictionary.ContainsKey(key))
+                dictionary.Add(key, value);
             _keys.Insert(index, key);
             _values.Insert(index, value);
             dictionary.Add(key, value);
@@ -258,6 +260,17 @@ namespace OSIsoft.PI.Collections
             return _values.IndexOf(value);
         }
 
+        private int IndexOfKey(TKey key)
+        {
+            IEqualityComparer<TKey> comparer = dictionary.Comparer;
+            for (int i = 0; i < _keys.Count; i++)
+            {
+                if (comparer.Equals(_keys[i], key))
+                    return i;
+            }
+            return -1;
+        }
+
         /// <summary>
         /// Removes the element with the specified key from the OrderedDictionary.
         /// </summary>
@@ -272,7 +285,7 @@ namespace OSIsoft.PI.Collections
             // The return value comes from the dictionary. Later positions shift down by one:
             // removing position 1 of [a, b, c] leaves c at position 1.
             bool removed = dictionary.Remove(key);
-            int index = IndexOf(key);
+            int index = IndexOfKey(key);
             if (index >= 0)
             {
                 _keys.RemoveAt(index);
@@ -355,7 +368,7 @@ namespace OSIsoft.PI.Collections
                 {
                     dictionary[key] = value;
                     // The position is found by a linear search of the key list.
-                    int index = _keys.IndexOf(key);
+                    int index = IndexOfKey(key);
                     _values[index] = value;
                 }
                 else
@@ -400,7 +413,9 @@ namespace OSIsoft.PI.Collections
         /// <param name="arrayIndex">The zero-based index in array at which copying begins.</param>
         public void CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex)
         {
-            ((ICollection<KeyValuePair<TKey, TValue>>)dictionary).CopyTo(array, arrayIndex);
+            // Copied from the parallel lists, in insertion order like the enumerator.
+            for (int i = 0; i < _keys.Count; i++)
+                array[arrayIndex + i] = new KeyValuePair<TKey, TValue>(_keys[i], _values[i]);
         }
 
         /// <summary>
@@ -481,9 +496,9 @@ namespace OSIsoft.PI.Collections
         [ExcludeFromCodeCoverage]
         public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()
         {
-            // Pairs are enumerated from the inner dictionary. Keys and Values give the insertion
-            // order.
-            return dictionary.GetEnumerator();
+            // Pairs are enumerated from the parallel lists in insertion order.
+            for (int i = 0; i < _keys.Count; i++)
+                yield return new KeyValuePair<TKey, TValue>(_keys[i], _values[i]);
         }
 
         #endregion
@@ -496,7 +511,7 @@ namespace OSIsoft.PI.Collections
         [ExcludeFromCodeCoverage]
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return dictionary.GetEnumerator();
+            return GetEnumerator();
         }
         #endregion
 
