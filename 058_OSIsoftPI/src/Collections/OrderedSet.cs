@@ -508,6 +508,7 @@ namespace OSIsoft.PI.Collections
             _indexToKeyMap.Clear();
             _values.Clear();
             _keyToIndexMap.Clear();
+            _index = -1;
         }
 
         /// <summary>
@@ -519,7 +520,7 @@ namespace OSIsoft.PI.Collections
             // Matches only when the key exists and its stored value Equals the given value.
             if (ContainsKey(item.Key))
             {
-                return this[item.Key].Equals(item.Value);
+                return EqualityComparer<TValue>.Default.Equals(this[item.Key], item.Value);
             }
             return false;
         }
@@ -546,7 +547,7 @@ namespace OSIsoft.PI.Collections
             // Removes only on an exact key and value match. Otherwise it returns false and nothing
             // changes.
             if (ContainsKey(item.Key))
-                if (this[item.Key].Equals(item.Value))
+                if (EqualityComparer<TValue>.Default.Equals(this[item.Key], item.Value))
                     return Remove(item.Key);
 
             return  false;
