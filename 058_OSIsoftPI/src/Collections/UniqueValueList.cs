@@ -57,8 +57,8 @@ namespace OSIsoft.PI.Collections
 
             comparer = comparer ?? EqualityComparer<T>.Default;
 
-            // A UniqueValueList source is copied in bulk, without a check per item.
-            if (items is UniqueValueList<T>)
+            // A UniqueValueList source with the same comparer is copied in bulk, without a check per item.
+            if (items is UniqueValueList<T> && ((UniqueValueList<T>)items)._set.Comparer.Equals(comparer))
             {
                 _list = new List<T>((UniqueValueList<T>)items);
                 _set = new HashSet<T>((UniqueValueList<T>)items, comparer);
@@ -228,7 +228,7 @@ namespace OSIsoft.PI.Collections
         public bool Remove(T item)
         {
             // The set is checked first, so an absent item returns false without scanning the list.
-            return _set.Remove(item) && _list.Remove(item);
+            return _set.Remove(item) && _list.RemoveAll(x => _set.Comparer.Equals(x, item)) > 0;
         }
         #endregion
 
