@@ -89,7 +89,22 @@ namespace OSIsoft.PI.Configuration
                         // must have this type or a type derived from it.
                         object otherEntity = p.GetValue(other, null);
 
-                        changes.AddRange(directoryEntity.GetChanges(otherEntity));
+                        if (directoryEntity == null)
+                        {
+                            if (otherEntity != null)
+                            {
+                                changes.Add(new DirectoryEntityChange()
+                                {
+                                    DirectoryEntityName = this.ToString(),
+                                    OldValue = ((object)directoryEntity).ToStringValue(),
+                                    NewValue = otherEntity.ToStringValue()
+                                });
+                            }
+                        }
+                        else
+                        {
+                            changes.AddRange(directoryEntity.GetChanges(otherEntity));
+                        }
                     }
                     else if (p.PropertyType.IsBasic())
                     {
@@ -133,7 +148,15 @@ namespace OSIsoft.PI.Configuration
                     {
                         IDirectoryEntity directoryEntity = p.GetValue(this, null) as IDirectoryEntity;
                         object otherEntity = p.GetValue(other, null);
-                        if (directoryEntity.Update(otherEntity))
+                        if (directoryEntity == null)
+                        {
+                            if (otherEntity != null)
+                            {
+                                p.SetValue(this, otherEntity, null);
+                                changed = true;
+                            }
+                        }
+                        else if (directoryEntity.Update(otherEntity))
                         {
                             changed = true;
                         }
