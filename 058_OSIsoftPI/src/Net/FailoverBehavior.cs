@@ -185,9 +185,9 @@ namespace OSIsoft.PI.Net
             set
             {
                 base.OpenTimeout = value;
-                // Before any settings exist only the base value is stored; after that the value is
-                // also written to the current member's entry, raised to the binding minimum.
-                if (_roleSettings != null)
+                // Before any settings or member exist only the base value is stored; after that the
+                // value is also written to the current member's entry, raised to the binding minimum.
+                if (_roleSettings != null && (base.CurrentRole != null || _position >= 0))
                 {
                     PIRoleSettings roleSettings;
                     if (!_roleSettings.TryGetValue(CurrentRole.Uid, out roleSettings))
@@ -205,7 +205,7 @@ namespace OSIsoft.PI.Net
             set
             {
                 base.OperationTimeout = value;
-                if (_roleSettings != null)
+                if (_roleSettings != null && (base.CurrentRole != null || _position >= 0))
                 {
                     PIRoleSettings roleSettings;
                     if (!_roleSettings.TryGetValue(CurrentRole.Uid, out roleSettings))
@@ -244,14 +244,14 @@ namespace OSIsoft.PI.Net
             if (_roleSettings == null)
             {
                 _roleSettings = new PIRoleSettingsList();
-                ordered = ordered.Select(x => CreateRoleSettings(x));
+                ordered = ordered.ToList().Select(x => CreateRoleSettings(x));
             }
             else
             {
                 ordered = ordered.OrderBy(x => GetPriority(x));
             }
-            // Building the list runs the deferred query, so the filter and settings creation
-            // happen here.
+            // Building the list runs the deferred query, so settings creation, and with stored
+            // settings the filter as well, happen here.
             _orderedRoles = new List<RoleEntity>(ordered);
 
             switch (_orderedRoles.Count)
