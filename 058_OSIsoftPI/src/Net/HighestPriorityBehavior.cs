@@ -258,8 +258,8 @@ namespace OSIsoft.PI.Net
 
         private void Initialize(RoleList roles)
         {
-            // Lazy query: IsValidRole, and its side effect on PrimaryRole, runs only when the list
-            // below enumerates it.
+            // Lazy query: IsValidRole, and its side effect on PrimaryRole, runs only when the query
+            // is enumerated.
             IEnumerable<RoleEntity> validRoles = roles.Values.Where(x => IsValidRole(x));
 
             if (_roleSettings == null)
@@ -268,7 +268,7 @@ namespace OSIsoft.PI.Net
                 // With no settings, every role receives default settings and roles are ordered by
                 // server type only.
                 validRoles =
-                    validRoles.Select(x => CreateRoleSettings(x))
+                    validRoles.ToList().Select(x => CreateRoleSettings(x))
                         .OrderBy(x => (x as PIServerRoleEntity).Type);
             }
             else
