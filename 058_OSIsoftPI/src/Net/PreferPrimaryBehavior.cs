@@ -193,7 +193,7 @@ namespace OSIsoft.PI.Net
             set
             {
                 base.OpenTimeout = value;
-                if (_roleSettings != null)
+                if (_roleSettings != null && (base.CurrentRole != null || _position >= 0))
                 {
                     PIRoleSettings settings;
                     // CurrentRole falls back to _orderedRoles[_position], so this needs either a
@@ -218,7 +218,7 @@ namespace OSIsoft.PI.Net
             set
             {
                 base.OperationTimeout = value;
-                if (_roleSettings != null)
+                if (_roleSettings != null && (base.CurrentRole != null || _position >= 0))
                 {
                     PIRoleSettings settings;
                     if (!_roleSettings.TryGetValue(CurrentRole.Uid, out settings))
@@ -330,7 +330,11 @@ namespace OSIsoft.PI.Net
 
         private RoleEntity CreateRoleSettings(RoleEntity role)
         {
-            CreateDefaultRoleSettings(role);
+            PIRoleSettings settings;
+            if (!_roleSettings.TryGetValue(role.Uid, out settings))
+            {
+                CreateDefaultRoleSettings(role);
+            }
             return role;
         }
 
