@@ -123,9 +123,14 @@ namespace System.Collections.Generic
       /// </summary>
       public void Insert(int index, TKey key, TValue value)
       {
+         // A bad index throws before the dictionary changes, as the lists would throw on it.
+         if (index < 0 || index > _keys.Count)
+         {
+            throw new ArgumentOutOfRangeException("index");
+         }
+         dictionary.Add(key, value);
          _keys.Insert(index, key);
          _values.Insert(index, value);
-         dictionary.Add(key, value);
       }
 
       public virtual bool Contains(TKey key)
@@ -161,7 +166,7 @@ namespace System.Collections.Generic
       {
          bool wasRemoved = dictionary.Remove(key);
 
-         int index = IndexOf(key);
+         int index = _keys.FindIndex(k => dictionary.Comparer.Equals(k, key));
          if (index >= 0)
          {
             _keys.RemoveAt(index);
@@ -217,7 +222,7 @@ namespace System.Collections.Generic
             {
                dictionary[key] = value;
                // A linear search to keep _values in step with the dictionary.
-               int index = _keys.IndexOf(key);
+               int index = _keys.FindIndex(k => dictionary.Comparer.Equals(k, key));
                _values[index] = value;
             }
             else
