@@ -330,7 +330,7 @@ namespace System.Collections.Generic
       {
          if (ContainsKey(item.Key))
          {
-            return this[item.Key].Equals(item.Value);
+            return EqualityComparer<TValue>.Default.Equals(this[item.Key], item.Value);
          }
          return false;
       }
@@ -344,7 +344,7 @@ namespace System.Collections.Generic
       {
          if (ContainsKey(item.Key))
          {
-            if (this[item.Key].Equals(item.Value))
+            if (EqualityComparer<TValue>.Default.Equals(this[item.Key], item.Value))
             {
                return Remove(item.Key);
             }
