@@ -113,12 +113,15 @@ namespace System.Threading
          // block at this step if the timeout allows
          if (!_writerLock.WaitOne(_timeout))
          {
+            _lockCount.Signal();
             throw new TimeoutException("timeout on acquiring reader lock. The writer lock is held by another thread");
          }
 
          // now block on acquiring a reader lock if timeout allows
          if (!_readerLock.WaitOne(_timeout))
          {
+            _writerLock.ReleaseMutex();
+            _lockCount.Signal();
             throw new TimeoutException("timeout on acquiring reader lock. Number of reading threads reaches maximum");
          }
 
@@ -156,11 +159,14 @@ namespace System.Threading
          // The writer keeps the mutex until ExitWriteLock, which stops new readers from entering.
          if (!_writerLock.WaitOne(_timeout))
          {
+            _lockCount.Signal();
             throw new TimeoutException("timeout on acquiring writer lock. The writer lock is held by another thread");
          }
 
          if (!_readerLock.WaitOne(_timeout))
          {
+            _writerLock.ReleaseMutex();
+            _lockCount.Signal();
             throw new TimeoutException("timeout on acquiring writer lock. The reader lock is held by another thread");
          }
 
@@ -178,6 +184,8 @@ namespace System.Threading
             Thread.Sleep(10);
             if (!_readerLock.WaitOne(_timeout))
             {
+               _writerLock.ReleaseMutex();
+               _lockCount.Signal();
                throw new TimeoutException("timeout on acquiring writer lock. The reader lock is held by another thread");
             }
 
@@ -188,6 +196,8 @@ namespace System.Threading
          if (readerCount != (_maxParallelRead - 1))
          {
             // Readers were still active when the timeout ran out.
+            _writerLock.ReleaseMutex();
+            _lockCount.Signal();
             throw new TimeoutException("timeout on acquiring writer lock. The reader lock is held by another thread");
          }
       }
