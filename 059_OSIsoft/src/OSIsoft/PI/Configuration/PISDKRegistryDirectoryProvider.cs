@@ -702,7 +702,7 @@ namespace OSIsoft.PI.Configuration
                     ConnectionBinding binding = connection.Binding;
                     // A non-collective binding for a collective entry writes the service back
                     // unchanged and returns, so role information is not lost.
-                    if (!binding.IsCollective)
+                    if (binding == null || !binding.IsCollective)
                     {
                         // We are not changing anything on a collective w/o role info. This can happen when the 
                         // caller is not RWS collective-aware and only un-associates aliases with the connection
@@ -738,8 +738,11 @@ namespace OSIsoft.PI.Configuration
                     ConnectionBinding binding = connection.Binding;
 
                     //To be safe - PIDs from SDKMemSrv or Data PipeServer does not write a != 0 value to "Servers" table, which is supposed to store the server timeout settings.
-                    service.Servers[0].CallTimeout = (int)binding.OperationTimeout.TotalSeconds;
-                    service.Servers[0].ConnectTimeout = (int)binding.OpenTimeout.TotalSeconds;
+                    if (binding != null)
+                    {
+                        service.Servers[0].CallTimeout = (int)binding.OperationTimeout.TotalSeconds;
+                        service.Servers[0].ConnectTimeout = (int)binding.OpenTimeout.TotalSeconds;
+                    }
                 }
 
                 _regSchema.Services[connection.Name] = service;
