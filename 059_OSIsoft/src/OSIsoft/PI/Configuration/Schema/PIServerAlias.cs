@@ -28,10 +28,10 @@ namespace OSIsoft.PI.Configuration.Schema
         {
             if (other == null) return false;
             if (ReferenceEquals(this, other)) return true;
-            // ServiceName is not set by the constructor; comparing while it is null throws
-            // NullReferenceException.
+            // ServiceName is not set by the constructor; a null ServiceName equals only
+            // another null ServiceName.
             return Name.Equals(other.Name, StringComparison.InvariantCultureIgnoreCase) &&
-                   ServiceName.Equals(other.ServiceName, StringComparison.InvariantCultureIgnoreCase);
+                   string.Equals(ServiceName, other.ServiceName, StringComparison.InvariantCultureIgnoreCase);
         }
 
         public override int GetHashCode() => Name.ToUpperInvariant().GetHashCode();
