@@ -309,8 +309,8 @@ namespace PISDKRegistry
         [DispId(16)]
         [MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void GetMemberData([In] ref int NodeType, [In] ref int Priority, [In] ref int CommPeriod,
-            ref int SyncPeriod, [MarshalAs(UnmanagedType.BStr)] ref string Description, [In, MarshalAs(UnmanagedType.BStr)] ref string ExtArg1,
-            [In, MarshalAs(UnmanagedType.Struct)] ref object ExtArg2);
+            ref int SyncPeriod, [MarshalAs(UnmanagedType.BStr)] ref string Description, [MarshalAs(UnmanagedType.BStr)] ref string ExtArg1,
+            [MarshalAs(UnmanagedType.Struct)] ref object ExtArg2);
 
         /// <summary>
         /// depth is passed straight to the COM side; its meaning is not defined here.
