@@ -283,13 +283,13 @@ namespace OSIsoft.PI.Collections
             else
             {
                 // The source enumerator is disposed only when the outer enumeration completes or
-                // is disposed. Chunks must not be read after that.
+                // is disposed. Each chunk is read in full before it is yielded.
                 using (var spliting = new PartitionEnumerable<T>(source))
                 {
                     // IsEnded peeks one item ahead, so an empty source yields no chunks and no
                     // empty chunk is produced at the end.
                     while (!spliting.IsEnded)
-                        yield return spliting.GetBlock(chunkSize);
+                        yield return new List<T>(spliting.GetBlock(chunkSize));
                 }
             }
         }
