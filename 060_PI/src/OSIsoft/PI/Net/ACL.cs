@@ -140,7 +140,7 @@ namespace OSIsoft.PI.Net
 		/// <returns></returns>
 		public override int GetHashCode()
 		{
-			return Identity.GetHashCode() ^ ((SecurityVerb)Access + (int)Verb).GetHashCode();
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(Identity) ^ ((SecurityVerb)Access + (int)Verb).GetHashCode();
 		}
 
 	}
@@ -560,7 +560,7 @@ namespace OSIsoft.PI.Net
 		/// <returns></returns>
 		public override int GetHashCode()
 		{
-			return _acl != null ? _acl.GetHashCode() : 0;
+			return _acl != null ? _acl.Distinct().Aggregate(0, (h, ace) => h ^ ace.GetHashCode()) : 0;
 		}
 
 	}
@@ -607,7 +607,7 @@ namespace OSIsoft.PI.Net
 				return true;
 			// Here the ACEs are compared in order through SequenceEqual. This differs from ACL
 			// equality, so the same entries listed in another order make two instances unequal.
-			return Tablename.Equals(other.Tablename) && Description.Equals(other.Description) && Security.SequenceEqual(other.Security);
+			return Tablename.Equals(other.Tablename) && string.Equals(Description, other.Description) && ((object)Security == null ? (object)other.Security == null : (object)other.Security != null && Security.SequenceEqual(other.Security));
 		}
 
 		private static void MinimumServerVersionBulkAccessCheck(ClientChannel channel)
@@ -750,11 +750,19 @@ namespace OSIsoft.PI.Net
 					throw operationHandle.Error;
 				}
 			}
-			List<DatabaseSecurity> dbs = new List<DatabaseSecurity>(table.Count);
+			List<DatabaseSecurity> dbs;
+			try
+			{
+			dbs = new List<DatabaseSecurity>(table.Count);
 
 			// The parser is chosen by the server version. Servers without Windows security give
 			// owner/group/access rows, which go through the legacy parser.
 			dbs.AddRange(from item in table select channel.ServerVersion.SupportWindowsSecurity(out Version _) ? ParseVariantTable(item.Key, item.Value) : ParseLegacyVariantTable(item.Key, item.Value));
+			}
+			finally
+			{
+				table.Dispose();
+			}
 			return dbs;
 		}
 
