@@ -1,6 +1,8 @@
 using OSIsoft.PI.Net;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using ExecutionTrace = OSIsoft.PI.Diagnostics.ExecutionTrace;
 using OSIsoft.PI.Net.ServiceOperations;
 
@@ -59,9 +61,19 @@ namespace OSIsoft.PI.Net.BackupReport
                 return true;
             }
 
-            return this.Files.Equals(other.Files) &&
-                this.Components.Equals(other.Components) &&
-                    this.ExternalComponents.Equals(other.ExternalComponents);
+            return ListsEqual(this.Files, other.Files) &&
+                ListsEqual(this.Components, other.Components) &&
+                    ListsEqual(this.ExternalComponents, other.ExternalComponents);
+        }
+
+        private static bool ListsEqual<T>(IReadOnlyList<T> first, IReadOnlyList<T> second)
+        {
+            if (first == null || second == null)
+            {
+                return first == null && second == null;
+            }
+
+            return first.SequenceEqual(second);
         }
 
         /// <summary>
@@ -85,7 +97,7 @@ namespace OSIsoft.PI.Net.BackupReport
 
                     // The cutoff is sent as text in dd-MMM-yyyy form, built from the beginning of
                     // PI time.
-                    backupOptions.Add("-cutoff", PIConstants.BeginningOfPiTime.ToString("dd-MMM-yyyy"));
+                    backupOptions.Add("-cutoff", PIConstants.BeginningOfPiTime.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture));
 
                     backupOptions.Add("-numarch", -1);
 
@@ -121,9 +133,9 @@ namespace OSIsoft.PI.Net.BackupReport
 
         public override int GetHashCode()
         {
-            return this.Files.GetHashCode() ^
-                this.Components.GetHashCode() ^
-                    this.ExternalComponents.GetHashCode();
+            return (this.Files?.Count ?? 0) ^
+                (this.Components?.Count ?? 0) ^
+                    (this.ExternalComponents?.Count ?? 0);
         }
     }
 }
