@@ -23,7 +23,7 @@ namespace OSIsoft.PI.Net.BackupReport {
         public bool Equals(Progress other) {
             return other == null ? false :
                 ReferenceEquals(this, other) ? true :
-                this.CurrentFile.Equals(other.CurrentFile) && this.CurrentFilePercentComplete.Equals(other.CurrentFilePercentComplete) && this.OverallPercentComplete.Equals(other.OverallPercentComplete);
+                string.Equals(this.CurrentFile, other.CurrentFile) && this.CurrentFilePercentComplete.Equals(other.CurrentFilePercentComplete) && this.OverallPercentComplete.Equals(other.OverallPercentComplete);
         }
 
         public override bool Equals(object obj) => Equals(obj as Progress);
@@ -32,6 +32,6 @@ namespace OSIsoft.PI.Net.BackupReport {
         /// The percentages are added before hashing, so swapping them gives the same hash. Equals
         /// still tells them apart.
         /// </summary>
-        public override int GetHashCode() => CurrentFile.GetHashCode() ^ (CurrentFilePercentComplete + OverallPercentComplete).GetHashCode();
+        public override int GetHashCode() => (CurrentFile?.GetHashCode() ?? 0) ^ (CurrentFilePercentComplete + OverallPercentComplete).GetHashCode();
     }
 }
