@@ -70,12 +70,12 @@ namespace OSIsoft.PI.Net.BackupReport {
         public bool Equals(Report other) {
             return other == null ? false :
                 ReferenceEquals(this, other) ? true :
-                this.Summary.Equals(other.Summary) &&
-                Files.SequenceEqual(other.Files) &&
-                (NonVssStatistics == null ? other.NonVssStatistics == null : NonVssStatistics.SequenceEqual(other.NonVssStatistics)) &&
-                (SubsystemsRegistered == null ? other.SubsystemsRegistered == null : SubsystemsRegistered.SequenceEqual(other.SubsystemsRegistered)) &&
-                (VssExternalComponents == null ? other.VssExternalComponents == null : VssExternalComponents.SequenceEqual(other.VssExternalComponents)) &&
-                (VssStatistics == null ? other.VssStatistics == null : VssStatistics.SequenceEqual(other.VssStatistics));
+                (this.Summary == null ? other.Summary == null : this.Summary.Equals(other.Summary)) &&
+                (Files == null ? other.Files == null : other.Files != null && Files.SequenceEqual(other.Files)) &&
+                (NonVssStatistics == null ? other.NonVssStatistics == null : other.NonVssStatistics != null && NonVssStatistics.SequenceEqual(other.NonVssStatistics)) &&
+                (SubsystemsRegistered == null ? other.SubsystemsRegistered == null : other.SubsystemsRegistered != null && SubsystemsRegistered.SequenceEqual(other.SubsystemsRegistered)) &&
+                (VssExternalComponents == null ? other.VssExternalComponents == null : other.VssExternalComponents != null && VssExternalComponents.SequenceEqual(other.VssExternalComponents)) &&
+                (VssStatistics == null ? other.VssStatistics == null : other.VssStatistics != null && VssStatistics.SequenceEqual(other.VssStatistics));
         }
 
         /// <summary>
@@ -99,7 +99,11 @@ namespace OSIsoft.PI.Net.BackupReport {
                         pvt.Dispose();
                         throw handle.Error;
                     }
-                    return new Report(index, pvt);
+                    try {
+                        return new Report(index, pvt);
+                    } finally {
+                        pvt.Dispose();
+                    }
                 }
             }
         }
@@ -121,7 +125,11 @@ namespace OSIsoft.PI.Net.BackupReport {
                         throw handle.Error;
                     }
                     // No position is sent for the latest report, so its Summary.Index stays null.
-                    return new Report(null, pvt);
+                    try {
+                        return new Report(null, pvt);
+                    } finally {
+                        pvt.Dispose();
+                    }
                 }
             }
         }
@@ -147,6 +155,7 @@ namespace OSIsoft.PI.Net.BackupReport {
             var summaries = new List<Summary>();
             // Only the "Backup History" section is read. With that section missing or empty the
             // result is an empty list, never null.
+            try {
             foreach (KeyValuePair<string, object> kvPair in pvt) {
                 switch (kvPair.Key) {
                     case "Backup History":
@@ -162,6 +171,9 @@ namespace OSIsoft.PI.Net.BackupReport {
                     default: break;
                 }
             }
+            } finally {
+                pvt.Dispose();
+            }
             return summaries;
         }
 
@@ -172,10 +184,20 @@ namespace OSIsoft.PI.Net.BackupReport {
         /// </summary>
         public override int GetHashCode() =>
             (Summary == null ? 0 : Summary.GetHashCode()) ^
-            (Files == null ? 0 : Files.GetHashCode()) ^
-            (NonVssStatistics == null ? 0 : NonVssStatistics.GetHashCode()) ^
-            (SubsystemsRegistered == null ? 0 : SubsystemsRegistered.GetHashCode()) ^
-            (VssExternalComponents == null ? 0 : VssExternalComponents.GetHashCode()) ^
-            (VssStatistics == null ? 0 : VssStatistics.GetHashCode());
+            ListHash(Files) ^
+            ListHash(NonVssStatistics) ^
+            ListHash(SubsystemsRegistered) ^
+            ListHash(VssExternalComponents) ^
+            ListHash(VssStatistics);
+
+        private static int ListHash<T>(IList<T> list) {
+            if (list == null) return 0;
+            unchecked {
+                int hash = 17;
+                foreach (T item in list)
+                    hash = hash * 31 + (item == null ? 0 : item.GetHashCode());
+                return hash;
+            }
+        }
     }
 }
