@@ -194,8 +194,15 @@ namespace OSIsoft.PI.Net.BackupReport
             }
 
             // Parsing happens after the handle and request table are disposed, and stateVT itself
-            // is not disposed here.
-            ParseVariantTable(this, stateVT);
+            // is disposed once parsing ends.
+            try
+            {
+                ParseVariantTable(this, stateVT);
+            }
+            finally
+            {
+                stateVT.Dispose();
+            }
         }
     }
 }
