@@ -313,9 +313,20 @@ namespace OSIsoft.PI.Net
                 {
                     BulkArchiveQueryResults results;
                     var queryStarted = InvokeRPC(handle, chunkArgs, out results);
-                    // Unlike the synchronous path, a failure here does not reset the started flag,
-                    // so a failed first request is not sent again as a new query.
-                    await handle.AwaitAndThrowIfError(results).ConfigureAwait(continueOnCapturedContext: false);
+                    // As in the synchronous path, a failed first request resets the started flag,
+                    // so a retry sends the full query again.
+                    try
+                    {
+                        await handle.AwaitAndThrowIfError(results).ConfigureAwait(continueOnCapturedContext: false);
+                    }
+                    catch
+                    {
+                        if (!queryStarted)
+                        {
+                            Interlocked.Exchange(ref _queryStarted, 0);
+                        }
+                        throw;
+                    }
 
                     _args.SetChunkArgs(chunkArgs);
 
