@@ -84,8 +84,8 @@ namespace OSIsoft.PI.Net
     }
 
     /// <summary>
-    /// A lazy view over one stream's summaries. Each full enumeration reads the native results
-    /// again and releases one reference.
+    /// A lazy view over one stream's summaries. Each enumeration reads the native results again
+    /// and releases one reference when it ends or is disposed.
     /// </summary>
     internal sealed class BulkSummariesView<T> : IEnumerable<T>
     {
@@ -104,6 +104,8 @@ namespace OSIsoft.PI.Net
             var queryType = _parent.QueryType;
             var factory = _parent.Factory;
 
+            try
+            {
             if (factory != null)
             {
                 foreach (var type in _parent.SummaryTypes)
@@ -129,8 +131,12 @@ namespace OSIsoft.PI.Net
                 }
             }
 
-            // This is reached only after a full enumeration. Breaking out early skips the release.
-            _parent.DecreaseReferenceCount();
+            }
+            finally
+            {
+                // This runs after a full enumeration or when the enumerator is disposed early.
+                _parent.DecreaseReferenceCount();
+            }
         }
 
         IEnumerator IEnumerable.GetEnumerator()
