@@ -33,6 +33,8 @@ namespace OSIsoft.PI.Net
                 BulkSummaries bulkSummaries;
                 if (results.TryCreateSummariesView(_streamID, type, queryType, out bulkSummaries))
                 {
+                    try
+                    {
                     for (int i = 0; i < bulkSummaries.Count; ++i)
                     {
                         DateTime start, end;
@@ -78,10 +80,14 @@ namespace OSIsoft.PI.Net
                         }
                     }
                     
+                    }
+                    finally
+                    {
                     // Each view is disposed as soon as its type is finished, so at most one view
                     // per stream is open at any time.
                     bulkSummaries.Dispose();
                     bulkSummaries = null;
+                    }
                 }
             }
 
