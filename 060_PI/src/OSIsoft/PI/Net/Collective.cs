@@ -1425,7 +1425,7 @@ namespace OSIsoft.PI.Net
 
                 try
                 {
-                    using (OperationHandle handle = new OperationHandle(_channel, PIObjectType.User, true))
+                    using (OperationHandle handle = new OperationHandle(primary, PIObjectType.User, true))
                     {
                         ServiceOperationFactory.Operations.DatabaseQuery(handle, query, out IVariantTableTable results);
                         if (handle.Error != null)
