@@ -160,7 +160,11 @@ namespace OSIsoft.PI.Net
 			{
 				// Swaps in an empty list so Add can keep queuing during this attempt without the
 				// lock being held across network calls.
-				List<WeakReference<Connection>> list = System.Threading.Interlocked.Exchange(ref _connectionReferences, new List<WeakReference<Connection>>());
+				List<WeakReference<Connection>> list;
+				lock (_lock)
+				{
+					list = System.Threading.Interlocked.Exchange(ref _connectionReferences, new List<WeakReference<Connection>>());
+				}
 
 				ExecutionTrace.TraceConnectionWorkerConnectionAttemptStart(_configName, list.Count);
 
