@@ -259,6 +259,7 @@ namespace OSIsoft.PI.Net
                 }
 
                 signup.Invoke(handle, Consumer, streamIDs, databaseFlags, out Int32Array errors);
+                using (errors)
                 if (errors != null)
                 {
                     for (int i = 0; i < errors.Count; i++)
