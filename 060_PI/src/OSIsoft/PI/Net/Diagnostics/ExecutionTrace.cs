@@ -40,8 +40,8 @@ namespace OSIsoft.PI.Net.Diagnostics
             }
             set
             {
-                // Only SwitchSetting is written here; _level changes only when the constructor
-                // runs.
+                // Both _level and SwitchSetting are written here.
+                this._level = value;
                 this.SwitchSetting = (int)value;
             }
         }
