@@ -163,7 +163,7 @@ namespace OSIsoft.PI.Net
                 && IsAnnotated.Equals(other.IsAnnotated) 
                 && IsQuestionable.Equals(other.IsQuestionable)
                 && valueCompare.Equals(Value, other.Value)
-                && (!IsAnnotated || Annotation.Equals(other.Annotation));
+                && (!IsAnnotated || Equals(Annotation, other.Annotation));
         }
 
         [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "connection", Justification = "In the future we may use the channel for annotation retrieval.")]
