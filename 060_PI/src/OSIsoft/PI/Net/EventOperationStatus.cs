@@ -49,7 +49,7 @@ namespace OSIsoft.PI.Net
             {
                 // All is true for an empty list, so an empty warnings list also takes this branch
                 // and resets the status to Normal. A null list throws here.
-                if (warnings.All(warning => warning.Type == PIStatusType.Error))
+                if (warnings.All(warning => warning.Code == PIStatus.Normal))
                 {
                     // reset the status so no list is assigned.
                     Code = PIStatus.Normal;
