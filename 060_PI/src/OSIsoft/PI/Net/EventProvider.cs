@@ -121,11 +121,17 @@ namespace OSIsoft.PI.Net
             using (AsyncOperationHandle handle = new AsyncOperationHandle(connection))
             {
                 ArchiveEventQuery wireQuery;
-                // This async overload does not check HasArtificialEvent. The blocking form of the
+                // This async overload checks HasArtificialEvent, as the blocking form of the
                 // same query does.
                 Operations.GetExpressionCalculation(handle, expression, query.Count, query.CallMode, query.StartTime, query.EndTime, out wireQuery);
                 await handle.AwaitAndThrowIfError(wireQuery).ConfigureAwait(false);
 
+                if (query.HasArtificialEvent)
+                {
+                    // Remove undesired artificial event, if any
+                    DateTimeComparer dtcomparer = new DateTimeComparer(connection);
+                    wireQuery.RemoveArtificialEvent(dtcomparer.TimestampEqualityComparer);
+                }
                 return new EventMarshaler<T>(connection, query.Factory, wireQuery);
             }
         }
@@ -326,7 +332,7 @@ namespace OSIsoft.PI.Net
         #region Expression Events
 
         /// <summary>
-        /// Blocking expression query over a range. Unlike the async form, it also removes the
+        /// Blocking expression query over a range. Like the async form, it also removes the
         /// artificial event when HasArtificialEvent is set.
         /// </summary>
         public static IReadOnlyCollection<T> GetEvents<T>(ClientChannel connection, string expression, IEventQuery<T> query)
