@@ -96,9 +96,8 @@ namespace OSIsoft.PI.Net
           return _originalRole;
         }
 
-        // Here currentRole is always null, since this branch runs only when base.CurrentRole is
-        // null, so this test never skips a role.
-        if (Object.Equals(currentRole, OrderedRoles[_position]))
+        // Skip the role the walk started from; it is handed back only at the end of the cycle.
+        if (Object.Equals(_originalRole, OrderedRoles[_position]))
           _position++;
       }
 
