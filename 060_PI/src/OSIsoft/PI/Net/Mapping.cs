@@ -159,10 +159,10 @@ namespace OSIsoft.PI.Net
                 this.IsEnabled == other.IsEnabled &&
                 this.MappingType == other.MappingType &&
                 this.Name.Equals(other.Name) &&
-                this.Identity.Equals(other.Identity) &&
-                this.PrincipalName.Equals(other.PrincipalName) &&
-                this.Principal.Equals(other.Principal) &&
-                this.Description.Equals(other.Description));
+                string.Equals(this.Identity, other.Identity) &&
+                string.Equals(this.PrincipalName, other.PrincipalName) &&
+                string.Equals(this.Principal, other.Principal) &&
+                string.Equals(this.Description, other.Description));
         }
 
         #endregion
