@@ -73,7 +73,7 @@ namespace OSIsoft.PI.Net
                             {
                                 // Any other list item becomes a "<key>Item" element whose text is
                                 // the item's ToString().
-                                var xmlNode = new XElement(entry.Key + "Item") {Value = value.ToString()};
+                                var xmlNode = new XElement(childName + "Item") {Value = value.ToString()};
                                 child.Add(xmlNode);
                             }
                         }
@@ -541,7 +541,10 @@ namespace OSIsoft.PI.Net
         /// <returns>The hash code of the instance</returns>
         public override int GetHashCode()
         {
-            return _cache.GetHashCode();
+            var hash = 0;
+            foreach (var key in _cache.Keys)
+                hash ^= StringComparer.InvariantCultureIgnoreCase.GetHashCode(key);
+            return hash;
         }
 
         /// <summary>
@@ -570,6 +573,7 @@ namespace OSIsoft.PI.Net
         {
             if (other == null) return false;
             if (this == other) return true;
+            if (_cache.Count != other.Count) return false;
 
             // Only this table's keys are walked, and each key is looked up in the other table
             // case-insensitively.
