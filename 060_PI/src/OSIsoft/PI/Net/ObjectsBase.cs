@@ -695,8 +695,11 @@ namespace OSIsoft.PI.Net
             // asyncState must be a PIStatus or null; any other type throws InvalidCastException.
             _status = (PIStatus)asyncState;
 
+            IsCompleted = true;
+            CompletedSynchronously = true;
+
             // The callback runs synchronously inside the constructor, before the caller holds the
-            // reference. IsCompleted is still false at that point because it is never set here.
+            // reference. IsCompleted is already true at that point.
             if (callback != null) callback(this);
         }
 
@@ -707,6 +710,8 @@ namespace OSIsoft.PI.Net
         {
             _handle = new System.Threading.ManualResetEvent(true);
             _status = new PIStatus();
+            IsCompleted = true;
+            CompletedSynchronously = true;
         }
         #endregion
 
@@ -752,7 +757,7 @@ namespace OSIsoft.PI.Net
         /// </summary>
         public virtual bool CompletedSynchronously
         {
-            // Both flags default to false and are not set by either constructor.
+            // Both flags are set to true by either constructor.
             get;
             set;
         }
