@@ -321,7 +321,7 @@ namespace OSIsoft.PI.Net
             internal static extern IntPtr GetNumberOfAttemptsName();
 
             [DllImport("PIInterop",
-                EntryPoint = "FailedServerBufferConfiguration_GetPathName",
+                EntryPoint = "FailedServerBufferConfiguration_GetStatusName",
                 ExactSpelling = true,
                 CallingConvention = CallingConvention.Cdecl)]
             [return: MarshalAs(UnmanagedType.LPWStr)]
