@@ -62,7 +62,7 @@ namespace OSIsoft.PI.Net
 
         /// <summary>
         /// Each entry value is itself a nested table holding "Value" and "Desc". Keys that are
-        /// absent leave their statistic null, which ToString dereferences.
+        /// absent leave their statistic null.
         /// </summary>
         internal static PIAFLinkModuleDatabaseAFLink Parse(IVariantTable variantTable)
         {
@@ -200,8 +200,8 @@ namespace OSIsoft.PI.Net
 
         public override string ToString()
         {
-            // This throws NullReferenceException if the table lacked HealthStatus or AFServer.
-            return $"HealthStatus: {HealthStatus.Value}; AFServer: {AFServer.Value}";
+            // A missing HealthStatus or AFServer is shown as empty text.
+            return $"HealthStatus: {HealthStatus?.Value}; AFServer: {AFServer?.Value}";
         }
     }
 }
