@@ -49,7 +49,7 @@ namespace OSIsoft.PI.Net
            return Code == other.Code
                && Count == other.Count
                && Name.Equals(other.Name)
-               && Description.Equals(other.Description);
+               && string.Equals(Description, other.Description);
        }
 
       /// <summary>
