@@ -159,7 +159,7 @@ namespace OSIsoft.PI.Net
         }
 
         /// <summary>
-        /// This is an iterator, so nothing here runs until the caller enumerates Applications. The
+        /// This is an iterator, so nothing here runs until Refresh enumerates the sequence. The
         /// network manager entry is skipped because Refresh has already turned it into
         /// NetworkManager.
         /// </summary>
@@ -178,8 +178,7 @@ namespace OSIsoft.PI.Net
                 }
             }
 
-            // This runs only when enumeration reaches the end. A caller that stops early, for
-            // example with First or a break, never gets here.
+            // This runs when enumeration reaches the end; Refresh always enumerates to the end.
             table.Dispose();
         }
 
@@ -234,9 +233,9 @@ namespace OSIsoft.PI.Net
                 // The entry has already copied every value from the table in its constructor, so
                 // the source table can be released right away.
                 netmgr.Dispose();
-                // Only the lazy sequence is stored here. The per-application entries are built
-                // when Applications is enumerated, not during Refresh.
-                _statistics = Marshal(table);
+                // The sequence is enumerated fully here, so every per-application entry is built
+                // and the tables are released during Refresh.
+                _statistics = Marshal(table).ToList();
             }
         }
 
