@@ -205,6 +205,16 @@ namespace OSIsoft.PI.Net
 								return null;
 							}
 
+							// The server puts a status in place of the value when the change is
+							// rejected, so that status becomes an exception.
+							foreach (var item in response)
+							{
+								if (item.Value is PIStatus statusCode)
+								{
+									throw statusCode.ToException(handle);
+								}
+							}
+
 							// FirstOrDefault runs the query before the finally block disposes the
 							// response, and gives null when the section is empty.
 							return response.Select(item => new PITuningParameter
