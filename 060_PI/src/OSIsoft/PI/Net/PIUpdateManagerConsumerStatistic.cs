@@ -105,9 +105,9 @@ namespace OSIsoft.PI.Net
 						consumerStatistic.LastTime = (DateTime)item.Value;
 						break;
 					case "Status":
-						// Unlike the producer parser, this comparison does not trim the status
-						// text, so padded text maps to Unknown.
-						switch (item.Value.ToString())
+						// Like the producer parser, this comparison trims the status text before
+						// matching it.
+						switch (item.Value.ToString().Trim())
 						{
 							case "Connected":
 								consumerStatistic.Status = PIUpdateManagerConnectionStatus.Connected;
