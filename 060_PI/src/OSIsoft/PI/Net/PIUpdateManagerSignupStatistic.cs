@@ -213,7 +213,7 @@ namespace OSIsoft.PI.Net
 					else
 					{
 						IVariantTable objectResults;
-						if (!result.TryGetValue("Signups", out objectResults))
+						if (!result.TryGetValue("Signups2", out objectResults))
 						{
 							throw new PIException("Unable to retrieve update manager signup statistics details.");
 						}
