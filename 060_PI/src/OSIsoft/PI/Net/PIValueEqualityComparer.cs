@@ -38,6 +38,15 @@ namespace OSIsoft.PI.Net
 
         public int GetHashCode(object obj)
         {
+            // Byte arrays hash by content so that equal buffers share a hash code.
+            var bytes = obj as byte[];
+            if (bytes != null)
+            {
+                int hash = 17;
+                foreach (var b in bytes)
+                    hash = unchecked(hash * 31 + b);
+                return hash;
+            }
             return obj.GetHashCode();
         }
     }
