@@ -232,9 +232,12 @@ namespace OSIsoft.PI.Net
             // lookup the config information about the connected server from this host.
             ConnectionEntity configuration;
             ServiceEntity server;                
-            // The result is ignored, so a lookup miss leaves configuration or server null and the
-            // lines that follow will throw.
+            // A lookup miss leaves configuration or server null, so it is reported before they are used.
             bool found = directory.TryGetConfiguration(Channel.Connection.Service.Name, out configuration, out server);
+            if (!found)
+            {
+                throw new InvalidOperationException("No configuration was found for the connected server.");
+            }
             
             // update the connection info.
             var serverInfo = ServerInfo;
