@@ -246,10 +246,9 @@ namespace OSIsoft.PI.Net
                     // This ensures that weak references are cleared so that the managed objects
                     // corresponding to native objects are disposed by the time this event is published
                     GC.WaitForPendingFinalizers();
-                    // The handler list was checked before queueing; if every handler is removed
-                    // before this work item runs, this call throws a NullReferenceException on the
-                    // pool thread.
-                    SessionShutdown(this, args);
+                    // The handler list is read again here; if every handler was removed before
+                    // this work item runs, nothing is raised.
+                    SessionShutdown?.Invoke(this, args);
                     ExecutionTrace.TraceExitSessionManagerShutdownCallback(sessionID, producerID);
                 }, new ShutdownEventArgs(sessionID, producerID));
             }
@@ -275,7 +274,7 @@ namespace OSIsoft.PI.Net
                 {
                     ExecutionTrace.TraceCollectiveAvailabilityBroadcastStartEventHandler(sessionID,
                         AppDomain.CurrentDomain.FriendlyName);
-                    CollectiveAvailabilityChange(this, sessionID);
+                    CollectiveAvailabilityChange?.Invoke(this, sessionID);
                     ExecutionTrace.TraceCollectiveAvailabilityBroadcastFinishEventHandler(sessionID,
                         AppDomain.CurrentDomain.FriendlyName);
                 }, null);
@@ -301,7 +300,7 @@ namespace OSIsoft.PI.Net
                 {
                     ExecutionTrace.TraceCollectiveAvailabilityBroadcastStartEventHandler(sessionID,
                         AppDomain.CurrentDomain.FriendlyName);
-                    CollectiveStructureChange(this, sessionID);
+                    CollectiveStructureChange?.Invoke(this, sessionID);
                     ExecutionTrace.TraceCollectiveAvailabilityBroadcastFinishEventHandler(sessionID,
                         AppDomain.CurrentDomain.FriendlyName);
                 }, null);
@@ -338,9 +337,9 @@ namespace OSIsoft.PI.Net
                 UnsafeNativeMethods.SessionManager.ReleaseReference(_pointer,
                     Thread.CurrentThread.ManagedThreadId, _shutdownHandle,
                     _collectiveAvailabilityChangeHandle, _collectiveStructureChangeHandle);
-                _shutdownGCHandle.Free();
-				_collectiveAvailabilityChangeGCHandle.Free();
-				_collectiveStructureChangeGCHandle.Free();
+                if (_shutdownGCHandle.IsAllocated) _shutdownGCHandle.Free();
+				if (_collectiveAvailabilityChangeGCHandle.IsAllocated) _collectiveAvailabilityChangeGCHandle.Free();
+				if (_collectiveStructureChangeGCHandle.IsAllocated) _collectiveStructureChangeGCHandle.Free();
                 // Zeroed after release; methods that pass _pointer after this send IntPtr.Zero to
                 // native code.
                 _pointer = IntPtr.Zero;
