@@ -1767,7 +1767,7 @@ namespace OSIsoft.PI.Net
                 // have been yielded.
                 using( var queries = new StreamQueries(block) )
                 using( var search = new StreamSearch<T>(channel, queries, factory, blockSize, StreamSearchDefaultAttributes.AllAttributes) )
-                    foreach( var stream in search.FindStreams() )
+                    foreach( var stream in search.GetStreams() )
                         yield return stream;
             }
 
