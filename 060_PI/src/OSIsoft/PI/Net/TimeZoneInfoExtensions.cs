@@ -61,6 +61,10 @@ namespace OSIsoft.PI.Net
             }
 
             var firstNonZero = cleaned.FindIndex(transition => transition.DaylightOffset != TimeSpan.Zero);
+            if (firstNonZero < 0)
+            {
+                firstNonZero = cleaned.Count;
+            }
             if (firstNonZero != 0)
             {
                 ExecutionTrace.TraceWarning(nameof(TimeZoneInfoExtensions) + "." + nameof(ToAdjustmentRules),
