@@ -143,9 +143,9 @@ namespace OSIsoft.PI.Net
                         _value = Modify.ToType<T>(Modify.ReadInt64(readBuffer, ref position));
                         break;
 
-                    // No bytes are consumed for UInt64, so any payload written for that type would
-                    // not be skipped.
+                    // UInt64 payloads use the same 8 bytes as Int64, reinterpreted as unsigned.
                     case TypeCode.UInt64:
+                        _value = Modify.ToType<T>(unchecked((UInt64)Modify.ReadInt64(readBuffer, ref position)));
                         break;
 
                     case TypeCode.Single:
