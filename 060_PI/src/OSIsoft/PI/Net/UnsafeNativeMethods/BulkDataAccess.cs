@@ -94,11 +94,11 @@ namespace OSIsoft.PI.Net.UnsafeNativeMethods
         public static extern int AddEventListTimed([In] nint pointer, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] long[] timestamps, [In] int timestampCount);
 
         /// <summary>
-        /// Each array's length comes from its paired count argument, at parameter positions 4 and
-        /// 6. If a parameter is inserted, both SizeParamIndex values must move with it.
+        /// Each array's length comes from its paired count argument, at parameter positions 3 and
+        /// 5. If a parameter is inserted, both SizeParamIndex values must move with it.
         /// </summary>
         [DllImport("PIInterop", EntryPoint = "BulkDataAccess_AddExpFilterTimed", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        public static extern int AddExpFilterTimed([In] nint pointer, [In] int maxCount, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 4)] byte[] filter, [In] int filterLength, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 6)] long[] timestamps, [In] int timestampCount, [In] int showFiltered);
+        public static extern int AddExpFilterTimed([In] nint pointer, [In] int maxCount, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] byte[] filter, [In] int filterLength, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 5)] long[] timestamps, [In] int timestampCount, [In] int showFiltered);
 
         [DllImport("PIInterop", EntryPoint = "BulkDataAccess_AddPlotList", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern int AddPlotList([In] nint pointer, [In] int maxEvents, [In] int intervalCount);
@@ -108,15 +108,15 @@ namespace OSIsoft.PI.Net.UnsafeNativeMethods
         /// as int.
         /// </summary>
         [DllImport("PIInterop", EntryPoint = "BulkDataAccess_AddSummaries", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        public static extern int AddSummaries([In] nint pointer, [In] int summaryType, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] long[] timestamps, [In] int timestampCount, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 4)] int[] intervals, [In] int intervalCount, [In] int reverse, [In] int calculationBasis);
+        public static extern int AddSummaries([In] nint pointer, [In] int summaryType, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] long[] timestamps, [In] int timestampCount, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 5)] int[] intervals, [In] int intervalCount, [In] int reverse, [In] int calculationBasis);
 
         /// <summary>
-        /// Four arrays, each with its own count at parameter positions 9, 13 and 15 after the one
-        /// at 3. Any reordering of these parameters has to update every SizeParamIndex to match.
+        /// Five arrays, each with its own count at parameter positions 3, 5, 9, 12 and 14. Any
+        /// reordering of these parameters has to update every SizeParamIndex to match.
         /// </summary>
         [DllImport("PIInterop", EntryPoint = "BulkDataAccess_AddFilteredSummaries", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        public static extern int AddFilteredSummaries([In] nint pointer, [In] int summaryType, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] long[] timestamps, [In] int timestampCount, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 4)] int[] intervals,
-                                                      [In] int intervalCount, [In] int reverse, [In] int calculationBasis, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 8)] byte[] filter, [In] int filterLength, [In] int sampleType,
+        public static extern int AddFilteredSummaries([In] nint pointer, [In] int summaryType, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] long[] timestamps, [In] int timestampCount, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 5)] int[] intervals,
+                                                      [In] int intervalCount, [In] int reverse, [In] int calculationBasis, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 9)] byte[] filter, [In] int filterLength, [In] int sampleType,
                                                       [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 12)] long[] filterTimestamps, [In] int filterTimestampCount, [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 14)] int[] filterIntervals, [In] int filterIntervalCount);
 
         [DllImport("PIInterop", EntryPoint = "BulkDataAccess_GetFunctionArgs", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
