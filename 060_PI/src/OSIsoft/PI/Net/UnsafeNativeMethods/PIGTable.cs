@@ -33,9 +33,18 @@ namespace OSIsoft.PI.Net.UnsafeNativeMethods
         //   char**      displayRecordName
 
         [DllImport("PIInterop", EntryPoint = "PIGTable_GetMapping", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        public unsafe static extern void GetMapping(IntPtr record, out sbyte* description, 
+        private unsafe static extern void GetMappingNative(IntPtr record, out sbyte* description, 
             out sbyte* identity, out int type, out int flags, 
-            out long displayRecordId, out sbyte* principalDisplay, out sbyte* principal, out sbyte* displayRecordName);
+            out int displayRecordId, out sbyte* principalDisplay, out sbyte* principal, out sbyte* displayRecordName);
+
+        public unsafe static void GetMapping(IntPtr record, out sbyte* description, 
+            out sbyte* identity, out int type, out int flags, 
+            out long displayRecordId, out sbyte* principalDisplay, out sbyte* principal, out sbyte* displayRecordName)
+        {
+            int id;
+            GetMappingNative(record, out description, out identity, out type, out flags, out id, out principalDisplay, out principal, out displayRecordName);
+            displayRecordId = id;
+        }
 
         // out variables for GetIdentity call
         // PIident* record, 
@@ -47,7 +56,14 @@ namespace OSIsoft.PI.Net.UnsafeNativeMethods
         // char** displayRecordName
 
         [DllImport("PIInterop", EntryPoint = "PIGTable_GetIdentity", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        public unsafe static extern void GetIdentity(IntPtr record, out sbyte* description, out int type, out int flags, out long displayRecordId, out int invalidFlags, out sbyte* displayRecordName);
+        private unsafe static extern void GetIdentityNative(IntPtr record, out sbyte* description, out int type, out int flags, out int displayRecordId, out int invalidFlags, out sbyte* displayRecordName);
+
+        public unsafe static void GetIdentity(IntPtr record, out sbyte* description, out int type, out int flags, out long displayRecordId, out int invalidFlags, out sbyte* displayRecordName)
+        {
+            int id;
+            GetIdentityNative(record, out description, out type, out flags, out id, out invalidFlags, out displayRecordName);
+            displayRecordId = id;
+        }
 
         /// <summary>
         /// The operation code is passed unchanged to the native side, and a nonzero result means a
