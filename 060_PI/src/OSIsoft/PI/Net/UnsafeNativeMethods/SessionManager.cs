@@ -50,10 +50,10 @@ namespace OSIsoft.PI.Net.UnsafeNativeMethods
         [DllImport("PIInterop", EntryPoint = "SessionManager_RequestLocalPNStats2", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern int RequestLocalPNStats2(IntPtr sessionManager, int managedThreadId, out IntPtr intPtr);
         /// <summary>
-        /// This binds to the same native entry point as RequestPNStats, so the int passed as
-        /// managedThreadId arrives where that export expects a session id.
+        /// This binds to the local stats native entry point, which takes the managed thread id
+        /// rather than a session id.
         /// </summary>
-        [DllImport("PIInterop", EntryPoint = "SessionManager_RequestPNStats", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("PIInterop", EntryPoint = "SessionManager_RequestLocalPNStats", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern int RequestLocalPNStats(IntPtr sessionManager, int managedThreadId, out IntPtr intPtr);
         [DllImport("PIInterop", EntryPoint = "SessionManager_ValidateSession", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern int ValidateSession(IntPtr sessionManager, int sessionId, int timeoutTotalSeconds, int managedThreadId);
