@@ -270,9 +270,9 @@ namespace OSIsoft.PI.Net
         /// </summary>
         internal bool IsPersistent
         {
-            // The constructor only ever assigns Normal or RootMMQConsumer, so this comparison with
-            // HybridMMQConsumer is false for every consumer it builds.
-            get { return _persistFlag == PIUpdateManagerConsumerPersistence.HybridMMQConsumer; }
+            // The constructor only ever assigns Normal or RootMMQConsumer, so RootMMQConsumer marks
+            // a persistent consumer.
+            get { return _persistFlag == PIUpdateManagerConsumerPersistence.PIUpdateManagerRootMMQConsumer; }
         }
 
         /// <summary>
@@ -514,9 +514,8 @@ namespace OSIsoft.PI.Net
                         }
                         else
                         {
-                            // On timeout the task is still disposed below; Task.Dispose throws on
-                            // a task that has not completed, and that exception leaves this
-                            // handler.
+                            // On timeout the task is not disposed below, and a new task is
+                            // started for this connection.
                             ExecutionTrace.TraceAssert(
                                TracingResource.UpdateConsumerConnectionOpened,
                                "Unable to finish reconnection task in {0} seconds",
@@ -525,13 +524,16 @@ namespace OSIsoft.PI.Net
                     }
                     finally
                     {
-                        // Clean Task anyway.
-                        task.Dispose();
+                        // Clean Task once it has completed.
+                        if (task.IsCompleted)
+                        {
+                            task.Dispose();
+                        }
                     }
                 }
 
                 // Either no previous reconnection task, or last reconnection task was unsuccessful, so create a new one
-                if (task == null || _exception != null)
+                if (task == null || !task.IsCompleted || _exception != null)
                 {
                     // IsRegistered stays reset until the background task finishes, whatever the
                     // outcome.
