@@ -46,20 +46,25 @@ namespace OSIsoft.PI.Net
                 var status = UnsafeNativeMethods.Update.GetInitialEventsGroupAt(sids, errors, eventsPtr, i, out sid, out events, out size);
                 if (PIStatus.IsGood(status))
                 {
-                    for (uint j = 0; j < size; ++j)
+                    try
                     {
-                        nint value;
-                        byte valueType;
-                        UnsafeNativeMethods.Update.GetInitialEventAt(events, j, out value, out valueType);
+                        for (uint j = 0; j < size; ++j)
+                        {
+                            nint value;
+                            byte valueType;
+                            UnsafeNativeMethods.Update.GetInitialEventAt(events, j, out value, out valueType);
 
-                        // Initial events are always tagged with the same update type, whatever
-                        // producer the signup used.
-                        yield return EventMarshaler.GetEvent(_connection, sid, value, (PIValueType)valueType, EventUpdateType.TimeSeries_AppendPersistEOS, _marshaler);
+                            // Initial events are always tagged with the same update type, whatever
+                            // producer the signup used.
+                            yield return EventMarshaler.GetEvent(_connection, sid, value, (PIValueType)valueType, EventUpdateType.TimeSeries_AppendPersistEOS, _marshaler);
+                        }
                     }
-
-                    // Each group's event array is freed once all its events have been yielded; if
-                    // the caller stops enumerating early, this line is never reached.
-                    UnsafeNativeMethods.PIevent.DestructArray(events);
+                    finally
+                    {
+                        // Each group's event array is freed once all its events have been yielded, or
+                        // when the caller stops enumerating early.
+                        UnsafeNativeMethods.PIevent.DestructArray(events);
+                    }
                 }
             }
 
