@@ -78,8 +78,9 @@ namespace OSIsoft.PI.Net
             // not equal.
             return
                 ReferenceEquals(this, other)
-                || (Name.Equals(other.Name) && Description.Equals(other.Description)
-                    && Groups.SequenceEqual(other.Groups));
+                || (Name.Equals(other.Name) && string.Equals(Description, other.Description)
+                    && (ReferenceEquals(Groups, other.Groups)
+                        || (Groups != null && other.Groups != null && Groups.SequenceEqual(other.Groups))));
         }
 
         #endregion
