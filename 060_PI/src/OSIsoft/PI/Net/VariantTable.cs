@@ -291,6 +291,7 @@ namespace OSIsoft.PI.Net
         {
             var name = key.ToByteArray();
             PIvarianttable.RemoveEntry(Pointer, name, name.Length);
+            _count = PIvarianttable.Count(Pointer);
         }
         
         public void AddAttributeQuery(PIString attributeName, object value,
