@@ -307,8 +307,8 @@ namespace OSIsoft.PI.Net
 			byte[] physicalServerBytes = physicalServer.ToByteArray();
 
 			int status = UnsafeNativeMethods.Buffer
-				.CreateSetControlStateRequest(logicalServerBytes, logicalServer.Length, 
-				physicalServerBytes, physicalServer.Length, commandID, out IntPtr retVal);
+				.CreateSetControlStateRequest(logicalServerBytes, logicalServerBytes.Length, 
+				physicalServerBytes, physicalServerBytes.Length, commandID, out IntPtr retVal);
 
 			PIStatus.ThrowIfBad(status, PIObjectType.Unknown);
 
