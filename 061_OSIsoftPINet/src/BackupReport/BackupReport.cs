@@ -333,8 +333,8 @@ namespace OSIsoft.PI.Net.BackupReport
             else if (null != other._nonVssStatistics)
                 return false;
 
-            // The remaining lists are checked only when this report has them. A report without
-            // subsystems, external components or VSS statistics can still equal one that has them.
+            // The remaining lists follow the same rule: each must be null on both reports or
+            // present on both, and if present they must match in order.
             if (null != _subsystemsRegistered)
             {
                 if (null == other._subsystemsRegistered)
@@ -342,6 +342,8 @@ namespace OSIsoft.PI.Net.BackupReport
                 if (!_subsystemsRegistered.SequenceEqual(other._subsystemsRegistered))
                     return false;
             }
+            else if (null != other._subsystemsRegistered)
+                return false;
 
             if (null != _vssExternalComponents)
             {
@@ -350,6 +352,8 @@ namespace OSIsoft.PI.Net.BackupReport
                 if (!_vssExternalComponents.SequenceEqual(other._vssExternalComponents))
                     return false;
             }
+            else if (null != other._vssExternalComponents)
+                return false;
 
             if (null != _vssStatistics)
             {
@@ -358,6 +362,8 @@ namespace OSIsoft.PI.Net.BackupReport
                 if (!_vssStatistics.SequenceEqual(other._vssStatistics))
                     return false;
             }
+            else if (null != other._vssStatistics)
+                return false;
 
             return true;
         }
@@ -536,9 +542,8 @@ namespace OSIsoft.PI.Net.BackupReport
         }
 
         /// <summary>
-        /// Name, description and status message are all compared through this instance's strings. A
-        /// component whose description or status was never read has a null field, and comparing it
-        /// throws.
+        /// Name is compared through this instance's string. Description and status message are
+        /// compared by value, and a field that was never read is null and equals only another null.
         /// </summary>
         public virtual bool Equals(VssExternalComponent other)
         {
@@ -546,8 +551,8 @@ namespace OSIsoft.PI.Net.BackupReport
             if (object.ReferenceEquals(this, other)) return true;
             return
                 this._name.Equals(other._name)
-                && this._description.Equals(other._description)
-                && this._statusMessage.Equals(other._statusMessage)
+                && string.Equals(this._description, other._description)
+                && string.Equals(this._statusMessage, other._statusMessage)
                 ;
         }
 
@@ -701,8 +706,8 @@ namespace OSIsoft.PI.Net.BackupReport
         }
 
         /// <summary>
-        /// A null version or status message on this instance makes Equals throw, and either can
-        /// stay null after parsing.
+        /// The version and status message can stay null after parsing; they are compared by value,
+        /// and two nulls count as equal.
         /// </summary>
         public virtual bool Equals(PISubsystem other)
         {
@@ -710,9 +715,9 @@ namespace OSIsoft.PI.Net.BackupReport
             if (object.ReferenceEquals(this, other)) return true;
             return
                 this._registrationTime.Equals(other._registrationTime)
-                && this._version.Equals(other._version)
+                && object.Equals(this._version, other._version)
                 && this._name.Equals(other._name)
-                && this._statusMessage.Equals(other._statusMessage)
+                && string.Equals(this._statusMessage, other._statusMessage)
                 ;
         }
 
