@@ -123,13 +123,13 @@ namespace OSIsoft.PI.Net
                 // With hasLock set, Connect and Open keep the write lock across every failed
                 // attempt. They release it themselves when already connected or when a session
                 // opens. continueToRelease is true only then, so the finally releases the lock
-                // only on a false return or when Connect throws.
+                // only on a false return or when Connect throws while it is still held.
                 continueToRelease = Connect(true);
                 return continueToRelease;
             }
             finally
             {
-                if (!continueToRelease)
+                if (!continueToRelease && _lock.IsWriteLockHeld)
                 {
                     _lock.ExitWriteLock();
                     ExecutionTrace.TraceExitLock(TracingResource.PINet, "Connection::ConnectIfNotDisconnectedByUser", "_lock (write)");
@@ -604,7 +604,7 @@ namespace OSIsoft.PI.Net
         public virtual bool ConnectWithBlock()
         {
             // Connect(true) expects the write lock on entry. Open or ExitIfConnected release it on
-            // success, and this method releases it on any exception, which becomes false. If
+            // success, and this method releases it, if still held, on any exception, which becomes false. If
             // Connect returns false because no configuration is set, the lock stays held.
             try
             {
@@ -616,9 +616,12 @@ namespace OSIsoft.PI.Net
             catch (Exception ex)
             {
                 ExecutionTrace.TracePINetException(ex);
-                _lock.ExitWriteLock();
-                ExecutionTrace.TraceExitLock(TracingResource.PINet,
-                    TracingResource.ConnectionConnectWithBlock, "_lock (Write)");
+                if (_lock.IsWriteLockHeld)
+                {
+                    _lock.ExitWriteLock();
+                    ExecutionTrace.TraceExitLock(TracingResource.PINet,
+                        TracingResource.ConnectionConnectWithBlock, "_lock (Write)");
+                }
                 return false;
             }
             finally
