@@ -74,7 +74,7 @@ namespace OSIsoft.PI.Net
 
         /// <summary>
         /// Builds an entry from a current-format row. If the row has no Security field, _security
-        /// stays null, and Equals on that entry would then throw from SequenceEqual.
+        /// stays null, and Equals then matches that entry only against another null ACL.
         /// </summary>
         internal static unsafe DatabaseSecurity ParseVariantTable(string table, w* nameTable)
 		{
@@ -204,7 +204,7 @@ namespace OSIsoft.PI.Net
 				return true;
 			return string.Equals(_tablename, other._tablename)
 				&& string.Equals(_description, other._description)
-				&& _security.SequenceEqual(other._security);
+				&& (_security == null ? other._security == null : other._security != null && _security.SequenceEqual(other._security));
 		}
 
 		public override bool Equals(object other)
