@@ -486,8 +486,8 @@ namespace OSIsoft.PI.Net
             }
             else
             {
-              // This path reads the trace context key without a null check, so a cancelled release
-              // needs a trace context.
+              // This path reads the trace context key only when a trace context is set; otherwise
+              // no key is shown.
               ITraceContext traceContext = this._traceContext;
               // The cancellation wraps the status exception as its inner exception, so the
               // server-side cause stays visible.
@@ -497,7 +497,7 @@ namespace OSIsoft.PI.Net
                   string.Format
                   (
                     Localizable.RPCCanceled,
-                    traceContext.Key
+                    traceContext != null ? (object)traceContext.Key : null
                   ),
                   this._generateException.Invoke(this)
                 );
