@@ -143,7 +143,7 @@ namespace OSIsoft.AN
                 throw new ArgumentNullException(nameof(fileName));
             }
 
-            // Any exception here, including from Path.Combine on a null folderPath or invalid
+            // Any exception here, including from Path.Combine on invalid
             // characters, is turned into String.Empty. Callers that pass the result on get an
             // empty path, and FileStream throws on an empty path, so GetStream reports it as
             // FileIO.
@@ -179,7 +179,8 @@ namespace OSIsoft.AN
                                 TryCreateDirectory(folderPath);
                             }
 
-                            return Path.Combine(folderPath, fileName);
+                            // Without a folder, fileName is already the full path of the file.
+                            return folderPath == null ? fileName : Path.Combine(folderPath, fileName);
                         }
                     // Folder.None and any unknown value treat fileName as the full path.
                     default:
