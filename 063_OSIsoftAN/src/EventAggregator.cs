@@ -271,6 +271,15 @@ namespace OSIsoft.AN
                     }
                     catch (Exception) { }
                 }
+                else if (subs.SyncContext == null && SynchronizationContext.Current is DispatcherSynchronizationContext)
+                {
+                    // publisher is on a dispatcher thread: wait without blocking it
+                    Wait(taskSync);
+                    if (taskSync.IsFaulted && taskSync.Exception != null)
+                    {
+                        exception = ExceptionDispatchInfo.Capture(taskSync.Exception.InnerException).SourceException;
+                    }
+                }
                 else
                 {
                     // do not try to run asynchronous methods in synchronously,
