@@ -247,9 +247,9 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                 if (PEValue.CompareStringCultureOrdinalIgnoreCase(inputAndTypeList[index].Name, adjName) == 0)
                     _inputs[index] = attribute;
             }
-            foreach (var x in _inputs)
+            for (int index = 0; index < _inputs.Count; index++)
             {
-                if (x == null)
+                if (_inputs[index] == null && !ANPerformanceEquation.IsEventFrameInputType(inputAndTypeList[index].InputType))
                     _inputsResolved = false;
             }
             if (!_inputsResolved.HasValue)
