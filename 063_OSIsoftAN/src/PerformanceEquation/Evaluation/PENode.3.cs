@@ -112,9 +112,16 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 					}
 				}
 				// Stores the result at SummaryIndex so later calls in the same evaluation reuse
-				// it. This is Insert, not assignment, so an entry already sitting at SummaryIndex
-				// (including a null placeholder) is shifted up one place rather than replaced.
-				peData.SummaryResults.Insert(SummaryIndex, summaryResult);      //we are caching pointer to result in SummaryResults[SummaryIndex]
+				// it. A null placeholder already sitting at SummaryIndex is replaced in place, so
+				// other cached entries keep their slots.
+				if (SummaryIndex < peData.SummaryResults.Count)
+				{
+					peData.SummaryResults[SummaryIndex] = summaryResult;
+				}
+				else
+				{
+					peData.SummaryResults.Insert(SummaryIndex, summaryResult);      //we are caching pointer to result in SummaryResults[SummaryIndex]
+				}
 			}
 			return summaryResult;
 		}
