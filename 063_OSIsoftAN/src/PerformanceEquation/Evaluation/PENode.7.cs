@@ -464,7 +464,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 
             // Decimals are read only when at least one character sits between the dot and the
             // trailing specifier; otherwise they stay 0.
-            if (indexOfDot > -1 && lastStringIndex > indexOfDot)
+            if (indexOfDot > -1 && lastStringIndex > indexOfDot + 1)
             {
                 formatLengthAfterDot = Convert.ToInt32(formatString.Substring(indexOfDot + 1, lastStringIndex - indexOfDot - 1));
             }
