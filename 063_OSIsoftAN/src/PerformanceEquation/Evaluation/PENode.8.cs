@@ -688,9 +688,9 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 
         private PEValue CalculateTagNum(IAFAnalysisRuleState state, PEConstantData peConstantData, PETransientData peData)
         {
-            // Unlike the other point-attribute functions, this one reads the attribute from this
-            // node and not from its first child.
-            var pIPoint = GetInputAttribute(state, peConstantData, peData, this).SafeGetPIPoint();
+            // Like the other point-attribute functions, this one reads the attribute from its
+            // first child.
+            var pIPoint = _childNodes[0].GetInputAttribute(state, peConstantData, peData, this).SafeGetPIPoint();
             return pIPoint != null ? new PEValue((double)pIPoint.ID) : PEValue.CalcFailed;
         }
 
