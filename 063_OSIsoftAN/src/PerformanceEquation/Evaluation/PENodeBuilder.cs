@@ -52,13 +52,19 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 			this.Annotations = parser.Annotations;
 			// The tree is built before ConstantData is created, because building it fills the
 			// constant, summary and output-feature lists that ConstantData takes.
-			this.EvaluationTree = CreateTree(parser.treeRoot(), out var nodeCount, out var maxNodeDepth);
-			this.ConstantData = new PEConstantData(this._inputAndTypeList.ToArray(), this._explicitSymbolList, this._outputs, this._constantValues.ToArray(), this._summaryTypes.Select((i) => i.Value).ToArray(), this.Annotations);
-			this.Statistics = new PEStatistics(parser, nodeCount, maxNodeDepth);
-			// _exitIndexMax is static, so it is shared by every builder and is reset only after a
-			// tree is done; a tree built on another thread at the same time sees the value from
-			// this one.
-			_exitIndexMax = -1;
+			try
+			{
+				this.EvaluationTree = CreateTree(parser.treeRoot(), out var nodeCount, out var maxNodeDepth);
+				this.ConstantData = new PEConstantData(this._inputAndTypeList.ToArray(), this._explicitSymbolList, this._outputs, this._constantValues.ToArray(), this._summaryTypes.Select((i) => i.Value).ToArray(), this.Annotations);
+				this.Statistics = new PEStatistics(parser, nodeCount, maxNodeDepth);
+			}
+			finally
+			{
+				// _exitIndexMax is static, so it is shared by every builder and is reset only after a
+				// tree is done; a tree built on another thread at the same time sees the value from
+				// this one.
+				_exitIndexMax = -1;
+			}
 		}
 
 		internal IPEAnnotations Annotations { get; private set; }
