@@ -292,15 +292,16 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 
             if (error == null)
             {
+                if (_isTimeWeightingUsed && _doNumeric)
+                {
+                    // This runs before DoSummary, because DoSummary reads _weightedVals through
+                    // the result properties when time weighting is on, and before DoMedian,
+                    // which sorts peValues by value in place.
+                    GetTimeWeightedSummaries(peValues);
+                }
                 if (_doMedian)
                 {
                     DoMedian(peValues, result);
-                }
-                else if(_isTimeWeightingUsed)
-                {
-                    // This runs before DoSummary, because DoSummary reads _weightedVals through
-                    // the result properties when time weighting is on.
-                    GetTimeWeightedSummaries(peValues);
                 }
 
                 DoSummary(peValues, result);
