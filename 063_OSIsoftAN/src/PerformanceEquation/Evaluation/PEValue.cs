@@ -1584,9 +1584,9 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
             // A NoOutput operand passes through instead of raising an error, unless the other side
             // is CalcFailed. NoOutput op X gives NoOutput for any X except CalcFailed, and
             // CalcFailed op NoOutput also gives NoOutput. The == and != used here are this class's
-            // operators and return a PEValue, so ToBool turns them into a bool. Both arguments are
-            // dereferenced, so callers must not pass null.
-            if (lhs.IsNoOutput && (rhs != CalcFailed).ToBool() || (lhs == CalcFailed).ToBool() && rhs.IsNoOutput)
+            // operators and return a PEValue, so ToBool turns them into a bool. A null argument is
+            // never treated as NoOutput.
+            if (!IsNull(lhs) && lhs.IsNoOutput && (rhs != CalcFailed).ToBool() || (lhs == CalcFailed).ToBool() && !IsNull(rhs) && rhs.IsNoOutput)
             {
                 return NoOutput;
             }
