@@ -15,7 +15,7 @@ namespace OSIsoft.AN.PerformanceEquation
         /// </summary>
         internal const int FirstTokenCode = 52;
         internal const int LastTokenCode = 285;
-        internal const int TokenCodeRange = 233;
+        internal const int TokenCodeRange = LastTokenCode - FirstTokenCode + 1;
 
         private readonly List<KeyValuePair<int, int>> _tokenWithCount;
 
