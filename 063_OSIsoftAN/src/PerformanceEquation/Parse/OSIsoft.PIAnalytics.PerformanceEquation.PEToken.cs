@@ -149,9 +149,9 @@ namespace OSIsoft.AN.PerformanceEquation.Parse
         {
             get
             {
-                // Only a CRLF counts as a line break. A whitespace token that contains only "\n"
-                // does not end a statement in SplitTokensByStatements.
-                return this.IsWhiteSpace && this.Value.Contains("\r\n");
+                // A CRLF or a bare LF counts as a line break and ends a statement in
+                // SplitTokensByStatements.
+                return this.IsWhiteSpace && this.Value != null && this.Value.Contains("\n");
             }
         }
 
@@ -343,9 +343,9 @@ namespace OSIsoft.AN.PerformanceEquation.Parse
         // We should override GetHashCode() since we override Equals()
         public override int GetHashCode()
         {
-            // Equal tokens can give different hash codes, so hashed collections of tokens do not
-            // group matching tokens together.
-            return base.GetHashCode();
+            // Equal tokens always share a token constant, so hashing on it keeps equal tokens
+            // together in hashed collections.
+            return this._tokenConstant.GetHashCode();
         }
 
         internal static bool IsTimeTypeCode(int tokenTypeCode)
