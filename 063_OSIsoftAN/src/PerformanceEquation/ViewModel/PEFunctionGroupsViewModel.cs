@@ -222,7 +222,7 @@ namespace OSIsoft.AN.PerformanceEquation.ViewModel
             foreach (var group in functionGroups)
             {
                 _allFunctionGroups.Add(new PEFunctionGroupViewModel(
-                    group.DisplayName, GetFunctionsByGroup(allFunctions, group, PEFunctionAvailabilityContext.All)));
+                    group.DisplayName, GetFunctionsByGroup(allFunctions, group, _functionAvailabilityContext)));
             }
             _allFunctionGroups.Sort((x, y) => string.Compare(x.DisplayName, y.DisplayName));
 
