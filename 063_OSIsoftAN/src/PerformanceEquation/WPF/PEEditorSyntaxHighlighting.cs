@@ -198,10 +198,10 @@ namespace OSIsoft.AN.PerformanceEquation.WPF
             // The only elements below an inline are text elements, but the original range is necessary for the tooltip
             Inline instance = range.Start.Parent as Inline;
             // Walk outwards while the parent inline ends exactly at the range end; the loop stops
-            // at the first inline that does not, or at null when the parent is not an inline.
-            while (instance != null && instance.ElementEnd.GetOffsetToPosition(range.End) == 0)
+            // at the outermost such inline, or when the parent is not an inline.
+            while (instance != null && instance.Parent is Inline && ((Inline)instance.Parent).ElementEnd.GetOffsetToPosition(range.End) == 0)
             {
-                instance = instance.Parent as Inline;
+                instance = (Inline)instance.Parent;
             }
 
             return instance;
