@@ -18,8 +18,8 @@ namespace OSIsoft.AN.UI
         private const char CharPathAttributeSeparator = '|';
 
         /// <summary>
-        /// NewDotNetList sorts a fresh copy; Default sorts the input in place and so requires the
-        /// filtered sequence to already be a List&lt;T&gt;.
+        /// NewDotNetList sorts a fresh copy; Default sorts the filtered sequence in place when it is
+        /// already a List&lt;T&gt;, and otherwise sorts a list made from it.
         /// </summary>
         internal enum SortInputOption
         {
@@ -57,12 +57,12 @@ namespace OSIsoft.AN.UI
                 return sortedList;
             }
 
-            // Filter returns a lazy Where sequence, so this cast yields null and the following
-            // Sort call throws.
-            var sortedAFList = output as List<T>;
+            // Filter returns a lazy Where sequence, so it is turned into a list when it is not
+            // already one before the Sort call.
+            var sortedAFList = output as List<T> ?? output.ToList();
             sortedAFList.Sort(new AttributeComparer<T>());
 
-            return output;
+            return sortedAFList;
         }
 
         /// <summary>
