@@ -280,22 +280,22 @@ namespace OSIsoft.AF.Diagnostics
                 AutoResetEvent staThreadStartEvent = this.staThreadStartEvent;
                 if (staThreadStartEvent == null)
                     return;
-                if (msgLine.Length > 0)
+                lock (this.queue)
                 {
-                    MessageInfo msgInfo = new MessageInfo(msgLine.ToString());
-                    msgLine.Length = 0;
-                    // This enqueue is not under the queue lock, unlike every other writer path.
-                    this.queue.Enqueue(msgInfo);
-                }
+                    if (msgLine.Length > 0)
+                    {
+                        MessageInfo msgInfo = new MessageInfo(msgLine.ToString());
+                        msgLine.Length = 0;
+                        // This enqueue is under the queue lock, like every other writer path.
+                        this.queue.Enqueue(msgInfo);
+                    }
 
-                // If flush is not already in progress, request it and wait for a bit for it to complete
-                if (!this.flush)
-                {
+                    // Request a flush even if one is already pending, then wait for a bit for it to complete
                     this.flush = true;
                     this.staThreadQueueFlushedEvent.Reset();
                     staThreadStartEvent.Set();
-                    this.staThreadQueueFlushedEvent.WaitOne(TimeSpan.FromMinutes(1.0));
                 }
+                this.staThreadQueueFlushedEvent.WaitOne(TimeSpan.FromMinutes(1.0));
             }
             catch (Exception)
             { }
