@@ -387,7 +387,8 @@ namespace OSIsoft.AN
             if (GetAttribute(name) == null)
             {
                 //we are caching, and may not have the latest copy if this fails, try it again after a refresh.
-                _PIANOElement.Refresh();
+                if (_PIANOElement != null)
+                    _PIANOElement.Refresh();
                 if (GetAttribute(name) == null)
                     return false;
             }
@@ -409,7 +410,8 @@ namespace OSIsoft.AN
             if (GetAttribute(pluginType, plugin, name, out pluginElement) == null)
             {
                 //we are caching, and may not have the latest copy if this fails, try it again after a refresh.
-                _PIANOElement.Refresh();
+                if (_PIANOElement != null)
+                    _PIANOElement.Refresh();
                 if (GetAttribute(pluginType, plugin, name, out pluginElement) == null)
                     return false;
             }
