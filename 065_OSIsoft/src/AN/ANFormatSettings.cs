@@ -252,8 +252,8 @@ namespace OSIsoft.AN
             // Format item {0} takes the name and {1} the URL. An item numbered above 1 makes
             // String.Format throw FormatException. Without a format, only the URL is shown and the
             // name is dropped.
-            if (!String.IsNullOrEmpty(_linkFormatString))
-                return String.Format(this.LinkFormatProvider, _linkFormatString, name, url);
+            if (!String.IsNullOrEmpty(this.LinkFormatString))
+                return String.Format(this.LinkFormatProvider, this.LinkFormatString, name, url);
             else
                 return url;
         }
@@ -284,8 +284,8 @@ namespace OSIsoft.AN
         {
             // file must not be null. Files that are not images always show the plain file name,
             // whatever the format string.
-            if (!String.IsNullOrEmpty(_imageFormatString) && file.IsImageType)
-                return String.Format(this.ImageFormatProvider, _imageFormatString, file.FileName);
+            if (!String.IsNullOrEmpty(this.ImageFormatString) && file.IsImageType)
+                return String.Format(this.ImageFormatProvider, this.ImageFormatString, file.FileName);
             else
                 return file.FileName;
         }
@@ -368,8 +368,8 @@ namespace OSIsoft.AN
         {
             // exception must not be null when no format applies. For an ANException, ToString
             // returns only the message.
-            if (!String.IsNullOrEmpty(_exceptionFormatString))
-                return String.Format(this.ExceptionFormatProvider, _exceptionFormatString, exception);
+            if (!String.IsNullOrEmpty(this.ExceptionFormatString))
+                return String.Format(this.ExceptionFormatProvider, this.ExceptionFormatString, exception);
             else
                 return exception.ToString();
         }
