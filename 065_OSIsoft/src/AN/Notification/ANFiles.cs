@@ -399,7 +399,7 @@ namespace OSIsoft.AN.Notification
         }
 
         /// <summary>
-        /// Contains is the only membership operation supported; Add, Clear, Remove and CopyTo all
+        /// Contains is the only membership operation supported; Add, Clear and Remove all
         /// throw because the collection reports itself read-only.
         /// </summary>
         bool ICollection<ANFile>.Contains(ANFile item)
@@ -409,7 +409,7 @@ namespace OSIsoft.AN.Notification
 
         void ICollection<ANFile>.CopyTo(ANFile[] array, int arrayIndex)
         {
-            throw new NotSupportedException();
+            _files.CopyTo(array, arrayIndex);
         }
 
         int ICollection<ANFile>.Count
