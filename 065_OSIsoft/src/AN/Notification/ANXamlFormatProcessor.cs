@@ -460,7 +460,12 @@ namespace OSIsoft.AN.Notification
                     }
                     else
                     {
-                        contentString = GetLinkContentString(reader, contentResolver, formatSettings);
+                        XmlNode linkNode = new XmlDocument().ReadNode(reader);
+                        XmlReader linkReader = new XmlNodeReader(linkNode);
+                        linkReader.Read();
+                        contentString = GetLinkContentString(linkReader, contentResolver, formatSettings);
+                        reader = new XmlNodeReader(linkNode);
+                        reader.Read();
                     }
 
                     // This may write an opening Span. The finally block closes it even when
