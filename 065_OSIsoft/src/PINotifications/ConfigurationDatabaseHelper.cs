@@ -121,13 +121,12 @@ namespace OSIsoft.PINotifications
             if (element == null)
             {
                 // If this fails it returns null. SetAttributeValue then throws a
-                // NullReferenceException, catches it and only logs it, after which the CheckIn
-                // below throws.
+                // NullReferenceException, logs it and rethrows it.
                 element = InitializeElement(system, path);
             }
 
-            // Write failures are logged at trace level and not thrown, so this call can finish
-            // without the value having been saved.
+            // Write failures are logged at trace level and rethrown, so this call does not finish
+            // without the value having been set.
             SetAttributeValue(element, ConfigurationKey, new AFValue(settings), true);
 
             // Nothing is stored until the database is checked in.
@@ -391,6 +390,7 @@ namespace OSIsoft.PINotifications
             catch (Exception ex)
             {
                 _Logger.Trace(ex, string.Format("Unable to set value for {0}.", attributeName));
+                throw;
             }
         }
 
