@@ -85,7 +85,7 @@ namespace OSIsoft.PINotifications.Formatting
                     return Provider.GetEventFrameAttributeValue(contentName).Value.ToString();
 
                 case AttributeProperties.Hyperlink:
-                    string hyperlinkURL = Provider.GetEventFrameAttributeValue(contentName).Value.ToString();
+                    string hyperlinkURL = Provider.GetEventFrameAttributeValue(contentName).Value?.ToString();
 
                     // If unable to retrieve the attributes this will inserted into Notifications
                     // as a Content Insertion Error
