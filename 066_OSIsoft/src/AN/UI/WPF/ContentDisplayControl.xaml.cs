@@ -102,7 +102,9 @@ namespace OSIsoft.AN.UI.WPF
         {
             if (IsReadOnly)
             {
-                throw new InvalidOperationException();
+                e.Effects = DragDropEffects.None;
+                e.Handled = true;
+                return;
             }
 
             // Setting effect=none has 2 effect, display message "forbidden" and the event.handled needs to be true to avoid further process
@@ -119,7 +121,9 @@ namespace OSIsoft.AN.UI.WPF
                 {
                     if (content.Property != NotificationContactTemplateProperty.WebPageTemplate)
                     {
-                        throw new InvalidOperationException();
+                        e.Effects = DragDropEffects.None;
+                        e.Handled = true;
+                        return;
                     }
                     e.Effects = DragDropEffects.Copy;
                     e.Handled = true;
