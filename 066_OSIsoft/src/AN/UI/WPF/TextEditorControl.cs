@@ -249,7 +249,7 @@ namespace OSIsoft.AN.UI.WPF
                     string sXAML = e.DataObject.GetData(DataFormats.Xaml) as string;
                     try
                     {
-                        FrameworkContentElement element = XamlReader.Parse(sXAML) as FrameworkContentElement;
+                        FrameworkContentElement element = ParseClipboardXaml(sXAML) as FrameworkContentElement;
                         if (element != null)
                         {
                             element = FrameworkContentElementHelper.RemoveFormatting(element, AcceptsReturn, AcceptsTab);
@@ -673,7 +673,7 @@ namespace OSIsoft.AN.UI.WPF
             {
                 try
                 {
-                    FrameworkContentElement element = XamlReader.Parse(sXAML) as FrameworkContentElement;
+                    FrameworkContentElement element = ParseClipboardXaml(sXAML) as FrameworkContentElement;
                     if (element != null && element is Section)
                     {
                         Section clipDataSection = element as Section;
@@ -688,6 +688,34 @@ namespace OSIsoft.AN.UI.WPF
             }
             return null;
         } 
+
+        /// <summary>
+        /// Builds pasted XAML, which another program may have written, only from flow-document
+        /// types (flow documents, text elements, table columns, solid colour brushes, text decorations); any other type
+        /// stops the parse, so no image or drawing is loaded from a path the data names.
+        /// </summary>
+        private static object ParseClipboardXaml(string xaml)
+        {
+            var context = XamlReader.GetWpfSchemaContext();
+            using (var reader = new System.Xaml.XamlXmlReader(System.Xml.XmlReader.Create(new System.IO.StringReader(xaml)), context))
+            using (var writer = new System.Xaml.XamlObjectWriter(context))
+            {
+                while (reader.Read())
+                {
+                    if (reader.NodeType == System.Xaml.XamlNodeType.StartObject)
+                    {
+                        Type type = reader.Type.UnderlyingType;
+                        if (type == null || !(type == typeof(FlowDocument) || typeof(TextElement).IsAssignableFrom(type) || type == typeof(TableColumn) || type == typeof(SolidColorBrush)
+                            || type == typeof(TextDecoration) || type == typeof(TextDecorationCollection)))
+                        {
+                            throw new XamlParseException(reader.Type.Name);
+                        }
+                    }
+                    writer.WriteNode(reader);
+                }
+                return writer.Result;
+            }
+        }
 
         #endregion
         #endregion
