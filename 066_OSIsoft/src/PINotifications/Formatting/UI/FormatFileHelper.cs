@@ -169,7 +169,7 @@ namespace OSIsoft.PINotifications.Formatting.UI
                     sizeInBytes = _fileSytem.GetFileSize(dialog.FileName);
                     // Converts megabytes to bytes, so 5 gives 5,242,880. The limit is exclusive,
                     // and a file of exactly that size is rejected.
-                    maxFileSizeBytes = MaxFileSizeMegabytes * (long)1024 * (long)1024;
+                    maxFileSizeBytes = MaxFileSizeMegabytes * (long)1024 * (long)1024 ?? long.MaxValue;
                     if (!(sizeInBytes < maxFileSizeBytes))
                     {
                         var errorMessage = string.Format(Resources.P_FileSizeLimit, MaxFileSizeMegabytes);
