@@ -75,7 +75,7 @@ namespace OSIsoft.PINotifications.Internal
     }
 
     /// <summary>
-    /// Existing keys are overwritten and keys not in source are kept; the cached string is not
+    /// Existing keys are overwritten and keys not in source are kept; the cached string is
     /// cleared here.
     /// </summary>
     public ConfigStringBuilder CopyFrom(IEnumerable<KeyValuePair<string, string>> source)
@@ -84,6 +84,7 @@ namespace OSIsoft.PINotifications.Internal
       {
         _values[keyValuePair.Key] = keyValuePair.Value;
       }
+      _configString = null;
       return this;
     }
 
