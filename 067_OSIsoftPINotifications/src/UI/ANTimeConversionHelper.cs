@@ -58,7 +58,7 @@ namespace OSIsoft.PINotifications.UI
         /// </summary>
         internal static string GetMillisecondFormat()
         {
-            CultureInfo ci = CultureInfo.CurrentUICulture;
+            CultureInfo ci = CultureInfo.CurrentCulture;
             // The time separator is put into the pattern without escaping, so a separator with
             // regex meaning would change the match.
             string timePatternWithMilliseconds = Regex.Replace(ci.DateTimeFormat.LongTimePattern, @"(" + ci.DateTimeFormat.TimeSeparator + "ss?)", ((Match e) => e.Groups[1].Value + ci.NumberFormat.NumberDecimalSeparator + "fff"));
