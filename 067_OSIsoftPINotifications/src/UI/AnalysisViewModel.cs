@@ -343,6 +343,7 @@ namespace OSIsoft.PINotifications.UI
         private void OnEditorConfigurationChanged(object sender, EventArgs e)
         {
             _editor.Save();
+            OnAnalysisPropertyChanged();
         }
 
         private void OnAnalysisPropertyChanged()
