@@ -217,7 +217,7 @@ namespace OSIsoft.PINotifications.UI
                 AttributeListViewModels.Clear();
                 // Clear works on the list in place, so no change of AttributeSearchValues is
                 // raised from here.
-                AttributeSearchValues.Clear();
+                AttributeSearchValues?.Clear();
                 if (_selectedEventFrameTemplate != null)
                 {
                     // Attributes is only replaced when a template is set, so clearing the template
@@ -296,7 +296,8 @@ namespace OSIsoft.PINotifications.UI
         {
             // The backing list is refilled in place, so anyone holding it sees the change. Rows
             // missing an attribute or a value are skipped.
-            _attributeSearchValues.Clear();
+            _attributeSearchValues?.Clear();
+            _attributeSearchValues = _attributeSearchValues ?? new List<AttributeCriterion>();
             foreach (var item in AttributeListViewModels)
             {
                 if (item.IsValidAttributeCriterion)
