@@ -136,7 +136,7 @@ namespace OSIsoft.PINotifications.UI
         {
             get
             {
-                return (ContentControl)GetValue(HostedControlProperty);
+                return (Control)GetValue(HostedControlProperty);
             }
             set
             {
