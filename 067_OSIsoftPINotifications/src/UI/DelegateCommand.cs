@@ -60,7 +60,7 @@ namespace OSIsoft.PINotifications.UI
 
             // A null parameter is passed on as default(T) rather than rejected; any other non-T
             // parameter disables the command.
-            return parameter is T || parameter == null ? _canExecute((T)parameter) : false;
+            return parameter is T || parameter == null ? _canExecute(parameter == null ? default(T) : (T)parameter) : false;
         }
 
         public override void Execute(object parameter)
