@@ -419,6 +419,9 @@ namespace OSIsoft.PINotifications.UI
                     {
                         _Logger.Trace(e1, "Error while Sending task to wait to sync context");
                     }
+
+                    if (task.IsFaulted)
+                        exception = ExceptionDispatchInfo.Capture(task.Exception.InnerException).SourceException;
                 }
                 else
                 {
