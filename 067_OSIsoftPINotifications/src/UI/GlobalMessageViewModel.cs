@@ -227,8 +227,8 @@ namespace OSIsoft.PINotifications.UI
                 // selects index 2.
                 var preIndex = (index - 1 >= 0) ? index - 1 : 1;
                 // The selection is changed before removal so the setter saves the leaving format
-                // while it is still in the list. With only one format, index 1 does not exist.
-                SelectedFormat = _formats[preIndex];
+                // while it is still in the list. With only one format, nothing is selected.
+                SelectedFormat = preIndex < _formats.Count ? _formats[preIndex] : null;
             }
             _formats.Remove(vm);
 
