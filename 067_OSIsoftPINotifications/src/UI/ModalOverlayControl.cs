@@ -17,7 +17,7 @@ namespace OSIsoft.PINotifications.UI
     public partial class ModalOverlayControl : System.Windows.Controls.UserControl
     {
         public static readonly DependencyProperty OverlayOnElementProperty = DependencyProperty.Register("OverlayOnElement", typeof(UIElement), typeof(ModalOverlayControl), new UIPropertyMetadata(null));
-        public static readonly DependencyProperty IsSlideInFromRightProperty = DependencyProperty.Register("IsSlideInFromRight", typeof(bool), typeof(ModalOverlayControl), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty IsSlideInFromRightProperty = DependencyProperty.Register("IsSlideInFromRight", typeof(bool), typeof(ModalOverlayControl), new UIPropertyMetadata(false));
         private Grid _overlayGrid;
         private ContentPresenter _contentHost;
 
