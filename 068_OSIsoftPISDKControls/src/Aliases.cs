@@ -107,10 +107,10 @@ namespace OSIsoft.PISDK.Controls
 
 			bool readOnly = true, keepExpanded = false;
 			bool copyable = false;
-			// Any result of Invalid or better counts as pasteable, and after that only alias and
+			// Any result better than Invalid counts as pasteable, and after that only alias and
 			// aliases nodes are allowed.
 			if (null != copyBuffer && 0 < copyBuffer.Count)
-				copyable = DropTargetType.Invalid <= isValidDropTarget(copyBuffer);
+				copyable = DropTargetType.Invalid < isValidDropTarget(copyBuffer);
 			if (copyable)
 			{
 				foreach(ITvwNode node in copyBuffer.Values)
@@ -215,7 +215,7 @@ namespace OSIsoft.PISDK.Controls
 				}
 				else if (curValid == DropTargetType.Invalid)
 					curValid = tempValid;
-				else if (tempValid == DropTargetType.Parent && curValid != DropTargetType.Parent)
+				else if ((tempValid == DropTargetType.Parent) != (curValid == DropTargetType.Parent))
 				{
 					return DropTargetType.Invalid;
 				}
