@@ -102,7 +102,7 @@ namespace OSIsoft.PISDK.Controls
 			try
 			{
 				updateServerIcon();
-				if (MyServer.Connected)
+				if (MyServer != null && MyServer.Connected)
 				{
 					// Walking backwards lets HeadingSets be deleted during the loop without
 					// skipping any nodes.
