@@ -163,9 +163,8 @@ namespace OSIsoft.PISDK.Controls
 				foreach ( PIHeadingSet temp in  this.MDBObject.PIHeadingSets )
 				{
 					names = names + sep + temp.Name ;
-					// The path is FullPathName with the name appended directly and no "\\" between
-					// them, unlike copyTo.
-					paths = paths + sep + zParentFP + temp.Name ;
+					// The path is FullPathName with "\\" and the name appended, as in copyTo.
+					paths = paths + sep + zParentFP + "\\" + temp.Name ;
 					persists = persists + sep + ((IPIPersist)temp).Persist() ;
 					sep = Environment.NewLine ;
 				}
@@ -214,11 +213,10 @@ namespace OSIsoft.PISDK.Controls
 							{
 								thePIHeadSet.PIHeadings.Remove(i) ;
 							}
-							// This looks up the map by the bare UniqueID, while nodes are
-							// registered under getUID, so the lookup can find nothing. A null
-							// result then throws on NodeList.
-							KeyItem ki = this.treeInstance.getUIDMap().getItem((string)thePIHeadSet.UniqueID);
-							if ( ki.NodeList.Count > 0 )
+							// Nodes are registered under getUID, the UniqueID joined with the
+							// server's ServerID; a set whose node is not loaded has no entry.
+							KeyItem ki = this.treeInstance.getUIDMap().getItem((string)thePIHeadSet.UniqueID + "_" + this.MyServer.ServerID);
+							if ( ki != null && ki.NodeList.Count > 0 )
 							{
 								((ITvwNode)ki.NodeList[0]).deleteTree();
 							}
