@@ -464,8 +464,8 @@ namespace OSIsoft.PISDK.Controls
             if(copyBuffer != null && copyBuffer.Count>0)
                 canPaste = isValidDropTarget(copyBuffer);
 
-            // copyBuffer is enumerated even when it is null, so the null guard above does not
-            // cover this loop.
+            // The loop below is skipped when copyBuffer is null.
+            if(copyBuffer != null)
             foreach(ITvwNode Item in copyBuffer.Values)
             {
                 MDBNodeTypes iNT = Item.getNodeType();
@@ -1047,8 +1047,8 @@ namespace OSIsoft.PISDK.Controls
 					return(status);
             }
 
-            // altAction is only ever DEL or DEL_LINK at this point, so this cut branch never runs.
-            if (altAction == MDBModifyTypes.MDBACT_CUT && status == 0)
+            // A cut across servers leaves altAction at DEL, so the copied source is deleted here.
+            if (sourceAction == MDBModifyTypes.MDBACT_CUT && altAction == MDBModifyTypes.MDBACT_DEL && status == 0)
             {
 				// because of delayed loading, the old and/or new node might not be present in the tree.
 				// In fact, they may both be there if this is a new node.
