@@ -234,7 +234,7 @@ namespace OSIsoft.PISDK.Controls
 
 				if(DropTargetType.Invalid == result)
 					result = temp;
-				else if(temp == DropTargetType.Parent && result != DropTargetType.Parent)
+				else if((temp == DropTargetType.Parent) != (result == DropTargetType.Parent))
 					return DropTargetType.Invalid;
 			}
 
