@@ -415,7 +415,7 @@ namespace OSIsoft.PISDK.Controls
         try
         {
           // Modify the existing one - see if there is a new data value
-          if (!editObj.Value.Equals(currentData))
+          if (!object.Equals(editObj.Value, currentData))
           {
             // Save off the new value
             editObj.Value = currentData; 
@@ -683,16 +683,16 @@ namespace OSIsoft.PISDK.Controls
 
     private void resizeButton_Click(object sender, System.EventArgs e)
     {
-      // Size is the element count and lb is the new lower bound. Text that is not a number throws
-      // here, before the try block.
-      int size = int.Parse(arraySize.Text);
-      int lb = int.Parse(lowerBound.Text);
-
-      int[] rank = {size};
-      int[] lbArr = {lb};
-
       try
       {
+        // Size is the element count and lb is the new lower bound. Text that is not a number throws
+        // here and is reported below.
+        int size = int.Parse(arraySize.Text);
+        int lb = int.Parse(lowerBound.Text);
+
+        int[] rank = {size};
+        int[] lbArr = {lb};
+
         System.Type newArrayType = System.Type.GetType(typeMap[dataTypes.SelectedIndex]);
         Array newArray = Array.CreateInstance(newArrayType.GetElementType(), rank, lbArr);
         if (currentData is Array)
