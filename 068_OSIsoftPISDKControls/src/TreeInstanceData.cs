@@ -139,6 +139,8 @@ namespace OSIsoft.PISDK.Controls
 				case MDBNodeTypes.N_MODULE:
 				case MDBNodeTypes.N_PIUNIT:
 					return baseModule;
+				case MDBNodeTypes.N_MODULES:
+					return baseModules;
 				case MDBNodeTypes.N_PROPERTIES:
 					return baseProperties;
 				case MDBNodeTypes.N_PROPERTY:
