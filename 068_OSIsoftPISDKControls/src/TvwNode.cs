@@ -1650,10 +1650,10 @@ namespace OSIsoft.PISDK.Controls
                         // need to delete the object
                         newHead = targetList[hdgCopyName];
 
-                        KeyItem item = treeInstance.getUIDMap().getItem(head.UniqueID);
+                        KeyItem item = treeInstance.getUIDMap().getItem(newHead.UniqueID + "_" + newHead.Server.ServerID);
                         // Only the first node in the map for this heading is removed from the
                         // tree.
-                        if (item.NodeList.Count > 0)
+                        if (null != item && item.NodeList.Count > 0)
                         {
                             ITvwNode node = (ITvwNode)item.NodeList[0];
                             node.deleteTree();
