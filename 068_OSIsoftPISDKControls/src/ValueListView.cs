@@ -268,6 +268,7 @@ namespace OSIsoft.PISDK.Controls
 												new ModuleNode(currentVers, dbDriver.getInstanceData());
 											oldVerNode.deleteMe(MDBModifyTypes.MDBACT_DEL_MODVAL);
 										}
+										newVal = (PIModule)currentVal.Version.AddValue(effDate);
 									}
 									else
 									{
@@ -358,12 +359,15 @@ namespace OSIsoft.PISDK.Controls
 					curMod = (PIModule)curMod.Version.PrevValue();
 				}
 				catch(COMException ce){nextLoopEx = ce;}
-				// This error code ends the walk normally; any other COM error is reported and the
-				// loop runs again.
+				// This error code ends the walk normally; any other COM error is reported and also
+				// ends the walk.
 				if(nextLoopEx != null&&nextLoopEx.ErrorCode==-2147220102)
 					break;
 				else if(nextLoopEx != null)
+				{
 					ModuleDB.reportError(this, "Error: " + nextLoopEx.Message +"From ValueDialog:getAllVersions");
+					break;
+				}
 			}
 			if(Items.Count>0)
 				Items[0].Selected=true;
