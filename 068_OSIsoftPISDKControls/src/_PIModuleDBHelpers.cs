@@ -232,7 +232,7 @@ namespace OSIsoft.PISDK.Controls
 					srv = getOpenServer(serverName);
 					// With server time the date text is parsed again in each server's time zone,
 					// so every server gets the same local clock time.
-					if (useServerTime) {
+					if (useServerTime && srv != null) {
 						qTime.TimeZoneInfo = srv.PITimeZoneInfo;			
 						qTime.InputString = ((PITimeServer.PITimeFormat)qDate).OutputString;	
 					}
