@@ -316,12 +316,13 @@ namespace OSIsoft.PISDK.Controls
                 }
                 else
                 {
-                    if (sysSetDropDown.SelectedIndex >= 0 && piPoint.PointType != PointTypeConstants.pttypString)
+                    if (piPoint.PointType != PointTypeConstants.pttypString)
                     {
                         // For a non-string point the state name is returned.
-                        newValue = sysSetDropDown.SelectedItem;
+                        if (sysSetDropDown.SelectedIndex >= 0)
+                            newValue = sysSetDropDown.SelectedItem;
                     }
-                    else
+                    else if (sysSetDropDown.SelectedIndex >= 0)
                     {
                         // For a string point the DigitalState object is returned instead, so it
                         // stays distinct from ordinary text.
