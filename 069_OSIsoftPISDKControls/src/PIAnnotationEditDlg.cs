@@ -261,6 +261,8 @@ namespace OSIsoft.PISDK.Controls
                         // If the save fails, No keeps the dialog open and Yes goes on to close.
                         if (MessageBox.Show(this, string.Format(saveErrText, ex.Message), errDlgTitle, MessageBoxButtons.YesNo) == DialogResult.No)
                         {
+                            if (e is CancelEventArgs)
+                                ((CancelEventArgs)e).Cancel = true;
                             return; // user decided to not cancel the session
                         }
                     }
