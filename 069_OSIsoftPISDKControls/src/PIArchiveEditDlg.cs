@@ -246,12 +246,13 @@ namespace OSIsoft.PISDK.Controls
 
 		/// <summary>
 		/// The button's DialogResult is OK, so the dialog closes as soon as this handler returns.
-		/// Saving has to happen here, before the form goes away. The bool from saveChanges is not
-		/// used here.
+		/// Saving has to happen here, before the form goes away. When saveChanges returns false the
+		/// dialog stays open.
 		/// </summary>
 		private void okButton_Click(object sender, System.EventArgs e)
 		{
-			piArchiveEditor1.saveChanges();
+			if (!piArchiveEditor1.saveChanges())
+				this.DialogResult = System.Windows.Forms.DialogResult.None;
 		}
 
 		private void piArchiveEditor1_errorEvent(object sender, ErrEventArgs e)

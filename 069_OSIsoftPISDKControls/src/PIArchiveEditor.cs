@@ -89,6 +89,7 @@ namespace OSIsoft.PISDK.Controls
         private PIAnnotationEditor     piAnnotEditor = null;
         private Cursor      savedCursor = null;
         private bool        columdSortModeChanged = false;
+        private int         errCount = 0;
         private HScrollBar  hScrollBar = null;
         private bool        isInternalSelect = false;
         private bool        evListshowHelp=false;
@@ -2367,8 +2368,9 @@ namespace OSIsoft.PISDK.Controls
         {
             if(IsDisposed)
                 throw new ObjectDisposedException(Name);
+            int prevErrCount = errCount;
             this.saveButton_Click(this,new EventArgs());
-            return true;
+            return errCount == prevErrCount;
         }
         /// <summary>
         /// Add or Remove a string server to/from an existing server string array. 
@@ -5443,6 +5445,7 @@ namespace OSIsoft.PISDK.Controls
         /// <param name="ea">Eror event record</param>
         private void fireError(ErrEventArgs ea)
         {
+            ++errCount;
             // Without a host handler the message goes to the error box of the current style:
             // "origin - message (code)".
             if (this.errorEvent != null)
