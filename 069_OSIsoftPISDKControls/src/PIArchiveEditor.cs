@@ -335,7 +335,7 @@ namespace OSIsoft.PISDK.Controls
                 foreach (DataGridViewColumn dgv in eventList.Columns)
                 {
                     dgv.AutoSizeMode = isSimpleView ? DataGridViewAutoSizeColumnMode.AllCells : DataGridViewAutoSizeColumnMode.None;
-                    dgv.SortMode = isSimpleView ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.Automatic;
+                    dgv.SortMode = isSimpleView ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
                 }
             }
             //setup captions
@@ -1711,8 +1711,8 @@ namespace OSIsoft.PISDK.Controls
         {
             get
             {
-                // One entry per table row. The value and time come from piValues by PKey, and the
-                // flags and annotation from the row.
+                // One entry per table row. The value and time come from piValues by PKey, or from
+                // the row for a new one, and the flags and annotation from the row.
                 PIArchiveEventList archEvntList = new PIArchiveEventList();
                 if (this.dTable != null && this.dTable.Rows.Count > 0)
                 {
@@ -1724,9 +1724,17 @@ namespace OSIsoft.PISDK.Controls
                             if (dRow["PIObj"] != System.DBNull.Value)
                                 piObj = dRow["PIObj"];
                             int pk = (int)dRow["PKey"];
-                            PIValue tmpValue = this.piValues[pk];
+                            PIValue tmpValue;
+                            if (pk > 0 && pk <= this.piValues.Count)
+                                tmpValue = this.piValues[pk];
+                            else
+                            {
+                                PIValues tmpVals = new PIValuesClass();
+                                tmpVals.ReadOnly = false;
+                                tmpValue = tmpVals.Add(dRow["Time"], getObjectForCell(dRow["Value"], null), null);
+                            }
                             PIArchEventData piEvntData = new PIArchEventData(tmpValue.Value, tmpValue.TimeStamp,
-                                (bool)dRow["Substituted"], (bool)dRow["Questionable"], piObj);
+                                isFlagSet(dRow["Substituted"]), isFlagSet(dRow["Questionable"]), piObj);
                             archEvntList.addEvent(piEvntData);
                         }
                     }
@@ -2534,13 +2542,13 @@ namespace OSIsoft.PISDK.Controls
         {
             if (IsDisposed)
                 throw new ObjectDisposedException(Name);
-            // An existing server is accepted (code 3) and its cached point list is replaced.
+            // An existing server is accepted (code -3) and its cached point list is replaced.
             // Server keys are stored in lower case.
             int ec = modifyServerList(servName, true);
-            if (ec != 0 && 3 != ec)
+            if (ec != 0 && -3 != ec)
                 return ec;
             //delete existing key, if any
-            if (3 == ec)
+            if (-3 == ec)
             {
                     try
                     {
@@ -2702,7 +2710,7 @@ namespace OSIsoft.PISDK.Controls
             {
                 cboMergeType.Items.Add(nv.Name);
             }
-            cboMergeType.SelectedIndex =  0;
+            cboMergeType.SelectedIndex = (int)mergeConstants;
 
             pic = piSDK.PIConstants["FilteredViewConstants"];
             cboShowFiltered.Items.Clear();
@@ -2710,7 +2718,7 @@ namespace OSIsoft.PISDK.Controls
             {
                 cboShowFiltered.Items.Add(nv.Name);
             }
-            cboShowFiltered.SelectedIndex =0;
+            cboShowFiltered.SelectedIndex = (int)filteredView;
 
             pic = piSDK.PIConstants["BoundaryTypeConstants"];
             cboBoundaryType.Items.Clear();
@@ -2718,7 +2726,7 @@ namespace OSIsoft.PISDK.Controls
             {
                 cboBoundaryType.Items.Add(nv.Name);
             }
-            cboBoundaryType.SelectedIndex =0;
+            cboBoundaryType.SelectedIndex = (int)boundaryType;
             
             tagName.Focus();
             isLoading = false;
@@ -4718,9 +4726,8 @@ namespace OSIsoft.PISDK.Controls
                 {
                     try
                     {
-                        // A failing entry is skipped, but cnt is then not decremented and itr does
-                        // not advance. Any change here must keep the loop from spinning on the
-                        // same index.
+                        // A failing entry is skipped, and cnt and itr still advance past it so the
+                        // loop does not spin on the same index.
                         tmpVal = vals.GetValue(itr - 1);
                         tms = (double)timestamps.GetValue(itr - 1);
                         propStat = (int)ValStats.GetValue(itr - 1);
@@ -4751,7 +4758,6 @@ namespace OSIsoft.PISDK.Controls
                         // PKey is the 1-based piValues index. CurrentValue, EventList,
                         // saveAllChanges and the highlight code all rely on it.
                         dRow["PKey"] = itr;
-                        --cnt;
                         bool isSimpleView = (this.dispStyle == PIArchEditDisplayStyle.DispStyleSimpleView);
                         // Bit 0 of the value status marks annotated, bit 1 questionable, bit 2
                         // substituted. Simple view stores 0/1 ints, which CellFormatting turns
@@ -4776,6 +4782,7 @@ namespace OSIsoft.PISDK.Controls
                         else
                             dRow["Substituted"] = (propStat & 4) > 0;
                         dTable.Rows.Add(dRow);
+                        --cnt;
                         if (reverseOrder)
                             --itr;
                         else
@@ -4784,7 +4791,11 @@ namespace OSIsoft.PISDK.Controls
                     catch (Exception ex) 
                     {
                         string error = ex.Message;
-
+                        --cnt;
+                        if (reverseOrder)
+                            --itr;
+                        else
+                            ++itr;
                     }
                 }
                 success = true;
@@ -5101,7 +5112,7 @@ namespace OSIsoft.PISDK.Controls
                         pd2 = (IPIData2)this.piPoint.Data;
                     pd2.RemoveSpecifiedValues(pivToDel, null);
                 }
-                catch (Exception) { }
+                catch (Exception ex) { this.reportError(ex, "Remove Values"); }
             }
             // pe is shared by both calls. An error list from the update batch is reported after
             // the first call and then overwritten by the insert batch.
@@ -5199,6 +5210,15 @@ namespace OSIsoft.PISDK.Controls
         private bool IsNewValue(int valueIndex)
         {
             return (this.piValues == null) || (valueIndex > piValues.Count);
+        }
+        /// <summary>
+        /// Reads a flag cell holding either a bool or a 0/1 int.
+        /// </summary>
+        private static bool isFlagSet(object cellVal)
+        {
+            if (cellVal is bool)
+                return (bool)cellVal;
+            return cellVal is int && (int)cellVal != 0;
         }
         /// <summary>
         /// Resolves the client's tag selection to PIPoint. If PIPoint
