@@ -192,12 +192,26 @@ namespace OSISoft.PISDKDiagnostics
 
         private void okButton_Click(object sender, EventArgs e)
         {
-            // Results follow the list order and are the lowercased display names of the checked
+            // Results follow the list order and are the lowercased log names of the checked
             // items.
             this.selectedLogs = new string[checkedListBox1.CheckedItems.Count];
             for (int i = 0; i < checkedListBox1.CheckedItems.Count; i++)
             {
                 string l = (string)checkedListBox1.CheckedItems[i];
+                foreach (EventLog log in evtLogs)
+                {
+                    try
+                    {
+                        if (log.LogDisplayName == l)
+                        {
+                            l = log.Log;
+                            break;
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
                 selectedLogs[i] = (string)l.ToLowerInvariant();
             }
             this.DialogResult = DialogResult.OK;
