@@ -678,10 +678,18 @@ namespace OSISoft.PISDKDiagnostics
                 {                        
                     if (!piSrv.Connected)
                     {
-                        // An empty connection string makes the SDK use its stored defaults. An
-                        // exception here leaves the foreach, so every later server is skipped for
-                        // this report too.
-                        piSrv.Open("");
+                        // An empty connection string makes the SDK use its stored defaults. A
+                        // server that cannot be opened is logged and skipped, and the others are
+                        // still collected.
+                        try
+                        {
+                            piSrv.Open("");
+                        }
+                        catch (Exception ex)
+                        {
+                            piSDK.MessageLog.PutString("Connecting to server " + piSrv.Name + " for logs failed: " + ex.Message);
+                            continue;
+                        }
                     }
                     msgLog = (MessageLog2)piSrv.MessageLog;
                     
