@@ -74,6 +74,8 @@ namespace OSISoft.PISDKDiagnostics
                             if (publisher.Contains(comp))
                             {
                                 string dispname = (string)currentKey.GetValue("DisplayName");
+                                if (dispname == null)
+                                    continue;
                                 dispname = dispname.ToLowerInvariant();
 
                                 bool IsValidProduct = true;
@@ -162,7 +164,7 @@ namespace OSISoft.PISDKDiagnostics
                     tmpKey.Close();
                 }
                 uninstStr = @"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
-            } while (++i < 1);
+            } while (++i < 2);
         }
 
         /// <summary>
@@ -237,9 +239,11 @@ namespace OSISoft.PISDKDiagnostics
             System.IO.DirectoryInfo dInfoAll = null;
             try
             {
-                // DirectoryInfo does not check that the folder exists. A missing folder throws at
-                // GetFiles below, and the catch leaves StartMenuPrograms empty.
+                // DirectoryInfo does not check that the folder exists, so a missing folder is
+                // tested here and the older start menu location is used instead.
                 dInfoAll = new System.IO.DirectoryInfo(alluserDir + @"\Microsoft\Windows\Start Menu\Programs\PI System");
+                if (!dInfoAll.Exists)
+                    throw new System.IO.DirectoryNotFoundException();
             }
             catch (Exception)
             {
@@ -383,9 +387,9 @@ namespace OSISoft.PISDKDiagnostics
                         if (!System.IO.Directory.Exists(copypath))
                             System.IO.Directory.CreateDirectory(copypath);
                     }
-                    // File.Copy does not overwrite. A second source file with the same name in one
-                    // target folder throws, and the exception leaves the constructor.
-                    System.IO.File.Copy(fInfo.FullName, copypath + @"\" + fInfo.Name);
+                    // File.Copy overwrites, so a later source file with the same name in one
+                    // target folder replaces the earlier copy.
+                    System.IO.File.Copy(fInfo.FullName, copypath + @"\" + fInfo.Name, true);
                 }
             }
         }
