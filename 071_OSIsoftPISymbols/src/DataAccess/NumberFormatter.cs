@@ -69,7 +69,7 @@ namespace OSIsoft.PISymbols.DataAccess
             // Check to see if we should just return General format right away because it is a large number or very small number
             if (Math.Abs(number) > (Math.Pow(10, 7)) || (number < Math.Pow(10, -4) && number > -(Math.Pow(10, -4))))
             {
-                return FormatNumberFromMask(number, mask);
+                return string.IsNullOrWhiteSpace(mask) ? number.ToString(CultureInfo.CurrentCulture) : FormatNumberFromMask(number, mask);
             }
             
             // The absolute value is formatted here and the sign is added back at the end.
