@@ -453,7 +453,7 @@ namespace OSIsoft.PISymbols.DataAccess
         internal virtual void MergeEventData(SymbolEventDataSet evtData)
         {
             // With an existing set, the new data is merged into it on the task list. Otherwise the
-            // incoming set itself becomes the data set.
+            // incoming set becomes the data set, or is merged into one an earlier task set.
             if (null != EventDataSet)
             {
                 this.AddTask(() =>
@@ -470,7 +470,16 @@ namespace OSIsoft.PISymbols.DataAccess
 
                 AddTask(() =>
                     {
-                        EventDataSet = evtData;
+                        if (null != EventDataSet)
+                        {
+                            EventDataSet.MergeEventData(evtData);
+                            NotifyPropertyChanged("EventDataSet");
+                            UpdateLatestValue();
+                        }
+                        else
+                        {
+                            EventDataSet = evtData;
+                        }
                     });
             }
         }
