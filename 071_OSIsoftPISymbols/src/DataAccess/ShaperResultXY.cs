@@ -239,15 +239,15 @@ namespace OSIsoft.PISymbols.DataAccess
         {
             AddTask(() =>
                     {
-                        // Both sets are read without a null check, so both must exist when the
-                        // action runs. The same window is applied to X and Y.
-                        if (EventDataSet.ScrollToRange(startUtcTime, endUtcTime))
+                        // A set that does not exist when the action runs is skipped. The same
+                        // window is applied to X and Y.
+                        if (EventDataSet != null && EventDataSet.ScrollToRange(startUtcTime, endUtcTime))
                         {
                             NotifyPropertyChanged("EventDataSet");
                             UpdateLatestValue();
                         }
 
-                        if (EventDataSetX.ScrollToRange(startUtcTime, endUtcTime))
+                        if (EventDataSetX != null && EventDataSetX.ScrollToRange(startUtcTime, endUtcTime))
                         {
                             NotifyPropertyChanged("EventDataSetX");
                         }
