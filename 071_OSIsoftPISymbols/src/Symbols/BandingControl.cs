@@ -65,6 +65,9 @@ namespace OSIsoft.PISymbols.Symbols
 
         private void OnSizeChanged(object sender, SizeChangedEventArgs e)
         {
+            if (bandRoot == null)
+                return;
+
             // No bands yet means the points were rejected earlier, perhaps before there was a
             // size, so a full build is tried. Later resizes only widen bands; their tops and
             // heights stay.
