@@ -42,6 +42,13 @@ namespace OSIsoft.PISymbols.Symbols
             }
         }
 
+        protected override void ClearItems()
+        {
+            // Reset carries no OldItems, so members are unwired while still present.
+            RemoveOnMaximumChanged(this);
+            base.ClearItems();
+        }
+
         void AddOnMaximumChanged(IList list)
         {
             if (list != null)
