@@ -452,7 +452,7 @@ namespace OSIsoft.PISymbols.Symbols
             set { SetValue(TitleProperty, value); }
         }
 
-        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("TitleProperty",
+        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title",
             typeof (string),
             typeof (Gauge),
             new PropertyMetadata("Gauge")); 
