@@ -73,7 +73,7 @@ namespace OSIsoft.PISymbols.Symbols
 
         /// <summary>
         /// Walks the root's direct children in drawing order. The last one found among the
-        /// candidates wins, since later children draw on top. Otherwise, the last candidate in the
+        /// candidates wins, since later children draw on top. Otherwise, the first candidate in the
         /// list is used.
         /// </summary>
         private FrameworkElement DetermineLastDrawnElement(List<FrameworkElement> children)
@@ -100,7 +100,7 @@ namespace OSIsoft.PISymbols.Symbols
                 }
             }
             if (lastDrawnElement == null && children.Count > 0)
-                lastDrawnElement = children[children.Count - 1];
+                lastDrawnElement = children[0];
             return lastDrawnElement;
         }
 
