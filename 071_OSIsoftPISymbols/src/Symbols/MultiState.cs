@@ -1003,6 +1003,10 @@ namespace OSIsoft.PISymbols.Symbols
                 }
                 // The first scalePosition is set to min if not do the special mappings 
                 prevScalePos = actualCalculations.GetScalePosition(scaleMin);
+                if (MappingMode == MappingMode.Absolute)
+                {
+                    prevMax = scaleMin;
+                }
 
                 foreach (DataState dataState in DataStates)
                 {
