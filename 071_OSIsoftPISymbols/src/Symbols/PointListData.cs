@@ -393,7 +393,7 @@ namespace OSIsoft.PISymbols.Symbols {
                     y = _trace.YScaledValue(data.Second);
                 }
 
-                pt = new Point(_trace.XScalePosition(x), y);
+                pt = new Point(_trace.XScalePosition(x), _trace.YScalePosition(y));
 
                 // Bad pairs are recorded in _shownDataValues only when their marker position falls
                 // inside the bounds.
