@@ -522,7 +522,7 @@ namespace OSIsoft.PISymbols.Symbols
                 // An empty master datasource means every series counts; otherwise only series
                 // whose datasource id matches, ignoring case, take part.
                 if (string.IsNullOrEmpty(masterDatasource) ||
-                    string.Compare(sc.ShaperResult.DatasourceId, masterDatasource, StringComparison.OrdinalIgnoreCase) ==
+                    string.Compare(sc.ShaperResult?.DatasourceId, masterDatasource, StringComparison.OrdinalIgnoreCase) ==
                     0)
                 {
                     if (sc.DesiredDataRangeValid)
@@ -663,7 +663,7 @@ namespace OSIsoft.PISymbols.Symbols
             foreach (var sc in SecondaryCalcs)
             {
                 if (string.IsNullOrEmpty(masterDatasource) ||
-                    string.Compare(sc.ShaperResult.DatasourceId, masterDatasource, StringComparison.OrdinalIgnoreCase) ==
+                    string.Compare(sc.ShaperResult?.DatasourceId, masterDatasource, StringComparison.OrdinalIgnoreCase) ==
                     0)
                 {
                     if (sc.DesiredDataRangeValid)
