@@ -269,15 +269,17 @@ namespace OSIsoft.PISymbols.Symbols
                                     intersectionI.Intersect(higherPriorityChildren[j].Bounds);
                                     if (intersectionI.Width > 0 && intersectionI.Height > 0)
                                     {
+                                        if (higherPriorityChildren[j].Visibility == Visibility.Visible)
+                                        {
+                                            higherPriorityZeroVisibilityCount++;
+                                        }
                                         higherPriorityChildren[j].Visibility = Visibility.Collapsed;
-                                        higherPriorityZeroVisibilityCount++;
                                     }
                                 }
                             }
                         }
-                        // The collapse count is counted once per overlapping pair, so it can reach
-                        // the list length even when some child stayed visible. When it does, all
-                        // scale labels, high and low, are hidden.
+                        // The collapse count is counted once per collapsed child. When it reaches
+                        // the list length, all scale labels, high and low, are hidden.
                         if (higherPriorityZeroVisibilityCount == higherPriorityChildren.Count)
                         {
                             higherPriorityZeroVisibility = true;
