@@ -96,6 +96,7 @@ namespace OSIsoft.AN.Management.Searching.Notification
                 case AFSearchFilter.Category:
                     return new CategorySearchToken(afSearchToken, SearchType, Database);
                 case AFSearchFilter.Disabled:
+                case AFSearchFilter.IsEnabled:
                     return new EnabledDisabledSearchToken(afSearchToken, SearchType);
                 case AFSearchFilter.ElementName:
                     return new ElementNameSearchToken(afSearchToken, SearchType);
