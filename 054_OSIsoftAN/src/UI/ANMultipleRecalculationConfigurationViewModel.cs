@@ -1065,8 +1065,11 @@ namespace OSIsoft.AN.UI
                         // that meets the search criteria.
                         ManagementViewModel.GetAllAnalysesPerSelectedSeachCriteria().ContinueWith(t =>
                         {
-                            RecalculationItems = CreateRecalculationItems(e.RecalculationSetList, t.Result);
-                            UpdateResponseErrors(e);
+                            if (!t.IsFaulted && !t.IsCanceled)
+                            {
+                                RecalculationItems = CreateRecalculationItems(e.RecalculationSetList, t.Result);
+                                UpdateResponseErrors(e);
+                            }
                             _loadingCirclesViewModel.StopSpin();
                         },
                         System.Threading.CancellationToken.None,
