@@ -71,7 +71,7 @@ namespace OSIsoft.AN.UI
                 if (_serviceStatus.ServiceUri != null)
                     host = _serviceStatus.ServiceUri.Host;
 
-                return String.Format(CultureInfo.CurrentUICulture, LocalizedResources.P_StatusUpdatedAt, host, _connectionInfo.StatusSince);
+                return String.Format(CultureInfo.CurrentCulture, LocalizedResources.P_StatusUpdatedAt, host, _connectionInfo.StatusSince);
             }
         }
 
