@@ -112,9 +112,8 @@ namespace OSIsoft.PINotifications.UI
         /// </returns>
         public override int GetHashCode()
         {
-            // Hashes the raw text, so two values equal under Equals that differ only in spaces or
-            // case can hash differently.
-            return this.TimeString.GetHashCode();
+            // Hashes the text as Equals compares it: spaces removed and case ignored.
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(this.TimeString.Replace(" ", string.Empty));
         }
 
         class StringBehavior : ITimeStringBehavior
