@@ -8,6 +8,7 @@ using OSIsoft.AF.Search;
 using OSIsoft.AN;
 using OSIsoft.AN.Library;
 using OSIsoft.AN.Management;
+using OSIsoft.AN.Management.Searching;
 using OSIsoft.AN.WCF;
 using Xunit;
 
@@ -51,6 +52,17 @@ namespace AnalyticsUI.Tests
 
             Assert.Same(first, provider.PagedItems);
             Assert.False(shown.IsSuspended);
+        }
+
+        [Fact]
+        public void TemplateCriterion_WithNoTemplateChosen_KeepsAnEmptyFilterWhenItsChoiceIsWrittenBack()
+        {
+            var token = new TemplateSearchToken(new AFSearchFilterToken(AFSearchFilter.Template, string.Empty), ANSearchItemType.Analysis, null);
+
+            // The template list shows the choice it reads, and writes it back when that choice is confirmed.
+            token.SelectedTemplate = token.SelectedTemplate;
+
+            Assert.Equal(string.Empty, token.Value);
         }
 
         private static ANSearchCriteria Criteria()
