@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -82,6 +83,28 @@ namespace AnalyticsUI.Tests
 
             Assert.DoesNotContain(states, state => state.Status == ANPreviewProgressStatus.Calculating && state.Results.RowValues.Count > 0);
             Assert.DoesNotContain(states, state => state.Status == ANPreviewProgressStatus.Completed);
+        }
+
+        [Fact]
+        public void TimeWithMilliseconds_IsShownInTheRegionalFormat()
+        {
+            // English display language with British regional format: day before month.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
+            try
+            {
+                var time = new DateTime(2026, 3, 4, 5, 6, 7, 890);
+
+                string shown = time.ToString(ANTimeConversionHelper.GetMillisecondFormat());
+
+                Assert.Equal(time, DateTime.Parse(shown, CultureInfo.CurrentCulture));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
+            }
         }
 
         /// <summary>Runs the preview as the preview dialog does and gives its last progress report.</summary>
