@@ -247,11 +247,14 @@ namespace System.Collections.Generic
       }
 
       /// <summary>
-      /// Copies in the inner dictionary's enumeration order, not insertion order.
+      /// Copies in insertion order.
       /// </summary>
       public void CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex)
       {
-         ((ICollection<KeyValuePair<TKey, TValue>>)dictionary).CopyTo(array, arrayIndex);
+         for (int i = 0; i < _keys.Count; i++)
+         {
+            array[arrayIndex + i] = new KeyValuePair<TKey, TValue>(_keys[i], _values[i]);
+         }
       }
 
       [ExcludeFromCodeCoverage]
@@ -295,19 +298,21 @@ namespace System.Collections.Generic
       }
 
       /// <summary>
-      /// Pair enumeration follows the inner dictionary, while IEnumerable&lt;TValue&gt; follows
-      /// insertion order.
+      /// Pairs and values are both enumerated in insertion order.
       /// </summary>
       [ExcludeFromCodeCoverage]
       IEnumerator<KeyValuePair<TKey, TValue>> IEnumerable<KeyValuePair<TKey, TValue>>.GetEnumerator()
       {
-         return dictionary.GetEnumerator();
+         for (int i = 0; i < _keys.Count; i++)
+         {
+            yield return new KeyValuePair<TKey, TValue>(_keys[i], _values[i]);
+         }
       }
 
       [ExcludeFromCodeCoverage]
       System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
       {
-         return dictionary.GetEnumerator();
+         return ((IEnumerable<KeyValuePair<TKey, TValue>>)this).GetEnumerator();
       }
 
       [ExcludeFromCodeCoverage]
