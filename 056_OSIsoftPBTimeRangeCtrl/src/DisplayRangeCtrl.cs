@@ -272,6 +272,7 @@ namespace OSIsoft.PB.TimeRangeCtrl
       if (RetVal == true)
      {//restart this time range from pParentTimeRange.StartTime
       mPosLeft = pParentTimeRange.PosLeft;
+      mPosRight = mPosLeft + mRangeWidth;
       sp = mEnd - mStart;
       mStart = pParentTimeRange.StartTime;
       mEnd = mStart + sp;
