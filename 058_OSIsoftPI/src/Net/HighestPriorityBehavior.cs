@@ -200,7 +200,7 @@ namespace OSIsoft.PI.Net
             set
             {
                 base.OpenTimeout = value;
-                if (_roleSettings != null)
+                if (_roleSettings != null && (base.CurrentRole != null || _position >= 0))
                 {
                     PIRoleSettings settings;
                     // CurrentRole falls back to _orderedRoles[_position], so this setter needs
@@ -225,7 +225,7 @@ namespace OSIsoft.PI.Net
             set
             {
                 base.OperationTimeout = value;
-                if (_roleSettings != null)
+                if (_roleSettings != null && (base.CurrentRole != null || _position >= 0))
                 {
                     PIRoleSettings settings;
                     if (!_roleSettings.TryGetValue(CurrentRole.Uid, out settings))
