@@ -39,8 +39,7 @@ namespace OSIsoft.PI.Configuration
         }
 
         /// <summary>
-        /// Same reflection-based comparison as BaseEntity; nested directory entities must be
-        /// non-null here.
+        /// Same reflection-based comparison as BaseEntity.
         /// </summary>
         public List<DirectoryEntityChange> GetChanges(object other)
         {
@@ -61,7 +60,22 @@ namespace OSIsoft.PI.Configuration
                     {
                         IDirectoryEntity directoryEntity = p.GetValue(this, null) as IDirectoryEntity;
                         object otherEntity = p.GetValue(other, null);
-                        changes.AddRange(directoryEntity.GetChanges(otherEntity));
+                        if (directoryEntity == null)
+                        {
+                            if (otherEntity != null)
+                            {
+                                changes.Add(new DirectoryEntityChange()
+                                {
+                                    DirectoryEntityName = this.ToStringValue(),
+                                    OldValue = ((object)directoryEntity).ToStringValue(),
+                                    NewValue = otherEntity.ToStringValue()
+                                });
+                            }
+                        }
+                        else
+                        {
+                            changes.AddRange(directoryEntity.GetChanges(otherEntity));
+                        }
                     }
                     else if (p.PropertyType.IsBasic())
                     {
@@ -101,7 +115,15 @@ namespace OSIsoft.PI.Configuration
                     {
                         IDirectoryEntity directoryEntity = p.GetValue(this, null) as IDirectoryEntity;
                         object otherEntity = p.GetValue(other, null);
-                        if (directoryEntity.Update(otherEntity))
+                        if (directoryEntity == null)
+                        {
+                            if (otherEntity != null)
+                            {
+                                p.SetValue(this, otherEntity, null);
+                                changed = true;
+                            }
+                        }
+                        else if (directoryEntity.Update(otherEntity))
                         {
                             changed = true;
                         }
