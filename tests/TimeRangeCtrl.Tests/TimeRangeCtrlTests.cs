@@ -87,5 +87,29 @@ namespace TimeRangeCtrl.Tests
             Assert.Equal(3601, _ctrl.DRTime.GetEndTimeUTC(), 3);
             Assert.Equal(1, _ctrl.PPTime.GetStartTimeUTC(), 3);
         }
+
+        [Fact]
+        public void StepForwardWithoutAScrollListenerMovesTheRange()
+        {
+            _ctrl.UpdateDisplaySettings(string.Empty, false, Utc(2024, 5, 1, 0), Utc(2024, 5, 1, 8), "", "", true);
+
+            _ctrl.moveDROneTimePeriod(false);
+
+            Assert.Equal(Utc(2024, 5, 1, 8), _ctrl.DRTime.GetStartTimeUTC(), 3);
+            Assert.Equal(Utc(2024, 5, 1, 16), _ctrl.DRTime.GetEndTimeUTC(), 3);
+        }
+
+        [Fact]
+        public void EndHeldInPlaceAfterAnIntervalWrapKeepsTheRange()
+        {
+            _ctrl.UpdateDisplaySettings(string.Empty, false, Utc(2024, 5, 1, 0), Utc(2024, 5, 1, 8), "", "", true);
+            // The range ends where the scroll range ends, so one step wraps it to the start.
+            Assert.True(_ctrl.DRIntervalTick(1));
+            double end = _ctrl.DRTime.GetEndTimeUTC();
+
+            _ctrl.DRTime.MoveEndTimeTo(_ctrl.DRTime.PosLeft + _ctrl.DRTime.RangeWidth);
+
+            Assert.Equal(end, _ctrl.DRTime.GetEndTimeUTC(), 0);
+        }
     }
 }
