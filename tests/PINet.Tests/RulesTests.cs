@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using OSIsoft.PI.Collections;
 using OSIsoft.PI.Configuration;
 using OSIsoft.PI.Net;
 using Xunit;
@@ -39,6 +41,51 @@ namespace PINet.Tests
 
             Assert.Equal(1.5, Modify.ToUTC(ticks));
             Assert.Equal(ticks, Modify.FromUTC(1.5));
+        }
+
+        [Fact]
+        public void AnOrderedSetClearedAndFilledAgainListsItsNewEntries()
+        {
+            var set = new OrderedSet<int, string> { { 1, "a" }, { 2, "b" } };
+            set.Clear();
+            set.Add(3, "c");
+
+            var pairs = new List<KeyValuePair<int, string>>();
+            foreach (var pair in set)
+                pairs.Add(pair);
+            Assert.Equal(new[] { new KeyValuePair<int, string>(3, "c") }, pairs);
+        }
+
+        [Fact]
+        public void AnOrderedDictionaryEnumeratesAnInsertedKeyInItsPlace()
+        {
+            var dictionary = new OrderedDictionary<string, int> { { "b", 2 }, { "c", 3 } };
+            dictionary.Insert(0, "a", 1);
+
+            var keys = new List<string>();
+            foreach (var pair in dictionary)
+                keys.Add(pair.Key);
+            Assert.Equal(new[] { "a", "b", "c" }, keys);
+        }
+
+        [Fact]
+        public void AUniqueValueListRemovesAnItemEqualUnderItsComparer()
+        {
+            var names = new UniqueValueList<string>(StringComparer.OrdinalIgnoreCase) { "Trust" };
+
+            Assert.True(names.Remove("TRUST"));
+            Assert.Empty(names);
+        }
+
+        [Fact]
+        public void UpdateFillsAMissingRoleListFromTheOtherService()
+        {
+            var stored = new ServiceEntity { Uid = "srv1", Name = "srv1", Roles = null };
+            var read = new ServiceEntity { Uid = "srv1", Name = "srv1" };
+            read.Roles.Add(new RoleEntity { Uid = "srv1", Name = "srv1" });
+
+            Assert.True(stored.Update(read));
+            Assert.Single(stored.Roles);
         }
     }
 }
