@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using OSIsoft.PI.Collections;
 using OSIsoft.PI.Configuration;
 using OSIsoft.PI.Net;
@@ -86,6 +88,18 @@ namespace PINet.Tests
 
             Assert.True(stored.Update(read));
             Assert.Single(stored.Roles);
+        }
+
+        [Fact]
+        public void AReaderTimeoutLeavesTheLockToAWriter()
+        {
+            var rwLock = new NamedReaderWriterLock("pinet-tests-" + Guid.NewGuid().ToString("N"), null, 200, 1);
+            rwLock.EnterReadLock();
+            Assert.Throws<TimeoutException>(() => rwLock.EnterReadLock());
+            rwLock.ExitReadLock();
+
+            Assert.True(Task.Run(() => { rwLock.EnterWriteLock(); rwLock.ExitWriteLock(); }).Wait(5000));
+            Assert.True(Task.Run(() => rwLock.Dispose()).Wait(5000));
         }
     }
 }
