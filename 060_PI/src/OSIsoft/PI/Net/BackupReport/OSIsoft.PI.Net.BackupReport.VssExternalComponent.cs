@@ -31,11 +31,11 @@ namespace OSIsoft.PI.Net.BackupReport {
         public bool Equals(VssExternalComponent other) {
             return other == null ? false :
                 ReferenceEquals(this, other) ? true :
-                this.Name.Equals(other.Name) && this.Description.Equals(other.Description) && this.StatusMessage.Equals(other.StatusMessage);
+                this.Name.Equals(other.Name) && string.Equals(this.Description, other.Description) && string.Equals(this.StatusMessage, other.StatusMessage);
         }
 
         public override bool Equals(object obj) => Equals(obj as VssExternalComponent);
 
-        public override int GetHashCode() => Name.GetHashCode() ^ Description.GetHashCode() ^ StatusMessage.GetHashCode();
+        public override int GetHashCode() => Name.GetHashCode() ^ (Description?.GetHashCode() ?? 0) ^ (StatusMessage?.GetHashCode() ?? 0);
     }
 }
