@@ -46,10 +46,10 @@ namespace OSIsoft.PI.Net.BackupReport {
         public override bool Equals(object obj) => Equals(obj as PISubsystem);
 
         /// <summary>
-        /// An absent RegistrationTime hashes to 0, as Nullable does for no value. Version is
-        /// guarded by hand.
+        /// An absent RegistrationTime hashes to 0, as Nullable does for no value. Version
+        /// and StatusMessage are guarded by hand.
         /// </summary>
         public override int GetHashCode() => Name.GetHashCode() ^
-            RegistrationTime.GetHashCode() ^ (Version?.GetHashCode() ?? 0) ^ StatusMessage.GetHashCode();
+            RegistrationTime.GetHashCode() ^ (Version?.GetHashCode() ?? 0) ^ (StatusMessage?.GetHashCode() ?? 0);
     }
 }
