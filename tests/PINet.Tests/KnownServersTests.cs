@@ -80,6 +80,16 @@ namespace PINet.Tests
         }
 
         [Fact]
+        public void EditedServerPathIsStored()
+        {
+            _provider.AddConnection(Server("srv1", "host1.example"));
+
+            _provider.UpdateConnection(Server("srv1", "host2.example"));
+
+            Assert.Equal("host2.example", new PISDKRegistryDirectoryProvider().GetConnection("srv1").ServerPath);
+        }
+
+        [Fact]
         public void ChangeWatcherReportsAnEditOfTheServerList()
         {
             using (var watcher = new PISDKRegistryChange { CheckPeriod = 50 })
