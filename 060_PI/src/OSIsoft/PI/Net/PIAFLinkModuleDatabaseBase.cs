@@ -189,8 +189,8 @@ namespace OSIsoft.PI.Net
 
         public override string ToString()
         {
-            // This throws if HealthStatus or AFServer was absent from the parsed table.
-            return $"HealthStatus: {HealthStatus.Value}; AFServer: {AFServer.Value}";
+            // A HealthStatus or AFServer absent from the parsed table is shown as empty text.
+            return $"HealthStatus: {HealthStatus?.Value}; AFServer: {AFServer?.Value}";
         }
     }
 }
