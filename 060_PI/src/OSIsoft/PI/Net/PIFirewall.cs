@@ -181,6 +181,12 @@ namespace OSIsoft.PI.Net
 
                     foreach (KeyValuePair<string, object> rule in firewallRules)
                     {
+                        // A rejected change comes back as a PIStatus in place of the access value,
+                        // so it is raised as an exception here.
+                        PIStatus innermostError = rule.Value as PIStatus;
+                        if (innermostError != null)
+                            throw innermostError.ToException(operationHandle);
+
                         // Only the first returned entry is used, which matches the single hostmask
                         // that was sent.
                         return new PIFirewall(rule);
