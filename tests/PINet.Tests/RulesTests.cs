@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using OSIsoft.PI.Collections;
@@ -100,6 +101,22 @@ namespace PINet.Tests
 
             Assert.True(Task.Run(() => { rwLock.EnterWriteLock(); rwLock.ExitWriteLock(); }).Wait(5000));
             Assert.True(Task.Run(() => rwLock.Dispose()).Wait(5000));
+        }
+
+        [Fact]
+        public void AnEntryRemovedAndAnotherAddedLeavesTheRightCount()
+        {
+            using (var table = new VariantTable())
+            {
+                table.Add("a", 1);
+                table.Add("b", 2);
+                table.Add("c", 3);
+                table.Remove("b");
+                table.Add("d", 4);
+
+                Assert.Equal(3, table.Count);
+                Assert.Equal(new[] { "a", "c", "d" }, table.Select(entry => entry.Key).OrderBy(key => key));
+            }
         }
     }
 }
