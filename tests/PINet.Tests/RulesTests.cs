@@ -118,5 +118,48 @@ namespace PINet.Tests
                 Assert.Equal(new[] { "a", "c", "d" }, table.Select(entry => entry.Key).OrderBy(key => key));
             }
         }
+
+        [Fact]
+        public void AZoneWhoseRulesHaveNoDaylightOffsetConvertsWithoutAdjustments()
+        {
+            var zone = new Zone(new Rule(3, 2), new Rule(10, 1)).ToTimeZoneInfo();
+
+            Assert.Equal(TimeSpan.FromHours(1), zone.BaseUtcOffset);
+            Assert.Empty(zone.GetAdjustmentRules());
+        }
+
+        private sealed class Rule : ITimeChangeRule
+        {
+            public Rule(short month, short week)
+            {
+                Month = month;
+                Week = week;
+            }
+
+            public short StartYear => 2020;
+            public short EndYear => 2021;
+            public short Month { get; }
+            public short Week { get; }
+            public short Day => 1;
+            public TimeSpan TimeOfChange => TimeSpan.FromHours(2);
+            public TimeSpan DifferenceFromStandardTime => TimeSpan.Zero;
+            public void Dispose() { }
+        }
+
+        private sealed class Zone : ITimeZoneInfo
+        {
+            private readonly ITimeChangeRule[] _rules;
+
+            public Zone(params ITimeChangeRule[] rules) { _rules = rules; }
+
+            public ushort RuleCount => (ushort)_rules.Length;
+            public bool IsJanuaryStandard => true;
+            public ITimeChangeRule GetRuleAt(ushort index) => _rules[index];
+            public string ZoneName => "Plain";
+            public string StandardTimeName => "Plain Standard Time";
+            public string DaylightSavingTimeName => "Plain Daylight Time";
+            public TimeSpan DifferenceFromUtc => TimeSpan.FromHours(-1);
+            public void Dispose() { }
+        }
     }
 }
