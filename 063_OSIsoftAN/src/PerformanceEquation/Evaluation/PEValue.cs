@@ -1598,7 +1598,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 
         private static PEValue CreateInvalidOperationPEValue(PEValue lhs, string operation)
         {
-            if (lhs.IsNoOutput)
+            if (!IsNull(lhs) && lhs.IsNoOutput)
             {
                 return NoOutput;
             }
