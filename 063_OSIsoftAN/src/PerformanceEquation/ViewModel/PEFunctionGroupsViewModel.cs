@@ -230,7 +230,8 @@ namespace OSIsoft.AN.PerformanceEquation.ViewModel
             notOnDemandBannedFunctions.Sort((x, y) => string.Compare(x.FullName, y.FullName));
 
             var allCategory = new PEFunctionGroupViewModel(Resources.N_AllComboValue,
-                    notOnDemandBannedFunctions.Where(f => Char.IsLetter(f.DisplayName[0])));
+                    notOnDemandBannedFunctions.Where(f => Char.IsLetter(f.DisplayName[0])
+                        && (_functionAvailabilityContext != PEFunctionAvailabilityContext.OnDemandAllowedFunctions || !f.IsOnDemandBannedFunction)));
             // "All" is inserted after the sort so it always stays first, whatever its display
             // name.
             _allFunctionGroups.Insert(0, allCategory);
