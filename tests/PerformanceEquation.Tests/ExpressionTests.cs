@@ -51,6 +51,12 @@ namespace PerformanceEquation.Tests
         }
 
         [Fact]
+        public void Format_WithADotAndNoDecimals_PadsAZero()
+        {
+            Assert.Equal("     ", Evaluate("Format(0, \"%5.d\")"));
+        }
+
+        [Fact]
         public void Variables_AssignedInOneStatement_AreReadInTheNext()
         {
             var equation = new ANPerformanceEquation { SourceExpression = "a := 4; b := a * a + 1" };
