@@ -74,6 +74,31 @@ namespace PerformanceEquation.Tests
         }
 
         [Fact]
+        public void Aggregates_SkippedByABranch_KeepTheirOwnCachedResults()
+        {
+            AFDatabase db = Connect().Databases.Add("Plant");
+            AFElement tank = db.Elements.Add("T-1");
+            foreach (var pair in new[] { ("Low", 1.0), ("Mid", 3.0), ("High", 10.0) })
+            {
+                AFAttribute attribute = tank.Attributes.Add(pair.Item1);
+                attribute.Type = typeof(double);
+                attribute.SetValue(new AFValue(pair.Item2));
+            }
+            db.CheckIn();
+
+            var equation = new ANPerformanceEquation
+            {
+                SourceExpression = "(If 1 > 2 Then Avg('Low', 'Mid') Else Avg('Low', 'High')) + Avg('Low', 'Mid') * 10 + Avg('Mid', 'High') * 100",
+                Target = tank,
+            };
+            Assert.True(equation.IsReady, equation.LastError?.Message);
+
+            AFValue value = equation.Evaluate(new AFTime(DateTime.UtcNow.AddHours(1)));
+            Assert.True(equation.LastError == null, equation.LastError?.ToString());
+            Assert.Equal(5.5 + 2 * 10 + 6.5 * 100, Convert.ToDouble(value.Value), 9);
+        }
+
+        [Fact]
         public void AnalysisRule_RunsOneCalculationIntoItsOutputAttribute()
         {
             PISystem system = Connect();
