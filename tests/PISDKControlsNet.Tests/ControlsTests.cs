@@ -102,6 +102,27 @@ namespace PISDKControlsNet.Tests
         }
 
         [Fact]
+        public void ArchiveEditorReportsAnEditTheServerRejectsAsNotSaved()
+        {
+            PIPoint point = PointWithValues("sinusoid", 2);
+            using (PIArchiveEditDlg dlg = new PIArchiveEditDlg())
+            {
+                dlg.PITag = point;
+                dlg.setTimeRange("*-12h", "*");
+                dlg.Show();
+                DataGridView grid = Find<DataGridView>(dlg);
+                PumpUntil(() => Rows(grid, "Value").Length == 2);
+
+                grid.CurrentCell = grid.Rows[0].Cells["Value"];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "abc";
+                grid.EndEdit();
+                grid.CurrentCell = grid.Rows[1].Cells["Value"];
+                Assert.False(dlg.saveChanges());
+            }
+        }
+
+        [Fact]
         public void TheAnnotationEditorOpensOnTheEventPickedInTheArchiveEditor()
         {
             PIPoint point = PointWithValues("sinusoid", 2);
