@@ -123,6 +123,27 @@ namespace PISDKControlsNet.Tests
         }
 
         [Fact]
+        public void ArchiveEditorListsTheEventsShownInSimpleView()
+        {
+            PIPoint point = PointWithValues("sinusoid", 3);
+            using (Form form = new Form())
+            {
+                PIArchiveEditor editor = new PIArchiveEditor();
+                editor.DisplayStyle = PIArchEditDisplayStyle.DispStyleSimpleView;
+                form.Controls.Add(editor);
+                editor.PITag = point;
+                editor.setTimeRange("*-12h", "*");
+                form.Show();
+                DataGridView grid = Find<DataGridView>(editor, g => g.Name == "eventList");
+                PumpUntil(() => (grid.DataSource as DataTable)?.Rows.Count == 3);
+
+                PIArchiveEventList events = editor.EventList;
+                Assert.Equal(3, events.eventCount);
+                Assert.Equal(12.0, Convert.ToDouble(events[2].eventValue));
+            }
+        }
+
+        [Fact]
         public void TheAnnotationEditorOpensOnTheEventPickedInTheArchiveEditor()
         {
             PIPoint point = PointWithValues("sinusoid", 2);
