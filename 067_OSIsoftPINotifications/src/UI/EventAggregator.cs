@@ -423,6 +423,13 @@ namespace OSIsoft.PINotifications.UI
                     if (task.IsFaulted)
                         exception = ExceptionDispatchInfo.Capture(task.Exception.InnerException).SourceException;
                 }
+                else if (subs.SyncContext == null && SynchronizationContext.Current is DispatcherSynchronizationContext)
+                {
+                    // The publisher is on the dispatcher thread, which the task may need to finish.
+                    DispatcherHelper.Wait(task);
+                    if (task.IsFaulted)
+                        exception = ExceptionDispatchInfo.Capture(task.Exception.InnerException).SourceException;
+                }
                 else
                 {
                     try
