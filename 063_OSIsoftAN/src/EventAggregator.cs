@@ -270,6 +270,11 @@ namespace OSIsoft.AN
                         }, null);
                     }
                     catch (Exception) { }
+
+                    if (taskSync.IsFaulted && taskSync.Exception != null)
+                    {
+                        exception = ExceptionDispatchInfo.Capture(taskSync.Exception.InnerException).SourceException;
+                    }
                 }
                 else if (subs.SyncContext == null && SynchronizationContext.Current is DispatcherSynchronizationContext)
                 {
