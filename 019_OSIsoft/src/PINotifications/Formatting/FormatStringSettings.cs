@@ -267,22 +267,22 @@ namespace OSIsoft.PINotifications.Formatting
 
         public string GetLinkString(string name, string url)
         {
-            // Uses only this instance's own format string, not an inherited one; without it the
-            // URL alone is returned. Argument {0} is the name and {1} the URL.
-            if (!string.IsNullOrEmpty(_linkFormatString))
+            // Uses this instance's format string or an inherited one; without it the URL alone
+            // is returned. Argument {0} is the name and {1} the URL.
+            if (!string.IsNullOrEmpty(LinkFormatString))
             {
-                return string.Format(LinkFormatProvider, _linkFormatString, name, url);
+                return string.Format(LinkFormatProvider, LinkFormatString, name, url);
             }
             return url;
         }
 
         public string FormatImage(ContentFile file)
         {
-            // Uses only this instance's own image format string, and only for image files;
-            // otherwise the bare file name is returned.
-            if (!string.IsNullOrEmpty(_imageFormatString) && file.IsImageType)
+            // Uses this instance's image format string or an inherited one, and only for image
+            // files; otherwise the bare file name is returned.
+            if (!string.IsNullOrEmpty(ImageFormatString) && file.IsImageType)
             {
-                return string.Format(ImageFormatProvider, _imageFormatString, file.FileName);
+                return string.Format(ImageFormatProvider, ImageFormatString, file.FileName);
             }
             return file.FileName;
         }
@@ -335,11 +335,11 @@ namespace OSIsoft.PINotifications.Formatting
 
         public string FormatException(Exception exception)
         {
-            // Uses only this instance's own exception format string; without it the full exception
-            // text is returned.
-            if (!string.IsNullOrEmpty(_exceptionFormatString))
+            // Uses this instance's exception format string or an inherited one; without it the
+            // full exception text is returned.
+            if (!string.IsNullOrEmpty(ExceptionFormatString))
             {
-                return string.Format(ExceptionFormatProvider, _exceptionFormatString, exception);
+                return string.Format(ExceptionFormatProvider, ExceptionFormatString, exception);
             }
             return exception.ToString();
         }
