@@ -297,7 +297,12 @@ namespace OSIsoft.PINotifications.Formatting
                 else if (localname == ANLinkInlineContentName)
                 {
                     debugattributes = GetAttributes(state.Reader);
+                    XmlNode linkNode = new XmlDocument().ReadNode(state.Reader);
+                    state.Reader = new XmlNodeReader(linkNode);
+                    state.Reader.Read();
                     resultString = GetLinkContentString(state);
+                    state.Reader = new XmlNodeReader(linkNode);
+                    state.Reader.Read();
                 }
                 else
                 {
