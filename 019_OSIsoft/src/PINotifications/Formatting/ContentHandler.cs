@@ -270,7 +270,7 @@ namespace OSIsoft.PINotifications.Formatting
 				case AttributeProperties.Hyperlink:
 					var contentValue = Provider.GetEventFrameAttributeValue(contentName);
 					// An empty value yields the error text rather than a link with no target.
-					var attrValue = contentValue.Value.ToString();
+					var attrValue = contentValue.Value?.ToString();
 					if (string.IsNullOrEmpty(attrValue))
 					{
 						return LocalizedResources.N_ErrorInsertingContent;
@@ -349,7 +349,7 @@ namespace OSIsoft.PINotifications.Formatting
 					return val.Value.ToString();
 				case AttributeProperties.Hyperlink:
 					var contentValue = Provider.GetTargetElementAttributeValue(contentName);
-					var attrValue = contentValue.Value.ToString();
+					var attrValue = contentValue.Value?.ToString();
 					if (string.IsNullOrEmpty(attrValue))
 					{
 						return LocalizedResources.N_ErrorInsertingContent;
