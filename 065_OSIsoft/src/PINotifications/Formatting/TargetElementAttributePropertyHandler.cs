@@ -83,7 +83,7 @@ namespace OSIsoft.PINotifications.Formatting
                     return Provider.GetTargetElementAttributeValue(contentName).Value.ToString();
 
                 case AttributeProperties.Hyperlink:
-                    string hyperlinkURL = Provider.GetTargetElementAttributeValue(contentName).Value.ToString();
+                    string hyperlinkURL = Provider.GetTargetElementAttributeValue(contentName).Value?.ToString();
 
                     // If unable to retrieve the attributes this will inserted into Notifications
                     // as a Content Insertion Error
