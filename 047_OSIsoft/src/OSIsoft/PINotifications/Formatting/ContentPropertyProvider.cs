@@ -336,7 +336,7 @@ namespace OSIsoft.PINotifications.Formatting
                     return tmpAttrURL.Value.ToString();
                 case AttributeProperties.Hyperlink:
                     var tmpEventAttrValue = Provider.GetEventFrameAttributeValue(contentName);
-                    string URL            = tmpEventAttrValue.Value.ToString();
+                    string URL            = tmpEventAttrValue.Value?.ToString();
 
                     // An empty attribute value cannot form a link, so the error text is inserted
                     // instead.
@@ -438,7 +438,7 @@ namespace OSIsoft.PINotifications.Formatting
                     return tmpAttrURL.Value.ToString();
                 case AttributeProperties.Hyperlink:
                     var tmpAttrValue = Provider.GetTargetElementAttributeValue(contentName);
-                    string URL       = tmpAttrValue.Value.ToString();
+                    string URL       = tmpAttrValue.Value?.ToString();
 
                     // An empty attribute value cannot form a link, so the error text is inserted
                     // instead.
