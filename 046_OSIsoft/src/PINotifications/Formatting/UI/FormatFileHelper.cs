@@ -43,8 +43,7 @@ namespace OSIsoft.PINotifications.Formatting.UI
             // With no PISystem or no configured list, the list is empty and the dialog filter then
             // offers no extensions.
             AllowedExtensions = _context.PISystem?.FileAllowedExtensions?.ToList() ?? new List<string>();
-            // Null when there is no PISystem. In that case the size comparison below is always
-            // false, so every file is refused.
+            // Null when there is no PISystem. In that case no size limit applies.
             MaxFileSizeMegabytes = _context.PISystem?.FileMaxLength;
         }
 
@@ -99,7 +98,7 @@ namespace OSIsoft.PINotifications.Formatting.UI
 
                     // Megabytes are converted to bytes. A limit of 5 allows files smaller than
                     // 5,242,880 bytes; a file of exactly that size is refused.
-                    if (_fileSytem.GetFileSize(dlg.FileName) < MaxFileSizeMegabytes * 1024 * 1024)
+                    if (_fileSytem.GetFileSize(dlg.FileName) < (MaxFileSizeMegabytes * 1024 * 1024 ?? long.MaxValue))
                         break;
 
                     var message = string.Format(FormattingResources.P_FileSizeLimit, MaxFileSizeMegabytes);
