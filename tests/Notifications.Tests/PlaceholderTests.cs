@@ -92,5 +92,56 @@ namespace Notifications.Tests
 
             Assert.Equal(71.5.ToString(), value);
         }
+
+        /// <summary>A resolver for placeholders of the element's attributes, as the service builds it.</summary>
+        private IContentResolver ResolverFor(AFDatabase db, AFElement element)
+        {
+            var builder = new ContentResolverBuilder();
+            ContentResolverBuilder.AddStandardAssemblies(builder);
+            var provider = new ContentObjectProvider(_fixture.Server, db, null, null, element);
+            return builder.CreateResolver(provider, new ContentConfigurationStore(_fixture.Server),
+                new NotificationRuntimeInfo { TriggerTime = AFTime.Now, EvaluationTime = AFTime.Now }, new Dictionary<string, object>());
+        }
+
+        [Fact]
+        public void HyperlinkPlaceholderOfAnAttributeWithoutValueGivesTheInsertionErrorText()
+        {
+            AFDatabase db = _fixture.Server.Databases.Add("Plant-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+            AFElement reactor = db.Elements.Add("Reactor");
+            reactor.Attributes.Add("Manual");
+            db.CheckIn();
+
+            string link = ResolverFor(db, reactor).GetFormattedResult(new ContentEvaluationInfo
+                { Id = WellKnownContentTypes.TargetElementAttribute.Id, PropertyId = PropertyOfPlaceholder("$(Content Hyperlink)"), Name = "Manual" },
+                new FormatStringSettings());
+
+            Assert.Equal(OSIsoft.AN.LocalizedResources.N_ErrorInsertingContent, link);
+        }
+
+        [Fact]
+        public void HyperlinkPlaceholderTakesTheLinkFormatOfTheParentSettings()
+        {
+            AFDatabase db = _fixture.Server.Databases.Add("Plant-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+            AFElement reactor = db.Elements.Add("Reactor");
+            AFAttribute manual = reactor.Attributes.Add("Manual");
+            manual.Type = typeof(string);
+            manual.SetValue(new AFValue("http://plant/manual"));
+            db.CheckIn();
+
+            var settings = new FormatStringSettings(new FormatStringSettings { LinkFormatString = "{0}: {1}" });
+            string link = ResolverFor(db, reactor).GetFormattedResult(new ContentEvaluationInfo
+                { Id = WellKnownContentTypes.TargetElementAttribute.Id, PropertyId = PropertyOfPlaceholder("$(Content Hyperlink)"), Name = "Manual" },
+                settings);
+
+            Assert.Equal("Manual: http://plant/manual", link);
+        }
+
+        [Fact]
+        public void LegacySettingsFormatALinkWithTheParentsLinkFormat()
+        {
+            var settings = new OSIsoft.AN.ANFormatSettings(new OSIsoft.AN.ANFormatSettings { LinkFormatString = "{0}: {1}" });
+
+            Assert.Equal("Manual: http://plant/manual", settings.GetLinkString("Manual", "http://plant/manual"));
+        }
     }
 }
