@@ -68,5 +68,30 @@ namespace PISDKDiagnostics.Tests
             Assert.Equal(new[] { "historian2" }, servers.SelectNodes("/Servers/Server").Cast<XmlElement>().Select(s => s.GetAttribute("Name")).ToArray());
             Assert.False(File.Exists(Path.Combine(output, "HostInfo.xml")));
         }
+
+        [Fact]
+        public void OnAServerNodeTheFilesOfTheClientAndTheServerHomeAreReported()
+        {
+            // Both homes hold a settings file of the same name, copied into the same folder.
+            string pipc = Path.Combine(_root, "PIPC");
+            string pi = Path.Combine(_root, "PI");
+            Directory.CreateDirectory(Path.Combine(pipc, "dat"));
+            Directory.CreateDirectory(Path.Combine(pi, "dat"));
+            File.WriteAllText(Path.Combine(pipc, "dat", "localhost.tz"), "client zone");
+            File.WriteAllText(Path.Combine(pi, "dat", "localhost.tz"), "server zone");
+            string output = Path.Combine(_root, "bundle");
+            OSISoft.PISDKDiagnostics.PISDKDiagnostics diagnostics = new OSISoft.PISDKDiagnostics.PISDKDiagnostics();
+            diagnostics.OutputDirName = output;
+            diagnostics.GetSysInfo = false;
+            diagnostics.HomeDirName = pipc;
+            diagnostics.IsServerNode = true;
+            diagnostics.PIServerInstPath = pi;
+
+            diagnostics.Collect(null);
+
+            XmlDocument files = new XmlDocument();
+            files.Load(Path.Combine(output, "FileInfo_PIServer.xml"));
+            Assert.Contains("localhost.tz", files.OuterXml);
+        }
     }
 }
