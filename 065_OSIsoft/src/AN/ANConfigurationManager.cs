@@ -75,7 +75,8 @@ namespace OSIsoft.AN
             if (propertyAttribute == null)
             {
                 //we are caching, and may not have the latest copy if this fails, try it again after a refresh.
-                _PIANOElement.Refresh();
+                if (_PIANOElement != null)
+                    _PIANOElement.Refresh();
                 propertyAttribute = GetAttribute(name);
 
                 if (propertyAttribute == null)
@@ -101,7 +102,8 @@ namespace OSIsoft.AN
             if (propertyAttribute == null)
             {
                 //we are caching, and may not have the latest copy if this fails, try it again after a refresh.
-                _PIANOElement.Refresh();
+                if (_PIANOElement != null)
+                    _PIANOElement.Refresh();
                 propertyAttribute = GetAttribute(pluginType, plugin, name, out pluginElement);
                 if (propertyAttribute == null)
                     throw new ANException(String.Format("The property {0} does not exist in the plugin with the GUID {1}", name, plugin));
