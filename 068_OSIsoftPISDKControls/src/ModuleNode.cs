@@ -590,8 +590,8 @@ namespace OSIsoft.PISDK.Controls
 					    {
 						    // A Parent result cannot be mixed with other relations in one buffer,
 						    // so mixing them makes the drop invalid.
-						    if (newState == DropTargetType.Parent && 
-							    retVal != DropTargetType.Parent) 
+						    if ((newState == DropTargetType.Parent) != 
+							    (retVal == DropTargetType.Parent)) 
 						    {
 							    retVal = DropTargetType.Invalid;
 							    break;
