@@ -224,11 +224,11 @@ namespace OSIsoft.PISymbols.DataAccess
         /// <param name="endUtcTime">The end UTC time</param>
         internal virtual void EventDataSetScrollToRange(double startUtcTime, double endUtcTime)
         {
-            // The action runs later through the task list and reads EventDataSet without a null
-            // check. A data set must be present by the time the action runs.
+            // The action runs later through the task list; a data set that does not exist by
+            // then, as after Clear, is skipped.
             AddTask(() =>
                     {
-                        if (EventDataSet.ScrollToRange(startUtcTime, endUtcTime))
+                        if (EventDataSet != null && EventDataSet.ScrollToRange(startUtcTime, endUtcTime))
                         {
                             NotifyPropertyChanged("EventDataSet");
                             UpdateLatestValue();
