@@ -321,6 +321,54 @@ namespace PISDKControlsNet.Tests
             Assert.Equal(new[] { "vol=55" }, readBack.PIModuleDB.PIModules["Plant"].PIProperties.Cast<PIProperty>().Select(p => p.Name + "=" + p.Value));
         }
 
+        [Fact]
+        public void RenamingAPropertyWhoseValueIsNullSavesTheNewName()
+        {
+            _server.PIModuleDB.PIModules.Add("Plant", null).PIProperties.Add("empty", null);
+            string error = null;
+            OnUIThread(() =>
+            {
+                using (Form host = new Form())
+                using (MDBTreeNet tree = new MDBTreeNet { Dock = DockStyle.Fill })
+                {
+                    tree.Error += (s, e) => error = error ?? e.message;
+                    host.Controls.Add(tree);
+                    host.Show();
+                    tree.ServerNames = new[] { _server.Name };
+                    TreeView view = Find<TreeView>(tree);
+                    view.Nodes[0].Expand();
+                    TreeNode modules = view.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "Modules");
+                    modules.Expand();
+                    TreeNode plant = modules.Nodes.Cast<TreeNode>().First(n => n.Text == "Plant");
+                    plant.Expand();
+                    TreeNode properties = plant.Nodes.Cast<TreeNode>().First(n => n.Text.Trim() == "Properties");
+                    properties.Expand();
+
+                    ContextMenu menu = null;
+                    tree.MenuSelected += (s, e) => { menu = e.SelectedMenu; e.Handled = true; };
+                    RightClick(view, properties.Nodes.Cast<TreeNode>().Single(n => n.Text == "empty"));
+                    bool answered = false;
+                    Timer driver = new Timer { Interval = 100 };
+                    driver.Tick += (s, e) =>
+                    {
+                        PropertyEditDlg dialog = Application.OpenForms.OfType<PropertyEditDlg>().FirstOrDefault();
+                        if (dialog == null || dialog.Controls.Find("propName", true).Single().Text == "")
+                            return;
+                        // A refused save leaves the dialog open; it is then cancelled.
+                        if (!answered)
+                            dialog.Controls.Find("propName", true).Single().Text = "blank";
+                        Find<Button>(dialog, b => b.Text == (answered ? "Cancel" : "OK")).PerformClick();
+                        answered = true;
+                    };
+                    driver.Start();
+                    menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "Properties...").PerformClick();
+                    driver.Dispose();
+                    Assert.Null(error);
+                }
+            });
+            Assert.Equal(new[] { "blank" }, new PISDKClass().Servers.DefaultServer.PIModuleDB.PIModules["Plant"].PIProperties.Cast<PIProperty>().Select(p => p.Name));
+        }
+
         /// <summary>Clicks a menu entry that opens the property dialog, and saves the dialog with the name (and value) given.</summary>
         private static void AnswerPropertyDialog(MenuItem entry, string name, string value)
         {
