@@ -50,7 +50,7 @@ namespace OSIsoft.PINotifications.UI
                 if (_statusInfo == null)
                     return string.Empty;
                 string host = _statusInfo.ClientUri == null ? string.Empty : _statusInfo.ClientUri.Host;
-                return string.Format(CultureInfo.CurrentUICulture, LocalizedResources.P_StatusUpdatedAt, host, _statusInfo.LastChecked.ToLocalTime());
+                return string.Format(CultureInfo.CurrentCulture, LocalizedResources.P_StatusUpdatedAt, host, _statusInfo.LastChecked.ToLocalTime());
             }
         }
 
