@@ -94,11 +94,7 @@ namespace OSIsoft.AF.PI
 
         public bool RemoveKey(string key)
         {
-            // No dictionary exists while the collection holds 10 or fewer items, so this returns
-            // false for those collections.
-            if (Dictionary != null)
-                return Remove(key);
-            return false;
+            return Remove(key);
         }
 
         /// <summary>
