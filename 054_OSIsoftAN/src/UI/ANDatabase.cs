@@ -306,10 +306,6 @@ namespace OSIsoft.AN.UI
 
         public IEnumerable<IANAnalysisViewable> GetAddedViewableAnalyses(CancellationToken token = new CancellationToken())
         {
-            // Additions left over by an earlier call that was cancelled after the cookie had
-            // advanced stay in the pending list and are collected below. Those changes would not
-            // be returned by FindChangedItems a second time.
-            List<AFChangeInfo> analysesChanges = new List<AFChangeInfo>();
             token.ThrowIfCancellationRequested();
 
             // Advances the change cookie and appends to both the added and the removed pending
@@ -317,15 +313,11 @@ namespace OSIsoft.AN.UI
             // up.
             UpdateAddedRemovedAnalysesInfo();
 
-            analysesChanges.AddRange(_currentAddedAnalysesInfo);
-
-            // Once the cookie has moved, the merged list is stored back before throwing, so a
-            // cancelled call hands its changes on to the next call.
-            if (token.IsCancellationRequested)
-            {
-                _currentAddedAnalysesInfo = analysesChanges;
-                token.ThrowIfCancellationRequested();
-            }
+            // Additions left over by an earlier call that was cancelled after the cookie had
+            // advanced are still pending, so a cancelled call hands its changes on to the next
+            // call. Those changes would not be returned by FindChangedItems a second time.
+            List<AFChangeInfo> analysesChanges = new List<AFChangeInfo>(_currentAddedAnalysesInfo);
+            token.ThrowIfCancellationRequested();
 
             //Get all the added analyses (exclude the ones associated with notifications)
             List<IANAnalysisViewable> analysesViewModel = new List<IANAnalysisViewable>();
@@ -348,22 +340,14 @@ namespace OSIsoft.AN.UI
 
         public IEnumerable<Guid> GetRemovedAnalysesUniqueIDs(CancellationToken token = new CancellationToken())
         {
-            // Mirrors GetAddedViewableAnalyses: removals stashed by a cancelled call or fetched
-            // by a recent add check stay pending and are collected after the update below.
-            List<AFChangeInfo> analysesChanges = new List<AFChangeInfo>();
             token.ThrowIfCancellationRequested();
 
             UpdateAddedRemovedAnalysesInfo();
 
-            analysesChanges.AddRange(_currentRemovedAnalysesInfo);
-
-            if (token.IsCancellationRequested)
-            {
-                // The cookie has already advanced, so the merged removals are kept for the next
-                // call instead of being lost.
-                _currentRemovedAnalysesInfo = analysesChanges;
-                token.ThrowIfCancellationRequested();
-            }
+            // Mirrors GetAddedViewableAnalyses: removals stashed by a cancelled call or fetched
+            // by a recent add check stay pending, so a cancelled call loses none of them.
+            List<AFChangeInfo> analysesChanges = new List<AFChangeInfo>(_currentRemovedAnalysesInfo);
+            token.ThrowIfCancellationRequested();
 
             //Get all the removed analyses ids 
             List<Guid> analysesUniqueIDs = new List<Guid>();
