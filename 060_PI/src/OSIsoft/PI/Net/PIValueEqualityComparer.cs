@@ -47,6 +47,9 @@ namespace OSIsoft.PI.Net
                     hash = unchecked(hash * 31 + b);
                 return hash;
             }
+            // DateTimes hash through the same comparer that decides their equality.
+            if (obj is DateTime)
+                return _dateTimeComparer.GetHashCode((DateTime)obj);
             return obj.GetHashCode();
         }
     }
