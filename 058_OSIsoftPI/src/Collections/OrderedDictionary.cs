@@ -262,13 +262,7 @@ namespace OSIsoft.PI.Collections
 
         private int IndexOfKey(TKey key)
         {
-            IEqualityComparer<TKey> comparer = dictionary.Comparer;
-            for (int i = 0; i < _keys.Count; i++)
-            {
-                if (comparer.Equals(_keys[i], key))
-                    return i;
-            }
-            return -1;
+            return _keys.FindIndex(k => dictionary.Comparer.Equals(k, key));
         }
 
         /// <summary>
