@@ -94,7 +94,6 @@ namespace OSIsoft.PISDK.Controls
 			resources.ApplyResources(this.okButton, "okButton");
 			this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.okButton.Name = "okButton";
-			this.okButton.Click += new System.EventHandler(this.okButton_Click);
 			// 
 			// statusBar1
 			// 
@@ -245,14 +244,15 @@ namespace OSIsoft.PISDK.Controls
 		#endregion
 
 		/// <summary>
-		/// The button's DialogResult is OK, so the dialog closes as soon as this handler returns.
-		/// Saving has to happen here, before the form goes away. When saveChanges returns false the
-		/// dialog stays open.
+		/// The OK button's DialogResult closes the dialog, and saving happens as it closes: Mono
+		/// raises Closing before the button's Click. When saveChanges returns false the dialog
+		/// stays open.
 		/// </summary>
-		private void okButton_Click(object sender, System.EventArgs e)
+		protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
 		{
-			if (!piArchiveEditor1.saveChanges())
-				this.DialogResult = System.Windows.Forms.DialogResult.None;
+			if (this.DialogResult == System.Windows.Forms.DialogResult.OK && !piArchiveEditor1.saveChanges())
+				e.Cancel = true;
+			base.OnClosing(e);
 		}
 
 		private void piArchiveEditor1_errorEvent(object sender, ErrEventArgs e)
