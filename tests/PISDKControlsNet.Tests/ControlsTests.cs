@@ -123,6 +123,44 @@ namespace PISDKControlsNet.Tests
         }
 
         [Fact]
+        public void ArchiveDialogStaysOpenOnOkWhenTheServerRejectsTheEdit()
+        {
+            PIPoint point = PointWithValues("sinusoid", 2);
+            bool openAfterOk = false;
+            using (PIArchiveEditDlg dlg = new PIArchiveEditDlg())
+            {
+                dlg.PITag = point;
+                dlg.setTimeRange("*-12h", "*");
+                bool clicked = false;
+                Timer driver = new Timer { Interval = 100 };
+                driver.Tick += (s, e) =>
+                {
+                    DataGridView grid = Find<DataGridView>(dlg);
+                    if (!clicked)
+                    {
+                        if (Rows(grid, "Value").Length != 2)
+                            return;
+                        grid.CurrentCell = grid.Rows[0].Cells["Value"];
+                        grid.BeginEdit(true);
+                        grid.EditingControl.Text = "abc";
+                        grid.EndEdit();
+                        grid.CurrentCell = grid.Rows[1].Cells["Value"];
+                        clicked = true;
+                        Find<Button>(dlg, b => b.Name == "okButton").PerformClick();
+                        return;
+                    }
+                    driver.Stop();
+                    openAfterOk = dlg.Visible;
+                    dlg.DialogResult = DialogResult.Cancel;
+                };
+                driver.Start();
+                dlg.ShowDialog();
+                driver.Dispose();
+            }
+            Assert.True(openAfterOk);
+        }
+
+        [Fact]
         public void ArchiveEditorListsTheEventsShownInSimpleView()
         {
             PIPoint point = PointWithValues("sinusoid", 3);
