@@ -77,7 +77,7 @@ namespace OSIsoft.PISymbols.Symbols
                 foreach (Setter setter in style.Setters)
                 {
                     // If it's control template, output as a polyline
-                    if (setter.Value.GetType() == typeof(ControlTemplate))
+                    if (setter.Value != null && setter.Value.GetType() == typeof(ControlTemplate))
                     {
                         ControlTemplate template = setter.Value as ControlTemplate;
                         writer.WriteStartElement("Setter");
@@ -95,7 +95,7 @@ namespace OSIsoft.PISymbols.Symbols
                         writer.WriteEndElement();   // Setter.Value
                         writer.WriteEndElement();   // Setter
                     }
-                    else if (setter.Value.GetType() == typeof(Style))
+                    else if (setter.Value != null && setter.Value.GetType() == typeof(Style))
                     {
                         writer.WriteStartElement("Setter");
                         writer.WriteStartElement("Setter.Value");
@@ -116,7 +116,7 @@ namespace OSIsoft.PISymbols.Symbols
                             writer.WriteAttributeString("Property", prop);
 
                             // If type is SolidColorBrush, retrieve its color info instead.
-                            if (setter.Value.GetType() == typeof(SolidColorBrush))
+                            if (setter.Value != null && setter.Value.GetType() == typeof(SolidColorBrush))
                             {
                                 // Color.ToString gives #AARRGGBB, for example #FF0000FF for opaque
                                 // blue.
@@ -124,9 +124,9 @@ namespace OSIsoft.PISymbols.Symbols
                             }
                             else
                             {
-                                // Other values use their own ToString, which for numbers follows
-                                // the current culture.
-                                writer.WriteAttributeString("Value", setter.Value.ToString());
+                                // Other values are converted with the invariant culture; a null
+                                // value becomes an empty string.
+                                writer.WriteAttributeString("Value", Convert.ToString(setter.Value, CultureInfo.InvariantCulture));
                             }
 
                             writer.WriteEndElement();   // Setter
