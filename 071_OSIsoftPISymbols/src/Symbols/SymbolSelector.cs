@@ -33,9 +33,8 @@ namespace OSIsoft.PISymbols.Symbols
             selectedSymbols.CollectionChanged += SelectedSymbols_CollectionChanged;
 
             // Assigning this runs SelectedItemsPropertyChangedCallback with a null old value, so
-            // nothing is cleared; the handler is attached only afterwards.
+            // nothing is cleared; the callback attaches the handler to the new collection.
             SelectedItems = new ObservableCollection<FrameworkElement>();
-            SelectedItems.CollectionChanged += SelectedItems_CollectionChanged;
 
             SelectSymbol = new DelegateCommand(SelectSymbolExecute, SelectSymbolCanExecute);
             SetValue(SelectSymbolProperty, SelectSymbol);
@@ -282,6 +281,7 @@ namespace OSIsoft.PISymbols.Symbols
                     args.OldValue as ObservableCollection<FrameworkElement>;
                 if (oldCollection != null)
                 {
+                    oldCollection.CollectionChanged -= control.SelectedItems_CollectionChanged;
                     foreach (FrameworkElement item in oldCollection)
                     {
                         ClearSelectionIndicator(control.LookupSelection(item), control.DisplayArea);
@@ -296,6 +296,8 @@ namespace OSIsoft.PISymbols.Symbols
                     args.NewValue as ObservableCollection<FrameworkElement>;
                 if (newCollection != null)
                 {
+                    newCollection.CollectionChanged -= control.SelectedItems_CollectionChanged;
+                    newCollection.CollectionChanged += control.SelectedItems_CollectionChanged;
                     foreach (FrameworkElement item in newCollection)
                     {
                         control.SelectElement(item);
@@ -626,8 +628,8 @@ namespace OSIsoft.PISymbols.Symbols
         private void CalculatePosition(Canvas parent, ref Point TopLeft, ref Point BottomRight)
         {
             // Widens TopLeft and BottomRight, in place, to the bounds of every child, going into
-            // nested composite Canvases. Points are in the coordinates of the Canvas passed in at
-            // each level.
+            // nested composite Canvases. Points are in the coordinates of the items host, or of
+            // the Canvas passed in when there is no host.
             foreach (FrameworkElement child in parent.Children)
             {
                 // Only a plain Canvas flagged as composite is descended into; a subclass of Canvas
@@ -656,7 +658,7 @@ namespace OSIsoft.PISymbols.Symbols
                          * The origin of the child is not at the top left of the element, but probably at the "center"
                          * as defined by the shape, depending on how it's defined.
                          */
-                        GeneralTransform transformation = child.TransformToVisual(parent);
+                        GeneralTransform transformation = child.TransformToVisual(GetItemsHost() ?? parent);
 
                         // The bounding box of an element is calculated from the corner points of the untransformed rectangle
                         // TL, TR, BL, BR
