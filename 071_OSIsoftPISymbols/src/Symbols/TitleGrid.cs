@@ -191,17 +191,20 @@ namespace OSIsoft.PISymbols.Symbols
                             }
                         }
                         // Any overlap among non-lowest items collapses every item, including the
-                        // lowest-priority ones. No Arrange call follows in that case, so children
-                        // keep their previous placement and opacity.
+                        // lowest-priority ones. In that case every item is made transparent, and
+                        // non-lowest items are given an empty slot.
                         if (boolHorizantalCollapsed)
                         {
                             for (int i = 0; i < itemList.Count; i++)
                             {
                                 itemList[i].Visibility = System.Windows.Visibility.Collapsed;
+                                itemList[i].Element.Arrange(new Rect(0, 0, 0, 0));
+                                itemList[i].Element.Opacity = 0;
                             }
                             for (int j = 0; j < evtList.Count; j++)
                             {
                                 evtList[j].Visibility = System.Windows.Visibility.Collapsed;
+                                evtList[j].Element.Opacity = 0;
                             }
                         }
                     }
@@ -230,8 +233,8 @@ namespace OSIsoft.PISymbols.Symbols
                         }
                     }
 
-                    // Arrange is called only when there was no collision among the higher-priority
-                    // items.
+                    // Items are arranged in their slots only when there was no collision among the
+                    // higher-priority items.
                     if (!boolHorizantalCollapsed)
                     {
                         for (int i = 0; i < itemList.Count; i++)
