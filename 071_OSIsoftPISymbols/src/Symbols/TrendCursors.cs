@@ -615,6 +615,8 @@ namespace OSIsoft.PISymbols.Symbols
                     if (newTrendCursor != null)
                     {
                         newTrendCursor.Style = ParentTrend.TrendCursorStyle;
+                        if (newTrendCursor.ParentTrend == null)
+                            newTrendCursor.ParentTrend = ParentTrend;
                     }
                 }
             }
