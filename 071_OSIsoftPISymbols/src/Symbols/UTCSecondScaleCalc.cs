@@ -655,10 +655,7 @@ namespace OSIsoft.PISymbols.Symbols
                         timeValue = pitz.IncrementTime(timeValue, interval.TimeUnit, interval.UnitCount);
                     count++;
                 }
-                if (startRelative)
-                    NumIntervals += count;
-                else
-                    NumIntervals -= count;
+                NumIntervals += count;
                 smallestValueOverMin = timeValue;
             }
             else
@@ -675,10 +672,7 @@ namespace OSIsoft.PISymbols.Symbols
                         timeValue = pitz.IncrementTime(timeValue, interval.TimeUnit, -interval.UnitCount);
                     count++;
                 }
-                if (startRelative)
-                    NumIntervals -= count - 1;
-                else
-                    NumIntervals += count - 1;
+                NumIntervals -= count - 1;
             }
             if (count >= 100)
             {
