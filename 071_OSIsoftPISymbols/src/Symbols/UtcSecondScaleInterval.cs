@@ -201,8 +201,9 @@ namespace OSIsoft.PISymbols.Symbols
             wholeseconds = Math.Floor(time);
             subseconds = time - wholeseconds;
             // For example, 10.456 with a precision of 0.01 gives 10.45. A precision of 0 would
-            // divide by zero.
-            subseconds = (int)Math.Floor(subseconds / utcPrecision) * utcPrecision;
+            // divide by zero. The quotient is rounded to 3 decimals first: a UTC time such as
+            // 1700000000.123 holds its fraction only to about 1e-7 s, just below .123.
+            subseconds = (int)Math.Floor(Math.Round(subseconds / utcPrecision, 3)) * utcPrecision;
             return wholeseconds + subseconds;
         }
         /// <summary>
