@@ -558,14 +558,14 @@ namespace OSIsoft.SMT.Buffering
 
             // Waits for the new entry to reach every secondary before the connections are checked
             // again; otherwise a secondary could still report the old security state.
-            if (getLastSyncId == false && server.IsCollective && server.MemberNodes.Count > 1)
+            if (server.IsCollective && server.MemberNodes.Count > 1)
             {
                 ulong primarySyncRecordID = 0;
                 // The wait is capped at one minute, polling every 500 ms (about 120 reads), after
                 // which the code falls back to sleeping for each secondary's sync period.
                 var ts = new TimeSpan(0, 1, 0);
                 var start = DateTime.Now;
-                do
+                while (getLastSyncId == false && originalSyncRecordId >= primarySyncRecordID)
                 {
                     Thread.Sleep(500); // Wait until the primary node sync record id has been updated so that subsequent nodes will notice the change.
                     try
@@ -585,7 +585,7 @@ namespace OSIsoft.SMT.Buffering
                         getLastSyncId = true;
                         break;
                     }
-                } while (originalSyncRecordId >= primarySyncRecordID);
+                }
 
                 if (getLastSyncId == true)
                 {
@@ -702,6 +702,7 @@ namespace OSIsoft.SMT.Buffering
                 collective.Refresh();
                 foreach (var member in collective.Members.Where(
                     member => string.Equals(member.Name, memberName, StringComparison.CurrentCultureIgnoreCase))
+                    .Where(member => member.Statistics != null)
                     .Where(member => member.Statistics.Contains(CollectiveMemberStatistic.LastSyncRecordID))
                     .Where(member => member.SynchronizationPeriod != null))
                 {
