@@ -188,6 +188,7 @@ namespace OSIsoft.SMT.Buffering
             }
 
             if (frame == null) { frame = frame_large; }
+            if (frame != null && frame.CanFreeze) { frame.Freeze(); }
 
             Globals.RunOnUIThread(() => { imageHealth.Source = frame; });
         }
