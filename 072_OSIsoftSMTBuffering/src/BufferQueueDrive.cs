@@ -72,7 +72,8 @@ namespace OSIsoft.SMT.Buffering
         #endregion
         /// <summary>
         /// Keeps a PropertyChanged subscription on each server added to or removed from the
-        /// collection. Only Add and Remove are handled.
+        /// collection. Only Add and Remove change the subscriptions; after every change the
+        /// drive's status is recomputed.
         /// </summary>
         private void _servers_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -99,6 +100,7 @@ namespace OSIsoft.SMT.Buffering
                     }
                     break;
             }
+            serverView_PropertyChanged(this, new PropertyChangedEventArgs("ConnectionStatus"));
         }
 
         private void serverView_PropertyChanged(object sender, PropertyChangedEventArgs e)
