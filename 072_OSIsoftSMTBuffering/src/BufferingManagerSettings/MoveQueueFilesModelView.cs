@@ -183,7 +183,7 @@ namespace OSIsoft.SMT.Buffering.BufferingManagerSettings
                 return;
             }
 
-            int Total = _serversWithQueuePathChange.Count();
+            int Total = _serversWithQueuePathChange == null ? 0 : _serversWithQueuePathChange.Count();
             // An empty list returns here, before the progress counter is shown.
             if (Total > 0)
             {
