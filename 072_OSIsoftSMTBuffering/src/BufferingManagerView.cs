@@ -855,9 +855,9 @@ namespace OSIsoft.SMT.Buffering
 
         /// <summary>
         /// Appends to updated.SessionEventsSent the number of events sent since the previous
-        /// refresh, carrying the history over from the existing item. It then recurses into child
-        /// servers whose names match, ignoring case. Example: a previous total of "1000" and a new
-        /// total of "1250" enqueue (250, now).
+        /// refresh, carrying the history over from the existing item. Unless both are the same
+        /// item, it then recurses into child servers whose names match, ignoring case. Example: a
+        /// previous total of "1000" and a new total of "1250" enqueue (250, now).
         /// </summary>
         private void UpdateEventsPerSecond(IServerItem existing, string existingTotalEventsSent, IServerItem updated)
         {
@@ -910,7 +910,7 @@ namespace OSIsoft.SMT.Buffering
 
             updated.SessionEventsSent.Enqueue(new Tuple<uint, DateTime>(newTotalEventsSent - oldTotalEventsSent, DateTime.Now));
 
-            if (existing.Servers != null && updated.Servers != null)
+            if (!ReferenceEquals(existing, updated) && existing.Servers != null && updated.Servers != null)
             {
                 // Update sub Items
                 foreach (var existingServer in existing.Servers)
