@@ -129,8 +129,8 @@ namespace OSIsoft.SMT.Buffering
                         {
                             // Unquoted form: the path may contain spaces, so arguments cannot be
                             // split off at the first space. The text is cut four characters past
-                            // the last match of the executable extension and is accepted only if
-                            // that file exists.
+                            // the last match of the executable extension, then of each earlier
+                            // match in turn, and is accepted only if that file exists.
                             string pathnameWithoutArgs = pathname;
                             int lastexe = pathnameWithoutArgs.LastIndexOf(Properties.NonLocalizable._exe);
                             while (lastexe != -1)
@@ -141,7 +141,7 @@ namespace OSIsoft.SMT.Buffering
                                     pathname = pathnameWithoutArgs;
                                     break;
                                 }
-                                lastexe = pathnameWithoutArgs.LastIndexOf(Properties.NonLocalizable._exe);
+                                lastexe = pathnameWithoutArgs.Substring(0, lastexe).LastIndexOf(Properties.NonLocalizable._exe);
                             }
                         }
                         return pathname;
