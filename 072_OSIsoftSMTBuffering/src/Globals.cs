@@ -1245,10 +1245,10 @@ namespace OSIsoft.SMT.Buffering
                 var newSecurity = new DirectorySecurity();
                 // No inheritance from parent, aka mergeParents = false
                 newSecurity.SetAccessRuleProtection(true, false); 
-                newSecurity.AddAccessRule(localAdmins);
-                newSecurity.AddAccessRule(piAdmins);
                 try
                 {
+                    newSecurity.AddAccessRule(localAdmins);
+                    newSecurity.AddAccessRule(piAdmins);
                     // Use create with access control as it is more efficient than setting after
                     Directory.CreateDirectory(path, newSecurity);
                 }
@@ -1275,10 +1275,10 @@ namespace OSIsoft.SMT.Buffering
                 security.SetAccessRuleProtection(true, false);
                 // SetAccessRule replaces any existing allow rule for the same account instead of
                 // adding a second one.
-                security.SetAccessRule(localAdmins);
-                security.SetAccessRule(piAdmins);
                 try
                 {
+                    security.SetAccessRule(localAdmins);
+                    security.SetAccessRule(piAdmins);
                     directoryInfo.SetAccessControl(security);
                 }
                 catch (Exception ex)
@@ -1503,9 +1503,8 @@ namespace OSIsoft.SMT.Buffering
 
             // 32-bit piclient file
             var pipc32Dir = BufferingConfiguration.Get32BitPipcDirectory();
-            // The path is combined before the null check below. A null pipc32Dir therefore makes
-            // Path.Combine throw here, before the check is reached.
-            var piclient32File = Path.Combine(pipc32Dir, NonLocalizable.dat, NonLocalizable.piclient_ini);
+            // The path is combined only when pipc32Dir is not null, and is null otherwise.
+            var piclient32File = pipc32Dir != null ? Path.Combine(pipc32Dir, NonLocalizable.dat, NonLocalizable.piclient_ini) : null;
             if (pipc32Dir != null && BufferingConfiguration.IsPIClientIniApiBufferEnabled(piclient32File))
             {
                 is32bPipcFileBufEnabled = true;
