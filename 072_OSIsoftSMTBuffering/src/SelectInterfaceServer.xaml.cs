@@ -68,8 +68,8 @@ namespace OSIsoft.SMT.Buffering
         #endregion
 
         /// <summary>
-        /// Returns the first service whose image path, without extension, equals the given path;
-        /// null when no such service exists or when the first path match carries a different id.
+        /// Returns the first service whose image path, without extension, equals the given path
+        /// and whose id matches; null when no such service exists.
         /// </summary>
         private ServiceController FindInterfaceService(string path, string serviceID)
         {
@@ -99,9 +99,9 @@ namespace OSIsoft.SMT.Buffering
                         }
                         else
                         {
-                            // The search stops at the first path match even when the id differs,
-                            // so later services sharing the same executable are never examined.
-                            return null;
+                            // A path match with a different id is skipped, so later services
+                            // sharing the same executable are still examined.
+                            continue;
                         }
                     }
                 }
