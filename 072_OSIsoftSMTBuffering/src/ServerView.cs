@@ -456,7 +456,7 @@ namespace OSIsoft.SMT.Buffering
             // Expects a LogicalServerHealthCollection. If it has no HostInformation entry, the
             // host is shown as bad.
             LogicalServerHealthCollection HostHealth = value as LogicalServerHealthCollection;
-            if (!HostHealth.Contains(LogicalServerBufferHealth.HostInformation))
+            if (HostHealth == null || !HostHealth.Contains(LogicalServerBufferHealth.HostInformation))
             {
                 return Globals.ImageBad16;
             }
