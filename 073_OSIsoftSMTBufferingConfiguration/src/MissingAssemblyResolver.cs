@@ -481,7 +481,7 @@ namespace OSIsoft.SMT.Buffering.Configuration
         public static bool IsPreUpgradePIClientIniBufssEnabled()
         {
             string path = Get32BitPIClientIni();
-            if (path != null && IsPIClientIniBufssEnabled(path))
+            if (path != null && IsPreUpgradePIClientIniBufssEnabled(path))
             { return true; }
 
             return false;
