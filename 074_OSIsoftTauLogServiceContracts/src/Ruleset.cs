@@ -5,6 +5,7 @@ namespace OSIsoft.Tau.LogService.Contracts
     /// <summary>
     /// Grouping that represents all validation rules specified for uploaded Type Definitions.
     /// </summary>
+    [DataContract]
     public class Ruleset
     {
         /// <summary>
