@@ -212,16 +212,15 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             _systemWebProxy = WebRequest.GetSystemWebProxy();
             _httpClientHandler.Proxy = _systemWebProxy;
             _client = HttpClientFactory.Create(_httpClientHandler, new ClientAuthenticationMessageHandler(RestServiceAuthenticationManager.GetAuthenticationHeader, new RestServiceAuthenticationManager(authNamespace, authRealm, serviceId, password), null));
-            _client.BaseAddress = new Uri(server);
-
-            // The trailing slash is added only to the stored _server and to the value passed to
-            // the rule engine. BaseAddress has already been set from the unchanged argument.
+            // The trailing slash is added before BaseAddress is set, so relative URLs keep the
+            // last path segment of the server address.
             if (!String.IsNullOrEmpty(server) && !server.EndsWith("/"))
             {
                 server += "/";
             }
 
             _server = server;
+            _client.BaseAddress = new Uri(server);
             // Events from this constructor carry the ID returned by LogClient.GetClientId. The
             // tenant argument goes only to the rule engine.
             _tenant = LogClient.GetClientId();
@@ -271,14 +270,13 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             _systemWebProxy = WebRequest.GetSystemWebProxy();
             _httpClientHandler.Proxy = _systemWebProxy;
             _client = HttpClientFactory.Create(_httpClientHandler, new ClientAuthenticationMessageHandler(RestServiceAuthenticationManager.GetAuthenticationHeader, new RestServiceAuthenticationManager(authNamespace, authRealm, serviceId, password), null));
-            _client.BaseAddress = new Uri(server);
-
             if (!String.IsNullOrEmpty(server) && !server.EndsWith("/"))
             {
                 server += "/";
             }
 
             _server = server;
+            _client.BaseAddress = new Uri(server);
             _tenant = tenant;
             _coreUrl = _coreUrl + application + "/" + _tenant;
 
@@ -316,14 +314,13 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             CertificateBasedAuthenticationManager certAuthorizationManager = new CertificateBasedAuthenticationManager(authNamespace, authRealm, serviceId, authcert);
             ClientAuthenticationMessageHandler authHandler = new ClientAuthenticationMessageHandler(CertificateBasedAuthenticationManager.GetAuthenticationHeader, certAuthorizationManager, null);
             _client = HttpClientFactory.Create(_httpClientHandler, new DelegatingHandler[] { authHandler });
-            _client.BaseAddress = new Uri(server);
-
             if (!String.IsNullOrEmpty(server) && !server.EndsWith("/"))
             {
                 server += "/";
             }
 
             _server = server;
+            _client.BaseAddress = new Uri(server);
             _tenant = tenant;
             _coreUrl = _coreUrl + application + "/" + _tenant;
 
@@ -532,7 +529,14 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
                         Trace.TraceError("Error working with the list of pending tasks: " + ex.Message);
                     }
 
-                    Task.WaitAll(taskList.ToArray());
+                    try
+                    {
+                        Task.WaitAll(taskList.ToArray());
+                    }
+                    catch (AggregateException ex)
+                    {
+                        Trace.TraceError("Error on pending PostAsync: " + ex.Message);
+                    }
                 }
 
                 // Send any pending message.
@@ -623,20 +627,20 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             LogEvent[] toBeSent = null;
             String jsonEvents = null;
 
-            // Serialization happens outside the try block, so a failure while serializing reaches
-            // the caller of Write or FlushCallback rather than the trace.
-            toBeSent = ExtractMessages();
-            jsonEvents = JsonConvert.SerializeObject(toBeSent);
-
+            // Serialization happens inside the try block, so a failure while serializing reaches
+            // the trace rather than the caller of Write or FlushCallback.
             try
             {
+                toBeSent = ExtractMessages();
+                jsonEvents = JsonConvert.SerializeObject(toBeSent);
+
                 // The count query matches the batch length. For example, 10 events post to
                 // "Tau/Log/MyDemoApplication/t1?count=10" relative to BaseAddress.
                 String url = _coreUrl + "?count=" + toBeSent.Length.ToString();
                 StringContent sc = new StringContent(jsonEvents, Encoding.Default, "application/json");
 
                 // Set up the RetryPolicy to connect to the service.
-                RESTRetryPolicy myRetryPolicy = new RESTRetryPolicy(new FixedIntervalRetryStrategy(TimeSpan.FromSeconds(2), 3));
+                RESTRetryPolicy myRetryPolicy = new RESTRetryPolicy(new FixedIntervalRetryStrategy(TimeSpan.FromMilliseconds(_retryInterval), (int)_retryAttempts));
 
                 // Set up the post function following the pattern of existing method.
                 myRetryPolicy.PostProvider = _client.PostAsync;
@@ -650,7 +654,7 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
                 sendTask.ContinueWith((x) =>
                 {
                     // Remove the task from our list after it is done for cleaning purpose.
-                    HttpResponseMessage message = x.Result;
+                    HttpResponseMessage message = x.Status == TaskStatus.RanToCompletion ? x.Result : null;
 
                     Task outItem;
 
@@ -675,15 +679,17 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
         {
             LogEvent outItem = new LogEvent();
 
-            // ToArray takes a snapshot and only that many items are dequeued. Events enqueued
-            // after the snapshot stay on the queue for the next flush.
-            LogEvent[] toBeSent = _evtQueue.ToArray<LogEvent>();
+            // Only as many items as the queue holds at this point are dequeued, and each is taken
+            // once. Events enqueued after that stay on the queue for the next flush.
+            List<LogEvent> extracted = new List<LogEvent>();
+            int pending = _evtQueue.Count;
 
-            for (int i = 0; i < toBeSent.Length; i++)
+            for (int i = 0; i < pending && _evtQueue.TryDequeue(out outItem); i++)
             {
                 // Remove the extracted events.
-                _evtQueue.TryDequeue(out outItem);
+                extracted.Add(outItem);
             }
+            LogEvent[] toBeSent = extracted.ToArray();
             // Timestamps are adjusted after removal from the queue and before serialization, so
             // the posted JSON carries the adjusted values.
             AdjustTimes(toBeSent);
@@ -707,7 +713,7 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
                 StringContent sc = new StringContent(stringPayload, Encoding.Default, "application/json");
 
                 // Set up the RetryPolicy to connect to the service.
-                RESTRetryPolicy myRetryPolicy = new RESTRetryPolicy(new FixedIntervalRetryStrategy(TimeSpan.FromSeconds(2), 3));
+                RESTRetryPolicy myRetryPolicy = new RESTRetryPolicy(new FixedIntervalRetryStrategy(TimeSpan.FromMilliseconds(_retryInterval), (int)_retryAttempts));
 
                 // Set up the post function following the pattern of existing method.
                 myRetryPolicy.PostProvider = _client.PostAsync;
@@ -798,15 +804,22 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             // This runs on a timer thread and blocks until the post and its retries finish. It
             // first runs 5 s after construction and then every 86,400,000 ms (24 h). Only the
             // constructor that takes productVersion starts this timer.
-            dynamic payload = LogClient.GetMachinesMetadata(_productName, _productVersion);
+            try
+            {
+                dynamic payload = LogClient.GetMachinesMetadata(_productName, _productVersion);
 
-            // Metadata posts to "Tau/Log/MachineMetadata/{tenant}", not under the application path
-            // used for events.
-            StringBuilder u = new StringBuilder("Tau/Log/");
-            u.Append("MachineMetadata/");
-            u.Append(_tenant);
+                // Metadata posts to "Tau/Log/MachineMetadata/{tenant}", not under the application path
+                // used for events.
+                StringBuilder u = new StringBuilder("Tau/Log/");
+                u.Append("MachineMetadata/");
+                u.Append(_tenant);
 
-            WriteMetadata(u.ToString(), payload);
+                WriteMetadata(u.ToString(), payload);
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceError("Error on metadata post: " + ex.Message);
+            }
         }
 
         #endregion
@@ -839,7 +852,7 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             // Set up the post function following the pattern of existing method.
             myRetryPolicy.PostProvider = _client.PostAsync;
             // Metadata is sent as UTF-16 with 1 s between tries and up to 5 tries. Event batches
-            // use Encoding.Default and the 2 s, 3-try strategy.
+            // use Encoding.Default and the RetryInterval and RetryAttempts settings.
             Task<HttpResponseMessage> postTask = myRetryPolicy.ExecutePost(url, new StringContent(messageString, Encoding.Unicode, "application/json"));
 
             // await the response
