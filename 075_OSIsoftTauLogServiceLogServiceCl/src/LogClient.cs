@@ -126,18 +126,18 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
                 , new ClientAuthenticationMessageHandler(RestServiceAuthenticationManager.GetAuthenticationHeader, new RestServiceAuthenticationManager(authNamespace, authRealm, serviceId, password)));
 
 
-            // BaseAddress takes the server exactly as passed, before the trailing slash is added
-            // below; new Uri throws for a null, empty or relative server. Write, Update and the
-            // metadata event post relative paths that resolve against this address, while Get and
-            // Delete build absolute URLs from _server. By standard URI resolution the two agree
-            // only when the server has no path or its path ends in '/'. A final segment without a
-            // slash is dropped when a relative path is resolved against it, but _server keeps it.
+            // BaseAddress first takes the server exactly as passed and is set again below once the
+            // trailing slash is added; new Uri throws for a null, empty or relative server. Write,
+            // Update and the metadata event post relative paths that resolve against this address,
+            // while Get and Delete build absolute URLs from _server, so both keep any final path
+            // segment of the server.
             _client.BaseAddress = new Uri(server);
             if (!string.IsNullOrEmpty(server) && !server.EndsWith("/"))
             {
                 // _server must end in '/' because request URLs are built by plain string
                 // concatenation with _coreUrl, which has no leading slash.
                 server = server + @"/";
+                _client.BaseAddress = new Uri(server);
             }
 
             _server = server;
@@ -196,6 +196,7 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             if (!string.IsNullOrEmpty(server) && !server.EndsWith("/"))
             {
                 server = server + @"/";
+                _client.BaseAddress = new Uri(server);
             }
             
             _server = server;
@@ -238,6 +239,7 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             if (!string.IsNullOrEmpty(server) && !server.EndsWith("/"))
             {
                 server = server + @"/";
+                _client.BaseAddress = new Uri(server);
             }
 
             _server = server;
@@ -1293,7 +1295,7 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
                 // whole second it also drops the '.'. K adds "Z" for UTC, the local offset for
                 // Local and nothing for Unspecified. The event time therefore reaches the service
                 // at 100 ns precision; for example, 12:00:00.5 UTC ends in "12:00:00.5Z".
-                builder.Query = "time=" + evtTime.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FFFFFFFK");
+                builder.Query = "time=" + Uri.EscapeDataString(evtTime.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FFFFFFFK"));
                 return _policy.ExecuteDelete(builder.ToString());
 
 
@@ -1315,7 +1317,7 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             try
             {
                 var builder = new UriBuilder(url);
-                builder.Query = "time=" + evtTime.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FFFFFFFK");
+                builder.Query = "time=" + Uri.EscapeDataString(evtTime.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FFFFFFFK"));
                 var rTask = _policy.ExecuteDelete(builder.ToString());
                 return rTask.Result;
 
@@ -1338,8 +1340,8 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             try
             {
                 var builder = new UriBuilder(url);
-                builder.Query = "start=" + startRange.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FFFFFFFK") +
-                    "&end=" + endRange.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FFFFFFFK");
+                builder.Query = "start=" + Uri.EscapeDataString(startRange.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FFFFFFFK")) +
+                    "&end=" + Uri.EscapeDataString(endRange.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FFFFFFFK"));
                 return _policy.ExecuteDelete(builder.ToString());
 
 
@@ -1362,8 +1364,8 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             try
             {
                 var builder = new UriBuilder(url);
-                builder.Query = "start=" + startRange.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FFFFFFFK") +
-                    "&end=" + endRange.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FFFFFFFK");
+                builder.Query = "start=" + Uri.EscapeDataString(startRange.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FFFFFFFK")) +
+                    "&end=" + Uri.EscapeDataString(endRange.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FFFFFFFK"));
                 var rTask = _policy.ExecuteDelete(builder.ToString());
                 return rTask.Result;
 
@@ -1397,10 +1399,10 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             var builder = new UriBuilder(baseUrl);
             // A single "F" keeps only tenths of a second and truncates: 12:00:00.75 becomes
             // "12:00:00.7" and 12:00:00.05 becomes "12:00:00". Query bounds are therefore coarser
-            // than the times sent by the delete calls. The values are not URL-encoded, so a Local
-            // time's "+hh:mm" offset goes into the query as is.
-            builder.Query = "start=" + start.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK") +
-                "&end=" + end.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK");
+            // than the times sent by the delete calls. The values are URL-encoded, so a Local
+            // time's "+hh:mm" offset reaches the service intact.
+            builder.Query = "start=" + Uri.EscapeDataString(start.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK")) +
+                "&end=" + Uri.EscapeDataString(end.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK"));
             return builder.ToString();
 
         }
@@ -1411,8 +1413,8 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             // Marker values are inserted without encoding, so they must already be valid query
             // text; a null marker gives an empty parameter. pageSize is a UInt16, limiting it to 0
             // through 65,535.
-            builder.Query = "start=" + start.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK") +
-                "&end=" + end.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK") +
+            builder.Query = "start=" + Uri.EscapeDataString(start.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK")) +
+                "&end=" + Uri.EscapeDataString(end.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK")) +
                 "&pageSize=" + pageSize.ToString() +
                 "&tenantMarker=" + nextTenant +
                 "&timeMarker=" + nextCreationTime;
@@ -1427,8 +1429,8 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             // schema is inserted without encoding, so characters such as '&' or '#' in it would
             // change the query.
             builder.Query = "schema=" + schema +
-                "&start=" + start.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK") +
-                "&end=" + end.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK");
+                "&start=" + Uri.EscapeDataString(start.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK")) +
+                "&end=" + Uri.EscapeDataString(end.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK"));
             return builder.ToString();
 
         }
@@ -1437,8 +1439,8 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
         {
             var builder = new UriBuilder(baseUrl);
             builder.Query = "schema=" + schema +
-                "&start=" + start.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK") +
-                "&end=" + end.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK") +
+                "&start=" + Uri.EscapeDataString(start.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK")) +
+                "&end=" + Uri.EscapeDataString(end.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'FK")) +
                 "&pageSize=" + pageSize.ToString() +
                 "&tenantMarker=" + nextTenant +
                 "&timeMarker=" + nextCreationTime;
@@ -1514,8 +1516,8 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             System.Net.NetworkInformation.IPGlobalProperties properties =
                 System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties();
             var domainName = properties.DomainName;
-            // Without a domain name the builder stays empty and the machine name is never added,
-            // so every machine without a domain hashes the same input and gets the same id.
+            // Without a domain name only the machine name is hashed.
+            sb.Append(Environment.MachineName);
             if (!string.IsNullOrEmpty(domainName))
             {
                 // This holds the domain name's length, not digits from the name. For example,
