@@ -174,9 +174,6 @@ namespace PIAFBuilder
         private void internalInitializeDlg(AFDatabase theDB, IList<IdentityWrapper> identities, AFIdentity catIdentity, IAFList objTemplates, IAFList objects,
                                            bool importing, bool allowTypeSelection)
         {
-            // This call is required by the Windows Form Designer.
-            InitializeComponent();
-
             // The fields are assigned before the combo box is filled, because setting
             // SelectedIndex can raise selection handlers that read db and categoriesIdentity.
             this.db = theDB;
@@ -2491,7 +2488,7 @@ namespace PIAFBuilder
         private void RearrangeColumnsIfNeeded()
         {
             // The worksheet is rewritten in the order of the tree's checked columns.
-            bool columnsAreInRightOrder = true;
+            bool columnsAreInRightOrder = false;
 
             // Get the import column set once for comparison to what is in the worksheet - use the order this tree lays out
             IList<AFCsvColumn> allImportCols = GetImportColumnInfo(null);
