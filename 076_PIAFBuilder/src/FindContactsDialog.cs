@@ -230,14 +230,17 @@ namespace PIAFBuilder
         }
         
         /// <summary>
-        /// Matches the combo text against literal English names; any other text, including a
-        /// localized item, falls back to Name.
+        /// Matches the neutral-culture text of the selected combo item against literal English
+        /// names; any other text falls back to Name.
         /// </summary>
         private AFSearchField SearchField
         {
             get
             {
-                switch (cmbField.Text)
+                int index = cmbField.SelectedIndex;
+                ComponentResourceManager resources = new ComponentResourceManager(typeof(FindContactsDialog));
+                string key = index == 0 ? "cmbField.Items" : "cmbField.Items" + index.ToString(CultureInfo.InvariantCulture);
+                switch (index < 0 ? cmbField.Text : resources.GetString(key, CultureInfo.InvariantCulture))
                 {
                     case "Department":
                         return AFSearchField.Department;
