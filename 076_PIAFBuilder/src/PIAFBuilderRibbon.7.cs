@@ -74,10 +74,11 @@ namespace PIAFBuilder
             }
 
             // The label comes from the Tag's ToString, which for a PIServer set in
-            // PIServerMenu_ItemsLoading is its name. Unlike the dialog path, the menu Tag is not
-            // updated here, so the cancel check in PIServerConnectionsBtn_Click still sees the
-            // earlier server.
+            // PIServerMenu_ItemsLoading is its name. As in the dialog path, the menu Tag is
+            // updated here, so the cancel check in PIServerConnectionsBtn_Click sees this
+            // server.
             PIServerMenu.Label = control.Tag.ToString();
+            PIServerMenu.Tag = control.Tag;
             lastPIServer = PIServerMenu.Label;
             UpdateConnectionText();
 
