@@ -197,9 +197,11 @@ namespace PIAFBuilder
                             copyTextBuilder.AppendLine(item.Text);
                         }
                     }
-                    // Clipboard.SetText throws on an empty string, so copying an empty list is not
-                    // guarded here.
-                    System.Windows.Forms.Clipboard.SetText(copyTextBuilder.ToString());
+                    // Clipboard.SetText throws on an empty string, so an empty list copies nothing.
+                    if (copyTextBuilder.Length > 0)
+                    {
+                        System.Windows.Forms.Clipboard.SetText(copyTextBuilder.ToString());
+                    }
                 }
             }
             finally
