@@ -565,10 +565,11 @@ namespace PIAFBuilder
                     numberOfRowsToCheck = ThisAddIn.MaxRow - startRow + 1;
                 }
 
+                int lastRowToCheck = startRow + numberOfRowsToCheck - 1;
                 int endRow = numberOfRowsToCheck > ThisAddIn.ExportRowPageSize
-                                ? ThisAddIn.ExportRowPageSize
-                                : numberOfRowsToCheck;
-                while (startRow <= numberOfRowsToCheck)
+                                ? startRow + ThisAddIn.ExportRowPageSize - 1
+                                : lastRowToCheck;
+                while (startRow <= lastRowToCheck)
                 {
                     bool breakIt = false;
 
@@ -645,9 +646,9 @@ namespace PIAFBuilder
                     }
                     startRow = startRow + ThisAddIn.ExportRowPageSize;
                     endRow = endRow + ThisAddIn.ExportRowPageSize;
-                    if (endRow > numberOfRowsToCheck)
+                    if (endRow > lastRowToCheck)
                     {
-                        endRow = numberOfRowsToCheck;
+                        endRow = lastRowToCheck;
                     }
                 }
                 if (numRows > numberOfRowsToCheck)
