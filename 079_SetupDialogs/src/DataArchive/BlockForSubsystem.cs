@@ -57,6 +57,18 @@ namespace SetupDialogs.DataArchive
             using (Process p = Process.Start(pInfo))
             using (StreamReader reader = p.StandardOutput)
             {
+                // Output is drained on a separate thread so piartool never blocks on a full pipe.
+                string readOutput = String.Empty;
+                Thread readerThread = new Thread(() =>
+                {
+                    // The reader may be disposed under this thread when the service stops; any
+                    // exception here would end the process, so none leaves the thread.
+                    try { readOutput = reader.ReadToEnd(); }
+                    catch (Exception) { }
+                });
+                readerThread.IsBackground = true;
+                readerThread.Start();
+
                 // Polls every 200 ms, and the service status is refreshed on each pass.
                 while (!p.HasExited)
                 {
@@ -76,7 +88,8 @@ namespace SetupDialogs.DataArchive
                         throw new BlockServiceStoppedException(String.Format("Service {0} is not running. Terminating block operation", service.ServiceName));
                     }
                 }
-                stdoutput = reader.ReadToEnd();
+                readerThread.Join();
+                stdoutput = readOutput;
                 pi3ec = p.ExitCode;
             }
 
