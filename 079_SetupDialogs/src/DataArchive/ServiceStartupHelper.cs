@@ -254,9 +254,10 @@ namespace SetupDialogs.DataArchive
                 {
                     // piaflink is optional, so an empty list means it is not installed and
                     // validation is skipped.
-                    if (!m_ServiceList.Any())
+                    if (!m_ServiceList.Any() ||
+                        !m_ServiceStartupHelper.m_ServiceViewModelDictionary.ContainsKey(m_ServiceList[0].ServiceName.ToLowerInvariant()))
                     {
-                        Logger.LogMessage("Skipping PI AF Link validation because PIAFLink is not installed.");
+                        Logger.LogMessage("Skipping PI AF Link validation because PIAFLink is not installed or not set to start automatically.");
                         return;
                     }
 
