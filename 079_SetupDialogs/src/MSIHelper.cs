@@ -106,6 +106,7 @@ namespace SetupDialogs
                     }
 
                     //the following addition allows solution pack uninstalls to succeed.
+                    length = 500;
 					if ((uint)3 == MsiLocateComponent(sComponentGuid, sbInstallPath, ref length))
 					{
 						return sbInstallPath.ToString();
