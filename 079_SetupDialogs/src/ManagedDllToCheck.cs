@@ -68,6 +68,8 @@ namespace SetupDialogs
                     string findDrive;
                     string findDeviceName;
                     GetDriveForDeviceNamePath(DeviceNamePath, out findDrive, out findDeviceName);
+                    if (findDeviceName == null)
+                        return false;
 
                     string path = Path.Combine(findDrive, DeviceNamePath.Substring(findDeviceName.Length));
                     string longpath = PathHelper.GetLongPathName(path).ToLowerInvariant();
