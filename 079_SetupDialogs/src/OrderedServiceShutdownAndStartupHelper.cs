@@ -56,16 +56,23 @@ namespace SetupDialogs
                     {
                         if (!addedlist.Contains(service.ServiceName.ToLowerInvariant()))
                         {
-                            foreach (ServiceController subservice in service.DependentServices)
+                            bool ready = true;
+                            foreach (ServiceController subservice in service.ServicesDependedOn)
                             {
                                 if (dictUnordered.ContainsKey(subservice.ServiceName.ToLowerInvariant()))
                                 {
-                                    addedlist.Contains(subservice.ServiceName.ToLowerInvariant());
+                                    if (!addedlist.Contains(subservice.ServiceName.ToLowerInvariant()))
+                                    {
+                                        ready = false;
+                                    }
                                 }
                             }
                             // Inserting at index 0 reverses the enumeration order. Enumerating A,
                             // B, C yields C, B, A.
-                            addedlist.Insert(0, service.ServiceName.ToLowerInvariant()); 
+                            if (ready)
+                            {
+                                addedlist.Insert(0, service.ServiceName.ToLowerInvariant()); 
+                            }
                         }
                     }
 
