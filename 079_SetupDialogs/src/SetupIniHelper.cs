@@ -354,19 +354,19 @@ namespace SetupDialogs
                     // if the caller's list already specifies it
                     Boolean chgeParam = false;
                     foreach(SetupIniRuntimeParameter setupiniruntimeparam in MSIRuntimeParameterList) {
-                        // Matching is a case-insensitive substring test on "name=", so a caller
-                        // parameter named "DIR" also claims an existing "INSTALLDIR=..." and drops
-                        // it from the output.
-                        if(thisarg.Trim().ToLowerInvariant().IndexOf(setupiniruntimeparam.GetVariableName().ToLowerInvariant() + "=") >= 0) {
+                        // Matching is a case-insensitive prefix test on "name=", so only an
+                        // existing parameter with the same name is claimed and dropped from the
+                        // output.
+                        if(thisarg.Trim().ToLowerInvariant().StartsWith(setupiniruntimeparam.GetVariableName().Trim().ToLowerInvariant() + "=", StringComparison.Ordinal)) {
                             chgeParam = true;
                         }
                     }
                     if(!chgeParam)
                     {
                         string[] splitparam;
-                        // Splitting on every '=' keeps only the first two pieces, so the text
-                        // after a second '=' in a value is lost. For "A=x=y" the output is A="x".
-                        splitparam = thisarg.Split(new char[] {'='});
+                        // Splitting on the first '=' only keeps any further '=' in the value.
+                        // For "A=x=y" the output is A="x=y".
+                        splitparam = thisarg.Split(new char[] {'='}, 2);
                         if(splitparam.Length == 1) {
                             retbldr.Append(FormatSingleRuntimeParameterForOutput(MSIName, splitparam[0], string.Empty, true));
                         } else {
@@ -378,14 +378,14 @@ namespace SetupDialogs
                     }
                     else
                     {
-                        Logger.LogMessage(string.Format(string.Format("RUNTIME_PARAMETER for {0} : Altered exisiting parameter. Old value was {1}.", MSIName, thisarg)));
+                        Logger.LogMessage(string.Format("RUNTIME_PARAMETER for {0} : Altered exisiting parameter. Old value was {1}.", MSIName, thisarg));
                     }
                 } else {
                     Boolean chgeParam = false;
                     foreach(SetupIniRuntimeParameter setupiniruntimeparam in MSIRuntimeParameterList) {
-                        // A bare flag is dropped when any caller parameter name appears anywhere
-                        // inside it, again as a substring and not as an exact match.
-                        if(thisarg.Trim().ToLowerInvariant().IndexOf(setupiniruntimeparam.GetVariableName().ToLowerInvariant()) >= 0) {
+                        // A bare flag is dropped only when a caller parameter has the same name,
+                        // ignoring case.
+                        if(thisarg.Trim().ToLowerInvariant() == setupiniruntimeparam.GetVariableName().Trim().ToLowerInvariant()) {
                             chgeParam = true;
                         }
                     }
@@ -393,7 +393,7 @@ namespace SetupDialogs
                         retbldr.Append(FormatSingleRuntimeParameterForOutput(MSIName, thisarg, null, false));
                     }
                     else {
-                        Logger.LogMessage(string.Format(string.Format("RUNTIME_PARAMETER for {0} : Altered exisiting parameter. Old value was {1}.", MSIName, thisarg)));
+                        Logger.LogMessage(string.Format("RUNTIME_PARAMETER for {0} : Altered exisiting parameter. Old value was {1}.", MSIName, thisarg));
                     }
                 }
             }
