@@ -130,5 +130,16 @@ namespace BufferingConfiguration.Tests
             Assert.True(OSIsoft.SMT.Buffering.Configuration.BufferingConfiguration.IsPIClientIniBufssEnabled());
             Assert.False(OSIsoft.SMT.Buffering.Configuration.BufferingConfiguration.IsPIClientIniBufssDisabled());
         }
+
+        [Fact]
+        public void IsPreUpgradePIClientIniBufssEnabled_CountsMissingKeyAsEnabled()
+        {
+            WriteClientIni(pipc32, "[PIBUFSS]\nQUEUESIZE=64\n");
+
+            Assert.True(OSIsoft.SMT.Buffering.Configuration.BufferingConfiguration.IsPreUpgradePIClientIniBufssEnabled());
+
+            WriteClientIni(pipc32, "[PIBUFSS]\nBUFFERING=0\n");
+            Assert.False(OSIsoft.SMT.Buffering.Configuration.BufferingConfiguration.IsPreUpgradePIClientIniBufssEnabled());
+        }
     }
 }
