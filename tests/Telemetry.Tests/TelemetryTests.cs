@@ -185,6 +185,44 @@ namespace Telemetry.Tests
             }
         }
 
+        // A server address with a path and no trailing slash: events are posted under that path, as reads go.
+        [Fact]
+        public void ServerAddressWithAPathKeepsItForPostedEvents()
+        {
+            using (var service = StartService())
+            {
+                string server = service.BaseAddress + "logs";
+                using (var client = new LogClient(App, server, "tenant6", Secure("svc"), Secure("pw"), "ns", "realm"))
+                    client.Write(new LogEvent { TenantId = "tenant6", Timestamp = T0, Payload = new { n = 1 } });
+                using (var buffered = new BufferedLogClient(App, server, "tenant6", Secure("svc"), Secure("pw"), "ns", "realm"))
+                {
+                    buffered.MaxQueueSize = 1;
+                    buffered.Write(new { n = 2 });
+                }
+
+                Assert.Equal(2, service.RequestLog.Count(r => r.StartsWith("POST /logs/Tau/Log/" + App + "/tenant6 ")));
+            }
+        }
+
+        [Fact]
+        public void BufferedLogClientPostsWithItsRetrySettings()
+        {
+            using (var service = StartService())
+            {
+                using (var buffered = new BufferedLogClient(App, service.BaseAddress, "tenant7", Secure("svc"), Secure("pw"), "ns", "realm"))
+                {
+                    buffered.RetryAttempts = 1;
+                    buffered.RetryInterval = 100;
+                    buffered.MaxQueueSize = 1;
+                    service.FailNext(2, HttpStatusCode.ServiceUnavailable);
+                    buffered.Write(new { n = 1 });
+                }
+
+                var posts = service.RequestLog.Where(r => r.StartsWith("POST /Tau/Log/" + App + "/tenant7 ")).Select(r => r.Split(' ')[2]);
+                Assert.Equal("503,503", string.Join(",", posts));
+            }
+        }
+
         [Fact]
         public void FailedRequestIsRetriedByTheRetryPolicy()
         {
