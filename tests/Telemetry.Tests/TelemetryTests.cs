@@ -223,6 +223,18 @@ namespace Telemetry.Tests
             }
         }
 
+        // A post still failing when the client is disposed: Dispose finishes instead of throwing.
+        [Fact]
+        public void BufferedLogClientDisposesWhileAPostFails()
+        {
+            var buffered = new BufferedLogClient(App, "http://127.0.0.1:" + LogServiceHost.FreePort() + "/", "tenant8", Secure("svc"), Secure("pw"), "ns", "realm");
+            buffered.RetryAttempts = 1;
+            buffered.RetryInterval = 300;
+            buffered.MaxQueueSize = 1;
+            buffered.Write(new { n = 1 });
+            buffered.Dispose();
+        }
+
         [Fact]
         public void FailedRequestIsRetriedByTheRetryPolicy()
         {
