@@ -316,18 +316,17 @@ namespace OSIsoft.AN.UI
             // Additions left over by an earlier call that was cancelled after the cookie had
             // advanced are still pending, so a cancelled call hands its changes on to the next
             // call. Those changes would not be returned by FindChangedItems a second time.
-            List<AFChangeInfo> analysesChanges = new List<AFChangeInfo>(_currentAddedAnalysesInfo);
             token.ThrowIfCancellationRequested();
 
             //Get all the added analyses (exclude the ones associated with notifications)
             List<IANAnalysisViewable> analysesViewModel = new List<IANAnalysisViewable>();
-            if (analysesChanges.Count > 0)
+            if (_currentAddedAnalysesInfo.Count > 0)
             {
                 AFObject.Refresh();
                 // Only analyses without a notification and not of the model type are wrapped.
                 // Change IDs for excluded analyses are still consumed and cleared below, so they
                 // will not be reported again.
-                List<AFAnalysis> analyses = AFAnalysis.LoadAnalyses(AFObject.PISystem, analysesChanges.Select(s => s.ID).ToArray(), null).Where(a => !a.HasNotification && !(a is AFModelAnalysis)).ToList();
+                List<AFAnalysis> analyses = AFAnalysis.LoadAnalyses(AFObject.PISystem, _currentAddedAnalysesInfo.Select(s => s.ID).ToArray(), null).Where(a => !a.HasNotification && !(a is AFModelAnalysis)).ToList();
                 analysesViewModel.AddRange(analyses.Select(x => new ANAnalysisViewable(this, x)));
 
                 token.ThrowIfCancellationRequested();
@@ -346,15 +345,14 @@ namespace OSIsoft.AN.UI
 
             // Mirrors GetAddedViewableAnalyses: removals stashed by a cancelled call or fetched
             // by a recent add check stay pending, so a cancelled call loses none of them.
-            List<AFChangeInfo> analysesChanges = new List<AFChangeInfo>(_currentRemovedAnalysesInfo);
             token.ThrowIfCancellationRequested();
 
             //Get all the removed analyses ids 
             List<Guid> analysesUniqueIDs = new List<Guid>();
-            if (analysesChanges.Count > 0)
+            if (_currentRemovedAnalysesInfo.Count > 0)
             {
                 AFObject.Refresh();
-                analysesUniqueIDs.AddRange(analysesChanges.Select(s => s.ID));
+                analysesUniqueIDs.AddRange(_currentRemovedAnalysesInfo.Select(s => s.ID));
 
                 token.ThrowIfCancellationRequested();
                 // Removed items are reported only by ID. No object load is tried, because the
