@@ -169,7 +169,6 @@ namespace OSIsoft.AN.UI {
                 return dataSet;
             }
 
-            // Initialize to prevent a "use of unassigned local variable" compiler error.
             int propertyType = _propertyType;
             DataType dataType = DataType.Float64;
             // The type is inferred from the first value only when the data set is still empty. On
