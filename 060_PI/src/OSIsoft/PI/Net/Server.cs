@@ -236,7 +236,7 @@ namespace OSIsoft.PI.Net
             bool found = directory.TryGetConfiguration(Channel.Connection.Service.Name, out configuration, out server);
             if (!found)
             {
-                throw new InvalidOperationException("No configuration was found for the connected server.");
+                throw new InvalidOperationException(string.Format(Resources.Localizable.ConfigurationNotFound, Channel.Connection.Service.Name));
             }
             
             // update the connection info.
