@@ -101,12 +101,11 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 				IList<AFValue> values = _childNodes[0].GetExpressionListAFValues(state);
 				summaryResult = summary.Aggregate(values);
 
-				// Pads the cache with null entries up to SummaryIndex so the Insert below lands
-				// the result exactly at SummaryIndex. Without the padding, Insert at an index past
-				// Count would throw.
-				if (peData.SummaryResults.Count < SummaryIndex)
+				// Pads the cache with null entries up to and including SummaryIndex, so the slot
+				// exists for the assignment below.
+				if (peData.SummaryResults.Count <= SummaryIndex)
 				{
-					for (int j = peData.SummaryResults.Count; j < SummaryIndex; j++)
+					for (int j = peData.SummaryResults.Count; j <= SummaryIndex; j++)
 					{
 						peData.SummaryResults.Insert(j, null);
 					}
@@ -114,14 +113,7 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 				// Stores the result at SummaryIndex so later calls in the same evaluation reuse
 				// it. A null placeholder already sitting at SummaryIndex is replaced in place, so
 				// other cached entries keep their slots.
-				if (SummaryIndex < peData.SummaryResults.Count)
-				{
-					peData.SummaryResults[SummaryIndex] = summaryResult;
-				}
-				else
-				{
-					peData.SummaryResults.Insert(SummaryIndex, summaryResult);      //we are caching pointer to result in SummaryResults[SummaryIndex]
-				}
+				peData.SummaryResults[SummaryIndex] = summaryResult;      //we are caching pointer to result in SummaryResults[SummaryIndex]
 			}
 			return summaryResult;
 		}
