@@ -256,13 +256,11 @@ namespace OSIsoft.AF.Diagnostics
                     this.queue.Enqueue(msgInfo);
                 }
 
-                // If flush is not already in progress, request it and wait for a bit for it to complete.
-                if (!this.flush)
-                {
-                    this.flush = true;
-                    this.staThreadQueueFlushedEvent.Reset();
-                    this.staThreadStartEvent.Set();
-                }
+                // Request a flush even if one is already pending, since the worker sets the flag
+                // without resetting the event, then wait for a bit for it to complete.
+                this.flush = true;
+                this.staThreadQueueFlushedEvent.Reset();
+                this.staThreadStartEvent.Set();
             }
             // The wait is outside the lock so the worker can take it to drain; after one minute
             // Flush returns even if sending is unfinished.
@@ -276,26 +274,7 @@ namespace OSIsoft.AF.Diagnostics
         {
             try
             {
-                StringBuilder msgLine = this.msgLine;
-                AutoResetEvent staThreadStartEvent = this.staThreadStartEvent;
-                if (staThreadStartEvent == null)
-                    return;
-                lock (this.queue)
-                {
-                    if (msgLine.Length > 0)
-                    {
-                        MessageInfo msgInfo = new MessageInfo(msgLine.ToString());
-                        msgLine.Length = 0;
-                        // This enqueue is under the queue lock, like every other writer path.
-                        this.queue.Enqueue(msgInfo);
-                    }
-
-                    // Request a flush even if one is already pending, then wait for a bit for it to complete
-                    this.flush = true;
-                    this.staThreadQueueFlushedEvent.Reset();
-                    staThreadStartEvent.Set();
-                }
-                this.staThreadQueueFlushedEvent.WaitOne(TimeSpan.FromMinutes(1.0));
+                this.Flush();
             }
             catch (Exception)
             { }
