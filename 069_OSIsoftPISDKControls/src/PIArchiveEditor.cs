@@ -1725,7 +1725,7 @@ namespace OSIsoft.PISDK.Controls
                                 piObj = dRow["PIObj"];
                             int pk = (int)dRow["PKey"];
                             PIValue tmpValue;
-                            if (pk > 0 && pk <= this.piValues.Count)
+                            if (!IsNewValue(pk))
                                 tmpValue = this.piValues[pk];
                             else
                             {
