@@ -4782,21 +4782,16 @@ namespace OSIsoft.PISDK.Controls
                         else
                             dRow["Substituted"] = (propStat & 4) > 0;
                         dTable.Rows.Add(dRow);
-                        --cnt;
-                        if (reverseOrder)
-                            --itr;
-                        else
-                            ++itr;
                     }
                     catch (Exception ex) 
                     {
                         string error = ex.Message;
-                        --cnt;
-                        if (reverseOrder)
-                            --itr;
-                        else
-                            ++itr;
                     }
+                    --cnt;
+                    if (reverseOrder)
+                        --itr;
+                    else
+                        ++itr;
                 }
                 success = true;
 
