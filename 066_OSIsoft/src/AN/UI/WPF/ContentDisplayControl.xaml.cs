@@ -119,13 +119,7 @@ namespace OSIsoft.AN.UI.WPF
                 }
                 else if (content != null)
                 {
-                    if (content.Property != NotificationContactTemplateProperty.WebPageTemplate)
-                    {
-                        e.Effects = DragDropEffects.None;
-                        e.Handled = true;
-                        return;
-                    }
-                    e.Effects = DragDropEffects.Copy;
+                    e.Effects = content.Property == NotificationContactTemplateProperty.WebPageTemplate ? DragDropEffects.Copy : DragDropEffects.None;
                     e.Handled = true;
                 }
                 else
