@@ -124,7 +124,8 @@ namespace OSIsoft.AN.UI.WPF
                 }
                 else
                 {
-                    throw new InvalidOperationException();
+                    e.Effects = DragDropEffects.None;
+                    e.Handled = true;
                 }
             }
         }
