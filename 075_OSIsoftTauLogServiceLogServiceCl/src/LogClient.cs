@@ -126,20 +126,18 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
                 , new ClientAuthenticationMessageHandler(RestServiceAuthenticationManager.GetAuthenticationHeader, new RestServiceAuthenticationManager(authNamespace, authRealm, serviceId, password)));
 
 
-            // BaseAddress first takes the server exactly as passed and is set again below once the
-            // trailing slash is added; new Uri throws for a null, empty or relative server. Write,
-            // Update and the metadata event post relative paths that resolve against this address,
-            // while Get and Delete build absolute URLs from _server, so both keep any final path
-            // segment of the server.
-            _client.BaseAddress = new Uri(server);
             if (!string.IsNullOrEmpty(server) && !server.EndsWith("/"))
             {
                 // _server must end in '/' because request URLs are built by plain string
                 // concatenation with _coreUrl, which has no leading slash.
                 server = server + @"/";
-                _client.BaseAddress = new Uri(server);
             }
 
+            // BaseAddress takes the server once the trailing slash is added; new Uri throws for a
+            // null, empty or relative server. Write, Update and the metadata event post relative
+            // paths that resolve against this address, while Get and Delete build absolute URLs
+            // from _server, so both keep any final path segment of the server.
+            _client.BaseAddress = new Uri(server);
             _server = server;
             // Box products address events by this per-machine id instead of the tenant argument.
             _tenant = GetClientId();
@@ -192,13 +190,12 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
                 , new ClientAuthenticationMessageHandler(RestServiceAuthenticationManager.GetAuthenticationHeader, new RestServiceAuthenticationManager(authNamespace, authRealm, serviceId, password)));
 
 
-            _client.BaseAddress = new Uri(server);
             if (!string.IsNullOrEmpty(server) && !server.EndsWith("/"))
             {
                 server = server + @"/";
-                _client.BaseAddress = new Uri(server);
             }
             
+            _client.BaseAddress = new Uri(server);
             _server = server;
             _tenant = tenant;
             _coreUrl += application + @"/";
@@ -235,13 +232,12 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
             _client = HttpClientFactory.Create(_httpClientHandler, authenticationHanler);
 
 
-            _client.BaseAddress = new Uri(server);
             if (!string.IsNullOrEmpty(server) && !server.EndsWith("/"))
             {
                 server = server + @"/";
-                _client.BaseAddress = new Uri(server);
             }
 
+            _client.BaseAddress = new Uri(server);
             _server = server;
             _tenant = tenant;
             _coreUrl += application + @"/";
