@@ -654,15 +654,11 @@ namespace OSIsoft.Tau.LogService.LogServiceClient
                 sendTask.ContinueWith((x) =>
                 {
                     // Remove the task from our list after it is done for cleaning purpose.
-                    HttpResponseMessage message = x.Status == TaskStatus.RanToCompletion ? x.Result : null;
-
                     Task outItem;
 
                     // Keys are task Ids, so each send removes only its own entry. Dispose waits on
                     // whatever is still registered.
                     _executingTasks.TryRemove(x.Id, out outItem);
-
-                    return message;
                 });
             }
             catch (Exception ex)
