@@ -1503,8 +1503,8 @@ namespace OSIsoft.SMT.Buffering
 
             // 32-bit piclient file
             var pipc32Dir = BufferingConfiguration.Get32BitPipcDirectory();
-            // The path is combined only when pipc32Dir is not null, and is null otherwise.
-            var piclient32File = pipc32Dir != null ? Path.Combine(pipc32Dir, NonLocalizable.dat, NonLocalizable.piclient_ini) : null;
+            // The path is null when pipc32Dir is null.
+            var piclient32File = BufferingConfiguration.Get32BitPIClientIni();
             if (pipc32Dir != null && BufferingConfiguration.IsPIClientIniApiBufferEnabled(piclient32File))
             {
                 is32bPipcFileBufEnabled = true;
