@@ -97,12 +97,8 @@ namespace OSIsoft.SMT.Buffering
                         {
                             return service;
                         }
-                        else
-                        {
-                            // A path match with a different id is skipped, so later services
-                            // sharing the same executable are still examined.
-                            continue;
-                        }
+                        // A path match with a different id is skipped, so later services sharing
+                        // the same executable are still examined.
                     }
                 }
             }
