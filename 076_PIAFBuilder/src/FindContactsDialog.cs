@@ -230,21 +230,18 @@ namespace PIAFBuilder
         }
         
         /// <summary>
-        /// Matches the neutral-culture text of the selected combo item against literal English
-        /// names; any other text falls back to Name.
+        /// Maps the selected combo item by position (Name, Description, Department), so a
+        /// localized item maps as its English one; no selection falls back to Name.
         /// </summary>
         private AFSearchField SearchField
         {
             get
             {
-                int index = cmbField.SelectedIndex;
-                ComponentResourceManager resources = new ComponentResourceManager(typeof(FindContactsDialog));
-                string key = index == 0 ? "cmbField.Items" : "cmbField.Items" + index.ToString(CultureInfo.InvariantCulture);
-                switch (index < 0 ? cmbField.Text : resources.GetString(key, CultureInfo.InvariantCulture))
+                switch (cmbField.SelectedIndex)
                 {
-                    case "Department":
+                    case 2:
                         return AFSearchField.Department;
-                    case "Description":
+                    case 1:
                         return AFSearchField.Description;
                     default:
                         return AFSearchField.Name;
