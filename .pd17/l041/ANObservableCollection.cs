@@ -1,1 +1,0 @@
-/work/main/053_OSIsoftAN/src/ANObservableCollection.cs

@@ -1,1 +1,0 @@
-/work/main/063_OSIsoftAN/src/Telemetry/ANTelemetryTrace.cs

@@ -1,1 +1,0 @@
-/work/main/054_OSIsoftAN/src/IANTransactableObject.cs

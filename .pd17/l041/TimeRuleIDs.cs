@@ -1,1 +1,0 @@
-/work/main/042_OSIsoftAN/src/Constants/TimeRuleIDs.cs
