@@ -49,14 +49,14 @@ namespace OSIsoft.AF.PI
 				// A non-blank new-name column, after trimming, makes a create use that column as
 				// the name.
 				values.TryGetValue(newnameHeader, out item);
-				bool flag = false;
+				bool useNewName = false;
 				if (!string.IsNullOrEmpty(item))
 				{
 					item = item.Trim();
 				}
 				if (!string.IsNullOrEmpty(item))
 				{
-					flag = true;
+					useNewName = true;
 				}
 				// Deletes skip missing names with a progress message instead of failing the
 				// import.
@@ -110,14 +110,14 @@ namespace OSIsoft.AF.PI
 					}
 					else
 					{
-						string str1 = (flag ? newnameHeader : nameHeader);
+						string createName = (useNewName ? newnameHeader : nameHeader);
 						if (afIdentity != AFIdentity.PIIdentityMapping)
 						{
-							PIServer.ImportPIIdentityAdd(this, values, str1);
+							PIServer.ImportPIIdentityAdd(this, values, createName);
 						}
 						else
 						{
-							PIServer.ImportPIIdentityMappingAdd(this, values, str1);
+							PIServer.ImportPIIdentityMappingAdd(this, values, createName);
 						}
 					}
 				}
@@ -266,8 +266,8 @@ namespace OSIsoft.AF.PI
 
 		internal void InternalSwitchMember(bool autoPrompt, IWin32Window owner, string memberConnectionKey)
 		{
-			int num = (autoPrompt ? 2 : 0);
-			this.InternalSwitchMember(memberConnectionKey, num, owner, null, PIAuthenticationMode.WindowsAuthentication);
+			int numRetries = (autoPrompt ? 2 : 0);
+			this.InternalSwitchMember(memberConnectionKey, numRetries, owner, null, PIAuthenticationMode.WindowsAuthentication);
 		}
 
 		internal void InternalSwitchMember(string memberConnectionKey, int numRetries, IWin32Window owner, NetworkCredential credential, PIAuthenticationMode authenticationMode)
@@ -311,10 +311,10 @@ namespace OSIsoft.AF.PI
 
 		internal void InternalDirectConnect(PICollectiveMember member, int numRetries, IWin32Window owner, NetworkCredential credential = null, PIAuthenticationMode authenticationMode = PIAuthenticationMode.WindowsAuthentication)
 		{
-			int num = 0;
+			int attempts = 0;
 			do
 			{
-				num++;
+				attempts++;
 				try
 				{
 					this.Disconnect();
@@ -329,7 +329,7 @@ namespace OSIsoft.AF.PI
 				{
 					// Only security failures get a credential prompt. Any other connection error,
 					// or running out of retries, is recorded and rethrown at once.
-					if (num > numRetries || !pIConnectionException.IsSecurityException)
+					if (attempts > numRetries || !pIConnectionException.IsSecurityException)
 					{
 						this.AddConnectFailed(pIConnectionException, numRetries == 0);
 						throw;
@@ -355,10 +355,10 @@ namespace OSIsoft.AF.PI
 
 		internal void SwitchToPrimary()
 		{
-			bool flag = false;
+			bool failureChecked = false;
 			// Connection events collected inside the lock are raised in the finally block after
 			// the lock is released, so handlers never run while SyncObject is held.
-			bool flag1 = this.EventQueue.InitEventItems();
+			bool raiseEvents = this.EventQueue.InitEventItems();
 			try
 			{
 				lock (this.SyncObject)
@@ -366,10 +366,10 @@ namespace OSIsoft.AF.PI
 					try
 					{
 						this.ServerProvider?.ValidateCaller(this);
-						// CheckFailedServer runs before flag is set, so an error it throws is not
+						// CheckFailedServer runs before failureChecked is set, so an error it throws is not
 						// recorded again as a new primary failure.
 						PIServer.CheckFailedServer(ref this._primaryError);
-						flag = true;
+						failureChecked = true;
 						if (!this.Collective.CurrentMember.IsConnectedToPrimary)
 						{
 							this.Collective.SwitchMember(AFConnectionPreference.RequirePrimary);
@@ -377,7 +377,6 @@ namespace OSIsoft.AF.PI
 					}
 					catch (Exception exception)
 					{
-						Exception exception1 = exception;
 						// An exception is swallowed when the member ends up connected to the
 						// primary anyway; only a real failure to reach the primary is recorded and
 						// rethrown.
@@ -385,11 +384,11 @@ namespace OSIsoft.AF.PI
 						{
 							if (AFETWTrace.IsErrorEnabled)
 							{
-								AFETWTrace.WriteError("{0}  {1}  {2}", new object[] { Resources.ERR_NO_ALLOWWRITEVALUES, Resources.ERR_CANNOT_SWITCH_TO_PRIMARY, exception1.StackTrace });
+								AFETWTrace.WriteError("{0}  {1}  {2}", new object[] { Resources.ERR_NO_ALLOWWRITEVALUES, Resources.ERR_CANNOT_SWITCH_TO_PRIMARY, exception.StackTrace });
 							}
-							if (flag)
+							if (failureChecked)
 							{
-								PIServer.SetFailedServerError(ref this._primaryError, exception1);
+								PIServer.SetFailedServerError(ref this._primaryError, exception);
 							}
 							throw;
 						}
@@ -398,7 +397,7 @@ namespace OSIsoft.AF.PI
 			}
 			finally
 			{
-				this.EventQueue.RaiseEventItems(flag1);
+				this.EventQueue.RaiseEventItems(raiseEvents);
 			}
 		}
 
@@ -407,8 +406,8 @@ namespace OSIsoft.AF.PI
 			this.ServerProvider?.ValidateCaller(this);
 			if (this.NeedToConnectToServer(allowDirectConnect))
 			{
-				bool flag = false;
-				bool flag1 = this.EventQueue.InitEventItems();
+				bool failureChecked = false;
+				bool raiseEvents = this.EventQueue.InitEventItems();
 				try
 				{
 					lock (this.SyncObject)
@@ -421,21 +420,20 @@ namespace OSIsoft.AF.PI
 							{
 								PIServer.CheckFailedServer(ref this._serverError);
 							}
-							flag = true;
+							failureChecked = true;
 							this.InternalConnect(false, null, this.ConnectionInfo.Preference, false);
 							this.GetPointCacheIfEnabled();
 						}
 						catch (Exception exception)
 						{
-							Exception exception1 = exception;
 							// Errors raised after the connection is up, for example while loading
 							// the point cache, are ignored here because the caller only needs a
 							// connected server.
 							if (!this.IsConnectedToServer)
 							{
-								if (flag)
+								if (failureChecked)
 								{
-									PIServer.SetFailedServerError(ref this._serverError, exception1);
+									PIServer.SetFailedServerError(ref this._serverError, exception);
 								}
 								throw;
 							}
@@ -444,7 +442,7 @@ namespace OSIsoft.AF.PI
 				}
 				finally
 				{
-					this.EventQueue.RaiseEventItems(flag1);
+					this.EventQueue.RaiseEventItems(raiseEvents);
 				}
 			}
 		}
@@ -475,8 +473,8 @@ namespace OSIsoft.AF.PI
 
 		internal bool InternalConnect(bool autoPrompt, IWin32Window owner, AFConnectionPreference preference, bool checkConnectingAsSameUser = true)
 		{
-			int num = (autoPrompt ? 2 : 0);
-			return this.InternalConnect(num, owner, preference, null, PIAuthenticationMode.WindowsAuthentication, checkConnectingAsSameUser);
+			int numRetries = (autoPrompt ? 2 : 0);
+			return this.InternalConnect(numRetries, owner, preference, null, PIAuthenticationMode.WindowsAuthentication, checkConnectingAsSameUser);
 		}
 
 		internal bool InternalConnect(int numRetries, IWin32Window owner, AFConnectionPreference preference, NetworkCredential credential, PIAuthenticationMode authenticationMode, bool checkConnectingAsSameUser = true)
@@ -491,13 +489,13 @@ namespace OSIsoft.AF.PI
 			{
 				this.DisconnectChannel();
 			}
-			int num = 0;
-			bool flag = false;
-			bool flag1 = true;
-			bool flag2 = true;
+			int attempts = 0;
+			bool explicitOptionRead = false;
+			bool allowExplicitLogin = true;
+			bool allowWindowsLogin = true;
 			do
 			{
-				num++;
+				attempts++;
 				try
 				{
 					this.RemoteConnect(preference, credential, authenticationMode);
@@ -511,14 +509,13 @@ namespace OSIsoft.AF.PI
 					// return true only when the user cancels the prompt.
 					return false;
 				}
-				catch (PIAuthenticationException pIAuthenticationException1)
+				catch (PIAuthenticationException pIAuthenticationException)
 				{
-					PIAuthenticationException pIAuthenticationException = pIAuthenticationException1;
-					// num counts attempts, so numRetries 2 allows three attempts with up to two
+					// attempts counts the tries, so numRetries 2 allows three attempts with up to two
 					// credential prompts. numRetries 0 never prompts and rethrows the first
 					// authentication failure.
-					bool flag3 = num > numRetries;
-					if (!flag3)
+					bool isFinalAttempt = attempts > numRetries;
+					if (!isFinalAttempt)
 					{
 						PIAuthenticationOption pIAuthenticationOption = (authenticationMode == PIAuthenticationMode.WindowsAuthentication ? PIAuthenticationOption.Windows : PIAuthenticationOption.Trust);
 						PIConnectionResult pIConnectionResult;
@@ -526,57 +523,57 @@ namespace OSIsoft.AF.PI
 						{
 							if (authenticationMode == PIAuthenticationMode.WindowsAuthentication)
 							{
-								flag2 = false;
+								allowWindowsLogin = false;
 								authenticationMode = PIAuthenticationMode.PIUserAuthentication;
-								if (!flag)
+								if (!explicitOptionRead)
 								{
-									flag = false;
+									explicitOptionRead = false;
 									try
 									{
-										flag1 = PIServers.AuthenticationOptions.Contains(PIAuthenticationOption.AllowExplicit);
+										allowExplicitLogin = PIServers.AuthenticationOptions.Contains(PIAuthenticationOption.AllowExplicit);
 									}
 									catch (COMException)
 									{
-										flag1 = true;
+										allowExplicitLogin = true;
 									}
 								}
 							}
 							else
 							{
-								flag1 = false;
+								allowExplicitLogin = false;
 								authenticationMode = PIAuthenticationMode.WindowsAuthentication;
 							}
-							// Once neither explicit credentials (flag1) nor Windows authentication
-							// (flag2) is still possible, the attempt counts as final and the
+							// Once neither explicit credentials (allowExplicitLogin) nor Windows authentication
+							// (allowWindowsLogin) is still possible, the attempt counts as final and the
 							// exception is rethrown instead of prompting again.
-							if (!flag1 && !flag2)
+							if (!allowExplicitLogin && !allowWindowsLogin)
 							{
-								flag3 = true;
+								isFinalAttempt = true;
 							}
 						}
 					}
-					if (flag3)
+					if (isFinalAttempt)
 					{
 						this.AddConnectFailed(pIAuthenticationException, numRetries == 0);
 						throw;
 					}
 					else
 					{
-						if (!flag)
+						if (!explicitOptionRead)
 						{
-							flag = false;
+							explicitOptionRead = false;
 							try
 							{
-								flag1 = PIServers.AuthenticationOptions.Contains(PIAuthenticationOption.AllowExplicit);
+								allowExplicitLogin = PIServers.AuthenticationOptions.Contains(PIAuthenticationOption.AllowExplicit);
 							}
 							catch (COMException)
 							{
-								flag1 = true;
+								allowExplicitLogin = true;
 							}
 						}
 						// The dialog may change authenticationMode by reference, so the next loop
 						// pass connects with whatever mode the user picked.
-						credential = AFPromptForCredential.ShowDialog(owner, this, ref authenticationMode, flag1, flag2, true);
+						credential = AFPromptForCredential.ShowDialog(owner, this, ref authenticationMode, allowExplicitLogin, allowWindowsLogin, true);
 						if (credential == null)
 						{
 							// A null credential means the prompt was cancelled; true reports that
@@ -662,7 +659,7 @@ namespace OSIsoft.AF.PI
 					this.DisconnectChannel();
 					this.Collective.Disconnect();
 				}
-				bool flag = false;
+				bool connected = false;
 				if (this._channel == null)
 				{
 					ConnectionBehavior connectionBehavior = null;
@@ -749,7 +746,7 @@ namespace OSIsoft.AF.PI
 						this.Collective.IsDirectConnect = false;
 					}
 					this.UpdateRoleConnected(this._channel);
-					flag = true;
+					connected = true;
 				}
 				else if (!this._channel.Connected || !string.Equals(this._channel.Address.Host, this._connectionInfo.Host, StringComparison.OrdinalIgnoreCase))
 				{
@@ -759,9 +756,9 @@ namespace OSIsoft.AF.PI
 					{
 						this.Collective.UpdateRoleConnected(this._channel);
 					}
-					flag = true;
+					connected = true;
 				}
-				if (flag)
+				if (connected)
 				{
 					this.AddConnectChanged();
 				}
