@@ -163,18 +163,17 @@ namespace OSIsoft.AF.PI
 		{
 			// FirstOrDefault on KeyValuePair yields a default pair whose Key is null, so an
 			// unmapped type returns an empty string instead of throwing.
-			string text = (from m in PIPointQueryByValues.ValueQueryNameTypeMapping
+			string queryName = (from m in PIPointQueryByValues.ValueQueryNameTypeMapping
 			where m.Value == queryType
 			select m).FirstOrDefault().Key;
-			bool flag = text == null;
 			string result;
-			if (flag)
+			if (queryName == null)
 			{
 				result = string.Empty;
 			}
 			else
 			{
-				result = text;
+				result = queryName;
 			}
 			return result;
 		}
@@ -182,17 +181,15 @@ namespace OSIsoft.AF.PI
 		{
 			// A null, empty or unknown name maps to None, and Evaluate passes every point for
 			// None.
-			bool flag = string.IsNullOrEmpty(queryName);
 			PIPointValueQueryType result;
-			if (flag)
+			if (string.IsNullOrEmpty(queryName))
 			{
 				result = PIPointValueQueryType.None;
 			}
 			else
 			{
 				PIPointValueQueryType piPointValueQueryType;
-				bool flag2 = PIPointQueryByValues.ValueQueryNameTypeMapping.TryGetValue(queryName, out piPointValueQueryType);
-				if (flag2)
+				if (PIPointQueryByValues.ValueQueryNameTypeMapping.TryGetValue(queryName, out piPointValueQueryType))
 				{
 					result = piPointValueQueryType;
 				}
@@ -234,8 +231,7 @@ namespace OSIsoft.AF.PI
 			foreach (PIPointQuery current in queryValue)
 			{
 				PIPointValueQueryRPCType pIPointValueQueryRPCType = PIPointQueryByValues.GetPIPointValueQueryRPCType(current.ValueQueryType);
-				bool flag = !dictionary.ContainsKey(pIPointValueQueryRPCType);
-				if (flag)
+				if (!dictionary.ContainsKey(pIPointValueQueryRPCType))
 				{
 					dictionary[pIPointValueQueryRPCType] = new List<PIPointQuery>();
 				}
@@ -297,12 +293,10 @@ namespace OSIsoft.AF.PI
 		static bool EvaluateInteger(int value, int? filterValue, AFSearchOperator searchOperator)
 		{
 			// With no usable filter value, a point matches only under NotEqual.
-			bool flag = filterValue == null;
 			bool result;
-			if (flag)
+			if (filterValue == null)
 			{
-				bool flag2 = searchOperator == AFSearchOperator.NotEqual;
-				if (flag2)
+				if (searchOperator == AFSearchOperator.NotEqual)
 				{
 					result = true;
 				}
@@ -348,12 +342,10 @@ namespace OSIsoft.AF.PI
 		}
 		static bool EvaluateDouble(double value, double? filterValue, AFSearchOperator searchOperator)
 		{
-			bool flag = filterValue == null || filterValue == null;
 			bool result;
-			if (flag)
+			if (filterValue == null || filterValue == null)
 			{
-				bool flag2 = searchOperator == AFSearchOperator.NotEqual;
-				if (flag2)
+				if (searchOperator == AFSearchOperator.NotEqual)
 				{
 					result = true;
 				}
@@ -399,12 +391,10 @@ namespace OSIsoft.AF.PI
 		}
 		static bool EvaluateSingle(float value, float? filterValue, AFSearchOperator searchOperator)
 		{
-			bool flag = filterValue == null || filterValue == null;
 			bool result;
-			if (flag)
+			if (filterValue == null || filterValue == null)
 			{
-				bool flag2 = searchOperator == AFSearchOperator.NotEqual;
-				if (flag2)
+				if (searchOperator == AFSearchOperator.NotEqual)
 				{
 					result = true;
 				}
@@ -451,16 +441,15 @@ namespace OSIsoft.AF.PI
 			bool result;
 			try
 			{
-				string text = Convert.ToString(value, CultureInfo.InvariantCulture);
+				string valueText = Convert.ToString(value, CultureInfo.InvariantCulture);
 				// In uses StringCompare instead of the general string evaluator.
-				bool flag = searchOperator != AFSearchOperator.In;
-				if (flag)
+				if (searchOperator != AFSearchOperator.In)
 				{
-					result = AFSearch.EvaluateString(false, searchOperator, text, filterValue, false);
+					result = AFSearch.EvaluateString(false, searchOperator, valueText, filterValue, false);
 				}
 				else
 				{
-					result = AFSupport.StringCompare(text, filterValue, true);
+					result = AFSupport.StringCompare(valueText, filterValue, true);
 				}
 			}
 			catch
@@ -473,12 +462,10 @@ namespace OSIsoft.AF.PI
 		{
 			// If both the filter and the value are null, they count as equal. A null filter
 			// against a non-null value counts only as not equal.
-			bool flag = filterValue == null;
 			bool result;
-			if (flag)
+			if (filterValue == null)
 			{
-				bool flag2 = value == null;
-				if (flag2)
+				if (value == null)
 				{
 					result = (searchOperator == AFSearchOperator.Equal);
 				}
@@ -491,22 +478,20 @@ namespace OSIsoft.AF.PI
 			{
 				try
 				{
-					// Values that are neither DateTime nor AFTime leave obj null. EvaluateLong
+					// Values that are neither DateTime nor AFTime leave timeValue null. EvaluateLong
 					// then converts null to 0, so such values compare as time zero.
-					object obj = null;
-					bool flag3 = value is DateTime;
-					if (flag3)
+					object timeValue = null;
+					if (value is DateTime)
 					{
-						obj = AFSerialize.ConvertToLong((DateTime)value);
+						timeValue = AFSerialize.ConvertToLong((DateTime)value);
 					}
-					bool flag4 = value is AFTime;
-					if (flag4)
+					if (value is AFTime)
 					{
-						obj = AFSerialize.ConvertToLong((DateTime)(AFTime)value);
+						timeValue = AFSerialize.ConvertToLong((DateTime)(AFTime)value);
 					}
 					// Both sides become the same long form, so every operator works on plain
 					// integers.
-					result = PIPointQueryByValues.EvaluateLong(obj, new long?(AFSerialize.ConvertToLong((DateTime)filterValue.Value)), searchOperator);
+					result = PIPointQueryByValues.EvaluateLong(timeValue, new long?(AFSerialize.ConvertToLong((DateTime)filterValue.Value)), searchOperator);
 				}
 				catch
 				{
@@ -519,12 +504,10 @@ namespace OSIsoft.AF.PI
 		{
 			// Here, unlike the integer and floating-point evaluators, a null filter with a null
 			// value matches Equal.
-			bool flag = filterValue == null || filterValue == null;
 			bool result;
-			if (flag)
+			if (filterValue == null || filterValue == null)
 			{
-				bool flag2 = value == null;
-				if (flag2)
+				if (value == null)
 				{
 					result = (searchOperator == AFSearchOperator.Equal);
 				}
@@ -539,30 +522,30 @@ namespace OSIsoft.AF.PI
 				{
 					// Value types that cannot be converted to Int64 throw into the catch, so they
 					// match only NotEqual.
-					long num = Convert.ToInt64(value, CultureInfo.InvariantCulture);
+					long longValue = Convert.ToInt64(value, CultureInfo.InvariantCulture);
 					AFSearchOperator afSearchOperator = searchOperator;
 					switch (afSearchOperator)
 					{
 						case AFSearchOperator.Equal:
-							result = (num == filterValue.Value);
+							result = (longValue == filterValue.Value);
 							break;
 						case AFSearchOperator.NotEqual:
-							result = (num != filterValue.Value);
+							result = (longValue != filterValue.Value);
 							break;
 						case AFSearchOperator.LessThan:
-							result = (num < filterValue.Value);
+							result = (longValue < filterValue.Value);
 							break;
 						case AFSearchOperator.GreaterThan:
-							result = (num > filterValue.Value);
+							result = (longValue > filterValue.Value);
 							break;
 						case AFSearchOperator.LessThanOrEqual:
-							result = (num <= filterValue.Value);
+							result = (longValue <= filterValue.Value);
 							break;
 						case AFSearchOperator.GreaterThanOrEqual:
-							result = (num >= filterValue.Value);
+							result = (longValue >= filterValue.Value);
 							break;
 						case AFSearchOperator.In:
-							result = (num == filterValue.Value);
+							result = (longValue == filterValue.Value);
 							break;
 						default:
 							result = true;
@@ -581,8 +564,7 @@ namespace OSIsoft.AF.PI
 			bool result;
 			try
 			{
-				bool flag = value is DateTime || value is AFTime;
-				if (flag)
+				if (value is DateTime || value is AFTime)
 				{
 					result = PIPointQueryByValues.EvaluateAFTime(value, this.QueryValueAFTime, searchOperator);
 				}
@@ -591,24 +573,22 @@ namespace OSIsoft.AF.PI
 					// An enumeration value is matched by its numeric code when the filter parsed
 					// as a number. Otherwise the filter text is looked up as a state name in the
 					// value's own set.
-					bool flag2 = value is AFEnumerationValue;
-					if (flag2)
+					if (value is AFEnumerationValue)
 					{
 						AFEnumerationValue aFEnumerationValue = (AFEnumerationValue)value;
-						long num = Convert.ToInt64(aFEnumerationValue.Value);
+						long enumCode = Convert.ToInt64(aFEnumerationValue.Value);
 						long? queryValueLong = this.QueryValueLong;
 						if (queryValueLong != null)
 						{
-							result = PIPointQueryByValues.EvaluateLong(num, this.QueryValueLong, searchOperator);
+							result = PIPointQueryByValues.EvaluateLong(enumCode, this.QueryValueLong, searchOperator);
 						}
 						else
 						{
-							AFEnumerationValue aFEnumerationValue2 = aFEnumerationValue.EnumerationSet[this.QueryValueString];
-							bool flag3 = aFEnumerationValue2 != null;
-							if (flag3)
+							AFEnumerationValue filterState = aFEnumerationValue.EnumerationSet[this.QueryValueString];
+							if (filterState != null)
 							{
-								long num2 = Convert.ToInt64(aFEnumerationValue2.Value);
-								result = PIPointQueryByValues.EvaluateLong(num, new long?(num2), searchOperator);
+								long filterCode = Convert.ToInt64(filterState.Value);
+								result = PIPointQueryByValues.EvaluateLong(enumCode, new long?(filterCode), searchOperator);
 							}
 							else
 							{
@@ -618,23 +598,20 @@ namespace OSIsoft.AF.PI
 					}
 					else
 					{
-						bool flag4 = value is bool;
-						if (flag4)
+						if (value is bool)
 						{
-							long num = Convert.ToInt64((bool)value);
-							result = PIPointQueryByValues.EvaluateLong(num, this.QueryValueLong, searchOperator);
+							long boolValue = Convert.ToInt64((bool)value);
+							result = PIPointQueryByValues.EvaluateLong(boolValue, this.QueryValueLong, searchOperator);
 						}
 						else
 						{
-							bool flag5 = value is string;
-							if (flag5)
+							if (value is string)
 							{
 								result = PIPointQueryByValues.EvaluateString(value, this.QueryValueString, searchOperator);
 							}
 							else
 							{
-								bool flag6 = !supportBlob;
-								if (flag6)
+								if (!supportBlob)
 								{
 									bool isWarningEnabled = AFETWTrace.IsWarningEnabled;
 									if (isWarningEnabled)
@@ -650,8 +627,7 @@ namespace OSIsoft.AF.PI
 								{
 									// A byte array is read as an Int64 from its first 8 bytes when
 									// the filter is numeric, and as ASCII text otherwise.
-									bool flag7 = value.GetType() == typeof(byte[]);
-									if (flag7)
+									if (value.GetType() == typeof(byte[]))
 									{
 										byte[] bytes = (byte[])value;
 										long? blobQueryValueLong = this.QueryValueLong;
@@ -674,8 +650,7 @@ namespace OSIsoft.AF.PI
 									}
 									else
 									{
-										bool flag8 = this.QueryValueAFTime != null;
-										if (flag8)
+										if (this.QueryValueAFTime != null)
 										{
 											result = PIPointQueryByValues.EvaluateAFTime(value, this.QueryValueAFTime, searchOperator);
 										}
