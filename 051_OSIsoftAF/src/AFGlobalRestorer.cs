@@ -805,10 +805,10 @@ namespace OSIsoft.AF
             AFValueStatus statusAttr = (strArray[0] == "0") ? AFValueStatus.Bad : AFValueStatus.Good;
             // Ticks are read with unspecified kind here, while version 2 marks them as UTC.
             var ts = new DateTime(Convert.ToInt64(strArray[1], CultureInfo.InvariantCulture));
-            int num = Convert.ToInt32(strArray[2], CultureInfo.InvariantCulture);
+            int valueLength = Convert.ToInt32(strArray[2], CultureInfo.InvariantCulture);
             // NumQuote gives how many characters of the last field form the value, so trailing
             // text after it is ignored; a count longer than the field throws.
-            string strVal = strArray[4].Substring(0, num);
+            string strVal = strArray[4].Substring(0, valueLength);
 
 			//no uom in this version
 			AFValue value = new AFValue(AFSerialize.RestoreValueFromString(null, strVal, database, null, CultureInfo.InvariantCulture), ts, null, statusAttr);

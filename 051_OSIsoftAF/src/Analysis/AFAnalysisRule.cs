@@ -217,7 +217,7 @@ namespace OSIsoft.AF.Analysis {
     /// anything changed. The whole body is skipped if initialization is already in progress.
     /// </summary>
     internal bool UpdateConfig(AFAnalysisRule template, OSIsoft.AF.Service.dcAnalysis typedData) {
-      bool flag = false;
+      bool changed = false;
       if (StartInitializing()) {
         try {
           ChildRuleMembers member = _analysisOrTemplateOrMembers as ChildRuleMembers;
@@ -225,11 +225,11 @@ namespace OSIsoft.AF.Analysis {
             OSIsoft.AF.Service.dcAnalysisRule headerNew = typedData.FindAnalysisRule(ID);
             if (headerNew != null) {
               // Null or empty on the server clears the local override (member.ConfigString = null)
-              // so the template string is applied. The flag is set only if a local override
+              // so the template string is applied. changed is set only if a local override
               // existed.
               if (string.IsNullOrEmpty(headerNew.ConfigString)) {
                 if (!string.IsNullOrEmpty(member.ConfigString)) {
-                  SetBool(ref flag);
+                  SetBool(ref changed);
                   member.ConfigString = null;
                   try {
                     ConfigString = template.ConfigString;
@@ -237,7 +237,7 @@ namespace OSIsoft.AF.Analysis {
                   }
                 }
               } else if (!AFSupport.StringCompare(headerNew.ConfigString, member.ConfigString, true)) {
-                SetBool(ref flag);
+                SetBool(ref changed);
                 member.ConfigString = headerNew.ConfigString;
                 try {
                   ConfigString = member.ConfigString;
@@ -250,7 +250,7 @@ namespace OSIsoft.AF.Analysis {
               // case-sensitively, unlike the case-insensitive check above.
               member.ConfigString = null;
               if (!string.Equals(ConfigString, template.ConfigString, StringComparison.Ordinal)) {
-                SetBool(ref flag);
+                SetBool(ref changed);
                 try {
                   ConfigString = template.ConfigString;
                 } catch { // eat exceptions in this deferred load case
@@ -262,7 +262,7 @@ namespace OSIsoft.AF.Analysis {
           FinishInitializing();
         }
       }
-      return flag;
+      return changed;
     }
 
     #region Initialization/Loading Control Methods

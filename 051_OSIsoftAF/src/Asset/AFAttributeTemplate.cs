@@ -298,7 +298,7 @@ namespace OSIsoft.AF.Asset
 
         internal static bool TypeCodeSupportsUOM(TypeCode tc)
         {
-            bool flag = false;
+            bool isNumeric = false;
             switch (tc)
             {
                 case TypeCode.SByte:
@@ -311,10 +311,10 @@ namespace OSIsoft.AF.Asset
                 case TypeCode.UInt64:
                 case TypeCode.Single:
                 case TypeCode.Double:
-                    flag = true;
+                    isNumeric = true;
                     break;
             }
-            return flag;
+            return isNumeric;
         }
 
         /// <summary>

@@ -15,10 +15,10 @@ namespace OSIsoft.AF.PI
 
 		public bool Equals(AFTime other)
 		{
-			long num = _timeWithPIPrecision.UtcTicks - other.UtcTicks;
+			long tickDifference = _timeWithPIPrecision.UtcTicks - other.UtcTicks;
 			// Open bounds accept differences of -4 through 4 ticks; exactly 5 ticks apart is
 			// unequal.
-			return -5 < num && num < 5;
+			return -5 < tickDifference && tickDifference < 5;
 		}
 	}
 }

@@ -164,14 +164,14 @@ namespace OSIsoft.AF.Search
                     return (object)(category != null ? category.UniqueID : (string)null) ?? (object)string.Empty;
                 case AFSearchFilter.GroupID:
                     objectId = Guid.Empty;
-                    short num;
+                    short groupId;
                     // A group ID must parse as a short, so "40000" or "abc" throws
                     // FormatException. This matches the short groupId that the client paging later
                     // reads back.
-                    if (!short.TryParse(token.Value, out num))
+                    if (!short.TryParse(token.Value, out groupId))
                         throw new FormatException(AFSupport.FormatString(Properties.Resources.ERR_SEARCHQUERY_FORMAT_VALUE, (object)token.Value, (object)token.Filter));
                     else
-                        return (object)num;
+                        return (object)groupId;
                 case AFSearchFilter.PlugIn:
                     // The analysis-rule plug-ins are tried first, then the time-rule plug-ins. A
                     // name found in both resolves to the analysis-rule plug-in.
@@ -206,15 +206,15 @@ namespace OSIsoft.AF.Search
 
         private protected override bool IsMatchToken(AFSearchFilterToken token, AFAnalysis item, object timeContext, bool throwOnError, ref Dictionary<int, object> matchVariables, in AFSearch.AFAttributeValueLookup valueLookup = null)
         {
-            // An unrecognized filter leaves the flag true, so filters not handled here never
+            // An unrecognized filter leaves isMatch true, so filters not handled here never
             // exclude an item.
-            bool flag = true;
+            bool isMatch = true;
             switch (token.Filter)
             {
                 case AFSearchFilter.Category:
                     if (!EvaluateCategory(token, AFIdentity.CategoryAnalysis, item.CategoriesString))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -222,7 +222,7 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.CategoryName:
                     if (!AFSearch.EvaluateCategoryName(token, item.CategoriesString))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -230,7 +230,7 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.CreationDate:
                     if (!AFSearch.EvaluateTime(token, item.AFTransactable.CreationDate, this.Database.QueryDate))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -238,7 +238,7 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.Description:
                     if (!AFSearch.EvaluateString(false, token.Operator, item.Description, token.Value, true))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -246,7 +246,7 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.GroupID:
                     if (!EvaluateShort(token, item.GroupID))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -254,7 +254,7 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.ID:
                     if (!this.EvaluateMatch<Guid>(token, item.ID))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -262,7 +262,7 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.ModifyDate:
                     if (!AFSearch.EvaluateTime(token, item.AFTransactable.ModifyDate, this.Database.QueryDate))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -270,7 +270,7 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.Name:
                     if (!AFSearch.EvaluateString(false, token.Operator, item.Name, token.Value, true))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -278,7 +278,7 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.OwnerName:
                     if (!EvaluateUser(token, item.AFSecurity.OwnerName))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -297,7 +297,7 @@ namespace OSIsoft.AF.Search
             AFIdentity.PlugInsTimeRule
                     }, (IList<AFPlugIn>)plugins, new AFSearch.IsMatchCompare<AFPlugIn, AFPlugIn>((l, r) => l.Equals((AFObject)r)), false, true))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -307,7 +307,7 @@ namespace OSIsoft.AF.Search
                     // satisfies it. A missing plug-in is compared as an empty string, not null.
                     if (!AFSearch.EvaluateString(true, token.Operator, item.AnalysisRulePlugIn?.Name ?? string.Empty, token.Value, true) && !AFSearch.EvaluateString(true, token.Operator, item.TimeRulePlugIn?.Name ?? string.Empty, token.Value, true))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -315,7 +315,7 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.Status:
                     if (!this.EvaluateEnumValue<AFStatus>(token, item.Status))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -323,7 +323,7 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.Target:
                     if (!this.EvaluateObject<AFObject>(token, item.Target as AFObject, false))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -332,7 +332,7 @@ namespace OSIsoft.AF.Search
                     // A target that isn't a named object compares as a null name.
                     if (!AFSearch.EvaluateString(false, token.Operator, (item.Target as IAFNamedObject)?.Name, token.Value, true))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -340,7 +340,7 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.Template:
                     if (!this.EvaluateObject<AFAnalysisTemplate>(token, item.Template, false))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
@@ -348,13 +348,13 @@ namespace OSIsoft.AF.Search
                 case AFSearchFilter.TemplateName:
                     if (!AFSearch.EvaluateString(false, token.Operator, item.Template?.Name, token.Value, true))
                     {
-                        flag = false;
+                        isMatch = false;
                         break;
                     }
                     else
                         break;
             }
-            return flag;
+            return isMatch;
         }
 
         private protected override IdcObjectHeader[] ClientGetSearchPageHeaders(AFSearch.ResolvedClientSearchParameters resolvedParameters, int currentIndex, int pageSize, bool returnTotalCount, out bool isPaged, out int totalCount)

@@ -1237,15 +1237,15 @@ namespace OSIsoft.AF.Search {
             case AFSearchFilter.CanBeAcknowledged:
             case AFSearchFilter.IsAnnotated:
             case AFSearchFilter.Sandbox: {
-                bool flag;
-                if (!AFSupport.BoolTryParse(token.Value, out flag)) {
+                bool boolValue;
+                if (!AFSupport.BoolTryParse(token.Value, out boolValue)) {
                     throw new System.FormatException(AFSupport.FormatString(OSIsoft.AF.Properties.Resources.ERR_SEARCHQUERY_FORMAT_VALUE, new object[]{token.Value, token.Filter}));
                 }
                 if (oldServer) {
-                    return flag;
+                    return boolValue;
                 }
                 // The server form of a flag is 1 or 0.
-                return flag ? 1 : 0;
+                return boolValue ? 1 : 0;
             }
             case AFSearchFilter.Start:
             case AFSearchFilter.End:
@@ -1473,9 +1473,9 @@ namespace OSIsoft.AF.Search {
                     } else if (AFSupport.DoubleTryParse(tokenValue, out number)) {
                         result = number;
                     } else {
-                        bool flag;
-                        if (AFSupport.TryConvert<bool>(tokenValue, out flag)) {
-                            result = flag;
+                        bool boolValue;
+                        if (AFSupport.TryConvert<bool>(tokenValue, out boolValue)) {
+                            result = boolValue;
                         } else {
                             System.DateTime dateTime;
                             if (AFSupport.TryConvert<System.DateTime>(tokenValue, out dateTime)) {

@@ -177,10 +177,10 @@ namespace OSIsoft.AF.Support
                     // Release returns the count before releasing, so adding releaseCount gives the
                     // count afterwards; if it is still below Size, the remainder is released as
                     // well.
-                    int num2 = this.ReleasePoolLock(releaseCount) + releaseCount;
-                    if (num2 < this.Size)
+                    int countAfterRelease = this.ReleasePoolLock(releaseCount) + releaseCount;
+                    if (countAfterRelease < this.Size)
                     {
-                        this.ReleasePoolLock(this.Size - num2);
+                        this.ReleasePoolLock(this.Size - countAfterRelease);
                     }
                 }
             }
@@ -275,9 +275,9 @@ namespace OSIsoft.AF
                 NamedValues values = nvsContext as NamedValues;
                 if (values != null)
                 {
-                    foreach (NamedValue value2 in values)
+                    foreach (NamedValue namedValue in values)
                     {
-                        contextData.Add(value2.Name, value2.Value);
+                        contextData.Add(namedValue.Name, namedValue.Value);
                     }
                 }
             }
@@ -294,9 +294,9 @@ namespace OSIsoft.AF
                 NamedValues values = nvsContext as NamedValues;
                 if (values != null)
                 {
-                    foreach (NamedValue value2 in values)
+                    foreach (NamedValue namedValue in values)
                     {
-                        contextData.Add(value2.Name, value2.Value);
+                        contextData.Add(namedValue.Name, namedValue.Value);
                     }
                 }
             }

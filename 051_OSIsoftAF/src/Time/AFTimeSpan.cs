@@ -667,28 +667,28 @@ namespace OSIsoft.AF.Time
 			if (dateTime.Kind != DateTimeKind.Utc)
 				dateTime = AFTime.LocalTimeToUtcTime(dateTime, TimeZone, false);
 			DateTime origDateTime = dateTime;
-			bool flag = false;
+			bool calendarPartAdded = false;
 			if (_years != 0 )
 			{
 				dateTime = dateTime.AddYears(_years);
-				flag = true;
+				calendarPartAdded = true;
 			}
 			if (_months != 0 )
 			{
 				if (!TryAdjustDateBoundaries(ref dateTime, _months))
 					dateTime = dateTime.AddMonths(_months);
-				flag = true;
+				calendarPartAdded = true;
 			}
 			if (_days != 0 )
 			{
 				dateTime = dateTime.AddDays(_days);
-				flag = true;
+				calendarPartAdded = true;
 			}
 			// If DST state differs between start and result, the offset is corrected. Leaving DST
 			// adds Delta and entering DST subtracts it, so the local clock hour is kept. Example:
 			// +1 day across the start of a 1-hour DST shift would land one local hour later
 			// without the subtraction.
-			if (flag)
+			if (calendarPartAdded)
 			{
 				bool origIsDST = TimeZone.IsDaylightSavingTime(DateTime.SpecifyKind(TimeZone.ToLocalTime(origDateTime), DateTimeKind.Unspecified));
 				// When the result falls in the repeated local hour, the correction sign is chosen
@@ -837,24 +837,24 @@ namespace OSIsoft.AF.Time
 			if (dateTime.Kind != DateTimeKind.Utc)
 				dateTime = AFTime.LocalTimeToUtcTime(dateTime, TimeZone, false);
 			DateTime origDateTime = dateTime;
-			bool flag = false;
+			bool calendarPartAdded = false;
 			if (_years != 0 )
 			{
 				dateTime = dateTime.AddYears(_years * factor);
-				flag = true;
+				calendarPartAdded = true;
 			}
 			if (_months != 0 )
 			{
 				if (!TryAdjustDateBoundaries(ref dateTime, _months * factor))
 					dateTime = dateTime.AddMonths(_months * factor);
-				flag = true;
+				calendarPartAdded = true;
 			}
 			if (_days != 0 )
 			{
 				dateTime = dateTime.AddDays(_days * factor);
-				flag = true;
+				calendarPartAdded = true;
 			}
-			if (flag)
+			if (calendarPartAdded)
 			{
 				bool origIsDST = TimeZone.IsDaylightSavingTime(DateTime.SpecifyKind(TimeZone.ToLocalTime(origDateTime), DateTimeKind.Unspecified));
 				if (TimeZone.IsAmbiguousTime(DateTime.SpecifyKind(TimeZone.ToLocalTime(dateTime), DateTimeKind.Unspecified)))
