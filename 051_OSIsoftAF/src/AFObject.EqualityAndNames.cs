@@ -1033,22 +1033,22 @@ namespace OSIsoft.AF
 				}
 				else
 				{
-					UOM l1 = this as UOM;
-					if (l1 != null)
+					UOM uom = this as UOM;
+					if (uom != null)
 					{
-						return l1.Database;
+						return uom.Database;
 					}
 
-					UOMClass l2 = this as UOMClass;
-					if (l2 != null)
+					UOMClass uomClass = this as UOMClass;
+					if (uomClass != null)
 					{
-						return l2.Database;
+						return uomClass.Database;
 					}
 
-					UOMBaseClass l3 = this as UOMBaseClass;
-					if (l3 != null)
+					UOMBaseClass uomBaseClass = this as UOMBaseClass;
+					if (uomBaseClass != null)
 					{
-						return l3.Database;
+						return uomBaseClass.Database;
 					}
 				}
 
@@ -1067,40 +1067,40 @@ namespace OSIsoft.AF
 			{
 				// A base element is returned as itself. Attributes and ports map to their element,
 				// notification parts to their notification, and layers to their model.
-				AFBaseElement l1 = this as AFBaseElement;
-				if (l1 != null)
+				AFBaseElement baseElement = this as AFBaseElement;
+				if (baseElement != null)
 				{
-					return l1;
+					return baseElement;
 				}
 
-				AFAttribute l2 = this as AFAttribute;
-				if (l2 != null)
+				AFAttribute attribute = this as AFAttribute;
+				if (attribute != null)
 				{
-					return l2.Element;
+					return attribute.Element;
 				}
 
-				AFNotificationContact l3 = this as AFNotificationContact;
-				if (l3 != null)
+				AFNotificationContact contact = this as AFNotificationContact;
+				if (contact != null)
 				{
-					return l3.Notification;
+					return contact.Notification;
 				}
 
-				AFNotificationContent l4 = this as AFNotificationContent;
-				if (l4 != null)
+				AFNotificationContent content = this as AFNotificationContent;
+				if (content != null)
 				{
-					return l4.Notification;
+					return content.Notification;
 				}
 
-				AFPort l5 = this as AFPort;
-				if (l5 != null)
+				AFPort port = this as AFPort;
+				if (port != null)
 				{
-					return l5.Element;
+					return port.Element;
 				}
 
-				AFLayer l6 = this as AFLayer;
-				if (l6 != null)
+				AFLayer layer = this as AFLayer;
+				if (layer != null)
 				{
-					return l6.Model;
+					return layer.Model;
 				}
 
 				return null;
@@ -1118,40 +1118,40 @@ namespace OSIsoft.AF
 			{
 				// A template is returned as itself. Other types map to the template they hang
 				// from; all remaining types yield null.
-				AFElementTemplate l1 = this as AFElementTemplate;
-				if (l1 != null)
+				AFElementTemplate elementTemplate = this as AFElementTemplate;
+				if (elementTemplate != null)
 				{
-					return l1;
+					return elementTemplate;
 				}
 
-				AFBaseElement l2 = this as AFBaseElement;
-				if (l2 != null)
+				AFBaseElement baseElement = this as AFBaseElement;
+				if (baseElement != null)
 				{
-					return l2.Template;
+					return baseElement.Template;
 				}
 
-				AFAttributeTemplate l3 = this as AFAttributeTemplate;
-				if (l3 != null)
+				AFAttributeTemplate attributeTemplate = this as AFAttributeTemplate;
+				if (attributeTemplate != null)
 				{
-					return l3.ElementTemplate;
+					return attributeTemplate.ElementTemplate;
 				}
 
-				AFNotificationContact l4 = this as AFNotificationContact;
-				if (l4 != null)
+				AFNotificationContact contact = this as AFNotificationContact;
+				if (contact != null)
 				{
-					return l4.NotificationTemplate;
+					return contact.NotificationTemplate;
 				}
 
-				AFNotificationContent l5 = this as AFNotificationContent;
-				if (l5 != null)
+				AFNotificationContent content = this as AFNotificationContent;
+				if (content != null)
 				{
-					return l5.NotificationTemplate;
+					return content.NotificationTemplate;
 				}
 
-				AFPort l6 = this as AFPort;
-				if (l6 != null)
+				AFPort port = this as AFPort;
+				if (port != null)
 				{
-					return l6.ElementTemplate;
+					return port.ElementTemplate;
 				}
 
 				return null;

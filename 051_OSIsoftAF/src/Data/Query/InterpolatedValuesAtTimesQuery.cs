@@ -128,23 +128,23 @@ namespace OSIsoft.AF.Data.Query
 
 		protected override bool TryGetCachedValuesFromData(AFData data, UOM desiredUOM, out AFValues cachedValues)
 		{
-			AFValues aFValue;
+			AFValues recordedValues;
 			// The cache is probed with the first and last given times as the range, with boundary
 			// values outside it so every time can be interpolated.
-			if (!data.TryGetRecordedValuesFromCache(new AFTimeRange(this._times[0], this._times[this._times.Count - 1]), AFBoundaryType.Outside, true, out aFValue, false))
+			if (!data.TryGetRecordedValuesFromCache(new AFTimeRange(this._times[0], this._times[this._times.Count - 1]), AFBoundaryType.Outside, true, out recordedValues, false))
 			{
 				cachedValues = null;
 				return false;
 			}
 			// Interpolation runs on ascending times and the result is reversed afterwards for
 			// backward queries.
-			AFValues aFValue1 = aFValue.InterpolatedValuesAtTimes(this.InputQuery.Times);
-			data.ConvertCacheValues(aFValue1, desiredUOM, true);
+			AFValues interpolatedValues = recordedValues.InterpolatedValuesAtTimes(this.InputQuery.Times);
+			data.ConvertCacheValues(interpolatedValues, desiredUOM, true);
 			if (!this._isForward)
 			{
-				aFValue1.Reverse();
+				interpolatedValues.Reverse();
 			}
-			cachedValues = aFValue1;
+			cachedValues = interpolatedValues;
 			return true;
 		}
 

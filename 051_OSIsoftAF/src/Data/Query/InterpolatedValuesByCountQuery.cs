@@ -139,21 +139,21 @@ namespace OSIsoft.AF.Data.Query
 
 		protected override bool TryGetCachedValuesFromData(AFData data, UOM desiredUOM, out AFValues cachedValues)
 		{
-			AFValues aFValue;
-			if (!data.TryGetRecordedValuesFromCache(this._forwardTimeRange, AFBoundaryType.Outside, true, out aFValue, false))
+			AFValues recordedValues;
+			if (!data.TryGetRecordedValuesFromCache(this._forwardTimeRange, AFBoundaryType.Outside, true, out recordedValues, false))
 			{
 				cachedValues = null;
 				return false;
 			}
 			// The cached range is interpolated at the ascending even times, then reversed for
 			// backward requests.
-			AFValues aFValue1 = aFValue.InterpolatedValuesAtTimes(this.EvenTimestamps);
-			data.ConvertCacheValues(aFValue1, desiredUOM, true);
+			AFValues interpolatedValues = recordedValues.InterpolatedValuesAtTimes(this.EvenTimestamps);
+			data.ConvertCacheValues(interpolatedValues, desiredUOM, true);
 			if (!this._isForward)
 			{
-				aFValue1.Reverse();
+				interpolatedValues.Reverse();
 			}
-			cachedValues = aFValue1;
+			cachedValues = interpolatedValues;
 			return true;
 		}
 
