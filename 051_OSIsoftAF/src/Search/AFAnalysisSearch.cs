@@ -155,13 +155,13 @@ namespace OSIsoft.AF.Search
                     if (oldServer)
                     {
                         if (!string.IsNullOrEmpty(token.Value))
-                            return (object)category;
+                            return category;
                         else
-                            return (object)string.Empty;
+                            return string.Empty;
                     }
                     // Newer servers take the category's UniqueID as a string. A missing category
                     // becomes an empty string rather than null, so the token is still sent.
-                    return (object)(category != null ? category.UniqueID : (string)null) ?? (object)string.Empty;
+                    return (category != null ? category.UniqueID : (string)null) ?? string.Empty;
                 case AFSearchFilter.GroupID:
                     objectId = Guid.Empty;
                     short groupId;
@@ -171,16 +171,16 @@ namespace OSIsoft.AF.Search
                     if (!short.TryParse(token.Value, out groupId))
                         throw new FormatException(AFSupport.FormatString(Properties.Resources.ERR_SEARCHQUERY_FORMAT_VALUE, (object)token.Value, (object)token.Filter));
                     else
-                        return (object)groupId;
+                        return groupId;
                 case AFSearchFilter.PlugIn:
                     // The analysis-rule plug-ins are tried first, then the time-rule plug-ins. A
                     // name found in both resolves to the analysis-rule plug-in.
                     AFPlugIn afPlugIn = this.ResolveObjectPath<AFPlugIn>(AFIdentity.PlugInsAnalysisRule, token, (string)null, false, true) ?? this.ResolveObjectPath<AFPlugIn>(AFIdentity.PlugInsTimeRule, token, (string)null, true, true);
                     objectId = Guid.Empty;
                     if (afPlugIn != null)
-                        return afPlugIn.Identity == AFIdentity.PlugInTimeRule ? (object)("T:" + afPlugIn.UniqueID) : (object)("A:" + afPlugIn.UniqueID);
+                        return afPlugIn.Identity == AFIdentity.PlugInTimeRule ? "T:" + afPlugIn.UniqueID : "A:" + afPlugIn.UniqueID;
                     else
-                        return (object)string.Empty;
+                        return string.Empty;
                 case AFSearchFilter.Target:
                     AFElement element = this.ResolveObjectPath<AFElement>(AFIdentity.Element, token, (string)null, true, false);
                     // The element's version ID goes out through objectId so the caller can pin the
@@ -189,16 +189,16 @@ namespace OSIsoft.AF.Search
                     Guid? nullable = element?.Version?.VersionID;
                     objectId = nullable.HasValue ? nullable.GetValueOrDefault() : Guid.Empty;
                     if (oldServer)
-                        return (object)element;
+                        return element;
                     else
-                        return (object)(element != null ? element.UniqueID : (string)null) ?? (object)string.Empty;
+                        return (element != null ? element.UniqueID : (string)null) ?? string.Empty;
                 case AFSearchFilter.Template:
                     AFAnalysisTemplate analysisTemplate = this.ResolveObjectPath<AFAnalysisTemplate>(AFIdentity.AnalysisTemplate, token, (string)null, true, false);
                     objectId = Guid.Empty;
                     if (oldServer)
-                        return (object)analysisTemplate;
+                        return analysisTemplate;
                     else
-                        return (object)(analysisTemplate != null ? analysisTemplate.UniqueID : (string)null) ?? (object)string.Empty;
+                        return (analysisTemplate != null ? analysisTemplate.UniqueID : (string)null) ?? string.Empty;
                 default:
                     return base.ConvertTokenValue(out objectId, token, referenceTime, template, oldServer);
             }
@@ -502,41 +502,41 @@ namespace OSIsoft.AF.Search
             dcAnalysisHeader dcAnalysisHeader = header as dcAnalysisHeader;
             // Returns null for non-analysis headers or a missing token, rather than throwing.
             if (dcAnalysisHeader == null || token == null)
-                return (object)null;
+                return null;
             switch (token.AFObjectField)
             {
                 case AFObjectField.ID:
-                    return (object)dcAnalysisHeader.ID;
+                    return dcAnalysisHeader.ID;
                 case AFObjectField.Name:
-                    return (object)AFObject.NonNullString(dcAnalysisHeader.Name);
+                    return AFObject.NonNullString(dcAnalysisHeader.Name);
                 case AFObjectField.Description:
-                    return (object)AFObject.NonNullString(dcAnalysisHeader.Description);
+                    return AFObject.NonNullString(dcAnalysisHeader.Description);
                 case AFObjectField.Template:
                     // The template name is looked up at the search's query date. An unknown
                     // template ID yields an empty string.
-                    return (object)AFObject.NonNullString(AFAnalysisTemplate.FindAnalysisTemplate(this.PISystem, dcAnalysisHeader.TemplateID, (object)this.QueryDate)?.Name);
+                    return AFObject.NonNullString(AFAnalysisTemplate.FindAnalysisTemplate(this.PISystem, dcAnalysisHeader.TemplateID, (object)this.QueryDate)?.Name);
                 case AFObjectField.TemplateID:
-                    return (object)dcAnalysisHeader.TemplateID;
+                    return dcAnalysisHeader.TemplateID;
                 case AFObjectField.Categories:
                     // An analysis built from a template reports the template's categories, not its
                     // own header string. If the template can't be found at the query date, the
                     // result is an empty string rather than the header's value.
                     return dcAnalysisHeader.TemplateID != Guid.Empty ? AFAnalysisTemplate.FindAnalysisTemplate(this.PISystem, dcAnalysisHeader.TemplateID, (object)this.QueryDate)?.CategoriesString ?? string.Empty : (object)AFObject.NonNullString(dcAnalysisHeader.CategoriesString);
                 case AFObjectField.Target:
-                    return (object)AFObject.NonNullString(AFElement.FindElement(this.PISystem, dcAnalysisHeader.TargetID, dcAnalysisHeader.TargetVersionId, this.QueryDate)?.Name);
+                    return AFObject.NonNullString(AFElement.FindElement(this.PISystem, dcAnalysisHeader.TargetID, dcAnalysisHeader.TargetVersionId, this.QueryDate)?.Name);
                 case AFObjectField.TargetID:
-                    return (object)dcAnalysisHeader.TargetID;
+                    return dcAnalysisHeader.TargetID;
                 case AFObjectField.Status:
-                    return (object)dcAnalysisHeader.AFStatus;
+                    return dcAnalysisHeader.AFStatus;
                 case AFObjectField.CreationDate:
                     // The header carries no creation date, so every analysis gets AFTime.MinValue
                     // here. Sorting or filtering on this field over paged client results can't
                     // tell analyses apart.
-                    return (object)AFTime.MinValue;
+                    return AFTime.MinValue;
                 case AFObjectField.ModifyDate:
-                    return (object)new AFTime(dcAnalysisHeader.ModifiedDate);
+                    return new AFTime(dcAnalysisHeader.ModifiedDate);
                 default:
-                    return (object)null;
+                    return null;
             }
         }
 
