@@ -43,7 +43,7 @@ namespace OSIsoft.AF.Support
 			// Common params
 			OSIsoft.AF.Service.dcObjectIdentity parentIdentity = new dcObjectIdentity(parent);
 			OSIsoft.AF.Service.dcTopObjects dcFindType = (
-				findType == (AFIdentity)0)
+				findType == AFIdentity.Unknown)
 			? OSIsoft.AF.Service.dcTopObjects.All
 			: AFSerialize.AFIdentityToDCTopObjects(findType);
 
