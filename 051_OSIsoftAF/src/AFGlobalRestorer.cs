@@ -470,9 +470,9 @@ namespace OSIsoft.AF
             string analysis=null;
 	        var sbGuid    = new System.Text.StringBuilder();
             var sbName = new System.Text.StringBuilder();
-        	var strArray = data.Split(new char[] { '\\' });
+        	var parts = data.Split(new char[] { '\\' });
 
-            if (strArray.Length == 0)
+            if (parts.Length == 0)
             {
                 return database;
             }
@@ -482,7 +482,7 @@ namespace OSIsoft.AF
             if (database == null)
             {
                 // The first token must be Guid;Name of the database; fewer than two fields throws.
-                var subTokens = GetSubTokens(data, strArray[0], 2);
+                var subTokens = GetSubTokens(data, parts[0], 2);
                 sbGuid.Append(subTokens[0]);
                 sbName.Append(subTokens[1]);
             }
@@ -494,14 +494,14 @@ namespace OSIsoft.AF
 
             // After the database token, tokens come in pairs: a type name, then its Guid;Name
             // fields. A trailing unpaired token is ignored.
-            for (int i = 1; i + 1 < strArray.Length; i = i + 2)
+            for (int i = 1; i + 1 < parts.Length; i = i + 2)
             {
-                if (String.IsNullOrEmpty(strArray[i]) || String.IsNullOrEmpty(strArray[i + 1]))
+                if (String.IsNullOrEmpty(parts[i]) || String.IsNullOrEmpty(parts[i + 1]))
                 {
                     return null;
                 }
-                var subTokens = strArray[i + 1].Split(new char[] { ';' });
-                string strType = strArray[i];
+                var subTokens = parts[i + 1].Split(new char[] { ';' });
+                string strType = parts[i];
 
                 // These plug-in kinds are only recognised as the first pair; the database part
                 // already collected is cleared because the plug-in path does not start at the
@@ -575,9 +575,9 @@ namespace OSIsoft.AF
                 }
                 //Analysis name is a special case that is in three parts that is common to elements:  <elementname>::<analysisname>
                 //Hence we want to reformat the path with the <elementname>::<analysisname> for an element....
-                if ((strArray.Length > (i+2)) && 
+                if ((parts.Length > (i+2)) && 
                     (AFSupport.StringCompare(strType, "Element", true)) &&
-                    (AFSupport.StringCompare(strArray[i+2], @"AFModelAnalysis", true)))
+                    (AFSupport.StringCompare(parts[i+2], @"AFModelAnalysis", true)))
                 {
                         analysis = objName;
                 }
@@ -612,8 +612,8 @@ namespace OSIsoft.AF
 		{
 			// Version 2 data is IdPath*NamePath; any other count of '*' separators is a format
 			// error, so names may not contain '*'.
-			string[] strArray = data.Split(new char[]{'*'});
-            if (strArray.Length != 2)
+			string[] parts = data.Split(new char[]{'*'});
+            if (parts.Length != 2)
             {
                 throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_INVALID_PERSISTANCE_FORMAT, data));
             }
@@ -622,15 +622,15 @@ namespace OSIsoft.AF
 			string nPath;
             if(relativeFrom != null)
             {
-				gPath = strArray[0];
-				nPath = strArray[1];
+				gPath = parts[0];
+				nPath = parts[1];
 			}
 			else
             {
 				// Absolute paths are given the leading \\ so the first segment is read as the
 				// server.
-				gPath = @"\\" + strArray[0];
-				nPath = @"\\" + strArray[1];
+				gPath = @"\\" + parts[0];
+				nPath = @"\\" + parts[1];
 			}
             //database will not be null in the case where we're restoring AFServer relative to a database.
             //  Then, there is no need to parse the database.
@@ -796,19 +796,19 @@ namespace OSIsoft.AF
             
             //Format Version 1:  \Status\Timestamp\NumQuote\\Value
 
-            string[] strArray = data.Split(new char[]{'\\'}, 5);
-            if (strArray.Length < 5)
+            string[] parts = data.Split(new char[]{'\\'}, 5);
+            if (parts.Length < 5)
             {
                 throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_INVALID_PERSISTANCE_FORMAT, data));
             }
             // Version 1 stores "0" for bad; any other text counts as good.
-            AFValueStatus statusAttr = (strArray[0] == "0") ? AFValueStatus.Bad : AFValueStatus.Good;
+            AFValueStatus statusAttr = (parts[0] == "0") ? AFValueStatus.Bad : AFValueStatus.Good;
             // Ticks are read with unspecified kind here, while version 2 marks them as UTC.
-            var ts = new DateTime(Convert.ToInt64(strArray[1], CultureInfo.InvariantCulture));
-            int valueLength = Convert.ToInt32(strArray[2], CultureInfo.InvariantCulture);
+            var ts = new DateTime(Convert.ToInt64(parts[1], CultureInfo.InvariantCulture));
+            int valueLength = Convert.ToInt32(parts[2], CultureInfo.InvariantCulture);
             // NumQuote gives how many characters of the last field form the value, so trailing
             // text after it is ignored; a count longer than the field throws.
-            string strVal = strArray[4].Substring(0, valueLength);
+            string strVal = parts[4].Substring(0, valueLength);
 
 			//no uom in this version
 			AFValue value = new AFValue(AFSerialize.RestoreValueFromString(null, strVal, database, null, CultureInfo.InvariantCulture), ts, null, statusAttr);
@@ -922,22 +922,22 @@ namespace OSIsoft.AF
 				return null;
 			}
 
-            string[] strArray = chunk.Split(new char[] { ' ' }, 3);
-            if (strArray.Length < 3)
+            string[] parts = chunk.Split(new char[] { ' ' }, 3);
+            if (parts.Length < 3)
             {
                 throw new ArgumentException(AFSupport.FormatString(Properties.Resources.ERR_INVALID_PERSISTANCE_FORMAT, chunk));
             }
 
-            int size = Convert.ToInt32(strArray[0], CultureInfo.InvariantCulture);
+            int size = Convert.ToInt32(parts[0], CultureInfo.InvariantCulture);
             int sizeSep = 0;
             if (stripClsid) //remove the {restorer clsid} as well
             {
                 // Assumes the prefix was written without leading zeros or sign, because the skip
-                // width is recomputed from the parsed number rather than taken from strArray[0].
-                sizeSep = size.ToString(CultureInfo.InvariantCulture).Length + strArray[1].Length + 2;
+                // width is recomputed from the parsed number rather than taken from parts[0].
+                sizeSep = size.ToString(CultureInfo.InvariantCulture).Length + parts[1].Length + 2;
             }
 
-            restorerClsid = strArray[1].TrimStart(new char[] { '{' }).TrimEnd(new char[] { '}' });
+            restorerClsid = parts[1].TrimStart(new char[] { '{' }).TrimEnd(new char[] { '}' });
             // size is the length of the whole chunk including its prefix, so data ends at index
             // size; with stripClsid the prefix digits, the braced CLSID and both separating spaces
             // (the +2) are skipped.

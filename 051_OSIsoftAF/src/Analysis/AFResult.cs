@@ -768,8 +768,8 @@ namespace OSIsoft.AF.Analysis
 				{
 					// This is for 1.x files who have the "IsGood"
 					// as the possible status
-					string temp2 = nodeValues["IsGood"] as string;
-					if (temp2 != null && string.Equals(temp2, "False", StringComparison.OrdinalIgnoreCase))
+					string isGoodText = nodeValues["IsGood"] as string;
+					if (isGoodText != null && string.Equals(isGoodText, "False", StringComparison.OrdinalIgnoreCase))
 					{
 						valueStatus = AFValueStatus.Bad.ToString();
 					}

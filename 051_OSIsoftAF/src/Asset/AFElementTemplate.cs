@@ -2230,9 +2230,9 @@ using (OSIsoft.AF.Support.AFSerialProxy proxy = this.GetProxy(false)) {
 efHeaders = proxy.GetEventFrameList(efType, this, (DateTime)OSIsoft.AF.Time.AFTime.MinValue, null, startIndex,
 sortField, sortOrder, maxCount, true, out alreadyCheckedOut, out modifyDate, out totalCount);
 }
-var list2 = new AFNamedCollectionList<OSIsoft.AF.EventFrame.AFEventFrame>(AFIdentity.EventFrame,
+var eventFrames = new AFNamedCollectionList<OSIsoft.AF.EventFrame.AFEventFrame>(AFIdentity.EventFrame,
 AFCollectionType.ServerCollection, this, efHeaders);
-foreach (AFBaseElement elem in list2) 
+foreach (AFBaseElement elem in eventFrames) 
 list.Add(elem);
 break;
 case OSIsoft.AF.Service.dcBaseElementType.Transfer:
@@ -2243,9 +2243,9 @@ using (OSIsoft.AF.Support.AFSerialProxy proxy = this.GetProxy(false)) {
 xferHeaders = proxy.GetTransferList(xferType, this, (DateTime)OSIsoft.AF.Time.AFTime.MinValue,
 sortField, sortOrder, maxCount, out alreadyCheckedOut, out modifyDate);
 }
-var list3 = new AFNamedCollectionList<OSIsoft.AF.EventFrame.AFTransfer>(AFIdentity.Transfer, AFCollectionType.ServerCollection, this, xferHeaders);
-totalCount = list3.Count;
-foreach (AFBaseElement elem in list3)
+var transfers = new AFNamedCollectionList<OSIsoft.AF.EventFrame.AFTransfer>(AFIdentity.Transfer, AFCollectionType.ServerCollection, this, xferHeaders);
+totalCount = transfers.Count;
+foreach (AFBaseElement elem in transfers)
 list.Add(elem);
 break;
 case OSIsoft.AF.Service.dcBaseElementType.Notification:
@@ -2256,9 +2256,9 @@ using (OSIsoft.AF.Support.AFSerialProxy proxy = this.GetProxy(false)) {
 notiHeaders = proxy.GetNotificationList(notiType, this, (DateTime)OSIsoft.AF.Time.AFTime.MinValue,
 sortField, sortOrder, maxCount, out alreadyCheckedOut, out modifyDate);
 }
-var list4 = new AFNamedCollectionList<OSIsoft.AF.Notification.AFNotification>(AFIdentity.Notification, AFCollectionType.ServerCollection, this, notiHeaders);
-totalCount = list4.Count;
-foreach (AFBaseElement elem in list4)
+var notifications = new AFNamedCollectionList<OSIsoft.AF.Notification.AFNotification>(AFIdentity.Notification, AFCollectionType.ServerCollection, this, notiHeaders);
+totalCount = notifications.Count;
+foreach (AFBaseElement elem in notifications)
 list.Add(elem);
 break;
 case OSIsoft.AF.Service.dcBaseElementType.Case:
@@ -2269,9 +2269,9 @@ using (OSIsoft.AF.Support.AFSerialProxy proxy = this.GetProxy(false)) {
 caseHeaders = proxy.GetCaseList(caseType, this, (DateTime)OSIsoft.AF.Time.AFTime.MinValue,
 sortField, sortOrder, maxCount, out alreadyCheckedOut, out modifyDate);
 }
-var list5 = new AFNamedCollectionList<OSIsoft.AF.Analysis.AFCase>(AFIdentity.Case, AFCollectionType.ServerCollection, this, caseHeaders);
-totalCount = list5.Count;
-foreach (AFBaseElement elem in list5)
+var cases = new AFNamedCollectionList<OSIsoft.AF.Analysis.AFCase>(AFIdentity.Case, AFCollectionType.ServerCollection, this, caseHeaders);
+totalCount = cases.Count;
+foreach (AFBaseElement elem in cases)
 list.Add(elem);
 break;
 }

@@ -309,30 +309,30 @@ namespace OSIsoft.AF.Data
             public bool AddBulk(AFAttribute attribute, AFDataReference dataReference, int index)
             {
                 string dataReferencePlugInKey = AFAttributeList.GetPlugInKey(dataReference);
-                List<AFAttribute> list = null;
-                List<int> list2 = null;
+                List<AFAttribute> attributes = null;
+                List<int> valueTableIndices = null;
 
                 foreach (BulkGrouping bulk in LazyCollection.Get(ref BulkGroupings))
                 {
                     if (string.Equals(bulk.BulkGroupingKey, dataReferencePlugInKey, StringComparison.OrdinalIgnoreCase))
                     {
-                        list = bulk.Attributes;
-                        list2 = bulk.ValueTableIndices;
+                        attributes = bulk.Attributes;
+                        valueTableIndices = bulk.ValueTableIndices;
                         break;
                     }
                 }
 
-                if (list2 == null)
+                if (valueTableIndices == null)
                 {   // make a new one
                     var grouping = new BulkGrouping(dataReferencePlugInKey);
                     this.BulkGroupings.Add(grouping);
 
-                    list = grouping.Attributes;
-                    list2 = grouping.ValueTableIndices;
+                    attributes = grouping.Attributes;
+                    valueTableIndices = grouping.ValueTableIndices;
                 }
 
-                list.Add(attribute);
-                list2.Add(index);
+                attributes.Add(attribute);
+                valueTableIndices.Add(index);
                 // Always returns true.
                 return true;
             }

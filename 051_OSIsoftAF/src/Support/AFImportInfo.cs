@@ -1377,11 +1377,11 @@ namespace OSIsoft.AF.Support
                 int ii = typeString.IndexOf("[", StringComparison.Ordinal);
                 typeString = typeString.Substring(0, ii);
 
-                String[] strArray = this.SplitCsvArrayString(valueString);
+                String[] items = this.SplitCsvArrayString(valueString);
                 Type arrayType = AFSerialize.RestoreTypeFromString(typeString);
                 TypeCode typeCode = Type.GetTypeCode(arrayType);
 
-                int size = strArray.Length;
+                int size = items.Length;
                 //
                 // Count of 1 and not an object or guid (which request array counts)
                 // it is a simple value of 1 vs array of 1
@@ -1395,7 +1395,7 @@ namespace OSIsoft.AF.Support
                 {
                 Array newArray = Array.CreateInstance(arrayType, size);
                 int index = 0;
-                foreach (String valString in strArray)
+                foreach (String valString in items)
                 {
                   if (index < size)
                   {

@@ -492,9 +492,9 @@ namespace OSIsoft.AF.Support
             // The machine name is sent with the changes, as it is with GetCase and GetCases when
             // reading cases.
             string machineName = Environment.MachineName;
-            int[] numArray = null;
+            int[] dcRights = null;
             this.Call("ApplyChangesCase", (bool firstAttempt) => {
-                numArray = this.ServerProxy.ApplyChangesCase(out dcServerError, 210000090, changes, deletedIdentities, machineName);
+                dcRights = this.ServerProxy.ApplyChangesCase(out dcServerError, 210000090, changes, deletedIdentities, machineName);
                 this.PISystem.CheckServerError(dcServerError, firstAttempt);
             }
             );
@@ -505,9 +505,9 @@ namespace OSIsoft.AF.Support
             modifyDate = SetModifyDate(dcServerError);
             if (AFETWTrace.IsServerEnabled)
             {
-                AFETWTrace.WriteSecurityRightsArray(numArray, securityIds, NonTranslatable.ETW_APPLYCHANGES_CASE_RETURN, new object[0]);
+                AFETWTrace.WriteSecurityRightsArray(dcRights, securityIds, NonTranslatable.ETW_APPLYCHANGES_CASE_RETURN, new object[0]);
             }
-            return numArray;
+            return dcRights;
         }
     }
 }
