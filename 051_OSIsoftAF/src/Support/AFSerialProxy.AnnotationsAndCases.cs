@@ -26,7 +26,7 @@ namespace OSIsoft.AF.Support
         {
             // A null or empty list makes no server call and returns null, not an empty array, so
             // callers must allow for null.
-            if (annotations == null || (int)annotations.Length == 0)
+            if (annotations == null || annotations.Length == 0)
             {
                 return null;
             }
@@ -62,14 +62,14 @@ namespace OSIsoft.AF.Support
         {
             // No owners gives null without a round trip; note that the single-owner overload
             // always passes a one-item array, so it never hits this case, even for a null owner.
-            if (owners == null || (int)owners.Length == 0)
+            if (owners == null || owners.Length == 0)
             {
                 return null;
             }
             // One identity per owner, in the same order, so the server reply can be matched to the
             // owners that were passed.
-            dcObjectIdentity[] dcObjectIdentityArray = new dcObjectIdentity[(int)owners.Length];
-            for (int i = 0; i < (int)owners.Length; i++)
+            dcObjectIdentity[] dcObjectIdentityArray = new dcObjectIdentity[owners.Length];
+            for (int i = 0; i < owners.Length; i++)
             {
                 dcObjectIdentityArray[i] = new dcObjectIdentity(owners[i]);
             }
@@ -361,7 +361,7 @@ namespace OSIsoft.AF.Support
         {
             // A null or empty set of identities sends nothing and gives no error, even when the
             // server would reject SetDRs.
-            if (objIdentities == null || (int)objIdentities.Length == 0)
+            if (objIdentities == null || objIdentities.Length == 0)
             {
                 return;
             }
@@ -433,8 +433,8 @@ namespace OSIsoft.AF.Support
             }
             // ids must not be null: unlike the annotation calls there is no null or empty guard,
             // and Length is read straight away.
-            dcObjectIdentity[] dcObjectIdentityArray = new dcObjectIdentity[(int)ids.Length];
-            for (int i = 0; i < (int)ids.Length; i++)
+            dcObjectIdentity[] dcObjectIdentityArray = new dcObjectIdentity[ids.Length];
+            for (int i = 0; i < ids.Length; i++)
             {
                 dcObjectIdentityArray[i] = new dcObjectIdentity(dcTopObjects.CaseDataSetDef, ids[i]);
             }
@@ -461,8 +461,8 @@ namespace OSIsoft.AF.Support
             }
             // As in GetCaseHeaders, a null ids throws here, and an empty one still makes a server
             // call.
-            dcObjectIdentity[] dcObjectIdentityArray = new dcObjectIdentity[(int)ids.Length];
-            for (int i = 0; i < (int)ids.Length; i++)
+            dcObjectIdentity[] dcObjectIdentityArray = new dcObjectIdentity[ids.Length];
+            for (int i = 0; i < ids.Length; i++)
             {
                 dcObjectIdentityArray[i] = new dcObjectIdentity(dcTopObjects.CaseDataSetDef, ids[i]);
             }
