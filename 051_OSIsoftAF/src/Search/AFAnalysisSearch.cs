@@ -139,8 +139,7 @@ namespace OSIsoft.AF.Search
 
         private protected override IdcObjectHeader[] GetSearchPageHeadersProxy(AFSerialProxy proxy, AFSearch.ResolvedSearchParameters resolvedParameters, int currentIndex, out bool isLastPage)
         {
-            IdcObjectHeader[] idcObjectHeaderArray = proxy.SearchAnalyses(resolvedParameters.SearchKey, this.Database, this.CacheInterval, this.CacheTimeout, resolvedParameters.SearchTokens, currentIndex, resolvedParameters.PageSize, out isLastPage);
-            return idcObjectHeaderArray;
+            return proxy.SearchAnalyses(resolvedParameters.SearchKey, this.Database, this.CacheInterval, this.CacheTimeout, resolvedParameters.SearchTokens, currentIndex, resolvedParameters.PageSize, out isLastPage);
         }
 
         private protected override object ConvertTokenValue(out Guid objectId, AFSearchFilterToken token, AFTime referenceTime, AFAttributeTemplate template, bool oldServer)
