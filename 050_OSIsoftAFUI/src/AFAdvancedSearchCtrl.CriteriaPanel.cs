@@ -55,8 +55,7 @@ namespace OSIsoft.AF.UI
 					{
 						// The description search item is only clicked when the description flag is
 						// set. A visible descriptor criterion alone does not add it.
-						bool flag = this.doDescriptionSearch;
-						if (flag)
+						if (this.doDescriptionSearch)
 						{
 							this.toolStripMenuItemDescriptionSearch_Click(this.toolStripMenuItemDescriptionSearch, EventArgs.Empty);
 						}
@@ -238,8 +237,7 @@ namespace OSIsoft.AF.UI
 			{
 				// The upgrade starts from an empty string and empty input text, so each
 				// UpdateCommand call appends to a clean query.
-				bool flag2 = this.ElementCriteria != null && this.ElementCriteria.Version < 1;
-				if (flag2)
+				if (this.ElementCriteria != null && this.ElementCriteria.Version < 1)
 				{
 					this.ElementCriteria.LastFullSearchString = string.Empty;
 					List<AFDropDownButtonCtrl> visibleCriteriaControls = this.GetVisibleCriteriaControls();
@@ -248,21 +246,18 @@ namespace OSIsoft.AF.UI
 					{
 						afSimpleSearchInputCtrl.ResetText();
 					}
-					bool flag3 = visibleCriteriaControls != null;
-					if (flag3)
+					if (visibleCriteriaControls != null)
 					{
 						foreach (AFDropDownButtonCtrl afdropDownButtonCtrl in visibleCriteriaControls)
 						{
 							string action = afdropDownButtonCtrl.Action;
 							AFSearchOperationCtrl afsearchOperationCtrl = afdropDownButtonCtrl.AttachedControl as AFSearchOperationCtrl;
-							bool flag4 = afsearchOperationCtrl != null;
-							if (flag4)
+							if (afsearchOperationCtrl != null)
 							{
 								// An attribute-value control that has a valid query supplies its
 								// text from that query instead of the button's Action. An invalid
 								// query falls back to Action.
-								bool isValidAttributeValueQuery = afsearchOperationCtrl.IsValidAttributeValueQuery;
-								if (isValidAttributeValueQuery)
+								if (afsearchOperationCtrl.IsValidAttributeValueQuery)
 								{
 									action = AFSearchOperationCtrl.GetString(afsearchOperationCtrl.GetAttributeValueQuery());
 								}
@@ -272,8 +267,7 @@ namespace OSIsoft.AF.UI
 								// Non-attribute buttons pass through IncludeCriteria. Excluded
 								// ones, such as the maximum count or an "All"/"Any" combo, add
 								// nothing to the query.
-								bool flag5 = !this.IncludeCriteria(afdropDownButtonCtrl, out flag, false);
-								if (flag5)
+								if (!this.IncludeCriteria(afdropDownButtonCtrl, out flag, false))
 								{
 									continue;
 								}
@@ -290,11 +284,9 @@ namespace OSIsoft.AF.UI
 			}
 			else
 			{
-				bool flag6 = expandedModeAFIdentity == AFIdentity.EventFrame;
-				if (flag6)
+				if (expandedModeAFIdentity == AFIdentity.EventFrame)
 				{
-					bool flag7 = this.EventFrameCriteria != null && this.EventFrameCriteria.Version < 1;
-					if (flag7)
+					if (this.EventFrameCriteria != null && this.EventFrameCriteria.Version < 1)
 					{
 						this.EventFrameCriteria.LastFullSearchString = string.Empty;
 						List<AFDropDownButtonCtrl> visibleCriteriaControls2 = this.GetVisibleCriteriaControls();
@@ -303,26 +295,22 @@ namespace OSIsoft.AF.UI
 						{
 							afSimpleSearchInputCtrl2.ResetText();
 						}
-						bool flag8 = visibleCriteriaControls2 != null;
-						if (flag8)
+						if (visibleCriteriaControls2 != null)
 						{
 							foreach (AFDropDownButtonCtrl afdropDownButtonCtrl2 in visibleCriteriaControls2)
 							{
 								string action2 = afdropDownButtonCtrl2.Action;
 								AFSearchOperationCtrl afsearchOperationCtrl2 = afdropDownButtonCtrl2.AttachedControl as AFSearchOperationCtrl;
-								bool flag9 = afsearchOperationCtrl2 != null;
-								if (flag9)
+								if (afsearchOperationCtrl2 != null)
 								{
-									bool isValidAttributeValueQuery2 = afsearchOperationCtrl2.IsValidAttributeValueQuery;
-									if (isValidAttributeValueQuery2)
+									if (afsearchOperationCtrl2.IsValidAttributeValueQuery)
 									{
 										action2 = AFSearchOperationCtrl.GetString(afsearchOperationCtrl2.GetAttributeValueQuery());
 									}
 								}
 								else
 								{
-									bool flag10 = !this.IncludeCriteria(afdropDownButtonCtrl2, out flag, false);
-									if (flag10)
+									if (!this.IncludeCriteria(afdropDownButtonCtrl2, out flag, false))
 									{
 										continue;
 									}
@@ -349,21 +337,17 @@ namespace OSIsoft.AF.UI
 		{
 			bool result = true;
 			includeSometimes = false;
-			bool flag = ctrl != null;
-			if (flag)
+			if (ctrl != null)
 			{
-				bool flag2 = AFDropDownButtons.MatchesName(ctrl, Resources.AS_MaximumQueryCount);
-				if (flag2)
+				if (AFDropDownButtons.MatchesName(ctrl, Resources.AS_MaximumQueryCount))
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag3 = AFDropDownButtons.MatchesName(ctrl, Resources.AS_AllDescendants) || AFDropDownButtons.MatchesName(ctrl, Resources.AS_SearchFullHierarchy);
-					if (flag3)
+					if (AFDropDownButtons.MatchesName(ctrl, Resources.AS_AllDescendants) || AFDropDownButtons.MatchesName(ctrl, Resources.AS_SearchFullHierarchy))
 					{
-						bool flag4 = string.Equals(ctrl.Action, AFHelper.GetLocalizedBoolString(true), StringComparison.OrdinalIgnoreCase);
-						if (flag4)
+						if (string.Equals(ctrl.Action, AFHelper.GetLocalizedBoolString(true), StringComparison.OrdinalIgnoreCase))
 						{
 							includeSometimes = true;
 							// Returns early so includeSometimes stays true. The later branches
@@ -371,8 +355,7 @@ namespace OSIsoft.AF.UI
 							return false;
 						}
 					}
-					bool flag5 = AFDropDownButtons.MatchesName(ctrl, Resources.AS_IncludeDescriptionInSearch);
-					if (flag5)
+					if (AFDropDownButtons.MatchesName(ctrl, Resources.AS_IncludeDescriptionInSearch))
 					{
 						result = false;
 						includeSometimes = false;
@@ -380,12 +363,10 @@ namespace OSIsoft.AF.UI
 					else
 					{
 						AFComboBox afcomboBox = ctrl.AttachedControl as AFComboBox;
-						bool flag6 = afcomboBox != null;
-						if (flag6)
+						if (afcomboBox != null)
 						{
 							string rawData = base.GetRawData(afcomboBox);
-							bool flag7 = string.Equals(Resources.LABEL_AllEntry, rawData, StringComparison.CurrentCultureIgnoreCase) || string.Equals(Resources.LABEL_Any, rawData, StringComparison.CurrentCultureIgnoreCase);
-							if (flag7)
+							if (string.Equals(Resources.LABEL_AllEntry, rawData, StringComparison.CurrentCultureIgnoreCase) || string.Equals(Resources.LABEL_Any, rawData, StringComparison.CurrentCultureIgnoreCase))
 							{
 								result = includeAll;
 							}
@@ -403,18 +384,15 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		private void SaveCriteriaButtonsState()
 		{
-			bool flag = this.mAFDropDownButtons != null;
-			if (flag)
+			if (this.mAFDropDownButtons != null)
 			{
-				bool flag2 = this.mCriteriaButtonsState == null;
-				if (flag2)
+				if (this.mCriteriaButtonsState == null)
 				{
 					this.mCriteriaButtonsState = new Dictionary<AFDropDownButtonCtrl, bool>();
 				}
 				foreach (AFDropDownButtonCtrl afdropDownButtonCtrl in this.mAFDropDownButtons)
 				{
-					bool flag3 = afdropDownButtonCtrl != null;
-					if (flag3)
+					if (afdropDownButtonCtrl != null)
 					{
 						this.mCriteriaButtonsState[afdropDownButtonCtrl] = afdropDownButtonCtrl.Visible;
 						afdropDownButtonCtrl.Visible = false;
@@ -430,14 +408,12 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		private void RestoreCriteriaButtonsState()
 		{
-			bool flag = this.mCriteriaButtonsState != null;
-			if (flag)
+			if (this.mCriteriaButtonsState != null)
 			{
 				foreach (KeyValuePair<AFDropDownButtonCtrl, bool> keyValuePair in this.mCriteriaButtonsState)
 				{
 					AFDropDownButtonCtrl key = keyValuePair.Key;
-					bool flag3 = key != null;
-					if (flag3)
+					if (key != null)
 					{
 						key.Visible = keyValuePair.Value;
 					}
@@ -448,10 +424,9 @@ namespace OSIsoft.AF.UI
 
 		private void afSimpleSearchInputCtrl_OpenCloseButtonClicked(object sender, EventArgs e)
 		{
-			bool opened = this.afSimpleSearchInputCtrl.Opened;
 			// Opened already reflects the new state here, so opened means restore and closed means
 			// save.
-			if (opened)
+			if (this.afSimpleSearchInputCtrl.Opened)
 			{
 				this.RestoreCriteriaButtonsState();
 			}
@@ -475,21 +450,17 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		private void AddBasicSearchItems(ContextMenuStrip strip, bool addSeparator)
 		{
-			bool flag = strip == null;
-			if (!flag)
+			if (strip != null)
 			{
-				bool flag2 = !strip.Items.Contains(this.toolStripMenuItemMaximumCount);
-				if (flag2)
+				if (!strip.Items.Contains(this.toolStripMenuItemMaximumCount))
 				{
 					strip.Items.Add(this.toolStripMenuItemMaximumCount);
 				}
-				bool flag3 = addSeparator && !strip.Items.Contains(this.toolStripSeparatorSearchIdentity);
-				if (flag3)
+				if (addSeparator && !strip.Items.Contains(this.toolStripSeparatorSearchIdentity))
 				{
 					strip.Items.Add(this.toolStripSeparatorSearchIdentity);
 				}
-				bool flag4 = this.AllowUserToSelectSearchIdentity && !strip.Items.Contains(this.toolStripMenuItemSearchIdentityType);
-				if (flag4)
+				if (this.AllowUserToSelectSearchIdentity && !strip.Items.Contains(this.toolStripMenuItemSearchIdentityType))
 				{
 					strip.Items.Add(this.toolStripMenuItemSearchIdentityType);
 				}
@@ -503,8 +474,7 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		private void CheckIfSearchFieldsSeparatorNeeded(ContextMenuStrip strip)
 		{
-			bool flag = this.toolStripSeparatorSearchFields == null;
-			if (!flag)
+			if (this.toolStripSeparatorSearchFields != null)
 			{
 				bool flag2;
 				if (this.toolStripMenuItemAFSortField == null || !this.toolStripMenuItemAFSortField.Visible)
@@ -517,24 +487,20 @@ namespace OSIsoft.AF.UI
 					flag2 = true;
 				}
 				this.toolStripSeparatorSearchFields.Visible = flag2;
-				bool flag3 = flag2 && strip != null;
-				if (flag3)
+				if (flag2 && strip != null)
 				{
 					// Items are scanned up to the separator itself. Only items above it decide
 					// whether it is needed.
 					flag2 = false;
 					foreach (ToolStripItem toolStripItem in strip.Items)
 					{
-						bool flag4 = toolStripItem != null;
-						if (flag4)
+						if (toolStripItem != null)
 						{
-							bool flag5 = toolStripItem == this.toolStripSeparatorSearchFields;
-							if (flag5)
+							if (toolStripItem == this.toolStripSeparatorSearchFields)
 							{
 								break;
 							}
-							bool visible = toolStripItem.Visible;
-							if (visible)
+							if (toolStripItem.Visible)
 							{
 								flag2 = true;
 								break;
@@ -552,29 +518,23 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		private void CheckIfSearchIdentitySeparatorNeeded(ContextMenuStrip strip)
 		{
-			bool flag = this.toolStripSeparatorSearchIdentity == null;
-			if (!flag)
+			if (this.toolStripSeparatorSearchIdentity != null)
 			{
 				this.toolStripSeparatorSearchIdentity.Visible = this.AllowUserToSelectSearchIdentity;
-				bool flag2 = this.AllowUserToSelectSearchIdentity && strip != null;
-				if (flag2)
+				if (this.AllowUserToSelectSearchIdentity && strip != null)
 				{
-					bool flag3 = this.toolStripMenuItemSearchIdentityType != null && this.toolStripMenuItemSearchIdentityType.Visible;
-					if (flag3)
+					if (this.toolStripMenuItemSearchIdentityType != null && this.toolStripMenuItemSearchIdentityType.Visible)
 					{
 						bool flag4 = false;
 						foreach (ToolStripItem toolStripItem in strip.Items)
 						{
-							bool flag5 = toolStripItem != null;
-							if (flag5)
+							if (toolStripItem != null)
 							{
-								bool flag6 = toolStripItem == this.toolStripSeparatorSearchIdentity;
-								if (flag6)
+								if (toolStripItem == this.toolStripSeparatorSearchIdentity)
 								{
 									break;
 								}
-								bool visible = toolStripItem.Visible;
-								if (visible)
+								if (toolStripItem.Visible)
 								{
 									flag4 = true;
 									break;
@@ -609,12 +569,10 @@ namespace OSIsoft.AF.UI
 				if (this.toolStripMenuItemValueSearch != null)
 				{
 					string text3 = Resources.AS_AttributeValueSearch;
-					bool flag10 = !AFHelper.PISystemVersionIsMinimum(this.mPISystem, new Version(2, 10));
-					if (flag10)
+					if (!AFHelper.PISystemVersionIsMinimum(this.mPISystem, new Version(2, 10)))
 					{
 						this.toolStripMenuItemValueSearch.Enabled = flag9;
-						bool flag11 = !flag9;
-						if (flag11)
+						if (!flag9)
 						{
 							text3 = string.Format(Resources.FMT_ElementTemplateRequired, Resources.AS_AttributeValueSearch);
 						}
@@ -632,13 +590,11 @@ namespace OSIsoft.AF.UI
 				bool flag2 = false;
 				foreach (AFDropDownButtonCtrl afdropDownButtonCtrl in visibleCriteriaControls)
 				{
-					bool flag3 = flag && flag2;
-					if (flag3)
+					if (flag && flag2)
 					{
 						break;
 					}
-					bool flag4 = afdropDownButtonCtrl.Name == Resources.AS_TimeStamp || afdropDownButtonCtrl.Name == Resources.AS_Value || afdropDownButtonCtrl.Name == Resources.AS_IsGood || afdropDownButtonCtrl.Name == Resources.AS_Annotated || afdropDownButtonCtrl.Name == Resources.AS_Substituted || afdropDownButtonCtrl.Name == Resources.AS_Questionable;
-					if (flag4)
+					if (afdropDownButtonCtrl.Name == Resources.AS_TimeStamp || afdropDownButtonCtrl.Name == Resources.AS_Value || afdropDownButtonCtrl.Name == Resources.AS_IsGood || afdropDownButtonCtrl.Name == Resources.AS_Annotated || afdropDownButtonCtrl.Name == Resources.AS_Substituted || afdropDownButtonCtrl.Name == Resources.AS_Questionable)
 					{
 						flag = true;
 						int num;
@@ -650,8 +606,7 @@ namespace OSIsoft.AF.UI
 				}
 				this.toolStripMenuItemIncludeDescription.Enabled = !flag2;
 				string text = Resources.AS_IncludeDescriptionInSearch;
-				bool flag5 = !this.toolStripMenuItemIncludeDescription.Enabled;
-				if (flag5)
+				if (!this.toolStripMenuItemIncludeDescription.Enabled)
 				{
 					text = string.Format(Resources.FMT_RemoveValueCriteria, Resources.AS_IncludeDescriptionInSearch);
 				}
@@ -690,8 +645,7 @@ namespace OSIsoft.AF.UI
 			}
 			else
 			{
-				bool searchByAttribute = this.SearchByAttribute;
-				if (searchByAttribute)
+				if (this.SearchByAttribute)
 				{
 					contextMenuStrip = this.ElementsContextMenuStripByAttribute;
 				}
@@ -700,8 +654,7 @@ namespace OSIsoft.AF.UI
 					contextMenuStrip = this.ElementsContextMenuStrip;
 				}
 			}
-			bool flag = contextMenuStrip != null && this.ExpandedModeAFIdentity != AFIdentity.PIPoint;
-			if (flag)
+			if (contextMenuStrip != null && this.ExpandedModeAFIdentity != AFIdentity.PIPoint)
 			{
 				this.AddBasicSearchItems(contextMenuStrip);
 			}
@@ -718,17 +671,14 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		private void ClearDropDownButton(AFDropDownButtonCtrl dropDownButton)
 		{
-			bool flag = dropDownButton != null;
-			if (flag)
+			if (dropDownButton != null)
 			{
-				bool flag2 = dropDownButton.AssociatedToolStripItem != null;
-				if (flag2)
+				if (dropDownButton.AssociatedToolStripItem != null)
 				{
 					dropDownButton.AssociatedToolStripItem.Visible = true;
 				}
 				dropDownButton.Visible = false;
-				bool flag3 = !this.btnAddSearchCriteria.Enabled;
-				if (flag3)
+				if (!this.btnAddSearchCriteria.Enabled)
 				{
 					this.btnAddSearchCriteria.Enabled = true;
 				}
@@ -738,8 +688,7 @@ namespace OSIsoft.AF.UI
 		private void toolStripMenuItemRemoveButton_Click(object sender, EventArgs e)
 		{
 			ToolStripMenuItem toolStripMenuItem = sender as ToolStripMenuItem;
-			bool flag = sender != null;
-			if (flag)
+			if (sender != null)
 			{
 				AFDropDownButtonCtrl afdropDownButtonCtrl = toolStripMenuItem.Tag as AFDropDownButtonCtrl;
 				this.RemoveDropDownButton(afdropDownButtonCtrl);
@@ -754,55 +703,45 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		private void RemoveDropDownButton(AFDropDownButtonCtrl dropDownButton)
 		{
-			bool flag = dropDownButton != null;
-			if (flag)
+			if (dropDownButton != null)
 			{
 				this.RemoveCommandAction(dropDownButton);
 				AFComboBox afcomboBox = dropDownButton.AttachedControl as AFComboBox;
-				bool flag2 = afcomboBox != null;
-				if (flag2)
+				if (afcomboBox != null)
 				{
 					object comboActualValue = GetComboActualValue(afcomboBox);
-					bool flag3 = comboActualValue != null;
-					if (flag3)
+					if (comboActualValue != null)
 					{
 						this.AddInitialValue(dropDownButton.Name, comboActualValue);
 					}
 				}
-				bool flag4 = dropDownButton.DependentCommands != null && dropDownButton.DependentCommands.Count > 0;
-				if (flag4)
+				if (dropDownButton.DependentCommands != null && dropDownButton.DependentCommands.Count > 0)
 				{
 					List<AFDropDownButtonCtrl> list = new List<AFDropDownButtonCtrl>();
 					foreach (string text in dropDownButton.DependentCommands)
 					{
-						bool flag5 = !string.IsNullOrEmpty(text);
-						if (flag5)
+						if (!string.IsNullOrEmpty(text))
 						{
 							List<AFDropDownButtonCtrl> list2 = this.FindDropDownButtons(text);
-							bool flag6 = list2 != null && list2.Count > 0;
-							if (flag6)
+							if (list2 != null && list2.Count > 0)
 							{
 								list.AddRange(list2);
 							}
 						}
 					}
-					bool flag7 = list != null && list.Count > 0;
-					if (flag7)
+					if (list != null && list.Count > 0)
 					{
 						foreach (AFDropDownButtonCtrl afdropDownButtonCtrl in list)
 						{
 							// Template buttons are processed even when hidden, because an
 							// attribute-value control can depend on a template selected elsewhere.
-							bool flag8 = afdropDownButtonCtrl != null && (afdropDownButtonCtrl.AssociatedToolStripItem == this.toolStripMenuItemElementTemplate || afdropDownButtonCtrl.AssociatedToolStripItem == this.toolStripMenuItemEventFrameTemplate || afdropDownButtonCtrl.Visible);
-							if (flag8)
+							if (afdropDownButtonCtrl != null && (afdropDownButtonCtrl.AssociatedToolStripItem == this.toolStripMenuItemElementTemplate || afdropDownButtonCtrl.AssociatedToolStripItem == this.toolStripMenuItemEventFrameTemplate || afdropDownButtonCtrl.Visible))
 							{
 								AFSearchOperationCtrl afsearchOperationCtrl = afdropDownButtonCtrl.AttachedControl as AFSearchOperationCtrl;
-								bool flag9 = afsearchOperationCtrl != null;
-								if (flag9)
+								if (afsearchOperationCtrl != null)
 								{
 									afsearchOperationCtrl.ElementTemplate = null;
-									bool flag10 = !AFHelper.PISystemVersionIsMinimum(this.mPISystem, new Version(2, 10));
-									if (flag10)
+									if (!AFHelper.PISystemVersionIsMinimum(this.mPISystem, new Version(2, 10)))
 									{
 										this.RemoveDropDownButton(afdropDownButtonCtrl);
 									}
@@ -813,31 +752,26 @@ namespace OSIsoft.AF.UI
 				}
 				this.ClearDropDownButton(dropDownButton);
 				this.CallCriteriaVisibilityChanged = true;
-				bool flag11 = this.VisibleCriteria(dropDownButton.Name);
-				if (flag11)
+				if (this.VisibleCriteria(dropDownButton.Name))
 				{
 					this.mVisibleCriteria.Remove(dropDownButton.Name);
 				}
-				bool flag12 = string.Equals(dropDownButton.Name, Resources.AS_IncludeDescriptionInSearch);
-				if (flag12)
+				if (string.Equals(dropDownButton.Name, Resources.AS_IncludeDescriptionInSearch))
 				{
 					// Removing include-description re-enables value-related criteria and resets
 					// the flag to false.
 					this.SetValueRelatedCriterion(true);
 					this.mIncludeDescriptionInSearch = new bool?(false);
 				}
-				bool flag13 = string.Equals(dropDownButton.Name, Resources.AS_PointType);
-				if (flag13)
+				if (string.Equals(dropDownButton.Name, Resources.AS_PointType))
 				{
 					// The value control's context menu depends on the point type, so it is rebuilt
 					// after the point type is removed.
 					AFDropDownButtonCtrl afdropDownButtonCtrl2 = this.FindDropDownButton(Resources.AS_Value);
-					bool flag14 = afdropDownButtonCtrl2 != null;
-					if (flag14)
+					if (afdropDownButtonCtrl2 != null)
 					{
 						AFValueQueryControl afvalueQueryControl = afdropDownButtonCtrl2.AttachedControl as AFValueQueryControl;
-						bool flag15 = afvalueQueryControl != null;
-						if (flag15)
+						if (afvalueQueryControl != null)
 						{
 							afvalueQueryControl.RebuildContextMenu(null);
 						}
@@ -875,14 +809,12 @@ namespace OSIsoft.AF.UI
 		private void RemoveCriteriaPanelEvents()
 		{
 			Control control = this.mCriteriaPanel as Control;
-			bool flag = control != null;
-			if (flag)
+			if (control != null)
 			{
 				control.SizeChanged -= this.control_SizeChanged;
 			}
 			AFExpanderControl afexpanderControl = this.mCriteriaPanel as AFExpanderControl;
-			bool flag2 = afexpanderControl != null;
-			if (flag2)
+			if (afexpanderControl != null)
 			{
 				afexpanderControl.ExpansionChanged -= this.expanderControl_ExpansionChanged;
 			}
@@ -894,8 +826,7 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		private void expanderControl_ExpansionChanged(object sender, AFExpanderControl.ExpansionEventArgs e)
 		{
-			bool initializing = this.Initializing;
-			if (!initializing)
+			if (!this.Initializing)
 			{
 				try
 				{
@@ -915,8 +846,7 @@ namespace OSIsoft.AF.UI
 
 		private void control_SizeChanged(object sender, EventArgs e)
 		{
-			bool initializing = this.Initializing;
-			if (!initializing)
+			if (!this.Initializing)
 			{
 				this.RelayOutControls = true;
 			}
@@ -925,14 +855,12 @@ namespace OSIsoft.AF.UI
 		private void AddCriteriaPanelEvents()
 		{
 			Control control = this.mCriteriaPanel as Control;
-			bool flag = control != null;
-			if (flag)
+			if (control != null)
 			{
 				control.SizeChanged += new EventHandler(this.control_SizeChanged);
 			}
 			AFExpanderControl afexpanderControl = this.mCriteriaPanel as AFExpanderControl;
-			bool flag2 = afexpanderControl != null;
-			if (flag2)
+			if (afexpanderControl != null)
 			{
 				afexpanderControl.ExpansionChanged += new EventHandler<AFExpanderControl.ExpansionEventArgs>(this.expanderControl_ExpansionChanged);
 			}
@@ -943,17 +871,14 @@ namespace OSIsoft.AF.UI
 			foreach (object obj in this.Controls)
 			{
 				AFDropDownButtonCtrl afdropDownButtonCtrl = obj as AFDropDownButtonCtrl;
-				bool flag = afdropDownButtonCtrl != null;
-				if (flag)
+				if (afdropDownButtonCtrl != null)
 				{
 					this.AddControl(afdropDownButtonCtrl);
-					bool flag2 = afdropDownButtonCtrl.AttachedControl != null;
-					if (flag2)
+					if (afdropDownButtonCtrl.AttachedControl != null)
 					{
 						this.AddControl(afdropDownButtonCtrl.AttachedControl);
 					}
-					bool flag3 = afdropDownButtonCtrl.DeleteButton != null;
-					if (flag3)
+					if (afdropDownButtonCtrl.DeleteButton != null)
 					{
 						this.AddControl(afdropDownButtonCtrl.DeleteButton);
 					}
@@ -987,8 +912,7 @@ namespace OSIsoft.AF.UI
 				Control a = (value != null) ? (value as Control) : this;
 				this.AdjustSearchCriteriaPosition(a);
 				this.btnAddSearchCriteria.BringToFront();
-				bool flag2 = flag && this.CriteriaPanel != null;
-				if (flag2)
+				if (flag && this.CriteriaPanel != null)
 				{
 					this.CriteriaPanel.SetParentMinimumHeight(this.btnAddSearchCriteria.Height + 2);
 				}
@@ -1022,9 +946,8 @@ namespace OSIsoft.AF.UI
 		{
 			get
 			{
-				bool flag = this.CriteriaPanel != null;
 				Size result;
-				if (flag)
+				if (this.CriteriaPanel != null)
 				{
 					result = this.CriteriaPanel.PanelInitialMinimumSize;
 				}
@@ -1036,8 +959,7 @@ namespace OSIsoft.AF.UI
 			}
 			set
 			{
-				bool flag = this.CriteriaPanel != null;
-				if (flag)
+				if (this.CriteriaPanel != null)
 				{
 					this.CriteriaPanel.PanelInitialMinimumSize = value;
 				}
@@ -1055,9 +977,8 @@ namespace OSIsoft.AF.UI
 		{
 			get
 			{
-				bool flag = this.CriteriaPanel != null;
 				Point result;
-				if (flag)
+				if (this.CriteriaPanel != null)
 				{
 					result = this.CriteriaPanel.PanelLocation;
 				}
@@ -1076,9 +997,8 @@ namespace OSIsoft.AF.UI
 		{
 			get
 			{
-				bool flag = this.CriteriaPanel != null;
 				Size result;
-				if (flag)
+				if (this.CriteriaPanel != null)
 				{
 					result = this.CriteriaPanel.PanelSize;
 				}
@@ -1090,8 +1010,7 @@ namespace OSIsoft.AF.UI
 			}
 			set
 			{
-				bool flag = this.CriteriaPanel != null;
-				if (flag)
+				if (this.CriteriaPanel != null)
 				{
 					this.CriteriaPanel.PanelSize = value;
 				}
@@ -1104,11 +1023,9 @@ namespace OSIsoft.AF.UI
 
 		private void AddPanelControl(Control control)
 		{
-			bool flag = control == null;
-			if (!flag)
+			if (control != null)
 			{
-				bool flag2 = this.mPanelControls == null;
-				if (flag2)
+				if (this.mPanelControls == null)
 				{
 					this.mPanelControls = new HashSet<Control>();
 				}
@@ -1132,21 +1049,18 @@ namespace OSIsoft.AF.UI
 
 		private void SetTabStopPanelControls(bool tabStop)
 		{
-			bool flag = this.mPanelControls != null && this.mPanelControls.Count > 0;
-			if (flag)
+			if (this.mPanelControls != null && this.mPanelControls.Count > 0)
 			{
 				List<Control> list = new List<Control>(this.mPanelControls.ToArray<Control>());
 				for (int i = 0; i < list.Count; i++)
 				{
 					AFDropDownButtonCtrl afdropDownButtonCtrl = list[i] as AFDropDownButtonCtrl;
-					bool flag2 = afdropDownButtonCtrl != null;
-					if (flag2)
+					if (afdropDownButtonCtrl != null)
 					{
 						// Drop-down buttons set their inner tab stops first. Their own TabStop is
 						// changed only when NoTabStop is not set.
 						afdropDownButtonCtrl.SetTabStop(tabStop);
-						bool flag3 = !afdropDownButtonCtrl.NoTabStop;
-						if (flag3)
+						if (!afdropDownButtonCtrl.NoTabStop)
 						{
 							afdropDownButtonCtrl.TabStop = tabStop;
 						}
@@ -1154,8 +1068,7 @@ namespace OSIsoft.AF.UI
 					else
 					{
 						Control control = list[i];
-						bool flag4 = control != null;
-						if (flag4)
+						if (control != null)
 						{
 							control.TabStop = tabStop;
 						}
@@ -1171,16 +1084,14 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		public bool AddControl(Control control)
 		{
-			bool flag = control == null;
 			bool result;
-			if (flag)
+			if (control == null)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag2 = this.CriteriaPanel != null;
-				if (flag2)
+				if (this.CriteriaPanel != null)
 				{
 					bool flag3 = this.CriteriaPanel.AddControl(control);
 					control.BringToFront();
@@ -1188,8 +1099,7 @@ namespace OSIsoft.AF.UI
 				}
 				else
 				{
-					bool flag4 = this.Controls.Contains(control);
-					if (flag4)
+					if (this.Controls.Contains(control))
 					{
 						result = false;
 					}
@@ -1206,18 +1116,15 @@ namespace OSIsoft.AF.UI
 
 		public void RemoveControl(Control control)
 		{
-			bool flag = control == null;
-			if (!flag)
+			if (control != null)
 			{
-				bool flag2 = this.CriteriaPanel != null;
-				if (flag2)
+				if (this.CriteriaPanel != null)
 				{
 					this.CriteriaPanel.RemoveControl(control);
 				}
 				else
 				{
-					bool flag3 = this.Controls.Contains(control);
-					if (flag3)
+					if (this.Controls.Contains(control))
 					{
 						this.Controls.Remove(control);
 					}
@@ -1232,9 +1139,8 @@ namespace OSIsoft.AF.UI
 		{
 			get
 			{
-				bool flag = this.CriteriaPanel != null;
 				bool result;
-				if (flag)
+				if (this.CriteriaPanel != null)
 				{
 					result = this.CriteriaPanel.PanelOpened;
 				}
@@ -1246,8 +1152,7 @@ namespace OSIsoft.AF.UI
 			}
 			set
 			{
-				bool flag = this.CriteriaPanel != null;
-				if (flag)
+				if (this.CriteriaPanel != null)
 				{
 					this.CriteriaPanel.PanelOpened = value;
 				}
@@ -1268,8 +1173,7 @@ namespace OSIsoft.AF.UI
 		private void HandleCopy()
 		{
 			RichTextBox richTextBox = this.afSimpleSearchInputCtrl.RichTextBox;
-			bool flag = richTextBox == null;
-			if (!flag)
+			if (richTextBox != null)
 			{
 				try
 				{
@@ -1289,14 +1193,12 @@ namespace OSIsoft.AF.UI
 		private void HandlePaste()
 		{
 			RichTextBox richTextBox = this.afSimpleSearchInputCtrl.RichTextBox;
-			bool flag = richTextBox == null;
-			if (!flag)
+			if (richTextBox != null)
 			{
 				try
 				{
 					DataFormats.Format format = DataFormats.GetFormat(DataFormats.Text);
-					bool flag2 = richTextBox.CanPaste(format);
-					if (flag2)
+					if (richTextBox.CanPaste(format))
 					{
 						richTextBox.Paste(format);
 					}
