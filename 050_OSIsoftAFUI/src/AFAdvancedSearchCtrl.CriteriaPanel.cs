@@ -133,19 +133,19 @@ namespace OSIsoft.AF.UI
 						// queries give 1 + 2 clicks. SetCreationDateQueries then fills those
 						// buttons, and it is also called when the array is null.
 						this.toolStripMenuItemCreationDate_Click(this.toolStripMenuItemCreationDate, EventArgs.Empty);
-						AFDateQuery[] array = null;
+						AFDateQuery[] creationDateQueries = null;
 						if (this.AFElementCriteria != null)
 						{
-							array = this.AFElementCriteria.CreationDateQueries;
+							creationDateQueries = this.AFElementCriteria.CreationDateQueries;
 						}
-						if (array != null && array.Length > 1)
+						if (creationDateQueries != null && creationDateQueries.Length > 1)
 						{
-							for (int i = 1; i < array.Length; i++)
+							for (int i = 1; i < creationDateQueries.Length; i++)
 							{
 								this.toolStripMenuItemCreationDate_Click(this.toolStripMenuItemCreationDate, EventArgs.Empty);
 							}
 						}
-						this.SetCreationDateQueries(array);
+						this.SetCreationDateQueries(creationDateQueries);
 					}
 				}
 				catch (Exception)
@@ -158,19 +158,19 @@ namespace OSIsoft.AF.UI
 						// Same pattern as the creation date: one button per stored modify-date
 						// query, then the queries are pushed into the buttons.
 						this.toolStripMenuItemModifyDate_Click(this.toolStripMenuItemModifyDate, EventArgs.Empty);
-						AFDateQuery[] array2 = null;
+						AFDateQuery[] modifyDateQueries = null;
 						if (this.AFElementCriteria != null)
 						{
-							array2 = this.AFElementCriteria.ModifyDateQueries;
+							modifyDateQueries = this.AFElementCriteria.ModifyDateQueries;
 						}
-						if (array2 != null && array2.Length > 1)
+						if (modifyDateQueries != null && modifyDateQueries.Length > 1)
 						{
-							for (int i = 1; i < array2.Length; i++)
+							for (int i = 1; i < modifyDateQueries.Length; i++)
 							{
 								this.toolStripMenuItemModifyDate_Click(this.toolStripMenuItemModifyDate, EventArgs.Empty);
 							}
 						}
-						this.SetModifyDateQueries(array2);
+						this.SetModifyDateQueries(modifyDateQueries);
 					}
 				}
 				catch (Exception)
@@ -184,14 +184,14 @@ namespace OSIsoft.AF.UI
 						// one. Unlike the date criteria, the stored queries are not written into
 						// the buttons here.
 						this.toolStripMenuItemValueSearch_Click(this.toolStripMenuItemValueSearch, EventArgs.Empty);
-						AFAttributeValueQuery[] array3 = null;
+						AFAttributeValueQuery[] attributeValueQueries = null;
 						if (this.AFElementCriteria != null)
 						{
-							array3 = this.AFElementCriteria.AttributeValueQueries;
+							attributeValueQueries = this.AFElementCriteria.AttributeValueQueries;
 						}
-						if (array3 != null && array3.Length > 1)
+						if (attributeValueQueries != null && attributeValueQueries.Length > 1)
 						{
-							for (int i = 1; i < array3.Length; i++)
+							for (int i = 1; i < attributeValueQueries.Length; i++)
 							{
 								this.toolStripMenuItemValueSearch_Click(this.toolStripMenuItemValueSearch, EventArgs.Empty);
 							}
@@ -231,7 +231,7 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		private void UpdateQueryInfo()
 		{
-			bool flag = false;
+			bool includeSometimes = false;
 			AFIdentity expandedModeAFIdentity = this.ExpandedModeAFIdentity;
 			if (expandedModeAFIdentity == AFIdentity.Element)
 			{
@@ -267,7 +267,7 @@ namespace OSIsoft.AF.UI
 								// Non-attribute buttons pass through IncludeCriteria. Excluded
 								// ones, such as the maximum count or an "All"/"Any" combo, add
 								// nothing to the query.
-								if (!this.IncludeCriteria(afdropDownButtonCtrl, out flag, false))
+								if (!this.IncludeCriteria(afdropDownButtonCtrl, out includeSometimes, false))
 								{
 									continue;
 								}
@@ -310,7 +310,7 @@ namespace OSIsoft.AF.UI
 								}
 								else
 								{
-									if (!this.IncludeCriteria(afdropDownButtonCtrl2, out flag, false))
+									if (!this.IncludeCriteria(afdropDownButtonCtrl2, out includeSometimes, false))
 									{
 										continue;
 									}
@@ -476,22 +476,22 @@ namespace OSIsoft.AF.UI
 		{
 			if (this.toolStripSeparatorSearchFields != null)
 			{
-				bool flag2;
+				bool separatorVisible;
 				if (this.toolStripMenuItemAFSortField == null || !this.toolStripMenuItemAFSortField.Visible)
 				{
 					ToolStripMenuItem toolStripMenuItemAFSortOrder = this.toolStripMenuItemAFSortOrder;
-					flag2 = (toolStripMenuItemAFSortOrder != null && toolStripMenuItemAFSortOrder.Visible) || (this.toolStripMenuItemMaximumCount != null && this.toolStripMenuItemMaximumCount.Visible);
+					separatorVisible = (toolStripMenuItemAFSortOrder != null && toolStripMenuItemAFSortOrder.Visible) || (this.toolStripMenuItemMaximumCount != null && this.toolStripMenuItemMaximumCount.Visible);
 				}
 				else
 				{
-					flag2 = true;
+					separatorVisible = true;
 				}
-				this.toolStripSeparatorSearchFields.Visible = flag2;
-				if (flag2 && strip != null)
+				this.toolStripSeparatorSearchFields.Visible = separatorVisible;
+				if (separatorVisible && strip != null)
 				{
 					// Items are scanned up to the separator itself. Only items above it decide
 					// whether it is needed.
-					flag2 = false;
+					separatorVisible = false;
 					foreach (ToolStripItem toolStripItem in strip.Items)
 					{
 						if (toolStripItem != null)
@@ -502,12 +502,12 @@ namespace OSIsoft.AF.UI
 							}
 							if (toolStripItem.Visible)
 							{
-								flag2 = true;
+								separatorVisible = true;
 								break;
 							}
 						}
 					}
-					this.toolStripSeparatorSearchFields.Visible = flag2;
+					this.toolStripSeparatorSearchFields.Visible = separatorVisible;
 				}
 			}
 		}
@@ -525,7 +525,7 @@ namespace OSIsoft.AF.UI
 				{
 					if (this.toolStripMenuItemSearchIdentityType != null && this.toolStripMenuItemSearchIdentityType.Visible)
 					{
-						bool flag4 = false;
+						bool separatorVisible = false;
 						foreach (ToolStripItem toolStripItem in strip.Items)
 						{
 							if (toolStripItem != null)
@@ -536,12 +536,12 @@ namespace OSIsoft.AF.UI
 								}
 								if (toolStripItem.Visible)
 								{
-									flag4 = true;
+									separatorVisible = true;
 									break;
 								}
 							}
 						}
-						this.toolStripSeparatorSearchIdentity.Visible = flag4;
+						this.toolStripSeparatorSearchIdentity.Visible = separatorVisible;
 					}
 					else
 					{
@@ -565,19 +565,19 @@ namespace OSIsoft.AF.UI
 			// item keeps its plain text and its enabled state is left unchanged.
 			if (expandedModeAFIdentity == AFIdentity.Element || expandedModeAFIdentity == AFIdentity.EventFrame)
 			{
-				bool flag9 = this.LastElementTemplateSelected != null;
+				bool templateSelected = this.LastElementTemplateSelected != null;
 				if (this.toolStripMenuItemValueSearch != null)
 				{
-					string text3 = Resources.AS_AttributeValueSearch;
+					string valueSearchText = Resources.AS_AttributeValueSearch;
 					if (!AFHelper.PISystemVersionIsMinimum(this.mPISystem, new Version(2, 10)))
 					{
-						this.toolStripMenuItemValueSearch.Enabled = flag9;
-						if (!flag9)
+						this.toolStripMenuItemValueSearch.Enabled = templateSelected;
+						if (!templateSelected)
 						{
-							text3 = string.Format(Resources.FMT_ElementTemplateRequired, Resources.AS_AttributeValueSearch);
+							valueSearchText = string.Format(Resources.FMT_ElementTemplateRequired, Resources.AS_AttributeValueSearch);
 						}
 					}
-					this.toolStripMenuItemValueSearch.Text = text3;
+					this.toolStripMenuItemValueSearch.Text = valueSearchText;
 				}
 			}
 			else if (expandedModeAFIdentity == AFIdentity.PIPoint)
@@ -586,25 +586,25 @@ namespace OSIsoft.AF.UI
 				// is visible and its command appears in the search text. The loop stops as soon as
 				// both conditions have been seen.
 				List<AFDropDownButtonCtrl> visibleCriteriaControls = this.GetVisibleCriteriaControls();
-				bool flag = false;
-				bool flag2 = false;
+				bool valueCriterionVisible = false;
+				bool valueCommandInSearch = false;
 				foreach (AFDropDownButtonCtrl afdropDownButtonCtrl in visibleCriteriaControls)
 				{
-					if (flag && flag2)
+					if (valueCriterionVisible && valueCommandInSearch)
 					{
 						break;
 					}
 					if (afdropDownButtonCtrl.Name == Resources.AS_TimeStamp || afdropDownButtonCtrl.Name == Resources.AS_Value || afdropDownButtonCtrl.Name == Resources.AS_IsGood || afdropDownButtonCtrl.Name == Resources.AS_Annotated || afdropDownButtonCtrl.Name == Resources.AS_Substituted || afdropDownButtonCtrl.Name == Resources.AS_Questionable)
 					{
-						flag = true;
-						int num;
-						this.FindCommandInSearch(this.afSimpleSearchInputCtrl.Text, afdropDownButtonCtrl.Name, out num);
+						valueCriterionVisible = true;
+						int commandLength;
+						this.FindCommandInSearch(this.afSimpleSearchInputCtrl.Text, afdropDownButtonCtrl.Name, out commandLength);
 						// The last value-type button checked decides this. A later button without
 						// a command can reset the flag to false.
-						flag2 = (num > 0);
+						valueCommandInSearch = (commandLength > 0);
 					}
 				}
-				this.toolStripMenuItemIncludeDescription.Enabled = !flag2;
+				this.toolStripMenuItemIncludeDescription.Enabled = !valueCommandInSearch;
 				string text = Resources.AS_IncludeDescriptionInSearch;
 				if (!this.toolStripMenuItemIncludeDescription.Enabled)
 				{
@@ -717,21 +717,21 @@ namespace OSIsoft.AF.UI
 				}
 				if (dropDownButton.DependentCommands != null && dropDownButton.DependentCommands.Count > 0)
 				{
-					List<AFDropDownButtonCtrl> list = new List<AFDropDownButtonCtrl>();
-					foreach (string text in dropDownButton.DependentCommands)
+					List<AFDropDownButtonCtrl> dependentButtons = new List<AFDropDownButtonCtrl>();
+					foreach (string dependentCommand in dropDownButton.DependentCommands)
 					{
-						if (!string.IsNullOrEmpty(text))
+						if (!string.IsNullOrEmpty(dependentCommand))
 						{
-							List<AFDropDownButtonCtrl> list2 = this.FindDropDownButtons(text);
-							if (list2 != null && list2.Count > 0)
+							List<AFDropDownButtonCtrl> matchingButtons = this.FindDropDownButtons(dependentCommand);
+							if (matchingButtons != null && matchingButtons.Count > 0)
 							{
-								list.AddRange(list2);
+								dependentButtons.AddRange(matchingButtons);
 							}
 						}
 					}
-					if (list != null && list.Count > 0)
+					if (dependentButtons != null && dependentButtons.Count > 0)
 					{
-						foreach (AFDropDownButtonCtrl afdropDownButtonCtrl in list)
+						foreach (AFDropDownButtonCtrl afdropDownButtonCtrl in dependentButtons)
 						{
 							// Template buttons are processed even when hidden, because an
 							// attribute-value control can depend on a template selected elsewhere.
@@ -902,7 +902,7 @@ namespace OSIsoft.AF.UI
 			{
 				// Compared before assignment, because the minimum height must be set only on a
 				// real change.
-				bool flag = this.CriteriaPanel != value;
+				bool panelChanged = this.CriteriaPanel != value;
 				this.RemoveCriteriaPanelEvents();
 				this.RemoveControl(this.btnAddSearchCriteria);
 				this.mCriteriaPanel = value;
@@ -912,7 +912,7 @@ namespace OSIsoft.AF.UI
 				Control a = (value != null) ? (value as Control) : this;
 				this.AdjustSearchCriteriaPosition(a);
 				this.btnAddSearchCriteria.BringToFront();
-				if (flag && this.CriteriaPanel != null)
+				if (panelChanged && this.CriteriaPanel != null)
 				{
 					this.CriteriaPanel.SetParentMinimumHeight(this.btnAddSearchCriteria.Height + 2);
 				}
@@ -1093,9 +1093,9 @@ namespace OSIsoft.AF.UI
 			{
 				if (this.CriteriaPanel != null)
 				{
-					bool flag3 = this.CriteriaPanel.AddControl(control);
+					bool added = this.CriteriaPanel.AddControl(control);
 					control.BringToFront();
-					result = flag3;
+					result = added;
 				}
 				else
 				{

@@ -875,7 +875,7 @@ namespace OSIsoft.AF.UI
             // Null means no acknowledgement filter, and it is the result when the command is
             // absent or empty.
             bool? canBeAcknowledged = null;
-            bool flag = false;
+            bool parsed = false;
             try
             {
                 if (commands == null || commands.Count <= 0)
@@ -885,8 +885,8 @@ namespace OSIsoft.AF.UI
                 {
                     // Any non-empty text yields a concrete value. Text that does not parse becomes
                     // false, not null.
-                    bool.TryParse(stageString, out flag);
-                    canBeAcknowledged = flag;
+                    bool.TryParse(stageString, out parsed);
+                    canBeAcknowledged = parsed;
                 }
             }
             finally
@@ -905,7 +905,7 @@ namespace OSIsoft.AF.UI
         {
             // Null means the flag is not filtered. This is returned when no command is present.
             bool? isAcknowledged = null;
-            bool flag = false;
+            bool parsed = false;
             try
             {
                 if (commands == null || commands.Count <= 0)
@@ -914,8 +914,8 @@ namespace OSIsoft.AF.UI
                 if (!String.IsNullOrEmpty(sString))
                 {
                     // Unparseable text produces false rather than leaving the filter null.
-                    bool.TryParse(sString, out flag);
-                    isAcknowledged = flag;
+                    bool.TryParse(sString, out parsed);
+                    isAcknowledged = parsed;
                 }
             }
             finally
@@ -934,7 +934,7 @@ namespace OSIsoft.AF.UI
             // Null leaves annotation unfiltered. It is applied to both element and event frame
             // criteria.
             bool? isAnnotated = null;
-            bool flag = false;
+            bool parsed = false;
             try
             {
                 if (commands == null || commands.Count <= 0)
@@ -944,8 +944,8 @@ namespace OSIsoft.AF.UI
                 {
                     // Text that does not parse becomes false, so any non-empty value switches the
                     // filter on.
-                    bool.TryParse(sString, out flag);
-                    isAnnotated = flag;
+                    bool.TryParse(sString, out parsed);
+                    isAnnotated = parsed;
                 }
             }
             finally

@@ -395,12 +395,12 @@ namespace OSIsoft.AF.UI
 						{
 							e.Handled = true;
 							// using the current AFContext since this may be an AFElement.
-							object obj2 = AFOperations.PerformCommand(this, mc, obj, AFContext, path);
+							object replacement = AFOperations.PerformCommand(this, mc, obj, AFContext, path);
 							// did the original item get replaced the "obj"?
-							if (obj2 != null && obj != obj2)
+							if (replacement != null && obj != replacement)
 							{
 								// in special case determine next object to show...
-                                SelectNode(obj2, AFContext, AFFilter, string.Empty, true);
+                                SelectNode(replacement, AFContext, AFFilter, string.Empty, true);
 							}
 
 						}
