@@ -97,7 +97,7 @@ namespace OSIsoft.AF.UI
 
             // This list identity is rebuilt by the base class with the attribute that was passed
             // in, not with attributes gathered from the elements.
-            if (AFList.ItemIdentity == (AFIdentity)22)
+            if (AFList.ItemIdentity == AFIdentity.Attribute)
             {
                 base.RebuildAttributeValues(missingAttribute);
                 return;
@@ -669,7 +669,7 @@ namespace OSIsoft.AF.UI
                 return groupRow;
             }
 
-            if (elements.ItemIdentity != (AFIdentity)27)
+            if (elements.ItemIdentity != AFIdentity.BaseElement)
             {
                 return groupRow;
             }
@@ -739,7 +739,7 @@ namespace OSIsoft.AF.UI
                             this.UseLikeATree = true;
                             // The group row with a null category is added first and holds the
                             // elements that have no category.
-                            this.AddGroupRow((AFIdentity)34, null, originalList, null);
+                            this.AddGroupRow(AFIdentity.CategoryElement, null, originalList, null);
 
                             if (categories != null && categories.Count > 0)
                             {
@@ -751,7 +751,7 @@ namespace OSIsoft.AF.UI
                                         AFBaseSearchCriteria value = entry.Value as AFBaseSearchCriteria;
                                         if (value != null)
                                         {
-                                            this.AddGroupRow((AFIdentity)34, category, originalList, value);
+                                            this.AddGroupRow(AFIdentity.CategoryElement, category, originalList, value);
                                         }
                                     }
                                 }
@@ -787,7 +787,7 @@ namespace OSIsoft.AF.UI
                             HybridDictionary templates = AFHelper.GetElementTemplates(originalList);
 
                             this.UseLikeATree = true;
-                            this.AddGroupRow((AFIdentity)47, null, originalList, null);
+                            this.AddGroupRow(AFIdentity.ElementTemplate, null, originalList, null);
 
                             if (templates != null && templates.Count > 0)
                             {
@@ -799,7 +799,7 @@ namespace OSIsoft.AF.UI
                                         AFBaseSearchCriteria value = template.Value as AFBaseSearchCriteria;
                                         if (value != null)
                                         {
-                                            this.AddGroupRow((AFIdentity)47, key, originalList, value);
+                                            this.AddGroupRow(AFIdentity.ElementTemplate, key, originalList, value);
                                         }
                                     }
                                 }

@@ -278,8 +278,8 @@ namespace OSIsoft.AF.UI
 					}
 
 					// handle display digits checkout on parent (not part of column names)
-					if ((AFListIdentity == (AFIdentity)kiImageIndexCreateConfig) ||
-						(AFListIdentity == (AFIdentity)kiImageIndexQualitySystemState) ||
+					if ((AFListIdentity == AFIdentity.Attributes) ||
+						(AFListIdentity == AFIdentity.AttributeList) ||
 						DisplayTheAttributeValueColumns)
 					{
 						if (ValidColumn(CurrentSelection.ColumnIndex))
@@ -843,7 +843,7 @@ namespace OSIsoft.AF.UI
 							//  used (AFListIdentity) identity to cast the the parent. We've changed the afcategoriescell to get the identity from its AFCategoryCell base.
 							// check to see if the categories are checked out before allowing the Categories to be displayed, especially since this returns cached values
 							// Newly created objects do not have a checked out categories list
-							if (CategoriesListDlg.GetDatabaseCategories(cell.Tag, (AFIdentity)0, false) != null)
+							if (CategoriesListDlg.GetDatabaseCategories(cell.Tag, AFIdentity.Unknown, false) != null)
 							{
 								string sCategories = CategoriesListDlg.GetCategoriesString(cell.Tag);
 								afCategories.EditedObjectString = sCategories;
@@ -1202,7 +1202,7 @@ namespace OSIsoft.AF.UI
 			bool bValue = false;
 			if (AFList != null)
 			{
-				if ((AFList.ItemIdentity == (AFIdentity)kiImageIndexAnalysisItem || AFList.ItemIdentity == (AFIdentity)kiImageIndexElement))
+				if ((AFList.ItemIdentity == AFIdentity.Attribute || AFList.ItemIdentity == (AFIdentity)kiImageIndexElement))
 				{
 					// This is true only for analysis or element lists whose cell holds an element,
 					// attribute or file reference. Such values stay editable in read-only grids.
@@ -1261,7 +1261,7 @@ namespace OSIsoft.AF.UI
 			if (!AFValid(AFList))
 				return false;
 
-			return AFList.ItemIdentity == (AFIdentity)kiImageIndexAnalysisItem ||
+			return AFList.ItemIdentity == AFIdentity.Attribute ||
 				AFList.ItemIdentity == (AFIdentity)kiImageIndexElement ||
 				AFList.ItemIdentity == (AFIdentity)kiImageIndexEventFrameNoType ||
 				AFList.ItemIdentity == (AFIdentity)kiImageIndexEventFrame;

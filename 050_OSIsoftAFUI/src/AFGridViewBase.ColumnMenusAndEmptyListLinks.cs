@@ -592,7 +592,7 @@ namespace OSIsoft.AF.UI
             }
             // Only lists of these two item types are limited by the element template; every other
             // type, a missing parent element or a missing template allows extension.
-            if (this.AFList.ItemIdentity != (AFIdentity)73 && this.AFList.ItemIdentity != (AFIdentity)kiImageIndexAnalysisItem)
+            if (this.AFList.ItemIdentity != AFIdentity.Port && this.AFList.ItemIdentity != AFIdentity.Attribute)
             {
                 return true;
             }

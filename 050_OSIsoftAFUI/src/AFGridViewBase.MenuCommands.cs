@@ -195,7 +195,7 @@ namespace OSIsoft.AF.UI
                     {
                         AFAttribute attrib = null;
                         AFResult res = null;
-                        if ((AFList.Identity == (AFIdentity)kiImageIndexCreateConfig || AFList.Identity == (AFIdentity)kiImageIndexQualitySystemState) && _oAFMenu.AFObject is AFAttribute)
+                        if ((AFList.Identity == AFIdentity.Attributes || AFList.Identity == AFIdentity.AttributeList) && _oAFMenu.AFObject is AFAttribute)
                             attrib = _oAFMenu.AFObject as AFAttribute;
                         else if ((AFList.Identity == AFIdentity.Results) && _oAFMenu.AFObject is AFResult)
                         {

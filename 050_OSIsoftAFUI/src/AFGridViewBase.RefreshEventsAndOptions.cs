@@ -152,7 +152,7 @@ namespace OSIsoft.AF.UI
 				// Template-property lists and transfer-property lists displaying element attribute
 				// values are the only lists refreshed in place; all others are left untouched
 				// here.
-				bool bTemplateProperty = (AFList != null) && ((AFList.Identity == (AFIdentity)kiImageIndexCreateConfig) || (AFList.ItemIdentity == (AFIdentity)kiImageIndexAnalysisItem));
+				bool bTemplateProperty = (AFList != null) && ((AFList.Identity == AFIdentity.Attributes) || (AFList.ItemIdentity == AFIdentity.Attribute));
 
 				if ((((AFList != null) && (AFList.Identity == TransferPropertiesIdentity || AFList.ItemIdentity == TransferPropertiesItemIdentity)) && DisplayingElementAttributeValues) || bTemplateProperty)
 				{

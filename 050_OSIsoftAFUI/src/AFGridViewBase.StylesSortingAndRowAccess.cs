@@ -334,9 +334,9 @@ namespace OSIsoft.AF.UI
 		[Bindable(false)]
 		[Browsable(false)]
 		public bool UseNumericSort => DisplayAttributeValues ||
-			(CollectionIdentity >= (AFIdentity) kiImageIndexQualitySystemState && CollectionIdentity <= (AFIdentity) (kiImageIndexQualitySystemState + 1)) ||
-			(AFIdentity) kiImageIndexConfigMismatch == CollectionIdentity ||
-			(AFIdentity) 74 == CollectionIdentity;
+			(CollectionIdentity >= AFIdentity.AttributeList && CollectionIdentity <= AFIdentity.Attributes) ||
+			AFIdentity.AttributeTemplates == CollectionIdentity ||
+			AFIdentity.Ports == CollectionIdentity;
 
 
 		/// <summary>
@@ -1792,29 +1792,29 @@ namespace OSIsoft.AF.UI
 			// Identities not listed leave CategoryIdentity unchanged.
 			switch (AFHelper.GetIdentity(AFList))
 			{
-				case (AFIdentity) kiImageIndexQualitySystemState:
-				case (AFIdentity) kiImageIndexCreateConfig:
-				case (AFIdentity) kiImageIndexConfigMismatch:
-				case (AFIdentity) 78:
-					afCategories.CategoryIdentity = (AFIdentity) kiImageIndexAttributeTemplateExcluded;
+				case AFIdentity.AttributeList:
+				case AFIdentity.Attributes:
+				case AFIdentity.AttributeTemplates:
+				case AFIdentity.Results:
+					afCategories.CategoryIdentity = AFIdentity.CategoryAttribute;
 					break;
 
-				case (AFIdentity) 46:
-				case (AFIdentity) 48:
-				case (AFIdentity) 74:
-					afCategories.CategoryIdentity = (AFIdentity)kiImageIndexIsAcknowledged;
+				case AFIdentity.Elements:
+				case AFIdentity.ElementTemplates:
+				case AFIdentity.Ports:
+					afCategories.CategoryIdentity = AFIdentity.CategoryElement;
 					break;
 
-				case (AFIdentity) 109:
-				case (AFIdentity) 114:
-					afCategories.CategoryIdentity = (AFIdentity) 118;
+				case AFIdentity.NotificationRule:
+				case AFIdentity.NotificationRules:
+					afCategories.CategoryIdentity = AFIdentity.CategoryNotificationRule;
 					break;
 
-				case (AFIdentity) 76:
-					afCategories.CategoryIdentity = (AFIdentity) 36;
+				case AFIdentity.ReferenceTypes:
+					afCategories.CategoryIdentity = AFIdentity.CategoryReferenceType;
 					break;
-				case (AFIdentity) 80:
-					afCategories.CategoryIdentity = (AFIdentity) 38;
+				case AFIdentity.Tables:
+					afCategories.CategoryIdentity = AFIdentity.CategoryTable;
 					break;
 			}
 		}
