@@ -289,33 +289,33 @@ namespace OSIsoft.AF.UI
 					if (this.EventFrameCriteria != null && this.EventFrameCriteria.Version < 1)
 					{
 						this.EventFrameCriteria.LastFullSearchString = string.Empty;
-						List<AFDropDownButtonCtrl> visibleCriteriaControls2 = this.GetVisibleCriteriaControls();
-						AFSimpleSearchInputCtrl afSimpleSearchInputCtrl2 = this.afSimpleSearchInputCtrl;
-						if (afSimpleSearchInputCtrl2 != null)
+						List<AFDropDownButtonCtrl> visibleCriteriaControls = this.GetVisibleCriteriaControls();
+						AFSimpleSearchInputCtrl afSimpleSearchInputCtrl = this.afSimpleSearchInputCtrl;
+						if (afSimpleSearchInputCtrl != null)
 						{
-							afSimpleSearchInputCtrl2.ResetText();
+							afSimpleSearchInputCtrl.ResetText();
 						}
-						if (visibleCriteriaControls2 != null)
+						if (visibleCriteriaControls != null)
 						{
-							foreach (AFDropDownButtonCtrl afdropDownButtonCtrl2 in visibleCriteriaControls2)
+							foreach (AFDropDownButtonCtrl afdropDownButtonCtrl in visibleCriteriaControls)
 							{
-								string action2 = afdropDownButtonCtrl2.Action;
-								AFSearchOperationCtrl afsearchOperationCtrl2 = afdropDownButtonCtrl2.AttachedControl as AFSearchOperationCtrl;
-								if (afsearchOperationCtrl2 != null)
+								string action = afdropDownButtonCtrl.Action;
+								AFSearchOperationCtrl afsearchOperationCtrl = afdropDownButtonCtrl.AttachedControl as AFSearchOperationCtrl;
+								if (afsearchOperationCtrl != null)
 								{
-									if (afsearchOperationCtrl2.IsValidAttributeValueQuery)
+									if (afsearchOperationCtrl.IsValidAttributeValueQuery)
 									{
-										action2 = AFSearchOperationCtrl.GetString(afsearchOperationCtrl2.GetAttributeValueQuery());
+										action = AFSearchOperationCtrl.GetString(afsearchOperationCtrl.GetAttributeValueQuery());
 									}
 								}
 								else
 								{
-									if (!this.IncludeCriteria(afdropDownButtonCtrl2, out includeSometimes, false))
+									if (!this.IncludeCriteria(afdropDownButtonCtrl, out includeSometimes, false))
 									{
 										continue;
 									}
 								}
-								this.UpdateCommand(afdropDownButtonCtrl2, action2, false);
+								this.UpdateCommand(afdropDownButtonCtrl, action, false);
 							}
 						}
 						this.EventFrameCriteria.LastFullSearchString = this.Query;
@@ -767,10 +767,10 @@ namespace OSIsoft.AF.UI
 				{
 					// The value control's context menu depends on the point type, so it is rebuilt
 					// after the point type is removed.
-					AFDropDownButtonCtrl afdropDownButtonCtrl2 = this.FindDropDownButton(Resources.AS_Value);
-					if (afdropDownButtonCtrl2 != null)
+					AFDropDownButtonCtrl valueButton = this.FindDropDownButton(Resources.AS_Value);
+					if (valueButton != null)
 					{
-						AFValueQueryControl afvalueQueryControl = afdropDownButtonCtrl2.AttachedControl as AFValueQueryControl;
+						AFValueQueryControl afvalueQueryControl = valueButton.AttachedControl as AFValueQueryControl;
 						if (afvalueQueryControl != null)
 						{
 							afvalueQueryControl.RebuildContextMenu(null);

@@ -466,10 +466,10 @@ namespace OSIsoft.AF.UI
                 return null;
 
             // Operant1 and 2
-            string left1 = left.ToString().Trim();
-            string right2 = right.ToString().Trim();
+            string leftOperand = left.ToString().Trim();
+            string rightOperand = right.ToString().Trim();
 
-            return new AFValueOperation(searchOperator, left1, right2);
+            return new AFValueOperation(searchOperator, leftOperand, rightOperand);
         }
 
         /// <summary>
@@ -533,10 +533,10 @@ namespace OSIsoft.AF.UI
                 return null;
 
             // Operant1 and 2
-            string left1 = left.ToString().Trim();
-            string right2 = right.ToString().Trim();
+            string leftOperand = left.ToString().Trim();
+            string rightOperand = right.ToString().Trim();
 
-            return new AFValueOperation(searchOperator, left1, right2);
+            return new AFValueOperation(searchOperator, leftOperand, rightOperand);
         }
 
         /// <summary>

@@ -41,8 +41,8 @@ namespace OSIsoft.AF.UI
 
             // Only an element template parent can hold a mix of local and inherited items, so any
             // other parent returns null.
-            AFElementTemplate collectionParen1 = CollectionParent as AFElementTemplate;
-            if (collectionParen1 == null)
+            AFElementTemplate parentTemplate = CollectionParent as AFElementTemplate;
+            if (parentTemplate == null)
                 return null;
 
             // A single attribute template whose own template is this parent is defined here, so
@@ -55,7 +55,7 @@ namespace OSIsoft.AF.UI
                 // and not inherited from a parent. If the selected item
                 // is defined at this level, the user can delete it.
                 AFElementTemplate template = selectedTemplate.ElementTemplate;
-                if (template != null && template.Equals(collectionParen1))
+                if (template != null && template.Equals(parentTemplate))
                     return null;
             }
 
@@ -146,8 +146,8 @@ namespace OSIsoft.AF.UI
             if (afmenu == null || IncludeInherited == false)
                 return;
 
-            AFElementTemplate collectionParen1 = CollectionParent as AFElementTemplate;
-            if (collectionParen1 == null)
+            AFElementTemplate parentTemplate = CollectionParent as AFElementTemplate;
+            if (parentTemplate == null)
                 return;
 
             List<AFMenu.MenuCommand> removedMenuCommands = GetIllegalCommands(AFSelection);

@@ -409,10 +409,10 @@ namespace OSIsoft.AF.UI
                   groupRow.Add(row);
                 }
               }
-              AFEventFrame event1 = grouped[i] as AFEventFrame;
-              if (AFValid(event1))
+              AFEventFrame eventFrame = grouped[i] as AFEventFrame;
+              if (AFValid(eventFrame))
               {
-                row = AddRow(event1, checkParents, null);
+                row = AddRow(eventFrame, checkParents, null);
                 if (row != null)
                 {
                   groupRow.Add(row);
@@ -474,10 +474,10 @@ namespace OSIsoft.AF.UI
 						    groupRow.Add(row);
 					    }
 				    }
-               AFEventFrame event1 = grouped[i] as AFEventFrame;
-               if (AFValid(event1))
+               AFEventFrame eventFrame = grouped[i] as AFEventFrame;
+               if (AFValid(eventFrame))
                {
-                  row = AddRow(event1, checkParents, null);
+                  row = AddRow(eventFrame, checkParents, null);
                   if (row != null)
                   {
                      groupRow.Add(row);

@@ -412,15 +412,15 @@ namespace OSIsoft.AF.UI
 							if (AFOperations.ShowExcludedAttributesRecentChange)
 							{
 								AFOperations.ShowExcludedAttributesRecentChange = false;
-								TreeNode trnode1 = this.SelectedNode;
+								TreeNode rootNode = this.SelectedNode;
 								// This assumes a node is selected; a null SelectedNode would throw
 								// and end up in the catch below.
-								while (trnode1.Parent != null)
+								while (rootNode.Parent != null)
 								{
-									trnode1 = trnode1.Parent;
+									rootNode = rootNode.Parent;
 								}
-								DoSDKRefresh(trnode1 as AFTreeNode, true);
-								RefreshNode(trnode1 as AFTreeNode, false, false, true);
+								DoSDKRefresh(rootNode as AFTreeNode, true);
+								RefreshNode(rootNode as AFTreeNode, false, false, true);
 								e.Handled = true;
 							}
 						}
@@ -430,13 +430,13 @@ namespace OSIsoft.AF.UI
 							if (AFOperations.ShowExcludedAttributesRecentChange)
 							{
 								AFOperations.ShowExcludedAttributesRecentChange = false;
-								TreeNode trnode1 = this.SelectedNode;
-								while (trnode1.Parent != null)
+								TreeNode rootNode = this.SelectedNode;
+								while (rootNode.Parent != null)
 								{
-									trnode1 = trnode1.Parent;
+									rootNode = rootNode.Parent;
 								}
-								DoSDKRefresh(trnode1 as AFTreeNode, true);
-								RefreshNode(trnode1 as AFTreeNode, false, false, true);
+								DoSDKRefresh(rootNode as AFTreeNode, true);
+								RefreshNode(rootNode as AFTreeNode, false, false, true);
 								e.Handled = true;
 							}
 						}
