@@ -1215,9 +1215,9 @@ namespace OSIsoft.AF.UI
 			// Menu items are dispatched by MergeIndex: 46 and 47 are copy and paste on the text
 			// box, and the search copy and paste indexes come from fields.
 			int mergeIndex = e.ClickedItem.MergeIndex;
-			if (mergeIndex != 46)
+			if (mergeIndex != (int)AFMenu.MenuCommand.Copy)
 			{
-				if (mergeIndex != 47)
+				if (mergeIndex != (int)AFMenu.MenuCommand.Paste)
 				{
 					if (mergeIndex != kSearchCopyIndex)
 					{

@@ -185,7 +185,7 @@ namespace OSIsoft.AF.UI
                 {
                     e.Handled = true;
                 }
-                else if (e.ClickedItem.MergeIndex == 84)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.ChangeDisplayUOM)
                 {
                     e.Handled = true;
                     // The display unit of measure is changed only for an attribute reached through
@@ -254,7 +254,7 @@ namespace OSIsoft.AF.UI
                         }   //end of attrib != null
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 570 || e.ClickedItem.MergeIndex == 826)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.SetAsDefaultAttribute || e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.SetAsDefaultPort)
                 {
                     e.Handled = true;
                     try
@@ -318,12 +318,12 @@ namespace OSIsoft.AF.UI
                         Initializing = false;
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 98)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.NewExtendedProperty)
                 {
                     e.Handled = true;
                     AddExtendedProperty();
                 }
-                else if (e.ClickedItem.MergeIndex == 144)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.NewAnnotation)
                 {
                     e.Handled = true;
                     AddAnnotation();
@@ -338,12 +338,12 @@ namespace OSIsoft.AF.UI
                     e.Handled = true;
                     ExpandAll(false);
                 }
-                else if (e.ClickedItem.MergeIndex == 51)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.Refresh)
                 {
                     e.Handled = true;
                     RefreshCollection();
                 }
-                else if (e.ClickedItem.MergeIndex == 47)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.Paste)
                 {
                     if (_oAFMenu != null)
                     {
@@ -377,7 +377,7 @@ namespace OSIsoft.AF.UI
                         }
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 48)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.PasteReference)
                 {
                     if (_oAFMenu != null && AFList is OSIsoft.AF.Asset.AFElements)
                     {
@@ -397,7 +397,7 @@ namespace OSIsoft.AF.UI
                         }//end of paste special when we have our clipboard format
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 46)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.Copy)
                 {
                     if (_oAFMenu != null)
                     {
@@ -408,7 +408,7 @@ namespace OSIsoft.AF.UI
                         bCopy = true;
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 88)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.CopyPath)
                 {
                     if (_oAFMenu != null)
                     {
@@ -417,7 +417,7 @@ namespace OSIsoft.AF.UI
                         bCopy = true;
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 89)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.CopyCell)
                 {
                     if (_oAFMenu != null)
                     {
@@ -430,7 +430,7 @@ namespace OSIsoft.AF.UI
                         bCopy = true;
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 45)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.Cut)
                 {
                     if (_oAFMenu != null)
                     {
@@ -453,7 +453,7 @@ namespace OSIsoft.AF.UI
                     e.Handled = true;
                     DeleteSelectedAnnotations();
                 }
-                else if (e.ClickedItem.MergeIndex == 38 && this.SelectedAttributeValueCellsExist())
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.Properties && this.SelectedAttributeValueCellsExist())
                 {
                     e.Handled = true;
                     List<AFAttribute> listAttrib = GetSelectedAttributeValues();
@@ -473,7 +473,7 @@ namespace OSIsoft.AF.UI
                         }
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 38 && ReadOnlyHighligtedRowsExist(GetCollectionItemIdentityType()))
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.Properties && ReadOnlyHighligtedRowsExist(GetCollectionItemIdentityType()))
                 {
                     e.Handled = true;
                     try
@@ -489,17 +489,17 @@ namespace OSIsoft.AF.UI
                         Cursor = privateCursor;
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 35 && AFListIdentity == AFIdentity.AFElementReferenceAttributes)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.DeleteLink && AFListIdentity == AFIdentity.AFElementReferenceAttributes)
                 {
                     e.Handled = true;
                     DeleteElementLinks(true);
                 }
-                else if (e.ClickedItem.MergeIndex == 35 && (AFListIdentity == AFIdentity.AFEventFrameReferenceAttributes || AFSearchBase is AFEventFrameSearch))
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.DeleteLink && (AFListIdentity == AFIdentity.AFEventFrameReferenceAttributes || AFSearchBase is AFEventFrameSearch))
                 {
                     e.Handled = true;
                     DeleteEventFrameLinks(true);
                 }
-                else if (e.ClickedItem.MergeIndex == 290)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.DeleteAll)
                 {
                     // Delete on a group row highlights all of its child rows.
                     // RowCountGreaterThanScrollableArea decides the bShouldDelete flag that is
@@ -542,7 +542,7 @@ namespace OSIsoft.AF.UI
                         }
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 1082)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.SetPrimaryElement)
                 {
                     e.Handled = true;
                     AFElement elem = AFSelection as AFElement;
@@ -570,7 +570,7 @@ namespace OSIsoft.AF.UI
                         }
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 79)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.ShowFullPaths)
                 {
                     e.Handled = true;
                     // This toggles the full-path display and persists the new state before
@@ -579,7 +579,7 @@ namespace OSIsoft.AF.UI
                     this.SaveShowFullPaths();
                     MyInvalidate();
                 }
-                else if (e.ClickedItem.MergeIndex == 121)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.TimeSeriesData)
                 {
                     e.Handled = true;
                     AFAttribute attrib = this.AFSelection as AFAttribute;
@@ -599,7 +599,7 @@ namespace OSIsoft.AF.UI
                         }
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 140)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.ShowExcludedAttributes)
                 {
                     // The static flag is set before checking RecentChange. The click is marked
                     // handled only if that flag reports a change, and only then is a refresh
@@ -613,7 +613,7 @@ namespace OSIsoft.AF.UI
                             RefreshCollection(true);
                     }
                 }
-                else if (e.ClickedItem.MergeIndex == 141)
+                else if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.HideExcludedAttributes)
                 {
                     AFOperations.ShowExcludedAttributes = false;
                     if (AFOperations.ShowExcludedAttributesRecentChange == true)
@@ -648,7 +648,7 @@ namespace OSIsoft.AF.UI
             // After a group-row delete, filtered rows whose objects are now deleted are removed
             // from the grid. Their indices are gathered before RemoveRows runs, so the filtered
             // collection is not modified while it is being enumerated.
-            if (e.ClickedItem.MergeIndex == 290 && mFilteredGridRows != null)
+            if (e.ClickedItem.MergeIndex == (int)AFMenu.MenuCommand.DeleteAll && mFilteredGridRows != null)
             {
                 //remove objects that may have been deleted
                 ArrayList rowIndices = new ArrayList();

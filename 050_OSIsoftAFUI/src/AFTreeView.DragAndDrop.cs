@@ -25,7 +25,7 @@ namespace OSIsoft.AF.UI
                 // base, with 15 (0x0F, paint) first running the pending post-process work.
                 if (m.Msg != 123)
                 {
-                    if (m.Msg == 15)
+                    if (m.Msg == (int)Win32.WinMessages.WM_PAINT)
                     {
                         HandlePostProcessEvent();
                     }
