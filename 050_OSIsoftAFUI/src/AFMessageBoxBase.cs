@@ -166,10 +166,10 @@ namespace OSIsoft.AF.UI
 				graphics = CreateGraphics();
 				// The horizontal chrome (form width minus text box width) is subtracted from the
 				// layout width so the measured text fits the box, not the whole form.
-				int num = Width - textBox.Width;
+				int horizontalChrome = Width - textBox.Width;
 				_ = Height;
 				_ = textBox.Height;
-				Size size = textBox.Size;
+				Size textBoxSize = textBox.Size;
 				// Without an owner, the screen under the mouse pointer decides which working area
 				// is used.
 				Rectangle rectangle = new Rectangle(Control.MousePosition, new Size(2, 2));
@@ -182,15 +182,15 @@ namespace OSIsoft.AF.UI
 				// that limit.
 				workingArea.Width /= 2;
 				Size layoutSize = new Size(workingArea.Width, int.MaxValue);
-				layoutSize.Width -= num;
-				Size size2 = DrawingHelper.MeasureNonRenderDisplayStringSize(graphics, Message, textBox.Font, layoutSize);
-				if (size2.Height > textBox.Font.Height)
+				layoutSize.Width -= horizontalChrome;
+				Size textSize = DrawingHelper.MeasureNonRenderDisplayStringSize(graphics, Message, textBox.Font, layoutSize);
+				if (textSize.Height > textBox.Font.Height)
 				{
 					// Each line beyond the first adds one extra font height of padding, e.g. text
 					// measured at 60 with a 15-pixel font becomes 60 + 45 = 105.
-					size2.Height += size2.Height - textBox.Font.Height;
+					textSize.Height += textSize.Height - textBox.Font.Height;
 				}
-				result = GetNewSize(workingArea, size2, size);
+				result = GetNewSize(workingArea, textSize, textBoxSize);
 				if (includeButtonPreferredHeight)
 				{
 					// Half the button's preferred height is added as room beneath the text; the
@@ -215,7 +215,7 @@ namespace OSIsoft.AF.UI
 				}
 				// A vertical scroll bar appears only when the text is at least as tall as the
 				// clamped dialog or the working area.
-				if (size2.Height >= result.Height || size2.Height >= workingArea.Height)
+				if (textSize.Height >= result.Height || textSize.Height >= workingArea.Height)
 				{
 					textBox.ScrollBars = ScrollBars.Vertical;
 				}
@@ -282,7 +282,7 @@ namespace OSIsoft.AF.UI
 					stringBuilder.AppendLine(NonTranslatable.LABEL_MessageBoxSeparator);
 					stringBuilder.AppendLine(Message);
 					stringBuilder.AppendLine(NonTranslatable.LABEL_MessageBoxSeparator);
-					string text = string.Empty;
+					string buttonCaptions = string.Empty;
 					foreach (object control in base.Controls)
 					{
 						Button button = control as Button;
@@ -290,13 +290,13 @@ namespace OSIsoft.AF.UI
 						{
 							// Ampersands are stripped so mnemonic markers do not appear in copied
 							// captions.
-							string text2 = button.Text.Replace("&", string.Empty);
-							text = (string.IsNullOrEmpty(text) ? text2 : (text + " " + text2));
+							string caption = button.Text.Replace("&", string.Empty);
+							buttonCaptions = (string.IsNullOrEmpty(buttonCaptions) ? caption : (buttonCaptions + " " + caption));
 						}
 					}
-					if (!string.IsNullOrEmpty(text))
+					if (!string.IsNullOrEmpty(buttonCaptions))
 					{
-						stringBuilder.AppendLine(text);
+						stringBuilder.AppendLine(buttonCaptions);
 					}
 					else
 					{

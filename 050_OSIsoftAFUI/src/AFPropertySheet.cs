@@ -388,16 +388,16 @@ namespace OSIsoft.AF.UI
 				AFIdentity afidentity = AFHelper.GetIdentity(afobject);
 				if (string.IsNullOrEmpty(Title))
 				{
-					string text = AFHelper.GetIdentityString(afidentity);
+					string name = AFHelper.GetIdentityString(afidentity);
 					if (afobject is AFElementTemplate)
 					{
 						// Element templates are named by their instance type when that gives a
 						// non-empty string.
-						string text2 = ChooseElementTemplateAdvancedDialog.GetTemplateIdentityString((afobject as AFElementTemplate).InstanceType);
-						if (!string.IsNullOrEmpty(text2))
-							text = text2;
+						string templateName = ChooseElementTemplateAdvancedDialog.GetTemplateIdentityString((afobject as AFElementTemplate).InstanceType);
+						if (!string.IsNullOrEmpty(templateName))
+							name = templateName;
 					}
-					Text = System.String.Format(CultureInfo.CurrentCulture, stringFormat, text);
+					Text = System.String.Format(CultureInfo.CurrentCulture, stringFormat, name);
 				}
 				else
 					Text = Title;

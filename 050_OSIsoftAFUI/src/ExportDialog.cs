@@ -126,8 +126,8 @@ namespace OSIsoft.AF.UI
 				this.SuspendLayout();
 				// This places OK just left of Cancel, with both margins between them, and clamps
 				// the position at 0 so a wide localized button cannot end up with a negative Left.
-				int num = this.btnCancel.Left - this.btnCancel.Margin.Left - this.btnOK.Margin.Right - this.btnOK.Width;
-				this.btnOK.Left = ((num >= 0) ? num : 0);
+				int okLeft = this.btnCancel.Left - this.btnCancel.Margin.Left - this.btnOK.Margin.Right - this.btnOK.Width;
+				this.btnOK.Left = ((okLeft >= 0) ? okLeft : 0);
 			}
 			catch (Exception)
 			{
@@ -171,21 +171,21 @@ namespace OSIsoft.AF.UI
 					this.btnUniqueIDs,
 					this.btnLibrary
 				};
-				int num = 0;
+				int maxOverrun = 0;
 				// The widest overrun past the group's right padding is added to the form width
 				// once, so the longest of these checkboxes fits. For example, overruns of 12 and
 				// 30 widen the form by 30.
-				int num2 = parent.ClientSize.Width - parent.Padding.Right;
+				int rightLimit = parent.ClientSize.Width - parent.Padding.Right;
 				foreach (Control control in controls)
 				{
-					if (control != null && control.Right > num2)
+					if (control != null && control.Right > rightLimit)
 					{
-						num = Math.Max(control.Right - num2, num);
+						maxOverrun = Math.Max(control.Right - rightLimit, maxOverrun);
 					}
 				}
-				if (num > 0)
+				if (maxOverrun > 0)
 				{
-					base.Width += num;
+					base.Width += maxOverrun;
 				}
 				controls = new Control[]
 				{
@@ -208,14 +208,14 @@ namespace OSIsoft.AF.UI
 					// The start/end row is laid out within the group width from label2 onward. If
 					// that needs more room than the two text boxes had, they each get half of the
 					// extra width, and the row is reordered afterward.
-					int num3 = this.gbIncludeCasesAndTransfers.ClientSize.Width - this.label2.Left;
-					DrawingHelper.LayoutControlsHorizontal(controls, this.txtStartTime, -1, true, num3);
-					int num4 = num3 - (this.gbIncludeCasesAndTransfers.ClientSize.Width - this.label2.Left - this.txtStartTime.Width - this.txtEndTime.Width);
-					if (num4 > 0)
+					int rowWidth = this.gbIncludeCasesAndTransfers.ClientSize.Width - this.label2.Left;
+					DrawingHelper.LayoutControlsHorizontal(controls, this.txtStartTime, -1, true, rowWidth);
+					int timeBoxWidth = rowWidth - (this.gbIncludeCasesAndTransfers.ClientSize.Width - this.label2.Left - this.txtStartTime.Width - this.txtEndTime.Width);
+					if (timeBoxWidth > 0)
 					{
-						num4 /= 2;
-						this.txtStartTime.Width = num4;
-						this.txtEndTime.Width = num4;
+						timeBoxWidth /= 2;
+						this.txtStartTime.Width = timeBoxWidth;
+						this.txtEndTime.Width = timeBoxWidth;
 						DrawingHelper.EnsureHorizontalOrder(controls, -1, true);
 					}
 				}
@@ -249,10 +249,10 @@ namespace OSIsoft.AF.UI
 				base.SuspendLayout();
 				// The minimum width grows by the largest amount any control overruns its parent,
 				// and this happens before the base relayout runs.
-				int num = DrawingHelper.FindMaximumControlParentHorizontalOverrun(this.Controls);
-				if (num > 0)
+				int overrun = DrawingHelper.FindMaximumControlParentHorizontalOverrun(this.Controls);
+				if (overrun > 0)
 				{
-					this.MinimumSize = new Size(this.MinimumSize.Width + num, this.MinimumSize.Height);
+					this.MinimumSize = new Size(this.MinimumSize.Width + overrun, this.MinimumSize.Height);
 				}
 			}
 			catch (Exception)
@@ -282,37 +282,37 @@ namespace OSIsoft.AF.UI
 
 		public DialogResult ShowDialog(IWin32Window window, object afobject, object afcontext)
 		{
-			string text = string.Empty;
+			string fileName = string.Empty;
 			// A list of element templates has no name of its own, so the plural name of the
 			// template type passed as the context is used as the default file name.
 			if (afobject is AFNamedCollectionList<AFElementTemplate> && afcontext is Type)
 			{
-				text = AFHelper.GetName(AFHelper.GetPluralTemplateTypeIdentity(afcontext as Type));
+				fileName = AFHelper.GetName(AFHelper.GetPluralTemplateTypeIdentity(afcontext as Type));
 			}
 			else
 			{
-				text = AFHelper.GetName(afobject);
+				fileName = AFHelper.GetName(afobject);
 			}
-			AFSearchBase aFSearchBase = afobject as AFSearchBase;
+			AFSearchBase search = afobject as AFSearchBase;
 			// A search with non-empty text names the file by that text, overriding the name chosen
 			// above.
-			if (aFSearchBase != null && !string.IsNullOrEmpty(aFSearchBase.Text))
+			if (search != null && !string.IsNullOrEmpty(search.Text))
 			{
-				text = aFSearchBase.Text;
+				fileName = search.Text;
 			}
 			char[] invalidFileNameChars = Path.GetInvalidFileNameChars();
 			// Every invalid file-name character becomes '_', so a name like "a/b" yields
 			// "a_b.xml".
-			if (text.IndexOfAny(invalidFileNameChars) >= 0)
+			if (fileName.IndexOfAny(invalidFileNameChars) >= 0)
 			{
 				char[] array = invalidFileNameChars;
 				for (int i = 0; i < array.Length; i++)
 				{
 					char c = array[i];
-					text = text.Replace(c, '_');
+					fileName = fileName.Replace(c, '_');
 				}
 			}
-			this.filePath = Path.Combine(ImportDialog.ImportExportDirectory, text + ".xml");
+			this.filePath = Path.Combine(ImportDialog.ImportExportDirectory, fileName + ".xml");
 			this.txtFileName.Text = this.filePath;
 			this.afobject = afobject;
 			this.afcontext = afcontext;
@@ -428,11 +428,11 @@ namespace OSIsoft.AF.UI
 					{
 						this.endTime = new AFTime(this.txtEndTime.Text);
 					}
-					catch (Exception ex2)
+					catch (Exception ex)
 					{
 						base.DialogResult = DialogResult.None;
 						this.txtEndTime.Focus();
-						MessageBox.Show(this, ex2.Message);
+						MessageBox.Show(this, ex.Message);
 						return;
 					}
 				}
@@ -463,22 +463,22 @@ namespace OSIsoft.AF.UI
 		{
 			// When the object itself yields no PI system, the context is tried. If neither yields
 			// one, the export is skipped with no message.
-			PISystem pISystem = AFHelper.GetPISystem(this.afobject);
-			if (pISystem == null)
+			PISystem system = AFHelper.GetPISystem(this.afobject);
+			if (system == null)
 			{
-				pISystem = AFHelper.GetPISystem(this.afcontext);
+				system = AFHelper.GetPISystem(this.afcontext);
 			}
-			if (pISystem != null)
+			if (system != null)
 			{
 				// A search object is replaced by its results just before export, so the file holds
 				// the found items rather than the search itself. This also overwrites the stored
 				// object for any later run.
-				AFSearchBase aFSearchBase = this.afobject as AFSearchBase;
-				if (aFSearchBase != null)
+				AFSearchBase search = this.afobject as AFSearchBase;
+				if (search != null)
 				{
-					this.afobject = aFSearchBase.SearchResults;
+					this.afobject = search.SearchResults;
 				}
-				pISystem.ExportXml(this.afobject, this.mode, this.filePath, this.startTime, this.endTime, handler);
+				system.ExportXml(this.afobject, this.mode, this.filePath, this.startTime, this.endTime, handler);
 			}
 		}
 

@@ -219,8 +219,8 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 		protected bool UpdateName()
 		{
-			bool flag = false;
-			string aFObjectName = this.AFObjectName;
+			bool success = false;
+			string objectName = this.AFObjectName;
 			try
 			{
 				this.Cursor = Cursors.WaitCursor;
@@ -228,80 +228,80 @@ namespace OSIsoft.AF.UI.PropertyPage
 				// events raised by the write do not refill the fields mid-edit; each path restores
 				// the state in finally.
 				base.SaveInitializingState(true);
-				AFDatabase aFDatabase = this.AFDatabase;
+				AFDatabase database = this.AFDatabase;
 				// The name is compared against AFObjectName captured before the try block, and the
 				// last-operation time is stamped only when a rename actually happens.
-				if (AFBaseUserControl.AFValid(aFDatabase) && base.Changed(aFObjectName, this.txtName))
+				if (AFBaseUserControl.AFValid(database) && base.Changed(objectName, this.txtName))
 				{
-					aFDatabase.Name = this.txtName.Text;
+					database.Name = this.txtName.Text;
 					AFOperations.SetLastOperationToNow();
 				}
-				flag = true;
+				success = true;
 			}
 			catch (Exception exception)
 			{
-				base.DisplayRetryCancel(this.txtName, base.GetCaption(aFObjectName), exception);
+				base.DisplayRetryCancel(this.txtName, base.GetCaption(objectName), exception);
 			}
 			finally
 			{
 				base.RestoreInitializingState();
 				this.Cursor = Cursors.Default;
 			}
-			return flag;
+			return success;
 		}
 
 		protected bool UpdateDescription()
 		{
-			bool flag = false;
-			string aFObjectName = this.AFObjectName;
+			bool success = false;
+			string objectName = this.AFObjectName;
 			try
 			{
 				this.Cursor = Cursors.WaitCursor;
 				base.SaveInitializingState(true);
-				AFDatabase aFDatabase = this.AFDatabase;
-				if (AFBaseUserControl.AFValid(aFDatabase) && base.Changed(aFDatabase.Description, this.txtDescription))
+				AFDatabase database = this.AFDatabase;
+				if (AFBaseUserControl.AFValid(database) && base.Changed(database.Description, this.txtDescription))
 				{
-					aFDatabase.Description = this.txtDescription.Text;
+					database.Description = this.txtDescription.Text;
 				}
-				flag = true;
+				success = true;
 			}
 			catch (Exception exception)
 			{
-				base.DisplayRetryCancel(this.txtDescription, base.GetCaption(aFObjectName), exception);
+				base.DisplayRetryCancel(this.txtDescription, base.GetCaption(objectName), exception);
 			}
 			finally
 			{
 				base.RestoreInitializingState();
 				this.Cursor = Cursors.Default;
 			}
-			return flag;
+			return success;
 		}
 
 		protected bool UpdateDefaultDataServer(bool displayException)
 		{
-			bool flag = false;
+			bool success = false;
 			try
 			{
 				this.Cursor = Cursors.WaitCursor;
 				base.SaveInitializingState(true);
-				AFDatabase aFDatabase = this.AFDatabase;
+				AFDatabase database = this.AFDatabase;
 				PIServer item = this.comboDefaultDataServer.AFSelection as PIServer;
 				if (item != null)
 				{
 					// The name comparison ignores case, so picking the same server under a
 					// different casing does not rewrite DefaultPIServerName.
-					if (!string.Equals(aFDatabase.DefaultPIServerName, item.Name, StringComparison.CurrentCultureIgnoreCase))
+					if (!string.Equals(database.DefaultPIServerName, item.Name, StringComparison.CurrentCultureIgnoreCase))
 					{
-						aFDatabase.DefaultPIServerName = item.Name;
+						database.DefaultPIServerName = item.Name;
 					}
 				}
 				else
 				{
 					// The first combo entry is a label string, not a PIServer, so selecting it
 					// clears the default name to null and the database inherits its server.
-					aFDatabase.DefaultPIServerName = null;
+					database.DefaultPIServerName = null;
 				}
-				flag = true;
+				success = true;
 			}
 			catch (Exception exception)
 			{
@@ -319,7 +319,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 				base.RestoreInitializingState();
 				this.Cursor = Cursors.Default;
 			}
-			return flag;
+			return success;
 		}
 
 		protected override void DoGeneralWork()
@@ -346,22 +346,22 @@ namespace OSIsoft.AF.UI.PropertyPage
 					{
 						return false;
 					}
-					AFDatabase aFDatabase = this.AFDatabase;
-					if (AFBaseUserControl.AFValid(aFDatabase))
+					AFDatabase database = this.AFDatabase;
+					if (AFBaseUserControl.AFValid(database))
 					{
 						// mSetFocusControl is moved to each control before its property is
 						// written, so if that write throws, ResetControlFocus in the finally block
 						// can return focus to the field that failed.
 						base.mSetFocusControl = this.txtName;
-						if (base.Changed(aFDatabase.Name, this.txtName))
+						if (base.Changed(database.Name, this.txtName))
 						{
-							aFDatabase.Name = this.txtName.Text;
+							database.Name = this.txtName.Text;
 							AFOperations.SetLastOperationToNow();
 						}
 						base.mSetFocusControl = this.txtDescription;
-						if (base.Changed(aFDatabase.Description, this.txtDescription))
+						if (base.Changed(database.Description, this.txtDescription))
 						{
-							aFDatabase.Description = this.txtDescription.Text;
+							database.Description = this.txtDescription.Text;
 						}
 						base.mSetFocusControl = this.comboDefaultDataServer;
 						// Passing false makes a failure here propagate out of Save instead of
@@ -372,25 +372,25 @@ namespace OSIsoft.AF.UI.PropertyPage
 						// The library import runs only while the database still has no element
 						// templates, element categories or attribute categories; index 0 is the
 						// "none" entry, so any higher index means a library was picked.
-						if (this.comboLibrary.Visible && this.comboLibrary.SelectedIndex > 0 && aFDatabase.ElementTemplates.Count == 0 && aFDatabase.ElementCategories.Count == 0 && aFDatabase.AttributeCategories.Count == 0)
+						if (this.comboLibrary.Visible && this.comboLibrary.SelectedIndex > 0 && database.ElementTemplates.Count == 0 && database.ElementCategories.Count == 0 && database.AttributeCategories.Count == 0)
 						{
 							AFLibrary selectedItem = this.comboLibrary.SelectedItem as AFLibrary;
 							if (selectedItem != null)
 							{
-								selectedItem.Import(aFDatabase);
+								selectedItem.Import(database);
 								// Paged collections are left unsorted, since Sort is skipped for
 								// any collection AFHelper reports as paged.
-								if (!AFHelper.PagedCollection(aFDatabase.Elements))
+								if (!AFHelper.PagedCollection(database.Elements))
 								{
-									aFDatabase.Elements.Sort();
+									database.Elements.Sort();
 								}
-								if (!AFHelper.PagedCollection(aFDatabase.ElementTemplates))
+								if (!AFHelper.PagedCollection(database.ElementTemplates))
 								{
-									aFDatabase.ElementTemplates.Sort();
+									database.ElementTemplates.Sort();
 								}
-								if (!AFHelper.PagedCollection(aFDatabase.ReferenceTypes))
+								if (!AFHelper.PagedCollection(database.ReferenceTypes))
 								{
-									aFDatabase.ReferenceTypes.Sort();
+									database.ReferenceTypes.Sort();
 								}
 							}
 						}
@@ -421,10 +421,10 @@ namespace OSIsoft.AF.UI.PropertyPage
 			}
 			set
 			{
-				AFDatabase aFDatabase = value as AFDatabase;
-				if (aFDatabase != null)
+				AFDatabase database = value as AFDatabase;
+				if (database != null)
 				{
-					this.AFDatabase = aFDatabase;
+					this.AFDatabase = database;
 				}
 			}
 		}
@@ -464,12 +464,12 @@ namespace OSIsoft.AF.UI.PropertyPage
 		{
 			get
 			{
-				AFDatabase aFDatabase = this.AFDatabase;
-				if (aFDatabase == null)
+				AFDatabase database = this.AFDatabase;
+				if (database == null)
 				{
 					return false;
 				}
-				return AFHelper.IsConfigurationDatabase(aFDatabase);
+				return AFHelper.IsConfigurationDatabase(database);
 			}
 		}
 
@@ -521,9 +521,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 			this.comboDefaultDataServer.Items.Clear();
 			this.comboDefaultDataServer.Enabled = true;
 			this.comboDefaultDataServer.Items.Add(Resources.LABEL_InheritAFServerEntry);
-			foreach (PIServer pIServer in new PIServers())
+			foreach (PIServer server in new PIServers())
 			{
-				this.comboDefaultDataServer.Items.Add(pIServer);
+				this.comboDefaultDataServer.Items.Add(server);
 			}
 		}
 
@@ -533,22 +533,22 @@ namespace OSIsoft.AF.UI.PropertyPage
 			{
 				this.Cursor = Cursors.WaitCursor;
 				base.SaveInitializingState(true);
-				AFDatabase mAFObject = this.mAFObject as AFDatabase;
-				int num = -1;
+				AFDatabase database = this.mAFObject as AFDatabase;
+				int index = -1;
 				// If no name is stored, or the stored name is not among the listed servers, the
 				// inherit entry is selected; if even that is absent, the selection is left
 				// unchanged.
-				if (!string.IsNullOrEmpty(mAFObject.DefaultPIServerName))
+				if (!string.IsNullOrEmpty(database.DefaultPIServerName))
 				{
-					num = this.comboDefaultDataServer.FindStringExact(mAFObject.DefaultPIServerName);
+					index = this.comboDefaultDataServer.FindStringExact(database.DefaultPIServerName);
 				}
-				if (num < 0)
+				if (index < 0)
 				{
-					num = this.comboDefaultDataServer.FindStringExact(Resources.LABEL_InheritAFServerEntry);
+					index = this.comboDefaultDataServer.FindStringExact(Resources.LABEL_InheritAFServerEntry);
 				}
-				if (num >= 0)
+				if (index >= 0)
 				{
-					this.comboDefaultDataServer.SelectedIndex = num;
+					this.comboDefaultDataServer.SelectedIndex = index;
 				}
 			}
 			catch (Exception)
@@ -659,22 +659,22 @@ namespace OSIsoft.AF.UI.PropertyPage
 		{
 			// The input controls start to the right of the widest label plus a margin, so
 			// translated label text of any length does not overlap them.
-			int num = Math.Max(Math.Max(Math.Max(this.labelName.Right, this.labelDescription.Right), this.labelServer.Right), this.labelDefaultDataServer.Right) + this.labelName.Margin.Right;
+			int controlsLeft = Math.Max(Math.Max(Math.Max(this.labelName.Right, this.labelDescription.Right), this.labelServer.Right), this.labelDefaultDataServer.Right) + this.labelName.Margin.Right;
 			if (this.labelLibrary.Visible)
 			{
-				num = Math.Max(num, this.labelLibrary.Right + this.labelName.Margin.Right);
+				controlsLeft = Math.Max(controlsLeft, this.labelLibrary.Right + this.labelName.Margin.Right);
 			}
-			this.txtDescription.Left = num;
-			this.txtName.Left = num;
-			this.txtPISystem.Left = num;
-			this.comboDefaultDataServer.Left = num;
-			this.comboLibrary.Left = num;
+			this.txtDescription.Left = controlsLeft;
+			this.txtName.Left = controlsLeft;
+			this.txtPISystem.Left = controlsLeft;
+			this.comboDefaultDataServer.Left = controlsLeft;
+			this.comboLibrary.Left = controlsLeft;
 			// The button is resized to a square matching the text box height, and Left is shifted
 			// by the width difference so its right edge stays put.
 			this.btnPISystem.Left = this.btnPISystem.Left + (this.btnPISystem.Width - this.txtPISystem.Height);
 			this.btnPISystem.Width = this.txtPISystem.Height;
 			this.btnPISystem.Height = this.txtPISystem.Height;
-			this.linkExtendedProperties.Left = num;
+			this.linkExtendedProperties.Left = controlsLeft;
 			this.linkSecurity.Top = this.linkExtendedProperties.Top;
 			this.linkSecurity.Left = this.linkExtendedProperties.Right + this.linkExtendedProperties.Margin.Right + this.linkSecurity.Margin.Left;
 			// The library combo's right edge is the reference width; every other control is shrunk
@@ -689,18 +689,18 @@ namespace OSIsoft.AF.UI.PropertyPage
 			}
 			if (this.txtName.Right > this.comboLibrary.Right)
 			{
-				int num1 = this.txtName.Right - this.comboLibrary.Right;
-				if (this.txtName.Width - num1 >= this.txtName.MinimumSize.Width)
+				int overrun = this.txtName.Right - this.comboLibrary.Right;
+				if (this.txtName.Width - overrun >= this.txtName.MinimumSize.Width)
 				{
-					this.txtName.Width -= num1;
+					this.txtName.Width -= overrun;
 				}
 			}
 			if (this.txtDescription.Right > this.comboLibrary.Right)
 			{
-				int width1 = this.txtDescription.Right - this.comboLibrary.Right;
-				if (this.txtDescription.Width - width1 >= this.txtDescription.MinimumSize.Width)
+				int overrun = this.txtDescription.Right - this.comboLibrary.Right;
+				if (this.txtDescription.Width - overrun >= this.txtDescription.MinimumSize.Width)
 				{
-					this.txtDescription.Width -= width1;
+					this.txtDescription.Width -= overrun;
 				}
 			}
 			if (this.btnPISystem.Right > this.comboLibrary.Right)
@@ -718,10 +718,10 @@ namespace OSIsoft.AF.UI.PropertyPage
 			}
 			if (this.comboDefaultDataServer.Right > this.comboLibrary.Right)
 			{
-				int width2 = this.comboDefaultDataServer.Right - this.comboLibrary.Right;
-				if (this.comboDefaultDataServer.Width - width2 >= this.comboDefaultDataServer.MinimumSize.Width)
+				int overrun = this.comboDefaultDataServer.Right - this.comboLibrary.Right;
+				if (this.comboDefaultDataServer.Width - overrun >= this.comboDefaultDataServer.MinimumSize.Width)
 				{
-					this.comboDefaultDataServer.Width -= width2;
+					this.comboDefaultDataServer.Width -= overrun;
 				}
 			}
 			DrawingHelper.AlignLabelToControl(this.labelName, this.txtName);
@@ -733,8 +733,8 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 		private void linkExtendedProperties_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			AFDatabase aFDatabase = this.AFDatabase;
-			if (!AFBaseUserControl.AFValid(aFDatabase))
+			AFDatabase database = this.AFDatabase;
+			if (!AFBaseUserControl.AFValid(database))
 			{
 				return;
 			}
@@ -743,7 +743,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 			// the user's write permission rather than the page state.
 			if (this.IsConfigurationDatabase && !base.ReadOnly && base.IsValidAFObject)
 			{
-				readOnlyState = !AFHelper.HasWritePermission(aFDatabase);
+				readOnlyState = !AFHelper.HasWritePermission(database);
 			}
 			AFOperations.EditExtendedProperties(this, this.AFDatabase, readOnlyState);
 		}

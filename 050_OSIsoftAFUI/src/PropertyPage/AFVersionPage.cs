@@ -365,26 +365,26 @@ namespace OSIsoft.AF.UI.PropertyPage
                 // A version handed in is unwrapped. The page object becomes its owner, or the
                 // version itself when it has no owner. Any other value is used as is.
                 base.mObjects = null;
-                object obj2 = value;
+                object pageObject = value;
                 OSIsoft.AF.Asset.AFVersion version = value as OSIsoft.AF.Asset.AFVersion;
                 if (version != null)
                 {
                     // This setter already assigns the owner to base.AFObject and hooks its events.
                     // The comparison below may then find nothing left to do.
                     this.AFVersion = version;
-                    obj2 = this.AFVersion.Owner;
-                    if (obj2 == null)
+                    pageObject = this.AFVersion.Owner;
+                    if (pageObject == null)
                     {
-                        obj2 = value;
+                        pageObject = value;
                     }
                 }
                 // Held true only while the base object is reassigned and its events hooked, then
                 // cleared again.
                 base.IgnoreBaseUpdateLoad = true;
-                if (base.AFObject != obj2)
+                if (base.AFObject != pageObject)
                 {
-                    base.AFObject = obj2;
-                    base.AddObjectEvent(obj2);
+                    base.AFObject = pageObject;
+                    base.AddObjectEvent(pageObject);
                 }
                 base.IgnoreBaseUpdateLoad = false;
                 this.HelpFile = "AF.chm";
@@ -445,17 +445,17 @@ namespace OSIsoft.AF.UI.PropertyPage
         /// </summary>
         protected bool UpdateComment(bool bDisplayException)
         {
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.Cursor = Cursors.WaitCursor;
                 base.SaveInitializingState(true);
-                OSIsoft.AF.Asset.AFVersion aFVersion = this.AFVersion;
-                if (AFBaseUserControl.AFValid(aFVersion) && base.Changed(aFVersion.Comment, this.txtComment))
+                OSIsoft.AF.Asset.AFVersion version = this.AFVersion;
+                if (AFBaseUserControl.AFValid(version) && base.Changed(version.Comment, this.txtComment))
                 {
-                    aFVersion.Comment = this.txtComment.Text;
+                    version.Comment = this.txtComment.Text;
                 }
-                flag = true;
+                success = true;
             }
             catch (Exception exception)
             {
@@ -473,7 +473,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                 base.RestoreInitializingState();
                 this.Cursor = Cursors.Default;
             }
-            return flag;
+            return success;
         }
 
         /// <summary>
@@ -493,24 +493,24 @@ namespace OSIsoft.AF.UI.PropertyPage
         /// </summary>
         protected bool UpdateEffectiveDate(bool bDisplayException)
         {
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.Cursor = Cursors.WaitCursor;
                 base.SaveInitializingState(true);
-                OSIsoft.AF.Asset.AFVersion aFVersion = this.AFVersion;
-                if (AFBaseUserControl.AFValid(aFVersion))
+                OSIsoft.AF.Asset.AFVersion version = this.AFVersion;
+                if (AFBaseUserControl.AFValid(version))
                 {
-                    if (base.Changed(aFVersion.EffectiveDate, this.txtEffectiveDate.DateTime))
+                    if (base.Changed(version.EffectiveDate, this.txtEffectiveDate.DateTime))
                     {
                         // Pending changes on the owner are applied before the new date is set.
                         // SaveAndApply does nothing when the owner is not dirty, so an unchanged
                         // owner is not written.
                         this.SaveAndApply();
-                        aFVersion.SetEffectiveDate(this.txtEffectiveDate.Text);
+                        version.SetEffectiveDate(this.txtEffectiveDate.Text);
                     }
                 }
-                flag = true;
+                success = true;
             }
             catch (Exception exception)
             {
@@ -528,7 +528,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                 base.RestoreInitializingState();
                 this.Cursor = Cursors.Default;
             }
-            return flag;
+            return success;
         }
 
         /// <summary>
@@ -537,34 +537,34 @@ namespace OSIsoft.AF.UI.PropertyPage
         /// </summary>
         protected bool UpdateObsoleteDate(bool bDisplayException)
         {
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.Cursor = Cursors.WaitCursor;
                 base.SaveInitializingState(true);
-                OSIsoft.AF.Asset.AFVersion aFVersion = this.AFVersion;
-                if (AFBaseUserControl.AFValid(aFVersion))
+                OSIsoft.AF.Asset.AFVersion version = this.AFVersion;
+                if (AFBaseUserControl.AFValid(version))
                 {
                     // An empty obsolete box means the version never becomes obsolete and is stored
                     // as AFTime.MaxValue. It is written only when the stored value differs, so
                     // clearing a box that already shows an open end changes nothing.
                     if (string.IsNullOrEmpty(this.txtObsoleteDate.Text))
                     {
-                        if (aFVersion.ObsoleteDate.CompareTo(OSIsoft.AF.Time.AFTime.MaxValue) != 0)
+                        if (version.ObsoleteDate.CompareTo(OSIsoft.AF.Time.AFTime.MaxValue) != 0)
                         {
                             this.SaveAndApply();
-                            aFVersion.SetObsoleteDate(OSIsoft.AF.Time.AFTime.MaxValue);
+                            version.SetObsoleteDate(OSIsoft.AF.Time.AFTime.MaxValue);
                         }
                     }
-                    else if (base.Changed(aFVersion.ObsoleteDate, this.txtObsoleteDate.DateTime))
+                    else if (base.Changed(version.ObsoleteDate, this.txtObsoleteDate.DateTime))
                     {
                         // Same order as the empty case: pending owner changes are applied first,
                         // then the typed date is set.
                         this.SaveAndApply();
-                        aFVersion.SetObsoleteDate(this.txtObsoleteDate.Text);
+                        version.SetObsoleteDate(this.txtObsoleteDate.Text);
                     }
                 }
-                flag = true;
+                success = true;
             }
             catch (Exception exception)
             {
@@ -582,7 +582,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                 base.RestoreInitializingState();
                 this.Cursor = Cursors.Default;
             }
-            return flag;
+            return success;
         }
 
         /// <summary>
@@ -593,7 +593,7 @@ namespace OSIsoft.AF.UI.PropertyPage
         {
             if (this.IsDirty && (this.AFVersion != null))
             {
-                bool flag = false;
+                bool saved = false;
                 try
                 {
                     base.SaveInitializingState(true);
@@ -613,7 +613,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                     base.mSetFocusControl = this.txtObsoleteDate;
                     this.UpdateObsoleteDate(false);
                     base.mSetFocusControl = null;
-                    flag = true;
+                    saved = true;
                 }
                 catch (Exception)
                 {
@@ -625,7 +625,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                     base.RestoreInitializingState();
                     // The fields are reloaded only after all three writes succeed. After a failure
                     // the typed values stay in place.
-                    if (flag)
+                    if (saved)
                     {
                         this.FillInFields();
                     }
@@ -724,8 +724,8 @@ namespace OSIsoft.AF.UI.PropertyPage
                             this.btnNextVersion.Enabled = false;
                             try
                             {
-                                OSIsoft.AF.Asset.AFVersion aFVersion = this.AFVersion.PreviousVersion();
-                                this.btnPreviousVersion.Enabled = aFVersion != null;
+                                OSIsoft.AF.Asset.AFVersion previousVersion = this.AFVersion.PreviousVersion();
+                                this.btnPreviousVersion.Enabled = previousVersion != null;
                             }
                             catch (Exception)
                             {
@@ -733,8 +733,8 @@ namespace OSIsoft.AF.UI.PropertyPage
                             }
                             try
                             {
-                                OSIsoft.AF.Asset.AFVersion aFVersion2 = this.AFVersion.NextVersion();
-                                this.btnNextVersion.Enabled = aFVersion2 != null;
+                                OSIsoft.AF.Asset.AFVersion nextVersion = this.AFVersion.NextVersion();
+                                this.btnNextVersion.Enabled = nextVersion != null;
                             }
                             catch (Exception)
                             {
@@ -780,16 +780,16 @@ namespace OSIsoft.AF.UI.PropertyPage
             {
                 if (this.AFVersion != null)
                 {
-                    OSIsoft.AF.Asset.AFVersion aFVersion = this.AFVersion.PreviousVersion();
-                    if (aFVersion != null)
+                    OSIsoft.AF.Asset.AFVersion previousVersion = this.AFVersion.PreviousVersion();
+                    if (previousVersion != null)
                     {
-                        if (aFVersion.Owner != null)
+                        if (previousVersion.Owner != null)
                         {
-                            AFOperations.ShowPropertiesRecyleWindow(this, aFVersion.Owner, base.AFContext, base.AFPath, base.AFFilter, aFVersion, this.AFPropertySheet);
+                            AFOperations.ShowPropertiesRecyleWindow(this, previousVersion.Owner, base.AFContext, base.AFPath, base.AFFilter, previousVersion, this.AFPropertySheet);
                         }
                         else
                         {
-                            AFOperations.ShowPropertiesRecyleWindow(this, aFVersion, base.AFContext, base.AFPath, base.AFFilter, null, this.AFPropertySheet);
+                            AFOperations.ShowPropertiesRecyleWindow(this, previousVersion, base.AFContext, base.AFPath, base.AFFilter, null, this.AFPropertySheet);
                         }
                     }
                 }
@@ -832,15 +832,15 @@ namespace OSIsoft.AF.UI.PropertyPage
         {
             try
             {
-                int num = this.Width / 2;
-                this.txtEffectiveDate.Width = Math.Max(0, num - this.txtEffectiveDate.Left);
-                this.txtVersionCount.Width = Math.Max(0, num - this.txtVersionCount.Left);
-                this.txtCreationDate.Width = Math.Max(0, num - this.txtCreationDate.Left);
-                this.txtModifyDate.Width = Math.Max(0, num - this.txtModifyDate.Left);
-                this.labelObsolete.Left = num + 4;
-                this.labelRevision.Left = num + 4;
-                this.labelCreatedBy.Left = num + 4;
-                this.labelModifiedBy.Left = num + 4;
+                int halfWidth = this.Width / 2;
+                this.txtEffectiveDate.Width = Math.Max(0, halfWidth - this.txtEffectiveDate.Left);
+                this.txtVersionCount.Width = Math.Max(0, halfWidth - this.txtVersionCount.Left);
+                this.txtCreationDate.Width = Math.Max(0, halfWidth - this.txtCreationDate.Left);
+                this.txtModifyDate.Width = Math.Max(0, halfWidth - this.txtModifyDate.Left);
+                this.labelObsolete.Left = halfWidth + 4;
+                this.labelRevision.Left = halfWidth + 4;
+                this.labelCreatedBy.Left = halfWidth + 4;
+                this.labelModifiedBy.Left = halfWidth + 4;
                 this.txtObsoleteDate.Left = this.labelObsolete.Right + 4;
                 this.txtRevisionNumber.Left = this.labelRevision.Right + 4;
                 this.txtCreator.Left = this.labelCreatedBy.Right + 4;
@@ -934,16 +934,16 @@ namespace OSIsoft.AF.UI.PropertyPage
             {
                 if (this.AFVersion != null)
                 {
-                    OSIsoft.AF.Asset.AFVersion aFVersion = this.AFVersion.NextVersion();
-                    if (aFVersion != null)
+                    OSIsoft.AF.Asset.AFVersion nextVersion = this.AFVersion.NextVersion();
+                    if (nextVersion != null)
                     {
-                        if (aFVersion.Owner != null)
+                        if (nextVersion.Owner != null)
                         {
-                            AFOperations.ShowPropertiesRecyleWindow(this, aFVersion.Owner, base.AFContext, base.AFPath, base.AFFilter, aFVersion, this.AFPropertySheet);
+                            AFOperations.ShowPropertiesRecyleWindow(this, nextVersion.Owner, base.AFContext, base.AFPath, base.AFFilter, nextVersion, this.AFPropertySheet);
                         }
                         else
                         {
-                            AFOperations.ShowPropertiesRecyleWindow(this, aFVersion, base.AFContext, base.AFPath, base.AFFilter, null, this.AFPropertySheet);
+                            AFOperations.ShowPropertiesRecyleWindow(this, nextVersion, base.AFContext, base.AFPath, base.AFFilter, null, this.AFPropertySheet);
                         }
                     }
                 }

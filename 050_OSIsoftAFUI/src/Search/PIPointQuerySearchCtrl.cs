@@ -374,16 +374,16 @@ namespace OSIsoft.AF.UI.Search
             // not much we can do - as chances are that we have no result
             if (op == PIPointQuerySearchCtrl.AFSearchOperator_NotFound && singleItemsList.Count > 0)
             {
-                foreach (string text2 in singleItemsList)
+                foreach (string operatorText in singleItemsList)
                 {
-                    int index = text.IndexOf(text2);
+                    int index = text.IndexOf(operatorText);
                     if (index < 0)
                     {
                         continue;
                     }
 
-                    ComboResourceItem item = operators.FindResourceItem(text2);
-                    operatorString = text2;
+                    ComboResourceItem item = operators.FindResourceItem(operatorText);
+                    operatorString = operatorText;
                     if (item != null)
                     {
                         return (AFSearchOperator)item.Tag;
