@@ -335,9 +335,9 @@ namespace OSIsoft.AF.UI
           p1.WriteDifference("After InitializeComponent");
 
           this.btnHide.ImageList = AFImageList.ImageListSmallButton;
-          this.btnHide.ImageIndex = 10;
+          this.btnHide.ImageIndex = (int)AFImageList.SmallButtonIndex.HidePane;
           this.btnShow.ImageList = AFImageList.ImageListSmallButton;
-          this.btnShow.ImageIndex = 12;
+          this.btnShow.ImageIndex = (int)AFImageList.SmallButtonIndex.ShowPane;
 
           p1.WriteDifference("After ImageLists");
 

@@ -45,7 +45,7 @@ namespace OSIsoft.AF.UI
                         mElements = elements;
 
                         this.btnFindElements.ImageList = AFImageList.ImageListSmallButton;
-                        this.btnFindElements.ImageIndex = 8;
+                        this.btnFindElements.ImageIndex = (int)AFImageList.SmallButtonIndex.Search;
 
                         // Parents that are not AFBaseElement, such as a database, leave
                         // ParentElement null. That null is passed on when the allowed reference

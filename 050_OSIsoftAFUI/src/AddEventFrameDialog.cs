@@ -58,7 +58,7 @@ namespace OSIsoft.AF.UI
           this.txtEventFrameSingleSelect.Database = eventFrames.Database;
           this.mEventFrames = eventFrames;
           this.btnFindEventFrames.ImageList = AFImageList.ImageListSmallButton;
-          this.btnFindEventFrames.ImageIndex = 8;
+          this.btnFindEventFrames.ImageIndex = (int)AFImageList.SmallButtonIndex.Search;
           this.BuildReferenceTypeCombo((IAFList) eventFrames.Database.ReferenceTypes, referenceType);
           this.ParentEventFrame = eventFrames.Parent;
           this.txtParent.Text = AFHelper.GetName((AFObject) this.ParentEventFrame);
@@ -95,7 +95,7 @@ namespace OSIsoft.AF.UI
           this.txtEventFrameSingleSelect.Database = database;
           this.mEventFrames = (AFEventFrames) null;
           this.btnFindEventFrames.ImageList = AFImageList.ImageListSmallButton;
-          this.btnFindEventFrames.ImageIndex = 8;
+          this.btnFindEventFrames.ImageIndex = (int)AFImageList.SmallButtonIndex.Search;
           this.BuildReferenceTypeCombo((IAFList) database.ReferenceTypes, this.AFReferenceType);
           // In root mode, the type is fixed to the standard parent-child type, so the user cannot
           // change it.

@@ -56,7 +56,7 @@ namespace OSIsoft.AF.UI.Dialog
 			SetDefaultRegistryKey();
 
 			this.btnRefresh.ImageList = AFImageList.ImageListSmallButton;
-			this.btnRefresh.ImageIndex = 17;
+			this.btnRefresh.ImageIndex = (int)AFImageList.SmallButtonIndex.Refresh;
 
 			pickerStartTime.Text = kDefaultStartTime;
 			pickerEndTime.Text = kDefaultEndTime;

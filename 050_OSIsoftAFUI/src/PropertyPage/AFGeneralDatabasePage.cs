@@ -47,7 +47,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 			this.HelpFile = "AF.chm";
 			this.HelpTopic = "GUID-83F070B4-B43C-4FC1-8700-48F92E16795D.html";
 			this.btnPISystem.ImageList = AFImageList.ImageListSmallButton;
-			this.btnPISystem.ImageIndex = 5;
+			this.btnPISystem.ImageIndex = (int)AFImageList.SmallButtonIndex.Browse;
 			this.txtName.Validating += new CancelEventHandler(this.txtName_Validating);
 			this.txtName.Commit += new CommitEventHandler(this.txtName_Commit);
 			this.txtName.CancelEdit += new CancelEditEventHandler(this.txtName_CancelEdit);

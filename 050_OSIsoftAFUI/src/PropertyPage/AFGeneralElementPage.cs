@@ -85,7 +85,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 			this.HelpTopic = "GUID-430ABD41-0DFA-4C4F-806B-770FF7364A5F.html";
 
 			this.btnTemplate.ImageList = AFImageList.ImageListSmallButton;
-			this.btnTemplate.ImageIndex = 5;
+			this.btnTemplate.ImageIndex = (int)AFImageList.SmallButtonIndex.Browse;
 
 			this.msTitle = Properties.Resources.TITLE_General;
 

@@ -63,7 +63,7 @@ namespace OSIsoft.AF.UI.PropertyPage
             this.Resize += new EventHandler(AFGeneralEventFramePage_Resize);
 
             valueTemplate.ImageList = AFImageList.ImageListSmallButton;
-            valueTemplate.ImageIndex = 5;
+            valueTemplate.ImageIndex = (int)AFImageList.SmallButtonIndex.Browse;
 
             msTitle = OSIsoft.AF.UI.Properties.Resources.TITLE_General;
 

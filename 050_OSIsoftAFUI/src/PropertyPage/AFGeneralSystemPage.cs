@@ -113,9 +113,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 			// Set up the image lists
 			this.btnNew.ImageList = AFImageList.ImageListSmallButton;
-			this.btnNew.ImageIndex = 6;
+			this.btnNew.ImageIndex = (int)AFImageList.SmallButtonIndex.New;
 			this.btnDelete.ImageList = AFImageList.ImageListSmallButton;
-			this.btnDelete.ImageIndex = 7;
+			this.btnDelete.ImageIndex = (int)AFImageList.SmallButtonIndex.Delete;
 
 			listAliases.ListViewItemSorter = new SimpleSorter();
 

@@ -52,10 +52,10 @@ namespace OSIsoft.AF.UI.PropertyPage
 			HelpTopic = "GUID-22AEFFBD-32FF-4C59-BEE4-CEC74A7F7E60.html";
 
             this.btnNew.ImageList = AFImageList.ImageListSmallButton;
-            this.btnNew.ImageIndex = 6;
+            this.btnNew.ImageIndex = (int)AFImageList.SmallButtonIndex.New;
 
             this.btnDelete.ImageList = AFImageList.ImageListSmallButton;
-            this.btnDelete.ImageIndex = 7;
+            this.btnDelete.ImageIndex = (int)AFImageList.SmallButtonIndex.Delete;
 
 			listBaseUOMs.ListViewItemSorter = new SimpleSorter();
 			toolTip.SetToolTip(btnDelete, Properties.Resources.TT_DeleteBaseUOMClass);

@@ -62,10 +62,10 @@ namespace OSIsoft.AF.UI.PropertyPage
             //Windows form designer bug
             //http://support.microsoft.com/default.aspx?scid=kb;EN-US;202403
             btnNew.ImageList = AFImageList.ImageListSmallButton;
-            btnNew.ImageIndex = 6;
+            btnNew.ImageIndex = (int)AFImageList.SmallButtonIndex.New;
 
             btnDelete.ImageList = AFImageList.ImageListSmallButton;
-            btnDelete.ImageIndex = 7;
+            btnDelete.ImageIndex = (int)AFImageList.SmallButtonIndex.Delete;
 
             this.listAliases.ListViewItemSorter = new SimpleSorter();
             // These four controls are positioned explicitly in AdjustTheControlsForLocalization.

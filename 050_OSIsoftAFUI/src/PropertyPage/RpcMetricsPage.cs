@@ -59,7 +59,7 @@ namespace OSIsoft.AF.UI.PropertyPage
             listMetrics.ListViewItemSorter = mLVWColumnSorter;
 
             btnRefresh.ImageList = AFImageList.ImageListSmallButton;
-            btnRefresh.ImageIndex = 17;
+            btnRefresh.ImageIndex = (int)AFImageList.SmallButtonIndex.Refresh;
 
             HelpFile = "AF.chm";
             HelpTopic = @"GUID-B8CFC217-D197-4413-ACD4-F06630CF183E.html";
