@@ -276,7 +276,7 @@ namespace OSIsoft.AF.UI
                 }
                 else
                 {
-                    AFCategories afCategories = AFHelper.GetDatabaseCategories((object)attributes);
+                    AFCategories afCategories = AFHelper.GetDatabaseCategories(attributes);
                     HybridDictionary categories = new HybridDictionary();
                     ArrayList names = new ArrayList();
                     names.Add(Resources.LABEL_NoneEntry);

@@ -3071,7 +3071,7 @@ namespace OSIsoft.AF.UI
                     }
                 }
 
-                string text = AFValueTypedCell.GetString((object)value);
+                string text = AFValueTypedCell.GetString(value);
 
                 if (testForSafeString)
                 {

@@ -167,8 +167,6 @@ namespace OSIsoft.AF.UI
 				// The horizontal chrome (form width minus text box width) is subtracted from the
 				// layout width so the measured text fits the box, not the whole form.
 				int horizontalChrome = Width - textBox.Width;
-				_ = Height;
-				_ = textBox.Height;
 				Size textBoxSize = textBox.Size;
 				// Without an owner, the screen under the mouse pointer decides which working area
 				// is used.

@@ -427,7 +427,7 @@ namespace OSIsoft.AF.UI
                     try
                     {
                         // The SDK's default DateTime is cached as the marker for an unset time.
-                        mAFSDKDefaultTimeValue = (System.DateTime)(object)AFValue.DefaultValue(typeof(DateTime));
+                        mAFSDKDefaultTimeValue = (System.DateTime)AFValue.DefaultValue(typeof(DateTime));
                     }
                     catch (Exception)
                     {
@@ -2112,7 +2112,7 @@ namespace OSIsoft.AF.UI
                     ArrayList list = new ArrayList();
                     list.Add(AFType.GetDefaultObject(elementType));
 
-                    outObject = (object)list.ToArray(elementType);
+                    outObject = list.ToArray(elementType);
                 }
             }
             else if (newType == typeof(bool))

@@ -50,7 +50,7 @@ namespace OSIsoft.AF.UI
     {
       try {
         this.InitializeComponent();
-        if (AFFormBase.AFValid((object) eventFrames) && AFFormBase.AFValid((AFObject) eventFrames.Database))
+        if (AFFormBase.AFValid(eventFrames) && AFFormBase.AFValid(eventFrames.Database))
         {
           this.AFReferenceType = referenceType;
           if (this.AFReferenceType == (AFReferenceType)null)
@@ -59,9 +59,9 @@ namespace OSIsoft.AF.UI
           this.mEventFrames = eventFrames;
           this.btnFindEventFrames.ImageList = AFImageList.ImageListSmallButton;
           this.btnFindEventFrames.ImageIndex = (int)AFImageList.SmallButtonIndex.Search;
-          this.BuildReferenceTypeCombo((IAFList) eventFrames.Database.ReferenceTypes, referenceType);
+          this.BuildReferenceTypeCombo(eventFrames.Database.ReferenceTypes, referenceType);
           this.ParentEventFrame = eventFrames.Parent;
-          this.txtParent.Text = AFHelper.GetName((AFObject) this.ParentEventFrame);
+          this.txtParent.Text = AFHelper.GetName(this.ParentEventFrame);
         }
         // OK starts disabled until a frame is chosen or queued.
         this.btnOK.Enabled = false;
@@ -88,20 +88,20 @@ namespace OSIsoft.AF.UI
     {
       try {
         this.InitializeComponent();
-        if (AFFormBase.AFValid((AFObject) database))
+        if (AFFormBase.AFValid(database))
         {
           this.mDatabase = database;
           this.AFReferenceType = AFHelper.StandardParentChild(database);
           this.txtEventFrameSingleSelect.Database = database;
-          this.mEventFrames = (AFEventFrames) null;
+          this.mEventFrames = null;
           this.btnFindEventFrames.ImageList = AFImageList.ImageListSmallButton;
           this.btnFindEventFrames.ImageIndex = (int)AFImageList.SmallButtonIndex.Search;
-          this.BuildReferenceTypeCombo((IAFList) database.ReferenceTypes, this.AFReferenceType);
+          this.BuildReferenceTypeCombo(database.ReferenceTypes, this.AFReferenceType);
           // In root mode, the type is fixed to the standard parent-child type, so the user cannot
           // change it.
           this.comboReferenceTypes.Enabled = false;
-          this.ParentEventFrame = (AFEventFrame) null;
-          this.txtParent.Text = AFHelper.GetName((AFObject) this.ParentEventFrame);
+          this.ParentEventFrame = null;
+          this.txtParent.Text = AFHelper.GetName(this.ParentEventFrame);
         }
         this.btnOK.Enabled = false;
         this.SetDefaultRegistryKey();
@@ -115,28 +115,28 @@ namespace OSIsoft.AF.UI
     {
       // The combo's data source is cleared before clearing Items, because Windows Forms does not
       // allow editing Items while a DataSource is bound.
-      this.comboReferenceTypes.DataSource = (object) null;
+      this.comboReferenceTypes.DataSource = null;
       this.comboReferenceTypes.Items.Clear();
       if (referenceTypes == null || referenceTypes.Count <= 0)
         return;
       this.comboReferenceTypes.Sorted = true;
       foreach (AFReferenceType referenceType in (System.Collections.IEnumerable) referenceTypes)
       {
-        if (AFFormBase.AFValid((AFObject) referenceType))
-          this.comboReferenceTypes.Items.Add((object) referenceType);
+        if (AFFormBase.AFValid(referenceType))
+          this.comboReferenceTypes.Items.Add(referenceType);
       }
       // Reference types are resolved against the collection's database when there is one,
       // otherwise against the Database property.
       AFDatabase afDatabase = this.mEventFrames != null ? this.mEventFrames.Database : this.Database;
-      if (!AFFormBase.AFValid((AFObject) defaultReferenceType))
+      if (!AFFormBase.AFValid(defaultReferenceType))
       {
         if (afDatabase != (AFDatabase)null)
           defaultReferenceType = AFHelper.StandardParentChild(afDatabase);
       }
-      else if (this.mEventFrames != null && this.mEventFrames.Parent != null && afDatabase != (AFDatabase)null && !this.comboReferenceTypes.Items.Contains((object) defaultReferenceType))
+      else if (this.mEventFrames != null && this.mEventFrames.Parent != null && afDatabase != (AFDatabase)null && !this.comboReferenceTypes.Items.Contains(defaultReferenceType))
         defaultReferenceType = AFHelper.StandardWeakReference(afDatabase);
       if (defaultReferenceType != (AFReferenceType)null)
-        this.comboReferenceTypes.AFSelection = (AFObject) defaultReferenceType;
+        this.comboReferenceTypes.AFSelection = defaultReferenceType;
       // If the requested default is not in the list (for example, filtered out), the combo falls
       // back to the weak-reference type under a parent, or else to the first sorted item, so a
       // type is always selected when any exist.
@@ -152,7 +152,7 @@ namespace OSIsoft.AF.UI
     {
       if (baseEventFrames == null || baseEventFrames.Count <= 0)
         return;
-      AFReferenceType recommendedReferenceType = (AFReferenceType) null;
+      AFReferenceType recommendedReferenceType = null;
       IAFList allowedReferenceTypes = ChooseReferenceTypeDialog.GetAllowedReferenceTypes((AFBaseElement) this.ParentEventFrame, (IList<AFEventFrame>) baseEventFrames, out recommendedReferenceType);
       // A null list from GetAllowedReferenceTypes leaves the current combo contents and selection
       // untouched.
@@ -209,7 +209,7 @@ namespace OSIsoft.AF.UI
     private void SaveLastReferenceType(AFReferenceType referenceType)
     {
       if (referenceType != (AFReferenceType)null)
-        UserSettings.PersistAFObject(this.RegistryKey, "ReferenceType", (AFObject) referenceType);
+        UserSettings.PersistAFObject(this.RegistryKey, "ReferenceType", referenceType);
     }
 
     protected override void Dispose(bool disposing)
@@ -218,7 +218,7 @@ namespace OSIsoft.AF.UI
       {
         // The shared static image list is detached from the button before disposal.
         if (this.btnFindEventFrames != null)
-          this.btnFindEventFrames.ImageList = (ImageList) null;
+          this.btnFindEventFrames.ImageList = null;
         if (this.components != null)
           this.components.Dispose();
       }
@@ -266,7 +266,7 @@ namespace OSIsoft.AF.UI
           try
           {
             continueMessageBox.Title = AFMenu.GetMenuText(AFMenu.MenuCommand.AddEventFrame, true);
-            continueMessageBox.Message = string.Format((IFormatProvider) CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.ERR_EventFrameAlreadyInCollection, (object) afEventFrame.Name);
+            continueMessageBox.Message = string.Format(CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.ERR_EventFrameAlreadyInCollection, afEventFrame.Name);
             continueMessageBox.ContinueCheckBoxText = OSIsoft.AF.UI.Properties.Resources.Q_DontShowDialogAgain;
             continueMessageBox.PlayAlert = true;
             if (continueMessageBox.ShowDialog((IWin32Window) this) == DialogResult.Cancel)
@@ -278,7 +278,7 @@ namespace OSIsoft.AF.UI
             if (continueMessageBox != null)
             {
               continueMessageBox.Dispose();
-              continueMessageBox = (ContinueMessageBox) null;
+              continueMessageBox = null;
             }
           }
         }
@@ -287,7 +287,7 @@ namespace OSIsoft.AF.UI
 
     private void btnOK_Click(object sender, EventArgs e)
     {
-      if (!AFFormBase.AFValid((object) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
+      if (!AFFormBase.AFValid(this.mEventFrames) && this.mDatabase == (AFDatabase)null)
         return;
       try {
         AFReferenceType referenceType = this.CurrentReferenceType;
@@ -333,7 +333,7 @@ namespace OSIsoft.AF.UI
             {
               foreach (AFEventFrame afEventFrame in (IEnumerable<AFEventFrame>) this.mEventFramesToAdd)
               {
-                if (AFFormBase.AFValid((AFObject) afEventFrame))
+                if (AFFormBase.AFValid(afEventFrame))
                   afEventFrame.ApplyChanges();
               }
             }
@@ -366,7 +366,7 @@ namespace OSIsoft.AF.UI
 
     private void btnFindEventFrames_Click(object sender, EventArgs e)
     {
-      if (!AFFormBase.AFValid((object) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
+      if (!AFFormBase.AFValid(this.mEventFrames) && this.mDatabase == (AFDatabase)null)
         return;
       try {
         this.Cursor = Cursors.WaitCursor;
@@ -392,7 +392,7 @@ namespace OSIsoft.AF.UI
           List<AFEventFrame> baseEventFrames = new List<AFEventFrame>();
           foreach (AFEventFrame afEventFrame in (AFCollection<AFEventFrame>) eventFrames)
           {
-            if (AFFormBase.AFValid((AFObject) afEventFrame))
+            if (AFFormBase.AFValid(afEventFrame))
             {
               if (this.mEventFrames != null)
               {
@@ -411,7 +411,7 @@ namespace OSIsoft.AF.UI
                     try
                     {
                       continueMessageBox.Title = AFMenu.GetMenuText(AFMenu.MenuCommand.AddEventFrame, true);
-                      continueMessageBox.Message = string.Format((IFormatProvider) CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.ERR_EventFrameAlreadyInCollection, (object) afEventFrame.Name);
+                      continueMessageBox.Message = string.Format(CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.ERR_EventFrameAlreadyInCollection, afEventFrame.Name);
                       continueMessageBox.ContinueCheckBoxText = OSIsoft.AF.UI.Properties.Resources.Q_DontShowDialogAgain;
                       continueMessageBox.PlayAlert = true;
                       if (continueMessageBox.ShowDialog((IWin32Window) this) == DialogResult.Cancel)
@@ -421,7 +421,7 @@ namespace OSIsoft.AF.UI
                     }
                     finally
                     {
-                      ((Form) continueMessageBox)?.Dispose();
+                      continueMessageBox?.Dispose();
                     }
                   }
                   this.AddEventFrame(afEventFrame);
@@ -438,7 +438,7 @@ namespace OSIsoft.AF.UI
                   try
                   {
                     continueMessageBox.Title = AFMenu.GetMenuText(AFMenu.MenuCommand.AddEventFrame, true);
-                    continueMessageBox.Message = string.Format((IFormatProvider) CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.ERR_EventFrameAlreadyInCollection, (object) afEventFrame.Name);
+                    continueMessageBox.Message = string.Format(CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.ERR_EventFrameAlreadyInCollection, afEventFrame.Name);
                     continueMessageBox.ContinueCheckBoxText = OSIsoft.AF.UI.Properties.Resources.Q_DontShowDialogAgain;
                     continueMessageBox.PlayAlert = true;
                     if (continueMessageBox.ShowDialog((IWin32Window) this) == DialogResult.Cancel)
@@ -448,7 +448,7 @@ namespace OSIsoft.AF.UI
                   }
                   finally
                   {
-                    ((Form) continueMessageBox)?.Dispose();
+                    continueMessageBox?.Dispose();
                   }
                 }
                 this.AddEventFrame(afEventFrame);
@@ -458,7 +458,7 @@ namespace OSIsoft.AF.UI
           }
           // The button text shows the running queue size, including frames queued by earlier
           // searches.
-          this.btnFindEventFrames.Text = string.Format((IFormatProvider) CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.MSG_EventFramesSelected, (object) this.mEventFramesToAdd.Count);
+          this.btnFindEventFrames.Text = string.Format(CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.MSG_EventFramesSelected, this.mEventFramesToAdd.Count);
           this.DisplayEventFrames();
           // The allowed reference types are recomputed from the whole queue, not just this
           // search's results.
@@ -543,12 +543,12 @@ namespace OSIsoft.AF.UI
     private void DisplaySelfReferentialError()
     {
       string menuText = AFMenu.GetMenuText(AFMenu.MenuCommand.AddEventFrame, true);
-      MessageBox.Show((IWin32Window) this, OSIsoft.AF.UI.Properties.Resources.MSG_CannotAddSelfReferentialObject, menuText);
+      MessageBox.Show(this, OSIsoft.AF.UI.Properties.Resources.MSG_CannotAddSelfReferentialObject, menuText);
     }
 
     private void AddEventFrame(AFEventFrame eventFrame)
     {
-      if (!AFFormBase.AFValid((object) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
+      if (!AFFormBase.AFValid(this.mEventFrames) && this.mDatabase == (AFDatabase)null)
         return;
       if (this.mEventFrames != null)
       {
@@ -579,7 +579,7 @@ namespace OSIsoft.AF.UI
       List<AFEventFrame> afEventFrameList = new List<AFEventFrame>();
       foreach (AFEventFrame afEventFrame in (IEnumerable<AFEventFrame>) this.mEventFramesToAdd)
       {
-        if (AFFormBase.AFValid((AFObject) afEventFrame))
+        if (AFFormBase.AFValid(afEventFrame))
           afEventFrameList.Add(afEventFrame);
       }
       return afEventFrameList;
@@ -608,12 +608,12 @@ namespace OSIsoft.AF.UI
     {
       if (eventFrame == (AFEventFrame)null)
         return;
-      this.DisplayErrorMessage(AFMenu.GetMenuText(AFMenu.MenuCommand.AddEventFrame, true), string.Format((IFormatProvider) CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.ERR_EventFrameAlreadyInCollection, (object) eventFrame.Name));
+      this.DisplayErrorMessage(AFMenu.GetMenuText(AFMenu.MenuCommand.AddEventFrame, true), string.Format(CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.ERR_EventFrameAlreadyInCollection, eventFrame.Name));
     }
 
     private void txtEventFrameSingleSelect_AFEventFrameUpdated(object sender, System.ComponentModel.CancelEventArgs e)
     {
-      if (!AFFormBase.AFValid((object) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
+      if (!AFFormBase.AFValid(this.mEventFrames) && this.mDatabase == (AFDatabase)null)
         return;
       AFEventFrame afEventFrame = this.txtEventFrameSingleSelect.AFEventFrame;
       // This returns without refreshing when nothing is selected. It also returns when the
@@ -628,7 +628,7 @@ namespace OSIsoft.AF.UI
     {
       // This rejects the parent, existing children, or an existing root (in root mode) before OK
       // can be used.
-      if (!AFFormBase.AFValid((object) this.mEventFrames) && this.mDatabase == (AFDatabase)null)
+      if (!AFFormBase.AFValid(this.mEventFrames) && this.mDatabase == (AFDatabase)null)
         return;
       AFEventFrame afEventFrame = this.txtEventFrameSingleSelect.AFEventFrame;
       if (this.mEventFrames != null)
@@ -667,7 +667,7 @@ namespace OSIsoft.AF.UI
     {
       // Clearing the last frame makes the next SetOKState treat the current single selection as
       // new, so switching modes always rebuilds the reference types.
-      this.LastSingleEventFrame = (AFEventFrame)null;
+      this.LastSingleEventFrame = null;
       this.SetOKState();
     }
 
@@ -716,7 +716,7 @@ namespace OSIsoft.AF.UI
 
     private void InitializeComponent()
     {
-      this.components = (IContainer) new System.ComponentModel.Container();
+      this.components = new System.ComponentModel.Container();
       System.ComponentModel.ComponentResourceManager componentResourceManager = new System.ComponentModel.ComponentResourceManager(typeof (AddEventFrameDialog));
       this.btnOK = new Button();
       this.btnCancel = new Button();
@@ -733,37 +733,37 @@ namespace OSIsoft.AF.UI
       this.radioSingle = new RadioButton();
       this.groupBox1.SuspendLayout();
       this.SuspendLayout();
-      componentResourceManager.ApplyResources((object) this.btnOK, "btnOK");
+      componentResourceManager.ApplyResources(this.btnOK, "btnOK");
       this.btnOK.DialogResult = DialogResult.OK;
       this.btnOK.Name = "btnOK";
       this.btnOK.UseVisualStyleBackColor = true;
       this.btnOK.Click += new EventHandler(this.btnOK_Click);
-      componentResourceManager.ApplyResources((object) this.btnCancel, "btnCancel");
+      componentResourceManager.ApplyResources(this.btnCancel, "btnCancel");
       this.btnCancel.CausesValidation = false;
       this.btnCancel.DialogResult = DialogResult.Cancel;
       this.btnCancel.Name = "btnCancel";
       this.btnCancel.UseVisualStyleBackColor = true;
-      componentResourceManager.ApplyResources((object) this.label3, "label3");
+      componentResourceManager.ApplyResources(this.label3, "label3");
       this.label3.Name = "label3";
-      componentResourceManager.ApplyResources((object) this.btnFindEventFrames, "btnFindEventFrames");
+      componentResourceManager.ApplyResources(this.btnFindEventFrames, "btnFindEventFrames");
       this.btnFindEventFrames.Name = "btnFindEventFrames";
       this.btnFindEventFrames.UseVisualStyleBackColor = true;
       this.btnFindEventFrames.Click += new EventHandler(this.btnFindEventFrames_Click);
-      componentResourceManager.ApplyResources((object) this.comboReferenceTypes, "comboReferenceTypes");
+      componentResourceManager.ApplyResources(this.comboReferenceTypes, "comboReferenceTypes");
       this.comboReferenceTypes.FormattingEnabled = true;
       this.comboReferenceTypes.Name = "comboReferenceTypes";
-      componentResourceManager.ApplyResources((object) this.label1, "label1");
+      componentResourceManager.ApplyResources(this.label1, "label1");
       this.label1.Name = "label1";
-      componentResourceManager.ApplyResources((object) this.label4, "label4");
+      componentResourceManager.ApplyResources(this.label4, "label4");
       this.label4.Name = "label4";
-      componentResourceManager.ApplyResources((object) this.txtParent, "txtParent");
+      componentResourceManager.ApplyResources(this.txtParent, "txtParent");
       this.txtParent.Name = "txtParent";
       this.txtParent.ReadOnly = true;
-      componentResourceManager.ApplyResources((object) this.txtEventFrameNames, "txtEventFrameNames");
+      componentResourceManager.ApplyResources(this.txtEventFrameNames, "txtEventFrameNames");
       this.txtEventFrameNames.Name = "txtEventFrameNames";
       this.txtEventFrameNames.ReadOnly = true;
       this.txtEventFrameSingleSelect.AllowEmptyText = true;
-      componentResourceManager.ApplyResources((object) this.txtEventFrameSingleSelect, "txtEventFrameSingleSelect");
+      componentResourceManager.ApplyResources(this.txtEventFrameSingleSelect, "txtEventFrameSingleSelect");
       this.txtEventFrameSingleSelect.AutoValidate = AutoValidate.EnablePreventFocusChange;
       this.txtEventFrameSingleSelect.LetParentValidate = true;
       this.txtEventFrameSingleSelect.Name = "txtEventFrameSingleSelect";
@@ -771,36 +771,36 @@ namespace OSIsoft.AF.UI
       this.txtEventFrameSingleSelect.AFEventFrameUpdated += new AFEventFrameFindCtrl.AFEventFrameUpdatedEventHandler(this.txtEventFrameSingleSelect_AFEventFrameUpdated);
       this.txtEventFrameSingleSelect.TextChanged += new EventHandler(this.txtEventFrameSingleSelect_TextChanged);
       this.txtEventFrameSingleSelect.Validating += new System.ComponentModel.CancelEventHandler(this.txtEventFrameSingleSelect_Validating);
-      componentResourceManager.ApplyResources((object) this.groupBox1, "groupBox1");
-      this.groupBox1.Controls.Add((Control) this.radioMultiple);
-      this.groupBox1.Controls.Add((Control) this.radioSingle);
-      this.groupBox1.Controls.Add((Control) this.txtEventFrameNames);
-      this.groupBox1.Controls.Add((Control) this.txtEventFrameSingleSelect);
-      this.groupBox1.Controls.Add((Control) this.btnFindEventFrames);
+      componentResourceManager.ApplyResources(this.groupBox1, "groupBox1");
+      this.groupBox1.Controls.Add(this.radioMultiple);
+      this.groupBox1.Controls.Add(this.radioSingle);
+      this.groupBox1.Controls.Add(this.txtEventFrameNames);
+      this.groupBox1.Controls.Add(this.txtEventFrameSingleSelect);
+      this.groupBox1.Controls.Add(this.btnFindEventFrames);
       this.groupBox1.Name = "groupBox1";
       this.groupBox1.TabStop = false;
-      componentResourceManager.ApplyResources((object) this.radioMultiple, "radioMultiple");
+      componentResourceManager.ApplyResources(this.radioMultiple, "radioMultiple");
       this.radioMultiple.Name = "radioMultiple";
       this.radioMultiple.UseVisualStyleBackColor = true;
       this.radioMultiple.CheckedChanged += new EventHandler(this.radioMultiple_CheckedChanged);
-      componentResourceManager.ApplyResources((object) this.radioSingle, "radioSingle");
+      componentResourceManager.ApplyResources(this.radioSingle, "radioSingle");
       this.radioSingle.Checked = true;
       this.radioSingle.Name = "radioSingle";
       this.radioSingle.TabStop = true;
       this.radioSingle.UseVisualStyleBackColor = true;
       this.radioSingle.CheckedChanged += new EventHandler(this.radioSingle_CheckedChanged);
-      this.AcceptButton = (IButtonControl) this.btnOK;
-      componentResourceManager.ApplyResources((object) this, "$this");
+      this.AcceptButton = this.btnOK;
+      componentResourceManager.ApplyResources(this, "$this");
       this.AutoScaleMode = AutoScaleMode.Font;
-      this.CancelButton = (IButtonControl) this.btnCancel;
-      this.Controls.Add((Control) this.groupBox1);
-      this.Controls.Add((Control) this.txtParent);
-      this.Controls.Add((Control) this.comboReferenceTypes);
-      this.Controls.Add((Control) this.label3);
-      this.Controls.Add((Control) this.label4);
-      this.Controls.Add((Control) this.label1);
-      this.Controls.Add((Control) this.btnCancel);
-      this.Controls.Add((Control) this.btnOK);
+      this.CancelButton = this.btnCancel;
+      this.Controls.Add(this.groupBox1);
+      this.Controls.Add(this.txtParent);
+      this.Controls.Add(this.comboReferenceTypes);
+      this.Controls.Add(this.label3);
+      this.Controls.Add(this.label4);
+      this.Controls.Add(this.label1);
+      this.Controls.Add(this.btnCancel);
+      this.Controls.Add(this.btnOK);
       this.MaximizeBox = false;
       this.MinimizeBox = false;
       this.Name = "AddEventFrameDialog";

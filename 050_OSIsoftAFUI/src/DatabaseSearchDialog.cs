@@ -624,7 +624,7 @@ namespace OSIsoft.AF.UI
 		{
 			try
 			{
-				AFDatabase newDatabase = AFOperations.PerformCommand(this, AFMenu.MenuCommand.NewDatabase, (object)PISystem.Databases, null, null) as AFDatabase;
+				AFDatabase newDatabase = AFOperations.PerformCommand(this, AFMenu.MenuCommand.NewDatabase, PISystem.Databases, null, null) as AFDatabase;
 				if (newDatabase != null)
 				{
 					afViewControl.AFSelection = newDatabase;

@@ -305,10 +305,9 @@ namespace OSIsoft.AF.UI
 			// "a_b.xml".
 			if (fileName.IndexOfAny(invalidFileNameChars) >= 0)
 			{
-				char[] array = invalidFileNameChars;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < invalidFileNameChars.Length; i++)
 				{
-					char c = array[i];
+					char c = invalidFileNameChars[i];
 					fileName = fileName.Replace(c, '_');
 				}
 			}

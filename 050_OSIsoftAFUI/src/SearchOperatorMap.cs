@@ -80,7 +80,7 @@ namespace OSIsoft.AF.UI
 			mStringToOperator = new Dictionary<string, AFSearchOperator>(StringComparer.OrdinalIgnoreCase);
 			foreach (Enum value in Enum.GetValues(typeof(AFSearchOperator)))
 			{
-				AFSearchOperator aFSearchOperator = (AFSearchOperator)(object)value;
+				AFSearchOperator aFSearchOperator = (AFSearchOperator)value;
 				switch (aFSearchOperator)
 				{
 				case AFSearchOperator.Equal:

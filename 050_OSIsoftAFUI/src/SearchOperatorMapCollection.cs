@@ -29,7 +29,7 @@ namespace OSIsoft.AF.UI
 			SearchOperatorMapCollection searchOperatorMapCollection = new SearchOperatorMapCollection();
 			foreach (Enum value in Enum.GetValues(typeof(AFSearchOperator)))
 			{
-				SearchOperatorMap item = new SearchOperatorMap((AFSearchOperator)(object)value);
+				SearchOperatorMap item = new SearchOperatorMap((AFSearchOperator)value);
 				searchOperatorMapCollection.Add(item);
 			}
 			if (sortedLargestToSmallestLength)

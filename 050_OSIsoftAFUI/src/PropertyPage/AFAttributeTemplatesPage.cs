@@ -364,7 +364,7 @@ namespace OSIsoft.AF.UI.PropertyPage
                 {
                     // Need to apply changes to the element template so the path is fully resolved
                     // Note: if the path to the attribute template changes, the editor cannot back out the value change
-                    AFOperations.ApplyChanges((object)template.ElementTemplate);
+                    AFOperations.ApplyChanges(template.ElementTemplate);
                 }
             }
             catch (Exception)

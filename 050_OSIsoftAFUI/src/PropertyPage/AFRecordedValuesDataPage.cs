@@ -282,7 +282,7 @@ namespace OSIsoft.AF.UI.PropertyPage
 
 		protected override object GetTrendUpdateTag()
 		{
-			return (object)mLastArchiveParamters;
+			return mLastArchiveParamters;
 		}
 
 		/// <summary>

@@ -34,8 +34,8 @@ namespace OSIsoft.AF.UI.PropertyPage
             base.SetUpdateImmediately();
             // These controls are placed by this page's own layout code and are kept out of the
             // base adjustment.
-            base.AddExcludedFromLayoutAdjustmentControl((Control) this.labelVersions);
-            base.AddExcludedFromLayoutAdjustmentControl((Control) this.txtParentName);
+            base.AddExcludedFromLayoutAdjustmentControl(this.labelVersions);
+            base.AddExcludedFromLayoutAdjustmentControl(this.txtParentName);
             Control[] controls = new Control[] { this.btnNewVersion, this.btnPreviousVersion, this.btnNewVersion, this.btnShowHistory };
             base.AddExcludedFromLayoutAdjustmentControl(controls);
         }
