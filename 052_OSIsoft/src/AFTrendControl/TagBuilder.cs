@@ -164,7 +164,7 @@ namespace AFTrendControl
 
                         bool neg0NotAllowed = false;
                         object value = null;
-                        double num = 0;
+                        double plotValue = 0;
                         value = TrendFormatExample.MainPage.GetValue((int)afTraceSet.ValuePropertyType, afValue.Value, out displayStr, ref neg0NotAllowed, afValue.IsGood);
                         if (value == null || afValue.IsGood == false) value = 0d;
 
@@ -178,9 +178,9 @@ namespace AFTrendControl
 
                         // Values that cannot be turned into a double plot as 0. For good or string
                         // values, their text goes into displayStr instead.
-                        num = 0;
+                        plotValue = 0;
                         if ((value is double))
-                            num = (double)value;
+                            plotValue = (double)value;
                         else if (afValue.IsGood || value is string)
                         {
                             if (String.IsNullOrEmpty(displayStr))
@@ -191,7 +191,7 @@ namespace AFTrendControl
                         }
 
                         EventAttributes attributes = (afValue.IsGood) ? EventAttributes.All : EventAttributes.Null;
-                        EventDataVisual eventData = traceData.CreateEventData(num, displayStr, time, attributes);
+                        EventDataVisual eventData = traceData.CreateEventData(plotValue, displayStr, time, attributes);
 
 
                         traceData.Add(eventData);

@@ -973,11 +973,11 @@ namespace OSIsoft.AF.UI.Trend
 
                 // The first value sets Minimum equal to Maximum. A non-numeric first value falls
                 // back to a 0 to 100 scale.
-                double result1 = 0;
-                if (GetDoubleValue(afvalue.Value, out result1))
+                double firstValue = 0;
+                if (GetDoubleValue(afvalue.Value, out firstValue))
                 {
-                    result.Minimum = result1;
-                    result.Maximum = result1;
+                    result.Minimum = firstValue;
+                    result.Maximum = firstValue;
                 }
                 else
                 {
