@@ -923,17 +923,17 @@ namespace OSIsoft.AF.UI
                     // A non-keyword with an attribute example still reaches this indexer and
                     // throws KeyNotFoundException; the catch below then returns the attribute
                     // example already in value.
-                    SupportedKeyword aFSearchOperation = mapCommandToAFSearchOperation[command];
+                    SupportedKeyword keyword = mapCommandToAFSearchOperation[command];
                     switch (this.ExpandedModeAFIdentity)
                     {
                         case AFIdentity.PIPoint:
                             // we don't have a PI Point autocomplete
                             break;
                         case AFIdentity.Element:
-                            value = this.GetElementCommandExample(aFSearchOperation);
+                            value = this.GetElementCommandExample(keyword);
                             break;
                         case AFIdentity.EventFrame:
-                            value = this.GetEventFrameCommandExample(aFSearchOperation);
+                            value = this.GetEventFrameCommandExample(keyword);
                             break;
                     }
                 }

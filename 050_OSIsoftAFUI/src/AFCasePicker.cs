@@ -418,11 +418,11 @@ namespace OSIsoft.AF.UI
             this.SetAFCollection( this.mAFCaseSearch.Cases );
           else
           {
-            AFNamedCollectionList<AFCase> aFCases = this.mAFCaseSearch.FindCases();
+            AFNamedCollectionList<AFCase> cases = this.mAFCaseSearch.FindCases();
 
-            if ( aFCases != null && aFCases.Count > 0 )
+            if ( cases != null && cases.Count > 0 )
             {
-              this.SetAFCollection( aFCases );
+              this.SetAFCollection( cases );
               this.AFSelection = this.mAFCaseSearch.Cases[ 0 ];
             }
             else

@@ -79,10 +79,10 @@ namespace OSIsoft.AF.UI
             {
                 // Outside an AFDataGridView there is no check box geometry, so an empty rectangle
                 // is returned and OverCheckBox then never reports a hit.
-                AFDataGridView aFDataGridView = this.DataGridView as AFDataGridView;
-                if (aFDataGridView == null)
+                AFDataGridView gridView = this.DataGridView as AFDataGridView;
+                if (gridView == null)
                     return Rectangle.Empty;
-                return aFDataGridView.CheckBoxDimensions;
+                return gridView.CheckBoxDimensions;
             }
         }
 
@@ -94,12 +94,12 @@ namespace OSIsoft.AF.UI
             if (String.IsNullOrEmpty(HeaderText))
                 return width;
 
-            AFDataGridView aFDataGridView = this.DataGridView as AFDataGridView;
+            AFDataGridView gridView = this.DataGridView as AFDataGridView;
 
             // don't need to handle default DataGridView (non AFDataGridView)
-            if (aFDataGridView != null)
+            if (gridView != null)
             {
-                using (Graphics graphics = aFDataGridView.CreateGraphics())
+                using (Graphics graphics = gridView.CreateGraphics())
                 {
                     if (graphics != null)
                     {
@@ -114,11 +114,11 @@ namespace OSIsoft.AF.UI
                             // Dimensions are recalculated for the current state before use,
                             // because CheckBoxDimensions reads the values the grid last
                             // calculated.
-                            aFDataGridView.CalculateCheckboxDimensions(graphics, this.CheckBoxState);
+                            gridView.CalculateCheckboxDimensions(graphics, this.CheckBoxState);
                             // Adds the box's right edge on top of the text width; for example text
                             // 60 wide and a box ending at 18 gives 78. Math.Max keeps the old
                             // width if Right were negative.
-                            width = Math.Max(width, width + aFDataGridView.CheckBoxDimensions.Right);
+                            width = Math.Max(width, width + gridView.CheckBoxDimensions.Right);
                         }
                         catch (Exception)
                         { }

@@ -147,11 +147,11 @@ namespace OSIsoft.AF.UI
             // Formatting errors are swallowed and the cell shows an empty string instead.
             try
             {
-                AFType aFType = new AFType(value);
+                AFType afType = new AFType(value);
                 // A date equal to the cell's default time shows the text cached at construction.
-                if (aFType.IsArray)
-                    formattedValue = aFType.ToString();
-                else if (aFType.IsDate && Object.Equals(value, this.mDefaultTime))
+                if (afType.IsArray)
+                    formattedValue = afType.ToString();
+                else if (afType.IsDate && Object.Equals(value, this.mDefaultTime))
                     formattedValue = this.mDefaultTimeString;
                 else
                     formattedValue = base.GetFormattedValue(value, rowIndex, ref cellStyle, valueTypeConverter, formattedTypeConverter, context);

@@ -310,13 +310,13 @@ namespace OSIsoft.AF.UI
 
 		internal static bool SearchValueSet(AFComboBox cmbSearch, OSIsoft.AF.UI.Search.AFBaseEventFrameCriteria.EventFrameSearchType searchValue)
 		{
-			object aFSelection = cmbSearch.AFSelection;
-			if (!(aFSelection is OSIsoft.AF.UI.Search.AFBaseEventFrameCriteria.EventFrameSearchType))
+			object selection = cmbSearch.AFSelection;
+			if (!(selection is OSIsoft.AF.UI.Search.AFBaseEventFrameCriteria.EventFrameSearchType))
 			{
 				return false;
 			}
 
-			OSIsoft.AF.UI.Search.AFBaseEventFrameCriteria.EventFrameSearchType currentValue = (OSIsoft.AF.UI.Search.AFBaseEventFrameCriteria.EventFrameSearchType)aFSelection;
+			OSIsoft.AF.UI.Search.AFBaseEventFrameCriteria.EventFrameSearchType currentValue = (OSIsoft.AF.UI.Search.AFBaseEventFrameCriteria.EventFrameSearchType)selection;
 			return (searchValue == currentValue);
 		}
 
@@ -903,7 +903,7 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		private void cmbPreCannedTimes_DropDownClosed(object sender, EventArgs eventArgs)
 		{
-			var aFSelection = cmbPreCannedTimes.AFSelection;
+			var selection = cmbPreCannedTimes.AFSelection;
 			try
 			{
 				Initializing = true;
@@ -917,7 +917,7 @@ namespace OSIsoft.AF.UI
 				try
 				{
 					Initializing = false;
-					cmbPreCannedTimes.AFSelection = aFSelection;
+					cmbPreCannedTimes.AFSelection = selection;
 				}
 				catch (Exception)
 				{
@@ -1027,8 +1027,8 @@ namespace OSIsoft.AF.UI
 			if (Initializing)
 				return;
 
-			object aFSelection = cmbPreCannedTimes.AFSelection;
-			if (!(aFSelection is AFHelper.PreCannedComboBoxItem))
+			object selection = cmbPreCannedTimes.AFSelection;
+			if (!(selection is AFHelper.PreCannedComboBoxItem))
 			{
 				return;
 			}
@@ -1039,7 +1039,7 @@ namespace OSIsoft.AF.UI
 
 				SaveAnytimeText();
 
-				OSIsoft.AF.UI.Search.PreCannedTime preCannedTime = ((AFHelper.PreCannedComboBoxItem)aFSelection).PreCannedValue;
+				OSIsoft.AF.UI.Search.PreCannedTime preCannedTime = ((AFHelper.PreCannedComboBoxItem)selection).PreCannedValue;
 
 				CustomTimes customTimes = GetCustomTimes();
 
@@ -1123,11 +1123,11 @@ namespace OSIsoft.AF.UI
 			if (cmbSearch == null)
 				return searchType;
 
-			object aFSelection = cmbSearch.AFSelection;
-			if (!(aFSelection is OSIsoft.AF.UI.Search.AFBaseEventFrameCriteria.EventFrameSearchType))
+			object selection = cmbSearch.AFSelection;
+			if (!(selection is OSIsoft.AF.UI.Search.AFBaseEventFrameCriteria.EventFrameSearchType))
 				return searchType;
 
-			searchType = (OSIsoft.AF.UI.Search.AFBaseEventFrameCriteria.EventFrameSearchType)aFSelection;
+			searchType = (OSIsoft.AF.UI.Search.AFBaseEventFrameCriteria.EventFrameSearchType)selection;
 			return searchType;
 		}
 

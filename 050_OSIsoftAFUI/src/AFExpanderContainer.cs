@@ -87,8 +87,8 @@ namespace OSIsoft.AF.UI
 					afSplitter.Visible = false;
 					// The splitter height stays reserved though hidden: client 300, splitter 6 and
 					// collapsed header 24 give 270, clamped at 0 when space is short.
-					int num = Math.Max(0, base.ClientSize.Height - height - afExpanderControl2.CollapsedHeight);
-					afExpanderControl1.Height = num;
+					int firstPanelHeight = Math.Max(0, base.ClientSize.Height - height - afExpanderControl2.CollapsedHeight);
+					afExpanderControl1.Height = firstPanelHeight;
 					afExpanderControl1.Location = new Point(0, 0);
 					afExpanderControl2.Location = new Point(0, afExpanderControl1.Bottom + 1);
 				}
@@ -126,10 +126,10 @@ namespace OSIsoft.AF.UI
 			{
 				// Both panels' minimums are enforced on resize; the top panel's takes precedence.
 				int height = afExpanderControl1.GetMinimumSize().Height;
-				int num = base.ClientSize.Height - afExpanderControl2.GetMinimumSize().Height - afSplitter.Height;
-				if (afSplitter.Top > num)
+				int maxSplitterTop = base.ClientSize.Height - afExpanderControl2.GetMinimumSize().Height - afSplitter.Height;
+				if (afSplitter.Top > maxSplitterTop)
 				{
-					afSplitter.Location = new Point(0, num);
+					afSplitter.Location = new Point(0, maxSplitterTop);
 				}
 				if (afSplitter.Top < height)
 				{

@@ -72,16 +72,16 @@ internal class QualityString : IComparable
 	{
 		if (obj is QualityString qualityString)
 		{
-			int num = qualityString.mbStatus.CompareTo(mbStatus);
-			if (num == 0)
+			int comparison = qualityString.mbStatus.CompareTo(mbStatus);
+			if (comparison == 0)
 			{
-				num = qualityString.mSystemState.CompareTo(mSystemState);
+				comparison = qualityString.mSystemState.CompareTo(mSystemState);
 			}
-			if (num == 0 && qualityString.mString != null)
+			if (comparison == 0 && qualityString.mString != null)
 			{
-				num = qualityString.mString.CompareTo(mString);
+				comparison = qualityString.mString.CompareTo(mString);
 			}
-			return num;
+			return comparison;
 		}
 		return 0;
 	}

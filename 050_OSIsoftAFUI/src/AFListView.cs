@@ -766,19 +766,19 @@ namespace OSIsoft.AF.UI
 		{
 			if (e.UpdatedEventType == AFBaseSearches.UpdatedEventType.Removed)
 			{
-				AFSearchBase aFCaseSearch = e.SearchBase;
-                if (aFCaseSearch is null)
+				AFSearchBase search = e.SearchBase;
+                if (search is null)
                     return;
 
 				try
 				{
-					ListViewItem foundItem = FindTag(aFCaseSearch);
+					ListViewItem foundItem = FindTag(search);
 					if(foundItem == null)
 						return;
 
 					// The handlers are detached before the item is removed so that events from the
 					// removed search do not update an item that is gone.
-					RemoveSearchBaseEvent(aFCaseSearch);
+					RemoveSearchBaseEvent(search);
 
 					int selectIndex = foundItem.Index;
 
@@ -883,10 +883,10 @@ namespace OSIsoft.AF.UI
 			// A copy is taken because RemoveSearchBaseEvent changes the set while it is being
 			// iterated.
 			List<AFSearchBase> searches = new List<AFSearchBase>(mAFSearchBaseEvents);
-			foreach (AFSearchBase aFSearch in searches)
+			foreach (AFSearchBase search in searches)
 			{
-				if (aFSearch != null)
-					RemoveSearchBaseEvent(aFSearch);
+				if (search != null)
+					RemoveSearchBaseEvent(search);
 			}
 		}
 
@@ -899,15 +899,15 @@ namespace OSIsoft.AF.UI
 		{
 			if (e.ChangedEventType == AFSearchBase.ChangedEventType.PropertyChange || e.ChangedEventType == AFSearchBase.ChangedEventType.Persisted)
 			{
-				AFSearchBase aFSearchBase = sender as AFSearchBase;
-				if (aFSearchBase == null)
+				AFSearchBase search = sender as AFSearchBase;
+				if (search == null)
 					return;
 
 				try
 				{
 					ListViewItem  foundItem = FindTag(sender);
 					if(foundItem != null)
-						UpdatAFSearchBase(foundItem, aFSearchBase);
+						UpdatAFSearchBase(foundItem, search);
 				}
 				catch (Exception)
 				{}
@@ -920,8 +920,8 @@ namespace OSIsoft.AF.UI
 		/// <param name="e">Event argument containing the update</param>
 		private void searchBase_SearchUpdated(object sender, SearchUpdatedEventArgs e)
 		{
-			AFSearchBase aFSearchBase = sender as AFSearchBase;
-            if (aFSearchBase is null)
+			AFSearchBase search = sender as AFSearchBase;
+            if (search is null)
                 return;
 
 			try
@@ -931,7 +931,7 @@ namespace OSIsoft.AF.UI
 				if (foundItem == null)
 					return;
 
-				UpdatAFSearchBase(foundItem, aFSearchBase);
+				UpdatAFSearchBase(foundItem, search);
 			}
 			catch (Exception)
 			{}

@@ -367,10 +367,10 @@ namespace OSIsoft.AF.UI
 			{
 				// The text cue is always pushed to the text box, but the repaint happens only when
 				// the label really changes.
-				bool flag = !string.Equals(this.mSearchLabel, value, StringComparison.CurrentCulture);
+				bool changed = !string.Equals(this.mSearchLabel, value, StringComparison.CurrentCulture);
 				this.mSearchLabel = value;
 				this.txtSearchText.TextCue = value;
-				if (flag)
+				if (changed)
 				{
 					this.InvalidateAll();
 				}
@@ -408,9 +408,9 @@ namespace OSIsoft.AF.UI
 			}
 			set
 			{
-				bool flag = !string.Equals(this.mRecentSearchesLabel, value, StringComparison.CurrentCulture);
+				bool changed = !string.Equals(this.mRecentSearchesLabel, value, StringComparison.CurrentCulture);
 				this.mRecentSearchesLabel = value;
-				if (flag)
+				if (changed)
 				{
 					// Null or empty restores the label the menu item had when the control was
 					// built.
@@ -1119,9 +1119,9 @@ namespace OSIsoft.AF.UI
 			set
 			{
 				// The find image is scheduled for update only when the flag really changes.
-				bool flag = !(this.mSearching == value);
+				bool changed = !(this.mSearching == value);
 				this.mSearching = value;
-				if (flag)
+				if (changed)
 				{
 					this.UpdateTheFindImage();
 				}

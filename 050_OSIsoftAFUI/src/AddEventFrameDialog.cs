@@ -231,7 +231,7 @@ namespace OSIsoft.AF.UI
       // database, or when nothing is queued. An empty queue is a no-op.
       if (this.mEventFrames == null && this.Database == (AFDatabase)null || (this.mEventFramesToAdd == null || this.mEventFramesToAdd.Count <= 0))
         return;
-      bool flag = false;
+      bool dontShowAgain = false;
       foreach (AFEventFrame afEventFrame in (IEnumerable<AFEventFrame>) this.mEventFramesToAdd)
       {
         if (this.mEventFrames != null)
@@ -260,7 +260,7 @@ namespace OSIsoft.AF.UI
             this.DisplayErrorMessage(this.Text, ex);
           }
         }
-        else if (!flag)
+        else if (!dontShowAgain)
         {
           ContinueMessageBox continueMessageBox = new ContinueMessageBox();
           try
@@ -271,7 +271,7 @@ namespace OSIsoft.AF.UI
             continueMessageBox.PlayAlert = true;
             if (continueMessageBox.ShowDialog((IWin32Window) this) == DialogResult.Cancel)
               break;
-            flag = continueMessageBox.ContinueCheckBoxChecked;
+            dontShowAgain = continueMessageBox.ContinueCheckBoxChecked;
           }
           finally
           {
@@ -388,7 +388,7 @@ namespace OSIsoft.AF.UI
           }
           if (eventFrames == null)
             return;
-          bool flag = false;
+          bool dontShowAgain = false;
           List<AFEventFrame> baseEventFrames = new List<AFEventFrame>();
           foreach (AFEventFrame afEventFrame in (AFCollection<AFEventFrame>) eventFrames)
           {
@@ -405,7 +405,7 @@ namespace OSIsoft.AF.UI
                   // Once "don't show again" is checked, duplicates are no longer reported. Cancel
                   // stops processing the remaining results, and continuing skips this duplicate
                   // without queuing it.
-                  if (!flag && ((AFCollection<AFEventFrame>) this.mEventFrames).Contains(afEventFrame))
+                  if (!dontShowAgain && ((AFCollection<AFEventFrame>) this.mEventFrames).Contains(afEventFrame))
                   {
                     ContinueMessageBox continueMessageBox = new ContinueMessageBox();
                     try
@@ -416,7 +416,7 @@ namespace OSIsoft.AF.UI
                       continueMessageBox.PlayAlert = true;
                       if (continueMessageBox.ShowDialog((IWin32Window) this) == DialogResult.Cancel)
                         break;
-                      flag = continueMessageBox.ContinueCheckBoxChecked;
+                      dontShowAgain = continueMessageBox.ContinueCheckBoxChecked;
                       continue;
                     }
                     finally
@@ -432,7 +432,7 @@ namespace OSIsoft.AF.UI
               {
                 // In root mode, a frame that is already a root counts as a duplicate and goes
                 // through the same prompt.
-                if (!flag && afEventFrame.IsRoot)
+                if (!dontShowAgain && afEventFrame.IsRoot)
                 {
                   ContinueMessageBox continueMessageBox = new ContinueMessageBox();
                   try
@@ -443,7 +443,7 @@ namespace OSIsoft.AF.UI
                     continueMessageBox.PlayAlert = true;
                     if (continueMessageBox.ShowDialog((IWin32Window) this) == DialogResult.Cancel)
                       break;
-                    flag = continueMessageBox.ContinueCheckBoxChecked;
+                    dontShowAgain = continueMessageBox.ContinueCheckBoxChecked;
                     continue;
                   }
                   finally

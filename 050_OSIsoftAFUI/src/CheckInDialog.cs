@@ -447,9 +447,9 @@ namespace OSIsoft.AF.UI
 					// Give us it all by default
 					IList<IAFTransactable> objects = this.Database.FindCheckedOutItems(checkedOutOnlyToMe);
 					// Null entries are dropped so each row maps to a real object.
-					for (int num = 0; (num < objects.Count); num++)
+					for (int i = 0; (i < objects.Count); i++)
 					{
-						IAFTransactable obj = objects[num];
+						IAFTransactable obj = objects[i];
 						if ((obj != null))
 						{
 							col.Add(obj);
@@ -463,9 +463,9 @@ namespace OSIsoft.AF.UI
 					{
 						// Give us it all by default
 						IList<IAFTransactable> objects = Database.PISystem.FindCheckedOutItems(checkedOutOnlyToMe);
-						for (int num = 0; (num < objects.Count); num++)
+						for (int i = 0; (i < objects.Count); i++)
 						{
-							IAFTransactable obj = objects[num];
+							IAFTransactable obj = objects[i];
 							if ((obj != null))
 							{
 								col.Add(obj);

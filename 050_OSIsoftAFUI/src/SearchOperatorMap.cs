@@ -80,37 +80,37 @@ namespace OSIsoft.AF.UI
 			mStringToOperator = new Dictionary<string, AFSearchOperator>(StringComparer.OrdinalIgnoreCase);
 			foreach (Enum value in Enum.GetValues(typeof(AFSearchOperator)))
 			{
-				AFSearchOperator aFSearchOperator = (AFSearchOperator)value;
-				switch (aFSearchOperator)
+				AFSearchOperator searchOperator = (AFSearchOperator)value;
+				switch (searchOperator)
 				{
 				case AFSearchOperator.Equal:
-					mOperatorToString[aFSearchOperator] = "=";
+					mOperatorToString[searchOperator] = "=";
 					break;
 				case AFSearchOperator.Greater:
-					mOperatorToString[aFSearchOperator] = ">";
+					mOperatorToString[searchOperator] = ">";
 					break;
 				case AFSearchOperator.GreaterOrEqual:
-					mOperatorToString[aFSearchOperator] = ">=";
+					mOperatorToString[searchOperator] = ">=";
 					break;
 				case AFSearchOperator.In:
-					mOperatorToString[aFSearchOperator] = "In";
+					mOperatorToString[searchOperator] = "In";
 					break;
 				case AFSearchOperator.Less:
-					mOperatorToString[aFSearchOperator] = "<";
+					mOperatorToString[searchOperator] = "<";
 					break;
 				case AFSearchOperator.LessOrEqual:
-					mOperatorToString[aFSearchOperator] = "<=";
+					mOperatorToString[searchOperator] = "<=";
 					break;
 				case AFSearchOperator.NotEqual:
-					mOperatorToString[aFSearchOperator] = "<>";
+					mOperatorToString[searchOperator] = "<>";
 					break;
 				default:
 					// Operators with no symbol get "UNKNOWN" plus the enum name, keeping every
 					// text distinct so the reverse map stays one-to-one.
-					mOperatorToString[aFSearchOperator] = "UNKNOWN" + aFSearchOperator;
+					mOperatorToString[searchOperator] = "UNKNOWN" + searchOperator;
 					break;
 				}
-				mStringToOperator[mOperatorToString[aFSearchOperator]] = aFSearchOperator;
+				mStringToOperator[mOperatorToString[searchOperator]] = searchOperator;
 			}
 		}
 	}

@@ -360,11 +360,11 @@ namespace OSIsoft.AF.UI
 			// persist the parsed criteria. When it does not parse, the current criteria are used.
 			if (!String.IsNullOrEmpty(elementCriteria.LastAdvancedSearchQuery))
 			{
-				AFElementCriteria aFElementCriteria = AFAdvancedSearchCtrl.GetElementCriteria(elementCriteria.LastAdvancedSearchQuery, elementCriteria.Database);
-				if (aFElementCriteria != null)
+				AFElementCriteria parsedCriteria = AFAdvancedSearchCtrl.GetElementCriteria(elementCriteria.LastAdvancedSearchQuery, elementCriteria.Database);
+				if (parsedCriteria != null)
 				{
-					this.mAFElementCriteria = aFElementCriteria;
-					elementCriteria = aFElementCriteria;
+					this.mAFElementCriteria = parsedCriteria;
+					elementCriteria = parsedCriteria;
 				}
 			}
 
