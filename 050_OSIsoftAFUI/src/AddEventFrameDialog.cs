@@ -269,7 +269,7 @@ namespace OSIsoft.AF.UI
             continueMessageBox.Message = string.Format(CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.ERR_EventFrameAlreadyInCollection, afEventFrame.Name);
             continueMessageBox.ContinueCheckBoxText = OSIsoft.AF.UI.Properties.Resources.Q_DontShowDialogAgain;
             continueMessageBox.PlayAlert = true;
-            if (continueMessageBox.ShowDialog((IWin32Window) this) == DialogResult.Cancel)
+            if (continueMessageBox.ShowDialog(this) == DialogResult.Cancel)
               break;
             dontShowAgain = continueMessageBox.ContinueCheckBoxChecked;
           }
@@ -414,7 +414,7 @@ namespace OSIsoft.AF.UI
                       continueMessageBox.Message = string.Format(CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.ERR_EventFrameAlreadyInCollection, afEventFrame.Name);
                       continueMessageBox.ContinueCheckBoxText = OSIsoft.AF.UI.Properties.Resources.Q_DontShowDialogAgain;
                       continueMessageBox.PlayAlert = true;
-                      if (continueMessageBox.ShowDialog((IWin32Window) this) == DialogResult.Cancel)
+                      if (continueMessageBox.ShowDialog(this) == DialogResult.Cancel)
                         break;
                       dontShowAgain = continueMessageBox.ContinueCheckBoxChecked;
                       continue;
@@ -441,7 +441,7 @@ namespace OSIsoft.AF.UI
                     continueMessageBox.Message = string.Format(CultureInfo.CurrentCulture, OSIsoft.AF.UI.Properties.Resources.ERR_EventFrameAlreadyInCollection, afEventFrame.Name);
                     continueMessageBox.ContinueCheckBoxText = OSIsoft.AF.UI.Properties.Resources.Q_DontShowDialogAgain;
                     continueMessageBox.PlayAlert = true;
-                    if (continueMessageBox.ShowDialog((IWin32Window) this) == DialogResult.Cancel)
+                    if (continueMessageBox.ShowDialog(this) == DialogResult.Cancel)
                       break;
                     dontShowAgain = continueMessageBox.ContinueCheckBoxChecked;
                     continue;
