@@ -188,16 +188,16 @@ namespace OSIsoft.AF.UI
 
             StringBuilder sb = new StringBuilder();
 
-            foreach (string value1 in list)
+            foreach (string item in list)
             {
-                string value2 = value1.Trim();
-                if (!string.IsNullOrEmpty(value2))
+                string trimmed = item.Trim();
+                if (!string.IsNullOrEmpty(trimmed))
                 {
                     if (sb.Length > 0)
                     {
                         sb.Append(delimiter);
                     }
-                    sb.Append(value2);
+                    sb.Append(trimmed);
                 }
             }
 

@@ -84,10 +84,10 @@ namespace OSIsoft.AF.UI
 			{
 				return searchOperatorMapCollection;
 			}
-			SearchOperatorMapCollection searchOperatorMapCollection2 = new SearchOperatorMapCollection(searchOperatorMapCollection);
-			for (int i = 0; i < searchOperatorMapCollection2.Count; i++)
+			SearchOperatorMapCollection sorted = new SearchOperatorMapCollection(searchOperatorMapCollection);
+			for (int i = 0; i < sorted.Count; i++)
 			{
-				SearchOperatorMap searchOperatorMap = searchOperatorMapCollection2[i];
+				SearchOperatorMap searchOperatorMap = sorted[i];
 				if (searchOperatorMap == null)
 				{
 					continue;
@@ -98,23 +98,23 @@ namespace OSIsoft.AF.UI
 				{
 					operatorString = string.Empty;
 				}
-				for (int j = 0; j < searchOperatorMapCollection2.Count; j++)
+				for (int j = 0; j < sorted.Count; j++)
 				{
-					string operatorString2 = searchOperatorMapCollection2[j].OperatorString;
-					if (string.IsNullOrEmpty(operatorString2))
+					string otherOperatorString = sorted[j].OperatorString;
+					if (string.IsNullOrEmpty(otherOperatorString))
 					{
-						operatorString2 = string.Empty;
+						otherOperatorString = string.Empty;
 					}
 					// Equal lengths never swap, in either order.
-					if ((largestToSmallestOrder && operatorString.Length > operatorString2.Length) || (!largestToSmallestOrder && operatorString.Length < operatorString2.Length))
+					if ((largestToSmallestOrder && operatorString.Length > otherOperatorString.Length) || (!largestToSmallestOrder && operatorString.Length < otherOperatorString.Length))
 					{
-						SearchOperatorMap searchOperatorMap2 = searchOperatorMapCollection2[i];
-						searchOperatorMapCollection2[i] = searchOperatorMapCollection2[j];
-						searchOperatorMapCollection2[j] = searchOperatorMap2;
+						SearchOperatorMap swapped = sorted[i];
+						sorted[i] = sorted[j];
+						sorted[j] = swapped;
 					}
 				}
 			}
-			return searchOperatorMapCollection2;
+			return sorted;
 		}
 	}
 }

@@ -480,9 +480,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 					PageDirtyFlag = true;
 				}
 			}
-			catch (System.Exception e2)
+			catch (System.Exception ex)
 			{
-				DisplayErrorMessage(e2);
+				DisplayErrorMessage(ex);
 			}
 			finally
 			{
@@ -527,9 +527,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 					}
 				}		
 			}
-			catch (System.Exception e2)
+			catch (System.Exception ex)
 			{
-				DisplayErrorMessage(e2);
+				DisplayErrorMessage(ex);
 			}
 			finally
 			{
@@ -570,9 +570,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 					}
 				}
 			}
-			catch (System.Exception e2)
+			catch (System.Exception ex)
 			{
-				DisplayErrorMessage(e2);
+				DisplayErrorMessage(ex);
 			}
 			finally
 			{
@@ -622,9 +622,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 					}
 				}
 			}
-			catch (System.Exception e2)
+			catch (System.Exception ex)
 			{
-				DisplayErrorMessage(e2);
+				DisplayErrorMessage(ex);
 			}
 		}
 		private bool allLayersChecked()
@@ -655,9 +655,9 @@ namespace OSIsoft.AF.UI.PropertyPage
 					}
 				}
 			}
-			catch (System.Exception e2)
+			catch (System.Exception ex)
 			{
-				DisplayErrorMessage(e2);
+				DisplayErrorMessage(ex);
 			}
 			return retVal;
 		}
