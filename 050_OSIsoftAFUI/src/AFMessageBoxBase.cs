@@ -130,7 +130,6 @@ namespace OSIsoft.AF.UI
 		/// </summary>
 		protected Size GetNewSize(Rectangle workArea, Size newMessageSize, Size oldMessageSize)
 		{
-			_ = Size;
 			int width = Width;
 			int height = Height;
 			if (newMessageSize.Width > oldMessageSize.Width)
