@@ -859,26 +859,26 @@ public class AFTextButtonCtrl : AFBaseEditControl {
 	/// <remarks/>
 	protected void SetCategoryImage(AFIdentity identity)
 	{
-		// Image index starts at kiCategoryIndex (2) and is offset by identity, in pairs: 34 or 35
-		// gives 3, 32 or 33 gives 4, 36 or 37 gives 5, 38 or 39 gives 6, 30 or 31 gives 8. Any
-		// other identity keeps 2.
+		// Image index starts at kiCategoryIndex (2) and is offset by identity, in pairs: element
+		// categories give 3, attribute categories 4, reference type categories 5, table
+		// categories 6, analysis categories 8. Any other identity keeps 2.
 		int i = 2;
 		switch (identity)
 		{
-			case (AFIdentity)34:
-			case (AFIdentity)35:
+			case AFIdentity.CategoryElement:
+			case AFIdentity.CategoriesElement:
 				++i; break;
-			case (AFIdentity)32:
-			case (AFIdentity)33:
+			case AFIdentity.CategoryAttribute:
+			case AFIdentity.CategoriesAttribute:
 				i += 2; break;
-			case (AFIdentity)36:
-			case (AFIdentity)37:
+			case AFIdentity.CategoryReferenceType:
+			case AFIdentity.CategoriesReferenceType:
 				i += 3; break;
-			case (AFIdentity)38:
-			case (AFIdentity)39:
+			case AFIdentity.CategoryTable:
+			case AFIdentity.CategoriesTable:
 				i += 4; break;
-			case (AFIdentity)30:
-			case (AFIdentity)31:
+			case AFIdentity.CategoryAnalysis:
+			case AFIdentity.CategoriesAnalysis:
 				i += 6; break;
 		}
 		// The image list is set again because the ImageList property lets callers swap the dialog

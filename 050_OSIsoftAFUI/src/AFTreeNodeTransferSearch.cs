@@ -18,7 +18,7 @@ namespace OSIsoft.AF.UI
 		/// Identity given to the list that gathers transfers with no template, or with no
 		/// categories, when results are grouped.
 		/// </summary>
-		private const AFIdentity IndependentTransfersIdentity = (AFIdentity)83;
+		private const AFIdentity IndependentTransfersIdentity = AFIdentity.Transfer;
 		/// <summary>
 		/// Identity passed for every group node built when results are grouped by template,
 		/// including the group of transfers with no template.

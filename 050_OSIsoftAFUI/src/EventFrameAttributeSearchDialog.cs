@@ -142,10 +142,9 @@ namespace OSIsoft.AF.UI
         private string mSearchName = string.Empty;
         private const TypeCode kDefaultTypeCode = TypeCode.Object;
         /// <summary>
-        /// The search mode is stored as a raw enum value; RestoreDefaults and the criteria control
-        /// both start from this same value.
+        /// RestoreDefaults and the criteria control both start from this same search mode.
         /// </summary>
-        private const OSIsoft.AF.Asset.AFSearchMode kDefaultSearchMode = (OSIsoft.AF.Asset.AFSearchMode)4;
+        private const OSIsoft.AF.Asset.AFSearchMode kDefaultSearchMode = OSIsoft.AF.Asset.AFSearchMode.Overlapped;
         private OSIsoft.AF.Asset.AFSearchMode mSearchMode = kDefaultSearchMode;
         private bool mbContinueThread = true;
         private bool mMaxCountChanged;

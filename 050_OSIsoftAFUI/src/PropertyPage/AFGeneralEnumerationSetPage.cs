@@ -40,11 +40,11 @@ namespace OSIsoft.AF.UI.PropertyPage
 		/// <summary>
 		/// Identity used when checking whether a paste or drop is accepted
 		/// </summary>
-		private const AFIdentity kDropTargetIdentity = (AFIdentity)49;
+		private const AFIdentity kDropTargetIdentity = AFIdentity.EnumerationSet;
 		/// <summary>
 		/// Identity of the collection built from the selected enumeration values
 		/// </summary>
-		private const AFIdentity kEnumerationValueIdentity = (AFIdentity)51;
+		private const AFIdentity kEnumerationValueIdentity = AFIdentity.EnumerationValue;
 
 		protected int mSortColumnIndex;
 		protected bool mbSavedAllowUserToAddRows;
