@@ -434,11 +434,11 @@ namespace AFTrendControl
                 return false;
             }
 
-            Type type = value1.GetType();
-            Type openNodeType = value2.GetType();
+            Type type1 = value1.GetType();
+            Type type2 = value2.GetType();
             // The runtime types must be identical, so an int 1 and a long 1 count as different
             // types.
-            return object.Equals(type, openNodeType);
+            return object.Equals(type1, type2);
         }
 
         /// <summary>
