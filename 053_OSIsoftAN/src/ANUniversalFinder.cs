@@ -227,16 +227,16 @@ namespace OSIsoft.AN
 			{
 				// One match is enough to prove that a legacy notification exists, so at most one
 				// is fetched.
-				AFNamedCollectionList<AFNotification> afnamedCollectionList = AFNotification.FindNotifications(database, "*", AFSearchField.Name, AFSortField.Name, AFSortOrder.Ascending, 1);
-				if (afnamedCollectionList != null && afnamedCollectionList.Count > 0)
+				AFNamedCollectionList<AFNotification> notifications = AFNotification.FindNotifications(database, "*", AFSearchField.Name, AFSortField.Name, AFSortOrder.Ascending, 1);
+				if (notifications != null && notifications.Count > 0)
 				{
 					return true;
 				}
 			}
-			AFNamedCollectionList<AFModel> afnamedCollectionList2 = AFModel.FindModels(database, null, "*", AFSearchField.Name, true, AFSortField.Name, AFSortOrder.Ascending, int.MaxValue);
+			AFNamedCollectionList<AFModel> models = AFModel.FindModels(database, null, "*", AFSearchField.Name, true, AFSortField.Name, AFSortOrder.Ascending, int.MaxValue);
 			// At least 1000000 models is treated as mixed without checking each one, which avoids
 			// walking a huge list for HasAnalyses.
-			return afnamedCollectionList2 != null && ((afnamedCollectionList2.Count >= 1000000 || (afnamedCollectionList2.Count > 0 && afnamedCollectionList2.FirstOrDefault((AFModel a) => a.HasAnalyses) != null)));
+			return models != null && ((models.Count >= 1000000 || (models.Count > 0 && models.FirstOrDefault((AFModel a) => a.HasAnalyses) != null)));
 		}
 
 		public static IList<AFEventFrame> GetEventFrames(AFAnalysis analysis, AFSearchMode mode, AFTime startTime, AFTime endTime)
@@ -341,8 +341,8 @@ namespace OSIsoft.AN
 			IList<AFSearchFilterToken> tokens = AFSearchTokenBuilder.Create().AddNameToken(string.Empty).GetTokens();
 			// A one-item probe is run only to read the total count, so a database above the limit
 			// fails before every analysis is loaded.
-			IANUniversalFinderResponse<AFAnalysis> anuniversalFinderResponse = ANUniversalFinder.FindAnalyses(new ANSearchCriteria(ANSearchItemType.Analysis, database.PISystem.ID, database.ID, (int)searchCriteria.SortByField, (int)searchCriteria.OrderBy, tokens, 0, 1), CancellationToken.None, useSandbox, database, null, true);
-			if (anuniversalFinderResponse.CountInformation.TotalCount > ANUniversalFinder.AnalysesLimitForBelowAF27)
+			IANUniversalFinderResponse<AFAnalysis> probe = ANUniversalFinder.FindAnalyses(new ANSearchCriteria(ANSearchItemType.Analysis, database.PISystem.ID, database.ID, (int)searchCriteria.SortByField, (int)searchCriteria.OrderBy, tokens, 0, 1), CancellationToken.None, useSandbox, database, null, true);
+			if (probe.CountInformation.TotalCount > ANUniversalFinder.AnalysesLimitForBelowAF27)
 			{
 				throw new NotSupportedException(LocalizedResources.Err_AF_Not_Supported);
 			}
@@ -356,8 +356,8 @@ namespace OSIsoft.AN
 		{
 			// Results are sorted by ID in ascending order, and only frames whose analysis is this
 			// one are returned, without descendants.
-			string text = AFSearchTokenBuilder.Create().AddAnalysisToken(analysis).AddSortFieldToken(AFSortField.ID).AddSortOrderToken(AFSortOrder.Ascending).AddAllDescendantsToken(false).GetTokensQueryString();
-			return new AFEventFrameSearch(analysis.Database, "EventFrames", mode, startTime, endTime, text)
+			string query = AFSearchTokenBuilder.Create().AddAnalysisToken(analysis).AddSortFieldToken(AFSortField.ID).AddSortOrderToken(AFSortOrder.Ascending).AddAllDescendantsToken(false).GetTokensQueryString();
+			return new AFEventFrameSearch(analysis.Database, "EventFrames", mode, startTime, endTime, query)
 			{
 				CacheTimeout = cacheTimeout
 			};
@@ -365,8 +365,8 @@ namespace OSIsoft.AN
 
 		private static AFEventFrameSearch CreateEventFrameSearch(AFAnalysis analysis, AFEventFrameSearchMode mode, AFTime startTime, TimeSpan cacheTimeout)
 		{
-			string text = AFSearchTokenBuilder.Create().AddAnalysisToken(analysis).AddAllDescendantsToken(false).GetTokensQueryString();
-			return new AFEventFrameSearch(analysis.Database, "EventFrames", mode, startTime, text)
+			string query = AFSearchTokenBuilder.Create().AddAnalysisToken(analysis).AddAllDescendantsToken(false).GetTokensQueryString();
+			return new AFEventFrameSearch(analysis.Database, "EventFrames", mode, startTime, query)
 			{
 				CacheTimeout = cacheTimeout
 			};
@@ -379,7 +379,7 @@ namespace OSIsoft.AN
 			{
 				return ANUniversalFinderResponse<AFAnalysis>.Empty;
 			}
-			bool flag = false;
+			bool usingFallback = false;
 			try
 			{
 				try
@@ -394,7 +394,7 @@ namespace OSIsoft.AN
 				}
 				catch (NotSupportedException ex)
 				{
-					flag = true;
+					usingFallback = true;
 					if (fromAF26ExceptionCall)
 					{
 						return new ANUniversalFinderResponse<AFAnalysis>(ex.Message, LocalizedResources.Err_Supplement_UpgradeServer);
@@ -402,15 +402,15 @@ namespace OSIsoft.AN
 					return ANUniversalFinder.FilterAnalysesForBelowAF27(database, searchCriteria, useSandBox);
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception exception)
 			{
 				// An error raised by the fallback keeps the upgrade hint, while any other error is
 				// returned with only its message.
-				if (flag)
+				if (usingFallback)
 				{
-					return new ANUniversalFinderResponse<AFAnalysis>(ex2.Message, LocalizedResources.Err_Supplement_UpgradeServer);
+					return new ANUniversalFinderResponse<AFAnalysis>(exception.Message, LocalizedResources.Err_Supplement_UpgradeServer);
 				}
-				return new ANUniversalFinderResponse<AFAnalysis>(ex2.Message, null);
+				return new ANUniversalFinderResponse<AFAnalysis>(exception.Message, null);
 			}
 		}
 
@@ -451,54 +451,54 @@ namespace OSIsoft.AN
 					return customFinder.FindItems(searchCriteria, cancellationToken, database);
 				}
 			}
-			int num = 0;
-			AFSearchFilterToken afsearchFilterToken = new AFSearchFilterToken(AFSearchFilter.SortField, ANUniversalFinder.GetAFSortField(searchCriteria.SortByField).ToString(), AFSearchOperator.Equal);
-			AFSearchFilterToken afsearchFilterToken2 = new AFSearchFilterToken(AFSearchFilter.SortOrder, ANUniversalFinder.GetAFSortOrder(searchCriteria.OrderBy).ToString(), AFSearchOperator.Equal);
-			AFSearchFilterToken afsearchFilterToken3 = null;
-			List<AFSearchFilterToken> list = new List<AFSearchFilterToken>();
-			List<AFSearchTokenBase> list2 = new List<AFSearchTokenBase>
+			int totalCount = 0;
+			AFSearchFilterToken sortFieldToken = new AFSearchFilterToken(AFSearchFilter.SortField, ANUniversalFinder.GetAFSortField(searchCriteria.SortByField).ToString(), AFSearchOperator.Equal);
+			AFSearchFilterToken sortOrderToken = new AFSearchFilterToken(AFSearchFilter.SortOrder, ANUniversalFinder.GetAFSortOrder(searchCriteria.OrderBy).ToString(), AFSearchOperator.Equal);
+			AFSearchFilterToken criterionToken = null;
+			List<AFSearchFilterToken> criterionTokens = new List<AFSearchFilterToken>();
+			List<AFSearchTokenBase> searchTokens = new List<AFSearchTokenBase>
 			{
-				afsearchFilterToken,
-				afsearchFilterToken2
+				sortFieldToken,
+				sortOrderToken
 			};
 			if (useSandBox)
 			{
-				AFSearchFilterToken afsearchFilterToken4 = new AFSearchFilterToken(AFSearchFilter.IsSandbox, "true", AFSearchOperator.Equal);
-				list2.Add(afsearchFilterToken4);
+				AFSearchFilterToken sandboxToken = new AFSearchFilterToken(AFSearchFilter.IsSandbox, "true", AFSearchOperator.Equal);
+				searchTokens.Add(sandboxToken);
 			}
 			if (searchCriteria.SupportsNewSearch)
 			{
-				IReadOnlyCollection<AFSearchFilterToken> aFCriteriaFilter = searchCriteria.AFCriteriaFilter;
-				if (aFCriteriaFilter.Count > 0)
+				IReadOnlyCollection<AFSearchFilterToken> afCriteriaFilter = searchCriteria.AFCriteriaFilter;
+				if (afCriteriaFilter.Count > 0)
 				{
 					// Filter tokens go before the sort, order and sandbox tokens; the criterion
 					// tokens inserted later at index 0 end up first of all.
-					list2.InsertRange(0, from t in aFCriteriaFilter
+					searchTokens.InsertRange(0, from t in afCriteriaFilter
 					select ANUniversalFinder.ResolveSearchTokenForNotificationRule(t, database));
 				}
 			}
 			foreach (ANSearchCriterion searchCriterion in searchCriteria.ANCriteria)
 			{
-				object obj;
-				if (!ANUniversalFinder.TryResolveNotificationRuleCriterionToAFSearchToken(searchCriterion, database, out afsearchFilterToken3, out obj))
+				object tokenObject;
+				if (!ANUniversalFinder.TryResolveNotificationRuleCriterionToAFSearchToken(searchCriterion, database, out criterionToken, out tokenObject))
 				{
 					return ANUniversalFinderResponse<AFNotificationRule>.Empty;
 				}
-				if (afsearchFilterToken3 != null && afsearchFilterToken3.Filter != AFSearchFilter.Invalid)
+				if (criterionToken != null && criterionToken.Filter != AFSearchFilter.Invalid)
 				{
-					list.Add(afsearchFilterToken3);
+					criterionTokens.Add(criterionToken);
 				}
 			}
-			if (list.Count > 0)
+			if (criterionTokens.Count > 0)
 			{
-				list2.InsertRange(0, list);
+				searchTokens.InsertRange(0, criterionTokens);
 			}
 			AFNotificationRule[] items;
 			try
 			{
-				using (AFNotificationRuleSearch afnotificationRuleSearch = new AFNotificationRuleSearch(database, "NotificationRules", list2))
+				using (AFNotificationRuleSearch afnotificationRuleSearch = new AFNotificationRuleSearch(database, "NotificationRules", searchTokens))
 				{
-					num = afnotificationRuleSearch.GetTotalCount();
+					totalCount = afnotificationRuleSearch.GetTotalCount();
 					// Take keeps the page at MaxItems even if the server returns more. Any search
 					// failure gives an empty result, not an error message.
 					items = (from n in afnotificationRuleSearch.FindObjects(searchCriteria.StartIndex, false, searchCriteria.MaxItems)
@@ -509,7 +509,7 @@ namespace OSIsoft.AN
 			{
 				return ANUniversalFinderResponse<AFNotificationRule>.Empty;
 			}
-			return new ANUniversalFinderResponse<AFNotificationRule>(items, new ANCountInformation(items.Length, num, false), false);
+			return new ANUniversalFinderResponse<AFNotificationRule>(items, new ANCountInformation(items.Length, totalCount, false), false);
 		}
 
 		private static IANUniversalFinderResponse<AFAnalysis> GetAnalyses(AFDatabase database, ANSearchCriteria searchCriteria, CancellationToken cancellationToken, IANCustomFinder<AFAnalysis> customFinder, bool useSandBox, bool requireFiltering = false)
@@ -527,81 +527,81 @@ namespace OSIsoft.AN
 					return customFinder.FindItems(searchCriteria, cancellationToken, database);
 				}
 			}
-			IReadOnlyCollection<ANSearchCriterion> aNCriteria = searchCriteria.ANCriteria;
-			IList<AFSearchFilterToken> list = ANSearchCriteria.CreateNewTokens(searchCriteria.AFCriteria);
-			IReadOnlyCollection<AFSearchFilterToken> aFCriteriaFilter = searchCriteria.AFCriteriaFilter;
-			int num = 0;
-			AFSearchFilterToken afsearchFilterToken = new AFSearchFilterToken(AFSearchFilter.SortField, ANUniversalFinder.GetAFSortField(searchCriteria.SortByField).ToString(), AFSearchOperator.Equal);
-			AFSearchFilterToken afsearchFilterToken2 = new AFSearchFilterToken(AFSearchFilter.SortOrder, ANUniversalFinder.GetAFSortOrder(searchCriteria.OrderBy).ToString(), AFSearchOperator.Equal);
-			AFSearchFilterToken afsearchFilterToken3 = null;
-			List<AFSearchFilterToken> list2 = new List<AFSearchFilterToken>();
-			foreach (ANSearchCriterion searchCriterion in aNCriteria)
+			IReadOnlyCollection<ANSearchCriterion> anCriteria = searchCriteria.ANCriteria;
+			IList<AFSearchFilterToken> afCriteriaTokens = ANSearchCriteria.CreateNewTokens(searchCriteria.AFCriteria);
+			IReadOnlyCollection<AFSearchFilterToken> afCriteriaFilter = searchCriteria.AFCriteriaFilter;
+			int totalCount = 0;
+			AFSearchFilterToken sortFieldToken = new AFSearchFilterToken(AFSearchFilter.SortField, ANUniversalFinder.GetAFSortField(searchCriteria.SortByField).ToString(), AFSearchOperator.Equal);
+			AFSearchFilterToken sortOrderToken = new AFSearchFilterToken(AFSearchFilter.SortOrder, ANUniversalFinder.GetAFSortOrder(searchCriteria.OrderBy).ToString(), AFSearchOperator.Equal);
+			AFSearchFilterToken criterionToken = null;
+			List<AFSearchFilterToken> criterionTokens = new List<AFSearchFilterToken>();
+			foreach (ANSearchCriterion searchCriterion in anCriteria)
 			{
-				object obj;
-				if (!ANUniversalFinder.TryResolveAnalysisCriterionToAFSearchToken(searchCriterion, database, out afsearchFilterToken3, out obj))
+				object tokenObject;
+				if (!ANUniversalFinder.TryResolveAnalysisCriterionToAFSearchToken(searchCriterion, database, out criterionToken, out tokenObject))
 				{
 					return ANUniversalFinderResponse<AFAnalysis>.Empty;
 				}
-				if (afsearchFilterToken3 != null && afsearchFilterToken3.Filter != AFSearchFilter.Invalid)
+				if (criterionToken != null && criterionToken.Filter != AFSearchFilter.Invalid)
 				{
-					list2.Add(afsearchFilterToken3);
+					criterionTokens.Add(criterionToken);
 				}
 			}
-			List<AFSearchTokenBase> list3 = new List<AFSearchTokenBase>
+			List<AFSearchTokenBase> searchTokens = new List<AFSearchTokenBase>
 			{
-				afsearchFilterToken,
-				afsearchFilterToken2
+				sortFieldToken,
+				sortOrderToken
 			};
 			if (useSandBox)
 			{
-				AFSearchFilterToken afsearchFilterToken4 = new AFSearchFilterToken(AFSearchFilter.IsSandbox, "true", AFSearchOperator.Equal);
-				list3.Add(afsearchFilterToken4);
+				AFSearchFilterToken sandboxToken = new AFSearchFilterToken(AFSearchFilter.IsSandbox, "true", AFSearchOperator.Equal);
+				searchTokens.Add(sandboxToken);
 			}
 			// The criteria token list is used in preference to the filter collection; both are
 			// never added.
-			if (list.Count > 0)
+			if (afCriteriaTokens.Count > 0)
 			{
-				list3.InsertRange(0, from t in list
+				searchTokens.InsertRange(0, from t in afCriteriaTokens
 				select ANUniversalFinder.ResolveSearchTokenForAnalysis(t, database));
 			}
-			else if (aFCriteriaFilter.Count > 0)
+			else if (afCriteriaFilter.Count > 0)
 			{
-				list3.InsertRange(0, from t in aFCriteriaFilter
+				searchTokens.InsertRange(0, from t in afCriteriaFilter
 				select ANUniversalFinder.ResolveSearchTokenForAnalysis(t, database));
 			}
 			// Tokens from the criteria are inserted last at index 0, so they come before the
 			// filter tokens in the query.
-			if (list2.Count > 0)
+			if (criterionTokens.Count > 0)
 			{
-				list3.InsertRange(0, list2);
+				searchTokens.InsertRange(0, criterionTokens);
 			}
-			int num2 = 0;
-			int num3 = searchCriteria.StartIndex;
+			int fetchedCount = 0;
+			int startIndex = searchCriteria.StartIndex;
 			// Each server call returns at most ChunkSize items, so a large MaxItems is fetched in
 			// several round trips.
-			int num4 = Math.Min(searchCriteria.MaxItems, ANUniversalFinder.ChunkSize);
-			int num5 = 0;
-			List<AFAnalysis> list4 = new List<AFAnalysis>();
-			using (AFAnalysisSearch afanalysisSearch = new AFAnalysisSearch(database, "Analyses", list3))
+			int requestSize = Math.Min(searchCriteria.MaxItems, ANUniversalFinder.ChunkSize);
+			int returnedCount = 0;
+			List<AFAnalysis> analyses = new List<AFAnalysis>();
+			using (AFAnalysisSearch afanalysisSearch = new AFAnalysisSearch(database, "Analyses", searchTokens))
 			{
 				// A long cache timeout keeps the server-side result set alive while the chunks are
 				// read one by one.
 				afanalysisSearch.CacheTimeout = TimeSpan.FromMinutes(10.0);
-				num = afanalysisSearch.GetTotalCount();
+				totalCount = afanalysisSearch.GetTotalCount();
 				do
 				{
-					IEnumerable<AFAnalysis> enumerable = null;
+					IEnumerable<AFAnalysis> chunk = null;
 					try
 					{
-						enumerable = (from n in afanalysisSearch.FindObjects(num3, false, num4)
-						select n).Take(num4).ToArray<AFAnalysis>();
-						num5 = enumerable.Count<AFAnalysis>();
-						num2 += enumerable.Count<AFAnalysis>();
-						num3 += enumerable.Count<AFAnalysis>();
+						chunk = (from n in afanalysisSearch.FindObjects(startIndex, false, requestSize)
+						select n).Take(requestSize).ToArray<AFAnalysis>();
+						returnedCount = chunk.Count<AFAnalysis>();
+						fetchedCount += chunk.Count<AFAnalysis>();
+						startIndex += chunk.Count<AFAnalysis>();
 						// The next chunk shrinks to what is still missing, e.g. MaxItems 25000 and
 						// ChunkSize 10000 gives 10000, 10000, then 5000.
-						num4 = Math.Min(searchCriteria.MaxItems - num2, ANUniversalFinder.ChunkSize);
-						list4.AddRange(enumerable);
+						requestSize = Math.Min(searchCriteria.MaxItems - fetchedCount, ANUniversalFinder.ChunkSize);
+						analyses.AddRange(chunk);
 						// Cancellation discards everything collected so far and returns an empty
 						// result rather than a partial one.
 						if (cancellationToken.IsCancellationRequested)
@@ -614,78 +614,78 @@ namespace OSIsoft.AN
 						return ANUniversalFinderResponse<AFAnalysis>.Empty;
 					}
 				}
-				while (num2 < searchCriteria.MaxItems && num5 >= num4);
+				while (fetchedCount < searchCriteria.MaxItems && returnedCount >= requestSize);
 			}
 			// requireFiltering only marks the items for the caller to filter; this method never
 			// filters them itself.
-			return new ANUniversalFinderResponse<AFAnalysis>(list4, new ANCountInformation(list4.Count, num, false), requireFiltering);
+			return new ANUniversalFinderResponse<AFAnalysis>(analyses, new ANCountInformation(analyses.Count, totalCount, false), requireFiltering);
 		}
 
 		private static IANUniversalFinderResponse<AFAnalysis> GetFilteredAnalyses(AFDatabase database, ANSearchCriteria searchCriteria, CancellationToken cancellationToken, IANCustomFinder<AFAnalysis> customFinder, bool useSandBox)
 		{
-			bool flag = false;
-			int num = 0;
+			bool done = false;
+			int requestStart = 0;
 			// When MaxItems is int.MaxValue the target stays int.MaxValue so StartIndex + MaxItems
 			// cannot overflow; otherwise the target covers every item up to the end of the
 			// requested page, e.g. StartIndex 20 and MaxItems 10 gives 30.
-			int num2 = (searchCriteria.MaxItems == int.MaxValue) ? int.MaxValue : (searchCriteria.StartIndex + searchCriteria.MaxItems);
-			int num3 = num2;
-			int num4 = 0;
-			IANUniversalFinderResponse<AFAnalysis> anuniversalFinderResponse = new ANUniversalFinderResponse<AFAnalysis>(Enumerable.Empty<AFAnalysis>(), new ANCountInformation(0, 0, true), false);
+			int targetCount = (searchCriteria.MaxItems == int.MaxValue) ? int.MaxValue : (searchCriteria.StartIndex + searchCriteria.MaxItems);
+			int requestSize = targetCount;
+			int droppedCount = 0;
+			IANUniversalFinderResponse<AFAnalysis> collected = new ANUniversalFinderResponse<AFAnalysis>(Enumerable.Empty<AFAnalysis>(), new ANCountInformation(0, 0, true), false);
 			// Fetches pages from the server, starting at index 0, and keeps only plain analyses
 			// until the page end is reached or the server runs out.
-			while (!flag)
+			while (!done)
 			{
 				// The first request asks for the whole target span; later requests step forward by
 				// MaxItems from where the last one started.
-				ANSearchCriteria searchCriteria2 = new ANSearchCriteria(searchCriteria, num, num3);
-				ANUniversalFinderResponse<AFAnalysis> anuniversalFinderResponse2 = ANUniversalFinder.GetAnalyses(database, searchCriteria2, cancellationToken, customFinder, useSandBox, true) as ANUniversalFinderResponse<AFAnalysis>;
-				if (anuniversalFinderResponse2.CountInformation == null || anuniversalFinderResponse2.CountInformation.Count <= 0)
+				ANSearchCriteria pageCriteria = new ANSearchCriteria(searchCriteria, requestStart, requestSize);
+				ANUniversalFinderResponse<AFAnalysis> page = ANUniversalFinder.GetAnalyses(database, pageCriteria, cancellationToken, customFinder, useSandBox, true) as ANUniversalFinderResponse<AFAnalysis>;
+				if (page.CountInformation == null || page.CountInformation.Count <= 0)
 				{
 					break;
 				}
-				int num5 = 0;
-				IList<AFAnalysis> list = new List<AFAnalysis>();
-				if (anuniversalFinderResponse2.ItemsMayRequireFiltering)
+				int keptCount = 0;
+				IList<AFAnalysis> kept = new List<AFAnalysis>();
+				if (page.ItemsMayRequireFiltering)
 				{
-					foreach (AFAnalysis analysis in anuniversalFinderResponse2.Items)
+					foreach (AFAnalysis analysis in page.Items)
 					{
 						// Analyses that belong to a legacy notification or to a model are dropped
-						// and counted in num4, so the totals can be corrected afterwards.
+						// and counted in droppedCount, so the totals can be corrected afterwards.
 						if (!analysis.HasNotification && !ANUniversalFinder.IsModelAnalysis(analysis))
 						{
-							num5++;
-							list.Add(analysis);
+							keptCount++;
+							kept.Add(analysis);
 							// Stops once the accumulated kept items cover the end of the requested
 							// page, so no extra rows are examined.
-							if (num5 + anuniversalFinderResponse.CountInformation.Count >= num2)
+							if (keptCount + collected.CountInformation.Count >= targetCount)
 							{
 								break;
 							}
 						}
 						else
 						{
-							num4++;
+							droppedCount++;
 						}
 						if (cancellationToken.IsCancellationRequested)
 						{
 							return ANUniversalFinderResponse<AFAnalysis>.Empty;
 						}
 					}
-					anuniversalFinderResponse2 = new ANUniversalFinderResponse<AFAnalysis>(list, new ANCountInformation(num5, anuniversalFinderResponse2.CountInformation.TotalCount, true), false);
+					page = new ANUniversalFinderResponse<AFAnalysis>(kept, new ANCountInformation(keptCount, page.CountInformation.TotalCount, true), false);
 				}
-				ANCountInformation countInformation = new ANCountInformation(anuniversalFinderResponse.CountInformation.Count + anuniversalFinderResponse2.CountInformation.Count, anuniversalFinderResponse2.CountInformation.TotalCount, anuniversalFinderResponse2.CountInformation.IsTotalCountApproximate);
-				anuniversalFinderResponse = new ANUniversalFinderResponse<AFAnalysis>(anuniversalFinderResponse.Items.Concat(anuniversalFinderResponse2.Items), countInformation, false);
+				ANCountInformation countInformation = new ANCountInformation(collected.CountInformation.Count + page.CountInformation.Count, page.CountInformation.TotalCount, page.CountInformation.IsTotalCountApproximate);
+				collected = new ANUniversalFinderResponse<AFAnalysis>(collected.Items.Concat(page.Items), countInformation, false);
 				// An int.MaxValue target stops after one pass, since that single request already
 				// asked for every item.
-				if (anuniversalFinderResponse.CountInformation.Count >= num2 || num2 == 2147483647)
+				if (collected.CountInformation.Count >= targetCount || targetCount == 2147483647)
 				{
-					flag = true;
+					done = true;
 				}
 				// Moves on by the size of the span just requested, not by the number of items
 				// kept.
-				num += num3;
-				num3 = searchCriteria.MaxItems;
+				requestStart += requestSize;
+				requestSize = searchCriteria.MaxItems;
 				if (cancellationToken.IsCancellationRequested)
 				{
 					return ANUniversalFinderResponse<AFAnalysis>.Empty;
@@ -693,15 +693,15 @@ namespace OSIsoft.AN
 			}
 			// Hits left unseen after taking away the kept and the dropped items; zero means every
 			// server hit was examined, so the kept count is the exact total.
-			int num6 = anuniversalFinderResponse.CountInformation.TotalCount - anuniversalFinderResponse.CountInformation.Count - num4;
+			int unseenCount = collected.CountInformation.TotalCount - collected.CountInformation.Count - droppedCount;
 			// With nothing left unseen the kept count is reported as the total, because the server
 			// total also counts rows that were dropped.
-			int totalCount = (num6 != 0) ? anuniversalFinderResponse.CountInformation.TotalCount : anuniversalFinderResponse.CountInformation.Count;
-			bool isTotalCountApproximate = anuniversalFinderResponse.CountInformation.IsTotalCountApproximate && num6 != 0;
+			int totalCount = (unseenCount != 0) ? collected.CountInformation.TotalCount : collected.CountInformation.Count;
+			bool isTotalCountApproximate = collected.CountInformation.IsTotalCountApproximate && unseenCount != 0;
 			// The page is cut only after collecting from index 0, because the start index refers
 			// to the filtered list, not to server positions.
-			IEnumerable<AFAnalysis> items = anuniversalFinderResponse.Items.Skip(searchCriteria.StartIndex).Take(searchCriteria.MaxItems);
-			return new ANUniversalFinderResponse<AFAnalysis>(items, new ANCountInformation(items.Count<AFAnalysis>(), num4, totalCount, isTotalCountApproximate), false);
+			IEnumerable<AFAnalysis> items = collected.Items.Skip(searchCriteria.StartIndex).Take(searchCriteria.MaxItems);
+			return new ANUniversalFinderResponse<AFAnalysis>(items, new ANCountInformation(items.Count<AFAnalysis>(), droppedCount, totalCount, isTotalCountApproximate), false);
 		}
 
 		private static AFAnalysisTemplate ResolveAnalysisTemplate(AFDatabase database, string templateCriteria)
@@ -716,18 +716,18 @@ namespace OSIsoft.AN
 			{
 				return database.AnalysisTemplates[templateCriteria];
 			}
-			string[] array = templateCriteria.Split(new char[]
+			string[] pathParts = templateCriteria.Split(new char[]
 			{
 				'\\'
 			});
-			AFElementTemplate afelementTemplate = database.ElementTemplates[array[0]];
+			AFElementTemplate afelementTemplate = database.ElementTemplates[pathParts[0]];
 			if (afelementTemplate == null)
 			{
 				return null;
 			}
-			if (!string.IsNullOrEmpty(array[1]))
+			if (!string.IsNullOrEmpty(pathParts[1]))
 			{
-				return afelementTemplate.AnalysisTemplates[array[1]];
+				return afelementTemplate.AnalysisTemplates[pathParts[1]];
 			}
 			return null;
 		}
@@ -744,18 +744,18 @@ namespace OSIsoft.AN
 				// name without a backslash never resolves.
 				return null;
 			}
-			string[] array = templateCriteria.Split(new char[]
+			string[] pathParts = templateCriteria.Split(new char[]
 			{
 				'\\'
 			});
-			AFElementTemplate afelementTemplate = database.ElementTemplates[array[0]];
+			AFElementTemplate afelementTemplate = database.ElementTemplates[pathParts[0]];
 			if (afelementTemplate == null)
 			{
 				return null;
 			}
-			if (!string.IsNullOrEmpty(array[1]))
+			if (!string.IsNullOrEmpty(pathParts[1]))
 			{
-				return afelementTemplate.NotificationRuleTemplates[array[1]];
+				return afelementTemplate.NotificationRuleTemplates[pathParts[1]];
 			}
 			return null;
 		}
