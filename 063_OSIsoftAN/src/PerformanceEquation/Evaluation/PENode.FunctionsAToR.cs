@@ -83,9 +83,9 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 
         private PEValue CalculateAtn2(IAFAnalysisRuleState state, PEConstantData peConstantData, PETransientData peData)
         {
-            double arg1 = (double)_childNodes[0].Calculate(state, peConstantData, peData);
-            double arg2 = (double)_childNodes[1].Calculate(state, peConstantData, peData);
-            return new PEValue(Math.Atan2(arg1, arg2));
+            double y = (double)_childNodes[0].Calculate(state, peConstantData, peData);
+            double x = (double)_childNodes[1].Calculate(state, peConstantData, peData);
+            return new PEValue(Math.Atan2(y, x));
         }
 
         private PEValue CalculateBadVal(IAFAnalysisRuleState state, PEConstantData peConstantData, PETransientData peData)
@@ -162,8 +162,8 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
         private PEValue CalculateCompare(IAFAnalysisRuleState state, PEConstantData peConstantData, PETransientData peData)
         {
             RegexOptions options = RegexOptions.IgnoreCase;
-            string str1 = null;
-            string str2 = null;
+            string text = null;
+            string pattern = null;
             string target = null;
 
             if (_childNodes.Length == 4)
@@ -186,14 +186,14 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
             }
 
             // Order matters. We want the 1st token to be considered as the text and the 2nd token to be considered as the match pattern.
-            str1 = (string)_childNodes[0].Calculate(state, peConstantData, peData);
-            str2 = (string)_childNodes[1].Calculate(state, peConstantData, peData);
-            target = str2;
-            if (str1 != null && target != null)
+            text = (string)_childNodes[0].Calculate(state, peConstantData, peData);
+            pattern = (string)_childNodes[1].Calculate(state, peConstantData, peData);
+            target = pattern;
+            if (text != null && target != null)
             {
                 // Newlines are normalized in both text and pattern so that differing line endings
                 // do not prevent a match.
-                str1 = PEValue.NormalizeNewLines(str1);
+                text = PEValue.NormalizeNewLines(text);
                 target = PEValue.NormalizeNewLines(target);
                 // Regex metacharacters are escaped first so that only "*" and "?" keep a wildcard
                 // meaning. The backslash must come first in this list, or the escapes added for
@@ -212,17 +212,17 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                 // below reject matches that do not reach the start or end of the text unless the
                 // pattern starts or ends with "*". Example: text "abc", pattern "b" matches at
                 // index 1 and is rejected; pattern "*b*" is accepted.
-                Match pattenMatch = new Regex(target, options).Match(str1);
+                Match pattenMatch = new Regex(target, options).Match(text);
                 if (pattenMatch.Success)
                 {
                     // Test for mid or end match, first char should be a match.
-                    if (pattenMatch.Index > 0 && !str2.StartsWith("*"))
+                    if (pattenMatch.Index > 0 && !pattern.StartsWith("*"))
                     {
                         return PEValue.False;
                     }
 
                     // Test for beginning or mid match, last char should be a match.
-                    if (pattenMatch.Index + pattenMatch.Length < str1.Length && !str2.EndsWith("*"))
+                    if (pattenMatch.Index + pattenMatch.Length < text.Length && !pattern.EndsWith("*"))
                     {
                         return PEValue.False;
                     }
@@ -252,17 +252,17 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
 
         private PEValue CalculateContains(IAFAnalysisRuleState state, PEConstantData peConstantData, PETransientData peData)
         {
-            string str1 = (string)_childNodes[0].Calculate(state, peConstantData, peData);
-            string str2 = (string)_childNodes[1].Calculate(state, peConstantData, peData);
+            string text = (string)_childNodes[0].Calculate(state, peConstantData, peData);
+            string substring = (string)_childNodes[1].Calculate(state, peConstantData, peData);
             if (_childNodes.Length > 2
                 && IsCaseSensitive(_childNodes[2].Calculate(state, peConstantData, peData)))
             {
-                return new PEValue(str1.Contains(str2));
+                return new PEValue(text.Contains(substring));
             }
 
             // Without a true case flag, both strings are lowercased, so the default match ignores
             // case.
-            return new PEValue(str1.ToLower().Contains(str2.ToLower()));
+            return new PEValue(text.ToLower().Contains(substring.ToLower()));
         }
 
         private PEValue CalculateConvert(IAFAnalysisRuleState state, PEConstantData peConstantData, PETransientData peData)
