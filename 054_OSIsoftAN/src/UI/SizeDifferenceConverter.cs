@@ -28,12 +28,12 @@ namespace OSIsoft.AN.UI
 
             // The first value must parse as a double that is not NaN; a null first value throws
             // NullReferenceException from ToString.
-            if (!double.TryParse(values[0].ToString(), out double value1) || double.IsNaN(value1))
+            if (!double.TryParse(values[0].ToString(), out double size) || double.IsNaN(size))
             {
                 throw new ArgumentException("Invalid first value: NaN");
             }
 
-            double value2 = 0;
+            double offsets = 0;
 
             for (int i = 1; i < values.Length; i++)
             {
@@ -41,21 +41,21 @@ namespace OSIsoft.AN.UI
                 // conversion.
                 if (double.TryParse(values[i].ToString(), out double otherValue) && !double.IsNaN(otherValue))
                 {
-                    value2 += otherValue;
+                    offsets += otherValue;
                 }
             }
 
             // The parameter only affects the check for a negative result and is never subtracted.
-            if (parameter == null || !double.TryParse(parameter.ToString(), out double value3) || double.IsNaN(value3))
+            if (parameter == null || !double.TryParse(parameter.ToString(), out double parameterValue) || double.IsNaN(parameterValue))
             {
-                value3 = 0.0;
+                parameterValue = 0.0;
             }
 
             // Returns 0 when the offsets plus the parameter exceed the size, otherwise size minus
             // offsets. Example: 200, 50 and 30 with parameter 10 gives 120; with parameter 150,
             // 80+150>200 gives 0. The result is a boxed int 0 in one case and a boxed double in
             // the other.
-            return value2 + value3 > value1 ? 0 : value1 - value2;
+            return offsets + parameterValue > size ? 0 : size - offsets;
         }
 
         /// <summary>
