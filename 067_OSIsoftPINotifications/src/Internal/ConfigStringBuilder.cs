@@ -132,42 +132,42 @@ namespace OSIsoft.PINotifications.Internal
     private void Parse(string configString)
     {
       _values.Clear();
-      bool flag = true;
-      bool flag2 = false;
-      string text = null;
+      bool inKey = true;
+      bool inValue = false;
+      string key = null;
       using (StringReader stringReader = new StringReader(configString))
       {
-        int num = stringReader.Read();
+        int read = stringReader.Read();
         StringBuilder stringBuilder = new StringBuilder();
-        while (num != -1)
+        while (read != -1)
         {
-          char c = (char)num;
+          char c = (char)read;
           // Text before '=' is trimmed to form the key; a segment with no '=' is dropped.
-          if (flag && c == '=')
+          if (inKey && c == '=')
           {
-            text = stringBuilder.ToString().Trim();
+            key = stringBuilder.ToString().Trim();
             stringBuilder.Clear();
-            flag2 = true;
-            flag = false;
+            inValue = true;
+            inKey = false;
           }
-          else if (flag2 && c == ';')
+          else if (inValue && c == ';')
           {
-            _values[text] = stringBuilder.ToString().Trim();
+            _values[key] = stringBuilder.ToString().Trim();
             stringBuilder.Clear();
-            text = null;
-            flag2 = false;
-            flag = true;
+            key = null;
+            inValue = false;
+            inKey = true;
           }
           else
           {
             stringBuilder.Append(c);
           }
-          num = stringReader.Read();
+          read = stringReader.Read();
         }
         // The final value needs no trailing ';'; a duplicate key keeps the last value.
-        if (text != null)
+        if (key != null)
         {
-          _values[text] = stringBuilder.ToString().Trim();
+          _values[key] = stringBuilder.ToString().Trim();
         }
       }
     }
