@@ -230,9 +230,9 @@ namespace OSIsoft.AN
         /// <returns></returns>
         static AFStatus GetStatusSafe(AFAnalysis analysis)
         {
-            // The value 255 serves as a sentinel, so null or deleted analyses compare equal to
+            // None serves as a sentinel, so null or deleted analyses compare equal to
             // each other both before and after.
-            return analysis != null && !analysis.IsDeleted ? analysis.Status : (AFStatus)255;
+            return analysis != null && !analysis.IsDeleted ? analysis.Status : AFStatus.None;
         }
 
         /// <summary>

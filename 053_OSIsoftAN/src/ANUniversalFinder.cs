@@ -678,7 +678,7 @@ namespace OSIsoft.AN
 				collected = new ANUniversalFinderResponse<AFAnalysis>(collected.Items.Concat(page.Items), countInformation, false);
 				// An int.MaxValue target stops after one pass, since that single request already
 				// asked for every item.
-				if (collected.CountInformation.Count >= targetCount || targetCount == 2147483647)
+				if (collected.CountInformation.Count >= targetCount || targetCount == int.MaxValue)
 				{
 					done = true;
 				}
@@ -767,9 +767,9 @@ namespace OSIsoft.AN
 			{
 				return result;
 			}
-			// Unparsable text maps to a value outside the named statuses, so the filter above
-			// matches nothing.
-			return (AFStatus)255;
+			// Unparsable text maps to None, so the filter above matches only analyses whose
+			// status is None.
+			return AFStatus.None;
 		}
 
 		private static AFSortField GetAFSortField(ANSearchCriteria.SortField sortField)
