@@ -434,7 +434,7 @@ namespace OSIsoft.PINotifications.Internal
 
       try
       {
-        value = (int)Convert.ToInt32(parameter);
+        value = Convert.ToInt32(parameter);
         return true;
       }
       catch
