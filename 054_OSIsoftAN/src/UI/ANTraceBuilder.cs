@@ -978,9 +978,9 @@ namespace OSIsoft.AN.UI {
                         // Only a value that ChangeToDouble can turn into a number is charted at
                         // its height. Anything else stays at 0.0 and is carried by its text
                         // instead.
-                        double double1; 
-                        if (ChangeToDouble(normalize, out double1)) {
-                            normalize = double1;
+                        double converted; 
+                        if (ChangeToDouble(normalize, out converted)) {
+                            normalize = converted;
                         }
                     }
 

@@ -236,16 +236,16 @@ namespace OSIsoft.PINotifications.Internal
       }
       foreach (var name in names)
       {
-        string path2;
+        string attributePath;
         if (string.IsNullOrEmpty(prefix))
         {
-          path2 = name;
+          attributePath = name;
         }
         else
         {
-          path2 = prefix + "|" + name;
+          attributePath = prefix + "|" + name;
         }
-        AFAttribute attribute = AFAttribute.FindAttribute(path2, element);
+        AFAttribute attribute = AFAttribute.FindAttribute(attributePath, element);
         if (attribute != null)
         {
           object value = attribute.GetValue().Value;
