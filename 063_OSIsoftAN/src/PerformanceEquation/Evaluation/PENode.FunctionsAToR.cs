@@ -926,14 +926,14 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
         {
             double result = 0;
             double coefficient = 0;
-            double x1 = (double)_childNodes[0].Calculate(state, peConstantData, peData);
+            double x = (double)_childNodes[0].Calculate(state, peConstantData, peData);
             PENode[] expressionList = _childNodes[1].GetExpressionList();
             for (int i = 0; i < expressionList.Length; i++)
             {
                 coefficient = (double)expressionList[i].Calculate(state, peConstantData, peData);
                 // Coefficients are in ascending powers of x: the i-th list element multiplies x to
                 // the power i. Example: x = 2 with (1, 0, 3) gives 1 + 0 + 12 = 13.
-                result += coefficient * Math.Pow(x1, i);
+                result += coefficient * Math.Pow(x, i);
             }
 
             return new PEValue(result);
@@ -942,10 +942,10 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
         private PEValue CalculatePow(IAFAnalysisRuleState state, PEConstantData peConstantData, PETransientData peData)
         {
             // The first child is the base and the second the exponent.
-            double x2 = (double)_childNodes[0].Calculate(state, peConstantData, peData);
-            double x1 = (double)_childNodes[1].Calculate(state, peConstantData, peData);
+            double baseValue = (double)_childNodes[0].Calculate(state, peConstantData, peData);
+            double exponent = (double)_childNodes[1].Calculate(state, peConstantData, peData);
 
-            return new PEValue(Math.Pow(x2, x1));
+            return new PEValue(Math.Pow(baseValue, exponent));
         }
 
         private PEValue CalculatePrevEvent(IAFAnalysisRuleState state, PEConstantData peConstantData, PETransientData peData)
