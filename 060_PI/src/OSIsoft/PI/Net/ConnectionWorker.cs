@@ -160,55 +160,55 @@ namespace OSIsoft.PI.Net
 			{
 				// Swaps in an empty list so Add can keep queuing during this attempt without the
 				// lock being held across network calls.
-				List<WeakReference<Connection>> list;
+				List<WeakReference<Connection>> pending;
 				lock (_lock)
 				{
-					list = System.Threading.Interlocked.Exchange(ref _connectionReferences, new List<WeakReference<Connection>>());
+					pending = System.Threading.Interlocked.Exchange(ref _connectionReferences, new List<WeakReference<Connection>>());
 				}
 
-				ExecutionTrace.TraceConnectionWorkerConnectionAttemptStart(_configName, list.Count);
+				ExecutionTrace.TraceConnectionWorkerConnectionAttemptStart(_configName, pending.Count);
 
-				var list2 = new List<WeakReference<Connection>>();
-				bool flag = false;
-				foreach (WeakReference<Connection> item in list)
+				var requeued = new List<WeakReference<Connection>>();
+				bool skipRest = false;
+				foreach (WeakReference<Connection> reference in pending)
 				{
-					if (!item.TryGetTarget(out Connection result) || result.DisconnectedByUser)
+					if (!reference.TryGetTarget(out Connection connection) || connection.DisconnectedByUser)
 					{
 						continue;
 					}
 					// Once an attempt fails with several connection errors, the remaining entries
 					// are requeued without trying them, since the service is treated as
 					// unreachable this round.
-					if (list2.Any() && flag)
+					if (requeued.Any() && skipRest)
 					{
-						list2.Add(item);
+						requeued.Add(reference);
 						continue;
 					}
 					try
 					{
-						result.ConnectIfNotDisconnectedByUser();
+						connection.ConnectIfNotDisconnectedByUser();
 					}
 					catch (AggregateException ex)
 					{
 						// The skip flag is set only for a failure made entirely of more than one
 						// PIConnectionException; any other aggregate failure resets it.
-						flag = ex.InnerExceptions.Count > 1 && ex.InnerExceptions.All((Exception innerEx) => innerEx is PIConnectionException);
+						skipRest = ex.InnerExceptions.Count > 1 && ex.InnerExceptions.All((Exception innerEx) => innerEx is PIConnectionException);
 						// Failed connections are requeued for the next tick; other exception types
 						// are traced and dropped.
-						list2.Add(item);
+						requeued.Add(reference);
 					}
-					catch (Exception ex2)
+					catch (Exception ex)
 					{
-						ExecutionTrace.TraceAssert("Connectionworker.ConnectionAttempt", "Unexpected exception: {0}", ex2);
+						ExecutionTrace.TraceAssert("Connectionworker.ConnectionAttempt", "Unexpected exception: {0}", ex);
 					}
 				}
-				if (list2.Any())
+				if (requeued.Any())
 				{
 					ExecutionTrace.TraceConnectionWorkerEnterAddRemoveLock("ConnectionAttempt");
 					lock (_lock)
 					{
 						// Merged with anything added during the attempt rather than replacing it.
-						_connectionReferences.AddRange(list2);
+						_connectionReferences.AddRange(requeued);
 						ExecutionTrace.TraceConnectionWorkerExitAddRemoveLock("ConnectionAttempt");
 					}
 				}
@@ -226,13 +226,13 @@ namespace OSIsoft.PI.Net
 				}
 				ExecutionTrace.TraceConnectionWorkerExitExecLock("ConnectionAttempt");
 			}
-			catch (Exception item2)
+			catch (Exception ex)
 			{
 				if (_exceptions == null)
 				{
 					_exceptions = new List<Exception>();
 				}
-				_exceptions.Add(item2);
+				_exceptions.Add(ex);
 			}
 			finally
 			{

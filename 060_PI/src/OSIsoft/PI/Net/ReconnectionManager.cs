@@ -38,14 +38,14 @@ namespace OSIsoft.PI.Net
 
 		private void OnCollectiveStatusChange(object sender, int sessionID)
 		{
-			bool flag;
-			Connections value;
+			bool found;
+			Connections connections;
 			lock (_lock)
 			{
-				flag = _sessionConnections.TryGetValue(sessionID, out value);
+				found = _sessionConnections.TryGetValue(sessionID, out connections);
 			}
 
-			if (!flag)
+			if (!found)
 			{
 				ExecutionTrace.TraceReconnectionManagerOnCollectiveStatusChangeSessionIdNotFound(sessionID);
 				return;
@@ -56,20 +56,20 @@ namespace OSIsoft.PI.Net
 			// thread is not held, and outside _lock.
 			ThreadPool.UnsafeQueueUserWorkItem(delegate
 			{
-				value.OnCollectiveStatusChange();
+				connections.OnCollectiveStatusChange();
 			}, null);
 		}
 
 		private void OnCollectiveStructureChange(object sender, int sessionID)
 		{
-			bool flag;
-			Connections value;
+			bool found;
+			Connections connections;
 			lock (_lock)
 			{
-				flag = _sessionConnections.TryGetValue(sessionID, out value);
+				found = _sessionConnections.TryGetValue(sessionID, out connections);
 			}
 
-			if (!flag)
+			if (!found)
 			{
 				ExecutionTrace.TraceReconnectionManagerOnCollectiveStructureChangeSessionIdNotFound(sessionID);
 				return;
@@ -78,17 +78,17 @@ namespace OSIsoft.PI.Net
 			ExecutionTrace.TraceReconnectionManagerOnCollectiveStructureChangeStartCallback(sessionID);
 			ThreadPool.UnsafeQueueUserWorkItem(delegate
 			{
-				value.OnStructureChange();
+				connections.OnStructureChange();
 			}, null);
 		}
 
 		private void Cleanup()
 		{
 			// Walks backwards because empty sessions are removed by index during the loop.
-			for (int num = _sessionConnections.Count - 1; num >= 0; num--)
+			for (int index = _sessionConnections.Count - 1; index >= 0; index--)
 			{
-				int key = _sessionConnections.Keys[num];
-				Connections connections = _sessionConnections.Values[num];
+				int key = _sessionConnections.Keys[index];
+				Connections connections = _sessionConnections.Values[index];
 				connections.Cleanup();
 				if (connections.Count == 0)
 				{

@@ -41,7 +41,7 @@ namespace OSIsoft.PI.Net.Utilities
 	    [SecurityCritical]
 	    private void SingletonDomainUnload(object source, EventArgs arguments)
 	    {
-	        bool flag = false;
+	        bool lockTaken = false;
 	        // Constrained regions keep the lock release in finally from being skipped by
 	        // out-of-band failures such as thread aborts.
 	        RuntimeHelpers.PrepareConstrainedRegions();
@@ -50,7 +50,7 @@ namespace OSIsoft.PI.Net.Utilities
 	            RuntimeHelpers.PrepareConstrainedRegions();
 	            // The ref flag records whether the lock was actually taken, so finally exits only
 	            // a lock it holds.
-	            Monitor.Enter(@lock, ref flag);
+	            Monitor.Enter(@lock, ref lockTaken);
 	            foreach (EventHandler handler in this)
 	            {
 	                // An exception from one handler stops the rest from running.
@@ -59,7 +59,7 @@ namespace OSIsoft.PI.Net.Utilities
 	        }
 	        finally
 	        {
-	            if (flag)
+	            if (lockTaken)
 	            {
 	                Monitor.Exit(@lock);
 	            }
@@ -69,12 +69,12 @@ namespace OSIsoft.PI.Net.Utilities
 	    [SecuritySafeCritical]
 	    internal void AddHandler(EventHandler handler)
 	    {
-	        bool flag = false;
+	        bool lockTaken = false;
 	        RuntimeHelpers.PrepareConstrainedRegions();
 	        try
 	        {
 	            RuntimeHelpers.PrepareConstrainedRegions();
-	            Monitor.Enter(@lock, ref flag);
+	            Monitor.Enter(@lock, ref lockTaken);
 	            // Prepares the delegate ahead of time so running it at shutdown does not need JIT
 	            // work.
 	            RuntimeHelpers.PrepareDelegate(handler);
@@ -82,7 +82,7 @@ namespace OSIsoft.PI.Net.Utilities
 	        }
 	        finally
 	        {
-	            if (flag)
+	            if (lockTaken)
 	            {
 	                Monitor.Exit(@lock);
 	            }
