@@ -17,8 +17,7 @@ namespace OSIsoft.PI.Net
         {
             // The "reason" key must match the one written in GetObjectData. A value of the wrong
             // type becomes null through the `as` cast.
-            object obj2 = info.GetValue("reason", typeof(IDictionary<PISecurityMode, ConnectionResult>));
-            this._reason = obj2 as IDictionary<PISecurityMode, ConnectionResult>;
+            this._reason = info.GetValue("reason", typeof(IDictionary<PISecurityMode, ConnectionResult>)) as IDictionary<PISecurityMode, ConnectionResult>;
         }
 
         internal PIAuthenticationException(string message, Exception innerEx) : base(message, innerEx)

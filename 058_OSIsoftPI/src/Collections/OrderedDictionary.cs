@@ -311,8 +311,7 @@ namespace OSIsoft.PI.Collections
         {
             // Lookup goes through the dictionary, so it is constant time and uses the configured
             // comparer.
-            bool result = dictionary.TryGetValue(key, out value);
-            return result;
+            return dictionary.TryGetValue(key, out value);
         }
 
         /// <summary>

@@ -151,8 +151,7 @@ namespace OSIsoft.PI.Net
 		private void ConnectionAttempt(object sender, ElapsedEventArgs e)
 		{
 			//this is a defensive measure to prevent possible dead-locks. this should be very hard to reproduce and may not even be possible.
-			int num = System.Threading.Interlocked.CompareExchange(ref _syncPoint, 1, 0);
-			if (num != 0)
+			if (System.Threading.Interlocked.CompareExchange(ref _syncPoint, 1, 0) != 0)
 			{
 				return;
 			}
