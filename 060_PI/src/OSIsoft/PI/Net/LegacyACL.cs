@@ -130,7 +130,7 @@ namespace OSIsoft.PI.Net
                 foreach (var ace in aces)
                 {
                     var values = ace.Split(':');
-                    var access = (SecurityAccess)0;
+                    var access = SecurityAccess.None;
 
                     if (values.GetUpperBound(0) >= 1)
                     {
@@ -172,7 +172,7 @@ namespace OSIsoft.PI.Net
             {
                 // A blank Access grants nothing, but it still lists the owner and group when they
                 // are not blank, and always lists PIWorld, each with no access.
-                var access = (SecurityAccess)0;
+                var access = SecurityAccess.None;
                 if (!string.IsNullOrWhiteSpace(legacyACL.Owner))
                 {
                     acl.Add(new ACE(legacyACL.Owner, access, SecurityVerb.Allow));
