@@ -70,10 +70,10 @@ namespace OSIsoft.PI.Net
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// Both branches release the native arrays, because they are not managed objects.
-			if (A_0)
+			if (disposing)
 			{
 				destroyNoThrow();
 			}

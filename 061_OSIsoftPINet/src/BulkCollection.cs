@@ -52,9 +52,9 @@ namespace OSIsoft.PI.Net
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected void Dispose(bool A_0)
+        protected void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 DisposeEnumerator(true);
             }

@@ -134,9 +134,9 @@ namespace OSIsoft.PI.Net.Core
         /// base runs even if freeing throws.
         /// </summary>
         [HandleProcessCorruptedStateExceptions()]
-        protected sealed override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected sealed override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
