@@ -496,7 +496,7 @@ namespace OSIsoft.PI.Net
         {
             RoleEntity role = null;
             PIConnectionException connectionException = null;
-            PIException ex3;
+            PIException sessionError;
             PIStatus result;
 
             // A pending bind must finish first; its error aborts the switch.
@@ -538,15 +538,15 @@ namespace OSIsoft.PI.Net
 
                 if (result.IsError)
                 {
-                    ex3 = result.ToException();
-                    connectionException = ex3 as PIConnectionException;
+                    sessionError = result.ToException();
+                    connectionException = sessionError as PIConnectionException;
                     if (connectionException != null)
                     {
                         connectionException.ConfigurationName = role.GetPath();
                         connectionException.CurrentRole = role;
                     }
 
-                    throw ex3;
+                    throw sessionError;
                 }
 
                 // Disconnect marks the connection as user-disconnected and Initialize clears the

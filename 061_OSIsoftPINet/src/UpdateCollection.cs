@@ -174,16 +174,16 @@ namespace OSIsoft.PI.Net
         unsafe public void GetAt(int index, out int sourceId, out int databaseFlag, out byte[] data)
         {
             this.ThrowIfDisposed();
-            int* num;
-            int* num1;
+            int* databaseFlagElement;
+            int* sourceIdElement;
             piData* piDataRef = this._data;
             data = global::Module1.ToByteArray(global::Module1.GetDataArrayAt(piDataRef, (uint)index));
             this.ThrowIfDisposed();
-            num1 = global::Module1.GetNumArrayElement(this._primaryIDs, (uint)index);
-            sourceId = *num1;
+            sourceIdElement = global::Module1.GetNumArrayElement(this._primaryIDs, (uint)index);
+            sourceId = *sourceIdElement;
             this.ThrowIfDisposed();
-            num = global::Module1.GetNumArrayElement(this._secondaryIDs, (uint)index);
-            databaseFlag = *num;
+            databaseFlagElement = global::Module1.GetNumArrayElement(this._secondaryIDs, (uint)index);
+            databaseFlag = *databaseFlagElement;
         }
 
         [HandleProcessCorruptedStateExceptions()]

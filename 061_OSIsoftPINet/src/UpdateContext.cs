@@ -137,19 +137,19 @@ namespace OSIsoft.PI.Net
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal bool ReregisterConsumer(int statusCode, uint consumerID)
 		{
-			uint num = _consumerID;
+			uint currentConsumerID = _consumerID;
 			// A caller holding an older consumer ID lost a race with a reconnect that already
 			// replaced it, so there is nothing more to do.
-			if (num != consumerID)
+			if (currentConsumerID != consumerID)
 			{
-				ExecutionTrace.TraceWarning("UpdateContext<T>::ReregisterConsumer", string.Format("Caller's consumer ID ({0}) is out of date. Current consumer ID is {1}", consumerID, num));
+				ExecutionTrace.TraceWarning("UpdateContext<T>::ReregisterConsumer", string.Format("Caller's consumer ID ({0}) is out of date. Current consumer ID is {1}", consumerID, currentConsumerID));
 				return true;
 			}
 			// This status only re-requests updates for the current consumer; it does not
 			// reconnect.
 			if (statusCode == -15003)
 			{
-				RequestUpdate(null, num);
+				RequestUpdate(null, currentConsumerID);
 			}
 			else if (statusCode == -12151 || statusCode == -12150)
 			{

@@ -88,20 +88,20 @@ namespace OSIsoft.PI.Net.Core
 			}
 			// The two time arrays are freed independently of the group above, so either may be
 			// present alone.
-			PIvariantarray_t* array2 = this._times1;
-			bool flag2 = null != array2;
+			PIvariantarray_t* times = this._times1;
+			bool flag2 = null != times;
 			if (flag2)
 			{
-				global::Module1.DestroyVariantArray(array2);
-				global::Module1.delete((void*)array2, 36u);
+				global::Module1.DestroyVariantArray(times);
+				global::Module1.delete((void*)times, 36u);
 				this._times1 = null;
 			}
-			array2 = this._times2;
-			bool flag3 = null != array2;
+			times = this._times2;
+			bool flag3 = null != times;
 			if (flag3)
 			{
-				global::Module1.DestroyVariantArray(array2);
-				global::Module1.delete((void*)array2, 36u);
+				global::Module1.DestroyVariantArray(times);
+				global::Module1.delete((void*)times, 36u);
 				this._times2 = null;
 			}
 		}
