@@ -123,10 +123,9 @@ namespace OSIsoft.PI.Net
 				Exception exception = _exception;
 				if (exception != null)
 				{
-					Exception exception2 = exception;
-					ExecutionTrace.TracePINetException(exception2);
+					ExecutionTrace.TracePINetException(exception);
 					_exception = null;
-					throw exception2;
+					throw exception;
 				}
 			}
 		}

@@ -55,8 +55,7 @@ namespace OSIsoft.PI.Net.Core
 		unsafe void ReleaseNative()
 		{
 			PIvariantarray_t* array = this._startTimes;
-			bool flag = array == null;
-			if (!flag)
+			if (array != null)
 			{
 				PIvariantarray_t* t = array;
 				global::Module1.DestroyVariantArray(t);
@@ -89,16 +88,14 @@ namespace OSIsoft.PI.Net.Core
 			// The two time arrays are freed independently of the group above, so either may be
 			// present alone.
 			PIvariantarray_t* times = this._times1;
-			bool flag2 = null != times;
-			if (flag2)
+			if (null != times)
 			{
 				global::Module1.DestroyVariantArray(times);
 				global::Module1.delete((void*)times, 36u);
 				this._times1 = null;
 			}
 			times = this._times2;
-			bool flag3 = null != times;
-			if (flag3)
+			if (null != times)
 			{
 				global::Module1.DestroyVariantArray(times);
 				global::Module1.delete((void*)times, 36u);
