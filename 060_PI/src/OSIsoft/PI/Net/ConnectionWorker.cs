@@ -62,19 +62,19 @@ namespace OSIsoft.PI.Net
 			Connection connection = connections[0];
 			// Collective-aware connections group by configuration name, others by the path of
 			// their current role, so each worker serves one service.
-			string text = (connection.Behavior.IsCollectiveAware ? connection.Configuration.Name : connection.Behavior.CurrentRole.GetPath());
+			string workerKey = (connection.Behavior.IsCollectiveAware ? connection.Configuration.Name : connection.Behavior.CurrentRole.GetPath());
 
 			ExecutionTrace.TraceConnectionWorkerEnterExecLock("ExecuteAsync(IReadOnlyList<Connection>)");
 			// The registry lock also covers Stop's removal, so a worker cannot be removed while
 			// connections are being queued on it.
 			lock (_workers)
 			{
-				if (!_workers.TryGetValue(text, out var value))
+				if (!_workers.TryGetValue(workerKey, out var worker))
 				{
-					value = new ConnectionWorker(text);
-					_workers.Add(text, value);
+					worker = new ConnectionWorker(workerKey);
+					_workers.Add(workerKey, worker);
 				}
-				value.Add(connections);
+				worker.Add(connections);
 			}
 			ExecutionTrace.TraceConnectionWorkerExitExecLock("ExecuteAsync(IReadOnlyList<Connection>)");
 		}
@@ -99,18 +99,18 @@ namespace OSIsoft.PI.Net
 			// We want to use CurrentRole instead of CurrentHost 
 			// in order to prevent the case where a connection
 			// with L.B. is in the same worker as in a regular one
-			string text = (connection.Behavior.IsCollectiveAware ? connection.Configuration.Name : connection.Behavior.CurrentRole.GetPath());
+			string workerKey = (connection.Behavior.IsCollectiveAware ? connection.Configuration.Name : connection.Behavior.CurrentRole.GetPath());
 			lock (ConnectionWorker._workers)
 			{
 				// Falls back to a shared worker under NoInitialConnection when no worker exists
 				// for this connection's key, so a lone connection joins that queue instead of
 				// creating a keyed worker.
-				if (!_workers.TryGetValue(text, out var value) && !ConnectionWorker._workers.TryGetValue(Nonlocalizable.NoInitialConnection, out value))
+				if (!_workers.TryGetValue(workerKey, out var worker) && !ConnectionWorker._workers.TryGetValue(Nonlocalizable.NoInitialConnection, out worker))
 				{
-					value = new ConnectionWorker(Nonlocalizable.NoInitialConnection);
-					ConnectionWorker._workers.Add(Nonlocalizable.NoInitialConnection, value);
+					worker = new ConnectionWorker(Nonlocalizable.NoInitialConnection);
+					ConnectionWorker._workers.Add(Nonlocalizable.NoInitialConnection, worker);
 				}
-				value.Add(connection);
+				worker.Add(connection);
 			}
 			ExecutionTrace.TraceConnectionWorkerExitExecLock("ExecuteAsync(Connection)");
 		}
