@@ -271,7 +271,7 @@ namespace OSIsoft.PI.Net
 			timer.Dispose();
 
 			// Removes this worker so the next ExecuteAsync for the key creates a fresh one.
-			var list = _workers.Remove(_configName);
+			_workers.Remove(_configName);
 
 			if (_exceptions != null)
 			{
