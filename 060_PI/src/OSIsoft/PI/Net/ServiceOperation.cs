@@ -351,11 +351,11 @@ namespace OSIsoft.PI.Net
 			VariantTable queryResult = new VariantTable();
 
 			handle.Package = OperationPackageFactory.SubsystemQuery2((int)subsystem, queryResult);
-			int queryResult1 = handle.Invoke();
+			int status = handle.Invoke();
 
 			// The server wants the older subsystem query. The new-style table is discarded, and
 			// the handle is reset before the legacy package is built.
-			if (PIStatus.RedirectToLegacyCall(queryResult1))
+			if (PIStatus.RedirectToLegacyCall(status))
 			{
 				handle.Reset();
 				queryResult.Dispose();
@@ -395,11 +395,11 @@ namespace OSIsoft.PI.Net
 		{
 			VariantTable queryResult = new VariantTable();
 			handle.Package = OperationPackageFactory.SubsystemQuery2((int)subsystem, queryResult);
-			int queryResult1 = handle.Invoke();
+			int status = handle.Invoke();
 
 			// This uses the same fallback as SubsystemQuery: drop the new-style table, reset, then
 			// query in the legacy form and convert.
-			if (PIStatus.RedirectToLegacyCall(queryResult1))
+			if (PIStatus.RedirectToLegacyCall(status))
 			{
 				queryResult.Dispose();
 				handle.Reset();
@@ -904,26 +904,26 @@ namespace OSIsoft.PI.Net
 		/// </summary>
 		public unsafe void PostBufferedEvents(OperationHandle handle, uint registrationID, Events events, out Int32Array statuses, out IVariantTable results)
 		{
-			Int32Array int32Array = new Int32Array();
-			VariantTable variantTable = new VariantTable();
+			Int32Array statusArray = new Int32Array();
+			VariantTable resultTable = new VariantTable();
 			// This table is an extra output required by the factory. It is disposed here and never
 			// returned.
-			using (VariantTable variantTable2 = new VariantTable())
+			using (VariantTable parameters = new VariantTable())
 			{
-				handle.Package = OperationPackageFactory.PostBufferedEvents(&registrationID, events, int32Array, variantTable2, variantTable);
+				handle.Package = OperationPackageFactory.PostBufferedEvents(&registrationID, events, statusArray, parameters, resultTable);
 				handle.Invoke();
 				// When the overall status is Information, the per-event statuses are disposed and
 				// null is returned. Callers must check for null before reading statuses.
 				if (handle.Status.Type == PIStatusType.Information)
 				{
-					int32Array.Dispose();
+					statusArray.Dispose();
 					statuses = null;
 				}
 				else
 				{
-					statuses = int32Array;
+					statuses = statusArray;
 				}
-				results = variantTable;
+				results = resultTable;
 			}
 		}
 

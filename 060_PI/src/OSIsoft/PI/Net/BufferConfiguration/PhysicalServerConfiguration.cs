@@ -28,12 +28,12 @@ namespace OSIsoft.PI.Net.BufferConfiguration
 			ServerID = PIString.FromSBytePointer(serverId);
 
 			using (var variantArray = new VariantArray(bufferedServers))
-			using (var variantTable1 = new VariantTable(parameters))
+			using (var parameterTable = new VariantTable(parameters))
 			{
 				// ToList copies the strings before the array is disposed; unlike
 				// PhysicalServerInformation, an empty array gives an empty list here, not null.
 				_bufferedServers = variantArray.AsStrings().ToList();
-				Parameters = new PhysicalServerConfigurationParameterCollection(variantTable1);
+				Parameters = new PhysicalServerConfigurationParameterCollection(parameterTable);
 			}
 		}
 

@@ -48,7 +48,7 @@ namespace OSIsoft.PI.Net.BufferConfiguration
 
 			using (var ips = new VariantArray(ipAddresses))
 			using (var bufSrvs = new VariantArray(bufferedServers))
-			using (var variantTable1 = new VariantTable(parameters))
+			using (var parameterTable = new VariantTable(parameters))
 			{
 				// Empty arrays become null rather than an empty list, so IPAddresses and
 				// BufferedServerList can be null.
@@ -56,7 +56,7 @@ namespace OSIsoft.PI.Net.BufferConfiguration
 				_bufferedServerList = bufSrvs.Count != 0 ? bufSrvs.AsStrings().ToList() : null;
 				// The parameter table follows the same sentinel rules as the configuration
 				// parameters.
-				Parameters = new PhysicalServerConfigurationParameterCollection(variantTable1);
+				Parameters = new PhysicalServerConfigurationParameterCollection(parameterTable);
 			}
 
 			var pVersion = PIString.FromSBytePointer(version);
