@@ -90,7 +90,7 @@ namespace OSIsoft.PI.Net
                     {
                         // Status -15003 is treated as "point class not found" and yields
                         // default(T), which is null for reference results.
-                        if (handle.Status.Code == -15003)
+                        if (handle.Status.Code == PIStatus.NotFound)
                         {
                             // Returning no point class is not an error in this case.
                             return default(T);

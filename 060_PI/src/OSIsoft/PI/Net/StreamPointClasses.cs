@@ -77,7 +77,7 @@ namespace OSIsoft.PI.Net
                     {
                         // Status -15003 means no point classes exist, which ends the sequence
                         // empty instead of failing.
-                        if (handle.Status.Code == -15003)
+                        if (handle.Status.Code == PIStatus.NotFound)
                         {
                             // Returning no point classes is not an error in this case.
                             yield break;
