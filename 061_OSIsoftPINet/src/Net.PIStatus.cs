@@ -190,7 +190,7 @@ namespace OSIsoft.PI.Net
 		public PIStatus()
 		{
 			_type = PIStatusType.Unknown;
-			_code = (int)0;
+			_code = 0;
 			_objectType = PIObjectType.Unknown;
 			_description = null;
 		}
