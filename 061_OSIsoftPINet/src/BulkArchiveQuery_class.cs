@@ -143,12 +143,12 @@ namespace OSIsoft.PI.Net
 
         unsafe private void CleanupUnmanagedResources()
         {
-            PIArcFunctionArgs* local;
+            PIArcFunctionArgs* args;
             // The pointer is nulled after freeing, so a second call does nothing.
-            if ((local = this._piArcFunctionArgs) != null)
+            if ((args = this._piArcFunctionArgs) != null)
             {
-                Module1.dgu(local);
-                Module1.delete(local);
+                Module1.dgu(args);
+                Module1.delete(args);
                 this._piArcFunctionArgs = null;
             }
         }

@@ -608,14 +608,14 @@ namespace OSIsoft.PI.Net
             PIint32Vector* errors = this._errors;
             if (errors != null)
             {
-                int num = 0;
+                int firstStatus = 0;
                 if (Module1.Int32Count(errors) > 0u)
                 {
-                    num = *Module1.Int32At(this._errors, 0u);
+                    firstStatus = *Module1.Int32At(this._errors, 0u);
                 }
                 // When there are no events and the first status is an error, the count becomes the
                 // number of statuses, so callers can iterate over the errors.
-                if ((this._count == 0) && (num != 0))
+                if ((this._count == 0) && (firstStatus != 0))
                 {
                     this._count = (int) Module1.Int32Count(this._errors);
                 }

@@ -58,12 +58,12 @@ namespace OSIsoft.PI.Net
 			}
 			NativeEventUpdateStore* store = this._data.GetReference();
 			int count = (int)NativeMethods.GetEventCount(store);
-			int num = position;
-			if (num < count)
+			int startPosition = position;
+			if (startPosition < count)
 			{
 				UnsafeIntegerArray primaryIDs = this._primaryIDs;
 				// A missing ID array gives -1 for every event.
-				int primaryID = (primaryIDs == null) ? (-1) : *NativeMethods.GetElement(primaryIDs.GetReference(), (ulong)num);
+				int primaryID = (primaryIDs == null) ? (-1) : *NativeMethods.GetElement(primaryIDs.GetReference(), (ulong)startPosition);
 				UnsafeIntegerArray secondaryIDs = this._secondaryIDs;
 				int secondaryID = (secondaryIDs == null) ? (-1) : *NativeMethods.GetElement(secondaryIDs.GetReference(), (ulong)position);
 				// The deserializer may advance position itself, for example to consume several
@@ -71,7 +71,7 @@ namespace OSIsoft.PI.Net
 				item = this._deserializer.Deserialize(NativeMethods.GetEvent(store, (ulong)position), primaryID, secondaryID, ref position);
 				return true;
 			}
-			if (num == count)
+			if (startPosition == count)
 			{
 				item = this._deserializer.Complete();
 				return item != null;

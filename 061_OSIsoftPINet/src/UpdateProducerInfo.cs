@@ -44,8 +44,8 @@ namespace OSIsoft.PI.Net
             // A known producer returns the shared cached instance, so callers must not dispose it.
             // Any other producer gets a fresh instance that the caller owns.
             UpdateProducerInfo updateProducerInfo = null;
-            bool flag = UpdateProducerInfo._producers.TryGetValue(producer, out updateProducerInfo);
-            if (!flag)
+            bool found = UpdateProducerInfo._producers.TryGetValue(producer, out updateProducerInfo);
+            if (!found)
             {
                 updateProducerInfo = new UpdateProducerInfo(producer);
             }

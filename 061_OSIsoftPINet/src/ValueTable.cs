@@ -55,7 +55,7 @@ namespace OSIsoft.PI.Net
         unsafe public ValueTable()
         {
             PItable_t* table;
-            bool flag = false;
+            bool constructed = false;
             PItable_t* piTablePtr = (PItable_t*)(void*)global::Module1.@new(128u);
             try
             {
@@ -67,11 +67,11 @@ namespace OSIsoft.PI.Net
                 {
                     table = null;
                 }
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     global::Module1.delete((void*)piTablePtr, 128u);
                 }

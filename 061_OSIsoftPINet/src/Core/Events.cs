@@ -44,7 +44,7 @@ namespace OSIsoft.PI.Net.Core
                 throw new ArgumentOutOfRangeException(count, illegalArraySize);
             }
             PIeventArray_t* piEventPtr = (PIeventArray_t*)global::Module1.@new(36u);
-            bool flag = false;
+            bool constructed = false;
             PIeventArray_t* array;
             try
             {
@@ -56,11 +56,11 @@ namespace OSIsoft.PI.Net.Core
                 {
                     array = null;
                 }
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     global::Module1.delete((void*)piEventPtr, 36u);
                 }
@@ -75,7 +75,7 @@ namespace OSIsoft.PI.Net.Core
         {
             this._count = 0;
             PIeventArray_t* piEventPtr = (PIeventArray_t*)global::Module1.@new(36u);
-            bool flag = false;
+            bool constructed = false;
             PIeventArray_t* array;
             try
             {
@@ -87,11 +87,11 @@ namespace OSIsoft.PI.Net.Core
                 {
                     array = null;
                 }
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     global::Module1.delete((void*)piEventPtr, 36u);
                 }
@@ -140,15 +140,15 @@ namespace OSIsoft.PI.Net.Core
         /// </summary>
         unsafe public void SetWriteModeForAll(EventWriteMode mode)
         {
-            int num = 0;
+            int index = 0;
             if (0 < this._count)
             {
                 do
                 {
-                    global::Module1.EventMode(global::Module1.GetEventArrayRef(this._piEvents, (uint)num), (PIevent.mode)mode);
-                    num = num + 1;
+                    global::Module1.EventMode(global::Module1.GetEventArrayRef(this._piEvents, (uint)index), (PIevent.mode)mode);
+                    index = index + 1;
                 }
-                while (num < this._count);
+                while (index < this._count);
             }
         }
 
@@ -172,12 +172,12 @@ namespace OSIsoft.PI.Net.Core
                 PIeventwid* piEventPtr = global::Module1.GetEventArrayAt(this._piEvents, (uint)index);
                 streamId = (int)global::Module1.GetEventStreamId(piEventPtr);
                 PIevent* evt = global::Module1.GetEvent(piEventPtr);
-                PIevent.mode local = global::Module1.EventMode(piEventPtr);
-                writeMode = (int)(local);
-                if (local != PIevent.mode.timeRange)
+                PIevent.mode eventMode = global::Module1.EventMode(piEventPtr);
+                writeMode = (int)(eventMode);
+                if (eventMode != PIevent.mode.timeRange)
                 {
-                    uint num;
-                    Event.Unpack(evt, out timestamp, out state, out num, out annotation);
+                    uint annotationHandle;
+                    Event.Unpack(evt, out timestamp, out state, out annotationHandle, out annotation);
                     eventValue = global::Module1.ReadValue((PIvalue*)evt);
                 }
                 else

@@ -27,7 +27,7 @@ namespace OSIsoft.PI.Net.Core
         /// </summary>
         unsafe public StreamSearchResults(int blockSize, [MarshalAs(UnmanagedType.U1)] bool allAttributes)
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 // Four bytes hold one native int; if allocation yields null the field stays null
@@ -59,11 +59,11 @@ namespace OSIsoft.PI.Net.Core
                 }
 
                 this._allAttributes = allAttributesPtr;
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
