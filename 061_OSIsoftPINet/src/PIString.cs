@@ -85,11 +85,9 @@ namespace OSIsoft.PI.Net
         /// </summary>
         unsafe public IntPtr ToIntPtr()
         {
-            IntPtr num;
             void* ptr = this._string;
             this._string = null;
-            num = new IntPtr(ptr);
-            return num;
+            return new IntPtr(ptr);
         }
 
         /// <summary>
