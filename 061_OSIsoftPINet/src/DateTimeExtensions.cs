@@ -9,15 +9,15 @@ namespace OSIsoft.PI.Net
         {
             // The kind is captured before conversion, because the rounding works in UTC.
             DateTimeKind kind = time.Kind;
-            DateTime time3 = DateTimeExtensions.ToLegacyPITimePrecisionInUTC(time);
-            time = time3;
+            DateTime utcTime = DateTimeExtensions.ToLegacyPITimePrecisionInUTC(time);
+            time = utcTime;
             // Only Local input is converted back to local time. Utc and Unspecified input both get
             // the UTC result.
             if (kind == DateTimeKind.Local)
             {
                 return time.ToLocalTime();
             }
-            return time3;
+            return utcTime;
         }
     }
 }

@@ -133,7 +133,7 @@ namespace OSIsoft.PI.Net
                 failedToWriteRecordCount,
                 failedAnnotationEventCount,
                 failedToWriteAnnotationEventCount;
-            IntPtr unknownPointer2;
+            IntPtr statsUnknownPointer;
 
             // The out-parameters are positional and must stay in the native function's order. A
             // swapped pair of ulongs would still compile and silently mix up counters.
@@ -141,7 +141,7 @@ namespace OSIsoft.PI.Net
                 out inputArchiveNewName, out archiveIsDeleted, out archiveIsRegistered,
                 out outputArchivedEventCount, out inputIndexAndEmptyRecordCount, out inputUsedRecordCount, out inputBadRecordCount,
                 out inputOutOfTimeRangeRecordCount, out inputDuplicateRecordCount, out pointNotFoundCount, out failedToWriteRecordCount,
-                out failedAnnotationEventCount, out failedToWriteAnnotationEventCount, out unknownPointer2);
+                out failedAnnotationEventCount, out failedToWriteAnnotationEventCount, out statsUnknownPointer);
 
             Status = new PIStatus(statusCode);
 
@@ -181,10 +181,10 @@ namespace OSIsoft.PI.Net
             // failures.
             FailedToWriteEventCount = failedToWriteAnnotationEventCount;
 
-            if (unknownPointer2 != IntPtr.Zero)
+            if (statsUnknownPointer != IntPtr.Zero)
             {
                 StatisticsUnknownEntryCollection = new Collection<KeyValuePair<string, object>>();
-                using (var variant = new VariantTable(unknownPointer2, true))
+                using (var variant = new VariantTable(statsUnknownPointer, true))
                 {
                     foreach (var entry in variant)
                     {
