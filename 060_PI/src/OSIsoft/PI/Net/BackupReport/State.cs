@@ -58,19 +58,19 @@ namespace OSIsoft.PI.Net.BackupReport
                             float fileProgress = 0;
                             float overallProgress = 0;
 
-                            foreach (KeyValuePair<string, object> pair2 in backupTable)
+                            foreach (KeyValuePair<string, object> backupEntry in backupTable)
                             {
-                                switch (pair2.Key)
+                                switch (backupEntry.Key)
                                 {
                                     case "Backup in Progress":
                                         // Any value other than the exact "FALSE" counts as true,
                                         // including "false", an empty string or a non-string
                                         // value. A null value throws NullReferenceException.
-                                        state.IsInProgress = !(pair2.Value.Equals("FALSE"));
+                                        state.IsInProgress = !(backupEntry.Value.Equals("FALSE"));
                                         break;
 
                                     case "Last Backup Event":
-                                        string candidate = pair2.Value.ToString();
+                                        string candidate = backupEntry.Value.ToString();
                                         // In some cases (PiPatch, PiUpdate, backup state change) LastBackupEvent is followed by "in progress" as a string
                                         state.IsLastBackupEventChangeInProgress = candidate.Contains(" ");
                                         // Only the first word is parsed, so multi-word event names
@@ -91,12 +91,12 @@ namespace OSIsoft.PI.Net.BackupReport
                                         break;
 
                                     case "VSS Supported":
-                                        state.IsVssSupported = !(pair2.Value.Equals("FALSE"));
+                                        state.IsVssSupported = !(backupEntry.Value.Equals("FALSE"));
                                         break;
 
                                     case "Current File":
                                         isBackupProgressSet = true;
-                                        currentFile = pair2.Value.ToString();
+                                        currentFile = backupEntry.Value.ToString();
                                         break;
 
                                     case "Current File Percent Complete":
@@ -104,12 +104,12 @@ namespace OSIsoft.PI.Net.BackupReport
                                         // Convert.ToSingle uses the current culture for strings,
                                         // so "12,5" and "12.5" can parse differently on different
                                         // machines. Bad text throws FormatException.
-                                        fileProgress = Convert.ToSingle(pair2.Value);
+                                        fileProgress = Convert.ToSingle(backupEntry.Value);
                                         break;
 
                                     case "Overall Percent Complete":
                                         isBackupProgressSet = true;
-                                        overallProgress = Convert.ToSingle(pair2.Value);
+                                        overallProgress = Convert.ToSingle(backupEntry.Value);
                                         break;
 
                                     default:
@@ -117,7 +117,7 @@ namespace OSIsoft.PI.Net.BackupReport
                                         // properties do not break parsing.
                                         ExecutionTrace.TraceWarning(
                                             "BackupReport.State.ParseVariantTable",
-                                            "Unknown state property returned: " + pair2.Key);
+                                            "Unknown state property returned: " + backupEntry.Key);
                                         break;
                                 }
                             }
