@@ -19,7 +19,7 @@ namespace OSIsoft.AF.Asset.DataReference
     /// <summary>
     /// Provide access to a PIPoint. Supports read and write.
     /// </summary>
-    // Attributes, Config and SinglePIPointConfiguration: see PIPointDR.cs and PIPointDR.2.cs.
+    // Attributes, Config and SinglePIPointConfiguration: see PIPointDR.cs and PIPointDR.Configuration.cs.
     public partial class PIPointDR : PIBaseDR
     {
 

@@ -19,7 +19,7 @@ namespace OSIsoft.AF.Asset.DataReference
 	/// <summary>
 	/// Data reference to natively read and write values to PI Points.
 	/// </summary>
-	// Attributes, SinglePIPointConfiguration, Zero and PIPoint: see PIPointDR.cs, .2.cs and .5.cs.
+	// Attributes, SinglePIPointConfiguration, Zero and PIPoint: see PIPointDR.cs, PIPointDR.Configuration.cs and PIPointDR.SummariesAndUpdates.cs.
 	public partial class PIPointDR : PIBaseDR
 	{
 
