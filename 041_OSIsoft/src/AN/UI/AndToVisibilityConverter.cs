@@ -18,8 +18,8 @@ namespace OSIsoft.AN.UI
 
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // With no values the flag stays true, so an empty array counts as all true.
-            bool? flag = true;
+            // With no values the result stays true, so an empty array counts as all true.
+            bool? result = true;
 
             if (values == null)
             {
@@ -28,15 +28,13 @@ namespace OSIsoft.AN.UI
 
             for (int index = 0; index < values.Length; index++)
             {
-                flag = values[index] as bool?;
-                bool? flag2 = flag;
-                bool flag3 = true;
+                result = values[index] as bool?;
 
                 // Anything that is not exactly true, including null and non-bool values, makes the
                 // whole result false.
-                if (!(flag2.GetValueOrDefault() == flag3 & flag2.HasValue))
+                if (result != true)
                 {
-                    flag = false;
+                    result = false;
                     break;
                 }
             }
@@ -49,21 +47,21 @@ namespace OSIsoft.AN.UI
                 enumParameter = BooleanToVisibilityBehavior.CollapsedWhenFalse;
             }
 
-            // Safe to read Value because the flag is always true or false by now.
-            bool flag4 = flag.Value;
+            // Safe to read Value because the result is always true or false by now.
+            bool resValue = result.Value;
             switch (enumParameter)
             {
                 case BooleanToVisibilityBehavior.CollapsedWhenFalse:
-                    return flag4 ? Visibility.Visible : Visibility.Collapsed;
+                    return resValue ? Visibility.Visible : Visibility.Collapsed;
 
                 case BooleanToVisibilityBehavior.CollapsedWhenTrue:
-                    return flag4 ? Visibility.Collapsed : Visibility.Visible; ;
+                    return resValue ? Visibility.Collapsed : Visibility.Visible; ;
 
                 case BooleanToVisibilityBehavior.HiddenWhenFalse:
-                    return flag4 ? Visibility.Visible : Visibility.Hidden;
+                    return resValue ? Visibility.Visible : Visibility.Hidden;
 
                 case BooleanToVisibilityBehavior.HiddenWhenTrue:
-                    return flag4 ? Visibility.Hidden : Visibility.Visible;
+                    return resValue ? Visibility.Hidden : Visibility.Visible;
             }
 
             // Reached only when a numeric parameter parses to a value outside the four behaviors.
