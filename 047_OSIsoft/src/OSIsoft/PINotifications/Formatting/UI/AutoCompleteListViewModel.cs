@@ -394,13 +394,13 @@ namespace OSIsoft.PINotifications.Formatting.UI
             if (currentCaretPosition > 0)
             {
                 FindIndices(_targetTextBox.Text, '.');
-                string text2 = _targetTextBox.Text.Substring(0, currentCaretPosition);
+                string textBeforeCaret = _targetTextBox.Text.Substring(0, currentCaretPosition);
 
-                int lastIndex = text2.LastIndexOf('[');
+                int lastIndex = textBeforeCaret.LastIndexOf('[');
 
                 // An unclosed "[" before the caret means an index is being typed, where no
                 // suggestions apply.
-                if (text2.LastIndexOf(']') < lastIndex)
+                if (textBeforeCaret.LastIndexOf(']') < lastIndex)
                 {
                     ShowSuggestions = false;
                 }
