@@ -28,15 +28,12 @@ namespace OSIsoft.AF.Asset.DataReference
 			// only the first dialog opened with a non-null data reference sets the static flags.
 			// If the assembly has no AssemblyFileVersionAttribute, the value stays -1 and both
 			// bool flags stay false, so help falls back to the oldest topic.
-			bool flag = PIPtLstDRConfigTemplate.isAF26SDKOrGreater == -1 && dataReference != null;
-			if (flag)
+			if (PIPtLstDRConfigTemplate.isAF26SDKOrGreater == -1 && dataReference != null)
 			{
 				AssemblyFileVersionAttribute assemblyFileVersionAttribute = Attribute.GetCustomAttribute(dataReference.GetType().Assembly, typeof(AssemblyFileVersionAttribute)) as AssemblyFileVersionAttribute;
-				bool flag2 = assemblyFileVersionAttribute != null;
-				if (flag2)
+				if (assemblyFileVersionAttribute != null)
 				{
-					bool flag3 = new Version(assemblyFileVersionAttribute.Version) >= new Version("2.6");
-					if (flag3)
+					if (new Version(assemblyFileVersionAttribute.Version) >= new Version("2.6"))
 					{
 						PIPtLstDRConfigTemplate.isAF26SDKOrGreater = 1;
 					}
@@ -84,13 +81,11 @@ namespace OSIsoft.AF.Asset.DataReference
 
 		protected void SetTheDialogFont()
 		{
-			bool flag = !base.DesignMode;
-			if (flag)
+			if (!base.DesignMode)
 			{
 				// The dialog font is applied only if Font is unchanged since construction, so a
 				// font set by the caller is kept.
-				bool flag2 = Equals(this.mOriginalFont, this.Font);
-				if (flag2)
+				if (Equals(this.mOriginalFont, this.Font))
 				{
 					AFLocalization.SetDialogFont(this);
 				}
@@ -127,8 +122,7 @@ namespace OSIsoft.AF.Asset.DataReference
 			{
 			}
 			int num = this.comboServer.FindStringExact(pIServer);
-			bool flag2 = num >= 0;
-			if (flag2)
+			if (num >= 0)
 			{
 				this.comboServer.SelectedIndex = num;
 			}
@@ -140,12 +134,10 @@ namespace OSIsoft.AF.Asset.DataReference
 				try
 				{
 					PIServer piserver2 = (piservers == null) ? null : piservers[pIServer];
-					bool flag3 = piserver2 != null;
-					if (flag3)
+					if (piserver2 != null)
 					{
 						num = this.comboServer.FindStringExact(piserver2.Name);
-						bool flag4 = num >= 0;
-						if (flag4)
+						if (num >= 0)
 						{
 							this.comboServer.SelectedIndex = num;
 						}
@@ -201,8 +193,7 @@ namespace OSIsoft.AF.Asset.DataReference
 		private void InitializeUOM()
 		{
 			UOMs uoms;
-			bool flag = this.m_dataReference.Template.DefaultUOM != null;
-			if (flag)
+			if (this.m_dataReference.Template.DefaultUOM != null)
 			{
 				uoms = this.m_dataReference.Template.DefaultUOM.Class.UOMs;
 			}
@@ -218,8 +209,7 @@ namespace OSIsoft.AF.Asset.DataReference
 			// Sorting is switched off first so the Default/None entry inserted at index 0 stays at
 			// the top instead of being placed by sort order.
 			this.comboUOM.Sorted = false;
-			bool flag2 = this.m_dataReference.Template.DefaultUOM != null;
-			if (flag2)
+			if (this.m_dataReference.Template.DefaultUOM != null)
 			{
 				this.comboUOM.Items.Insert(0, AFBackwardCompatibility.Format(Resources.Culture, Resources.LABEL_Default, new object[]
 				{
@@ -232,14 +222,11 @@ namespace OSIsoft.AF.Asset.DataReference
 			}
 			// The list always holds at least the inserted entry, so index 0 is the fallback when
 			// the stored UOM is not listed.
-			bool flag3 = 0 < this.comboUOM.Items.Count;
-			if (flag3)
+			if (0 < this.comboUOM.Items.Count)
 			{
-				bool flag4 = this.m_dataReference.UOM != null;
-				if (flag4)
+				if (this.m_dataReference.UOM != null)
 				{
-					bool flag5 = !PIPointDRConfig.SetComboSelection(this.comboUOM, this.m_dataReference.UOM.Abbreviation);
-					if (flag5)
+					if (!PIPointDRConfig.SetComboSelection(this.comboUOM, this.m_dataReference.UOM.Abbreviation))
 					{
 						this.comboUOM.SelectedIndex = 0;
 					}
@@ -256,8 +243,7 @@ namespace OSIsoft.AF.Asset.DataReference
 			{
 				// The rate selection is restored only when conversion was stored as on and a rate
 				// UOM exists.
-				bool flag6 = this.m_dataReference.RateUOM != null;
-				if (flag6)
+				if (this.m_dataReference.RateUOM != null)
 				{
 					PIPointDRConfig.SetComboSelection(this.comboRateUOM, this.m_dataReference.RateUOM.Name);
 				}
@@ -278,15 +264,13 @@ namespace OSIsoft.AF.Asset.DataReference
 		/// </summary>
 		protected override void OnHelpRequested(HelpEventArgs hevent)
 		{
-			bool flag = hevent == null;
-			if (flag)
+			if (hevent == null)
 			{
 				throw new ArgumentNullException("hevent");
 			}
 			// Checks run from the newest threshold down, because 2.8.5 also satisfies the 2.7 and
 			// 2.6 tests.
-			bool flag2 = PIPtLstDRConfigTemplate.isAF285SDKOrGreater;
-			if (flag2)
+			if (PIPtLstDRConfigTemplate.isAF285SDKOrGreater)
 			{
 				AFHelp.ShowHelpTopic("AF.chm", "GUID-AEB2411F-5E73-42A1-ACE9-6C2F7F263290.html");
 			}
@@ -300,8 +284,7 @@ namespace OSIsoft.AF.Asset.DataReference
 				else
 				{
 					// "> 0" treats both 0 (older) and -1 (never probed) as below 2.6.
-					bool flag3 = PIPtLstDRConfigTemplate.isAF26SDKOrGreater > 0;
-					if (flag3)
+					if (PIPtLstDRConfigTemplate.isAF26SDKOrGreater > 0)
 					{
 						AFHelp.ShowHelpTopic("PISystemExplorerUser.chm", "GUID-6B98C854-D74B-4E71-B929-3FC3E1712265.html");
 					}
@@ -494,19 +477,16 @@ namespace OSIsoft.AF.Asset.DataReference
 
 		private void EnableRateConversion()
 		{
-			bool flag = this.m_dataReference != null;
-			if (flag)
+			if (this.m_dataReference != null)
 			{
 				bool flag2 = true;
 				// During load this runs from InitializeUOM before the time-range combos are
 				// filled, so conversion is treated as valid and the rate controls start out
 				// visible.
-				bool flag3 = 0 < this.comboTimeRangeMethod.Items.Count;
-				if (flag3)
+				if (0 < this.comboTimeRangeMethod.Items.Count)
 				{
 					RangeRetrievalType rangeRetrievalType = this.GetRangeRetrievalType();
-					bool flag4 = 0 < this.comboTimeRangeBasis.Items.Count;
-					if (flag4)
+					if (0 < this.comboTimeRangeBasis.Items.Count)
 					{
 						CalculationBasis calculationBasis = this.GetCalculationBasis();
 						flag2 = PIBaseDR.ValidRateConversion(rangeRetrievalType.ToString(), calculationBasis.ToString());
@@ -524,8 +504,7 @@ namespace OSIsoft.AF.Asset.DataReference
 		{
 			RetrievalType result = RetrievalType.NotSupported;
 			object selectedTag = PIPointDRConfig.GetSelectedTag(this.comboTimeMethod, typeof(RetrievalType));
-			bool flag = selectedTag != null;
-			if (flag)
+			if (selectedTag != null)
 			{
 				result = (RetrievalType)selectedTag;
 			}
@@ -541,8 +520,7 @@ namespace OSIsoft.AF.Asset.DataReference
 		{
 			RangeRetrievalType result = RangeRetrievalType.NotSupported;
 			object selectedTag = PIPointDRConfig.GetSelectedTag(this.comboTimeRangeMethod, typeof(RangeRetrievalType));
-			bool flag = selectedTag != null;
-			if (flag)
+			if (selectedTag != null)
 			{
 				result = (RangeRetrievalType)selectedTag;
 			}
@@ -557,8 +535,7 @@ namespace OSIsoft.AF.Asset.DataReference
 		{
 			CalculationBasis result = CalculationBasis.TimeWeighted;
 			object selectedTag = PIPointDRConfig.GetSelectedTag(this.comboTimeRangeBasis, typeof(CalculationBasis));
-			bool flag = selectedTag != null;
-			if (flag)
+			if (selectedTag != null)
 			{
 				result = (CalculationBasis)selectedTag;
 			}
@@ -584,15 +561,13 @@ namespace OSIsoft.AF.Asset.DataReference
 				string serverName = this.comboServer.Text.Trim();
 				string text = string.Empty;
 				string autoCreateAttributes = null;
-				bool flag = this.txtTag.Text.Length > 0;
-				if (flag)
+				if (this.txtTag.Text.Length > 0)
 				{
 					text = this.txtTag.Text.Trim();
 				}
 				PIServer piServer = null;
 				PIServers piservers = new PIServers();
-				bool flag2 = string.Equals(serverName, "%Server%", StringComparison.OrdinalIgnoreCase);
-				if (flag2)
+				if (string.Equals(serverName, "%Server%", StringComparison.OrdinalIgnoreCase))
 				{
 					piServer = piservers.DefaultPIServer;
 				}
@@ -604,15 +579,13 @@ namespace OSIsoft.AF.Asset.DataReference
 						// Names that contain '%' are substitution parameters and skip the
 						// existence check. For an unknown plain name, OK keeps the name and
 						// carries on saving; Cancel, the default button, aborts.
-						bool flag3 = piServer == null && serverName.IndexOf('%') < 0;
-						if (flag3)
+						if (piServer == null && serverName.IndexOf('%') < 0)
 						{
 							string message = AFBackwardCompatibility.Format(Resources.Culture, Resources.ERR_PIServerNotFound, new object[]
 							{
 								serverName
 							});
-							bool flag4 = MessageBox.Show(this, message, Resources.TITLE_Error, MessageBoxButtons.OKCancel, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button2, (this.RightToLeft == RightToLeft.Yes) ? (MessageBoxOptions.RightAlign | MessageBoxOptions.RtlReading) : 0) != DialogResult.OK;
-							if (flag4)
+							if (MessageBox.Show(this, message, Resources.TITLE_Error, MessageBoxButtons.OKCancel, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button2, (this.RightToLeft == RightToLeft.Yes) ? (MessageBoxOptions.RightAlign | MessageBoxOptions.RtlReading) : 0) != DialogResult.OK)
 							{
 								this.comboServer.Focus();
 								return false;
@@ -629,14 +602,12 @@ namespace OSIsoft.AF.Asset.DataReference
 				// Auto-create settings are validated only when a server resolved and the box is
 				// checked. Otherwise autoCreateAttributes stays null, and AutoCreate is saved as
 				// null.
-				bool flag5 = piServer != null && this.btnAutoCreate.Checked;
-				if (flag5)
+				if (piServer != null && this.btnAutoCreate.Checked)
 				{
 					autoCreateAttributes = this.txtSettings.Text;
 					string text2 = string.Empty;
 					string text3 = "base";
-					bool flag6 = !this.m_dataReference.ValidPiPtAttributes(autoCreateAttributes, piServer, ref text2, ref text3);
-					if (flag6)
+					if (!this.m_dataReference.ValidPiPtAttributes(autoCreateAttributes, piServer, ref text2, ref text3))
 					{
 						MessageBox.Show(this, AFBackwardCompatibility.Format(Resources.Culture, Resources.ERR_Attribute_Load, new object[]
 						{
@@ -653,16 +624,13 @@ namespace OSIsoft.AF.Asset.DataReference
 				string text4 = this.txtRelativeTime.Text.Trim();
 				// A leading '*' is dropped before validating and saving: "*-1h" is stored as
 				// "-1h", and a lone "*" counts as blank.
-				bool flag7 = text4.StartsWith("*", StringComparison.Ordinal);
-				if (flag7)
+				if (text4.StartsWith("*", StringComparison.Ordinal))
 				{
 					text4 = text4.Substring(1);
 				}
-				bool flag8 = retrievalType == RetrievalType.TimeRange || retrievalType == RetrievalType.TimeRangeOverride;
-				if (flag8)
+				if (retrievalType == RetrievalType.TimeRange || retrievalType == RetrievalType.TimeRangeOverride)
 				{
-					bool flag9 = text4.Length <= 0;
-					if (flag9)
+					if (text4.Length <= 0)
 					{
 						MessageBox.Show(this, Resources.ERR_RelativeTimeCannotBeBlank, Resources.TITLE_Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, (this.RightToLeft == RightToLeft.Yes) ? (MessageBoxOptions.RightAlign | MessageBoxOptions.RtlReading) : 0);
 						this.txtRelativeTime.Focus();
@@ -672,8 +640,7 @@ namespace OSIsoft.AF.Asset.DataReference
 					{
 						// Substitution strings cannot be parsed as times. For other text the parse
 						// only validates; its result is discarded.
-						bool flag10 = !PIPointHelper.IsAttributeSubstitute(text4, 0);
-						if (flag10)
+						if (!PIPointHelper.IsAttributeSubstitute(text4, 0))
 						{
 							AFTime.Parse(text4);
 						}
@@ -691,11 +658,9 @@ namespace OSIsoft.AF.Asset.DataReference
 				}
 				// All and Count may only be combined with NotSupported, TimeRange or
 				// TimeRangeOverride.
-				bool flag11 = rangeRetrievalType == RangeRetrievalType.All || rangeRetrievalType == RangeRetrievalType.Count;
-				if (flag11)
+				if (rangeRetrievalType == RangeRetrievalType.All || rangeRetrievalType == RangeRetrievalType.Count)
 				{
-					bool flag12 = retrievalType != RetrievalType.NotSupported && retrievalType != RetrievalType.TimeRange && retrievalType != RetrievalType.TimeRangeOverride;
-					if (flag12)
+					if (retrievalType != RetrievalType.NotSupported && retrievalType != RetrievalType.TimeRange && retrievalType != RetrievalType.TimeRangeOverride)
 					{
 						string message3 = AFBackwardCompatibility.Format(Resources.Culture, Resources.ERR_TimeRangeCannotBeCombinedWithTimeBecauseOfUOM, new object[]
 						{
@@ -709,16 +674,14 @@ namespace OSIsoft.AF.Asset.DataReference
 				// This list must match the one that disables comboTimeRangeBasis (load and
 				// comboTimeRangeMethod_SelectedIndexChanged). The basis is forced to TimeWeighted
 				// so a hidden, stale choice is never saved.
-				bool flag13 = rangeRetrievalType == RangeRetrievalType.NotSupported || rangeRetrievalType == RangeRetrievalType.Delta || rangeRetrievalType == RangeRetrievalType.StartTime || rangeRetrievalType == RangeRetrievalType.Minimum || rangeRetrievalType == RangeRetrievalType.Maximum;
-				if (flag13)
+				if (rangeRetrievalType == RangeRetrievalType.NotSupported || rangeRetrievalType == RangeRetrievalType.Delta || rangeRetrievalType == RangeRetrievalType.StartTime || rangeRetrievalType == RangeRetrievalType.Minimum || rangeRetrievalType == RangeRetrievalType.Maximum)
 				{
 					calculationBasis = CalculationBasis.TimeWeighted;
 				}
 				// This default is saved whenever the percent box is disabled, whatever text it
 				// holds. Minimum and Maximum still read the box.
 				double timeRangeMinPercentGood = 80.0;
-				bool flag14 = rangeRetrievalType != RangeRetrievalType.NotSupported && rangeRetrievalType != RangeRetrievalType.Delta && rangeRetrievalType != RangeRetrievalType.StartTime;
-				if (flag14)
+				if (rangeRetrievalType != RangeRetrievalType.NotSupported && rangeRetrievalType != RangeRetrievalType.Delta && rangeRetrievalType != RangeRetrievalType.StartTime)
 				{
 					try
 					{
@@ -733,8 +696,7 @@ namespace OSIsoft.AF.Asset.DataReference
 						this.txtPercentGood.Focus();
 						return false;
 					}
-					bool flag15 = timeRangeMinPercentGood < 0.0 || timeRangeMinPercentGood > 100.0;
-					if (flag15)
+					if (timeRangeMinPercentGood < 0.0 || timeRangeMinPercentGood > 100.0)
 					{
 						MessageBox.Show(this, Resources.ERR_MinPercentGood, Resources.TITLE_Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, (this.RightToLeft == RightToLeft.Yes) ? (MessageBoxOptions.RightAlign | MessageBoxOptions.RtlReading) : 0);
 						this.txtPercentGood.Focus();
@@ -742,8 +704,7 @@ namespace OSIsoft.AF.Asset.DataReference
 					}
 				}
 				// The UOM is written before the other properties.
-				bool flag16 = !this.SaveUOM();
-				if (flag16)
+				if (!this.SaveUOM())
 				{
 					result = false;
 				}
@@ -792,8 +753,7 @@ namespace OSIsoft.AF.Asset.DataReference
 				}
 				catch (Exception exception4)
 				{
-					bool flag17 = !backedOut;
-					if (flag17)
+					if (!backedOut)
 					{
 						MessageBox.Show(this, AFBackwardCompatibility.Format(Resources.Culture, Resources.ERR_UnableToApplyChanges, new object[]
 						{
@@ -813,8 +773,7 @@ namespace OSIsoft.AF.Asset.DataReference
 			{
 				// Assigned only on change, so an unchanged UOM is not written again.
 				UOM uom = this.m_dataReference.SafeGetPISystem.UOMDatabase.UOMs[this.comboUOM.Text];
-				bool flag = uom != this.m_dataReference.UOM;
-				if (flag)
+				if (uom != this.m_dataReference.UOM)
 				{
 					this.m_dataReference.UOM = uom;
 				}
@@ -824,8 +783,7 @@ namespace OSIsoft.AF.Asset.DataReference
 
 		private void btnOK_Click(object sender, EventArgs e)
 		{
-			bool flag = !this.GetValuesFromForm();
-			if (flag)
+			if (!this.GetValuesFromForm())
 			{
 				// btnOK carries DialogResult.OK; resetting it to None keeps the dialog open after
 				// a failed check.
@@ -850,15 +808,13 @@ namespace OSIsoft.AF.Asset.DataReference
 				// Clearing the items can drop the typed text, so it is restored. Then the server
 				// picked in the dialog replaces it, or the default server fills an empty box.
 				this.comboServer.Text = text;
-				bool flag = piserver != null;
-				if (flag)
+				if (piserver != null)
 				{
 					this.comboServer.Text = piserver.Name;
 				}
 				else
 				{
-					bool flag2 = string.IsNullOrEmpty(this.comboServer.Text) && piservers.DefaultPIServer != null;
-					if (flag2)
+					if (string.IsNullOrEmpty(this.comboServer.Text) && piservers.DefaultPIServer != null)
 					{
 						this.comboServer.Text = piservers.DefaultPIServer.Name;
 					}
@@ -879,31 +835,27 @@ namespace OSIsoft.AF.Asset.DataReference
 				// other servers are dropped, and names are joined with '|'. A on S1, B on S2 and C
 				// on S1 give server S1 and "A|C". An empty pick leaves the tag text alone.
 				IList<PIPoint> list = DialogWrapper.ShowTagSearch(this, this.comboServer.Text, true);
-				bool flag = list != null;
-				if (flag)
+				if (list != null)
 				{
 					int num = 0;
 					string text = string.Empty;
 					foreach (PIPoint pipoint in list)
 					{
-						bool flag2 = num == 0;
-						if (flag2)
+						if (num == 0)
 						{
 							this.comboServer.Text = pipoint.Server.Name;
 							text = pipoint.Name;
 						}
 						else
 						{
-							bool flag3 = this.comboServer.Text == pipoint.Server.Name;
-							if (flag3)
+							if (this.comboServer.Text == pipoint.Server.Name)
 							{
 								text = text + "|" + pipoint.Name;
 							}
 						}
 						num++;
 					}
-					bool flag4 = text.Length > 0;
-					if (flag4)
+					if (text.Length > 0)
 					{
 						this.txtTag.Text = text;
 					}
@@ -936,8 +888,7 @@ namespace OSIsoft.AF.Asset.DataReference
 			this.btnSettings.Enabled = flag;
 			// Default settings are filled in only when the box is checked and the settings text is
 			// empty; the point type comes from the attribute template.
-			bool flag2 = flag && this.txtSettings.Text.Length <= 0;
-			if (flag2)
+			if (flag && this.txtSettings.Text.Length <= 0)
 			{
 				AFAttributeTemplate aftemplate = (this.m_dataReference != null) ? this.m_dataReference.Template : null;
 				this.txtSettings.Text = AFBackwardCompatibility.Format(CultureInfo.InvariantCulture, "pointtype={0}", new object[]
@@ -955,8 +906,7 @@ namespace OSIsoft.AF.Asset.DataReference
 				string piServer = this.comboServer.Text.Trim();
 				PIServer piServer2 = null;
 				PIServers piservers = new PIServers();
-				bool flag = string.Equals(piServer, "%Server%", StringComparison.OrdinalIgnoreCase);
-				if (flag)
+				if (string.Equals(piServer, "%Server%", StringComparison.OrdinalIgnoreCase))
 				{
 					piServer2 = piservers.DefaultPIServer;
 				}
@@ -976,8 +926,7 @@ namespace OSIsoft.AF.Asset.DataReference
 				// txtTag.ReadOnly is true only in read-only mode, so it passes that mode on to the
 				// settings dialog.
 				autoCreate = new AutoCreate(this.m_dataReference, piServer2, this.txtSettings.Text, this.txtTag.ReadOnly);
-				bool flag2 = autoCreate.ShowDialog() == DialogResult.OK;
-				if (flag2)
+				if (autoCreate.ShowDialog() == DialogResult.OK)
 				{
 					this.txtSettings.Text = autoCreate.AutoCreateString;
 				}
