@@ -121,10 +121,10 @@ namespace OSIsoft.AF.Asset.DataReference
 			catch
 			{
 			}
-			int num = this.comboServer.FindStringExact(pIServer);
-			if (num >= 0)
+			int index = this.comboServer.FindStringExact(pIServer);
+			if (index >= 0)
 			{
-				this.comboServer.SelectedIndex = num;
+				this.comboServer.SelectedIndex = index;
 			}
 			else
 			{
@@ -133,13 +133,13 @@ namespace OSIsoft.AF.Asset.DataReference
 				// or substitution names survive editing.
 				try
 				{
-					PIServer piserver2 = (piservers == null) ? null : piservers[pIServer];
-					if (piserver2 != null)
+					PIServer storedServer = (piservers == null) ? null : piservers[pIServer];
+					if (storedServer != null)
 					{
-						num = this.comboServer.FindStringExact(piserver2.Name);
-						if (num >= 0)
+						index = this.comboServer.FindStringExact(storedServer.Name);
+						if (index >= 0)
 						{
-							this.comboServer.SelectedIndex = num;
+							this.comboServer.SelectedIndex = index;
 						}
 						else
 						{
@@ -479,7 +479,7 @@ namespace OSIsoft.AF.Asset.DataReference
 		{
 			if (this.m_dataReference != null)
 			{
-				bool flag2 = true;
+				bool validRateConversion = true;
 				// During load this runs from InitializeUOM before the time-range combos are
 				// filled, so conversion is treated as valid and the rate controls start out
 				// visible.
@@ -489,13 +489,13 @@ namespace OSIsoft.AF.Asset.DataReference
 					if (0 < this.comboTimeRangeBasis.Items.Count)
 					{
 						CalculationBasis calculationBasis = this.GetCalculationBasis();
-						flag2 = PIBaseDR.ValidRateConversion(rangeRetrievalType.ToString(), calculationBasis.ToString());
+						validRateConversion = PIBaseDR.ValidRateConversion(rangeRetrievalType.ToString(), calculationBasis.ToString());
 					}
 				}
 				// Visibility follows validity only; Enabled also needs at least one rate unit in
 				// the list.
-				this.comboRateUOM.Enabled = (flag2 && 0 < this.comboRateUOM.Items.Count);
-				this.comboRateUOM.Visible = flag2;
+				this.comboRateUOM.Enabled = (validRateConversion && 0 < this.comboRateUOM.Items.Count);
+				this.comboRateUOM.Visible = validRateConversion;
 				this.lblRate.Visible = this.comboRateUOM.Visible;
 			}
 		}
@@ -559,11 +559,11 @@ namespace OSIsoft.AF.Asset.DataReference
 				// finally block, so config events are always resumed.
 				this.m_dataReference.SuspendConfigEvents();
 				string serverName = this.comboServer.Text.Trim();
-				string text = string.Empty;
+				string tagName = string.Empty;
 				string autoCreateAttributes = null;
 				if (this.txtTag.Text.Length > 0)
 				{
-					text = this.txtTag.Text.Trim();
+					tagName = this.txtTag.Text.Trim();
 				}
 				PIServer piServer = null;
 				PIServers piservers = new PIServers();
@@ -605,14 +605,14 @@ namespace OSIsoft.AF.Asset.DataReference
 				if (piServer != null && this.btnAutoCreate.Checked)
 				{
 					autoCreateAttributes = this.txtSettings.Text;
-					string text2 = string.Empty;
-					string text3 = "base";
-					if (!this.m_dataReference.ValidPiPtAttributes(autoCreateAttributes, piServer, ref text2, ref text3))
+					string attributeErrors = string.Empty;
+					string pointClass = "base";
+					if (!this.m_dataReference.ValidPiPtAttributes(autoCreateAttributes, piServer, ref attributeErrors, ref pointClass))
 					{
 						MessageBox.Show(this, AFBackwardCompatibility.Format(Resources.Culture, Resources.ERR_Attribute_Load, new object[]
 						{
-							text3,
-							text2
+							pointClass,
+							attributeErrors
 						}), Resources.TITLE_Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, (this.RightToLeft == RightToLeft.Yes) ? (MessageBoxOptions.RightAlign | MessageBoxOptions.RtlReading) : 0);
 						this.txtSettings.Focus();
 						return false;
@@ -621,16 +621,16 @@ namespace OSIsoft.AF.Asset.DataReference
 				RetrievalType retrievalType = this.GetRetrievalType();
 				RangeRetrievalType rangeRetrievalType = this.GetRangeRetrievalType();
 				CalculationBasis calculationBasis = this.GetCalculationBasis();
-				string text4 = this.txtRelativeTime.Text.Trim();
+				string relativeTime = this.txtRelativeTime.Text.Trim();
 				// A leading '*' is dropped before validating and saving: "*-1h" is stored as
 				// "-1h", and a lone "*" counts as blank.
-				if (text4.StartsWith("*", StringComparison.Ordinal))
+				if (relativeTime.StartsWith("*", StringComparison.Ordinal))
 				{
-					text4 = text4.Substring(1);
+					relativeTime = relativeTime.Substring(1);
 				}
 				if (retrievalType == RetrievalType.TimeRange || retrievalType == RetrievalType.TimeRangeOverride)
 				{
-					if (text4.Length <= 0)
+					if (relativeTime.Length <= 0)
 					{
 						MessageBox.Show(this, Resources.ERR_RelativeTimeCannotBeBlank, Resources.TITLE_Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, (this.RightToLeft == RightToLeft.Yes) ? (MessageBoxOptions.RightAlign | MessageBoxOptions.RtlReading) : 0);
 						this.txtRelativeTime.Focus();
@@ -640,9 +640,9 @@ namespace OSIsoft.AF.Asset.DataReference
 					{
 						// Substitution strings cannot be parsed as times. For other text the parse
 						// only validates; its result is discarded.
-						if (!PIPointHelper.IsAttributeSubstitute(text4, 0))
+						if (!PIPointHelper.IsAttributeSubstitute(relativeTime, 0))
 						{
-							AFTime.Parse(text4);
+							AFTime.Parse(relativeTime);
 						}
 					}
 					catch (Exception)
@@ -713,9 +713,9 @@ namespace OSIsoft.AF.Asset.DataReference
 					try
 					{
 						this.m_dataReference.PIServer = serverName;
-						this.m_dataReference.TagName = text;
+						this.m_dataReference.TagName = tagName;
 						this.m_dataReference.TimeMethod = retrievalType;
-						this.m_dataReference.RelativeTime = text4;
+						this.m_dataReference.RelativeTime = relativeTime;
 						this.m_dataReference.TimeRangeMethod = rangeRetrievalType;
 						this.m_dataReference.TimeRangeBasis = calculationBasis;
 						this.m_dataReference.TimeRangeMinPercentGood = timeRangeMinPercentGood;
@@ -798,16 +798,16 @@ namespace OSIsoft.AF.Asset.DataReference
 				PIServer piserver = DialogWrapper.ShowConnectionsDialog(this);
 				PIServers piservers = new PIServers();
 				piservers.Refresh();
-				string text = this.comboServer.Text;
+				string typedText = this.comboServer.Text;
 				this.comboServer.BeginUpdate();
 				this.comboServer.Items.Clear();
-				foreach (PIServer piserver2 in piservers)
+				foreach (PIServer server in piservers)
 				{
-					this.comboServer.Items.Add(piserver2.Name);
+					this.comboServer.Items.Add(server.Name);
 				}
 				// Clearing the items can drop the typed text, so it is restored. Then the server
 				// picked in the dialog replaces it, or the default server fills an empty box.
-				this.comboServer.Text = text;
+				this.comboServer.Text = typedText;
 				if (piserver != null)
 				{
 					this.comboServer.Text = piserver.Name;
@@ -834,30 +834,30 @@ namespace OSIsoft.AF.Asset.DataReference
 				// Several points may be picked. The first point sets the server, later points on
 				// other servers are dropped, and names are joined with '|'. A on S1, B on S2 and C
 				// on S1 give server S1 and "A|C". An empty pick leaves the tag text alone.
-				IList<PIPoint> list = DialogWrapper.ShowTagSearch(this, this.comboServer.Text, true);
-				if (list != null)
+				IList<PIPoint> points = DialogWrapper.ShowTagSearch(this, this.comboServer.Text, true);
+				if (points != null)
 				{
-					int num = 0;
-					string text = string.Empty;
-					foreach (PIPoint pipoint in list)
+					int pointIndex = 0;
+					string tagNames = string.Empty;
+					foreach (PIPoint pipoint in points)
 					{
-						if (num == 0)
+						if (pointIndex == 0)
 						{
 							this.comboServer.Text = pipoint.Server.Name;
-							text = pipoint.Name;
+							tagNames = pipoint.Name;
 						}
 						else
 						{
 							if (this.comboServer.Text == pipoint.Server.Name)
 							{
-								text = text + "|" + pipoint.Name;
+								tagNames = tagNames + "|" + pipoint.Name;
 							}
 						}
-						num++;
+						pointIndex++;
 					}
-					if (text.Length > 0)
+					if (tagNames.Length > 0)
 					{
-						this.txtTag.Text = text;
+						this.txtTag.Text = tagNames;
 					}
 				}
 			}
@@ -883,12 +883,12 @@ namespace OSIsoft.AF.Asset.DataReference
 
 		private void btnAutoCreate_CheckedChanged(object sender, EventArgs e)
 		{
-			bool flag = this.btnAutoCreate.Checked;
-			this.txtSettings.Enabled = flag;
-			this.btnSettings.Enabled = flag;
+			bool autoCreateChecked = this.btnAutoCreate.Checked;
+			this.txtSettings.Enabled = autoCreateChecked;
+			this.btnSettings.Enabled = autoCreateChecked;
 			// Default settings are filled in only when the box is checked and the settings text is
 			// empty; the point type comes from the attribute template.
-			if (flag && this.txtSettings.Text.Length <= 0)
+			if (autoCreateChecked && this.txtSettings.Text.Length <= 0)
 			{
 				AFAttributeTemplate aftemplate = (this.m_dataReference != null) ? this.m_dataReference.Template : null;
 				this.txtSettings.Text = AFBackwardCompatibility.Format(CultureInfo.InvariantCulture, "pointtype={0}", new object[]
