@@ -190,13 +190,13 @@ namespace OSIsoft.AN.Notification
         /// </summary>
         internal static bool IsSupportedFormatProperty(DependencyProperty dp)
         {
-            return (object)dp == (object)Inline.TextDecorationsProperty ||
-                   (object)dp == (object)TextElement.FontWeightProperty ||
-                   (object)dp == (object)TextElement.FontStyleProperty ||
-                   (object)dp == (object)TextElement.FontFamilyProperty ||
-                   (object)dp == (object)TextElement.FontSizeProperty ||
-                   (object)dp == (object)TextElement.ForegroundProperty ||
-                   (object)dp == (object)TextElement.BackgroundProperty;
+            return dp == Inline.TextDecorationsProperty ||
+                   dp == TextElement.FontWeightProperty ||
+                   dp == TextElement.FontStyleProperty ||
+                   dp == TextElement.FontFamilyProperty ||
+                   dp == TextElement.FontSizeProperty ||
+                   dp == TextElement.ForegroundProperty ||
+                   dp == TextElement.BackgroundProperty;
         }
         #endregion Static fields
 
@@ -296,10 +296,10 @@ namespace OSIsoft.AN.Notification
                 if (IsUIInitialized && IsSupportedFormatProperty(e.Property))
                 {
                     // Background goes on the label so the whole box is filled, not just the text.
-                    if ((object)e.Property == (object)TextElement.BackgroundProperty)
+                    if (e.Property == TextElement.BackgroundProperty)
                         _label.SetValue(Control.BackgroundProperty, e.NewValue);
                     //the Inline.TextDecorationsProperty is not currently inherited; don't cascade changes to TextBlock to preserve this
-                    else if ((object)e.Property != (object)Inline.TextDecorationsProperty)
+                    else if (e.Property != Inline.TextDecorationsProperty)
                         _text.SetValue(e.Property, e.NewValue);
                 }
 
@@ -317,10 +317,10 @@ namespace OSIsoft.AN.Notification
         {
             // The identity properties are always written; the name and additional data are written
             // only when non-null.
-            if ((object)dp == (object)ContentIDProperty ||
-                (object)dp == (object)ContentPropertyProperty ||
-                (object)dp == (object)PersistedContentNameProperty && PersistedContentName != null ||
-                (object)dp == (object)AdditionalDataProperty && AdditionalData != null)
+            if (dp == ContentIDProperty ||
+                dp == ContentPropertyProperty ||
+                dp == PersistedContentNameProperty && PersistedContentName != null ||
+                dp == AdditionalDataProperty && AdditionalData != null)
             {
                 return true;
             }
@@ -328,7 +328,7 @@ namespace OSIsoft.AN.Notification
             if (IsSupportedFormatProperty(dp))
             {
                 //the Inline.TextDecorationsProperty is not currently inherited
-                if ((object)dp == (object)Inline.TextDecorationsProperty && TextDecorations.Count == 0)
+                if (dp == Inline.TextDecorationsProperty && TextDecorations.Count == 0)
                     return false;
 
                 return base.ShouldSerializeProperty(dp);
