@@ -222,7 +222,7 @@ namespace OSIsoft.AF.Asset.DataReference
                             {
                                 // With no input attributes, this bit is removed from the
                                 // advertised methods.
-                                methods &= ~((AFDataMethods)0x1000000);
+                                methods &= ~AFDataMethods.DataPipe;
                             }
                         }
                     }

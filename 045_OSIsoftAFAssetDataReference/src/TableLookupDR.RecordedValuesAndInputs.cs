@@ -733,10 +733,10 @@ namespace OSIsoft.AF.Asset.DataReference
             foreach (AFAttribute attribute in inputAttributes)
             {
                 AFValues values = null;
-                // AFDataMethods flag 4 selects a single bulk RecordedValues call over the range
+                // The InterpolatedValuesAtTimes flag selects a single bulk RecordedValues call over the range
                 // when useRDA is set. Otherwise each table time is read with its own GetValue, and
                 // null results are skipped.
-                if (useRDA && ((attribute.SupportedDataMethods & (AFDataMethods)4) != 0))
+                if (useRDA && ((attribute.SupportedDataMethods & AFDataMethods.InterpolatedValuesAtTimes) != 0))
                 {
                     // Outside boundaries bring in values just beyond each edge, so later steps can
                     // evaluate at the range ends.
@@ -846,10 +846,10 @@ namespace OSIsoft.AF.Asset.DataReference
             foreach (AFAttribute attribute in inputAttributes)
             {
                 AFValues values = null;
-                // Flag 4 selects a bulk interpolated read at all table times. Without it, GetValue
+                // The InterpolatedValuesAtTimes flag selects a bulk interpolated read at all table times. Without it, GetValue
                 // is called per time and nulls are dropped, so counts can differ between
                 // attributes.
-                if ((attribute.SupportedDataMethods & (AFDataMethods)4) != 0)
+                if ((attribute.SupportedDataMethods & AFDataMethods.InterpolatedValuesAtTimes) != 0)
                 {
                     values = attribute.Data.InterpolatedValuesAtTimes(tableTimes, null, null, false);
                 }

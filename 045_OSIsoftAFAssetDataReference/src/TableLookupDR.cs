@@ -140,10 +140,9 @@ namespace OSIsoft.AF.Asset.DataReference
         {
             try
             {
-                // Feature flags are passed as raw values so the code builds against SDKs whose
-                // enum lacks the member. Older SDKs without Supports throw MissingMethodException,
-                // which means the feature is unsupported.
-                return PISystem.PISystem.Supports((PISystemFeatures)32768);
+                // Older SDKs without Supports throw MissingMethodException, which means the
+                // feature is unsupported.
+                return PISystem.PISystem.Supports(PISystemFeatures.TableParameters);
             }
             catch (MissingMethodException)
             {
@@ -181,7 +180,7 @@ namespace OSIsoft.AF.Asset.DataReference
         {
             try
             {
-                if (PISystem.PISystem.Supports((PISystemFeatures)2048)) return true;
+                if (PISystem.PISystem.Supports(PISystemFeatures.TableTimeColumn)) return true;
                 else return false;
             }
             catch (MissingMethodException)
