@@ -796,9 +796,9 @@ namespace OSIsoft.AF.Asset.DataReference
         /// </summary>
         private static int IndexOfFirstUnescapedSemicolon(string configString)
         {
-            // The flag marks being inside [ ] brackets. A backslash skips the next character, so
+            // insideBrackets marks being inside [ ] brackets. A backslash skips the next character, so
             // an escaped ']' or ';' does not change the state.
-            bool flag = false;
+            bool insideBrackets = false;
 
             for (int configStringIndex = 0; configStringIndex < configString.Length; configStringIndex++)
             {
@@ -806,7 +806,7 @@ namespace OSIsoft.AF.Asset.DataReference
                 {
                     case '[':
                         {
-                            flag = true;
+                            insideBrackets = true;
                             break;
                         }
                     case '\\':
@@ -816,14 +816,14 @@ namespace OSIsoft.AF.Asset.DataReference
                         }
                     case ']':
                         {
-                            flag = false;
+                            insideBrackets = false;
                             break;
                         }
                     case ';':
                         {
                             // Only a semicolon outside brackets counts. -1 means the string has
                             // none.
-                            if (flag == false)
+                            if (insideBrackets == false)
                             {
                                 return configStringIndex;
                             }
