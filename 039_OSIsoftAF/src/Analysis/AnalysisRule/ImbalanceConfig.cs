@@ -233,7 +233,7 @@ public class ImbalanceConfig : System.Windows.Forms.Form
             analysisRule.ImbalanceAttribute = txtImbalance.Text;
 
 			// Set the Units Of Measure
-            analysisRule.UOM = analysisRule.PISystem.UOMDatabase.UOMs[(string)comboUOM.Text];
+            analysisRule.UOM = analysisRule.PISystem.UOMDatabase.UOMs[comboUOM.Text];
 		}
 		catch(Exception ex)
 		{
