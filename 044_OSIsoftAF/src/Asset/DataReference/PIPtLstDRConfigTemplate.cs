@@ -727,20 +727,20 @@ namespace OSIsoft.AF.Asset.DataReference
 						this.m_dataReference.RateUOM = this.m_dataReference.GetTimeUOM(PIPointDRConfig.GetComboSelection(this.comboRateUOM));
 						this.m_dataReference.RateConversion = (this.m_dataReference.RateUOM != null && PIBaseDR.ValidRateConversion(rangeRetrievalType, calculationBasis));
 					}
-					catch (Exception exception2)
+					catch (Exception exception)
 					{
-						MessageBox.Show(this, exception2.Message, Resources.TITLE_Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, (this.RightToLeft == RightToLeft.Yes) ? (MessageBoxOptions.RightAlign | MessageBoxOptions.RtlReading) : 0);
+						MessageBox.Show(this, exception.Message, Resources.TITLE_Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, (this.RightToLeft == RightToLeft.Yes) ? (MessageBoxOptions.RightAlign | MessageBoxOptions.RtlReading) : 0);
 						backedOut = true;
 						return false;
 					}
 					result = true;
 				}
 			}
-			catch (Exception exception3)
+			catch (Exception exception)
 			{
 				MessageBox.Show(this, AFBackwardCompatibility.Format(Resources.Culture, Resources.ERR_UnableToApplyChanges, new object[]
 				{
-					exception3.Message
+					exception.Message
 				}), Resources.TITLE_Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, (this.RightToLeft == RightToLeft.Yes) ? (MessageBoxOptions.RightAlign | MessageBoxOptions.RtlReading) : 0);
 				backedOut = true;
 				result = false;
@@ -903,12 +903,12 @@ namespace OSIsoft.AF.Asset.DataReference
 			AutoCreate autoCreate = null;
 			try
 			{
-				string piServer = this.comboServer.Text.Trim();
-				PIServer piServer2 = null;
+				string serverName = this.comboServer.Text.Trim();
+				PIServer piServer = null;
 				PIServers piservers = new PIServers();
-				if (string.Equals(piServer, "%Server%", StringComparison.OrdinalIgnoreCase))
+				if (string.Equals(serverName, "%Server%", StringComparison.OrdinalIgnoreCase))
 				{
-					piServer2 = piservers.DefaultPIServer;
+					piServer = piservers.DefaultPIServer;
 				}
 				else
 				{
@@ -916,16 +916,16 @@ namespace OSIsoft.AF.Asset.DataReference
 					// instead of reporting an error.
 					try
 					{
-						piServer2 = piservers[piServer];
+						piServer = piservers[serverName];
 					}
 					catch
 					{
-						piServer2 = piservers.DefaultPIServer;
+						piServer = piservers.DefaultPIServer;
 					}
 				}
 				// txtTag.ReadOnly is true only in read-only mode, so it passes that mode on to the
 				// settings dialog.
-				autoCreate = new AutoCreate(this.m_dataReference, piServer2, this.txtSettings.Text, this.txtTag.ReadOnly);
+				autoCreate = new AutoCreate(this.m_dataReference, piServer, this.txtSettings.Text, this.txtTag.ReadOnly);
 				if (autoCreate.ShowDialog() == DialogResult.OK)
 				{
 					this.txtSettings.Text = autoCreate.AutoCreateString;
