@@ -524,7 +524,7 @@ namespace OSIsoft.AF.Asset.DataReference
             var values = new List<AFValues>();
             foreach (AFValues v in inputValues)
             {
-                AFValues result2 = null;
+                AFValues evaluatedValues = null;
 
                 if (v.Count > 0)
                 {
@@ -536,16 +536,16 @@ namespace OSIsoft.AF.Asset.DataReference
                     {
                         if (attr.Step)
                         {
-                            result2 = EvaluateStepInputValues(v, times, attr);
+                            evaluatedValues = EvaluateStepInputValues(v, times, attr);
                         }
                         else
                         {
-                            result2 = EvaluateGetValueInputValues(v, times, attr);
+                            evaluatedValues = EvaluateGetValueInputValues(v, times, attr);
                         }
 
-                        if (result2 != null)
+                        if (evaluatedValues != null)
                         {
-                            values.Add(result2);
+                            values.Add(evaluatedValues);
                         }
                     }
                 }

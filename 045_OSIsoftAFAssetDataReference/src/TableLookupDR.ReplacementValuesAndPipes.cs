@@ -235,20 +235,20 @@ namespace OSIsoft.AF.Asset.DataReference
                     }
                     AFValues results = new AFValues();
                     AFValues middleResults = new AFValues();
-                    object context2 = timeContext;
+                    object readContext = timeContext;
                     // A count-limited read anchors at one end of the range, the start when reading
                     // forward and the end when reading backward, rather than using the whole
                     // range.
                     if (count > 0)
                     {
                         if (forward) 
-                            context2 = timeContext.StartTime;
+                            readContext = timeContext.StartTime;
                         else
-                            context2 = timeContext.EndTime;
+                            readContext = timeContext.EndTime;
                     }
                     if (inputValuesList == null || inputValuesList.Count <= 0)
                     {
-                        GetValue(evalConfig, context2, null, null, false, ref middleResults, count, forward);
+                        GetValue(evalConfig, readContext, null, null, false, ref middleResults, count, forward);
                     }
                     else
                     {
