@@ -437,7 +437,7 @@ namespace OSIsoft.AF.Asset.DataReference
                 {
                     // The code -5 marks an attribute whose data reference is not a point
                     // reference. That attribute is left out of the point list.
-                    result.SetError(idx, -5);
+                    result.SetError(idx, PointErrorCodes.AttributeNotPIPointDR);
                     continue;
                 }
 
@@ -471,7 +471,7 @@ namespace OSIsoft.AF.Asset.DataReference
                     if (server == null)
                     {
                         var exc = new Exception(AFBackwardCompatibility.Format(Resources.Culture, Resources.ERR_DefaultServerIsInvalid));
-                        result.SetError(idx, -2, exc);
+                        result.SetError(idx, PointErrorCodes.ServerOrTagConfigurationError, exc);
                         continue;
                     }
 
@@ -487,11 +487,11 @@ namespace OSIsoft.AF.Asset.DataReference
 
                     //Use -6 to temporarily indicate the point needs to be resolved, and 
                     //enter the second phase of the algorithm.
-                    result.SetError(idx, -6);
+                    result.SetError(idx, PointErrorCodes.DeferForNameResolution);
                 }
                 catch (Exception exc1)
                 {
-                    result.SetError(idx, -2, exc1);
+                    result.SetError(idx, PointErrorCodes.ServerOrTagConfigurationError, exc1);
                 }
             }
 
@@ -602,7 +602,7 @@ namespace OSIsoft.AF.Asset.DataReference
                                 var exc = CommonDRHelper.SetNotRetryable(new KeyNotFoundException(message), false);
                                 exc.Data["PointName"] = configurations[i].ResolvedTagName;
                                 exc.Data["ServerId"] = server.ID;
-                                result.UpdateDeferredError(attributeIndex, -1, exc);
+                                result.UpdateDeferredError(attributeIndex, PointErrorCodes.TagNotFoundWhenResolvedByName, exc);
                             }
                         }
                     }
@@ -617,7 +617,7 @@ namespace OSIsoft.AF.Asset.DataReference
                     {
                         foreach (var attributeIndex in attributeIndexMap)
                         {
-                            result.UpdateDeferredError(attributeIndex, -2, exception);
+                            result.UpdateDeferredError(attributeIndex, PointErrorCodes.ServerOrTagConfigurationError, exception);
                         }
                     }
                 }

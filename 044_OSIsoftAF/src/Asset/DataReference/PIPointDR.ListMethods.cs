@@ -249,13 +249,13 @@ namespace OSIsoft.AF.Asset.DataReference
                     // For -1 and -2 the message is the same, but -1 also goes through
                     // CommonDRHelper.SetNotRetryable with false; the two codes differ only in that
                     // flag.
-                    case -1:
+                    case PointErrorCodes.TagNotFoundWhenResolvedByName:
                         singlePIPointException = CommonDRHelper.SetNotRetryable(new KeyNotFoundException(Resources.ERR_TagNotFound), false);
                         break;
-                    case -2:
+                    case PointErrorCodes.ServerOrTagConfigurationError:
                         singlePIPointException = new KeyNotFoundException(Resources.ERR_TagNotFound);
                         break;
-                    case -5:
+                    case PointErrorCodes.AttributeNotPIPointDR:
                         singlePIPointException = new InvalidOperationException(Resources.ERR_Not_PI_Point_DR);
                         break;
                     // Any other code gives an internal error, so an unexpected code still produces
