@@ -547,7 +547,7 @@ namespace OSIsoft.AF.Asset.DataReference {
 					// past local now is treated as clock skew. The value is re-read at the
 					// server's current time instead.
 					if (!value.IsGood && value.Value is AFEnumerationValue &&
-					    ((AFEnumerationValue)value.Value).Value == 248) {
+					    ((AFEnumerationValue)value.Value).Value == NoDataStateCode) {
 						if (startTime <= AFTime.Now && startTime > piPoint.Server.ServerTime) {
 							value = piPoint.InterpolatedValue(piPoint.Server.ServerTime);
 						}
@@ -559,7 +559,7 @@ namespace OSIsoft.AF.Asset.DataReference {
 					// The same clock-skew retry applies to recorded values, but only in Auto mode.
 					// Explicit before or after modes keep the original bad value.
 					if (!value.IsGood && value.Value is AFEnumerationValue &&
-					    ((AFEnumerationValue)value.Value).Value == 248 &&
+					    ((AFEnumerationValue)value.Value).Value == NoDataStateCode &&
 					    convertedRetrievalMode == AFRetrievalMode.Auto) {
 						if (startTime <= AFTime.Now && startTime > piPoint.Server.ServerTime) {
 							value = piPoint.RecordedValue(piPoint.Server.ServerTime, convertedRetrievalMode);
