@@ -46,8 +46,8 @@ namespace SetupDialogs
                     passwordBox.Password = u.String;
                     // Places the caret after the last character, or at 0 when the password is
                     // empty.
-                    var e2 = string.IsNullOrEmpty(u.String) ? 0 : password.Length;
-                    passwordBox.SetSelectionOrCaretPosition(e2);
+                    var caretPosition = string.IsNullOrEmpty(u.String) ? 0 : password.Length;
+                    passwordBox.SetSelectionOrCaretPosition(caretPosition);
                 }
 
                 passwordBox.PasswordChanged += PasswordChanged;

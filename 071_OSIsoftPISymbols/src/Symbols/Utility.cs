@@ -248,13 +248,13 @@ namespace OSIsoft.PISymbols.Symbols
             // The tolerance scales with the operands' magnitude times double epsilon, with a +10
             // floor so values near zero still get a small absolute tolerance. For example, values
             // near 1 give (1 + 1 + 10) * 2.22e-16 ≈ 2.7e-15.
-            double num1 = (Math.Abs(left) + Math.Abs(right) + 10.0) * 2.2204460492503131e-16;
-            double num2 = left - right;
-            // This checks that |left - right| < num1. Any comparison involving NaN is false, so
+            double tolerance = (Math.Abs(left) + Math.Abs(right) + 10.0) * 2.2204460492503131e-16;
+            double delta = left - right;
+            // This checks that |left - right| < tolerance. Any comparison involving NaN is false, so
             // NaN is never close to anything, not even to another NaN.
-            if ((-num1 < num2))
+            if ((-tolerance < delta))
             {
-                return (num1 > num2);
+                return (tolerance > delta);
             }
             return false;
         }

@@ -457,12 +457,12 @@ namespace OSIsoft.CommandLine
                     index++;
                 }
             }
-            ConsoleColor color1 = Console.ForegroundColor;
+            ConsoleColor previousColor = Console.ForegroundColor;
             // The colour is restored after writing so later plain output is not tinted.
             Console.ForegroundColor = color;
 
             Console.WriteLine(sb.ToString()); 
-            Console.ForegroundColor = color1;
+            Console.ForegroundColor = previousColor;
         }
 
         /// <summary>

@@ -308,9 +308,9 @@ namespace OSIsoft.AN.UI.WPF
                             // Items that are ComboBoxItem wrappers never equal a boxed double, so
                             // a match is found only when the list holds plain numbers. The Text is
                             // set in any case, so sizes not in the list still show.
-                            int index2 = fontSizeChooser.Items.IndexOf(size);
-                            if (index2 >= 0)
-                                fontSizeChooser.SelectedIndex = index2;
+                            int sizeIndex = fontSizeChooser.Items.IndexOf(size);
+                            if (sizeIndex >= 0)
+                                fontSizeChooser.SelectedIndex = sizeIndex;
 
                             fontSizeChooser.Text = Convert.ToString(size);
                         }
