@@ -323,7 +323,7 @@ namespace OSIsoft.PISDK.Controls
 					Thread.Sleep(119*TreeInstData.RunningThreads);
 					// Nodes may only be added on the UI thread, so each batch is marshalled
 					// through the TreeView and this worker waits for it before moving on.
-					IAsyncResult res = this.TreeView.BeginInvoke(this.updUI, new object[] { (int)lBnd, (int)uBnd, (bool) false});
+					IAsyncResult res = this.TreeView.BeginInvoke(this.updUI, new object[] { lBnd, uBnd, false});
 					// The wait is bounded at 20 seconds per running thread; if it times out the
 					// loop still advances, so a slow batch can overlap the next one.
 					res.AsyncWaitHandle.WaitOne(20000*TreeInstData.RunningThreads, false); // wait for completion
@@ -537,7 +537,7 @@ namespace OSIsoft.PISDK.Controls
                 TvwNode baseModule = (TvwNode)treeInstance.getBaseModule(this);
                 // Only the base module keeps its own disabled array; any other module defers to
                 // it, so all modules share one setting.
-                if (object.ReferenceEquals((object)this, (object)baseModule))
+                if (object.ReferenceEquals(this, baseModule))
                     retVal = disabledNewItems;
                 else
                     retVal = baseModule.getDisabledItemArray(0);
@@ -1283,7 +1283,7 @@ namespace OSIsoft.PISDK.Controls
             object c;
 			// An effective date at or below 1 second is taken as the earliest version, so only
 			// later versions are looked for; otherwise, earlier versions are looked for first.
-			if(MDBObject.Version.EffectiveDate.UTCSeconds <= (double)1.0)
+			if(MDBObject.Version.EffectiveDate.UTCSeconds <= 1.0)
 			{
 				try
 				{

@@ -30,18 +30,18 @@ namespace OSIsoft.PISDK.Controls
 			iModDB = dbDriver;
 			uidMap = new ModuleCollection();
 
-			baseBase = new TvwNode("", MDBNodeTypes.N_EMPTY, MDBNodeImages.IMG_SERVER, (object)null, this);
-			baseAliases = new Aliases("", (object)null, this);
-			baseAlias = new Alias("", (object)null, this);
+			baseBase = new TvwNode("", MDBNodeTypes.N_EMPTY, MDBNodeImages.IMG_SERVER, null, this);
+			baseAliases = new Aliases("", null, this);
+			baseAlias = new Alias("", null, this);
 			baseDBNode = new DBNode("", null, this);
-			baseHeading = new Heading("", (object)null, this);
-			baseHeadingSet = new HeadingSet("", (object)null, this);
+			baseHeading = new Heading("", null, this);
+			baseHeadingSet = new HeadingSet("", null, this);
 			baseHeadingSets = new HeadingSets("", null, this);
-			baseModule = new ModuleNode("", (object)null, this);
+			baseModule = new ModuleNode("", null, this);
 			// Unlike the other templates, this one also receives a fixed "temp" argument.
 			baseModules = new ModulesNode("", null, "temp", this);
-			baseProperty = new Property("", (object)null, this);
-			baseProperties = new CProperties("", (object)null, this);
+			baseProperty = new Property("", null, this);
+			baseProperties = new CProperties("", null, this);
 
 			// Every template is flagged as a base node so it can be told apart from nodes that
 			// stand for real database entries.

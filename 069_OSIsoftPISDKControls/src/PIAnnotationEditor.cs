@@ -1421,9 +1421,9 @@ namespace OSIsoft.PISDK.Controls
 			if(!isLoading)
 			{
 				isTableDirty=true;
-				dTable.Rows[0]["Dirty"]=(object)true;
+				dTable.Rows[0]["Dirty"]=true;
 				if(annotText.Text!=null)
-					dTable.Rows[0]["Value"]=(object)annotText.Text;
+					dTable.Rows[0]["Value"]=annotText.Text;
 			}
 		}
 		/// <summary>
@@ -1466,7 +1466,7 @@ namespace OSIsoft.PISDK.Controls
 			}
 
 			isTableDirty=true;
-			e.Row["Dirty"]=(object)1;
+			e.Row["Dirty"]=1;
 
 			// A row with no PIObj is one the user just typed into the grid's new-row line. It gets
 			// a fresh annotation named "N" plus the next number. It is then remembered in
@@ -1493,7 +1493,7 @@ namespace OSIsoft.PISDK.Controls
 					tsImportButton.Enabled=true;
 					tsExportButton.Enabled=false;
 
-					e.Row["Dirty"]=(object)1;
+					e.Row["Dirty"]=1;
 					e.Row["Name"]="N"+(nextNameNum).ToString();
 					e.Row["ValueType"]=this.itemTypes[0].LongName;
 					this.dTable.Rows.Add(e.Row);
@@ -1508,7 +1508,7 @@ namespace OSIsoft.PISDK.Controls
 			//address the issue when the file is changed to a string
 			if(e.Column.Ordinal==1 && ((bool)e.Row["IsFile"]) && e.ProposedValue is string && ((string)e.ProposedValue).IndexOf(":\\")<0)
 			{
-				e.Row["IsFile"]=(object)false;
+				e.Row["IsFile"]=false;
 				e.Row["ValueType"]=this.itemTypes[0].LongName;
 				((PIAnnotation)e.Row["PIObj"]).Value=e.ProposedValue;
 			}
@@ -1639,7 +1639,7 @@ namespace OSIsoft.PISDK.Controls
 				dRow["IsFile"]=tmpPiAnnotation.IsFile;
 				dRow["ValueType"]= itemTypes[FILETYPEINDEX].LongName;
 				dRow["Value"]=tmpPiAnnotation.Value;
-				dRow["Dirty"]=(object)true;
+				dRow["Dirty"]=true;
 				isTableDirty=true;
 				tsExportButton.Enabled=tmpPiAnnotation.IsFile;
 			}

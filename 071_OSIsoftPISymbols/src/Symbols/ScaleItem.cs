@@ -148,7 +148,7 @@ namespace OSIsoft.PISymbols.Symbols
         }
         #endregion
         #region Dependency properties...
-        public static readonly DependencyProperty PositionProperty = DependencyProperty.Register("Position", typeof(double), typeof(ScaleItem), new PropertyMetadata((double)0.0));
+        public static readonly DependencyProperty PositionProperty = DependencyProperty.Register("Position", typeof(double), typeof(ScaleItem), new PropertyMetadata(0.0));
         /// <summary>
         /// Gets or sets priority
         /// </summary>
