@@ -18,7 +18,7 @@ namespace PIAFBuilder
     {
         #region Fields
 
-        private const AFIdentity ListCollectionIdentity = (AFIdentity)42;
+        private const AFIdentity ListCollectionIdentity = AFIdentity.Contact;
 
         private PISystem system;
 
