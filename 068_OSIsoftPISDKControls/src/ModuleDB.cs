@@ -1266,7 +1266,7 @@ namespace OSIsoft.PISDK.Controls
             int index = 0;
             // The loop runs once for each original child while index only moves past kept nodes; a
             // removed node shifts the next one down into the same index.
-            for (int num = 0; num < total; num++)
+            for (int visited = 0; visited < total; visited++)
             {
                 bool foundIt = false;
                 for (int i = 0; i < leaveThese.Length; i++)
