@@ -4982,14 +4982,14 @@ namespace OSIsoft.PISDK.Controls
                     NamedValues pNV = new NamedValuesClass();
                     if (dRow["Questionable"] != DBNull.Value && (bool)dRow["Questionable"] == true)
                     {
-                        object tmp1 = true;
-                        pNV.Add("Questionable", ref tmp1);
+                        object questionable = true;
+                        pNV.Add("Questionable", ref questionable);
                     }
                     if (dRow["Annotated"] != DBNull.Value && (bool)dRow["Annotated"] == true)
                     {
-                        object tmp2 = dRow["PIObj"];// could be blank
-                        if (tmp2 != null)
-                            pNV.Add("Annotations", ref tmp2);
+                        object annotations = dRow["PIObj"];// could be blank
+                        if (annotations != null)
+                            pNV.Add("Annotations", ref annotations);
                     }
                     PITimeFormat dt = new PITimeFormatClass();
                     dt.TimeZoneInfo = tzone;
