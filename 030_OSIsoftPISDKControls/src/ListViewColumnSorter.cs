@@ -197,33 +197,33 @@ namespace OSIsoft.PISDKControls
                         // catch treats the pair as equal.
                         for (int j = 0; j < 4; j++)
                         {
-                            int num1;
-                            int num2;
+                            int partX;
+                            int partY;
 
                             if (strAX.GetUpperBound(0) < j)
                             {
-                                num1 = 0;
+                                partX = 0;
                             }
                             else
                             {
-                                num1 = Convert.ToInt32(strAX[j]);
+                                partX = Convert.ToInt32(strAX[j]);
                             }
 
                             if (strAY.GetUpperBound(0) < j)
                             {
-                                num2 = 0;
+                                partY = 0;
                             }
                             else
                             {
-                                num2 = Convert.ToInt32(strAY[j]);
+                                partY = Convert.ToInt32(strAY[j]);
                             }
 
-                            if (num1 > num2)
+                            if (partX > partY)
                             {
                                 compResult = 1;
                                 break;
                             }
-                            else if (num1 < num2)
+                            else if (partX < partY)
                             {
                                 compResult = -1;
                                 break;
