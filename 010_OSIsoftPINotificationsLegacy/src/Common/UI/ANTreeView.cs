@@ -47,9 +47,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
 
     /// <summary>
     /// The order here must match the order of images added in InitializeImageList, because each
-    /// value is used directly as an image index. Several methods use the raw numbers: 0 Contact, 11
-    /// Group, 15 Escalation, 22 ADContact, 25 IndividualCheckedOutOther, 26 SearchIcon, 27
-    /// NewSearchIcon.
+    /// value is used directly as an image index.
     /// </summary>
     public enum ImageIndices
     {
@@ -149,8 +147,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         {
           if (this._recentContactsNode == null)
           {
-            // 26 is ImageIndices.SearchIcon.
-            int imageIndex = 26;
+            int imageIndex = (int) ANTreeView.ImageIndices.SearchIcon;
             this._recentContactsNode = new TreeNode(LocalizedResources.N_RecentContacts, imageIndex, imageIndex);
           }
           // The node can exist but be detached after Nodes.Clear, so it is re-added whenever it
@@ -359,11 +356,8 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       {
         this.AFContactsNode.Tag = (object) system;
         string text = LocalizedResources.N_AFContactsNewSearch;
-        // 27 is ImageIndices.NewSearchIcon.
-        int imageIndex = 27;
-        int num1 = imageIndex;
-        int num2 = imageIndex;
-        this._afContactsSearchNode = new TreeNode(text, num1, num2)
+        int imageIndex = (int) ANTreeView.ImageIndices.NewSearchIcon;
+        this._afContactsSearchNode = new TreeNode(text, imageIndex, imageIndex)
         {
           ToolTipText = LocalizedResources.N_SearchContatctsTooltip
         };
@@ -433,12 +427,12 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             if (!(dragObject.DeliveryChannelPlugIn == (AFPlugIn) null))
             {
               string text = dragObject.Contact.Name + " - " + dragObject.DeliveryChannelPlugIn.Name;
-              ANTreeView.ImageIndices imageIndex1 = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
+              ANTreeView.ImageIndices channelImageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
               TreeNode treeNode2 = treeNode1.Nodes.Add(text);
               treeNode2.Name = dragObject.DeliveryChannelPlugIn.Name;
-              treeNode2.ImageIndex = (int) imageIndex1;
+              treeNode2.ImageIndex = (int) channelImageIndex;
               treeNode2.Tag = (object) dragObject;
-              treeNode2.SelectedImageIndex = (int) imageIndex1;
+              treeNode2.SelectedImageIndex = (int) channelImageIndex;
             }
           }
           List<AFSearchTokenBase> afSearchTokenBaseList = new List<AFSearchTokenBase>()
@@ -663,13 +657,13 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           };
           using (QuickSearchForm quickSearchForm = new QuickSearchForm(options))
           {
-            int num1 = this.Nodes.IndexOf(this.AFContactsNode);
+            int contactsRow = this.Nodes.IndexOf(this.AFContactsNode);
             int itemHeight = this.ItemHeight;
-            int num2 = 5;
+            int left = 5;
             // The dialog is placed beside the contacts folder's row. For example, folder index 0
             // gives a point of (5, 0) in client coordinates before conversion to screen
             // coordinates.
-            quickSearchForm.Location = this.PointToScreen(new Point(num2, num1 * itemHeight));
+            quickSearchForm.Location = this.PointToScreen(new Point(left, contactsRow * itemHeight));
             quickSearchForm.Filter = search.Filter;
             quickSearchForm.SearchField = search.Field;
             if (quickSearchForm.ShowDialog((IWin32Window) this) != DialogResult.OK)
@@ -740,21 +734,21 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           {
             NotificationContactDragObject tag = (NotificationContactDragObject) node.Tag;
             AFNotificationContactTemplate template = (AFNotificationContactTemplate) null;
-            int num1 = 0;
+            int imageIndex = 0;
             if (tag.DeliveryChannelPlugIn != (AFPlugIn) null)
               template = ANTreeView.GetNotificationContactTemplate(tag, tag.DeliveryChannelPlugIn.UniqueID, false, false);
             if (template != (AFNotificationContactTemplate) null)
             {
               node.Tag = (object) template;
-              node.SelectedImageIndex = num1;
+              node.SelectedImageIndex = imageIndex;
               node.Name = template.UniqueID.ToString();
-              num1 = (int) ANTreeView.GetImageIndex(template.DeliveryChannelPlugIn, template.CheckOutInfo);
+              imageIndex = (int) ANTreeView.GetImageIndex(template.DeliveryChannelPlugIn, template.CheckOutInfo);
               this.SignUpContact((IAFChangedEvent) template);
             }
             else
-              num1 = (int) ANTreeView.GetImageIndex(tag.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
-            node.ImageIndex = num1;
-            node.SelectedImageIndex = num1;
+              imageIndex = (int) ANTreeView.GetImageIndex(tag.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
+            node.ImageIndex = imageIndex;
+            node.SelectedImageIndex = imageIndex;
           }
         }
       }
@@ -917,11 +911,11 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             this.UpdateNode((AFNotificationContactTemplate) afObject);
             break;
           case AFChangeAction.Rename:
-            AFObject afObject1 = e.FindObject(sender);
-            if (afObject1 is AFContact)
-              this.UpdateNode((AFContact) afObject1);
-            else if (afObject1 is AFNotificationContactTemplate)
-              this.UpdateNode((AFNotificationContactTemplate) afObject1);
+            AFObject renamedObject = e.FindObject(sender);
+            if (renamedObject is AFContact)
+              this.UpdateNode((AFContact) renamedObject);
+            else if (renamedObject is AFNotificationContactTemplate)
+              this.UpdateNode((AFNotificationContactTemplate) renamedObject);
             this.OnSelectedNodeRefreshed();
             break;
         }
@@ -997,10 +991,10 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     {
       AFNotificationContactTemplate fromDraggedObject = (AFNotificationContactTemplate) null;
       object data = (object) null;
-      TreeNode data1 = dataObject.GetData(typeof (TreeNode)) as TreeNode;
-      if (data1 != null)
+      TreeNode draggedNode = dataObject.GetData(typeof (TreeNode)) as TreeNode;
+      if (draggedNode != null)
       {
-        data = data1.Tag;
+        data = draggedNode.Tag;
       }
       else
       {
@@ -1216,9 +1210,9 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             case AFNotificationContactType.Individual:
               return (int) ANTreeView.GetImageIndex(contactTemplate.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
             case AFNotificationContactType.Group:
-              return 11;
+              return (int) ANTreeView.ImageIndices.Group;
             case AFNotificationContactType.Escalation:
-              return 15;
+              return (int) ANTreeView.ImageIndices.Escalation;
           }
         }
         else if (contactTemplate.CheckOutInfo.IsCheckedOutToMe)
@@ -1228,9 +1222,9 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             case AFNotificationContactType.Individual:
               return (int) ANTreeView.GetImageIndex(contactTemplate.DeliveryChannelPlugIn, contactTemplate.CheckOutInfo);
             case AFNotificationContactType.Group:
-              return 12;
+              return (int) ANTreeView.ImageIndices.GroupCheckedOutSelf;
             case AFNotificationContactType.Escalation:
-              return 16;
+              return (int) ANTreeView.ImageIndices.EscalationCheckedOutSelf;
           }
         }
         else
@@ -1238,11 +1232,11 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           switch (contactTemplate.ContactType)
           {
             case AFNotificationContactType.Individual:
-              return 25;
+              return (int) ANTreeView.ImageIndices.IndividualCheckedOutOther;
             case AFNotificationContactType.Group:
-              return 13;
+              return (int) ANTreeView.ImageIndices.GroupCheckedOutOther;
             case AFNotificationContactType.Escalation:
-              return 17;
+              return (int) ANTreeView.ImageIndices.EscalationCheckedOutOther;
           }
         }
       }
@@ -1251,10 +1245,10 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         // Directory-defined contacts use the AD contact icon for users and the group icon
         // otherwise, whatever their checkout state.
         if (afContact.IsDefinedByActiveDirectory)
-          return afContact.ContactType == AFContactType.User ? 22 : 11;
+          return afContact.ContactType == AFContactType.User ? (int) ANTreeView.ImageIndices.ADContact : (int) ANTreeView.ImageIndices.Group;
         if (afContact.CheckOutInfo == null || !this.ShowCheckOuts)
-          return 0;
-        return afContact.CheckOutInfo.IsCheckedOutToMe ? 1 : 2;
+          return (int) ANTreeView.ImageIndices.Contact;
+        return afContact.CheckOutInfo.IsCheckedOutToMe ? (int) ANTreeView.ImageIndices.ContactCheckedOutSelf : (int) ANTreeView.ImageIndices.ContactCheckedOutOther;
       }
       return 0;
     }
@@ -1321,10 +1315,10 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
                     treeNode1 = node.Nodes.Add(text);
                     treeNode1.Tag = (object) dragObject;
                   }
-                  ANTreeView.ImageIndices imageIndex1 = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
+                  ANTreeView.ImageIndices channelImageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
                   treeNode1.Name = dragObject.DeliveryChannelPlugIn.Name;
-                  treeNode1.ImageIndex = (int) imageIndex1;
-                  treeNode1.SelectedImageIndex = (int) imageIndex1;
+                  treeNode1.ImageIndex = (int) channelImageIndex;
+                  treeNode1.SelectedImageIndex = (int) channelImageIndex;
                 }
               }
               // Removal is done from a separate list, because removing while enumerating
