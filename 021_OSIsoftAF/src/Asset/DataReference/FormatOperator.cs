@@ -149,14 +149,14 @@ namespace OSIsoft.AF.Asset.DataReference
         public override string GetConfigValue()
         {
             // This assumes _param2 is not null. IsValid requires it to be non-empty.
-            string param1 = _param2.Trim();
-            if (!param1.StartsWith("\""))
+            string quotedParam2 = _param2.Trim();
+            if (!quotedParam2.StartsWith("\""))
             {
-                param1 = "\"" + param1;
+                quotedParam2 = "\"" + quotedParam2;
             }
-            if (!param1.EndsWith("\""))
+            if (!quotedParam2.EndsWith("\""))
             {
-                param1 += "\"";
+                quotedParam2 += "\"";
             }
             // Unlike Mid, the embedded operator's text is stored in Source and reused on later
             // calls.
@@ -175,36 +175,36 @@ namespace OSIsoft.AF.Asset.DataReference
             }
             else if (string.IsNullOrEmpty(_param3))
             {
-                return String.Format("Format({0},{1})", Source, param1);
+                return String.Format("Format({0},{1})", Source, quotedParam2);
             }
             else
             {
-                string param2 = _param3.Trim();
-                if (!param2.StartsWith("\""))
+                string quotedParam3 = _param3.Trim();
+                if (!quotedParam3.StartsWith("\""))
                 {
-                    param2 = "\"" + param2;
+                    quotedParam3 = "\"" + quotedParam3;
                 }
-                if (!param2.EndsWith("\""))
+                if (!quotedParam3.EndsWith("\""))
                 {
-                    param2 += "\"";
+                    quotedParam3 += "\"";
                 }
 
                 if (string.IsNullOrEmpty(_param4))
                 {
-                    return String.Format("Format({0},{1},{2})", Source, param1, param2);
+                    return String.Format("Format({0},{1},{2})", Source, quotedParam2, quotedParam3);
                 }
                 else
                 {
-                    string param3 = _param4.Trim();
-                    if (!param3.StartsWith("\""))
+                    string quotedParam4 = _param4.Trim();
+                    if (!quotedParam4.StartsWith("\""))
                     {
-                        param3 = "\"" + param3;
+                        quotedParam4 = "\"" + quotedParam4;
                     }
-                    if (!param3.EndsWith("\""))
+                    if (!quotedParam4.EndsWith("\""))
                     {
-                        param3 += "\"";
+                        quotedParam4 += "\"";
                     }
-                    return String.Format("Format({0},{1},{2},{3})", Source, param1, param2, param3);
+                    return String.Format("Format({0},{1},{2},{3})", Source, quotedParam2, quotedParam3, quotedParam4);
                 }
             }
         }
@@ -217,76 +217,76 @@ namespace OSIsoft.AF.Asset.DataReference
         {
             // The children supply the format and the culture. With more than two children, the
             // fourth argument comes from the third child.
-            string param1;
+            string quotedParam2;
             if (Children.Count == 1)
             {
-                param1 = Children[0].ToString().Trim();
-                if (!param1.StartsWith("\""))
+                quotedParam2 = Children[0].ToString().Trim();
+                if (!quotedParam2.StartsWith("\""))
                 {
-                    param1 = "\"" + param1;
+                    quotedParam2 = "\"" + quotedParam2;
                 }
-                if (!param1.EndsWith("\""))
+                if (!quotedParam2.EndsWith("\""))
                 {
-                    param1 += "\"";
+                    quotedParam2 += "\"";
                 }
-                return String.Format("Format({0},{1})", Source, param1);
+                return String.Format("Format({0},{1})", Source, quotedParam2);
             }
             else if (Children.Count == 2)
             {
-                param1 = Children[0].ToString().Trim();
-                if (!param1.StartsWith("\""))
+                quotedParam2 = Children[0].ToString().Trim();
+                if (!quotedParam2.StartsWith("\""))
                 {
-                    param1 = "\"" + param1;
+                    quotedParam2 = "\"" + quotedParam2;
                 }
-                if (!param1.EndsWith("\""))
+                if (!quotedParam2.EndsWith("\""))
                 {
-                    param1 += "\"";
+                    quotedParam2 += "\"";
                 }
 
 
-                string param2 = Children[1].ToString().Trim();
-                if (!param2.StartsWith("\""))
+                string quotedParam3 = Children[1].ToString().Trim();
+                if (!quotedParam3.StartsWith("\""))
                 {
-                    param2 = "\"" + param2;
+                    quotedParam3 = "\"" + quotedParam3;
                 }
-                if (!param2.EndsWith("\""))
+                if (!quotedParam3.EndsWith("\""))
                 {
-                    param2 += "\"";
+                    quotedParam3 += "\"";
                 }
-                return String.Format("Format({0},{1},{2})", Source, param1, param2);
+                return String.Format("Format({0},{1},{2})", Source, quotedParam2, quotedParam3);
             }
             else
             {
-                param1 = Children[0].ToString().Trim();
-                if (!param1.StartsWith("\""))
+                quotedParam2 = Children[0].ToString().Trim();
+                if (!quotedParam2.StartsWith("\""))
                 {
-                    param1 = "\"" + param1;
+                    quotedParam2 = "\"" + quotedParam2;
                 }
-                if (!param1.EndsWith("\""))
+                if (!quotedParam2.EndsWith("\""))
                 {
-                    param1 += "\"";
-                }
-
-                string param2 = Children[1].ToString().Trim();
-                if (!param2.StartsWith("\""))
-                {
-                    param2 = "\"" + param2;
-                }
-                if (!param2.EndsWith("\""))
-                {
-                    param2 += "\"";
+                    quotedParam2 += "\"";
                 }
 
-                string param3 = Children[2].ToString().Trim();
-                if (!param3.StartsWith("\""))
+                string quotedParam3 = Children[1].ToString().Trim();
+                if (!quotedParam3.StartsWith("\""))
                 {
-                    param3 = "\"" + param3;
+                    quotedParam3 = "\"" + quotedParam3;
                 }
-                if (!param3.EndsWith("\""))
+                if (!quotedParam3.EndsWith("\""))
                 {
-                    param3 += "\"";
+                    quotedParam3 += "\"";
                 }
-                return String.Format("Format({0},{1},{2},{3})", Source, param1, param2, param3);
+
+                string quotedParam4 = Children[2].ToString().Trim();
+                if (!quotedParam4.StartsWith("\""))
+                {
+                    quotedParam4 = "\"" + quotedParam4;
+                }
+                if (!quotedParam4.EndsWith("\""))
+                {
+                    quotedParam4 += "\"";
+                }
+                return String.Format("Format({0},{1},{2},{3})", Source, quotedParam2, quotedParam3, quotedParam4);
             }
         }
 

@@ -65,14 +65,14 @@ namespace OSIsoft.AF.Asset.DataReference
         {
             // The search text is wrapped in double quotes unless it is already quoted, so ring
             // becomes "ring".
-            string param1 = _param2 == null ? string.Empty : _param2.Trim();
-            if (!param1.StartsWith("\""))
+            string searchText = _param2 == null ? string.Empty : _param2.Trim();
+            if (!searchText.StartsWith("\""))
             {
-                param1 = "\"" + param1;
+                searchText = "\"" + searchText;
             }
-            if (!param1.EndsWith("\""))
+            if (!searchText.EndsWith("\""))
             {
-                param1 += "\"";
+                searchText += "\"";
             }
             string source = Source;
             if (string.IsNullOrEmpty(source) && _embeddedOperator != null)
@@ -89,18 +89,18 @@ namespace OSIsoft.AF.Asset.DataReference
                 return null;
 
             // The replacement text gets the same quoting as the search text.
-            string param2 = _param3 == null ? string.Empty : _param3.Trim();
-            if (!param2.StartsWith("\""))
+            string replacementText = _param3 == null ? string.Empty : _param3.Trim();
+            if (!replacementText.StartsWith("\""))
             {
-                param2 = "\"" + param2;
+                replacementText = "\"" + replacementText;
             }
-            if (!param2.EndsWith("\""))
+            if (!replacementText.EndsWith("\""))
             {
-                param2 += "\"";
+                replacementText += "\"";
             }
 
             // Only the two text arguments are quoted. The source text is inserted as it is.
-            return String.Format("Replace({0},{1},{2})", source, param1, param2);
+            return String.Format("Replace({0},{1},{2})", source, searchText, replacementText);
         }
 
         /// <summary>
