@@ -143,19 +143,19 @@ namespace OSIsoft.PISymbols.LogManager
         /// <summary>
         /// Equal Operator of two objects
         /// </summary>
-        /// <param name="obj1">First instance</param>
-        /// <param name="obj2">Second instance</param>
+        /// <param name="first">First instance</param>
+        /// <param name="second">Second instance</param>
         /// <returns>True if the passed in objects are equals, otherwise false</returns>
-        public static bool operator ==(LogEntry obj1, LogEntry obj2)
+        public static bool operator ==(LogEntry first, LogEntry second)
         {
-            if (object.ReferenceEquals(obj1, null))
+            if (object.ReferenceEquals(first, null))
             {
-                return object.ReferenceEquals(obj2, null);
+                return object.ReferenceEquals(second, null);
             }
 
-            if (LogEntry.ContentMatch(obj1, obj2))
+            if (LogEntry.ContentMatch(first, second))
             {
-                if (obj1.Timestamp.Equals(obj2.Timestamp))
+                if (first.Timestamp.Equals(second.Timestamp))
                 {
                     return true;
                 }
@@ -163,44 +163,44 @@ namespace OSIsoft.PISymbols.LogManager
             return false;
         }
 
-        public static bool ContentMatch(LogEntry obj1, LogEntry obj2)
+        public static bool ContentMatch(LogEntry first, LogEntry second)
         {
-            if (object.ReferenceEquals(obj1, null))
+            if (object.ReferenceEquals(first, null))
             {
-                return object.ReferenceEquals(obj2, null);
+                return object.ReferenceEquals(second, null);
             }
 
-            if (object.ReferenceEquals(obj2, null) || obj1.GetType() != obj2.GetType())
+            if (object.ReferenceEquals(second, null) || first.GetType() != second.GetType())
             {
                 return false;
             }
 
             // Strings compare case-insensitively, but ErrorId compares with exact ordinal
             // equality.
-            if (String.Compare(obj1.AssemblyName, obj2.AssemblyName, StringComparison.OrdinalIgnoreCase)==0 &&
-                String.Compare(obj1.Description, obj2.Description, StringComparison.OrdinalIgnoreCase)==0 &&
-                String.Compare(obj1.EntrySourceName, obj2.EntrySourceName, StringComparison.OrdinalIgnoreCase)==0 &&
-                obj1.EntryState == obj2.EntryState &&
-                obj1.ErrorId == obj2.ErrorId &&
-                obj1.Severity == obj2.Severity &&
-                obj1.LogHistoryState == obj2.LogHistoryState)
+            if (String.Compare(first.AssemblyName, second.AssemblyName, StringComparison.OrdinalIgnoreCase)==0 &&
+                String.Compare(first.Description, second.Description, StringComparison.OrdinalIgnoreCase)==0 &&
+                String.Compare(first.EntrySourceName, second.EntrySourceName, StringComparison.OrdinalIgnoreCase)==0 &&
+                first.EntryState == second.EntryState &&
+                first.ErrorId == second.ErrorId &&
+                first.Severity == second.Severity &&
+                first.LogHistoryState == second.LogHistoryState)
             {
                 // Both dictionaries null counts as equal; only one null counts as unequal.
-                if (object.ReferenceEquals(obj1.DetailsInfo, null))
+                if (object.ReferenceEquals(first.DetailsInfo, null))
                 {
-                    return object.ReferenceEquals(obj2.DetailsInfo, null);
+                    return object.ReferenceEquals(second.DetailsInfo, null);
                 }
-                else if (object.ReferenceEquals(obj2.DetailsInfo, null))
+                else if (object.ReferenceEquals(second.DetailsInfo, null))
                 {
                     return false;
                 }
 
-                if (obj1.DetailsInfo.Count == obj2.DetailsInfo.Count)
+                if (first.DetailsInfo.Count == second.DetailsInfo.Count)
                 {
-                    foreach (KeyValuePair<string, object> item in obj1.DetailsInfo)
+                    foreach (KeyValuePair<string, object> item in first.DetailsInfo)
                     {
                         object value;
-                        if (obj2.DetailsInfo.TryGetValue(item.Key, out value))
+                        if (second.DetailsInfo.TryGetValue(item.Key, out value))
                         {
                             if (object.ReferenceEquals(value, null))
                             {
@@ -230,12 +230,12 @@ namespace OSIsoft.PISymbols.LogManager
         /// <summary>
         /// unequal operator of two objects
         /// </summary>
-        /// <param name="obj1">First instance</param>
-        /// <param name="obj2">Second instance</param>
+        /// <param name="first">First instance</param>
+        /// <param name="second">Second instance</param>
         /// <returns>True if the passed in objects are not equal otherwise false</returns>
-        public static bool operator !=(LogEntry obj1, LogEntry obj2)
+        public static bool operator !=(LogEntry first, LogEntry second)
         {
-            return !(obj1 == obj2);
+            return !(first == second);
         }
 
         /// <summary>
