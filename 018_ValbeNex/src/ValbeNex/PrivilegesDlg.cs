@@ -103,7 +103,7 @@ namespace ValbeNex
 			access.mFlags = flags;
 			// Duplicates are not checked, so adding the same guid twice gives two entries. The
 			// method only ever returns true.
-			mAccessList.Add((object)access);
+			mAccessList.Add(access);
 			return true;
 		}
 
@@ -203,7 +203,7 @@ namespace ValbeNex
 			handler = mSecurityUpdatedHandler;
 			if (handler != null)
 			{
-				handler((object)value0);
+				handler(value0);
 			}
 		}
 
@@ -216,7 +216,7 @@ namespace ValbeNex
 			handler = mSecurityUpdatedHandler;
 			if (handler != null)
 			{
-				handler((object)this);
+				handler(this);
 			}
 		}
 
@@ -256,7 +256,7 @@ namespace ValbeNex
         public void Dispose()
 		{
 			Dispose(true);
-			GC.SuppressFinalize((object)this);
+			GC.SuppressFinalize(this);
 		}
     }
     internal static class Strings
@@ -269,10 +269,10 @@ namespace ValbeNex
         /// </summary>
         public static string Get(string key)
 		{
-			Debug.Assert((string)null != key);
+			Debug.Assert(null != key);
 			sbyte flag;
 			flag = (sbyte)((0 < key.Length) ? 1 : 0);
-			Debug.Assert((sbyte)flag != 0);
+			Debug.Assert(flag != 0);
 			var resourceValue = m_resources.GetString(key);
 			Debug.Assert(null != resourceValue);
 			return resourceValue;
