@@ -226,11 +226,11 @@ namespace ValbeNex
         /// </summary>
         public virtual void SecuritySet()
 		{
-			bool flag;
+			bool updated;
 			try
 			{
-				flag = UpdateSecurityInformation();
-				if (flag)
+				updated = UpdateSecurityInformation();
+				if (updated)
 				{
 					OnSecurityUpdated();
 				}
@@ -270,9 +270,9 @@ namespace ValbeNex
         public static string Get(string key)
 		{
 			Debug.Assert(null != key);
-			sbyte flag;
-			flag = (sbyte)((0 < key.Length) ? 1 : 0);
-			Debug.Assert(flag != 0);
+			sbyte keyNotEmpty;
+			keyNotEmpty = (sbyte)((0 < key.Length) ? 1 : 0);
+			Debug.Assert(keyNotEmpty != 0);
 			var resourceValue = m_resources.GetString(key);
 			Debug.Assert(null != resourceValue);
 			return resourceValue;
