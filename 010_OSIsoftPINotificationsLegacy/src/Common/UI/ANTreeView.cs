@@ -191,17 +191,17 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       bool createIfNotFound,
       bool promptOnCreation)
     {
-      AFContact contact1 = obj.Contact;
-      AFPlugIn dcPlugIn = contact1.PISystem.DeliveryChannelPlugIns[new Guid(dcGUID)];
+      AFContact contact = obj.Contact;
+      AFPlugIn dcPlugIn = contact.PISystem.DeliveryChannelPlugIns[new Guid(dcGUID)];
       if (dcPlugIn == null)
         throw new ANException(Resources.E_DeliveryChannelNotRegistered);
       List<AFSearchTokenBase> afSearchTokenBaseList = new List<AFSearchTokenBase>()
       {
-        (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.Contact, "{" + contact1.UniqueID + "}", AFSearchOperator.Equal),
+        (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.Contact, "{" + contact.UniqueID + "}", AFSearchOperator.Equal),
         (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.SortField, AFSortField.Name.ToString(), AFSearchOperator.Equal),
         (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal)
       };
-      using (AFNotificationContactTemplateSearch contactTemplateSearch = new AFNotificationContactTemplateSearch(((AFObject) contact1).PISystem, "SearchSortedByNameAscending", (IList<AFSearchTokenBase>) afSearchTokenBaseList)
+      using (AFNotificationContactTemplateSearch contactTemplateSearch = new AFNotificationContactTemplateSearch(((AFObject) contact).PISystem, "SearchSortedByNameAscending", (IList<AFSearchTokenBase>) afSearchTokenBaseList)
       {
         // Search failures yield no results instead of an exception, so the method falls through to
         // the create path or returns null.
@@ -221,17 +221,17 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         if (!createIfNotFound)
           return (AFNotificationContactTemplate) null;
         // The new template is named "<contact> - <channel>*", for example "Pat Lee - Email*".
-        AFNotificationContactTemplate contact2 = ((AFObject) contact1).PISystem.NotificationContactTemplates.Add(contact1, string.Format("{0} - {1}*", (object) contact1.Name, (object) dcPlugIn.Name));
-        contact2.IsInternal = true;
-        contact2.ContactType = AFNotificationContactType.Individual;
-        contact2.DeliveryChannelPlugIn = dcPlugIn;
+        AFNotificationContactTemplate newTemplate = ((AFObject) contact).PISystem.NotificationContactTemplates.Add(contact, string.Format("{0} - {1}*", (object) contact.Name, (object) dcPlugIn.Name));
+        newTemplate.IsInternal = true;
+        newTemplate.ContactType = AFNotificationContactType.Individual;
+        newTemplate.DeliveryChannelPlugIn = dcPlugIn;
         if (promptOnCreation)
-          ANTreeView.SetContactOptions(contact2);
+          ANTreeView.SetContactOptions(newTemplate);
         // Changes are applied on the contact before the new template is checked in, so the
         // template is checked in already configured.
-        contact1.ApplyChanges();
-        contact2.CheckIn();
-        return contact2;
+        contact.ApplyChanges();
+        newTemplate.CheckIn();
+        return newTemplate;
       }
     }
 
@@ -381,7 +381,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     {
       if (contact == null)
         return (TreeNode) null;
-      TreeNode treeNode1 = (TreeNode) null;
+      TreeNode contactNode = (TreeNode) null;
       try
       {
         if (nodes == null)
@@ -390,13 +390,13 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         // children.
         if (nodes.ContainsKey(((AFObject) contact).UniqueID))
         {
-          treeNode1 = nodes[((AFObject) contact).UniqueID];
+          contactNode = nodes[((AFObject) contact).UniqueID];
           if (((AFObject) contact).IsDeleted)
           {
-            treeNode1.Remove();
+            contactNode.Remove();
             return (TreeNode) null;
           }
-          treeNode1.Text = contact.Name;
+          contactNode.Text = contact.Name;
         }
         else
         {
@@ -406,33 +406,33 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             this.RemoveContactSignUp((IAFChangedEvent) contact);
             return (TreeNode) null;
           }
-          treeNode1 = new TreeNode(contact.Name);
-          nodes.Add(treeNode1);
+          contactNode = new TreeNode(contact.Name);
+          nodes.Add(contactNode);
         }
         // The node is hooked to the contact so later server updates reach UpdateNode.
         this.SignUpContact((IAFChangedEvent) contact);
-        treeNode1.Name = ((AFObject) contact).UniqueID;
-        treeNode1.Tag = (object) new NotificationContactDragObject(contact, (AFPlugIn) null);
-        treeNode1.ToolTipText = contact.Description;
+        contactNode.Name = ((AFObject) contact).UniqueID;
+        contactNode.Tag = (object) new NotificationContactDragObject(contact, (AFPlugIn) null);
+        contactNode.ToolTipText = contact.Description;
         int imageIndex;
-        treeNode1.ImageIndex = imageIndex = this.GetImageIndex((AFObject) contact, false);
-        treeNode1.SelectedImageIndex = imageIndex;
+        contactNode.ImageIndex = imageIndex = this.GetImageIndex((AFObject) contact, false);
+        contactNode.SelectedImageIndex = imageIndex;
         // Rebuilt from scratch each time. There is one child per usable delivery channel, keyed by
         // plug-in name, followed by the contact's non-internal templates.
         if (this.ShowDeliveryMethods)
         {
-          treeNode1.Nodes.Clear();
+          contactNode.Nodes.Clear();
           foreach (NotificationContactDragObject dragObject in this.GetDragObjects(contact))
           {
             if (!(dragObject.DeliveryChannelPlugIn == (AFPlugIn) null))
             {
               string text = dragObject.Contact.Name + " - " + dragObject.DeliveryChannelPlugIn.Name;
               ANTreeView.ImageIndices channelImageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
-              TreeNode treeNode2 = treeNode1.Nodes.Add(text);
-              treeNode2.Name = dragObject.DeliveryChannelPlugIn.Name;
-              treeNode2.ImageIndex = (int) channelImageIndex;
-              treeNode2.Tag = (object) dragObject;
-              treeNode2.SelectedImageIndex = (int) channelImageIndex;
+              TreeNode channelNode = contactNode.Nodes.Add(text);
+              channelNode.Name = dragObject.DeliveryChannelPlugIn.Name;
+              channelNode.ImageIndex = (int) channelImageIndex;
+              channelNode.Tag = (object) dragObject;
+              channelNode.SelectedImageIndex = (int) channelImageIndex;
             }
           }
           List<AFSearchTokenBase> afSearchTokenBaseList = new List<AFSearchTokenBase>()
@@ -451,7 +451,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             foreach (AFNotificationContactTemplate template in contactTemplateSearch.FindObjects(0, false, 0) ?? new List<AFNotificationContactTemplate>())
             {
               if (!template.IsInternal)
-                this.AddContactToTreeview(template, treeNode1.Nodes);
+                this.AddContactToTreeview(template, contactNode.Nodes);
             }
           }
         }
@@ -461,7 +461,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         ANTreeView._Logger.Debug(ex, "Error in AddContactToTreeview");
         ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
       }
-      return treeNode1;
+      return contactNode;
     }
 
     /// <summary>
@@ -1086,7 +1086,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       AFNotificationContactTemplate contactTemplate = droppedObject as AFNotificationContactTemplate;
       if (contactTemplate == null)
         return (TreeNode) null;
-      TreeNode treeNode1 = (TreeNode) null;
+      TreeNode templateNode = (TreeNode) null;
       this.BeginUpdate();
       try
       {
@@ -1145,42 +1145,42 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           throw new ANException("More than one node found with this name: " + contactTemplate.Name);
         if (source.Length == 1)
         {
-          treeNode1 = source[0];
+          templateNode = source[0];
           if (contactTemplate.IsDeleted)
           {
-            treeNode1.Remove();
+            templateNode.Remove();
             return (TreeNode) null;
           }
-          treeNode1.Text = text;
+          templateNode.Text = text;
         }
         else
         {
           if (contactTemplate.IsDeleted)
             return (TreeNode) null;
-          treeNode1 = new TreeNode(text);
+          templateNode = new TreeNode(text);
           // Only newly created nodes are hooked and get their members expanded. Refreshing an
           // existing node leaves its children as they are.
           this.SignUpContact((IAFChangedEvent) contactTemplate);
-          nodes.Add(treeNode1);
+          nodes.Add(templateNode);
           if (this.ShowChildren)
           {
             foreach (AFNotificationContactTemplate template in (AFCollection<AFNotificationContactTemplate>) contactTemplate.NotificationContactTemplates)
-              this.AddContactToTreeview(template, treeNode1.Nodes);
+              this.AddContactToTreeview(template, templateNode.Nodes);
           }
         }
-        treeNode1.Name = ((AFObject) contactTemplate).UniqueID;
-        treeNode1.Tag = (object) contactTemplate;
-        treeNode1.ToolTipText = contactTemplate.Description;
+        templateNode.Name = ((AFObject) contactTemplate).UniqueID;
+        templateNode.Tag = (object) contactTemplate;
+        templateNode.ToolTipText = contactTemplate.Description;
         int imageIndex;
-        treeNode1.SelectedImageIndex = imageIndex = this.GetImageIndex((AFObject) contactTemplate, true);
-        treeNode1.ImageIndex = imageIndex;
+        templateNode.SelectedImageIndex = imageIndex = this.GetImageIndex((AFObject) contactTemplate, true);
+        templateNode.ImageIndex = imageIndex;
         this.ShowRootLines = true;
       }
       finally
       {
         this.EndUpdate();
       }
-      return treeNode1;
+      return templateNode;
     }
 
     /// <summary>
@@ -1304,33 +1304,33 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
                 {
                   string text = string.Format("{0} - {1}", (object) dragObject.Contact.Name, (object) dragObject.DeliveryChannelPlugIn.Name);
                   TreeNode[] treeNodeArray = node.Nodes.Find(dragObject.DeliveryChannelPlugIn.Name, false);
-                  TreeNode treeNode1;
+                  TreeNode channelNode;
                   if (((IEnumerable<TreeNode>) treeNodeArray).Count<TreeNode>() != 0)
                   {
-                    treeNode1 = ((IEnumerable<TreeNode>) treeNodeArray).First<TreeNode>();
-                    treeNode1.Text = text;
+                    channelNode = ((IEnumerable<TreeNode>) treeNodeArray).First<TreeNode>();
+                    channelNode.Text = text;
                   }
                   else
                   {
-                    treeNode1 = node.Nodes.Add(text);
-                    treeNode1.Tag = (object) dragObject;
+                    channelNode = node.Nodes.Add(text);
+                    channelNode.Tag = (object) dragObject;
                   }
                   ANTreeView.ImageIndices channelImageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
-                  treeNode1.Name = dragObject.DeliveryChannelPlugIn.Name;
-                  treeNode1.ImageIndex = (int) channelImageIndex;
-                  treeNode1.SelectedImageIndex = (int) channelImageIndex;
+                  channelNode.Name = dragObject.DeliveryChannelPlugIn.Name;
+                  channelNode.ImageIndex = (int) channelImageIndex;
+                  channelNode.SelectedImageIndex = (int) channelImageIndex;
                 }
               }
               // Removal is done from a separate list, because removing while enumerating
               // node.Nodes would alter the collection being iterated.
               List<TreeNode> treeNodeList = new List<TreeNode>();
-              foreach (TreeNode node1 in node.Nodes)
+              foreach (TreeNode childNode in node.Nodes)
               {
-                if (node1.Text.Length == 0)
-                  treeNodeList.Add(node1);
+                if (childNode.Text.Length == 0)
+                  treeNodeList.Add(childNode);
               }
-              foreach (TreeNode node2 in treeNodeList)
-                node2.Remove();
+              foreach (TreeNode blankNode in treeNodeList)
+                blankNode.Remove();
             }
             finally
             {
@@ -1353,54 +1353,54 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     {
       if (contact == (AFNotificationContactTemplate) null)
         return;
-      foreach (TreeNode node1 in this.Nodes.Find(((AFObject)contact).UniqueID, true))
+      foreach (TreeNode node in this.Nodes.Find(((AFObject)contact).UniqueID, true))
       {
-        bool flag = false;
+        bool hideInternal = false;
         if (this.HideInternalObjects && !contact.IsDeleted)
         {
-          flag = contact.Contact != (AFContact) null;
-          if (flag && node1.Parent != null && node1.Parent.Tag is NotificationContactDragObject && ((NotificationContactDragObject) node1.Parent.Tag).Property == AFContactProperty.None)
-            flag = false;
+          hideInternal = contact.Contact != (AFContact) null;
+          if (hideInternal && node.Parent != null && node.Parent.Tag is NotificationContactDragObject && ((NotificationContactDragObject) node.Parent.Tag).Property == AFContactProperty.None)
+            hideInternal = false;
         }
-        if (contact.IsDeleted | flag)
+        if (contact.IsDeleted | hideInternal)
         {
-          node1.Remove();
+          node.Remove();
         }
         else
         {
           int imageIndex = this.GetImageIndex((AFObject) contact, true);
           // Non-internal templates always get their text reset and raise SelectedNodeRenamed when
           // selected, even if the name is unchanged.
-          if (node1.Text != contact.Name || !contact.IsInternal)
+          if (node.Text != contact.Name || !contact.IsInternal)
           {
-            node1.Text = contact.Name;
-            if (node1.IsSelected)
+            node.Text = contact.Name;
+            if (node.IsSelected)
               this.OnSelectedNodeRenamed();
           }
-          node1.ToolTipText = contact.Description;
-          node1.ImageIndex = imageIndex;
-          node1.SelectedImageIndex = imageIndex;
+          node.ToolTipText = contact.Description;
+          node.ImageIndex = imageIndex;
+          node.SelectedImageIndex = imageIndex;
           if (this.GroupItems)
           {
             switch (contact.ContactType)
             {
               case AFNotificationContactType.Escalation:
-                if (node1.Parent != this.GroupsNode && node1.Parent != this.IndividualsNode)
+                if (node.Parent != this.GroupsNode && node.Parent != this.IndividualsNode)
                   break;
-                node1.Remove();
-                this.EscalationsNode.Nodes.Add(node1);
+                node.Remove();
+                this.EscalationsNode.Nodes.Add(node);
                 break;
               case AFNotificationContactType.Group:
-                if (node1.Parent != this.EscalationsNode && node1.Parent != this.IndividualsNode)
+                if (node.Parent != this.EscalationsNode && node.Parent != this.IndividualsNode)
                   break;
-                node1.Remove();
-                this.GroupsNode.Nodes.Add(node1);
+                node.Remove();
+                this.GroupsNode.Nodes.Add(node);
                 break;
               case AFNotificationContactType.Individual:
-                if (node1.Parent != this.GroupsNode && node1.Parent != this.EscalationsNode)
+                if (node.Parent != this.GroupsNode && node.Parent != this.EscalationsNode)
                   break;
-                node1.Remove();
-                this.IndividualsNode.Nodes.Add(node1);
+                node.Remove();
+                this.IndividualsNode.Nodes.Add(node);
                 break;
             }
           }
@@ -1425,8 +1425,8 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       {
         if (node == null)
         {
-          int num = (int) image;
-          node = new TreeNode(label, num, num);
+          int imageIndex = (int) image;
+          node = new TreeNode(label, imageIndex, imageIndex);
         }
         if (node.TreeView == null)
           this.Nodes.Insert(position, node);
@@ -1605,10 +1605,10 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
 
     private void OnSelectedNodeRefreshed()
     {
-      EventHandler refreshedNodeRenamed = this.SelectedNodeRefreshed;
-      if (refreshedNodeRenamed == null)
+      EventHandler selectedNodeRefreshed = this.SelectedNodeRefreshed;
+      if (selectedNodeRefreshed == null)
         return;
-      refreshedNodeRenamed((object) this, EventArgs.Empty);
+      selectedNodeRefreshed((object) this, EventArgs.Empty);
     }
   }
 }
