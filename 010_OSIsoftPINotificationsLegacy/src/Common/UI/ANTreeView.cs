@@ -197,9 +197,9 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         throw new ANException(Resources.E_DeliveryChannelNotRegistered);
       List<AFSearchTokenBase> afSearchTokenBaseList = new List<AFSearchTokenBase>()
       {
-        (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.Contact, "{" + contact.UniqueID + "}", AFSearchOperator.Equal),
-        (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.SortField, AFSortField.Name.ToString(), AFSearchOperator.Equal),
-        (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal)
+        new AFSearchFilterToken(AFSearchFilter.Contact, "{" + contact.UniqueID + "}", AFSearchOperator.Equal),
+        new AFSearchFilterToken(AFSearchFilter.SortField, AFSortField.Name.ToString(), AFSearchOperator.Equal),
+        new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal)
       };
       using (AFNotificationContactTemplateSearch contactTemplateSearch = new AFNotificationContactTemplateSearch(((AFObject) contact).PISystem, "SearchSortedByNameAscending", (IList<AFSearchTokenBase>) afSearchTokenBaseList)
       {
@@ -219,9 +219,9 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             return contactTemplate;
         }
         if (!createIfNotFound)
-          return (AFNotificationContactTemplate) null;
+          return null;
         // The new template is named "<contact> - <channel>*", for example "Pat Lee - Email*".
-        AFNotificationContactTemplate newTemplate = ((AFObject) contact).PISystem.NotificationContactTemplates.Add(contact, string.Format("{0} - {1}*", (object) contact.Name, (object) dcPlugIn.Name));
+        AFNotificationContactTemplate newTemplate = ((AFObject) contact).PISystem.NotificationContactTemplates.Add(contact, string.Format("{0} - {1}*", contact.Name, dcPlugIn.Name));
         newTemplate.IsInternal = true;
         newTemplate.ContactType = AFNotificationContactType.Individual;
         newTemplate.DeliveryChannelPlugIn = dcPlugIn;
@@ -250,12 +250,12 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         ANTreeView._Logger.Debug(ex, "Error clearing nodes");
         ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
       }
-      this._aFContactsNode = (TreeNode) null;
-      this._recentContactsNode = (TreeNode) null;
-      this._groupsNode = (TreeNode) null;
-      this._escalationsNode = (TreeNode) null;
-      this._afContactsSearchNode = (TreeNode) null;
-      this._individualsNode = (TreeNode) null;
+      this._aFContactsNode = null;
+      this._recentContactsNode = null;
+      this._groupsNode = null;
+      this._escalationsNode = null;
+      this._afContactsSearchNode = null;
+      this._individualsNode = null;
     }
 
     /// <summary>
@@ -320,7 +320,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       AFNotificationContactTemplate template,
       TreeNodeCollection nodes)
     {
-      return template == null ? (TreeNode) null : this.AddContactToTreeviewInternal((AFObject) template, nodes);
+      return template == null ? null : this.AddContactToTreeviewInternal((AFObject) template, nodes);
     }
 
     /// <summary>
@@ -354,7 +354,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     {
       try
       {
-        this.AFContactsNode.Tag = (object) system;
+        this.AFContactsNode.Tag = system;
         string text = LocalizedResources.N_AFContactsNewSearch;
         int imageIndex = (int) ANTreeView.ImageIndices.NewSearchIcon;
         this._afContactsSearchNode = new TreeNode(text, imageIndex, imageIndex)
@@ -366,7 +366,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       }
       catch (Exception ex)
       {
-        ANTreeView._Logger.Debug(ex, string.Format("Could not PISystem '{0}' contacts to treeview", (object) system));
+        ANTreeView._Logger.Debug(ex, string.Format("Could not PISystem '{0}' contacts to treeview", system));
         ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
       }
       return this.AFContactsNode;
@@ -380,8 +380,8 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     public TreeNode AddContactToTreeview(AFContact contact, TreeNodeCollection nodes)
     {
       if (contact == null)
-        return (TreeNode) null;
-      TreeNode contactNode = (TreeNode) null;
+        return null;
+      TreeNode contactNode = null;
       try
       {
         if (nodes == null)
@@ -394,7 +394,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           if (((AFObject) contact).IsDeleted)
           {
             contactNode.Remove();
-            return (TreeNode) null;
+            return null;
           }
           contactNode.Text = contact.Name;
         }
@@ -404,7 +404,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           {
             // A deleted contact with no node still has its change hook removed.
             this.RemoveContactSignUp((IAFChangedEvent) contact);
-            return (TreeNode) null;
+            return null;
           }
           contactNode = new TreeNode(contact.Name);
           nodes.Add(contactNode);
@@ -412,7 +412,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         // The node is hooked to the contact so later server updates reach UpdateNode.
         this.SignUpContact((IAFChangedEvent) contact);
         contactNode.Name = ((AFObject) contact).UniqueID;
-        contactNode.Tag = (object) new NotificationContactDragObject(contact, (AFPlugIn) null);
+        contactNode.Tag = new NotificationContactDragObject(contact, (AFPlugIn) null);
         contactNode.ToolTipText = contact.Description;
         int imageIndex;
         contactNode.ImageIndex = imageIndex = this.GetImageIndex((AFObject) contact, false);
@@ -431,15 +431,15 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
               TreeNode channelNode = contactNode.Nodes.Add(text);
               channelNode.Name = dragObject.DeliveryChannelPlugIn.Name;
               channelNode.ImageIndex = (int) channelImageIndex;
-              channelNode.Tag = (object) dragObject;
+              channelNode.Tag = dragObject;
               channelNode.SelectedImageIndex = (int) channelImageIndex;
             }
           }
           List<AFSearchTokenBase> afSearchTokenBaseList = new List<AFSearchTokenBase>()
           {
-            (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.Contact, "{" + ((AFObject) contact).UniqueID + "}", AFSearchOperator.Equal),
-            (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.SortField, AFSortField.Name.ToString(), AFSearchOperator.Equal),
-            (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal)
+            new AFSearchFilterToken(AFSearchFilter.Contact, "{" + ((AFObject) contact).UniqueID + "}", AFSearchOperator.Equal),
+            new AFSearchFilterToken(AFSearchFilter.SortField, AFSortField.Name.ToString(), AFSearchOperator.Equal),
+            new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal)
           };
           using (AFNotificationContactTemplateSearch contactTemplateSearch = new AFNotificationContactTemplateSearch(((AFObject) contact).PISystem, "SearchSortedByNameAscending", (IList<AFSearchTokenBase>) afSearchTokenBaseList)
           {
@@ -487,7 +487,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         // with a message rather than added.
         if (fromDraggedObject.ContactType == AFNotificationContactType.Individual && (fromDraggedObject.DeliveryChannel == null || !fromDraggedObject.DeliveryChannel.IsConfigured))
         {
-          ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, string.Format(LocalizedResources.P_ContactNotConfigured, (object) this.GetNameToDisplay(fromDraggedObject)));
+          ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, string.Format(LocalizedResources.P_ContactNotConfigured, this.GetNameToDisplay(fromDraggedObject)));
         }
         else
         {
@@ -631,7 +631,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       }
       catch (Exception ex)
       {
-        ANTreeView._Logger.Debug(ex, string.Format("Error in MoveSelectedNode {0}", (object) direction));
+        ANTreeView._Logger.Debug(ex, string.Format("Error in MoveSelectedNode {0}", direction));
         ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
       }
       finally
@@ -675,9 +675,9 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         // A filter without a wildcard becomes a prefix match, so "lee" becomes "lee*". An existing
         // "*" anywhere is left alone.
         if (!search.Filter.Contains("*"))
-          search.Filter = string.Format("{0}*", (object) search.Filter);
-        TreeNode treeNode = new TreeNode(string.Format("{0} = \"{1}\"", (object) search.Field, (object) search.Filter), 26, 26);
-        treeNode.Tag = (object) search;
+          search.Filter = string.Format("{0}*", search.Filter);
+        TreeNode treeNode = new TreeNode(string.Format("{0} = \"{1}\"", search.Field, search.Filter), 26, 26);
+        treeNode.Tag = search;
         this.AFContactsNode.Nodes.Add(treeNode);
         // int.MaxValue asks for all matches, with no cap.
         AFNamedCollection<AFContact> afNamedCollection = AFContact.FindContacts(this.AFContactsNode.Tag as PISystem, search.Filter, search.Field, AFSortField.Name, AFSortOrder.Ascending, int.MaxValue);
@@ -733,13 +733,13 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           if (node.Tag is NotificationContactDragObject)
           {
             NotificationContactDragObject tag = (NotificationContactDragObject) node.Tag;
-            AFNotificationContactTemplate template = (AFNotificationContactTemplate) null;
+            AFNotificationContactTemplate template = null;
             int imageIndex = 0;
             if (tag.DeliveryChannelPlugIn != (AFPlugIn) null)
               template = ANTreeView.GetNotificationContactTemplate(tag, tag.DeliveryChannelPlugIn.UniqueID, false, false);
             if (template != (AFNotificationContactTemplate) null)
             {
-              node.Tag = (object) template;
+              node.Tag = template;
               node.SelectedImageIndex = imageIndex;
               node.Name = template.UniqueID.ToString();
               imageIndex = (int) ANTreeView.GetImageIndex(template.DeliveryChannelPlugIn, template.CheckOutInfo);
@@ -989,8 +989,8 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       IDataObject dataObject,
       object parent)
     {
-      AFNotificationContactTemplate fromDraggedObject = (AFNotificationContactTemplate) null;
-      object data = (object) null;
+      AFNotificationContactTemplate fromDraggedObject = null;
+      object data = null;
       TreeNode draggedNode = dataObject.GetData(typeof (TreeNode)) as TreeNode;
       if (draggedNode != null)
       {
@@ -1010,14 +1010,14 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         }
         catch
         {
-          return (AFNotificationContactTemplate) null;
+          return null;
         }
       }
       if (data is NotificationContactDragObject notificationContactDragObject1)
       {
         AFContact contact = notificationContactDragObject1.Contact;
         if (contact == null)
-          return (AFNotificationContactTemplate) null;
+          return null;
         // A chosen channel gets its internal template, which is created (with the options prompt)
         // if it is missing.
         if (notificationContactDragObject1.DeliveryChannelPlugIn != (AFPlugIn) null)
@@ -1046,17 +1046,17 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     {
       ContextMenuStrip deliveryMethodMenu = this.GetDeliveryMethodMenu(contact);
       if (deliveryMethodMenu == null)
-        return (AFNotificationContactTemplate) null;
+        return null;
       deliveryMethodMenu.Tag = parent;
       deliveryMethodMenu.ItemClicked += new ToolStripItemClickedEventHandler(this.deliveryMethodMenu_ItemClicked);
       deliveryMethodMenu.Show(Cursor.Position);
-      return (AFNotificationContactTemplate) null;
+      return null;
     }
 
     private void DeleteSelectedContact(AFNotificationContactTemplate parentTemplate)
     {
       // Only template nodes can be removed, and only after the user confirms.
-      if (!(this.SelectedNode.Tag is AFNotificationContactTemplate tag) || ANDrawingHelper.ShowQuestionMessage((IWin32Window) this, LocalizedResources.N_ConfirmContactDelete, (string) null, string.Format(LocalizedResources.QP_Delete, (object) tag.Name)) != DialogResult.Yes)
+      if (!(this.SelectedNode.Tag is AFNotificationContactTemplate tag) || ANDrawingHelper.ShowQuestionMessage((IWin32Window) this, LocalizedResources.N_ConfirmContactDelete, (string) null, string.Format(LocalizedResources.QP_Delete, tag.Name)) != DialogResult.Yes)
         return;
       using (new ANWaitCursorHelper())
       {
@@ -1085,8 +1085,8 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     {
       AFNotificationContactTemplate contactTemplate = droppedObject as AFNotificationContactTemplate;
       if (contactTemplate == null)
-        return (TreeNode) null;
-      TreeNode templateNode = (TreeNode) null;
+        return null;
+      TreeNode templateNode = null;
       this.BeginUpdate();
       try
       {
@@ -1123,10 +1123,10 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             switch (contactTemplate.ContactType)
             {
               case AFNotificationContactType.Group:
-                text = string.Format("{0}", (object) contactTemplate.Name);
+                text = string.Format("{0}", contactTemplate.Name);
                 break;
               case AFNotificationContactType.Escalation:
-                text = string.Format("{0} ({1}: {2})", (object) contactTemplate.Name, (object) LocalizedResources.N_EscalationPeriod, (object) contactTemplate.EscalationTimeout);
+                text = string.Format("{0} ({1}: {2})", contactTemplate.Name, LocalizedResources.N_EscalationPeriod, contactTemplate.EscalationTimeout);
                 break;
               case AFNotificationContactType.Individual:
                 text = this.GetNameToDisplay(contactTemplate);
@@ -1149,14 +1149,14 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           if (contactTemplate.IsDeleted)
           {
             templateNode.Remove();
-            return (TreeNode) null;
+            return null;
           }
           templateNode.Text = text;
         }
         else
         {
           if (contactTemplate.IsDeleted)
-            return (TreeNode) null;
+            return null;
           templateNode = new TreeNode(text);
           // Only newly created nodes are hooked and get their members expanded. Refreshing an
           // existing node leaves its children as they are.
@@ -1169,7 +1169,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           }
         }
         templateNode.Name = ((AFObject) contactTemplate).UniqueID;
-        templateNode.Tag = (object) contactTemplate;
+        templateNode.Tag = contactTemplate;
         templateNode.ToolTipText = contactTemplate.Description;
         int imageIndex;
         templateNode.SelectedImageIndex = imageIndex = this.GetImageIndex((AFObject) contactTemplate, true);
@@ -1189,7 +1189,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     /// </summary>
     private string GetNameToDisplay(AFNotificationContactTemplate template)
     {
-      return template.IsInternal && template.Contact != (AFContact) null && template.DeliveryChannel != null ? string.Format("{0} - {1}", (object) template.Contact.Name, (object) template.DeliveryChannel.Name) : template.Name;
+      return template.IsInternal && template.Contact != (AFContact) null && template.DeliveryChannel != null ? string.Format("{0} - {1}", template.Contact.Name, template.DeliveryChannel.Name) : template.Name;
     }
 
     /// <summary>
@@ -1302,7 +1302,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
               {
                 if (dragObject.DeliveryChannelPlugIn != (AFPlugIn) null)
                 {
-                  string text = string.Format("{0} - {1}", (object) dragObject.Contact.Name, (object) dragObject.DeliveryChannelPlugIn.Name);
+                  string text = string.Format("{0} - {1}", dragObject.Contact.Name, dragObject.DeliveryChannelPlugIn.Name);
                   TreeNode[] treeNodeArray = node.Nodes.Find(dragObject.DeliveryChannelPlugIn.Name, false);
                   TreeNode channelNode;
                   if (((IEnumerable<TreeNode>) treeNodeArray).Count<TreeNode>() != 0)
@@ -1313,7 +1313,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
                   else
                   {
                     channelNode = node.Nodes.Add(text);
-                    channelNode.Tag = (object) dragObject;
+                    channelNode.Tag = dragObject;
                   }
                   ANTreeView.ImageIndices channelImageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
                   channelNode.Name = dragObject.DeliveryChannelPlugIn.Name;
@@ -1433,7 +1433,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       }
       catch (Exception ex)
       {
-        ANTreeView._Logger.Debug(string.Format("Could not initialize tree node, {0}, position={1}", (object) label, (object) position));
+        ANTreeView._Logger.Debug(string.Format("Could not initialize tree node, {0}, position={1}", label, position));
         ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
       }
       return node;
@@ -1484,20 +1484,20 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           {
             if (dragObject.DeliveryChannelPlugIn != (AFPlugIn) null)
             {
-              string text = string.Format("{0} - {1}", (object) dragObject.Contact.Name, (object) dragObject.DeliveryChannelPlugIn.Name);
+              string text = string.Format("{0} - {1}", dragObject.Contact.Name, dragObject.DeliveryChannelPlugIn.Name);
               ANTreeView.ImageIndices imageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
               ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(text);
               toolStripMenuItem.Image = this.ImageList.Images[(int) imageIndex];
-              toolStripMenuItem.Tag = (object) dragObject;
+              toolStripMenuItem.Tag = dragObject;
               deliveryMethodMenu.Items.Add((ToolStripItem) toolStripMenuItem);
             }
           }
         }
         List<AFSearchTokenBase> afSearchTokenBaseList = new List<AFSearchTokenBase>()
         {
-          (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.Contact, "{" + ((AFObject) contact).UniqueID + "}", AFSearchOperator.Equal),
-          (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.SortField, AFSortField.Name.ToString(), AFSearchOperator.Equal),
-          (AFSearchTokenBase) new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal)
+          new AFSearchFilterToken(AFSearchFilter.Contact, "{" + ((AFObject) contact).UniqueID + "}", AFSearchOperator.Equal),
+          new AFSearchFilterToken(AFSearchFilter.SortField, AFSortField.Name.ToString(), AFSearchOperator.Equal),
+          new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal)
         };
         using (AFNotificationContactTemplateSearch contactTemplateSearch = new AFNotificationContactTemplateSearch(((AFObject) contact).PISystem, "SearchSortedByNameAscending", (IList<AFSearchTokenBase>) afSearchTokenBaseList)
         {
@@ -1511,7 +1511,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
               int templateImageIndex = this.GetImageIndex((AFObject) template, true);
               ToolStripMenuItem toolStripMenuItem1 = new ToolStripMenuItem(template.Name);
               toolStripMenuItem1.Image = this.ImageList.Images[templateImageIndex];
-              toolStripMenuItem1.Tag = (object) template;
+              toolStripMenuItem1.Tag = template;
               deliveryMethodMenu.Items.Add((ToolStripItem) toolStripMenuItem1);
             }
           }
@@ -1600,7 +1600,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       EventHandler selectedNodeRenamed = this.SelectedNodeRenamed;
       if (selectedNodeRenamed == null)
         return;
-      selectedNodeRenamed((object) this, EventArgs.Empty);
+      selectedNodeRenamed(this, EventArgs.Empty);
     }
 
     private void OnSelectedNodeRefreshed()
@@ -1608,7 +1608,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       EventHandler selectedNodeRefreshed = this.SelectedNodeRefreshed;
       if (selectedNodeRefreshed == null)
         return;
-      selectedNodeRefreshed((object) this, EventArgs.Empty);
+      selectedNodeRefreshed(this, EventArgs.Empty);
     }
   }
 }
