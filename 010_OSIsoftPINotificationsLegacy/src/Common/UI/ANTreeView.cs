@@ -676,7 +676,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         // "*" anywhere is left alone.
         if (!search.Filter.Contains("*"))
           search.Filter = string.Format("{0}*", search.Filter);
-        TreeNode treeNode = new TreeNode(string.Format("{0} = \"{1}\"", search.Field, search.Filter), 26, 26);
+        TreeNode treeNode = new TreeNode(string.Format("{0} = \"{1}\"", search.Field, search.Filter), (int) ANTreeView.ImageIndices.SearchIcon, (int) ANTreeView.ImageIndices.SearchIcon);
         treeNode.Tag = search;
         this.AFContactsNode.Nodes.Add(treeNode);
         // int.MaxValue asks for all matches, with no cap.
