@@ -21,8 +21,7 @@ namespace AFPlugInAssets
 		public ModelingNavigatorPlugIn(AFExplorerPlugIn parent)
 			: base(parent, @"Modeling", Resources.TITLE_Modeling, Resources.IMAGE_model, 150)
 		{
-			// Identity cast from a raw number and handed to the base navigator as is.
-			SearchIdentity = (AFIdentity)56;
+			SearchIdentity = AFIdentity.Model;
 		}
 
 		#endregion

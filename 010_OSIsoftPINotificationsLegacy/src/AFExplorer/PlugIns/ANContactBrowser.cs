@@ -49,12 +49,12 @@ namespace OSIsoft.PINotifications.Legacy.AFExplorer.PlugIns
         /// <summary>
         /// Security item checked to decide whether contacts can be created on the server.
         /// </summary>
-        private const AFSecurityItem ServerSecurityItem = (AFSecurityItem)79;
+        private const AFSecurityItem ServerSecurityItem = AFSecurityItem.Contact;
 
         /// <summary>
         /// Security item checked before creating a notification contact template for a delivery method.
         /// </summary>
-        private const AFSecurityItem NotificationContactsSecurityItem = (AFSecurityItem)82;
+        private const AFSecurityItem NotificationContactsSecurityItem = AFSecurityItem.NotificationContactTemplate;
 
         private ANTreeView tvContacts;
         private AFDatabase _legacyDatabase;
