@@ -158,7 +158,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         catch (Exception ex)
         {
           ANTreeView._Logger.Debug(ex, "Error initializing RecentContactsNode");
-          ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
+          ANDrawingHelper.DisplayErrorMessage(this, null, null, ex);
         }
         return this._recentContactsNode;
       }
@@ -248,7 +248,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       catch (Exception ex)
       {
         ANTreeView._Logger.Debug(ex, "Error clearing nodes");
-        ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
+        ANDrawingHelper.DisplayErrorMessage(this, null, null, ex);
       }
       this._aFContactsNode = null;
       this._recentContactsNode = null;
@@ -367,7 +367,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       catch (Exception ex)
       {
         ANTreeView._Logger.Debug(ex, string.Format("Could not PISystem '{0}' contacts to treeview", system));
-        ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
+        ANDrawingHelper.DisplayErrorMessage(this, null, null, ex);
       }
       return this.AFContactsNode;
     }
@@ -459,7 +459,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       catch (Exception ex)
       {
         ANTreeView._Logger.Debug(ex, "Error in AddContactToTreeview");
-        ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
+        ANDrawingHelper.DisplayErrorMessage(this, null, null, ex);
       }
       return contactNode;
     }
@@ -487,7 +487,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         // with a message rather than added.
         if (fromDraggedObject.ContactType == AFNotificationContactType.Individual && (fromDraggedObject.DeliveryChannel == null || !fromDraggedObject.DeliveryChannel.IsConfigured))
         {
-          ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, string.Format(LocalizedResources.P_ContactNotConfigured, this.GetNameToDisplay(fromDraggedObject)));
+          ANDrawingHelper.DisplayErrorMessage(this, null, null, string.Format(LocalizedResources.P_ContactNotConfigured, this.GetNameToDisplay(fromDraggedObject)));
         }
         else
         {
@@ -503,14 +503,14 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           }
           else
           {
-            ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, LocalizedResources.E_ContactAlreadyExists);
+            ANDrawingHelper.DisplayErrorMessage(this, null, null, LocalizedResources.E_ContactAlreadyExists);
           }
         }
       }
       catch (Exception ex)
       {
         ANTreeView._Logger.Debug(ex, "Error in ContactDragDrop");
-        ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
+        ANDrawingHelper.DisplayErrorMessage(this, null, null, ex);
       }
     }
 
@@ -632,7 +632,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       catch (Exception ex)
       {
         ANTreeView._Logger.Debug(ex, string.Format("Error in MoveSelectedNode {0}", direction));
-        ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
+        ANDrawingHelper.DisplayErrorMessage(this, null, null, ex);
       }
       finally
       {
@@ -666,7 +666,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             quickSearchForm.Location = this.PointToScreen(new Point(left, contactsRow * itemHeight));
             quickSearchForm.Filter = search.Filter;
             quickSearchForm.SearchField = search.Field;
-            if (quickSearchForm.ShowDialog((IWin32Window) this) != DialogResult.OK)
+            if (quickSearchForm.ShowDialog(this) != DialogResult.OK)
               return;
             search.Filter = quickSearchForm.Filter;
             search.Field = quickSearchForm.SearchField;
@@ -695,7 +695,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       catch (Exception ex)
       {
         ANTreeView._Logger.Debug(ex, "Error in SearchContacts");
-        ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
+        ANDrawingHelper.DisplayErrorMessage(this, null, null, ex);
       }
     }
 
@@ -836,7 +836,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       catch (Exception ex)
       {
         ANTreeView._Logger.Warn(ex, "Error in ANTreeView_NodeMouseClick");
-        ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
+        ANDrawingHelper.DisplayErrorMessage(this, null, null, ex);
       }
     }
 
@@ -859,7 +859,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       catch (Exception ex)
       {
         ANTreeView._Logger.Warn(ex, "Error in deliveryMethodMenu_ItemClicked");
-        ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
+        ANDrawingHelper.DisplayErrorMessage(this, null, null, ex);
       }
     }
 
@@ -1056,7 +1056,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     private void DeleteSelectedContact(AFNotificationContactTemplate parentTemplate)
     {
       // Only template nodes can be removed, and only after the user confirms.
-      if (!(this.SelectedNode.Tag is AFNotificationContactTemplate tag) || ANDrawingHelper.ShowQuestionMessage((IWin32Window) this, LocalizedResources.N_ConfirmContactDelete, (string) null, string.Format(LocalizedResources.QP_Delete, tag.Name)) != DialogResult.Yes)
+      if (!(this.SelectedNode.Tag is AFNotificationContactTemplate tag) || ANDrawingHelper.ShowQuestionMessage(this, LocalizedResources.N_ConfirmContactDelete, null, string.Format(LocalizedResources.QP_Delete, tag.Name)) != DialogResult.Yes)
         return;
       using (new ANWaitCursorHelper())
       {
@@ -1069,7 +1069,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         }
         catch (Exception ex)
         {
-          ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, LocalizedResources.E_CouldNotDeleteContact, ex);
+          ANDrawingHelper.DisplayErrorMessage(this, null, LocalizedResources.E_CouldNotDeleteContact, ex);
         }
       }
     }
@@ -1434,7 +1434,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       catch (Exception ex)
       {
         ANTreeView._Logger.Debug(string.Format("Could not initialize tree node, {0}, position={1}", label, position));
-        ANDrawingHelper.DisplayErrorMessage((IWin32Window) this, (string) null, (string) null, ex);
+        ANDrawingHelper.DisplayErrorMessage(this, null, null, ex);
       }
       return node;
     }
