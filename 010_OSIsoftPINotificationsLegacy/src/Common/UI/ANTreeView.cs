@@ -604,10 +604,10 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       // requests.
       if (direction != ANTreeView.Direction.Up && direction != ANTreeView.Direction.Down)
         throw new ANException();
-      ANTreeView.Direction direction1 = this.CanMoveSelectedNode();
+      ANTreeView.Direction allowedDirection = this.CanMoveSelectedNode();
       // A node at the first position can only move down, and a node at the last position can only
       // move up. Other requests are silently ignored.
-      if (direction1 != ANTreeView.Direction.All && direction1 != direction)
+      if (allowedDirection != ANTreeView.Direction.All && allowedDirection != direction)
         return;
       try
       {
@@ -852,9 +852,9 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         object tag = e.ClickedItem.Tag;
         if (!(e.ClickedItem.Owner.Tag is AFNotificationContactTemplate))
           return;
-        AFNotificationContactTemplate tag1 = e.ClickedItem.Owner.Tag as AFNotificationContactTemplate;
+        AFNotificationContactTemplate targetTemplate = e.ClickedItem.Owner.Tag as AFNotificationContactTemplate;
         DataObject dataObject = new DataObject(tag);
-        this.ContactDragDrop((IDataObject) dataObject, tag1);
+        this.ContactDragDrop((IDataObject) dataObject, targetTemplate);
       }
       catch (Exception ex)
       {
@@ -1013,15 +1013,15 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           return null;
         }
       }
-      if (data is NotificationContactDragObject notificationContactDragObject1)
+      if (data is NotificationContactDragObject dragObject)
       {
-        AFContact contact = notificationContactDragObject1.Contact;
+        AFContact contact = dragObject.Contact;
         if (contact == null)
           return null;
         // A chosen channel gets its internal template, which is created (with the options prompt)
         // if it is missing.
-        if (notificationContactDragObject1.DeliveryChannelPlugIn != (AFPlugIn) null)
-          fromDraggedObject = ANTreeView.GetNotificationContactTemplate(notificationContactDragObject1, notificationContactDragObject1.DeliveryChannelPlugIn.UniqueID, true, true);
+        if (dragObject.DeliveryChannelPlugIn != (AFPlugIn) null)
+          fromDraggedObject = ANTreeView.GetNotificationContactTemplate(dragObject, dragObject.DeliveryChannelPlugIn.UniqueID, true, true);
         else
           return this.ShowDeliveryMethodMenu(parent, contact);
       }
@@ -1509,10 +1509,10 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             if (!template.IsInternal)
             {
               int templateImageIndex = this.GetImageIndex((AFObject) template, true);
-              ToolStripMenuItem toolStripMenuItem1 = new ToolStripMenuItem(template.Name);
-              toolStripMenuItem1.Image = this.ImageList.Images[templateImageIndex];
-              toolStripMenuItem1.Tag = template;
-              deliveryMethodMenu.Items.Add((ToolStripItem) toolStripMenuItem1);
+              ToolStripMenuItem templateMenuItem = new ToolStripMenuItem(template.Name);
+              templateMenuItem.Image = this.ImageList.Images[templateImageIndex];
+              templateMenuItem.Tag = template;
+              deliveryMethodMenu.Items.Add((ToolStripItem) templateMenuItem);
             }
           }
           if (deliveryMethodMenu.Items != null && deliveryMethodMenu.Items.Count == 1)
