@@ -412,7 +412,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         // The node is hooked to the contact so later server updates reach UpdateNode.
         this.SignUpContact((IAFChangedEvent) contact);
         contactNode.Name = ((AFObject) contact).UniqueID;
-        contactNode.Tag = new NotificationContactDragObject(contact, (AFPlugIn) null);
+        contactNode.Tag = new NotificationContactDragObject(contact, null);
         contactNode.ToolTipText = contact.Description;
         int imageIndex;
         contactNode.ImageIndex = imageIndex = this.GetImageIndex((AFObject) contact, false);
@@ -427,7 +427,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             if (!(dragObject.DeliveryChannelPlugIn == (AFPlugIn) null))
             {
               string text = dragObject.Contact.Name + " - " + dragObject.DeliveryChannelPlugIn.Name;
-              ANTreeView.ImageIndices channelImageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
+              ANTreeView.ImageIndices channelImageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, null);
               TreeNode channelNode = contactNode.Nodes.Add(text);
               channelNode.Name = dragObject.DeliveryChannelPlugIn.Name;
               channelNode.ImageIndex = (int) channelImageIndex;
@@ -746,7 +746,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
               this.SignUpContact((IAFChangedEvent) template);
             }
             else
-              imageIndex = (int) ANTreeView.GetImageIndex(tag.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
+              imageIndex = (int) ANTreeView.GetImageIndex(tag.DeliveryChannelPlugIn, null);
             node.ImageIndex = imageIndex;
             node.SelectedImageIndex = imageIndex;
           }
@@ -1208,7 +1208,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           switch (contactTemplate.ContactType)
           {
             case AFNotificationContactType.Individual:
-              return (int) ANTreeView.GetImageIndex(contactTemplate.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
+              return (int) ANTreeView.GetImageIndex(contactTemplate.DeliveryChannelPlugIn, null);
             case AFNotificationContactType.Group:
               return (int) ANTreeView.ImageIndices.Group;
             case AFNotificationContactType.Escalation:
@@ -1315,7 +1315,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
                     channelNode = node.Nodes.Add(text);
                     channelNode.Tag = dragObject;
                   }
-                  ANTreeView.ImageIndices channelImageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
+                  ANTreeView.ImageIndices channelImageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, null);
                   channelNode.Name = dragObject.DeliveryChannelPlugIn.Name;
                   channelNode.ImageIndex = (int) channelImageIndex;
                   channelNode.SelectedImageIndex = (int) channelImageIndex;
@@ -1485,11 +1485,11 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             if (dragObject.DeliveryChannelPlugIn != (AFPlugIn) null)
             {
               string text = string.Format("{0} - {1}", dragObject.Contact.Name, dragObject.DeliveryChannelPlugIn.Name);
-              ANTreeView.ImageIndices imageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, (AFCheckOutInfo) null);
+              ANTreeView.ImageIndices imageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, null);
               ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(text);
               toolStripMenuItem.Image = this.ImageList.Images[(int) imageIndex];
               toolStripMenuItem.Tag = dragObject;
-              deliveryMethodMenu.Items.Add((ToolStripItem) toolStripMenuItem);
+              deliveryMethodMenu.Items.Add(toolStripMenuItem);
             }
           }
         }
@@ -1512,11 +1512,11 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
               ToolStripMenuItem templateMenuItem = new ToolStripMenuItem(template.Name);
               templateMenuItem.Image = this.ImageList.Images[templateImageIndex];
               templateMenuItem.Tag = template;
-              deliveryMethodMenu.Items.Add((ToolStripItem) templateMenuItem);
+              deliveryMethodMenu.Items.Add(templateMenuItem);
             }
           }
           if (deliveryMethodMenu.Items != null && deliveryMethodMenu.Items.Count == 1)
-            deliveryMethodMenu.Items.RemoveAt(deliveryMethodMenu.Items.Add((ToolStripItem) new ToolStripSeparator()));
+            deliveryMethodMenu.Items.RemoveAt(deliveryMethodMenu.Items.Add(new ToolStripSeparator()));
         }
       }
       catch (Exception)
