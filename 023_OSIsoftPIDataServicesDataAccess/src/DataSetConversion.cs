@@ -55,111 +55,111 @@ namespace OSIsoft.PIDataServices.DataAccess
         {
             switch (type)
             {
-                case 1:
+                case PropertyType.StartTime:
                     return "StartTime";
-                case 2:
+                case PropertyType.EndTime:
                     return "EndTime";
-                case 4:
+                case PropertyType.Updating:
                     return "Updating";
-                case 5:
+                case PropertyType.Minimum:
                     return "Minimum";
-                case 6:
+                case PropertyType.Maximum:
                     return "Maximum";
-                case 9:
+                case PropertyType.EventType:
                     return "EventType";
-                case 11:
+                case PropertyType.SteppedData:
                     return "SteppedData";
-                case 12:
+                case PropertyType.Descriptor:
                     return "Descriptor";
-                case 13:
+                case PropertyType.ServerName:
                     return "ServerName";
-                case 14:
+                case PropertyType.TagName:
                     return "TagName";
-                case 16:
+                case PropertyType.DisplayDigits:
                     return "DisplayDigits";
-                case 17:
+                case PropertyType.EngineeringUnits:
                     return "EngineeringUnits";
-                case 18:
+                case PropertyType.TypicalValue:
                     return "TypicalValue";
-                case 20:
+                case PropertyType.CurrentTime:
                     return "CurrentTime";
-                case 21:
+                case PropertyType.Interval:
                     return "Interval";
-                case 23:
+                case PropertyType.Annotated:
                     return "Annotated";
-                case 24:
+                case PropertyType.Questionable:
                     return "Questionable";
-                case 25:
+                case PropertyType.Substituted:
                     return "Substituted";
-                case 27:
+                case PropertyType.ErrorCode:
                     return snapshotValues ? "Value" : "ErrorCode";
-                case 28:
+                case PropertyType.ErrorDescription:
                     return snapshotValues ? "StringValue" : "ErrorDescription";
-                case 31:
+                case PropertyType.QueryType:
                     return "QueryType";
-                case 58:
+                case PropertyType.MarkersOn:
                     return "MarkersOn";
-                case 68:
+                case PropertyType.RelativeEndTime:
                     return "RelativeEndTime";
-                case 81:
+                case PropertyType.ModContext:
                     return "Context";
-                case 82:
+                case PropertyType.PathName:
                     return "PathName";
-                case 86:
+                case PropertyType.AnnotationStringValue:
                     return "StringValue";
-                case 87:
+                case PropertyType.AnnotationCreationDate:
                     return "CreationDate";
-                case 88:
+                case PropertyType.AnnotationCreator:
                     return "Creator";
-                case 89:
+                case PropertyType.AnnotationDescription:
                     return "Description";
-                case 90:
+                case PropertyType.AnnotationType:
                     return "Type";
-                case 100:
+                case PropertyType.TimeColumn:
                     return "Time";
-                case 101:
+                case PropertyType.IsGoodColumn:
                     return "IsGood";
-                case 10000:
+                case PropertyType.UserProperty:
                     return "UserProperty";
-                case 21000:
-                case 22000:
-                case 23000:
-                case 25000:
+                case PropertyType.UserIntColumn:
+                case PropertyType.UserFloatColumn:
+                case PropertyType.UserBoolColumn:
+                case PropertyType.UserDecimalColumn:
                     return "Value";
-                case 26000:
-                case 24000:
+                case PropertyType.UserGuidColumn:
+                case PropertyType.UserStringColumn:
                     return "StringValue";
-                case 24001:
+                case PropertyType.ErrorDescriptor:
                     return snapshotValues ? "StringValue" : "ErrorDescription";
-                case 22001:
+                case PropertyType.MinimumColumnID:
                     return "IntervalMinimum";
-                case 22002:
+                case PropertyType.MaximumColumnID:
                     return "IntervalMaximum";
-                case 22003:
+                case PropertyType.StdDevColumnID:
                     return "StdDev";
-                case 22004:
+                case PropertyType.RangeColumnID:
                     return "Range";
-                case 22005:
+                case PropertyType.AverageColumnID:
                     return "Average";
-                case 22006:
+                case PropertyType.MeanColumnID:
                     return "Mean";
-                case 22007:
+                case PropertyType.PercentGoodColumnID:
                     return "PercentGood";
-                case 22008:
+                case PropertyType.StartValueColumnID:
                     return "StartValue";
-                case 22009:
+                case PropertyType.EndValueColumnID:
                     return "EndValue";
-                case 22010:
+                case PropertyType.MaximumTimeColumnID:
                     return "IntervalMaximumTime";
-                case 22011:
+                case PropertyType.MinimumTimeColumnID:
                     return "IntervalMinimumTime";
-                case 22013:
+                case PropertyType.EndOfIntervalTimeColumnID:
                     return "EndOfIntervalTime";
-                case 22012:
+                case PropertyType.StartOfIntervalTimeColumnID:
                     return "StartOfIntervalTime";
-                case 22014:
+                case PropertyType.PStdDevColumnID:
                     return "PStdDev";
-                case 22015:
+                case PropertyType.CountColumnID:
                     return "Count";
             }
 
@@ -177,122 +177,122 @@ namespace OSIsoft.PIDataServices.DataAccess
         {
             switch (type)
             {
-                case 1:
+                case PropertyType.StartTime:
                     return typeof(DateTime);
-                case 2:
+                case PropertyType.EndTime:
                     return typeof(DateTime);
-                case 4:
+                case PropertyType.Updating:
                     return typeof(int);
-                case 68:
+                case PropertyType.RelativeEndTime:
                     return typeof(int);
-                case 5:
+                case PropertyType.Minimum:
                     return typeof(double);
-                case 6:
+                case PropertyType.Maximum:
                     return typeof(double);
-                case 9:
+                case PropertyType.EventType:
                     return typeof(string);
-                case 11:
+                case PropertyType.SteppedData:
                     return typeof(string);
-                case 12:
+                case PropertyType.Descriptor:
                     return typeof(string);
-                case 13:
+                case PropertyType.ServerName:
                     return typeof(string);
-                case 14:
+                case PropertyType.TagName:
                     return typeof(string);
-                case 16:
+                case PropertyType.DisplayDigits:
                     return typeof(int);
-                case 17:
+                case PropertyType.EngineeringUnits:
                     return typeof(string);
-                case 18:
+                case PropertyType.TypicalValue:
                     return typeof(double);
-                case 20:
+                case PropertyType.CurrentTime:
                     return typeof(DateTime);
-                case 22:
+                case PropertyType.Filter:
                     return typeof(string);
-                case 23:
+                case PropertyType.Annotated:
                     return typeof(int);
-                case 24:
+                case PropertyType.Questionable:
                     return typeof(int);
-                case 25:
+                case PropertyType.Substituted:
                     return typeof(int);
-                case 27:
+                case PropertyType.ErrorCode:
                     return snapshotValues ? typeof(double) : typeof(string);
-                case 28:
+                case PropertyType.ErrorDescription:
                     return typeof(string);
-                case 31:
+                case PropertyType.QueryType:
                     return typeof(string);
-                case 58:
+                case PropertyType.MarkersOn:
                     return typeof(string);
-                case 81:
+                case PropertyType.ModContext:
                     return typeof(string);
-                case 82:
+                case PropertyType.PathName:
                     return typeof(string);
-                case 87:
+                case PropertyType.AnnotationCreationDate:
                     return typeof(DateTime);
-                case 100:
+                case PropertyType.TimeColumn:
                     return typeof(DateTime);
-                case 101:
+                case PropertyType.IsGoodColumn:
                     return typeof(int);
-                case 10000:
+                case PropertyType.UserProperty:
                     return typeof(string);
-                case 21000:
-                case 23000:
+                case PropertyType.UserIntColumn:
+                case PropertyType.UserBoolColumn:
                     return snapshotValues ? typeof(double) : typeof(int);
-                case 22000:
+                case PropertyType.UserFloatColumn:
                     return typeof(double);
-                case 26000:
-                case 24000:
+                case PropertyType.UserGuidColumn:
+                case PropertyType.UserStringColumn:
                     return typeof(string);
-                case 25000:
+                case PropertyType.UserDecimalColumn:
                     return typeof(double);
-                case 24001:
+                case PropertyType.ErrorDescriptor:
                     return typeof(string);
-                case 22001:
+                case PropertyType.MinimumColumnID:
                     return typeof(double);
-                case 22002:
+                case PropertyType.MaximumColumnID:
                     return typeof(double);
-                case 22003:
+                case PropertyType.StdDevColumnID:
                     return typeof(double);
-                case 22004:
+                case PropertyType.RangeColumnID:
                     return typeof(double);
-                case 22005:
+                case PropertyType.AverageColumnID:
                     return typeof(double);
-                case 22006:
+                case PropertyType.MeanColumnID:
                     return typeof(string);
-                case 22008:
+                case PropertyType.StartValueColumnID:
                     return typeof(string);
-                case 22007:
+                case PropertyType.PercentGoodColumnID:
                     return typeof(double);
-                case 22009:
+                case PropertyType.EndValueColumnID:
                     return typeof(string);
-                case 22010:
+                case PropertyType.MaximumTimeColumnID:
                     return typeof(DateTime);
-                case 22011:
+                case PropertyType.MinimumTimeColumnID:
                     return typeof(DateTime);
-                case 22013:
+                case PropertyType.EndOfIntervalTimeColumnID:
                     return typeof(DateTime);
-                case 22012:
+                case PropertyType.StartOfIntervalTimeColumnID:
                     return typeof(DateTime);
-                case 29:
-                case 30:
-                case 32:
-                case 59:
-                case 60:
-                case 69:
-                case 70:
-                case 91:
-                case 102:
+                case PropertyType.IntervalSet:
+                case PropertyType.BusObj:
+                case PropertyType.QueryTime:
+                case PropertyType.ClientTimeZone:
+                case PropertyType.ServerTimeZone:
+                case PropertyType.MergeType:
+                case PropertyType.RelativeStartTime:
+                case PropertyType.DatasetName:
+                case PropertyType.CompValueMode:
                     return typeof(int);
-                case 22014:
+                case PropertyType.PStdDevColumnID:
                     return typeof(double);
-                case 22015:
+                case PropertyType.CountColumnID:
                     return typeof(double);
-                case 61:
-                case 80:
-                case 86:
-                case 88:
-                case 89:
-                case 90:
+                case PropertyType.StateSet:
+                case PropertyType.ModPath:
+                case PropertyType.AnnotationStringValue:
+                case PropertyType.AnnotationCreator:
+                case PropertyType.AnnotationDescription:
+                case PropertyType.AnnotationType:
                     return typeof(string);
             }
 
@@ -617,7 +617,7 @@ namespace OSIsoft.PIDataServices.DataAccess
                                     // This is a hack to support sorting by StringValue for the calc SDS case, here we use the state lookup VTQ to sort on StringValue,
                                     // but that column isn't given to PISDS, it does the DS conversion on the back end.  We have to 'hack' this here to work around that,
                                     // so sorting by that column works properly
-                                    columnComp = new DataRangeSelect.DigitalStateStringComparerComparer(21000, traceSet.Columns.First(x => x.ColumnType == DataType.Digital).States);
+                                    columnComp = new DataRangeSelect.DigitalStateStringComparerComparer(PropertyType.UserIntColumn, traceSet.Columns.First(x => x.ColumnType == DataType.Digital).States);
                                 }
                                 else
                                 {
@@ -1612,8 +1612,8 @@ namespace OSIsoft.PIDataServices.DataAccess
                         valueColumn = new DataColumn();
                         // A digital state column is followed by a StringValue column; adding it a
                         // second time in the same table would throw.
-                        valueColumn.ColumnName = ColumnNameFromPropertyType(24000, false);
-                        valueColumn.DataType = DataTypeFromPropertyType(24000, false);
+                        valueColumn.ColumnName = ColumnNameFromPropertyType(PropertyType.UserStringColumn, false);
+                        valueColumn.DataType = DataTypeFromPropertyType(PropertyType.UserStringColumn, false);
                         valueColumn.AllowDBNull = true;
                         tableColumns.Add(valueColumn);
                     }

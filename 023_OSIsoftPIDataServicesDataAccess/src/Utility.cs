@@ -266,7 +266,7 @@ namespace OSIsoft.PIDataServices.DataAccess
 				{
 					Name = "Time",
 					ColumnType = DataType.Time,
-					PropertyColumn = 100,
+					PropertyColumn = PropertyType.TimeColumn,
 					Category = ColumnCategory.Time
 				});
 
@@ -275,7 +275,7 @@ namespace OSIsoft.PIDataServices.DataAccess
 				{
 					Name = "IsGood",
 					ColumnType = DataType.Bool,
-					PropertyColumn = 101,
+					PropertyColumn = PropertyType.IsGoodColumn,
 					Category = ColumnCategory.Error
 				});
 
@@ -284,7 +284,7 @@ namespace OSIsoft.PIDataServices.DataAccess
 				{
 					Name = "ErrorDescription",
 					ColumnType = DataType.String,
-					PropertyColumn = 24001,
+					PropertyColumn = PropertyType.ErrorDescriptor,
 					Category = ColumnCategory.Error
 				});
 
@@ -293,7 +293,7 @@ namespace OSIsoft.PIDataServices.DataAccess
 				{
 					Name = "ErrorCode",
 					ColumnType = DataType.Integer,
-					PropertyColumn = 27,
+					PropertyColumn = PropertyType.ErrorCode,
 					Category = ColumnCategory.Error
 				});
 		}
@@ -308,31 +308,31 @@ namespace OSIsoft.PIDataServices.DataAccess
 			int propertyId;
 
 			// These ids must match the PropertyColumn values chosen in SetupColumnInformation for
-			// the same type; None, String and Blob all map to 24000.
+			// the same type; None, String and Blob all map to UserStringColumn.
 			switch (ptDataType)
 			{
 				case DataType.Float:
 				case DataType.Time:
 				case DataType.TimeSpan:
-					propertyId = 22000;
+					propertyId = PropertyType.UserFloatColumn;
 					break;
 
 				case DataType.Integer:
 				case DataType.Digital:
 				case DataType.Bool:
-					propertyId = 21000;
+					propertyId = PropertyType.UserIntColumn;
 					break;
 
 				case DataType.Decimal:
-					propertyId = 25000;
+					propertyId = PropertyType.UserDecimalColumn;
 					break;
 
 				case DataType.Guid:
-					propertyId = 26000;
+					propertyId = PropertyType.UserGuidColumn;
 					break;
 
 				default:
-					propertyId = 24000;
+					propertyId = PropertyType.UserStringColumn;
 					break;
 			}
 
@@ -365,7 +365,7 @@ namespace OSIsoft.PIDataServices.DataAccess
 				case DataType.Float:
 				case DataType.Time:
 				case DataType.TimeSpan:
-					propertyId = 22000;
+					propertyId = PropertyType.UserFloatColumn;
 					col.PropertyColumn = propertyId;
 					col.ColumnType = ptDataType;
 					col.OriginalType = originalTypeName;
@@ -373,7 +373,7 @@ namespace OSIsoft.PIDataServices.DataAccess
 					break;
 
 				case DataType.Digital:
-					propertyId = 21000;
+					propertyId = PropertyType.UserIntColumn;
 					col.ColumnType = DataType.Digital;
 					col.PropertyColumn = propertyId;
 					ts.Columns.Add(col);
@@ -384,7 +384,7 @@ namespace OSIsoft.PIDataServices.DataAccess
 
 				case DataType.Integer:
 				case DataType.Bool:
-					propertyId = 21000;
+					propertyId = PropertyType.UserIntColumn;
 					col.PropertyColumn = propertyId;
 					col.ColumnType = ptDataType;
 					col.OriginalType = originalTypeName;
@@ -392,14 +392,14 @@ namespace OSIsoft.PIDataServices.DataAccess
 					break;
 
 				case DataType.Guid:
-					propertyId = 26000;
+					propertyId = PropertyType.UserGuidColumn;
 					col.PropertyColumn = propertyId;
 					col.ColumnType = DataType.Guid;
 					ts.Columns.Add(col);
 					break;
 
 				case DataType.Decimal:
-					propertyId = 25000;
+					propertyId = PropertyType.UserDecimalColumn;
 					col.PropertyColumn = propertyId;
 					col.ColumnType = DataType.Decimal;
 					col.OriginalType = originalTypeName;
@@ -407,7 +407,7 @@ namespace OSIsoft.PIDataServices.DataAccess
 					break;
 
 				case DataType.Blob:
-					propertyId = 24000;
+					propertyId = PropertyType.UserStringColumn;
 					col.PropertyColumn = propertyId;
 					col.ColumnType = DataType.Blob;
 					ts.Columns.Add(col);
@@ -416,36 +416,36 @@ namespace OSIsoft.PIDataServices.DataAccess
 				// String, None and any other type land here and are named "StringValue" instead of
 				// "Value".
 				default:
-					propertyId = 24000;
+					propertyId = PropertyType.UserStringColumn;
 					col.Name = "StringValue";
 					col.ColumnType = DataType.String;
-					col.PropertyColumn = 24000;
+					col.PropertyColumn = PropertyType.UserStringColumn;
 					ts.Columns.Add(col);
 					break;
 			}
 
-			// Attribute columns use property ids 23, 24 and 25 and always come after the value
-			// column.
+			// Attribute columns use property ids Annotated, Questionable and Substituted and always
+			// come after the value column.
 			if (includeAttributes == true)
 			{
 				Column annotated = new Column();
 				annotated.Name = AnnotatedAttr;
 				annotated.ColumnType = DataType.Bool;
-				annotated.PropertyColumn = 23;
+				annotated.PropertyColumn = PropertyType.Annotated;
 				annotated.Category = ColumnCategory.Attribute;
 				ts.Columns.Add(annotated);
 
 				Column questionable = new Column();
 				questionable.Name = QuestionableAttr;
 				questionable.ColumnType = DataType.Bool;
-				questionable.PropertyColumn = 24;
+				questionable.PropertyColumn = PropertyType.Questionable;
 				questionable.Category = ColumnCategory.Attribute;
 				ts.Columns.Add(questionable);
 
 				Column substituted = new Column();
 				substituted.Name = SubstitutedAttr;
 				substituted.ColumnType = DataType.Bool;
-				substituted.PropertyColumn = 25;
+				substituted.PropertyColumn = PropertyType.Substituted;
 				substituted.Category = ColumnCategory.Attribute;
 				ts.Columns.Add(substituted);
 			}
