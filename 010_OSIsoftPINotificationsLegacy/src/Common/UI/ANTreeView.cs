@@ -201,7 +201,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         new AFSearchFilterToken(AFSearchFilter.SortField, AFSortField.Name.ToString(), AFSearchOperator.Equal),
         new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal)
       };
-      using (AFNotificationContactTemplateSearch contactTemplateSearch = new AFNotificationContactTemplateSearch(((AFObject) contact).PISystem, "SearchSortedByNameAscending", (IList<AFSearchTokenBase>) afSearchTokenBaseList)
+      using (AFNotificationContactTemplateSearch contactTemplateSearch = new AFNotificationContactTemplateSearch(contact.PISystem, "SearchSortedByNameAscending", (IList<AFSearchTokenBase>) afSearchTokenBaseList)
       {
         // Search failures yield no results instead of an exception, so the method falls through to
         // the create path or returns null.
@@ -221,7 +221,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         if (!createIfNotFound)
           return null;
         // The new template is named "<contact> - <channel>*", for example "Pat Lee - Email*".
-        AFNotificationContactTemplate newTemplate = ((AFObject) contact).PISystem.NotificationContactTemplates.Add(contact, string.Format("{0} - {1}*", contact.Name, dcPlugIn.Name));
+        AFNotificationContactTemplate newTemplate = contact.PISystem.NotificationContactTemplates.Add(contact, string.Format("{0} - {1}*", contact.Name, dcPlugIn.Name));
         newTemplate.IsInternal = true;
         newTemplate.ContactType = AFNotificationContactType.Individual;
         newTemplate.DeliveryChannelPlugIn = dcPlugIn;
@@ -320,7 +320,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       AFNotificationContactTemplate template,
       TreeNodeCollection nodes)
     {
-      return template == null ? null : this.AddContactToTreeviewInternal((AFObject) template, nodes);
+      return template == null ? null : this.AddContactToTreeviewInternal(template, nodes);
     }
 
     /// <summary>
@@ -388,10 +388,10 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           nodes = !this.GroupItems ? this.Nodes : this.RecentContactsNode.Nodes;
         // An existing node is reused, so adding the same contact twice only refreshes its text and
         // children.
-        if (nodes.ContainsKey(((AFObject) contact).UniqueID))
+        if (nodes.ContainsKey(contact.UniqueID))
         {
-          contactNode = nodes[((AFObject) contact).UniqueID];
-          if (((AFObject) contact).IsDeleted)
+          contactNode = nodes[contact.UniqueID];
+          if (contact.IsDeleted)
           {
             contactNode.Remove();
             return null;
@@ -400,22 +400,22 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         }
         else
         {
-          if (((AFObject) contact).IsDeleted)
+          if (contact.IsDeleted)
           {
             // A deleted contact with no node still has its change hook removed.
-            this.RemoveContactSignUp((IAFChangedEvent) contact);
+            this.RemoveContactSignUp(contact);
             return null;
           }
           contactNode = new TreeNode(contact.Name);
           nodes.Add(contactNode);
         }
         // The node is hooked to the contact so later server updates reach UpdateNode.
-        this.SignUpContact((IAFChangedEvent) contact);
-        contactNode.Name = ((AFObject) contact).UniqueID;
+        this.SignUpContact(contact);
+        contactNode.Name = contact.UniqueID;
         contactNode.Tag = new NotificationContactDragObject(contact, null);
         contactNode.ToolTipText = contact.Description;
         int imageIndex;
-        contactNode.ImageIndex = imageIndex = this.GetImageIndex((AFObject) contact, false);
+        contactNode.ImageIndex = imageIndex = this.GetImageIndex(contact, false);
         contactNode.SelectedImageIndex = imageIndex;
         // Rebuilt from scratch each time. There is one child per usable delivery channel, keyed by
         // plug-in name, followed by the contact's non-internal templates.
@@ -437,11 +437,11 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           }
           List<AFSearchTokenBase> afSearchTokenBaseList = new List<AFSearchTokenBase>()
           {
-            new AFSearchFilterToken(AFSearchFilter.Contact, "{" + ((AFObject) contact).UniqueID + "}", AFSearchOperator.Equal),
+            new AFSearchFilterToken(AFSearchFilter.Contact, "{" + contact.UniqueID + "}", AFSearchOperator.Equal),
             new AFSearchFilterToken(AFSearchFilter.SortField, AFSortField.Name.ToString(), AFSearchOperator.Equal),
             new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal)
           };
-          using (AFNotificationContactTemplateSearch contactTemplateSearch = new AFNotificationContactTemplateSearch(((AFObject) contact).PISystem, "SearchSortedByNameAscending", (IList<AFSearchTokenBase>) afSearchTokenBaseList)
+          using (AFNotificationContactTemplateSearch contactTemplateSearch = new AFNotificationContactTemplateSearch(contact.PISystem, "SearchSortedByNameAscending", (IList<AFSearchTokenBase>) afSearchTokenBaseList)
           {
             ThrowOnError = false
           })
@@ -481,7 +481,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         if (fromDraggedObject == null)
           return;
         // Dropping a template onto itself would make it contain itself.
-        if (((AFObject) parentTemplate).ID == ((AFObject) fromDraggedObject).ID)
+        if (parentTemplate.ID == fromDraggedObject.ID)
           throw new ANException(Resources.N_CircularReferenceNotAllowed);
         // An individual without a configured delivery channel cannot deliver, so it is refused
         // with a message rather than added.
@@ -743,7 +743,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
               node.SelectedImageIndex = imageIndex;
               node.Name = template.UniqueID.ToString();
               imageIndex = (int) ANTreeView.GetImageIndex(template.DeliveryChannelPlugIn, template.CheckOutInfo);
-              this.SignUpContact((IAFChangedEvent) template);
+              this.SignUpContact(template);
             }
             else
               imageIndex = (int) ANTreeView.GetImageIndex(tag.DeliveryChannelPlugIn, null);
@@ -791,13 +791,13 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     {
       if (plugin != (AFPlugIn) null)
       {
-        if ((Guid) ((AFObject) plugin).ID == DeliveryChannelIDs.Email)
+        if (plugin.ID == DeliveryChannelIDs.Email)
         {
           if (checkoutInfo == null)
             return ANTreeView.ImageIndices.SendMessageImage;
           return checkoutInfo.IsCheckedOutToMe ? ANTreeView.ImageIndices.SendMessageImageCheckedOutSelf : ANTreeView.ImageIndices.SendMessageImageCheckedOutOther;
         }
-        if ((Guid) ((AFObject) plugin).ID == DeliveryChannelIDs.OCS)
+        if (plugin.ID == DeliveryChannelIDs.OCS)
         {
           if (checkoutInfo == null)
             return ANTreeView.ImageIndices.OcsNotificationUnassigned;
@@ -1114,7 +1114,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             nodes = this.Nodes;
         }
         // A non-recursive search, so only the target collection is checked for an existing node.
-        TreeNode[] source = nodes.Find(((AFObject) contactTemplate).UniqueID, false);
+        TreeNode[] source = nodes.Find(contactTemplate.UniqueID, false);
         string text = string.Empty;
         if (!contactTemplate.IsDeleted)
         {
@@ -1160,7 +1160,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           templateNode = new TreeNode(text);
           // Only newly created nodes are hooked and get their members expanded. Refreshing an
           // existing node leaves its children as they are.
-          this.SignUpContact((IAFChangedEvent) contactTemplate);
+          this.SignUpContact(contactTemplate);
           nodes.Add(templateNode);
           if (this.ShowChildren)
           {
@@ -1168,11 +1168,11 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
               this.AddContactToTreeview(template, templateNode.Nodes);
           }
         }
-        templateNode.Name = ((AFObject) contactTemplate).UniqueID;
+        templateNode.Name = contactTemplate.UniqueID;
         templateNode.Tag = contactTemplate;
         templateNode.ToolTipText = contactTemplate.Description;
         int imageIndex;
-        templateNode.SelectedImageIndex = imageIndex = this.GetImageIndex((AFObject) contactTemplate, true);
+        templateNode.SelectedImageIndex = imageIndex = this.GetImageIndex(contactTemplate, true);
         templateNode.ImageIndex = imageIndex;
         this.ShowRootLines = true;
       }
@@ -1261,7 +1261,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     {
       if (contact == (AFContact) null)
         return;
-      foreach (TreeNode node in this.Nodes.Find(((AFObject)contact).UniqueID, true))
+      foreach (TreeNode node in this.Nodes.Find(contact.UniqueID, true))
       {
         if (contact.IsDeleted)
         {
@@ -1269,7 +1269,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         }
         else
         {
-          int imageIndex = this.GetImageIndex((AFObject) contact, false);
+          int imageIndex = this.GetImageIndex(contact, false);
           if (node.Text != contact.Name)
           {
             node.Text = contact.Name;
@@ -1341,7 +1341,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       }
       if (!contact.IsDeleted)
         return;
-      this.RemoveContactSignUp((IAFChangedEvent) contact);
+      this.RemoveContactSignUp(contact);
     }
 
     /// <summary>
@@ -1353,7 +1353,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     {
       if (contact == (AFNotificationContactTemplate) null)
         return;
-      foreach (TreeNode node in this.Nodes.Find(((AFObject)contact).UniqueID, true))
+      foreach (TreeNode node in this.Nodes.Find(contact.UniqueID, true))
       {
         bool hideInternal = false;
         if (this.HideInternalObjects && !contact.IsDeleted)
@@ -1368,7 +1368,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         }
         else
         {
-          int imageIndex = this.GetImageIndex((AFObject) contact, true);
+          int imageIndex = this.GetImageIndex(contact, true);
           // Non-internal templates always get their text reset and raise SelectedNodeRenamed when
           // selected, even if the name is unchanged.
           if (node.Text != contact.Name || !contact.IsInternal)
@@ -1408,7 +1408,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       }
       if (!contact.IsDeleted)
         return;
-      this.RemoveContactSignUp((IAFChangedEvent) contact);
+      this.RemoveContactSignUp(contact);
     }
 
     /// <summary>
@@ -1495,11 +1495,11 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         }
         List<AFSearchTokenBase> afSearchTokenBaseList = new List<AFSearchTokenBase>()
         {
-          new AFSearchFilterToken(AFSearchFilter.Contact, "{" + ((AFObject) contact).UniqueID + "}", AFSearchOperator.Equal),
+          new AFSearchFilterToken(AFSearchFilter.Contact, "{" + contact.UniqueID + "}", AFSearchOperator.Equal),
           new AFSearchFilterToken(AFSearchFilter.SortField, AFSortField.Name.ToString(), AFSearchOperator.Equal),
           new AFSearchFilterToken(AFSearchFilter.SortOrder, AFSortOrder.Ascending.ToString(), AFSearchOperator.Equal)
         };
-        using (AFNotificationContactTemplateSearch contactTemplateSearch = new AFNotificationContactTemplateSearch(((AFObject) contact).PISystem, "SearchSortedByNameAscending", (IList<AFSearchTokenBase>) afSearchTokenBaseList)
+        using (AFNotificationContactTemplateSearch contactTemplateSearch = new AFNotificationContactTemplateSearch(contact.PISystem, "SearchSortedByNameAscending", (IList<AFSearchTokenBase>) afSearchTokenBaseList)
         {
           ThrowOnError = false
         })
@@ -1508,7 +1508,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           {
             if (!template.IsInternal)
             {
-              int templateImageIndex = this.GetImageIndex((AFObject) template, true);
+              int templateImageIndex = this.GetImageIndex(template, true);
               ToolStripMenuItem templateMenuItem = new ToolStripMenuItem(template.Name);
               templateMenuItem.Image = this.ImageList.Images[templateImageIndex];
               templateMenuItem.Tag = template;
@@ -1536,7 +1536,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     /// </summary>
     private NotificationContactDragObject[] GetDragObjects(AFContact contact)
     {
-      AFPlugIns deliveryChannelPlugIns = ((AFObject) contact).PISystem.DeliveryChannelPlugIns;
+      AFPlugIns deliveryChannelPlugIns = contact.PISystem.DeliveryChannelPlugIns;
       if (deliveryChannelPlugIns == null)
         return new NotificationContactDragObject[] { };
       List<NotificationContactDragObject> contactDragObjectList = new List<NotificationContactDragObject>(((AFCollection<AFPlugIn>) deliveryChannelPlugIns).Count);
@@ -1545,7 +1545,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
         if (!this.ShowUnconfiguredDeliveryChannelPlugins && !DeliveryChannelHelper.IsGloballyConfigured(plugIn))
           continue;
         Type plugInType = plugIn.GetPlugInType();
-        if (((AFObject) plugIn).ID == DeliveryChannelIDs.Email)
+        if (plugIn.ID == DeliveryChannelIDs.Email)
         {
           // An email channel with no address falls through to the attribute check below.
           if (!string.IsNullOrEmpty(contact.EMail))
@@ -1554,7 +1554,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             continue;
           }
         }
-        else if (((AFObject) plugIn).ID == DeliveryChannelIDs.OCS && !string.IsNullOrEmpty(contact.CanonicalName))
+        else if (plugIn.ID == DeliveryChannelIDs.OCS && !string.IsNullOrEmpty(contact.CanonicalName))
         {
           try
           {
