@@ -424,7 +424,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           contactNode.Nodes.Clear();
           foreach (NotificationContactDragObject dragObject in this.GetDragObjects(contact))
           {
-            if (!(dragObject.DeliveryChannelPlugIn == (AFPlugIn) null))
+            if (!(dragObject.DeliveryChannelPlugIn == null))
             {
               string text = dragObject.Contact.Name + " - " + dragObject.DeliveryChannelPlugIn.Name;
               ANTreeView.ImageIndices channelImageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, null);
@@ -735,9 +735,9 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
             NotificationContactDragObject tag = (NotificationContactDragObject) node.Tag;
             AFNotificationContactTemplate template = null;
             int imageIndex = 0;
-            if (tag.DeliveryChannelPlugIn != (AFPlugIn) null)
+            if (tag.DeliveryChannelPlugIn != null)
               template = ANTreeView.GetNotificationContactTemplate(tag, tag.DeliveryChannelPlugIn.UniqueID, false, false);
-            if (template != (AFNotificationContactTemplate) null)
+            if (template != null)
             {
               node.Tag = template;
               node.SelectedImageIndex = imageIndex;
@@ -789,7 +789,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       AFPlugIn plugin,
       AFCheckOutInfo checkoutInfo)
     {
-      if (plugin != (AFPlugIn) null)
+      if (plugin != null)
       {
         if (plugin.ID == DeliveryChannelIDs.Email)
         {
@@ -854,7 +854,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           return;
         AFNotificationContactTemplate targetTemplate = e.ClickedItem.Owner.Tag as AFNotificationContactTemplate;
         DataObject dataObject = new DataObject(tag);
-        this.ContactDragDrop((IDataObject) dataObject, targetTemplate);
+        this.ContactDragDrop(dataObject, targetTemplate);
       }
       catch (Exception ex)
       {
@@ -1020,7 +1020,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           return null;
         // A chosen channel gets its internal template, which is created (with the options prompt)
         // if it is missing.
-        if (dragObject.DeliveryChannelPlugIn != (AFPlugIn) null)
+        if (dragObject.DeliveryChannelPlugIn != null)
           fromDraggedObject = ANTreeView.GetNotificationContactTemplate(dragObject, dragObject.DeliveryChannelPlugIn.UniqueID, true, true);
         else
           return this.ShowDeliveryMethodMenu(parent, contact);
@@ -1189,7 +1189,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     /// </summary>
     private string GetNameToDisplay(AFNotificationContactTemplate template)
     {
-      return template.IsInternal && template.Contact != (AFContact) null && template.DeliveryChannel != null ? string.Format("{0} - {1}", template.Contact.Name, template.DeliveryChannel.Name) : template.Name;
+      return template.IsInternal && template.Contact != null && template.DeliveryChannel != null ? string.Format("{0} - {1}", template.Contact.Name, template.DeliveryChannel.Name) : template.Name;
     }
 
     /// <summary>
@@ -1240,7 +1240,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           }
         }
       }
-      else if (afContact != (AFContact) null)
+      else if (afContact != null)
       {
         // Directory-defined contacts use the AD contact icon for users and the group icon
         // otherwise, whatever their checkout state.
@@ -1259,7 +1259,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     /// </summary>
     private void UpdateNode(AFContact contact)
     {
-      if (contact == (AFContact) null)
+      if (contact == null)
         return;
       foreach (TreeNode node in this.Nodes.Find(contact.UniqueID, true))
       {
@@ -1300,14 +1300,14 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
               }
               foreach (NotificationContactDragObject dragObject in this.GetDragObjects(contact))
               {
-                if (dragObject.DeliveryChannelPlugIn != (AFPlugIn) null)
+                if (dragObject.DeliveryChannelPlugIn != null)
                 {
                   string text = string.Format("{0} - {1}", dragObject.Contact.Name, dragObject.DeliveryChannelPlugIn.Name);
                   TreeNode[] treeNodeArray = node.Nodes.Find(dragObject.DeliveryChannelPlugIn.Name, false);
                   TreeNode channelNode;
-                  if (((IEnumerable<TreeNode>) treeNodeArray).Count<TreeNode>() != 0)
+                  if (treeNodeArray.Count<TreeNode>() != 0)
                   {
-                    channelNode = ((IEnumerable<TreeNode>) treeNodeArray).First<TreeNode>();
+                    channelNode = treeNodeArray.First<TreeNode>();
                     channelNode.Text = text;
                   }
                   else
@@ -1351,14 +1351,14 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     /// </summary>
     private void UpdateNode(AFNotificationContactTemplate contact)
     {
-      if (contact == (AFNotificationContactTemplate) null)
+      if (contact == null)
         return;
       foreach (TreeNode node in this.Nodes.Find(contact.UniqueID, true))
       {
         bool hideInternal = false;
         if (this.HideInternalObjects && !contact.IsDeleted)
         {
-          hideInternal = contact.Contact != (AFContact) null;
+          hideInternal = contact.Contact != null;
           if (hideInternal && node.Parent != null && node.Parent.Tag is NotificationContactDragObject && ((NotificationContactDragObject) node.Parent.Tag).Property == AFContactProperty.None)
             hideInternal = false;
         }
@@ -1478,11 +1478,11 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       try
       {
         NotificationContactDragObject[] dragObjects = this.GetDragObjects(contact);
-        if (((IEnumerable<NotificationContactDragObject>) dragObjects).Count<NotificationContactDragObject>() != 0)
+        if (dragObjects.Count<NotificationContactDragObject>() != 0)
         {
           foreach (NotificationContactDragObject dragObject in dragObjects)
           {
-            if (dragObject.DeliveryChannelPlugIn != (AFPlugIn) null)
+            if (dragObject.DeliveryChannelPlugIn != null)
             {
               string text = string.Format("{0} - {1}", dragObject.Contact.Name, dragObject.DeliveryChannelPlugIn.Name);
               ANTreeView.ImageIndices imageIndex = ANTreeView.GetImageIndex(dragObject.DeliveryChannelPlugIn, null);
