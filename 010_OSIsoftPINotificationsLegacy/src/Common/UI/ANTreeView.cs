@@ -477,7 +477,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
       {
         if (this.ReadOnly)
           return;
-        AFNotificationContactTemplate fromDraggedObject = this.GetTemplateFromDraggedObject(dataObject, (object) parentTemplate);
+        AFNotificationContactTemplate fromDraggedObject = this.GetTemplateFromDraggedObject(dataObject, parentTemplate);
         if (fromDraggedObject == null)
           return;
         // Dropping a template onto itself would make it contain itself.
@@ -1199,8 +1199,8 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
     /// </summary>
     private int GetImageIndex(AFObject obj, bool isTemplate)
     {
-      AFContact afContact = obj is AFContact ? (AFContact) obj : (AFContact) null;
-      AFNotificationContactTemplate contactTemplate = obj is AFNotificationContactTemplate ? (AFNotificationContactTemplate) obj : (AFNotificationContactTemplate) null;
+      AFContact afContact = obj is AFContact ? (AFContact) obj : null;
+      AFNotificationContactTemplate contactTemplate = obj is AFNotificationContactTemplate ? (AFNotificationContactTemplate) obj : null;
       if (isTemplate)
       {
         if (contactTemplate.CheckOutInfo == null || !this.ShowCheckOuts)
@@ -1578,7 +1578,7 @@ namespace OSIsoft.PINotifications.Legacy.Common.UI
           // Property names are matched case-insensitively, and the first match decides.
           if (string.Compare(propertyName, property.Name, true) == 0)
           {
-            object value = property.GetValue((object) contact, (object[]) null);
+            object value = property.GetValue(contact, (object[]) null);
             if (property.PropertyType == typeof (string))
             {
               if (!string.IsNullOrEmpty((string) value))
