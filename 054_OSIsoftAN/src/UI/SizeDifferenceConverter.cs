@@ -53,8 +53,8 @@ namespace OSIsoft.AN.UI
 
             // Returns 0 when the offsets plus the parameter exceed the size, otherwise size minus
             // offsets. Example: 200, 50 and 30 with parameter 10 gives 120; with parameter 150,
-            // 80+150>200 gives 0. The result is a boxed int 0 in one case and a boxed double in
-            // the other.
+            // 80+150>200 gives 0. The literal 0 converts to double in the conditional, so the
+            // result is always a boxed double.
             return offsets + parameterValue > size ? 0 : size - offsets;
         }
 
