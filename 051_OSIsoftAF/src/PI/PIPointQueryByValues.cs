@@ -343,7 +343,7 @@ namespace OSIsoft.AF.PI
 		static bool EvaluateDouble(double value, double? filterValue, AFSearchOperator searchOperator)
 		{
 			bool result;
-			if (filterValue == null || filterValue == null)
+			if (filterValue == null)
 			{
 				if (searchOperator == AFSearchOperator.NotEqual)
 				{
@@ -392,7 +392,7 @@ namespace OSIsoft.AF.PI
 		static bool EvaluateSingle(float value, float? filterValue, AFSearchOperator searchOperator)
 		{
 			bool result;
-			if (filterValue == null || filterValue == null)
+			if (filterValue == null)
 			{
 				if (searchOperator == AFSearchOperator.NotEqual)
 				{
@@ -505,7 +505,7 @@ namespace OSIsoft.AF.PI
 			// Here, unlike the integer and floating-point evaluators, a null filter with a null
 			// value matches Equal.
 			bool result;
-			if (filterValue == null || filterValue == null)
+			if (filterValue == null)
 			{
 				if (value == null)
 				{
