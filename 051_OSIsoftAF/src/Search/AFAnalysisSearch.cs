@@ -160,7 +160,7 @@ namespace OSIsoft.AF.Search
                     }
                     // Newer servers take the category's UniqueID as a string. A missing category
                     // becomes an empty string rather than null, so the token is still sent.
-                    return (category != null ? category.UniqueID : (string)null) ?? string.Empty;
+                    return (category != null ? category.UniqueID : null) ?? string.Empty;
                 case AFSearchFilter.GroupID:
                     objectId = Guid.Empty;
                     short groupId;
@@ -190,14 +190,14 @@ namespace OSIsoft.AF.Search
                     if (oldServer)
                         return element;
                     else
-                        return (element != null ? element.UniqueID : (string)null) ?? string.Empty;
+                        return (element != null ? element.UniqueID : null) ?? string.Empty;
                 case AFSearchFilter.Template:
                     AFAnalysisTemplate analysisTemplate = this.ResolveObjectPath<AFAnalysisTemplate>(AFIdentity.AnalysisTemplate, token, (string)null, true, false);
                     objectId = Guid.Empty;
                     if (oldServer)
                         return analysisTemplate;
                     else
-                        return (analysisTemplate != null ? analysisTemplate.UniqueID : (string)null) ?? string.Empty;
+                        return (analysisTemplate != null ? analysisTemplate.UniqueID : null) ?? string.Empty;
                 default:
                     return base.ConvertTokenValue(out objectId, token, referenceTime, template, oldServer);
             }
@@ -520,7 +520,7 @@ namespace OSIsoft.AF.Search
                     // An analysis built from a template reports the template's categories, not its
                     // own header string. If the template can't be found at the query date, the
                     // result is an empty string rather than the header's value.
-                    return dcAnalysisHeader.TemplateID != Guid.Empty ? AFAnalysisTemplate.FindAnalysisTemplate(this.PISystem, dcAnalysisHeader.TemplateID, (object)this.QueryDate)?.CategoriesString ?? string.Empty : (object)AFObject.NonNullString(dcAnalysisHeader.CategoriesString);
+                    return dcAnalysisHeader.TemplateID != Guid.Empty ? AFAnalysisTemplate.FindAnalysisTemplate(this.PISystem, dcAnalysisHeader.TemplateID, (object)this.QueryDate)?.CategoriesString ?? string.Empty : AFObject.NonNullString(dcAnalysisHeader.CategoriesString);
                 case AFObjectField.Target:
                     return AFObject.NonNullString(AFElement.FindElement(this.PISystem, dcAnalysisHeader.TargetID, dcAnalysisHeader.TargetVersionId, this.QueryDate)?.Name);
                 case AFObjectField.TargetID:
