@@ -513,7 +513,7 @@ namespace OSIsoft.AF.UI.PropertyPage
         [Browsable(false)]
         public override object AFObject
         {
-            get { return (this.AFEnumerationValue); }
+            get { return this.AFEnumerationValue; }
             set 
             { 
                 // Only an AFEnumerationValue is accepted here. A null value or any other type
