@@ -31,9 +31,9 @@ namespace OSIsoft.AF.UI
                 return DependencyProperty.UnsetValue;
             }
 
-            // value is not read: any incoming value converts back to the member named by
-            // parameter.
-            return Enum.Parse(targetType, s);
+            // Only a checked button (true) converts back to the member named by parameter; an
+            // unchecked one leaves the source alone.
+            return true.Equals(value) ? Enum.Parse(targetType, s) : Binding.DoNothing;
         }
     }
 }
