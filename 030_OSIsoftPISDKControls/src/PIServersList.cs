@@ -1662,7 +1662,7 @@ namespace OSIsoft.PISDKControls
             Boolean closeMembers = false;
             // A collective member that is not itself open counts as open when any server in the
             // collective is open. Unchecking it then closes all of those servers.
-            if (!isOpen && collSrv.IsCollectiveMember)
+            if (!isOpen && collSrv != null && collSrv.IsCollectiveMember)
             {
                 collSrv = (PISDK.IPICollective)piSrv;
                 isOpen = (collSrv.OpenServers.Count > 0);
