@@ -657,9 +657,9 @@ namespace OSIsoft.AF.Analysis
                 AnalysisRulePlugIn = template.AnalysisRulePlugIn;
                 AnalysisRuleConfigString = template.AnalysisRuleConfigString;
                 AnalysisRuleVariableMapping = template.AnalysisRuleVariableMapping;
-                TimeRulePlugIn = template.TimeRulePlugIn;
                 if (!preserveTimeRule)
                 {
+                    TimeRulePlugIn = template.TimeRulePlugIn;
                     TimeRuleConfigString = template.TimeRuleConfigString;
                     TimeRuleAdditionalInfo = template.TimeRuleAdditionalInfo;
                 }
