@@ -2494,14 +2494,14 @@ namespace OSIsoft.AF.UI
                                 {
                                     if (AFMenu.AllowCollectiveConfiguration)
                                     {
-                                        // Start is offered while replication is active (neither
-                                        // disabled nor idle), and Stop only when it is disabled or
-                                        // idle. The two are mutually exclusive.
-                                        if (member.SyncStatus != AFSyncStatus.Disabled && member.SyncStatus != AFSyncStatus.Idle)
+                                        // Start is offered only when replication is disabled or
+                                        // idle, and Stop while it is active (neither disabled nor
+                                        // idle). The two are mutually exclusive.
+                                        if (member.SyncStatus == AFSyncStatus.Disabled || member.SyncStatus == AFSyncStatus.Idle)
                                         {
                                             AddMenuItem(Items, MenuCommand.StartMemberReplication);
                                         }
-                                        if (member.SyncStatus == AFSyncStatus.Disabled || member.SyncStatus == AFSyncStatus.Idle)
+                                        if (member.SyncStatus != AFSyncStatus.Disabled && member.SyncStatus != AFSyncStatus.Idle)
                                         {
                                             AddMenuItem(Items, MenuCommand.StopMemberReplication);
                                         }
