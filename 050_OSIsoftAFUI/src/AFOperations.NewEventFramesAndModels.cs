@@ -237,10 +237,8 @@ namespace OSIsoft.AF.UI
 			// Display event frame properties
 			if (eventFrame != null)
 			{
-				// The element is only added as a referenced element when a reference type was
-				// given. Otherwise the event frame is created without a link to the element.
-				if (referenceType != null)
-					eventFrame.ReferencedElements.Add(element);
+				// The element is added as a referenced element, with or without a reference type.
+				eventFrame.ReferencedElements.Add(element);
 
 				// Set start time
 				eventFrame.SetStartTime(Math.Floor(AFTime.Now.UtcSeconds / Constants.SECONDS_IN_MINUTE) * Constants.SECONDS_IN_MINUTE); // make it even minute
