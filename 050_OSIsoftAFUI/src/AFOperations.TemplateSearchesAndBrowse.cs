@@ -1107,7 +1107,7 @@ namespace OSIsoft.AF.UI
                 if (dlg.ShowDialog(window) == DialogResult.OK)
                 {
                     bPersist = dlg.Persist;
-                    foundUOM = dlg.UOM;
+                    foundUOM = dlg.DisplayUOM;
                 }
             }
             catch (Exception)

@@ -119,6 +119,7 @@ namespace OSIsoft.AF.UI
 				cmbUOMs.InitializeObject(UOM.Class.UOMs);
 				cmbUOMs.AFSelection = UOM;
 			}
+			chkPersistDisplayUOM.Checked = Persist;
 		} // InitializeShowDialog
 
 		protected override void EndShowDialog(DialogResult dr)
@@ -128,9 +129,10 @@ namespace OSIsoft.AF.UI
 			// Take the selected unit of measure.
 			if (dr == DialogResult.OK)
 			{
-				// Only UOM is updated on OK. It becomes null if the selection is not a UOM.
-				// DisplayUOM and Persist are left as the caller set them.
-				UOM = cmbUOMs.AFSelection as UOM;
+				// The selection becomes DisplayUOM (null if it is not a UOM); UOM stays the
+				// source unit. Persist takes the "make persistent" box.
+				DisplayUOM = cmbUOMs.AFSelection as UOM;
+				Persist = chkPersistDisplayUOM.Checked;
 			}
 		} // EndShowDialog
 
