@@ -52,6 +52,7 @@ namespace AFUI.Tests
 
             Assert.Equal("hu * 2.0", half.RefFormulaFrom);
         }
+
         [Fact]
         public void DisplayUnitDialog_OkGivesTheChosenUnitAndItsPersistBox()
         {
