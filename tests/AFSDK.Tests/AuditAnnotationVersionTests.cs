@@ -104,5 +104,25 @@ namespace AFSDK.Tests
             created.Delete();
             Assert.DoesNotContain(P1().Version.FindVersions(), v => v.Comment == "overhaul");
         }
+
+        [Fact]
+        public void AnnotationEditedAndSaved_ReadsBackTheServersLaterText()
+        {
+            AFDatabase works = Connect().Databases.Add("Works");
+            works.Elements.Add("P1");
+            works.CheckIn();
+            AFElement p1 = P1();
+            var annotation = new AFAnnotation(p1);
+            annotation.Save();
+            annotation.Value = "pump serviced";
+            annotation.Save();
+
+            // Another program changes the text in the server's store (and stamps its lock, as the stand-in does
+            // on a save); this explorer then reads the element's annotations again.
+            string store = Path.Combine(_folder, "store", _host, "store.xml");
+            File.WriteAllText(store, File.ReadAllText(store).Replace("pump serviced", "seal replaced"));
+            File.WriteAllText(Path.Combine(_folder, "store", _host, "store.lock"), Guid.NewGuid().ToString());
+            Assert.Equal("seal replaced", p1.GetAnnotations().Single().Value);
+        }
     }
 }

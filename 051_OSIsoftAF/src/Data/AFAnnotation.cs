@@ -53,7 +53,7 @@ namespace OSIsoft.AF.Data
                 // update flags
                 foreach (AFAnnotation aa in sysAnnotations)
                 {
-                    // Only newly saved annotations leave the database's modified set here.
+                    // Saved annotations, new or changed, leave the database's modified set here.
                     if (aa.IsNew)
                     {
                         aa.IsNew = false;
@@ -62,6 +62,7 @@ namespace OSIsoft.AF.Data
                     }
                     else
                     {
+                        aa.Owner.MyDatabase.RemoveModifiedAnnotation(aa);
                         aa._modifier = aa.Owner.PISystem.CurrentUserName;
                         aa.Owner.AddSubObjectChangedEvent(AFChangeAction.SubObjectChange, AFIdentity.Annotation, aa.ID, aa.Owner.ID, false);
                     }
