@@ -82,10 +82,10 @@ namespace OSIsoft.AF.Data.Query
       if (attributeRequestingInput?.Element is AFEventFrame ef)
       {
         AFTimeRange incomingContext = ef.TimeRange;
-        AFTimeRange thisQueryTimeContext = _case.TimeRange;
+        AFTimeRange thisQueryTimeContext = _evaluationTimeRange;
         AFTimeRange intersection = thisQueryTimeContext.Intersect(incomingContext);
-        // If the event frame range covers the whole case range, the intersection equals the case
-        // range and this query can be reused unchanged.
+        // If the event frame range covers the whole evaluation range, the intersection equals the
+        // evaluation range and this query can be reused unchanged.
         if (intersection == thisQueryTimeContext)
         {
           // The desired time context nests this time context so return the same instance as it's valid for the input
