@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using OSIsoft.AF;
@@ -67,6 +68,20 @@ namespace AFSDK.Tests
             object inputQuery = query.GetType().GetMethod("GetQueryForAttribute").Invoke(query, new object[] { input });
             var range = (AFTimeRange)inputQuery.GetType().GetMethod("GetTimeContextForCall").Invoke(inputQuery, new object[] { AFDataReferenceContext.TimeRange, true });
             Assert.Equal(new AFTimeRange(At(50), At(80)), range);
+        }
+
+        [Fact]
+        public void CountQueryInside_GivesTheCalculationCountOutputTimes()
+        {
+            // Two values from 5 s, Inside: the input query fetched four values, the first one before 5 s.
+            object query = NewQuery("RecordedValuesByCountQuery", At(5), 2, true, AFBoundaryType.Inside, null, false);
+            var input = new AFValues();
+            foreach (int seconds in new[] { 0, 10, 20, 30 })
+                input.Add(new AFValue((double)seconds, At(seconds)));
+            var arguments = new object[] { new List<AFValues> { input }, null, null };
+            var times = (List<AFTime>)query.GetType().GetMethod("GenerateOutputTimesAndInterpolatedData").Invoke(query, arguments);
+            Assert.Equal(new[] { At(10), At(20) }, times.ToArray());
+            Assert.Equal(new[] { 10.0, 20.0 }, ((AFValues[])arguments[1])[0].Select(v => (double)v.Value).ToArray());
         }
     }
 }

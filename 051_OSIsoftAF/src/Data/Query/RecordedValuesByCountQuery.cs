@@ -159,12 +159,9 @@ namespace OSIsoft.AF.Data.Query
                 // These function trim to the time range and maxCount.
                 TrimEventsForInputAttributeValues(unifiedTimes, interpolatedData, timeRange, endPointMode, _isInsideBoundary);
 
-                // Inside is trimmed by range only, because its input query fetched two extra
-                // values that must not count towards the limit.
-                if (_boundaryType != AFBoundaryType.Inside)
-                {
-                    TrimEventsByMaxCount(unifiedTimes, interpolatedData, _forward, _count);
-                }
+                // Inside's input query fetched two extra values; the range trim drops at most the
+                // one before the start, so the count trim drops the rest.
+                TrimEventsByMaxCount(unifiedTimes, interpolatedData, _forward, _count);
             }
 
             return unifiedTimes;
