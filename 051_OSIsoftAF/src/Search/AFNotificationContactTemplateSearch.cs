@@ -138,7 +138,7 @@ namespace OSIsoft.AF.Search
 		#region Protected Methods
 
 		/// <summary>Specifies which type of results are queried when performing the search. (For example AFAttributeSearch returns AFAttributes).</summary>
-		protected override PISystemFeatures QueryFeature => PISystemFeatures.QuerySearchAttribute;
+		protected override PISystemFeatures QueryFeature => PISystemFeatures.QuerySearch;
 
 		/// <summary>
 		/// Loads a batch of already created templates in place, as opposed to the overload below,
