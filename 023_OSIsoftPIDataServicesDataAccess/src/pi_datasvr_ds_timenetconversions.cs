@@ -168,10 +168,10 @@ namespace OSIsoft.PIDataServices.DataAccess
                 // find the last rule in effect for this year
                 if (rule.DateStart.Year <= thisYear && rule.DateEnd.Year >= thisYear)
                 {
-                    // Day holds the day of month for fixed rules but the week number for floating
-                    // ones, so the field alone cannot tell which kind was stored.
+                    // Day holds the week of the month (5 = last), as FindMatchingNETZoneInfo reads
+                    // it; a fixed date gives the week it falls in this year, or 5 in the last 7 days.
                     if (rule.DaylightTransitionEnd.IsFixedDateRule)
-                        tzi.StandardDate.Day = (short)rule.DaylightTransitionEnd.Day;
+                        tzi.StandardDate.Day = (short)(rule.DaylightTransitionEnd.Day + 7 > DateTime.DaysInMonth(thisYear, rule.DaylightTransitionEnd.Month) ? 5 : (rule.DaylightTransitionEnd.Day + 6) / 7);
                     else  // floating rule
                         tzi.StandardDate.Day = (short)rule.DaylightTransitionEnd.Week;
                     tzi.StandardDate.Hour = (short)rule.DaylightTransitionEnd.TimeOfDay.Hour;
@@ -180,7 +180,7 @@ namespace OSIsoft.PIDataServices.DataAccess
 
 
                     if (rule.DaylightTransitionStart.IsFixedDateRule)
-                        tzi.DaylightDate.Day = (short)rule.DaylightTransitionStart.Day;
+                        tzi.DaylightDate.Day = (short)(rule.DaylightTransitionStart.Day + 7 > DateTime.DaysInMonth(thisYear, rule.DaylightTransitionStart.Month) ? 5 : (rule.DaylightTransitionStart.Day + 6) / 7);
                     else  // floating rule
                         tzi.DaylightDate.Day = (short)rule.DaylightTransitionStart.Week;
                     tzi.DaylightDate.Hour = (short)rule.DaylightTransitionStart.TimeOfDay.Hour;
@@ -263,8 +263,8 @@ namespace OSIsoft.PIDataServices.DataAccess
                     DateTime BeginDateU = DateTime.MinValue;
                     DateTime EndDateU = System.DateTime.MaxValue + DateTime.MaxValue.TimeOfDay.Negate();
                     // Both transitions are rebuilt as floating rules on Sunday with Day read as
-                    // the week, which matches what CreateFromTimeNETZoneInfo stores only for
-                    // floating source rules.
+                    // the week, as CreateFromTimeNETZoneInfo stores it for fixed and floating
+                    // source rules.
                     transitionRules[0] = TimeZoneInfo.AdjustmentRule.CreateAdjustmentRule(BeginDateU, EndDateU,
                         -TimeSpan.FromMinutes(DaylightBias),
                         System.TimeZoneInfo.TransitionTime.CreateFloatingDateRule(

@@ -105,6 +105,21 @@ namespace DataAccess.Tests
             Assert.Equal(1004, collection["Pressure"].ErrorCode);
         }
 
+        /// <summary>Mono reads the system zones' daylight rules as fixed dates: Sydney's start on the first Sunday of October and end on the first Sunday of April.</summary>
+        [Fact]
+        public void TimeZoneRecord_FromFixedDateRules_RebuildsTheSameTransitions()
+        {
+            TimeZoneInfo sydney = TimeZoneInfo.FindSystemTimeZoneById("Australia/Sydney");
+            TimeZoneInfoObsolete record = TimeZoneInfoObsolete.CreateFromTimeNETZoneInfo(sydney);
+            record.DisplayName = "(UTC+10:00) Canberra, Melbourne, Sydney";
+
+            TimeZoneInfo rebuilt = record.FindMatchingNETZoneInfo(true);
+
+            int year = DateTime.Now.Year;
+            Assert.Equal(TimeSpan.FromHours(10), rebuilt.GetUtcOffset(new DateTime(year, 4, 10)));
+            Assert.Equal(TimeSpan.FromHours(11), rebuilt.GetUtcOffset(new DateTime(year, 10, 10)));
+        }
+
         [Fact]
         public void DataQuery_BuiltFromInput_SurvivesCloneAndXml()
         {
