@@ -1218,7 +1218,7 @@ namespace OSIsoft.AF.Asset.DataReference
             var evalConfig = new TableLookupEvaluationConfiguration(resolvedConfig, time);
             switch (mode)
             {
-                case AFRetrievalMode.AtOrAfter:
+                case AFRetrievalMode.After:
                     {
                         AFValues values = new AFValues();
                         this.GetValue(evalConfig, time, inputAttributes, inputValues, false, ref values, 1, true);
@@ -1234,11 +1234,11 @@ namespace OSIsoft.AF.Asset.DataReference
                     }
                     break;
 
-                case AFRetrievalMode.AtOrBefore:
+                case AFRetrievalMode.AtOrAfter:
                     {
                         AFValues values = new AFValues();
-                        // AtOrBefore first looks for an exact match, then retries with the flag
-                        // that AtOrAfter uses. A replacement value is used only when both lookups
+                        // AtOrAfter first looks for an exact match, then retries with the flag
+                        // that After uses. A replacement value is used only when both lookups
                         // fail.
                         this.GetValue(evalConfig, time, inputAttributes, inputValues, false, ref values, 1, null, true);
                         if (values.Count > 0)
@@ -1261,11 +1261,11 @@ namespace OSIsoft.AF.Asset.DataReference
                     }
                     break;
 
-                case AFRetrievalMode.After:
+                case AFRetrievalMode.AtOrBefore:
                     {
                         AFValues values = new AFValues();
-                        // After first tries an exact match and keeps its first value. Otherwise it
-                        // uses the last value of the lookup that Before also uses.
+                        // AtOrBefore first tries an exact match and keeps its first value. Otherwise
+                        // it uses the last value of the lookup that Before also uses.
                         this.GetValue(evalConfig, time, inputAttributes, inputValues, false, ref values, 1, null, true);
                         if (values.Count > 0)
                         {

@@ -3,6 +3,7 @@ using System.Data;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Asset.DataReference;
+using OSIsoft.AF.Data;
 using OSIsoft.AF.Time;
 using My_Table_Lookup;
 using Xunit;
@@ -98,6 +99,17 @@ namespace DataReferences.Tests
             readings.Rows.Add(Start.AddHours(4), "B", 20.0);
             readings.Rows.Add(Start.AddHours(2), "A", 99.0);
             AddTable("Readings", readings);
+        }
+
+        [Fact]
+        public void RecordedValueSearchesTheRequestedDirection()
+        {
+            AddReadings();
+            AFAttribute level = Configure(_tank, "Level", _tableLookup, "SELECT Level FROM Readings WHERE Grade = @Grade;TC=START_DATETIME");
+            Func<double, AFRetrievalMode, double> read = (hours, mode) => Convert.ToDouble(level.Data.RecordedValue(new AFTime(Start.AddHours(hours)), mode, null).Value);
+            Assert.Equal(10.0, read(2, AFRetrievalMode.AtOrBefore));
+            Assert.Equal(20.0, read(2, AFRetrievalMode.After));
+            Assert.Equal(20.0, read(4, AFRetrievalMode.AtOrAfter));
         }
 
         [Fact]
