@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Asset.DataReference;
@@ -59,6 +60,19 @@ namespace DataReferences.Tests
 
             var error = Assert.ThrowsAny<ArgumentException>(() => Configure(_tank, "TwoArguments", stringBuilder, "UCase(\"a\";\"b\")"));
             Assert.Contains("UCase does not take 2 parameters", error.Message);
+        }
+
+        [Fact]
+        public void EditorPreviewFollowsAMovedRow()
+        {
+            AFAttribute label = Configure(_tank, "Order", System.DataReferencePlugIns["String Builder"], "\"A\";\"B\"");
+            using (var editor = (Form)Activator.CreateInstance(label.DataReference.EditorType, label.DataReference, false))
+            {
+                editor.Show();
+                ((ListBox)editor.Controls["lstStringOperationSet"]).SelectedIndex = 1;
+                ((Button)editor.Controls["MoveUp"]).PerformClick();
+                Assert.Equal("BA", editor.Controls["txtOutputval"].Text);
+            }
         }
 
         [Fact]

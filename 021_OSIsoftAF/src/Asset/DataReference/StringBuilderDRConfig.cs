@@ -1089,11 +1089,13 @@ namespace OSIsoft.AF.Asset.DataReference
         }
 
         private DateTime _lastUpdateTime = DateTime.MinValue;
+        private string _lastUpdateConfig;
         internal void UpdatePreview()
         {
-            // Calls that arrive within 25 ms of the last successful refresh are skipped. With
-            // refreshes at 0 ms and 10 ms, only the first recomputes the preview text.
-            if (DateTime.UtcNow - _lastUpdateTime < TimeSpan.FromMilliseconds(25))
+            // Calls that arrive within 25 ms of the last successful refresh of the same
+            // configuration are skipped. With refreshes at 0 ms and 10 ms and no change to the
+            // rows between them, only the first recomputes the preview text.
+            if (DateTime.UtcNow - _lastUpdateTime < TimeSpan.FromMilliseconds(25) && ConfigString == _lastUpdateConfig)
                 return;
             try
             {
@@ -1101,6 +1103,7 @@ namespace OSIsoft.AF.Asset.DataReference
                 // The time is stamped only after the preview succeeds, so a failed preview never
                 // delays the next attempt.
                 _lastUpdateTime = DateTime.UtcNow;
+                _lastUpdateConfig = ConfigString;
             }
             catch (Exception eUpdateDisplayed)
             {
