@@ -87,11 +87,11 @@ namespace OSIsoft.AF.UI
 					// because the menus are rebuilt for the new identity next and commands left in
 					// the text could clash with them.
 					mExpandedModeAFIdentity = intValue;
-					// UpdateSearchType runs before ClearMenus. It may build the new identity's
-					// menu and assign it to the button, and ClearMenus then disposes that menu and
-					// detaches it, so the next UpdateSearchType rebuilds it.
-					UpdateSearchType();
+					// ClearMenus runs before UpdateSearchType: the old identity's menus are disposed
+					// and detached first, and UpdateSearchType then builds the new identity's menu
+					// and assigns it to the button.
 					ClearMenus();
+					UpdateSearchType();
 				}
 			}
 		}

@@ -13,7 +13,7 @@ namespace AFUI.Tests
     /// <summary>
     /// The explorer's search commands: New Search on an event frame search (its menu entry and the link of
     /// its empty list) opens the event frame search dialog, and OK adds the new search to the event frame
-    /// searches beside it.
+    /// searches beside it. The search control's add-criteria button keeps a menu when its search identity changes.
     /// </summary>
     public sealed class SearchMenuTests : IDisposable
     {
@@ -87,6 +87,26 @@ namespace AFUI.Tests
             _keys.Add(@"EventFrameSearches\" + search.Name);
             Assert.Equal(2, searches.Count);
             Assert.Same(search, searches[1]);
+        }
+
+        [Fact]
+        public void SearchIdentityChangedAfterLoad_AddCriteriaButtonKeepsTheNewIdentitysMenu()
+        {
+            using (var form = new Form())
+            {
+                var search = new AFAdvancedSearchCtrl { DisplayExpandedMode = true, ExpandedModeAFIdentity = AFIdentity.Element, Dock = DockStyle.Fill };
+                form.Controls.Add(search);
+                form.Show();
+                Application.DoEvents();
+                var add = (AFDropDownButtonCtrl)search.Controls.Find("btnAddSearchCriteria", true).Single();
+                Assert.NotNull(add.DropDownContextMenuStrip);
+
+                search.ExpandedModeAFIdentity = AFIdentity.EventFrame;
+
+                ContextMenuStrip menu = add.DropDownContextMenuStrip;
+                Assert.NotNull(menu);
+                Assert.False(menu.IsDisposed);
+            }
         }
     }
 }
