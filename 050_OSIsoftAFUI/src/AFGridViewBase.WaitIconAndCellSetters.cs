@@ -114,12 +114,11 @@ namespace OSIsoft.AF.UI
                     {
                         long timeDelta = DateTime.UtcNow.Ticks - mInitialDelayWaitIconPeriod;
 
-                        // Each call within the delay restarts the period from now, so the icon
-                        // appears only after a gap between calls of at least
-                        // kInitialDelayWaitIconPeriod ticks.
+                        // The period runs from the first call, so the icon appears once
+                        // kInitialDelayWaitIconPeriod ticks have passed since then, however often
+                        // the grid repaints in between.
                         if (timeDelta < kInitialDelayWaitIconPeriod)
                         {
-                            mInitialDelayWaitIconPeriod = DateTime.UtcNow.Ticks;
                             inDelayPeriod = true;
                         }
                         else

@@ -220,6 +220,28 @@ namespace AFUI.Tests
         }
 
         [Fact]
+        public void WaitIcon_RepaintsFasterThanTheDelay_ShowsTheIconOnceTheDelayHasPassed()
+        {
+            using (Control grid = new AFGridViewBase())
+            {
+                System.Reflection.MethodInfo inDelay = typeof(AFGridViewBase).GetMethod("InInitialWaitIconDelayPeriod", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                Func<bool> paint = () => (bool)inDelay.Invoke(grid, null);
+                // A paint of a waiting cell every 50 ms (frame changes invalidate the grid), for a second.
+                Assert.True(paint());
+                Stopwatch watch = Stopwatch.StartNew();
+                bool shown = false;
+                while (!shown && watch.ElapsedMilliseconds < 1000)
+                {
+                    System.Threading.Thread.Sleep(50);
+                    shown = !paint();
+                }
+                // The 200 ms delay counts from the first paint, and the paints in between don't restart it.
+                Assert.True(shown);
+                Assert.True(watch.ElapsedMilliseconds >= 150);
+            }
+        }
+
+        [Fact]
         public void DataGridFindCell_StartColumnRightOfTheMatch_FindsItInALaterRow()
         {
             using (var grid = new AFDataGridView { ColumnCount = 3, AllowUserToAddRows = false })
