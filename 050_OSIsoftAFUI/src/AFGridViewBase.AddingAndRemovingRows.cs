@@ -422,8 +422,8 @@ namespace OSIsoft.AF.UI
 		}
 
 		/// <summary>
-		/// Each matching row is removed by itself; referenceIds grows by one each time, so earlier
-		/// indexes are passed again to RemoveRows after the collection has already shrunk.
+		/// The matching rows are gathered into referenceIds and removed together in one RemoveRows
+		/// call, so no index is used after the collection has shrunk.
 		/// </summary>
 		private void RemoveRowFrom(object inTag, AFGridViewRows rows)
 		{
@@ -442,10 +442,10 @@ namespace OSIsoft.AF.UI
 						if (row.ParentRow == null || !(row.ParentRow.Tag is AFElement))
 						{
 							referenceIds.Add(rowId);
-							this.RemoveRows(referenceIds, rows);
 						}
 					}
 				}
+				this.RemoveRows(referenceIds, rows);
 			}
 		}
 

@@ -220,6 +220,43 @@ namespace AFUI.Tests
         }
 
         [Fact]
+        public void ElementShownInTwoRows_Removed_TakesOutBothOfItsRowsAndNoOther()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFElement pump1 = db.Elements.Add("Pump1");
+            AFElement tank1 = db.Elements.Add("Tank1");
+            AFElement pump2 = db.Elements.Add("Pump2");
+            db.CheckIn();
+            var list = new AFNamedCollectionList<AFElement> { pump1, tank1 };
+            list.Add(pump1);
+            list.Add(pump2);
+
+            using (var form = new Form())
+            {
+                var page = new AFGridPage { Dock = DockStyle.Fill };
+                form.Controls.Add(page);
+                form.Show();
+                page.SetAFCollection(list, null, null, null);
+                AFGridViewBase grid = Find<AFGridViewBase>(page);
+                Stopwatch watch = Stopwatch.StartNew();
+                while (grid.RowCount < 4 && watch.Elapsed.TotalSeconds < 10)
+                    Application.DoEvents();
+                Assert.Equal(4, grid.RowCount);
+
+                // As the grid takes out an element that was removed from its collection.
+                typeof(AFGridViewBase).GetMethod("RemoveElementSubObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(grid, new object[] { pump1, null });
+
+                string[] left = Enumerable.Range(0, grid.RowCount).Select(i => ((AFElement)grid.GetRow(i).Tag).Name).OrderBy(n => n).ToArray();
+                Assert.Equal(new[] { "Pump2", "Tank1" }, left);
+            }
+        }
+
+        [Fact]
         public void WaitIcon_RepaintsFasterThanTheDelay_ShowsTheIconOnceTheDelayHasPassed()
         {
             using (Control grid = new AFGridViewBase())
