@@ -335,11 +335,11 @@ namespace OSIsoft.AF.UI
 				// Each case must give the item type that GetNamedCollection puts in the list for
 				// the same identity, so that the comparer matches the list's items.
 				case AFIdentity.NotificationContact :
-				// The contact template identity is sorted with the contact comparer, not one built
-				// for the template type.
-				case AFIdentity.NotificationContactTemplate:
 				case AFIdentity.NotificationContacts:
 					comparer = new NumericStringComparer<AFNotificationContact>();
+					break;
+				case AFIdentity.NotificationContactTemplate:
+					comparer = new NumericStringComparer<AFNotificationContactTemplate>();
 					break;
 				case AFIdentity.NotificationResult :
 					comparer = new NumericStringComparer<AFDeliveryFormat>();
