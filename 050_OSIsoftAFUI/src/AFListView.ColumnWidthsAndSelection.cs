@@ -540,7 +540,8 @@ namespace OSIsoft.AF.UI
 
                     if(previousCollection.Length == this.SelectedIndices.Count)
                     {
-                        return;
+                        // Same count: no single item to check or uncheck. Falling through keeps
+                        // mSyncing cleared and previousCollection updated below.
                     }
                     else if (previousCollection.Length + 1 == this.SelectedIndices.Count)
                     {
