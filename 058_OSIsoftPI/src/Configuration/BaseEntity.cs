@@ -206,14 +206,16 @@ namespace OSIsoft.PI.Configuration
                     {
                         IDirectoryEntity directoryEntity = p.GetValue(this, null) as IDirectoryEntity;
                         object otherEntity = otherProperty.GetValue(other, null);
-                        // When the nested entity here is null, the merge reports a change and
-                        // stops, so any properties after this one are not merged.
+                        // When the nested entity here is null, the incoming one, if any, is taken.
                         if(directoryEntity == null)
                         {
-                            changed = true;
-                            break;
+                            if (otherEntity != null)
+                            {
+                                p.SetValue(this, otherEntity, null);
+                                changed = true;
+                            }
                         }
-                        if (directoryEntity.Merge(otherEntity))
+                        else if (directoryEntity.Merge(otherEntity))
                         {
                             changed = true;
                         }
