@@ -181,27 +181,8 @@ namespace PBSymLib
 
         /// <summary>
         /// Slots from here on are new in 2.1 and sit after every inherited slot; new members may
-        /// only be appended after Datasets, never inserted before it.
-        /// </summary>
-        [DispId(21)]
-        IDualProcBooks ProcBooks
-        {
-            [DispId(21), MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.Interface)]
-            get;
-        }
-
-        [DispId(22)]
-        IDualDisplays Displays
-        {
-            [DispId(22), MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.Interface)]
-            get;
-        }
-
-        /// <summary>
-        /// DispIds switch to hex here but carry on the decimal series: 0x18 is 24, right after VBE
-        /// at 23, and 0x1c is 28.
+        /// only be appended after Displays, never inserted before it. DispIds switch to hex here
+        /// but carry on the decimal series: 0x18 is 24, right after VBE at 23, and 0x1c is 28.
         /// </summary>
         [DispId(0x18)]
         bool FullScreen
@@ -253,6 +234,26 @@ namespace PBSymLib
         IDualDatasets Datasets
         {
             [DispId(0x1c), MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
+
+        /// <summary>
+        /// DispIds 21 and 22 come after 0x18 to 0x1c; the slot order in the interface, not the
+        /// DispId order, fixes the vtable layout.
+        /// </summary>
+        [DispId(21)]
+        IDualProcBooks ProcBooks
+        {
+            [DispId(21), MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
+
+        [DispId(22)]
+        IDualDisplays Displays
+        {
+            [DispId(22), MethodImpl(MethodImplOptions.InternalCall)]
             [return: MarshalAs(UnmanagedType.Interface)]
             get;
         }
