@@ -27,7 +27,7 @@ namespace PBSymLib {
         pbSymbolBTrend = 21,
         pbSymbolSQC = 24,
         pbSymbolConnector = 27,
-        pbSymbolBGroup = 21,
+        pbSymbolBGroup = 28,
         pbSymbolXYPlot = 29,
     }
 }
