@@ -53,9 +53,9 @@ namespace OSIsoft.AN.UI
         /// </summary>
         /// <param name="obj">The object from which the property value is read.</param>
         /// <returns>The column sorting behavior of the specified object.</returns>
-        public static string GetColumnSortingBehavior(DependencyObject obj)
+        public static ColumnSortingBehavior GetColumnSortingBehavior(DependencyObject obj)
         {
-            return (string)obj.GetValue(ColumnSortingBehaviorProperty);
+            return (ColumnSortingBehavior)obj.GetValue(ColumnSortingBehaviorProperty);
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace OSIsoft.AN.UI
         /// </summary>
         /// <param name="obj">The object to which the property value is written.</param>
         /// <param name="value">The needed behavior.</param>
-        public static void SetColumnSortingBehavior(DependencyObject obj, string value)
+        public static void SetColumnSortingBehavior(DependencyObject obj, ColumnSortingBehavior value)
         {
             obj.SetValue(ColumnSortingBehaviorProperty, value);
         }
