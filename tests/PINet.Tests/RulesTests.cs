@@ -120,12 +120,30 @@ namespace PINet.Tests
         }
 
         [Fact]
+        public void AnAsyncHandleUsedOnlyOnTheRetryPathFreesItsIOBOnDispose()
+        {
+            var handle = new ProbedAsyncHandle { IsRetry = true };
+            Assert.NotEqual(IntPtr.Zero, handle.GetIOB());
+
+            handle.Dispose();
+
+            Assert.Equal(IntPtr.Zero, handle.IOB);
+        }
+
+        [Fact]
         public void AZoneWhoseRulesHaveNoDaylightOffsetConvertsWithoutAdjustments()
         {
             var zone = new Zone(new Rule(3, 2), new Rule(10, 1)).ToTimeZoneInfo();
 
             Assert.Equal(TimeSpan.FromHours(1), zone.BaseUtcOffset);
             Assert.Empty(zone.GetAdjustmentRules());
+        }
+
+        private sealed class ProbedAsyncHandle : AsyncOperationHandle
+        {
+            public ProbedAsyncHandle() : base(null, TimeSpan.FromSeconds(5), GetException) { }
+
+            public IntPtr IOB => _iob;
         }
 
         private sealed class Rule : ITimeChangeRule

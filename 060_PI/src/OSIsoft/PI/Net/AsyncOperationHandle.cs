@@ -99,10 +99,8 @@ namespace OSIsoft.PI.Net
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
+            if (disposing && _completeTask != null)
             {
-                if (_completeTask == null)
-                    return;
                 // Waits up to twice the operation timeout for the callback to finish before
                 // disposing the task; a 30 second timeout allows 60 seconds.
                 var timeout = Timeout + Timeout;
