@@ -120,6 +120,21 @@ namespace PINet.Tests
         }
 
         [Fact]
+        public void ATableReadWithForeachKeepsItsEntries()
+        {
+            using (var table = new VariantTable())
+            {
+                table.Add("a", 1);
+                foreach (var entry in table)
+                {
+                }
+
+                Assert.Equal(1, table.Count);
+                Assert.Equal(1, table["a"]);
+            }
+        }
+
+        [Fact]
         public void AnAsyncHandleUsedOnlyOnTheRetryPathFreesItsIOBOnDispose()
         {
             var handle = new ProbedAsyncHandle { IsRetry = true };

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using OSIsoft.PI.Net.UnsafeNativeMethods;
 using OSIsoft.PI.Resources;
@@ -81,11 +80,6 @@ namespace OSIsoft.PI.Net
             {
                 GetItemAtIndex(i, out var item);
                 yield return item;
-            }
-
-            if (!Debugger.IsAttached)
-            {
-                Dispose();
             }
         }
 
