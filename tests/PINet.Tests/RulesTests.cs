@@ -135,6 +135,26 @@ namespace PINet.Tests
         }
 
         [Fact]
+        public void ATrustEditedWithoutAnEnabledFlagSendsNoFlags()
+        {
+            var toTable = typeof(Trust).GetMethod("ToVariantTable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            var unset = new Trust("t1", null, null, null, null, "app.exe", null, null, null);
+            var disabled = new Trust("t1", null, null, null, null, "app.exe", null, null, null, false);
+
+            using (var table = (VariantTable)toTable.Invoke(null, new object[] { unset }))
+            {
+                Assert.True(table.TryGetValue("TruTrDef", out IVariantTable fields));
+                Assert.False(fields.TryGetValue("Flags", out int flags));
+            }
+            using (var table = (VariantTable)toTable.Invoke(null, new object[] { disabled }))
+            {
+                Assert.True(table.TryGetValue("TruTrDef", out IVariantTable fields));
+                Assert.True(fields.TryGetValue("Flags", out int flags));
+                Assert.Equal(1, flags);
+            }
+        }
+
+        [Fact]
         public void AnAsyncHandleUsedOnlyOnTheRetryPathFreesItsIOBOnDispose()
         {
             var handle = new ProbedAsyncHandle { IsRetry = true };

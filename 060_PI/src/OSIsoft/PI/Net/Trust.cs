@@ -92,7 +92,7 @@ namespace OSIsoft.PI.Net
             bool isEnabled)
             : this(name, description, identity, domain, osUser, applicationName, networkHost, ipAddress, netMask)
         {
-            // The nine-argument constructor leaves IsEnabled null, which sends Flags as 0 and
+            // The nine-argument constructor leaves IsEnabled null, which sends no Flags and
             // skips the IsEnabled server version check. This overload always sets a value, so that
             // check applies.
             IsEnabled = isEnabled;
@@ -360,8 +360,8 @@ namespace OSIsoft.PI.Net
                 trustVariantTable.Add("NetMask", trust.NetMask.ToString());
             }
 
-            // Flags is always written. A null IsEnabled is sent as 0, the same value as an enabled
-            // trust, and it reads back as true.
+            // Flags is written only when IsEnabled has a value, so an edit without it leaves the
+            // trust's enabled state on the server as it is.
             TrustSecurityAttributes flags = 0;
             if (trust.IsEnabled != null)
             {
@@ -369,9 +369,9 @@ namespace OSIsoft.PI.Net
                 {
                     flags |= TrustSecurityAttributes.IsDisabled;
                 }
-            }
 
-            trustVariantTable.Add("Flags", (int)flags);
+                trustVariantTable.Add("Flags", (int)flags);
+            }
 
             // The server expects the name at the top level and the trust fields nested under
             // TruTrDef, not in one flat table.
@@ -706,7 +706,7 @@ namespace OSIsoft.PI.Net
             IPAddress netMask)
         {
             // An edit goes through ToVariantTable like a create, so null fields are omitted and
-            // Flags is always written.
+            // Flags is written only with IsEnabled.
             var trust = new Trust(name, description, identity, domain, osUser, applicationName, networkHost, ipAddress, netMask);
 
             Edit(channel, trust);
