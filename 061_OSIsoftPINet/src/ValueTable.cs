@@ -14,13 +14,13 @@ namespace OSIsoft.PI.Net
 	internal partial class ValueTable : IDisposable
     {
         /// <summary>
-        /// The native table address as a 32-bit int; valid only until Dispose.
+        /// The native table address; valid only until Dispose.
         /// </summary>
-        unsafe public int Pointer
+        unsafe public IntPtr Pointer
         {
             get
             {
-                return (int)this._table;
+                return (IntPtr)this._table;
             }
         }
 
