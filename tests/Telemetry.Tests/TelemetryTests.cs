@@ -11,6 +11,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using OSIsoft.Tau.LogService.Contracts;
 using OSIsoft.Tau.LogService.LogServiceClient;
+using OSIsoft.Tau.LogService.LogServiceClient.Rules;
 using Xunit;
 
 namespace Telemetry.Tests
@@ -201,6 +202,19 @@ namespace Telemetry.Tests
                 }
 
                 Assert.Equal(2, service.RequestLog.Count(r => r.StartsWith("POST /logs/Tau/Log/" + App + "/tenant6 ")));
+            }
+        }
+
+        // The rule engine given such an address reads its rulesets under that path too.
+        [Fact]
+        public void RuleEngineGivenAServerAddressWithAPathReadsItsRulesetsUnderIt()
+        {
+            using (var service = StartService())
+            using (var client = NewClient(service, "tenant7"))
+            using (var engine = new RuleEngine(client, App, service.BaseAddress + "logs", "tenant8", Secure("svc"), Secure("pw"), "ns", "realm"))
+            {
+                engine.RefreshConfiguration(null);
+                Assert.Contains(service.RequestLog, r => r.StartsWith("GET /logs/Tau/Log/Configuration/" + App + "/tenant8 "));
             }
         }
 

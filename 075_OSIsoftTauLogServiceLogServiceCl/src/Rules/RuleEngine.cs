@@ -157,10 +157,10 @@ namespace OSIsoft.Tau.LogService.LogServiceClient.Rules
 
             _client = HttpClientFactory.Create(_httpClientHandler, AuthHandler);
 
-            _client.BaseAddress = new Uri(server);
-
             if (!server.EndsWith("/"))
                 server += "/";
+
+            _client.BaseAddress = new Uri(server);
 
             _server = server;
 
@@ -196,10 +196,10 @@ namespace OSIsoft.Tau.LogService.LogServiceClient.Rules
 
             _client = HttpClientFactory.Create(_httpClientHandler, AuthHandler);
 
-            _client.BaseAddress = new Uri(server);
-
             if (!server.EndsWith("/"))
                 server += "/";
+
+            _client.BaseAddress = new Uri(server);
 
             _server = server;
 
