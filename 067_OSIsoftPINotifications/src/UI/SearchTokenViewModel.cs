@@ -144,15 +144,16 @@ namespace OSIsoft.PINotifications.UI
                 return 0;
             }
 
-            // When the other token's filter is not in the supported list, this token sorts first.
+            // When the other token's filter is not in the supported list, this token sorts first,
+            // unless its own filter is not in the list either: then the two compare equal.
             if (!_orderedSupportedFilters.Contains(other.Token.Filter))
             {
-                return -1;
+                return _orderedSupportedFilters.Contains(_token.Filter) ? -1 : 0;
             }
 
-            // A filter missing from the list has index -1, so a token with an unsupported filter
+            // A filter missing from the list has index -1; a token with an unsupported filter
             // sorts after every supported one.
-            if (_orderedSupportedFilters.IndexOf(other.Token.Filter) <= _orderedSupportedFilters.IndexOf(_token.Filter))
+            if (_orderedSupportedFilters.IndexOf(_token.Filter) < 0 || _orderedSupportedFilters.IndexOf(other.Token.Filter) <= _orderedSupportedFilters.IndexOf(_token.Filter))
             {
                 return 1;
             }
