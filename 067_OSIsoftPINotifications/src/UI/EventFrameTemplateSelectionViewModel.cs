@@ -66,10 +66,10 @@ namespace OSIsoft.PINotifications.UI
                 if (SetAndRaise(ref _selectedEfTemplate, value, "SelectedEventFrameTemplate"))
                 {
 
-                    // Unlike the event frame selector, the example is sent before editing is
-                    // switched off.
-                    _pseContext.EventAggregator.RaiseEvent(new SetContentExampleEventFrame() { EventFrame = _selectedEfTemplate });
+                    // As in the event frame selector, editing is switched off before the new
+                    // example goes out, so edits are not applied to the wrong sample.
                     _pseContext.EventAggregator.RaiseEvent(new ChangeIsEditingContentEventFrame() { IsEditing = false });
+                    _pseContext.EventAggregator.RaiseEvent(new SetContentExampleEventFrame() { EventFrame = _selectedEfTemplate });
                 }
             }
         }
