@@ -301,8 +301,8 @@ namespace PIAFBuilder
         }
 
         /// <summary>
-        /// Writes every persisted setting only when a key name is set; ImportDataTimeContext and
-        /// the per-operation flags are not written here.
+        /// Writes every persisted setting only when a key name is set; the per-operation flags are
+        /// not written here.
         /// </summary>
         internal override void Save()
         {
@@ -310,6 +310,7 @@ namespace PIAFBuilder
             {
                 UserSettings.SaveBool(this.PersistRegKeyName, Properties.NonTranslatable.LABEL_ImportReferencedDataRegValue, this.ShowValuesInRows);
                 UserSettings.SaveBool(this.PersistRegKeyName, Properties.NonTranslatable.LABEL_ImportTransposedDataRegValue, this.ShowValuesInColumns);
+                UserSettings.SaveRegistryString(this.PersistRegKeyName, Properties.NonTranslatable.LABEL_ImportDataTimeContextValue, this.ImportDataTimeContext);
                 UserSettings.SaveBool(this.PersistRegKeyName, Properties.NonTranslatable.LABEL_AppendToWorksheetRegValue, this.AppendToWorksheet);
                 UserSettings.SaveBool(this.PersistRegKeyName, Properties.NonTranslatable.LABEL_AppendUOMsRegValue, this.AppendUOMsToValues);
                 UserSettings.SaveBool(this.PersistRegKeyName, Properties.NonTranslatable.LABEL_AutoExpandColumnsRegValue, this.AutoExpandColumns);
