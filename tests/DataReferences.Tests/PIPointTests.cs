@@ -75,6 +75,16 @@ namespace DataReferences.Tests
         }
 
         [Fact]
+        public void DeltaOverARange_IsInTheDeltaUnitOfThePointUnit()
+        {
+            PIPoint.FindPIPoint(_server, "T-101.Temperature").UpdateValue(new AFValue(75.0, Start + TimeSpan.FromHours(1)), AFUpdateOption.Replace);
+            AFAttribute rise = Configure(_tank, "Temperature", _piPoint, @"\\" + _server.Name + @"\%Element%.%Attribute%;UOM=K;TimeRangeMethod=Delta");
+            AFValue delta = rise.GetValue(new AFTimeRange(Start, Start + TimeSpan.FromHours(1)), null);
+            Assert.Equal(4.0, Convert.ToDouble(delta.Value), 6);
+            Assert.Equal("delta K", delta.UOM?.Abbreviation);
+        }
+
+        [Fact]
         public void ArrayCreateConfig_CreatesAMissingLastPoint()
         {
             AFAttribute levels = _tank.Attributes.Add("Levels");

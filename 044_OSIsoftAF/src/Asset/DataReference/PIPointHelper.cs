@@ -99,11 +99,10 @@ namespace OSIsoft.AF.Asset.DataReference
             return contexts;
         }
 
-        // when trying to mix these two types we are simply returning the UOM 
-        // to make things behave as if we are returning the delta UOM
+        // the unit of a difference of two values in this unit (delta K for K); null stays null
         public static UOM GetDeltaUOM(UOM uom)
         {
-            return uom;
+            return uom == null ? null : GetDeltaUOMUnsafe(uom);
         }
 
         private static UOM GetDeltaUOMUnsafe(UOM uom)
