@@ -93,5 +93,18 @@ namespace Notifications.Tests
                 Assert.True(channel.IsConfigured);
             }
         }
+
+        [Fact]
+        public void DefaultSubjectOfANotificationTemplateContactNamesTheTemplate()
+        {
+            // A contact added to a notification template by name alone has no contact template.
+            _fixture.Server.UploadPlugInAssembly(typeof(Email).Assembly.Location, true);
+            _fixture.Server.Refresh();
+            var notificationTemplate = new AFNotificationTemplate("Overflow");
+            AFNotificationContact contact = notificationTemplate.NotificationContacts.Add("Ops");
+            contact.DeliveryChannelPlugIn = _fixture.Server.DeliveryChannelPlugIns["Email"];
+            AFDeliveryChannel channel = contact.DeliveryChannel;
+            Assert.Equal("Overflow " + EmailText("N_GeneratedNewNotificationEvent") + ".", channel.GetType().GetProperty("Subject").GetValue(channel));
+        }
     }
 }

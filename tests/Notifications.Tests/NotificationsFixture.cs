@@ -28,6 +28,16 @@ namespace Notifications.Tests
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
             Environment.SetEnvironmentVariable("PINOTIFICATIONS_WCF_SECURITY", "None");
+            // The library loads a plug-in from its download folder when a copy of the same version is there (every
+            // build here is 0.0.0.0): drop an earlier build's copies of the channels the tests register.
+            string downloads = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "OSIsoft", "AF", "PlugIns");
+            foreach (Type channel in new[] { typeof(OSIsoft.AF.Notification.DeliveryChannel.Email), typeof(OSIsoft.AF.Notification.DeliveryChannel.WebService) })
+            {
+                foreach (string copy in Directory.Exists(downloads) ? Directory.GetFiles(downloads, Path.GetFileName(channel.Assembly.Location), SearchOption.AllDirectories) : new string[0])
+                {
+                    File.Delete(copy);
+                }
+            }
 
             var systems = new PISystems();
             Server = systems[_host] ?? systems.Add(_host);

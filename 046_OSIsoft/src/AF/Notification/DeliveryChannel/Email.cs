@@ -602,7 +602,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
                     //wrapped due to MissingMethodEx. will be caught. see #116586
                     try
                     {
-                        if (NotificationContact.Template != null)
+                        if (NotificationContact.NotificationTemplate != null)
                             return GetDefaultSubjectForNotificationTemplate();
                         else
                             return String.Empty;
