@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Resources;
 using System.Windows.Forms;
+using OSIsoft.AF;
 using OSIsoft.AF.Notification;
 using OSIsoft.AF.Notification.DeliveryChannel;
 using OSIsoft.AN.UI;
@@ -105,6 +106,19 @@ namespace Notifications.Tests
             contact.DeliveryChannelPlugIn = _fixture.Server.DeliveryChannelPlugIns["Email"];
             AFDeliveryChannel channel = contact.DeliveryChannel;
             Assert.Equal("Overflow " + EmailText("N_GeneratedNewNotificationEvent") + ".", channel.GetType().GetProperty("Subject").GetValue(channel));
+        }
+
+        [Fact]
+        public void NotificationFromATemplateContactWithoutContactTemplateHasNoRecipientYet()
+        {
+            _fixture.Server.UploadPlugInAssembly(typeof(Email).Assembly.Location, true);
+            _fixture.Server.Refresh();
+            AFDatabase database = _fixture.Server.Databases.Add("Plant-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+            var notificationTemplate = new AFNotificationTemplate("Overflow");
+            database.ElementTemplates.Add(notificationTemplate);
+            notificationTemplate.NotificationContacts.Add("Ops").DeliveryChannelPlugIn = _fixture.Server.DeliveryChannelPlugIns["Email"];
+            AFDeliveryChannel channel = new AFNotification(database, "Tank overflow", notificationTemplate, null).NotificationContacts["Ops"].DeliveryChannel;
+            Assert.Equal("", channel.GetType().GetProperty("ToEmail").GetValue(channel));
         }
     }
 }

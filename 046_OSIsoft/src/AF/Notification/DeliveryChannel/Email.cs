@@ -619,7 +619,8 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
 
         /// <summary>
         /// Returns null when there is no contact, or when neither source defines the parameter. The
-        /// template is consulted only if the contact definition's value is null or empty.
+        /// template is consulted only if the contact definition's value is null or empty and the
+        /// definition has a template.
         /// </summary>
         private String GetParameterFromContactDefinitionOrTemplate(String parameter)
         {
@@ -634,7 +635,7 @@ namespace OSIsoft.AF.Notification.DeliveryChannel
 
                     result = configParserContactDef.GetValue(parameter);
 
-                    if (String.IsNullOrEmpty(result))
+                    if (String.IsNullOrEmpty(result) && contact.ContactDefinition.Template != null)
                     {
                         AN.ANConfigStringParser configParserTemplate = new AN.ANConfigStringParser(contact.ContactDefinition.Template.ConfigString);
 
