@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.Search;
@@ -48,6 +51,43 @@ namespace AFSDK.Tests
             {
                 Assert.Equal(new[] { "Ashford" }, search.FindObjects().Select(e => e.Name).ToArray());
             }
+        }
+
+        [Fact]
+        public void SearchSubscribedWhileTheLastOneIsUnsubscribed_KeepsReceivingChanges()
+        {
+            const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            Type type = typeof(AFSearch).Assembly.GetType("OSIsoft.AF.Search.SubscribedSearches");
+            object searches = Activator.CreateInstance(type, true);
+            var first = (AFSearch)FormatterServices.GetUninitializedObject(typeof(AFElementSearch));
+            var second = (AFSearch)FormatterServices.GetUninitializedObject(typeof(AFElementSearch));
+            Action<string, AFSearch> call = (name, search) => type.GetMethod(name).Invoke(searches, new object[] { search });
+            object subscriberLock = type.GetField("_subscribedSearches", Any).GetValue(searches);
+            call("SubscribeSearch", first);
+
+            bool subscribed = false;
+            var unsubscriber = new Thread(() => call("UnsubscribeSearch", first));
+            lock (searches)
+            {
+                unsubscriber.Start();
+                for (int i = 0; i < 500 && (unsubscriber.ThreadState & ThreadState.WaitSleepJoin) == 0; i++)
+                    Thread.Sleep(10);
+                // The second search subscribes while the unsubscriber waits between its two
+                // lock sections, if there is such a gap.
+                if (Monitor.TryEnter(subscriberLock))
+                {
+                    Monitor.Exit(subscriberLock);
+                    call("SubscribeSearch", second);
+                    subscribed = true;
+                }
+            }
+            unsubscriber.Join();
+            if (!subscribed)
+                call("SubscribeSearch", second);
+
+            type.GetMethod("ObserveChanges", new[] { typeof(System.Collections.Generic.IEnumerable<AFChangeInfo>) })
+                .Invoke(searches, new object[] { new AFChangeInfo[0] });
+            Assert.NotNull(type.GetField("_changeLists", Any).GetValue(searches));
         }
     }
 }

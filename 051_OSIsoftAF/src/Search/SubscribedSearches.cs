@@ -6,8 +6,8 @@ namespace OSIsoft.AF.Search
 {
     /// <summary>
     /// Holds every subscribed search and queues change batches until ProcessChanges runs. Two locks
-    /// are used: ChangeLock guards the queue and flag, SubscriberLock guards the set, and neither
-    /// is held while the other is taken.
+    /// are used: ChangeLock guards the queue and flag, SubscriberLock guards the set, and ChangeLock
+    /// is taken inside SubscriberLock only, never the other way round.
     /// </summary>
     internal class SubscribedSearches
     {
@@ -79,15 +79,17 @@ namespace OSIsoft.AF.Search
                 // Read inside SubscriberLock so the flag written below matches the set as it stood
                 // after the removal.
                 hasMore = _subscribedSearches.Count > 0;
-            }
 
-            lock (ChangeLock)
-            {
-                _hasSubscribers = hasMore;
-
-                if (!hasMore)
+                // Written before SubscriberLock is released, so a search subscribed meanwhile
+                // cannot have its true overwritten by this false.
+                lock (ChangeLock)
                 {
-                    _changeLists = null;
+                    _hasSubscribers = hasMore;
+
+                    if (!hasMore)
+                    {
+                        _changeLists = null;
+                    }
                 }
             }
 
