@@ -57,9 +57,6 @@ namespace OSIsoft.AF.Support
         /// </summary>
         public void Dispose()
         {
-            // The virtual Dispose(bool) runs on every call, including repeated ones, before the
-            // disposed flag is checked.
-            this.Dispose(true);
             bool callWithDisposeFalse;
 
             // The flag is tested and set under the same lock used by the timer callback, so the
@@ -78,6 +75,9 @@ namespace OSIsoft.AF.Support
                 // It is possible for the timer event procedure to fire while the timer is
                 // being disposed, but before it knows that it is disposed.  OnTimerTicked can
                 // handle a disposed timer, but OnTimerTicked expects the timer to not be set to null.
+
+                // The virtual Dispose(bool) runs once, after the flag stops further ticks.
+                this.Dispose(true);
             }
         }
 
