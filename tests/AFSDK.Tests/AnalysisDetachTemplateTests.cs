@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using OSIsoft.AF;
 using OSIsoft.AF.Analysis;
+using OSIsoft.AF.Asset;
 using OSIsoft.AF.Time;
 using Xunit;
 
@@ -70,6 +71,22 @@ namespace AFSDK.Tests
 
             Assert.Null(analysis.Template);
             Assert.Same(local, analysis.TimeRulePlugIn);
+        }
+
+        [Fact]
+        public void InputWithASuppliedMappingToAnInvalidPath_ResolvesAsFailed()
+        {
+            var systems = new PISystems();
+            PISystem system = systems[_host] ?? systems.Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Works");
+            AFElement tank = db.Elements.Add("Tank");
+            tank.Attributes.Add("Level");
+            db.CheckIn();
+
+            AFAnalysisRuleInputDefinition input = AFAnalysisRuleInputDefinition.CreateInputWithMapping(new AFVariableMappingData("|Level|"));
+
+            Assert.True(input.Resolve(null, tank).ResolutionFailed);
         }
     }
 }

@@ -332,13 +332,21 @@ namespace OSIsoft.AF.Analysis
 
         internal override AFResolvedVariable ResolveVariable(AFVariableMap variableMap, AFObject target)
         {
-            AFVariableResolutionType resolutionResult = AFVariableResolutionType.Unknown;
-            object resolvedItem = AFVariableResolver.ResolveItem(InputType, _variableMapping, target, out resolutionResult);
-            if (resolutionResult == AFVariableResolutionType.VariableMappingByID)
+            try
             {
-                return new AFResolvedVariable(resolvedItem, resolutionResult, target, _variableMapping);
+                AFVariableResolutionType resolutionResult = AFVariableResolutionType.Unknown;
+                object resolvedItem = AFVariableResolver.ResolveItem(InputType, _variableMapping, target, out resolutionResult);
+                if (resolutionResult == AFVariableResolutionType.VariableMappingByID)
+                {
+                    return new AFResolvedVariable(resolvedItem, resolutionResult, target, _variableMapping);
+                }
+                return new AFResolvedVariable(resolvedItem, resolutionResult, _variableMapping);
             }
-            return new AFResolvedVariable(resolvedItem, resolutionResult, _variableMapping);
+            catch (Exception ex)
+            {
+                if (AFETWTrace.IsErrorEnabled) { AFETWTrace.WriteError(ex); }
+                return AFResolvedVariable.ExceptionEncountered;
+            }
         }
     }
 
