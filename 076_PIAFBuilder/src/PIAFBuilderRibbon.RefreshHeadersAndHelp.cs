@@ -549,6 +549,10 @@ namespace PIAFBuilder
                 // Remembered so that a cancelled date/time dialog can restore this text.
                 this.lastSelectedTimeContextText = this.timeContextCombo.Text;
             }
+            if (!this.loading && Globals.ThisAddIn.ImportOpts != null)
+            {
+                Globals.ThisAddIn.ImportOpts.ImportDataTimeContext = this.timeContextCombo.Text;
+            }
         }
 
         // AF items

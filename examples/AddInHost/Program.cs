@@ -4,8 +4,9 @@
 // and prints the sheet as CSV.
 //   AddInHost [--sheet in.csv] Control[/Item] ... [@Button ...]
 //   e.g. AddInHost --sheet headers.csv ImportAllElementsBtn @Done      (sheet.csv: PublishBtn @OK @Done)
-// "Menu/Item" opens a dynamic menu and clicks its item with that label. "@Button" plays the user at the
-// add-in's dialogs: in turn, each waits for an enabled button with that text on an open dialog and clicks it.
+// "Menu/Item" opens a dynamic menu and clicks its item with that label; "ComboBox/Text" types the text into
+// it. "@Button" plays the user at the add-in's dialogs: in turn, each waits for an enabled button with that
+// text on an open dialog and clicks it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -66,6 +67,12 @@ static class Program
             {
                 Console.Error.WriteLine("No ribbon control " + path[0]);
                 return 1;
+            }
+            if (path.Length > 1 && control is RibbonComboBox combo)
+            {
+                if (combo.Enabled)
+                    combo.Text = path[1];
+                continue;
             }
             if (path.Length > 1 && control is RibbonMenu menu)
             {
