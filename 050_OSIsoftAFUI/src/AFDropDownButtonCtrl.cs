@@ -309,9 +309,8 @@ namespace OSIsoft.AF.UI
                         this.Parent.Controls.Add(mDeleteButton);
                     }
                     toolTip.SetToolTip(mDeleteButton, Properties.Resources.TT_AS_Remove);
-                    // Both the raw Click event and ButtonClicked route to a forced delete click on
-                    // this control.
-                    mDeleteButton.Click += new System.EventHandler(mDeleteButton_Click);
+                    // ButtonClicked (mouse on the remove icon, Delete, Space) routes to a forced
+                    // delete click on this control.
                     mDeleteButton.ButtonClicked += new ButtonClickedEventHandler(mDeleteButton_ButtonClicked);
                     mDeleteButton.BringToFront();
                     if (AttachedControl != null)
@@ -358,11 +357,6 @@ namespace OSIsoft.AF.UI
         }
 
         private void mDeleteButton_ButtonClicked(object sender, EventArgs e)
-        {
-            IssueButtonClick(true, true, true);
-        }
-
-        private void mDeleteButton_Click(object sender, EventArgs e)
         {
             IssueButtonClick(true, true, true);
         }

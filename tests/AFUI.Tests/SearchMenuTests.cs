@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using OSIsoft.AF;
@@ -13,7 +14,8 @@ namespace AFUI.Tests
     /// <summary>
     /// The explorer's search commands: New Search on an event frame search (its menu entry and the link of
     /// its empty list) opens the event frame search dialog, and OK adds the new search to the event frame
-    /// searches beside it. The search control's add-criteria button keeps a menu when its search identity changes.
+    /// searches beside it. The search control's add-criteria button keeps a menu when its search identity changes;
+    /// one click on a criterion's remove icon asks for one removal.
     /// </summary>
     public sealed class SearchMenuTests : IDisposable
     {
@@ -106,6 +108,32 @@ namespace AFUI.Tests
                 ContextMenuStrip menu = add.DropDownContextMenuStrip;
                 Assert.NotNull(menu);
                 Assert.False(menu.IsDisposed);
+            }
+        }
+
+        [Fact]
+        public void CriterionRemoveIcon_OneClick_AsksForOneRemoval()
+        {
+            using (var form = new Form())
+            {
+                // A criterion row as the search control builds it: a label with a remove button beside it.
+                var row = new AFDropDownButtonCtrl("Maximum Query Count") { ActAsALabel = true, IncludeDeleteButton = true };
+                form.Controls.Add(row);
+                row.Location = new System.Drawing.Point(10, 10);
+                form.Show();
+                Application.DoEvents();
+                int removals = 0;
+                row.ButtonClicked += delegate { removals++; };
+
+                // A mouse press and release on the middle of the remove icon, as the window system hands them to it.
+                Control remove = form.Controls["Maximum Query Count_DeleteButton"];
+                IntPtr middle = (IntPtr)((remove.Height / 2 << 16) | remove.Width / 2);
+                MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+                foreach (int msg in new[] { 0x201, 0x202 })
+                    wndProc.Invoke(remove, new object[] { Message.Create(remove.Handle, msg, (IntPtr)(msg == 0x201 ? 1 : 0), middle) });
+                Application.DoEvents();
+
+                Assert.Equal(1, removals);
             }
         }
     }
