@@ -3614,8 +3614,8 @@ namespace OSIsoft.AF.UI
         }
 
         /// <summary>
-        /// Copy is always offered. Paste and the hidden Insert need a writable single item.
-        /// allowCut is not used in this method.
+        /// Copy is always offered. Cut needs a writable menu and allowCut. Paste and the hidden
+        /// Insert need a writable single item.
         /// </summary>
         private void AddCutCopyPaste(ToolStripItemCollection items, bool allowCut)
         {
@@ -3625,6 +3625,10 @@ namespace OSIsoft.AF.UI
             }
 
             AddSeparator(items);
+            if (allowCut && !readOnly)
+            {
+                AddMenuItem(items, MenuCommand.Cut);
+            }
             AddMenuItem(items, MenuCommand.Copy);
             if (!readOnly && !isArray)
             {

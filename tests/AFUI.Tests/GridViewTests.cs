@@ -157,6 +157,41 @@ namespace AFUI.Tests
         }
 
         [Fact]
+        public void CtrlX_OnAnAttributeRow_ClicksTheMenusCut()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFElement pump = db.Elements.Add("P1");
+            pump.Attributes.Add("State");
+            db.CheckIn();
+
+            using (var form = new Form())
+            {
+                // The view's menu: the test takes the command in place of the view that hosts the page.
+                var menu = new AFMenu();
+                AFMenu.MenuCommand clicked = AFMenu.MenuCommand.None;
+                menu.MenuItemClicked += (s, e) => { clicked = (AFMenu.MenuCommand)e.ClickedItem.MergeIndex; e.Handled = true; };
+                var page = new AFGridPage { Dock = DockStyle.Fill, ContextMenuStrip = menu };
+                form.Controls.Add(page);
+                form.Show();
+                page.SetAFCollection(pump.Attributes, pump, null, null);
+                AFGridViewBase grid = Find<AFGridViewBase>(page);
+                Stopwatch watch = Stopwatch.StartNew();
+                while (grid.RowCount < 1 && watch.Elapsed.TotalSeconds < 10)
+                    Application.DoEvents();
+                grid.Select(pump.Attributes["State"]);
+
+                var args = new object[] { Message.Create(grid.Handle, 0x100, (IntPtr)Keys.X, IntPtr.Zero), Keys.Control | Keys.X };
+                typeof(AFGridViewBase).GetMethod("ProcessCmdKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(grid, args);
+
+                Assert.Equal(AFMenu.MenuCommand.Cut, clicked);
+            }
+        }
+
+        [Fact]
         public void PressAfterADialogClosed_FocusesTheGrid()
         {
             Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
