@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
 using OSIsoft.AF.Search;
+using OSIsoft.PINotifications.DuckTypes;
 using OSIsoft.PINotifications.UI;
 using Xunit;
 
@@ -13,28 +12,10 @@ namespace NotificationsUI.Tests
     /// <summary>The notification rule editor's plain view models (067): trigger criteria tokens and the content example.</summary>
     public class RuleEditorViewModelTests
     {
-        /// <summary>An interface whose members answer from a table by member name (null for the rest).</summary>
-        private sealed class Stub : RealProxy
+        /// <summary>A database with no event frame templates (the selection loads them on creation).</summary>
+        private sealed class EmptyDatabase
         {
-            private readonly Dictionary<string, object> _answers;
-
-            private Stub(Type type, Dictionary<string, object> answers) : base(type)
-            {
-                _answers = answers;
-            }
-
-            internal static T Of<T>(Dictionary<string, object> answers)
-            {
-                return (T)new Stub(typeof(T), answers).GetTransparentProxy();
-            }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                object answer;
-                _answers.TryGetValue(call.MethodName, out answer);
-                return new ReturnMessage(answer, null, 0, call.LogicalCallContext, call);
-            }
+            public IReadOnlyList<EventFrameViewModel> GetEventFrameTemplates() { return new List<EventFrameViewModel>(); }
         }
 
         private sealed class RecordingAggregator : IEventAggregator
@@ -65,8 +46,8 @@ namespace NotificationsUI.Tests
         public void PickingAnotherTemplate_SwitchesEditingOffBeforeTheNewExampleGoesOut()
         {
             var aggregator = new RecordingAggregator();
-            var database = Stub.Of<IANDatabase>(new Dictionary<string, object> { { "GetEventFrameTemplates", new List<EventFrameViewModel>() } });
-            var system = Stub.Of<IPISystemExplorerContext>(new Dictionary<string, object> { { "get_EventAggregator", aggregator }, { "get_Database", database } });
+            var database = DuckType.Create<IANDatabase>(new EmptyDatabase());
+            var system = DuckType.Create<IPISystemExplorerContext>(new { EventAggregator = aggregator, Database = database });
             var selection = new EventFrameTemplateSelectionViewModel(system, new EventFrameContext());
 
             selection.SelectedEventFrameTemplate = new EventFrameViewModel { Name = "Batch", Id = Guid.NewGuid(), IsTemplate = true };
