@@ -52,5 +52,22 @@ namespace AFSDK.Tests
 
             Assert.Contains("Composition", p.GetReferenceTypes(c).Select(r => r.Name));
         }
+
+        [Fact]
+        public void FileWithoutSelectedColumn_ImportsTheFirstColumnsValue()
+        {
+            var systems = new PISystems();
+            PISystem system = systems[_host] ?? systems.Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Works");
+            db.Elements.Add("P");
+            db.CheckIn();
+
+            string csv = "Description,Parent,Name,ObjectType\r\n"
+                + "Pump house,P,C,Element\r\n";
+            system.ImportCsv(db, PIImportMode.AllowCreate | PIImportMode.AllowUpdate | PIImportMode.AutoCheckIn, CultureInfo.InvariantCulture, csv, null);
+
+            Assert.Equal("Pump house", db.Elements["P"].Elements["C"].Description);
+        }
     }
 }

@@ -123,8 +123,8 @@ namespace OSIsoft.AF.Support
 		{
 			get
 			{
-				// Index 0 yields an empty name here, as does any index outside the headings.
-				if (_currentColumnNdx <= 0 || _currentColumnNdx >= _headings.GetLength(0))
+				// Any index outside the headings yields an empty name.
+				if (_currentColumnNdx < 0 || _currentColumnNdx >= _headings.GetLength(0))
 					return string.Empty;
 				return _headings[_currentColumnNdx];
 			}
@@ -134,7 +134,7 @@ namespace OSIsoft.AF.Support
 		{
 			get
 			{
-				if (_currentColumnNdx <= 0 || _currentColumnNdx >= _headings.GetLength(0))
+				if (_currentColumnNdx < 0 || _currentColumnNdx >= _headings.GetLength(0))
 					return string.Empty;
 				return _rowColumnBuffer[0, _currentColumnNdx];
 			}
