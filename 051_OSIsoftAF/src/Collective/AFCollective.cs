@@ -114,6 +114,7 @@ namespace OSIsoft.AF.Collective
 				return AFErrorStatus.Error;
 			}
 
+			Exception agentNotRunning = null;
 			try
 			{
 				// check that SQLAgent.SQLSERVERAGENT service is running
@@ -138,12 +139,12 @@ namespace OSIsoft.AF.Collective
 					{
 						message = AFSupport.FormatString(Properties.Resources.ERR_SQLAGENT_NOT_RUNNING, hostName);
 						if (throwError)
-							throw new InvalidOperationException(message);
+							throw agentNotRunning = new InvalidOperationException(message);
 						return AFErrorStatus.Error;
 					}
 				}
 			}
-			catch (Exception ex)
+			catch (Exception ex) when (ex != agentNotRunning)
 			{
 				message = ex.Message;
 				return AFErrorStatus.Warning;
