@@ -1669,9 +1669,9 @@ namespace OSIsoft.AF.UI
       {
          if (categories == null || list == null || list.Count <= 0)
             return;
-         int count = 0;
          foreach (AFObject afobject in list)
          {
+            int count = 0;
             AFCategories objectCategories = AFHelper.GetCategoriesProperty(afobject);
             // Objects without a categories collection are skipped, so they do not affect any
             // state.

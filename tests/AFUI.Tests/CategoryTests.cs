@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using OSIsoft.AF;
 using OSIsoft.AF.Asset;
 using OSIsoft.AF.UI;
@@ -93,6 +94,42 @@ namespace AFUI.Tests
             db.CheckIn();
 
             Assert.Empty(new PISystems(true)[_host].Databases["Plant"].ElementCategories);
+        }
+
+        [Fact]
+        public void CategorizingSeveralElements_KeepsACategoryOfTheLastElement()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            AFCategory a = db.ElementCategories.Add("A"), b = db.ElementCategories.Add("B"), c = db.ElementCategories.Add("C");
+            AFElement p1 = db.Elements.Add("P1"), p2 = db.Elements.Add("P2"), p3 = db.Elements.Add("P3"), p4 = db.Elements.Add("P4");
+            p1.Categories.Add(a);
+            p2.Categories.Add(b);
+            p4.Categories.Add(c);
+            db.CheckIn();
+
+            // Categorize on the four selected elements; OK at once, as the user presses it.
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f is CategoriesListDlg).ToArray())
+                    form.Controls.Find("btnOK", true).OfType<Button>().Single().PerformClick();
+            };
+            timer.Start();
+            try
+            {
+                AFOperations.PerformCommand(null, AFMenu.MenuCommand.Categorize, new AFNamedCollectionList<AFElement>(new[] { p1, p2, p3, p4 }));
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+
+            // C is on one element of four: mixed, so it stays where it is.
+            Assert.Equal(new[] { "C" }, p4.Categories.Select(x => x.Name).ToArray());
         }
     }
 }
