@@ -1092,7 +1092,7 @@ namespace OSIsoft.AF.UI
                             break;
                         case AFIdentity.AnalysisTemplate:
                             {
-                                if (readOnlyCollection)
+                                if (!readOnlyCollection)
                                 {
                                     AddMenuItem(Items, MenuCommand.NewTemplate);
                                 }

@@ -53,6 +53,24 @@ namespace AFUI.Tests
             }
         }
 
+        [Fact]
+        public void AnAnalysisTemplateOfAWritableDatabase_OffersNewTemplate()
+        {
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN", "AFServerStandIn");
+            Environment.SetEnvironmentVariable("AF_SERVER_STANDIN_DATA", _data);
+            PISystem system = new PISystems().Add(_host);
+            system.Connect();
+            AFDatabase db = system.Databases.Add("Plant");
+            OSIsoft.AF.Analysis.AFAnalysisTemplate template = db.AnalysisTemplates.Add("Efficiency");
+            db.CheckIn();
+
+            using (var menu = new AFMenu())
+            {
+                menu.AFObject = template;
+                Assert.True(menu.IsMenuCommandEnabled(AFMenu.MenuCommand.NewTemplate));
+            }
+        }
+
         private sealed class ClickableMenu : AFMenu
         {
             public void Click(ToolStripItem item) { OnItemClicked(new ToolStripItemClickedEventArgs(item)); }
