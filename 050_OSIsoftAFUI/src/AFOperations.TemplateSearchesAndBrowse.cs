@@ -871,8 +871,8 @@ namespace OSIsoft.AF.UI
         /// <returns>Boolean indicating if there has been a selection, avoiding the "null" ambiguity.</returns>
         static public bool BrowseElement(IWin32Window window, AFDatabase database, OSIsoft.AF.Asset.AFElement baseElement, ref AFElement foundElement)
         {
-            // Defaults: no database change and enableNewElement false, passed through to the
-            // dialog's ReadOnly setting.
+            // Defaults: no database change and enableNewElement false, so the dialog is
+            // read-only.
             return OSIsoft.AF.UI.AFOperations.BrowseElement(window, database, baseElement, false, false, ref foundElement);
         }
 
@@ -905,7 +905,7 @@ namespace OSIsoft.AF.UI
         /// <param name="database">Database to be used in the picker dialog.</param>
         /// <param name="baseElement">Element to be used as the starting point in the picker dialog.</param>
         /// <param name="enableDatabaseChange">Boolean indicating whether to enable database selection ability in the picker dialog.</param>
-        /// <param name="enableNewElement">Boolean passed to the picker dialog's ReadOnly setting.</param>
+        /// <param name="enableNewElement">Boolean indicating whether to enable creation of new elements in the picker dialog.</param>
         /// <param name="foundElement">The found AFElement.</param>
         /// <returns>Boolean indicating if there has been a selection, avoiding the "null" ambiguity.</returns>
         static public bool BrowseElement(IWin32Window window, AFDatabase database, OSIsoft.AF.Asset.AFElement baseElement, bool enableDatabaseChange, bool enableNewElement, ref AFElement foundElement)
@@ -924,7 +924,7 @@ namespace OSIsoft.AF.UI
         /// <param name="database">Database to be used in the picker dialog.</param>
         /// <param name="baseElement">Element to be used as the starting point in the picker dialog.</param>
         /// <param name="enableDatabaseChange">Boolean indicating whether to enable database selection ability in the picker dialog.</param>
-        /// <param name="enableNewElement">Boolean passed to the picker dialog's ReadOnly setting.</param>
+        /// <param name="enableNewElement">Boolean indicating whether to enable creation of new elements in the picker dialog.</param>
         /// <param name="foundElement">The found AFElement.</param>
         /// <param name="helpFile">string indicating path and file name to help file to associate with dialog. Used only when helpTopic is also set.</param>
         /// <param name="helpTopic">string indicating a specific help topic in the help file.</param>
@@ -944,9 +944,7 @@ namespace OSIsoft.AF.UI
                     dialog.SetHelp(helpFile, helpTopic);
                 }
                 dialog.EnableDatabaseChange = enableDatabaseChange;
-                // The value of enableNewElement is assigned to ReadOnly unchanged, with no
-                // inversion.
-                dialog.ReadOnly = enableNewElement;
+                dialog.ReadOnly = !enableNewElement;
                 dialog.Database = database;
                 dialog.AFElement = baseElement;
                 // A null foundElement leaves the dialog's default found element in place instead
