@@ -166,6 +166,17 @@ namespace PINet.Tests
         }
 
         [Fact]
+        public void AnAsyncHandleWhoseCallbackNeverCameFreesItsIOBOnDispose()
+        {
+            var handle = new ProbedAsyncHandle(TimeSpan.FromMilliseconds(100));
+            Assert.NotEqual(IntPtr.Zero, handle.GetIOB());
+
+            handle.Dispose();
+
+            Assert.Equal(IntPtr.Zero, handle.IOB);
+        }
+
+        [Fact]
         public void AZoneWhoseRulesHaveNoDaylightOffsetConvertsWithoutAdjustments()
         {
             var zone = new Zone(new Rule(3, 2), new Rule(10, 1)).ToTimeZoneInfo();
@@ -176,7 +187,9 @@ namespace PINet.Tests
 
         private sealed class ProbedAsyncHandle : AsyncOperationHandle
         {
-            public ProbedAsyncHandle() : base(null, TimeSpan.FromSeconds(5), GetException) { }
+            public ProbedAsyncHandle() : this(TimeSpan.FromSeconds(5)) { }
+
+            public ProbedAsyncHandle(TimeSpan timeout) : base(null, timeout, GetException) { }
 
             public IntPtr IOB => _iob;
         }

@@ -102,16 +102,18 @@ namespace OSIsoft.PI.Net
             if (disposing && _completeTask != null)
             {
                 // Waits up to twice the operation timeout for the callback to finish before
-                // disposing the task; a 30 second timeout allows 60 seconds.
+                // disposing the task; a 30 second timeout allows 60 seconds. A task still not
+                // finished cannot be disposed and is left to the collector.
                 var timeout = Timeout + Timeout;
                 if (!_completeTask.Wait(timeout))
                     ExecutionTrace.TraceAssert("AsyncOperationHandle.Dispose", "AsyncOperationHandle is not completed in {0} seconds", timeout.TotalSeconds);
-                _completeTask.Dispose();
+                else
+                    _completeTask.Dispose();
                 _completeTask = null;
             }
             base.Dispose(disposing);
-            // Freed only after the task is done, so a late native callback still finds this
-            // object.
+            // Freed only after the wait for the task and after base.Dispose has destroyed the I/O
+            // block, so a callback in time still finds this object.
             if (_gcHandle.IsAllocated)
                 _gcHandle.Free();
         }
