@@ -316,8 +316,8 @@ namespace OSIsoft.PI.Net
         public static unsafe OperationPackage PostBufferedEvents(uint* registrationID, Events events, Int32Array statuses, 
              VariantTable parameters, VariantTable results)
         {
-            var package = UnsafeNativeMethods.OperationPackage.PostBufferedEvents(registrationID, events.Pointer, parameters.Pointer,
-                results.Pointer);
+            var package = UnsafeNativeMethods.OperationPackage.PostBufferedEvents(registrationID, events.Pointer, statuses.Pointer,
+                parameters.Pointer, results.Pointer);
             return new OperationPackage(package, OperationContext.PostBufferedEvents);
         }
 

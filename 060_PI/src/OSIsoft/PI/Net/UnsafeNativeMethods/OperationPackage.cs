@@ -194,7 +194,7 @@ namespace OSIsoft.PI.Net.UnsafeNativeMethods
         #endregion
         #region Event Buffering
         [DllImport("PIInterop", EntryPoint = "OperationPackage_PostBufferedEvents", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        public static extern unsafe IntPtr PostBufferedEvents(uint* registrationId, IntPtr pointer, IntPtr parametersPointer, IntPtr resultsPointer);
+        public static extern unsafe IntPtr PostBufferedEvents(uint* registrationId, IntPtr pointer, IntPtr statusesPointer, IntPtr parametersPointer, IntPtr resultsPointer);
         #endregion
         #region Health Incident
         [DllImport("PIInterop", EntryPoint = "OperationPackage_HealthIncidentQuery", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
