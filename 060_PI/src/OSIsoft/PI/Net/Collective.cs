@@ -504,9 +504,11 @@ namespace OSIsoft.PI.Net
             }
 
             Connection connection = _channel.Connection;
-            // The directory is expected to hold an entry for this service, since both outputs are
-            // used below without a null check.
-            directory.TryGetConfiguration(connection.Service.Name, out ConnectionEntity connectionEntity, out ServiceEntity serviceEntity);
+            // A lookup miss leaves both outputs null, so it is reported before they are used.
+            if (!directory.TryGetConfiguration(connection.Service.Name, out ConnectionEntity connectionEntity, out ServiceEntity serviceEntity))
+            {
+                throw new InvalidOperationException(string.Format(Localizable.ConfigurationNotFound, connection.Service.Name));
+            }
 
             // Copy settings from the current member so that known good connection behavior is maintained
             serviceEntity.CurrentRole = CurrentRole.Entity;
