@@ -43,6 +43,13 @@ namespace NotificationsUI.Tests
         }
 
         [Fact]
+        public void PlugInToken_ShowsItsCriterion()
+        {
+            var token = new SearchTokenViewModel(new AFSearchFilterToken(AFSearchFilter.PlugIn, "PerformanceEquation"));
+            Assert.Equal("PlugIn = PerformanceEquation", token.DisplayString);
+        }
+
+        [Fact]
         public void PickingAnotherTemplate_SwitchesEditingOffBeforeTheNewExampleGoesOut()
         {
             var aggregator = new RecordingAggregator();

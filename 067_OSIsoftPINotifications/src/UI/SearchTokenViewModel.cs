@@ -59,12 +59,11 @@ namespace OSIsoft.PINotifications.UI
                             case AFSearchFilter.Name:
                             case AFSearchFilter.Template:
                             case AFSearchFilter.Category:
+                            case AFSearchFilter.PlugIn:
                                 return AFHelper.GetEnumTypeString(_token.Filter);
                             case AFSearchFilter.Analysis:
                                 return (_isOnTemplate) ? LocalizedResources.N_AnalysisTemplate : LocalizedResources.N_Analysis;
                             default:
-                                // PlugIn is in the ordered list but has no display
-                                // name here, so reading DisplayName for it throws.
                                 throw new NotSupportedException();
                         }
                 }
