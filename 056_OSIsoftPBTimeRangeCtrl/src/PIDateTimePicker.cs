@@ -10,8 +10,8 @@ namespace OSIsoft.PB.TimeRangeCtrl
     /// <summary>
     /// A box for one time. In clock-time mode (PITimeMode false) it takes a date and time of the
     /// current culture; in PI time mode it also takes the time server's syntax, such as "*", "t",
-    /// "y+6h" or "*-8h", read in this machine's time zone. Value is the last time the text was read
-    /// as; GetValue reads the text as it stands.
+    /// "y+6h" or "*-8h", read in this machine's time zone unless TimeZoneInfo names another. Value
+    /// is the last time the text was read as; GetValue reads the text as it stands.
     /// </summary>
     public class PIDateTimePicker : ComboBox
     {
@@ -24,6 +24,9 @@ namespace OSIsoft.PB.TimeRangeCtrl
 
         private DateTime mValue = DateTime.Now;
         private bool mPITimeMode;
+
+        /// <summary>The zone that PI time mode reads typed times in; null is this machine's zone.</summary>
+        public PITimeZoneInfo TimeZoneInfo { get; set; }
 
         /// <summary>Switching the mode shows the current Value again in that mode's form.</summary>
         public bool PITimeMode
@@ -71,6 +74,10 @@ namespace OSIsoft.PB.TimeRangeCtrl
             PITimeFormat ti = new PITimeFormat();
             try
             {
+                if (TimeZoneInfo != null)
+                {
+                    ti.TimeZoneInfo = TimeZoneInfo;
+                }
                 ti.InputString = text;
                 value = ti.LocalDate;
                 return true;

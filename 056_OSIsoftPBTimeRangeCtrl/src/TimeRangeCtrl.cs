@@ -1518,6 +1518,11 @@ namespace OSIsoft.PB.TimeRangeCtrl
                     }
 
                     ChangeDRDlg pDlg = new ChangeDRDlg(ls, le, d, IsAV);
+                    if (this.mUsePIServerTimeZone == true)
+                    {
+                        pDlg.fromCombo.TimeZoneInfo = mServerTimeZoneInfo;
+                        pDlg.toCombo.TimeZoneInfo = mServerTimeZoneInfo;
+                    }
                     if (pDlg.ShowDialog() == DialogResult.OK)
                     {
                         DateTime dtStart;
@@ -1534,9 +1539,17 @@ namespace OSIsoft.PB.TimeRangeCtrl
                                 dtEnd = dd;
                             }
 
-                            // Convert DateTime from Local to UTC
-                            dtStart = DateTime.SpecifyKind(dtStart, DateTimeKind.Local).ToUniversalTime();
-                            dtEnd = DateTime.SpecifyKind(dtEnd, DateTimeKind.Local).ToUniversalTime();
+                            // Convert DateTime from the server's zone or Local to UTC
+                            if (this.mUsePIServerTimeZone == true)
+                            {
+                                dtStart = ToUTCTime(dtStart, mServerTimeZoneInfo);
+                                dtEnd = ToUTCTime(dtEnd, mServerTimeZoneInfo);
+                            }
+                            else
+                            {
+                                dtStart = DateTime.SpecifyKind(dtStart, DateTimeKind.Local).ToUniversalTime();
+                                dtEnd = DateTime.SpecifyKind(dtEnd, DateTimeKind.Local).ToUniversalTime();
+                            }
 
                             // PPTime follows DRTime
                             if ((dtStart < mPPTime.StartTime) || (dtEnd > mPPTime.EndTime))

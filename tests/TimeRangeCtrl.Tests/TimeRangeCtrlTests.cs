@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using OSIsoft.PB.TimeRangeCtrl;
 using Xunit;
@@ -110,6 +111,51 @@ namespace TimeRangeCtrl.Tests
             _ctrl.DRTime.MoveEndTimeTo(_ctrl.DRTime.PosLeft + _ctrl.DRTime.RangeWidth);
 
             Assert.Equal(end, _ctrl.DRTime.GetEndTimeUTC(), 0);
+        }
+
+        private static void UseZone(string zone)
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+
+        // The dialog shows the range in the server's time zone, so taking it back unchanged keeps
+        // the range although this machine is in another zone.
+        [Fact]
+        public void ConfirmingTheRangeDialogInTheServerTimeZoneKeepsTheRange()
+        {
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            EventHandler confirm = (o, e) =>
+            {
+                ChangeDRDlg dialog = Application.OpenForms.OfType<ChangeDRDlg>().FirstOrDefault();
+                if (dialog != null)
+                    dialog.AcceptButton.PerformClick();
+            };
+            try
+            {
+                // The server's zone (UTC-5) is taken when the control is made; this machine then
+                // runs in UTC+9.
+                UseZone("Etc/GMT+5");
+                using (var ctrl = new OSIsoft.PB.TimeRangeCtrl.TimeRangeCtrl())
+                {
+                    ctrl.UpdateDisplaySettings(Utc(2024, 5, 1, 0), Utc(2024, 5, 1, 8), true);
+                    ctrl.UsePIServerTimeZone = true;
+                    ctrl.Updating = false;
+                    ctrl.GetDisplayTimes = (out string s, out string e) => { s = e = "*"; return null; };
+                    UseZone("Etc/GMT-9");
+                    Application.Idle += confirm;
+
+                    ctrl.ShowChangeDRDialog();
+
+                    Assert.Equal(Utc(2024, 5, 1, 0), ctrl.DRTime.GetStartTimeUTC(), 3);
+                    Assert.Equal(Utc(2024, 5, 1, 8), ctrl.DRTime.GetEndTimeUTC(), 3);
+                }
+            }
+            finally
+            {
+                Application.Idle -= confirm;
+                UseZone(zone);
+            }
         }
     }
 }
