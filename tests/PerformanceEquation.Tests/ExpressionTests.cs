@@ -38,6 +38,12 @@ namespace PerformanceEquation.Tests
         }
 
         [Fact]
+        public void Trunc_CutsToTheIncrement()
+        {
+            Assert.Equal(15.0, Evaluate("Trunc(17, 5)"));
+        }
+
+        [Fact]
         public void PoissonOfALargeMean_DrawsNearTheMean()
         {
             Assert.InRange((double)Evaluate("Poisson(1000)"), 800.0, 1200.0);

@@ -632,7 +632,8 @@ namespace OSIsoft.AN.PerformanceEquation.Evaluation
                     // The int cast truncates toward zero before scaling back. Example: 17 with
                     // increment 5 gives (int)3.4 = 3, then 15. A quotient beyond the int range
                     // will not fit the cast.
-                    return new PEValue((int) (operand.ToDouble()/increment)*increment, operand.Type);
+                    return new PEValue((int) (operand.ToDouble()/increment)*increment, operand.Type,
+                        operand.Uom, operand.IsUomDirty, null);
                 default:
                     throw new ArgumentException("Invalid type. Supported data type(s): number, time span or time.", operand.ToString());
             }
