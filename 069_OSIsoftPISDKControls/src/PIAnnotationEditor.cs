@@ -1554,6 +1554,7 @@ namespace OSIsoft.PISDK.Controls
 				{
 					if(ht.RowIndex < dTable.Rows.Count)
 					{
+						annotList.CurrentCell = annotList.Rows[ht.RowIndex].Cells[0];
 						menuExport.Enabled = this.tsExportButton.Enabled;
 						this.menuDelete.Enabled = this.tsDeleteButton.Enabled; 
 						this.menuDetails.Enabled = this.tsDetailsButton.Enabled; 

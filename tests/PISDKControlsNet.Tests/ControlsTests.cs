@@ -212,6 +212,60 @@ namespace PISDKControlsNet.Tests
             Assert.Equal("sinusoid", shownTag);
         }
 
+        /// <summary>Shows an annotation editor on the first event of the point (none without one), with the annotations given.</summary>
+        private PIAnnotationEditor ShowAnnotationEditor(Form host, PIPoint point, object annotations, bool oldStyle)
+        {
+            PIAnnotationEditor editor = new PIAnnotationEditor { Dock = DockStyle.Fill };
+            if (point != null)
+                editor.CurrentValue = point.Data.RecordedValues(_now - 3600 * 10, _now, BoundaryTypeConstants.btInside, "", FilteredViewConstants.fvAll, null)[1];
+            editor.Annotations = annotations;
+            editor.PITag = point;
+            editor.IsOldStyle = oldStyle;
+            host.Controls.Add(editor);
+            host.Show();
+            Application.DoEvents();
+            return editor;
+        }
+
+        private static PIAnnotations AnnotationsOf(params string[] values)
+        {
+            PIAnnotations annotations = new PIAnnotationsClass();
+            for (int i = 0; i < values.Length; i++)
+                annotations.Add("N" + (i + 1), "", values[i], false, "");
+            return annotations;
+        }
+
+        /// <summary>The values of the editor's annotation rows, read from the table its grid shows.</summary>
+        private static object[] AnnotationValues(PIAnnotationEditor editor)
+        {
+            return ((DataTable)Find<DataGridView>(editor).DataSource).Rows.Cast<DataRow>().Select(r => r["Value"]).ToArray();
+        }
+
+        [Fact]
+        public void AnnotationPopupDeleteRemovesTheRowRightClicked()
+        {
+            PIPoint point = PointWithValues("sinusoid", 1);
+            using (Form host = new Form())
+            {
+                PIAnnotationEditor editor = ShowAnnotationEditor(host, point, AnnotationsOf("first", "second"), false);
+                DataGridView grid = Find<DataGridView>(editor);
+                grid.CurrentCell = grid.Rows[0].Cells["Value"];
+                int x = grid.RowHeadersWidth + 10, y = grid.ColumnHeadersHeight + grid.Rows[0].Height + 4;
+                System.Drawing.Point menuAt = grid.PointToScreen(new System.Drawing.Point(x, y));
+                // Row 0 is current and row 1 is right-clicked. The popup runs a loop of its own: its
+                // first entry, Delete, is clicked on the display.
+                new System.Threading.Thread(() =>
+                {
+                    System.Threading.Thread.Sleep(700);
+                    System.Diagnostics.Process.Start("xdotool", "mousemove " + (menuAt.X + 15) + " " + (menuAt.Y + 8) + " click 1").WaitForExit();
+                }) { IsBackground = true }.Start();
+                typeof(DataGridView).GetMethod("OnMouseUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, x, y, 0) });
+                Assert.DoesNotContain("second", AnnotationValues(editor));
+                Assert.Contains("first", AnnotationValues(editor));
+            }
+        }
+
         [Fact]
         public void ArchiveEditorResolvesATagPathOnAConnectedServer()
         {
