@@ -1528,7 +1528,7 @@ namespace OSIsoft.PISDK.Controls
 			// isLoading set, so its own row removals never end up in deletedAnnotations.
 			if(!readOnly && !this.isLoading && (object)this.piAnnotations!=null)
 			{
-				if(e.Row["PIObj"] != System.DBNull.Value)
+				if(e.Row["PIObj"] != System.DBNull.Value && this.deletedAnnotations != null)
 				{
 					this.deletedAnnotations.Add(e.Row["PIObj"]);
 				}

@@ -241,6 +241,19 @@ namespace PISDKControlsNet.Tests
             return ((DataTable)Find<DataGridView>(editor).DataSource).Rows.Cast<DataRow>().Select(r => r["Value"]).ToArray();
         }
 
+        /// <summary>Types a value into the grid's new-row line, as the grid's binding hands it to the table.</summary>
+        private static void TypeIntoNewRow(PIAnnotationEditor editor, string text)
+        {
+            DataRowView row = new DataView((DataTable)Find<DataGridView>(editor).DataSource).AddNew();
+            row["Value"] = text;
+            row.EndEdit();
+        }
+
+        private static void Press(Control editor, string button)
+        {
+            Find<ToolStrip>(editor, t => t.Items.ContainsKey(button)).Items[button].PerformClick();
+        }
+
         [Fact]
         public void AnnotationPopupDeleteRemovesTheRowRightClicked()
         {
@@ -263,6 +276,21 @@ namespace PISDKControlsNet.Tests
                     .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, x, y, 0) });
                 Assert.DoesNotContain("second", AnnotationValues(editor));
                 Assert.Contains("first", AnnotationValues(editor));
+            }
+        }
+
+        [Fact]
+        public void AnnotationRowTypedBeforeAnyValueIsLoadedCanBeDeleted()
+        {
+            using (Form host = new Form())
+            {
+                PIAnnotationEditor editor = ShowAnnotationEditor(host, null, null, false);
+                TypeIntoNewRow(editor, "note");
+                Assert.Equal(new object[] { "note" }, AnnotationValues(editor));
+                DataGridView grid = Find<DataGridView>(editor);
+                grid.CurrentCell = grid.Rows[0].Cells["Value"];
+                Press(editor, "tsDeleteButton");
+                Assert.DoesNotContain("note", AnnotationValues(editor));
             }
         }
 
