@@ -1365,7 +1365,7 @@ namespace OSIsoft.PISDK.Controls
 				annotText.Text="";
 				// In the old style, clearing the text counts as a change only if a non-empty value
 				// existed before. Clearing text that was never stored leaves the control clean.
-				if(oldAnnotations==null || (((string)oldAnnotations)==""))
+				if(oldAnnotations==null || ((oldAnnotations as string)==""))
 					isTableDirty=false;
 				// Dropping PIObj from the single old-style row is what turns the delete button off
 				// in setButtonsAndMenus.

@@ -255,6 +255,18 @@ namespace PISDKControlsNet.Tests
         }
 
         [Fact]
+        public void AnnotationDeleteClearsAnOldStyleNumber()
+        {
+            PIPoint point = PointWithValues("sinusoid", 1);
+            using (Form host = new Form())
+            {
+                PIAnnotationEditor editor = ShowAnnotationEditor(host, point, 42, true);
+                Press(editor, "tsDeleteButton");
+                Assert.True(editor.IsDirty);
+            }
+        }
+
+        [Fact]
         public void AnnotationPopupDeleteRemovesTheRowRightClicked()
         {
             PIPoint point = PointWithValues("sinusoid", 1);
