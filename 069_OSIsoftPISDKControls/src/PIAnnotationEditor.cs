@@ -1318,6 +1318,9 @@ namespace OSIsoft.PISDK.Controls
 		/// </summary>
 		private void undoButton_Click(object sender, System.EventArgs e)
 		{		
+			// Annotations added since the last save are taken out of the collection again, as on
+			// closing, so that the reload does not show them.
+			PIAnnotationEditor_Closing(sender, new CancelEventArgs());
 			if(isOldStyle)
 			{
 				piAnnotations=null;

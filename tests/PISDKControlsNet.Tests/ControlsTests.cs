@@ -255,6 +255,20 @@ namespace PISDKControlsNet.Tests
         }
 
         [Fact]
+        public void AnnotationUndoDropsTheRowsAddedSinceLoading()
+        {
+            PIPoint point = PointWithValues("sinusoid", 1);
+            using (Form host = new Form())
+            {
+                PIAnnotationEditor editor = ShowAnnotationEditor(host, point, AnnotationsOf("first"), false);
+                TypeIntoNewRow(editor, "second");
+                Assert.Equal(new object[] { "first", "second" }, AnnotationValues(editor));
+                Press(editor, "tsUndoButton");
+                Assert.Equal(new object[] { "first" }, AnnotationValues(editor));
+            }
+        }
+
+        [Fact]
         public void AnnotationDeleteClearsAnOldStyleNumber()
         {
             PIPoint point = PointWithValues("sinusoid", 1);
