@@ -55,7 +55,7 @@ namespace OSIsoft.PI.Net
             // the list staying open.
             using (var s = new StreamList(connection, streams))
             {
-                return s.GetEvent();
+                return s.GetEvent(new DefaultEventFactory(connection));
             }
         }
 
@@ -75,7 +75,7 @@ namespace OSIsoft.PI.Net
         {
             // The caller owns the returned context and is responsible for its lifetime. It is not
             // disposed here.
-            DataUpdateContext<Event> updateContext = UpdateProvider.GetDataUpdateContext(connection, contextType);
+            DataUpdateContext<Event> updateContext = UpdateProvider.GetDataUpdateContext(connection, contextType, new DefaultEventFactory(connection));
             
             // Streams are registered before the context is returned, so it already covers them
             // when the caller gets it.
@@ -98,7 +98,7 @@ namespace OSIsoft.PI.Net
             // when not given.
             using (var s = new StreamList(connection, streams))
             {
-                return s.GetArchiveEvent(timestamp, mode);
+                return s.GetArchiveEvent(timestamp, mode, new DefaultEventFactory(connection));
             }
         }
     }
