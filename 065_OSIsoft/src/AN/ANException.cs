@@ -94,7 +94,7 @@ namespace OSIsoft.AN
         {
             get
             {
-                // With an ID other than NONE, the ID's name replaces any text message, matching
+                // With an ID other than E_None, the ID's name replaces any text message, matching
                 // GetString for the same ID.
                 if(_exceptionID == ANExceptionID.E_None)
                     return base.Message;
